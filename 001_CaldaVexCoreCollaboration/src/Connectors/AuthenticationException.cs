@@ -1,0 +1,40 @@
+namespace CaldaVex.Core.Collaboration.Connectors
+{
+    using System;
+    using System.Runtime.Serialization;
+
+    using CaldaVex.Core.Common.Runtime;
+
+    /// <summary>
+    /// The failure reason is stored in Data as well, so generic exception logging and handlers can
+    /// see it without knowing this type.
+    /// </summary>
+    [Serializable]
+    public sealed class AuthenticationException : ConnectorException
+    {
+        public AuthenticationException(string message, AuthenticationFailureReason failureReason)
+            : this(message, null, failureReason)
+        {
+        }
+
+        public AuthenticationException(string message, Exception innerException, AuthenticationFailureReason failureReason)
+            : base(message, innerException)
+        {
+            this.FailureReason = failureReason;
+            // Data.Add throws if the key already exists; a fresh exception has none, so this
+            // always succeeds here.
+            this.Data.Add(nameof(this.FailureReason), failureReason);
+        }
+
+        public AuthenticationFailureReason FailureReason { get; }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            AssertionHelper.NotNull(info, nameof(info));
+            // No deserialization constructor is shown here, so this value is written during
+            // serialization but not read back by this type.
+            info.AddValue(nameof(this.FailureReason), this.FailureReason);
+        }
+    }
+}

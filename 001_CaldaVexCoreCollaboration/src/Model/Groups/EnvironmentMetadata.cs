@@ -1,0 +1,32 @@
+using System;
+
+namespace CaldaVex.Core.Collaboration.Model.Groups
+{
+    public sealed class EnvironmentMetadata : IGroupMetadata
+    {
+        /// <summary>
+        /// A null environment name is accepted.
+        /// </summary>
+        public EnvironmentMetadata(string environmentName)
+        {
+            EnvironmentName = environmentName;
+        }
+
+        public string EnvironmentName { get; }
+
+        /// <summary>
+        /// Environment names are compared without regard to case, so "Prod" equals "PROD"; a null
+        /// name equals another null.
+        /// </summary>
+        public bool Equals(IGroupMetadata other)
+        {
+            EnvironmentMetadata environmentMetadata = other as EnvironmentMetadata;
+            return environmentMetadata != null && String.Equals(EnvironmentName, environmentMetadata.EnvironmentName, StringComparison.OrdinalIgnoreCase);
+        }
+
+        public override string ToString()
+        {
+            return $"[Environment Metadata: Environment Name='{EnvironmentName}']";
+        }
+    }
+}

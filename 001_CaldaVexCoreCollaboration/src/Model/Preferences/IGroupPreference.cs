@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+namespace CaldaVex.Core.Collaboration.Model.Preferences
+{
+    /// <summary>
+    /// Saved preference for one group, keyed by Id with metadata.
+    /// </summary>
+    public interface IGroupPreference
+    {
+        string Id { get; }
+
+        IEnumerable<IGroupMetadata> Metadata { get; }
+    }
+}

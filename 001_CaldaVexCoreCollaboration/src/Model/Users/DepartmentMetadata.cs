@@ -1,0 +1,121 @@
+using System;
+using CaldaVex.Core.Common;
+using CaldaVex.Core.Common.Utilities;
+
+namespace CaldaVex.Core.Collaboration.Model.Users
+{
+    /// <summary>
+    /// Provides the metadata for a department change event.
+    /// </summary>
+    public sealed class DepartmentMetadata : IUserMetadata
+    {
+        #region Public Constructors and Destructors
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="DepartmentMetadata" /> class.
+        /// </summary>
+        /// <param name="department">
+        /// The new department.
+        /// </param>
+        public DepartmentMetadata(String department)
+        {
+            // A null department is allowed and stands for no department.
+            Department = department;
+        }
+
+        #endregion
+
+        #region Public Properties
+
+        /// <summary>
+        /// The new department.
+        /// </summary>
+        public String Department { get; }
+
+        #endregion
+
+        #region ICollaborationMetadata Implementation
+        /// <summary>
+        /// true if the metadata has the same state as the current instance and is of the
+        /// same type as the current instance; otherwise, false.
+        /// </summary>
+        /// <param name="other">
+        /// The instance to compare with this instance.
+        /// </param>
+        /// <returns>
+        /// true if the parameter and the current instance are is equal; otherwise, false.
+        /// </returns>
+        public Boolean Equals(IUserMetadata other)
+        {
+            var metadata = other as DepartmentMetadata;
+
+            // Ordinal comparison: names that differ only in case compare unequal, and two null
+            // departments compare equal.
+            return (metadata != null) && String.Equals(metadata.Department, Department, StringComparison.Ordinal);
+        }
+        #endregion
+        #region Overrides of Object
+        /// <summary>
+        /// true if the current instance is equal to the specified instance; otherwise, false.
+        /// If <paramref name="obj"/> is an instance of <see cref="DepartmentMetadata" />,
+        /// its state is compared to the current instance's state.
+        /// </summary>
+        /// <param name="obj">
+        /// The instance to compare with this instance.
+        /// </param>
+        /// <returns>
+        /// true if the parameter and the current instance are is equal; otherwise, false.
+        /// </returns>
+        public override Boolean Equals(Object obj)
+        {
+            // A null or differently typed obj becomes null after the cast, and the typed Equals
+            // then returns false.
+            return Equals(obj as DepartmentMetadata);
+        }
+
+        /// <summary>
+        /// Serves as a hash code function for a particular type.
+        /// Returns the hash code of the current instance's state.
+        /// </summary>
+        /// <returns>
+        /// A hash code for the current <see cref="Object"/>.
+        /// </returns>
+        public override Int32 GetHashCode()
+        {
+            // A null department hashes to the type's hash code, so every null-department instance
+            // gets the same value.
+            return Department != null ? Department.GetHashCode() : typeof(DepartmentMetadata).GetHashCode();
+        }
+        #endregion
+        #region Implementation of ITypeEquatable<IUserMetadata>
+        /// <summary>
+        /// true if the current instance's type is equal to <paramref name="other"/>'s type; otherwise, false.
+        /// </summary>
+        /// <param name="other">
+        /// The instance to compare with this instance.
+        /// </param>
+        /// <returns>
+        /// true if the parameter and the current instance's types are equal; otherwise, false.
+        /// </returns>
+        public Boolean TypeEquals(IUserMetadata other)
+        {
+            // Compares only the type, not the department, so two instances with different
+            // departments still count as the same kind of change.
+            return other is DepartmentMetadata;
+        }
+        #endregion
+        #region Overrides of Object
+        /// <summary>
+        /// A string that provides more detail about the current instance than does the compiler-generated ToString
+        /// method.
+        /// </summary>
+        /// <returns>
+        /// A string that represents the current instance.
+        /// </returns>
+        public override String ToString()
+        {
+            return "[DepartmentMetadata: Department='" + (Department ?? "<none>") + "']";
+        }
+        #endregion
+    }
+}

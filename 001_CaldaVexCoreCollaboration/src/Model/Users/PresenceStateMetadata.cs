@@ -1,0 +1,118 @@
+using System;
+using CaldaVex.Core.Common;
+using CaldaVex.Core.Common.Utilities;
+
+namespace CaldaVex.Core.Collaboration.Model.Users
+{
+    /// <summary>
+    /// Provides the metadata for a presence state change event.
+    /// </summary>
+    public sealed class PresenceStateMetadata : IUserMetadata
+    {
+        #region Public Constructors and Destructors
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="PresenceStateMetadata" /> class.
+        /// </summary>
+        /// <param name="presenceState">
+        /// The new presence state.
+        /// </param>
+        public PresenceStateMetadata(PresenceState presenceState)
+        {
+            // Any PresenceState value is stored as given.
+            PresenceState = presenceState;
+        }
+
+        #endregion
+
+        #region Public Properties
+
+        /// <summary>
+        /// The new presence state.
+        /// </summary>
+        public PresenceState PresenceState { get; }
+
+        #endregion
+        #region Implementation of ICollaborationMetadata
+        /// <summary>
+        /// true if the metadata has the same state as the current instance and is of the
+        /// same type as the current instance; otherwise, false.
+        /// </summary>
+        /// <param name="other">
+        /// The instance to compare with this instance.
+        /// </param>
+        /// <returns>
+        /// true if the parameter and the current instance are is equal; otherwise, false.
+        /// </returns>
+        public Boolean Equals(IUserMetadata other)
+        {
+            var metadata = other as PresenceStateMetadata;
+
+            // Equality compares the presence state directly.
+            return (metadata != null) && (metadata.PresenceState == PresenceState);
+        }
+        #endregion
+        #region Overrides of Object
+        /// <summary>
+        /// true if the current instance is equal to the specified instance; otherwise, false.
+        /// If <paramref name="obj"/> is an instance of <see cref="PresenceStateMetadata" />,
+        /// its state is compared to the current instance's state.
+        /// </summary>
+        /// <param name="obj">
+        /// The instance to compare with this instance.
+        /// </param>
+        /// <returns>
+        /// true if the parameter and the current instance are is equal; otherwise, false.
+        /// </returns>
+        public override Boolean Equals(Object obj)
+        {
+            // A null or differently typed obj becomes null after the cast, and the typed Equals
+            // then returns false.
+            return Equals(obj as PresenceStateMetadata);
+        }
+        /// <summary>
+        /// Serves as a hash code function for a particular type.
+        /// Returns the hash code of the current instance's state.
+        /// </summary>
+        /// <returns>
+        /// A hash code for the current <see cref="Object"/>.
+        /// </returns>
+        public override Int32 GetHashCode()
+        {
+            // Equal states give equal hash codes, matching Equals.
+            return PresenceState.GetHashCode();
+        }
+        #endregion
+        #region Implementation of ITypeEquatable<IUserMetadata>
+        /// <summary>
+        /// true if the current instance's type is equal to <paramref name="other"/>'s type; otherwise, false.
+        /// </summary>
+        /// <param name="other">
+        /// The instance to compare with this instance.
+        /// </param>
+        /// <returns>
+        /// true if the parameter and the current instance's types are equal; otherwise, false.
+        /// </returns>
+        public Boolean TypeEquals(IUserMetadata other)
+        {
+            // Compares only the type, not the state, so two instances with different states still
+            // count as the same kind of change.
+            return other is PresenceStateMetadata;
+        }
+        #endregion
+        #region Overrides of Object
+        /// <summary>
+        /// A string that provides more detail about the current instance than does the compiler-generated ToString
+        /// method.
+        /// </summary>
+        /// <returns>
+        /// A string that represents the current instance.
+        /// </returns>
+        public override String ToString()
+        {
+            // The state is formatted through its own ToString.
+            return String.Format("[PresenceStateMetadata: PresenceState='{0}']", PresenceState);
+        }
+        #endregion
+    }
+}

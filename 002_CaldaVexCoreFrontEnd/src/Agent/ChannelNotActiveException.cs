@@ -1,0 +1,15 @@
+using System;
+
+namespace CaldaVex.Core.FrontEnd.Agent
+{
+    /// <summary>
+    /// Thrown for an operation against a channel that is not active.
+    /// </summary>
+    [Serializable]
+    public sealed class ChannelNotActiveException : Exception
+    {
+        public ChannelNotActiveException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace CaldaVex.Core.FrontEnd.Agent
+{
+    /// <summary>
+    /// Thrown when sending a message to a channel is not allowed.
+    /// </summary>
+    [Serializable]
+    public class SendMessageNotAllowedException : Exception
+    {
+        public SendMessageNotAllowedException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,3 @@
+namespace CaldaVex.Core.FrontEnd.Compatibility.Model.Filter;
+
+public abstract class BaseTextMatchCriteriaPart;

@@ -1,0 +1,3 @@
+namespace CaldaVex.Core.FrontEnd.Compatibility.Model.Search;
+
+public abstract class HistorySearchDateCriteria;

@@ -1,0 +1,6 @@
+namespace CaldaVex.Core.FrontEnd.Compatibility.Model.Search;
+
+public class HistorySearchOnDateCriteria : HistorySearchDateCriteria
+{
+    public long Date { get; set; }
+}

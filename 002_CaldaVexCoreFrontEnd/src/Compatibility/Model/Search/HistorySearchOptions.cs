@@ -1,0 +1,6 @@
+namespace CaldaVex.Core.FrontEnd.Compatibility.Model.Search;
+
+public abstract class HistorySearchOptions
+{
+    public int Limit { get; set; }
+}

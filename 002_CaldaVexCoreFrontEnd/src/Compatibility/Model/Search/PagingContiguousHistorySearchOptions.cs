@@ -1,0 +1,6 @@
+namespace CaldaVex.Core.FrontEnd.Compatibility.Model.Search;
+
+public class PagingContiguousHistorySearchOptions : ContiguousHistorySearchOptions
+{
+    public HistorySearchPagingDirection Direction { get; set; }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace CaldaVex.Core.FrontEnd.FoundationApi.Collaboration
+{
+    /// <summary>An exception that is thrown when a the agent already exists.</summary>
+    [Serializable]
+    public sealed class AgentAlreadyExistsException : Exception
+    {
+        /// <summary>Creates a new instance of the <see cref="AgentAlreadyExistsException" /> class.</summary>
+        /// <param name="message">The message describing the exception in more detail.</param>
+        public AgentAlreadyExistsException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,22 @@
+namespace CaldaVex.Core.FrontEnd.Mobile.Protocol
+{
+    /// <summary>
+    /// Android tablet-specific item of service device identifier.
+    /// </summary>
+    public sealed class AndroidTabletDeviceId : AbstractAndroidDeviceId
+    {
+        /// <summary>
+        /// Init-only constructor to enforce immutability after construction.
+        /// </summary>
+        /// <remarks>
+        /// The init-only constructor eliminates the need for defensive copies 
+        /// when Device ID is passed around, and makes it easier to later 
+        /// refactor into a proper value object.
+        /// </remarks>
+        /// <param name="deviceId">Non-<c>null</c> device ID.</param>
+        public AndroidTabletDeviceId(string deviceId)
+            : base(deviceId)
+        {
+        }
+    }
+}

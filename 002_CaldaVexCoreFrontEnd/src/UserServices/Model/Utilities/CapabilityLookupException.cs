@@ -1,0 +1,20 @@
+using System;
+
+namespace CaldaVex.Core.FrontEnd.UserServices.Model.Utilities
+{
+    [Serializable]
+    internal sealed class CapabilityLookupException : UserServicesException
+    {
+        /// <summary>
+        /// The capability that could not be looked up is kept with the exception, apart from the
+        /// message.
+        /// </summary>
+        public CapabilityLookupException(string capability, string message)
+            : base(message)
+        {
+            Capability = capability;
+        }
+
+        public string Capability { get; }
+    }
+}

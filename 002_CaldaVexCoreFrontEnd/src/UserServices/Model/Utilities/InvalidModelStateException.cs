@@ -1,0 +1,16 @@
+using System;
+
+namespace CaldaVex.Core.FrontEnd.UserServices.Model.Utilities
+{
+    /// <summary>
+    /// Thrown when a model lookup finds no model, for example by GetModel for an unknown ID.
+    /// </summary>
+    [Serializable]
+    internal sealed class InvalidModelStateException : UserServicesException
+    {
+        public InvalidModelStateException(string message)
+            : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using System.Runtime.Serialization;
+
+namespace CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses
+{
+	[DataContract(Namespace = DataContractNamespace.Response)]
+	public sealed class InvalidSessionResponse : IPersistentResponse { }
+}

@@ -1,0 +1,20 @@
+namespace CaldaVex.Core.FrontEnd.UserServices {
+
+  using System;
+
+  /// <summary>
+  /// Subclasses are marked Serializable; this base adds no state of its own.
+  /// </summary>
+  [Serializable]
+  public abstract class UserServicesException : Exception {
+
+    protected UserServicesException() {
+    }
+
+    protected UserServicesException(String message) : base(message) {
+    }
+
+    protected UserServicesException(String message, Exception exception) : base(message, exception) {
+    }
+  }
+}

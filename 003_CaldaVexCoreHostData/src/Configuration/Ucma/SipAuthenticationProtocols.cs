@@ -1,0 +1,9 @@
+namespace CaldaVex.Core.Host.Data.Configuration.Ucma
+{
+  public enum SipAuthenticationProtocols
+  {
+	  Ntlm,
+
+	  Kerberos,
+  }
+}

@@ -1,0 +1,9 @@
+namespace CaldaVex.Core.Host.Data.Configuration.Web
+{
+  public enum WindowsAuthenticationProtocol
+  {
+	  Ntlm,
+
+	  Kerberos,
+  }
+}

@@ -1,0 +1,11 @@
+namespace CaldaVex.Core.Host.Data
+{
+	/// <summary>
+	/// Kinds of client device a module can expect.
+	/// </summary>
+	public enum ExpectedDeviceType
+	{
+		Desktop,
+		Mobile,
+	}
+}

@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+
+namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171.Model
+{
+    /// <summary>
+    /// Mobile client settings for the socket server, the identification and session services, push
+    /// notifications and pooling. Every value may be null, and none is validated here.
+    /// </summary>
+    internal sealed class MobileChatFeatureConfiguration
+    {
+        /// <summary>
+        /// Many parameters share a type (five CertificateSearchCriteria, many bool? and int?), so a
+        /// swapped argument compiles silently. The property declarations follow a different order
+        /// from these parameters, so match arguments by name, not by position.
+        /// </summary>
+        public MobileChatFeatureConfiguration(string hostName,
+                                                 int? socketServerPort,
+                                                 string fileServerProxyBaseUrl,
+                                                 int? identificationServicePort,
+                                                 int? sessionServicePort,
+                                                 bool? socketServerSecurityEnabled,
+                                                 CertificateSearchCriteria socketServerCertificate,
+                                                 bool? identificationServiceSecurityEnabled,
+                                                 CertificateSearchCriteria identificationServiceCertificate,
+                                                 bool? sessionServiceOverrideConfiguration,
+                                                 bool? sessionServiceSecurityEnabled,
+                                                 CertificateSearchCriteria sessionServiceCertificate,
+                                                 IEnumerable<MobileChatPlatformIdentifier> supportedPlatforms,
+                                                 CertificateSearchCriteria apnsCertificate,
+                                                 string apnsHostName,
+                                                 int? apnsPort,
+                                                 bool? isApnsCertificateRevocationCheckDisabled,
+                                                 bool? isLongpollingEnabled,
+                                                 string androidPushServiceUrl,
+                                                 bool? poolingEnabled,
+                                                 string poolingConnectionString,
+                                                 bool? sessionExpirationEnabled,
+                                                 int? sessionExpirationTimeoutInterval,
+                                                 bool? copyPasteDisabled,
+                                                 bool? notificationMessagePreviewDisabled,
+                                                 bool? notificationConversationInformationDisabled
+            )
+        {
+            // hostName feeds Hostname, and apnsHostName feeds ApnsHostname.
+            Hostname = hostName;
+            FileServerProxyBaseUrl = fileServerProxyBaseUrl;
+            SocketServerSecurityEnabled = socketServerSecurityEnabled;
+            SocketServerCertificate = socketServerCertificate;
+            SocketServerPort = socketServerPort;
+            IdentificationServiceCertificate = identificationServiceCertificate;
+            IdentificationServicePort = identificationServicePort;
+            IdentificationServiceSecurityEnabled = identificationServiceSecurityEnabled;
+            // Each of the three services has its own port, security flag and certificate. A
+            // certificate is stored even when its security flag is false.
+            SessionServiceOverrideConfiguration = sessionServiceOverrideConfiguration;
+            SessionServicePort = sessionServicePort;
+            SessionServiceSecurityEnabled = sessionServiceSecurityEnabled;
+            SessionServiceCertificate = sessionServiceCertificate;
+            SupportedPlatforms = supportedPlatforms;
+            ApnsCertificate = apnsCertificate;
+            ApnsHostname = apnsHostName;
+            ApnsPort = apnsPort;
+            IsApnsCertificateRevocationCheckDisabled = isApnsCertificateRevocationCheckDisabled;
+            IsLongpollingEnabled = isLongpollingEnabled;
+            AndroidPushServiceUrl = androidPushServiceUrl;
+            PoolingEnabled = poolingEnabled;
+            PoolingConnectionString = poolingConnectionString;
+            // The timeout is stored whether or not expiration is enabled.
+            SessionExpirationEnabled = sessionExpirationEnabled;
+            SessionExpirationTimeoutInterval = sessionExpirationTimeoutInterval;
+            CopyPasteDisabled = copyPasteDisabled;
+            NotificationMessagePreviewDisabled = notificationMessagePreviewDisabled;
+            NotificationConversationInformationDisabled = notificationConversationInformationDisabled;
+        }
+
+        public string AndroidPushServiceUrl { get; private set; }
+
+        public CertificateSearchCriteria ApnsCertificate { get; private set; }
+
+        public string ApnsHostname { get; private set; }
+
+        public int? ApnsPort { get; private set; }
+
+        public bool? IsApnsCertificateRevocationCheckDisabled { get; private set; }
+
+        public bool? CopyPasteDisabled { get; private set; }
+
+        public string FileServerProxyBaseUrl { get; private set; }
+
+        public string Hostname { get; private set; }
+
+        public CertificateSearchCriteria IdentificationServiceCertificate { get; private set; }
+
+        public int? IdentificationServicePort { get; private set; }
+
+        public bool? IdentificationServiceSecurityEnabled { get; private set; }
+
+        public bool? IsLongpollingEnabled { get; private set; }
+
+        public bool? NotificationConversationInformationDisabled { get; private set; }
+
+        public bool? NotificationMessagePreviewDisabled { get; private set; }
+
+        public string PoolingConnectionString { get; private set; }
+
+        public bool? PoolingEnabled { get; private set; }
+
+        public bool? SessionExpirationEnabled { get; private set; }
+
+        public int? SessionExpirationTimeoutInterval { get; private set; }
+
+        public CertificateSearchCriteria SessionServiceCertificate { get; private set; }
+
+        public bool? SessionServiceOverrideConfiguration { get; private set; }
+
+        public int? SessionServicePort { get; private set; }
+
+        public bool? SessionServiceSecurityEnabled { get; private set; }
+
+        public CertificateSearchCriteria SocketServerCertificate { get; private set; }
+
+        public int? SocketServerPort { get; private set; }
+
+        public bool? SocketServerSecurityEnabled { get; private set; }
+
+        public IEnumerable<MobileChatPlatformIdentifier> SupportedPlatforms { get; private set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.IO;
+
+namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
+{
+	/// <summary>
+	/// This factory builds a staging file reader for this version.
+	/// </summary>
+	internal interface IConfigFileReaderFactory
+	{
+		IStagingConfigFileReader GetStagingConfigFileReader(Stream fileStream);
+	}
+}

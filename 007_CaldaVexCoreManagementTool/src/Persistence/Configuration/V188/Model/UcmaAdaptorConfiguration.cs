@@ -1,0 +1,137 @@
+#region Using Directives
+
+using System.Collections.Generic;
+
+#endregion
+
+namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V188.Model
+{
+	internal sealed class UcmaAdaptorConfiguration
+	{
+		/// <summary>
+		/// This constructor has dozens of positional parameters, and many share the types string,
+		/// bool? and int?, so an argument in the wrong place compiles without error and sets the
+		/// wrong property. Match each argument by name against this list.
+		/// </summary>
+		public UcmaAdaptorConfiguration(bool? isAutoProvisioningEnabled, string autoProvisioningApplicationId, UcmaServerVersion? serverVersion, string serverName, int? serverPort, int? listenPort, CertificateSearchCriteria certificate, bool? isGroupChatAutoProvisioningEnabled, string lookupServerAddress, bool? isActiveDirectoryAutodiscoveryEnabled, string activeDirectoryForestName, string activeDirectoryServerName, bool? useDefaultActiveDirectoryServerPort, int? activeDirectoryServerPort, int? activeDirectoryTimeout, bool? useDefaultActiveDirectoryNamingContext, string activeDirectoryNamingContext, string activeDirectorySearchFilter, string activeDirectoryDefaultDomain, bool? isActiveDirectoryRestrictByGroupEnabled, string activeDirectoryRestrictedGroupDistinguishedName, string localPreferencesRepositoryDirectory, string localServerHostName, bool? useUntrustedConnection, bool? isUntrustedConnectionTransportSecurityDisabled, SipAuthenticationProtocol? untrustedConnectionAuthenticationProtocol, bool? groupChatSdkLoggingEnabled, bool? isConversationHistorySavingEnabled, bool? isConversationHistoryLoadingEnabled, string customPreferencesRepositoryDirectory, bool? isAutodiscoverExchangeWebServicesEnabled, bool? useDefaultExchangeAutodiscoverUrls, IEnumerable<string> exchangeAutodiscoverUrls, string exchangeWebServicesUrl, string privateFileTransferCacheDirectory, int? idleSessionTimeout, int? awaySessionTimeout, bool? declineIncomingConversationsWhileAway)
+		{
+			this.IsAutoProvisioningEnabled = isAutoProvisioningEnabled;
+			this.AutoProvisioningApplicationId = autoProvisioningApplicationId;
+			this.ServerVersion = serverVersion;
+			this.ServerName = serverName;
+			this.ServerPort = serverPort;
+			this.ListenPort = listenPort;
+			this.Certificate = certificate;
+			this.IsGroupChatAutoProvisioningEnabled = isGroupChatAutoProvisioningEnabled;
+			this.LookupServerAddress = lookupServerAddress;
+			this.IsActiveDirectoryAutodiscoveryEnabled = isActiveDirectoryAutodiscoveryEnabled;
+			this.ActiveDirectoryForestName = activeDirectoryForestName;
+			this.ActiveDirectoryServerName = activeDirectoryServerName;
+			this.UseDefaultActiveDirectoryServerPort = useDefaultActiveDirectoryServerPort;
+			this.ActiveDirectoryServerPort = activeDirectoryServerPort;
+			this.ActiveDirectoryTimeout = activeDirectoryTimeout;
+			this.UseDefaultActiveDirectoryNamingContext = useDefaultActiveDirectoryNamingContext;
+			this.ActiveDirectoryNamingContext = activeDirectoryNamingContext;
+			this.ActiveDirectorySearchFilter = activeDirectorySearchFilter;
+			this.ActiveDirectoryDefaultDomain = activeDirectoryDefaultDomain;
+			// The parameter isActiveDirectoryRestrictByGroupEnabled sets
+			// IsActiveDirectoryRestrictByGroupMembershipEnabled; the names differ.
+			this.IsActiveDirectoryRestrictByGroupMembershipEnabled = isActiveDirectoryRestrictByGroupEnabled;
+			this.ActiveDirectoryRestrictedGroupDistinguishedName = activeDirectoryRestrictedGroupDistinguishedName;
+			this.LocalPreferencesRepositoryDirectory = localPreferencesRepositoryDirectory;
+			// The parameter localServerHostName is stored in LocalServerHostname.
+			this.LocalServerHostname = localServerHostName;
+			this.UseUntrustedConnection = useUntrustedConnection;
+			this.IsUntrustedConnectionTransportSecurityDisabled = isUntrustedConnectionTransportSecurityDisabled;
+			this.UntrustedConnectionAuthenticationProtocol = untrustedConnectionAuthenticationProtocol;
+			this.GroupChatSdkLoggingEnabled = groupChatSdkLoggingEnabled;
+			this.IsConversationHistorySavingEnabled = isConversationHistorySavingEnabled;
+			this.IsConversationHistoryLoadingEnabled = isConversationHistoryLoadingEnabled;
+			this.CustomPreferencesRepositoryDirectory = customPreferencesRepositoryDirectory;
+			this.IsAutodiscoverExchangeWebServicesEnabled = isAutodiscoverExchangeWebServicesEnabled;
+			this.UseDefaultExchangeAutodiscoverUrls = useDefaultExchangeAutodiscoverUrls;
+			this.ExchangeAutodiscoverUrls = exchangeAutodiscoverUrls;
+			this.ExchangeWebServicesUrl = exchangeWebServicesUrl;
+			this.PrivateFileTransferCacheDirectory = privateFileTransferCacheDirectory;
+			this.IdleSessionTimeout = idleSessionTimeout;
+			this.AwaySessionTimeout = awaySessionTimeout;
+			this.DeclineIncomingConversationsWhileAway = declineIncomingConversationsWhileAway;
+		}
+
+		public bool? IsConversationHistoryLoadingEnabled { get; }
+		
+		public bool? IsConversationHistorySavingEnabled { get; }
+
+		public bool? IsAutoProvisioningEnabled { get; }
+
+		public string AutoProvisioningApplicationId { get; }
+		
+		public bool? GroupChatSdkLoggingEnabled { get; }
+
+		public UcmaServerVersion? ServerVersion { get; }
+
+		public string ServerName { get; }
+
+		public int? ServerPort { get; }
+
+		public int? ListenPort { get; }
+
+		public CertificateSearchCriteria Certificate { get; }
+
+		public bool? IsGroupChatAutoProvisioningEnabled { get; }
+
+		public string LookupServerAddress { get; }
+
+		public bool? IsActiveDirectoryAutodiscoveryEnabled { get; }
+
+		public string ActiveDirectoryForestName { get; }
+
+		public string ActiveDirectoryServerName { get; }
+
+		public bool? UseDefaultActiveDirectoryServerPort { get; }
+
+		public int? ActiveDirectoryServerPort { get; }
+
+		public int? ActiveDirectoryTimeout { get; }
+
+		public bool? UseDefaultActiveDirectoryNamingContext { get; }
+
+		public string ActiveDirectoryNamingContext { get; }
+
+		public string ActiveDirectorySearchFilter { get; }
+
+		public string ActiveDirectoryDefaultDomain { get; }
+
+		public bool? IsActiveDirectoryRestrictByGroupMembershipEnabled { get; }
+
+		public string ActiveDirectoryRestrictedGroupDistinguishedName { get; }
+
+		public string LocalPreferencesRepositoryDirectory { get; }
+		
+		public string PrivateFileTransferCacheDirectory { get; }
+
+		public string LocalServerHostname { get; }
+
+		public bool? UseUntrustedConnection { get; }
+
+		public bool? IsUntrustedConnectionTransportSecurityDisabled { get; }
+
+		public SipAuthenticationProtocol? UntrustedConnectionAuthenticationProtocol { get; }
+
+		public string CustomPreferencesRepositoryDirectory { get; }
+		
+		public bool? IsAutodiscoverExchangeWebServicesEnabled { get; }
+		
+		public bool? UseDefaultExchangeAutodiscoverUrls { get; }
+
+		public IEnumerable<string> ExchangeAutodiscoverUrls { get; }
+	
+		public string ExchangeWebServicesUrl { get; }
+		
+		public int? IdleSessionTimeout { get; }
+		
+		public int? AwaySessionTimeout { get; }
+		
+		public bool? DeclineIncomingConversationsWhileAway { get; }
+	}
+}

@@ -1,0 +1,175 @@
+using System.Collections.Generic;
+
+namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V192.Model
+{
+    /// <summary>
+    /// Client adaptor settings: server connection, directory lookup, untrusted connections,
+    /// conversation history and Exchange.
+    /// </summary>
+    internal sealed class UcmaAdaptorConfiguration
+    {
+        // ReSharper disable once TooManyArguments
+        public UcmaAdaptorConfiguration(
+            bool? isAutoProvisioningEnabled,
+            string autoProvisioningApplicationId,
+            UcmaServerVersion? serverVersion,
+            string serverName,
+            int? serverPort,
+            int? listenPort,
+            CertificateSearchCriteria certificate,
+            bool? isGroupChatAutoProvisioningEnabled,
+            string lookupServerAddress,
+            bool? isActiveDirectoryAutodiscoveryEnabled,
+            string activeDirectoryForestName,
+            string activeDirectoryServerName,
+            bool? useDefaultActiveDirectoryServerPort,
+            int? activeDirectoryServerPort,
+            int? activeDirectoryTimeout,
+            bool? useDefaultActiveDirectoryNamingContext,
+            string activeDirectoryNamingContext,
+            string activeDirectorySearchFilter,
+            string activeDirectoryDefaultDomain,
+            bool? isActiveDirectoryRestrictByGroupEnabled,
+            string activeDirectoryRestrictedGroupDistinguishedName,
+            string localPreferencesRepositoryDirectory,
+            string localServerHostName,
+            bool? useUntrustedConnection,
+            bool? isUntrustedConnectionTransportSecurityDisabled,
+            SipAuthenticationProtocol? untrustedConnectionAuthenticationProtocol,
+            bool? groupChatSdkLoggingEnabled,
+            bool? isConversationHistorySavingEnabled,
+            bool? isConversationHistoryLoadingEnabled,
+            string customPreferencesRepositoryDirectory,
+            bool? isAutodiscoverExchangeWebServicesEnabled,
+            bool? useDefaultExchangeAutodiscoverUrls,
+            IEnumerable<string> exchangeAutodiscoverUrls,
+            string exchangeWebServicesUrl,
+            string privateFileTransferCacheDirectory,
+            int? idleSessionTimeout,
+            int? awaySessionTimeout,
+            bool? declineIncomingConversationsWhileAway)
+        {
+            this.IsAutoProvisioningEnabled = isAutoProvisioningEnabled;
+            this.AutoProvisioningApplicationId = autoProvisioningApplicationId;
+            this.ServerVersion = serverVersion;
+            this.ServerName = serverName;
+            this.ServerPort = serverPort;
+            this.ListenPort = listenPort;
+            this.Certificate = certificate;
+            this.IsGroupChatAutoProvisioningEnabled = isGroupChatAutoProvisioningEnabled;
+            this.LookupServerAddress = lookupServerAddress;
+            this.IsActiveDirectoryAutodiscoveryEnabled = isActiveDirectoryAutodiscoveryEnabled;
+            this.ActiveDirectoryForestName = activeDirectoryForestName;
+            this.ActiveDirectoryServerName = activeDirectoryServerName;
+            // The port is stored even when the default port flag is set; consumers decide which
+            // applies.
+            this.UseDefaultActiveDirectoryServerPort = useDefaultActiveDirectoryServerPort;
+            this.ActiveDirectoryServerPort = activeDirectoryServerPort;
+            this.ActiveDirectoryTimeout = activeDirectoryTimeout;
+            // As with the port, the naming context is kept regardless of the default flag.
+            this.UseDefaultActiveDirectoryNamingContext = useDefaultActiveDirectoryNamingContext;
+            this.ActiveDirectoryNamingContext = activeDirectoryNamingContext;
+            this.ActiveDirectorySearchFilter = activeDirectorySearchFilter;
+            this.ActiveDirectoryDefaultDomain = activeDirectoryDefaultDomain;
+            // Here the name gains "Membership" compared with the parameter.
+            this.IsActiveDirectoryRestrictByGroupMembershipEnabled = isActiveDirectoryRestrictByGroupEnabled;
+            this.ActiveDirectoryRestrictedGroupDistinguishedName = activeDirectoryRestrictedGroupDistinguishedName;
+            this.LocalPreferencesRepositoryDirectory = localPreferencesRepositoryDirectory;
+            // The parameter localServerHostName is stored as LocalServerHostname.
+            this.LocalServerHostname = localServerHostName;
+            this.UseUntrustedConnection = useUntrustedConnection;
+            this.IsUntrustedConnectionTransportSecurityDisabled = isUntrustedConnectionTransportSecurityDisabled;
+            // Only meaningful alongside UseUntrustedConnection; no cross-check is made here.
+            this.UntrustedConnectionAuthenticationProtocol = untrustedConnectionAuthenticationProtocol;
+            this.GroupChatSdkLoggingEnabled = groupChatSdkLoggingEnabled;
+            this.IsConversationHistorySavingEnabled = isConversationHistorySavingEnabled;
+            this.IsConversationHistoryLoadingEnabled = isConversationHistoryLoadingEnabled;
+            this.CustomPreferencesRepositoryDirectory = customPreferencesRepositoryDirectory;
+            this.IsAutodiscoverExchangeWebServicesEnabled = isAutodiscoverExchangeWebServicesEnabled;
+            this.UseDefaultExchangeAutodiscoverUrls = useDefaultExchangeAutodiscoverUrls;
+            this.ExchangeAutodiscoverUrls = exchangeAutodiscoverUrls;
+            this.ExchangeWebServicesUrl = exchangeWebServicesUrl;
+            // Stored as read; the directory is not created or validated here.
+            this.PrivateFileTransferCacheDirectory = privateFileTransferCacheDirectory;
+            this.IdleSessionTimeout = idleSessionTimeout;
+            this.AwaySessionTimeout = awaySessionTimeout;
+            this.DeclineIncomingConversationsWhileAway = declineIncomingConversationsWhileAway;
+        }
+
+        public bool? IsConversationHistoryLoadingEnabled { get; }
+
+        public bool? IsConversationHistorySavingEnabled { get; }
+
+        public bool? IsAutoProvisioningEnabled { get; }
+
+        public string AutoProvisioningApplicationId { get; }
+
+        public bool? GroupChatSdkLoggingEnabled { get; }
+
+        public UcmaServerVersion? ServerVersion { get; }
+
+        public string ServerName { get; }
+
+        public int? ServerPort { get; }
+
+        public int? ListenPort { get; }
+
+        public CertificateSearchCriteria Certificate { get; }
+
+        public bool? IsGroupChatAutoProvisioningEnabled { get; }
+
+        public string LookupServerAddress { get; }
+
+        public bool? IsActiveDirectoryAutodiscoveryEnabled { get; }
+
+        public string ActiveDirectoryForestName { get; }
+
+        public string ActiveDirectoryServerName { get; }
+
+        public bool? UseDefaultActiveDirectoryServerPort { get; }
+
+        public int? ActiveDirectoryServerPort { get; }
+
+        public int? ActiveDirectoryTimeout { get; }
+
+        public bool? UseDefaultActiveDirectoryNamingContext { get; }
+
+        public string ActiveDirectoryNamingContext { get; }
+
+        public string ActiveDirectorySearchFilter { get; }
+
+        public string ActiveDirectoryDefaultDomain { get; }
+
+        public bool? IsActiveDirectoryRestrictByGroupMembershipEnabled { get; }
+
+        public string ActiveDirectoryRestrictedGroupDistinguishedName { get; }
+
+        public string LocalPreferencesRepositoryDirectory { get; }
+
+        public string PrivateFileTransferCacheDirectory { get; }
+
+        public string LocalServerHostname { get; }
+
+        public bool? UseUntrustedConnection { get; }
+
+        public bool? IsUntrustedConnectionTransportSecurityDisabled { get; }
+
+        public SipAuthenticationProtocol? UntrustedConnectionAuthenticationProtocol { get; }
+
+        public string CustomPreferencesRepositoryDirectory { get; }
+
+        public bool? IsAutodiscoverExchangeWebServicesEnabled { get; }
+
+        public bool? UseDefaultExchangeAutodiscoverUrls { get; }
+
+        public IEnumerable<string> ExchangeAutodiscoverUrls { get; }
+
+        public string ExchangeWebServicesUrl { get; }
+
+        public int? IdleSessionTimeout { get; }
+
+        public int? AwaySessionTimeout { get; }
+
+        public bool? DeclineIncomingConversationsWhileAway { get; }
+    }
+}

@@ -1,0 +1,15 @@
+using System.IO;
+
+namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V29
+{
+    /// <summary>
+    /// Supplies readers for staging files in the 2.9 layout.
+    /// </summary>
+    internal interface IConfigFileReaderFactory
+    {
+        /// <summary>
+        /// The reader is built over the given stream.
+        /// </summary>
+        IStagingConfigFileReader GetStagingConfigFileReader(Stream fileStream);
+    }
+}

@@ -1,0 +1,53 @@
+namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V29.Model
+{
+    /// <summary>
+    /// Typed general server settings. A null member means the setting has no value; the class
+    /// supplies no defaults.
+    /// </summary>
+    internal sealed class GeneralConfiguration
+    {
+        /// <summary>
+        /// Values are stored without checks on range or consistency, for example between the upload
+        /// and download limits.
+        /// </summary>
+        public GeneralConfiguration(
+            LoggingLevel? loggingLevel,
+            string logFileLocation,
+            AdaptorType? adaptorType,
+            int? infoServicePort,
+            int? maximumConcurrentDownloads,
+            int? maximumConcurrentUploads,
+            int? maximumUploadFileSizeInKb,
+            bool? isInstantMessagingDisabled,
+            bool? isComposingStateEnabled,
+            int? maximumMessageLength,
+            int? maximumStoryLength
+        )
+        {
+            this.LoggingLevel = loggingLevel;
+            this.LogFileLocation = logFileLocation;
+            this.AdaptorType = adaptorType;
+            this.InfoServicePort = infoServicePort;
+            this.MaximumConcurrentDownloads = maximumConcurrentDownloads;
+            this.MaximumConcurrentUploads = maximumConcurrentUploads;
+            this.MaximumUploadFileSizeInKb = maximumUploadFileSizeInKb;
+            this.IsInstantMessagingDisabled = isInstantMessagingDisabled;
+            this.IsComposingStateEnabled = isComposingStateEnabled;
+            this.MaximumMessageLength = maximumMessageLength;
+            this.MaximumStoryLength = maximumStoryLength;
+        }
+
+
+        public LoggingLevel? LoggingLevel { get; private set; }
+        public string LogFileLocation { get; private set; }
+        public AdaptorType? AdaptorType { get; private set; }
+        public int? InfoServicePort { get; private set; }
+        public int? MaximumConcurrentDownloads { get; private set; }
+        public int? MaximumConcurrentUploads { get; private set; }
+        public int? MaximumUploadFileSizeInKb { get; private set; }
+        public bool? IsInstantMessagingDisabled { get; private set; }
+        public bool? IsComposingStateEnabled { get; private set; }
+        public int? MaximumMessageLength { get; private set; }
+        public int? MaximumStoryLength { get; private set; }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V31.Model
+{
+	/// <summary>
+	/// Add-in settings. A null value means the setting was not given.
+	/// </summary>
+	internal sealed class AddInsConfiguration
+	{
+		public AddInsConfiguration(bool? areAddinsEnabled, IDictionary<string, string> addinRewriteRules)
+		{
+			AreAddinsEnabled = areAddinsEnabled;
+			AddinRewriteRules = addinRewriteRules;
+		}
+
+		public bool? AreAddinsEnabled { get; private set; }
+
+		public IDictionary<string, string> AddinRewriteRules { get; private set; }
+	}
+}

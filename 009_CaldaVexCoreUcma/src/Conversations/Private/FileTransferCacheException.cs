@@ -1,0 +1,15 @@
+namespace CaldaVex.Core.Ucma.Conversations.Private
+{
+    using System;
+
+    /// <summary>An exception that indicates a failure to hand a file transfer to the file cache.</summary>
+    [Serializable]
+    public sealed class FileTransferCacheException : Exception
+    {
+        /// <summary>Instantiates a new <see cref="FileTransferCacheException"/> instance.</summary>
+        public FileTransferCacheException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace CaldaVex.Core.Ucma.Wrappers.Collaboration {
+  using System;
+
+  [Serializable]
+  public sealed class UcmaBindingException : Exception {
+    #region Constructors
+
+    /// <summary>
+    /// Raised when binding to the underlying communications API fails.
+    /// </summary>
+    public UcmaBindingException(string message) : base(message) {}
+
+    public UcmaBindingException(string message, Exception innerException) : base(message, innerException) {}
+
+    #endregion
+  }
+}

@@ -1,0 +1,16 @@
+namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
+  using System;
+  using Common.Runtime;
+
+  [Serializable]
+  public sealed class WrappedConnectionFailureException : WrappedRealTimeException {
+    #region Constructors
+
+    /// <summary>
+    /// Wraps a connection failure. It adds no state beyond the message and the inner exception.
+    /// </summary>
+    public WrappedConnectionFailureException(string message, Exception innerException) : base(message, innerException) {}
+
+    #endregion
+  }
+}

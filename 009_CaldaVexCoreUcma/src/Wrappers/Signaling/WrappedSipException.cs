@@ -1,0 +1,15 @@
+namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
+  using System;
+
+  [Serializable]
+  public class WrappedSipException : Exception {
+    #region Constructor
+
+    /// <summary>
+    /// The base for SIP-level failures. It is a separate hierarchy from WrappedRealTimeException.
+    /// </summary>
+    public WrappedSipException(string message, Exception innerException) : base(message, innerException) {}
+
+    #endregion
+  }
+}
