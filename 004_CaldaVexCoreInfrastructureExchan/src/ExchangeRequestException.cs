@@ -22,6 +22,14 @@ namespace CaldaVex.Core.Infrastructure.Exchange
             : this(message, failureReason, diagnosticHeaders, null) { }
 
         /// <summary>
+        /// Initializes an instance of the ExchangeRequestException class without diagnostic headers.
+        /// </summary>
+        /// <param name="message">A human-readable message associated with the exception.</param>
+        /// <param name="failureReason">The reason for failure.</param>
+        public ExchangeRequestException(string message, ExchangeRequestFailureReason failureReason)
+            : this(message, failureReason, null) { }
+
+        /// <summary>
         /// Initializes an instance of the ExchangeRequestException class.
         /// </summary>
         /// <param name="message">A human-readable message associated with the exception.</param>

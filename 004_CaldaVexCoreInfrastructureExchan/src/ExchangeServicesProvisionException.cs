@@ -12,6 +12,15 @@ namespace CaldaVex.Core.Infrastructure.Exchange
     public sealed class ExchangeServicesProvisionException : Exception
     {
         /// <summary>
+        /// Initializes an instance of the ExchangeProxyProvisioningException class with no inner
+        /// exception and no diagnostic bundle.
+        /// </summary>
+        /// <param name="message">A human-readable message associated with the exception.</param>
+        /// <param name="failureReason">The reason for failure.</param>
+        public ExchangeServicesProvisionException(string message, ExchangeServicesProvisionFailureReason failureReason)
+            : this(message, null, failureReason, null) { }
+
+        /// <summary>
         /// Initializes an instance of the ExchangeProxyProvisioningException class.
         /// </summary>
         /// <param name="message">A human-readable message associated with the exception.</param>

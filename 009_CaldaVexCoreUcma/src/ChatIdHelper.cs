@@ -67,21 +67,21 @@ namespace CaldaVex.Core.Ucma
             Uri parsedUri;
             var chatType = TryGetChatType(chatId, out parsedUri);
 
-            if (chatType == ChatType.OneOnOne)
+            if (chatType == ChatType.Private)
             {
                 return chatId
                     .Substring(chatId.IndexOf("@", StringComparison.OrdinalIgnoreCase) + 1)
                     .Equals(domain, StringComparison.OrdinalIgnoreCase);
             }
 
-            if (chatType == ChatType.GroupChat)
+            if (chatType == ChatType.Group)
             {
                 // The group chat domain is taken from the URI host, compared without regard to
                 // case.
                 return parsedUri.Host.Equals(domain, StringComparison.OrdinalIgnoreCase);
             }
 
-            if (chatType == ChatType.MultiParty)
+            if (chatType == ChatType.Multiparty)
             {
                 // Multiparty IDs carry no domain, so they never match one.
                 return false;
@@ -147,17 +147,17 @@ namespace CaldaVex.Core.Ucma
 
             if (parsedUri.GetLeftPart(UriPartial.Scheme).Equals("ma-chan://", StringComparison.OrdinalIgnoreCase))
             {
-                return ChatType.GroupChat;
+                return ChatType.Group;
             }
 
             if (parsedUri.GetLeftPart(UriPartial.Scheme).Equals("sip:", StringComparison.OrdinalIgnoreCase))
             {
-                return ChatType.OneOnOne;
+                return ChatType.Private;
             }
 
             if (parsedUri.GetLeftPart(UriPartial.Scheme).Equals("ucma-multiparty:", StringComparison.OrdinalIgnoreCase))
             {
-                return ChatType.MultiParty;
+                return ChatType.Multiparty;
             }
 
             return null;

@@ -32,11 +32,11 @@ namespace CaldaVex.Core.Ucma
             // Multiparty chats share the instant messaging limits with one-on-one chats.
             switch (chatType)
             {
-                case ChatType.GroupChat:
+                case ChatType.Group:
                     return this.groupChatBasedMessageLengthLimitManager.GetMaxStoryLength(chatType);
 
-                case ChatType.MultiParty:
-                case ChatType.OneOnOne:
+                case ChatType.Multiparty:
+                case ChatType.Private:
                     return this.instantMessagingBasedMessageLengthLimitManager.GetMaxStoryLength(chatType);
 
                 // An undefined ChatType value throws rather than falling back to either manager.
@@ -51,11 +51,11 @@ namespace CaldaVex.Core.Ucma
             // chat types change.
             switch (chatType)
             {
-                case ChatType.GroupChat:
+                case ChatType.Group:
                     return this.groupChatBasedMessageLengthLimitManager.GetMaxStoryTitleLength(chatType);
 
-                case ChatType.MultiParty:
-                case ChatType.OneOnOne:
+                case ChatType.Multiparty:
+                case ChatType.Private:
                     return this.instantMessagingBasedMessageLengthLimitManager.GetMaxStoryTitleLength(chatType);
 
                 default:
@@ -67,11 +67,11 @@ namespace CaldaVex.Core.Ucma
         {
             switch (chatType)
             {
-                case ChatType.GroupChat:
+                case ChatType.Group:
                     return this.groupChatBasedMessageLengthLimitManager.GetMaxMessageLength(chatType);
 
-                case ChatType.MultiParty:
-                case ChatType.OneOnOne:
+                case ChatType.Multiparty:
+                case ChatType.Private:
                     return this.instantMessagingBasedMessageLengthLimitManager.GetMaxMessageLength(chatType);
 
                 default:
@@ -89,11 +89,11 @@ namespace CaldaVex.Core.Ucma
 
             switch (chatType)
             {
-                case ChatType.GroupChat:
+                case ChatType.Group:
                     return this.groupChatBasedMessageLengthLimitManager.GetMessageLength(chatType, messageContent);
 
-                case ChatType.MultiParty:
-                case ChatType.OneOnOne:
+                case ChatType.Multiparty:
+                case ChatType.Private:
                     return this.instantMessagingBasedMessageLengthLimitManager.GetMessageLength(chatType, messageContent);
 
                 default:

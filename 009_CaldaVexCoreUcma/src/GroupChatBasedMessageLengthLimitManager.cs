@@ -58,7 +58,7 @@ namespace CaldaVex.Core.Ucma
         /// </summary>
         public MaxMessageLengthDescriptor GetMaxStoryLength(ChatType chatType)
         {
-            if (chatType != ChatType.GroupChat)
+            if (chatType != ChatType.Group)
             {
                 throw new ArgumentException($"Stories cannot be sent to chats of type '{chatType}'.");
             }
@@ -82,7 +82,7 @@ namespace CaldaVex.Core.Ucma
         /// </summary>
         public int GetMaxStoryTitleLength(ChatType chatType)
         {
-            if (chatType != ChatType.GroupChat)
+            if (chatType != ChatType.Group)
             {
                 throw new ArgumentException($"Stories cannot be sent to chats of type '{chatType}'.");
             }
@@ -97,7 +97,7 @@ namespace CaldaVex.Core.Ucma
         /// </summary>
         public MaxMessageLengthDescriptor GetMaxMessageLength(ChatType chatType)
         {
-            if (chatType != ChatType.GroupChat)
+            if (chatType != ChatType.Group)
             {
                 throw new ArgumentException($"Messages cannot be sent to chats of type '{chatType}'.");
             }
@@ -121,7 +121,7 @@ namespace CaldaVex.Core.Ucma
         {
             AssertionHelper.NotNull(messageContent, nameof(messageContent));
 
-            if (chatType != ChatType.GroupChat)
+            if (chatType != ChatType.Group)
             {
                 throw new ArgumentException($"Messages cannot be sent to chats of type '{chatType}'.");
             }

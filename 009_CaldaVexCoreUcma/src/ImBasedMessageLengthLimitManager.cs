@@ -4,7 +4,6 @@ using CaldaVex.Core.Collaboration.Formatting;
 using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Collaboration.Model;
 using CaldaVex.Core.Collaboration.Model.Messages;
-using CaldaVex.Core.Ucma.Wrappers.Collaboration.Im;
 
 namespace CaldaVex.Core.Ucma
 {
@@ -49,8 +48,8 @@ namespace CaldaVex.Core.Ucma
         {
             switch (chatType)
             {
-                case ChatType.ImWithConferenceServer:
-                case ChatType.ImConversation:
+                case ChatType.Multiparty:
+                case ChatType.Private:
                     throw new NotSupportedException("Stories cannot be sent to IM-based chats.");
             }
 
@@ -65,8 +64,8 @@ namespace CaldaVex.Core.Ucma
         {
             switch (chatType)
             {
-                case ChatType.ImWithConferenceServer:
-                case ChatType.ImConversation:
+                case ChatType.Multiparty:
+                case ChatType.Private:
                     throw new NotSupportedException("Stories cannot be sent to IM-based chats.");
             }
 
@@ -81,8 +80,8 @@ namespace CaldaVex.Core.Ucma
         {
             switch (chatType)
             {
-                case ChatType.ImWithConferenceServer:
-                case ChatType.ImConversation:
+                case ChatType.Multiparty:
+                case ChatType.Private:
                     return MaxMessageLengthDescriptor;
             }
 
@@ -99,8 +98,8 @@ namespace CaldaVex.Core.Ucma
 
             switch (chatType)
             {
-                case ChatType.ImWithConferenceServer:
-                case ChatType.ImConversation:
+                case ChatType.Multiparty:
+                case ChatType.Private:
                     // Only content of the collaboration model's MessageContent type can be
                     // formatted; any other payload throws NotSupportedException instead of being
                     // counted.

@@ -1,6 +1,5 @@
 using System;
 using CaldaVex.Core.Common.Concurrency;
-using CaldaVex.Core.Common.ExtensionMethods;
 using CaldaVex.Core.Common.Monitoring;
 
 namespace CaldaVex.Core.Ucma

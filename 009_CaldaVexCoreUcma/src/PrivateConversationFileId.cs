@@ -1,6 +1,5 @@
 using System;
 using CaldaVex.Core.Collaboration.Model;
-using CaldaVex.Core.Common.ExtensionMethods;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;
 

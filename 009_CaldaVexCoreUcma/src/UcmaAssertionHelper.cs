@@ -53,21 +53,20 @@ namespace CaldaVex.Core.Ucma
         /// <exception cref="ArgumentException">If the supported modalities and preferences conflict.</exception>
         public static void ValidPreferencesForModalities(SupportedModalities modalities, SupportedPreferences preferences)
         {
-            // Typing notifications require text messaging. Any other preference is allowed without
+            // Contacts preferences require instant messaging. Any other preference is allowed without
             // it.
-            if (!modalities.HasFlag(SupportedModalities.TextMessaging) && preferences.HasFlag(SupportedPreferences.TypingNotifications))
+            if (!modalities.HasFlag(SupportedModalities.InstantMessaging) && preferences.HasFlag(SupportedPreferences.Contacts))
             {
                 throw new ArgumentException(String.Format("The given preferences '{0}' are not supported with instant messaging disabled.", preferences));
             }
 
-            // Escalation, group invitation handling and decorating the first group message all
-            // require group conversations. Having any one of them set without group conversations
-            // throws.
-            if (!modalities.HasFlag(SupportedModalities.GroupConversations))
+            // Group, invitation and filter preferences all require group chat. Having any one of
+            // them set without group chat throws.
+            if (!modalities.HasFlag(SupportedModalities.GroupChat))
             {
-                if (preferences.HasFlag(SupportedPreferences.MessageEscalation)
-                    || preferences.HasFlag(SupportedPreferences.GroupInvitationHandling)
-                    || preferences.HasFlag(SupportedPreferences.DecorateFirstGroupMessage))
+                if (preferences.HasFlag(SupportedPreferences.Groups)
+                    || preferences.HasFlag(SupportedPreferences.Invitations)
+                    || preferences.HasFlag(SupportedPreferences.Filters))
                 {
                     throw new ArgumentException(String.Format("The given preferences '{0}' are not supported with group messaging disabled.", preferences));
                 }
@@ -107,8 +106,8 @@ namespace CaldaVex.Core.Ucma
                 // enum later, falls to the default branch and throws.
                 case PresenceState.Away:
                 case PresenceState.DoNotDisturb:
-                case PresenceState.InACall:
-                case PresenceState.InAMeeting:
+                case PresenceState.Busy:
+                case PresenceState.BeRightBack:
                 case PresenceState.Offline:
                     break;
 

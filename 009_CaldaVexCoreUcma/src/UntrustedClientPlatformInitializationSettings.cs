@@ -34,7 +34,7 @@ namespace CaldaVex.Core.Ucma
                 base.ApplicationName,
                 (SupportedModalities.InstantMessaging & SupportedModalities).HasFlag(SupportedModalities.InstantMessaging),
                 (SupportedModalities.GroupChat & SupportedModalities).HasFlag(SupportedModalities.GroupChat),
-                (SupportedModalities.AudioVideo & SupportedModalities).HasFlag(SupportedModalities.AudioVideo),
+                (SupportedModalities.PrivateAudio & SupportedModalities).HasFlag(SupportedModalities.PrivateAudio),
                 (SupportedModalities.PrivateFileTransfer & SupportedModalities).HasFlag(SupportedModalities.PrivateFileTransfer),
                 this.DisableSecureConnection,
                 (AuthenticationProtocols.Ntlm & this.AllowedAuthenticationProtocols).HasFlag(AuthenticationProtocols.Ntlm),

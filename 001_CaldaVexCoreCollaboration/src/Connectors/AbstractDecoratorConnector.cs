@@ -8,7 +8,6 @@ namespace CaldaVex.Core.Collaboration.Connectors
     using System.Threading.Tasks;
     using CaldaVex.Core.Collaboration.Connectors.Search;
     using CaldaVex.Core.Collaboration.Model;
-    using CaldaVex.Core.Collaboration.Model.Conferencing;
     using CaldaVex.Core.Collaboration.Model.Filters;
     using CaldaVex.Core.Collaboration.Model.Groups;
     using CaldaVex.Core.Collaboration.Model.Invitations;

@@ -1,7 +1,6 @@
 using System;
 using JetBrains.Annotations;
 using CaldaVex.Core.Common.Optional;
-using CaldaVex.Core.Installation;
 
 namespace CaldaVex.Core.Collaboration.Connectors
 {

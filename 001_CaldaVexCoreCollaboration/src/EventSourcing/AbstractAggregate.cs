@@ -431,9 +431,7 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
                 // Integrate events into aggregate state.
                 Logger.Verbose("Handling '{0}' fast-forward events in event aggregate '{1}' since last known event with ID '{2}' by integrating events into aggreate state.", events.Count(), this.Id, this.EventId);
                 var newState = this.IntegrateEvents(events);
-                // The state is only replaced after every fetched event reduces without error. If
-                // reduction throws, EventId may already have moved past events whose state was
-                // never committed.
+                // The state is only replaced after every fetched event reduces without error.
                 this.CommitState(newState);
 
                 // Notify remote subscribers about committed event, if not initializing.
@@ -467,22 +465,24 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
             AssertionHelper.NotNull(aggregateEvents, "aggregateEvents");
 
             var newState = this.committedState;
+            var eventId = this.EventId;
             foreach (var aggregateEvent in aggregateEvents)
             {
                 // Events must follow on without gaps; with EventId 7 the next one must be 8, so a
                 // gap or a repeated event stops integration.
-                if (aggregateEvent.EventId != this.EventId + 1)
+                if (aggregateEvent.EventId != eventId + 1)
                 {
                     throw new InvalidOperationException(
-                        $"Unable to integrate event in event sourcing aggregate with ID '{this.Id}' as the aggregate ID violates the event sequencing order. The event ID is '{aggregateEvent.EventId}' and the latest aggregate event ID is '{this.EventId}'.");
+                        $"Unable to integrate event in event sourcing aggregate with ID '{this.Id}' as the aggregate ID violates the event sequencing order. The event ID is '{aggregateEvent.EventId}' and the latest aggregate event ID is '{eventId}'.");
                 }
 
-                // EventId moves forward before each reduction and is not restored if the reducer
-                // throws, so a failing batch leaves EventId ahead of committedState.
-                this.EventId = aggregateEvent.EventId;
+                eventId = aggregateEvent.EventId;
                 newState = this.reducer.Reduce(aggregateEvent.AggregateEventData, newState);
             }
 
+            // EventId moves forward only once every event of the batch has been reduced, so a
+            // failing batch leaves it at the last integrated event.
+            this.EventId = eventId;
             return newState;
         }
 

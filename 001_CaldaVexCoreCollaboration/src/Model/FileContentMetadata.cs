@@ -1,5 +1,4 @@
 using System.IO;
-using CaldaVex.Core.Common.IO;
 using CaldaVex.Core.Common.Runtime;
 
 namespace CaldaVex.Core.Collaboration.Model

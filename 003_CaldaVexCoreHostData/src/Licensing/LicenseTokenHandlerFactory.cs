@@ -5,7 +5,7 @@ using System;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
-using System.IdentityModel.Tokens;
+using Microsoft.IdentityModel.Tokens;
 using CaldaVex.Core.Common.Configuration;
 
 namespace CaldaVex.Core.Host.Data.Licensing

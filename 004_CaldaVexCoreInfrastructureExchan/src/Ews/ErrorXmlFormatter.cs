@@ -17,7 +17,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Ews
         ///     Inner xml from the response
         /// </param>
         /// <returns>The error XML as text, or an empty string if there is none.</returns>
-        public static string FormatError(ResponseMessageTypeMessageXml responseMessageXml)
+        public static string FormatError(this ResponseMessageTypeMessageXml responseMessageXml)
         {
             // A null message, null element array or zero elements all give an empty string, so
             // callers get no null return.

@@ -61,7 +61,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Ews
         {
             var exchangeBody = new BodyType
             {
-                BodyType1 = wrappedMessageBody.BodyType == WrappedBodyType.Html ? BodyTypeType.HTML : BodyTypeType.Text,
+                BodyType1 = wrappedMessageBody.BodyType == WrappedMessageBodyType.Html ? BodyTypeType.HTML : BodyTypeType.Text,
                 Value     = wrappedMessageBody.Content
             };
 

@@ -55,7 +55,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.MailboxServices
         {
         }
 
-        public MissedConversationItem(System.Collections.Generic.IEnumerable<CaldaVex.Core.Infrastructure.Exchange.MailboxServices.EmailAddressDetails> toAddresses, CaldaVex.Core.Infrastructure.Exchange.MailboxServices.EmailAddressDetails fromAddress, string subject, string body, System.Collections.Generic.IEnumerable<byte> conversationIndex, string conversationXml, bool isIncoming, string previewMessage, System.Collections.Generic.IEnumerable<string> remoteUserIds, CaldaVex.Core.Infrastructure.Exchange.MailboxServices.ArchivedConversationType chatType, string conferenceUri)
+        public MissedConversationItem(System.Collections.Generic.IEnumerable<CaldaVex.Core.Infrastructure.Exchange.MailboxServices.EmailAddressDetails> toAddresses, CaldaVex.Core.Infrastructure.Exchange.MailboxServices.EmailAddressDetails fromAddress, string subject, string body, System.Collections.Generic.IEnumerable<byte> conversationIndex, string conversationXml, bool isIncoming, string previewMessage, System.Collections.Generic.IEnumerable<string> remoteUserIds, CaldaVex.Core.Infrastructure.Exchange.MailboxServices.ArchivedConversationType chatType, string conferenceUri = null)
             : base(toAddresses, fromAddress, subject, body, conversationIndex, conversationXml, isIncoming, previewMessage, remoteUserIds, chatType, conferenceUri)
         {
         }
@@ -106,7 +106,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Runtime
 
         private string ewsUrl;
 
-        private CaldaVex.Core.Infrastructure.Exchange.Runtime.ExchangeVersion cachedExchangeVersion;
+        private CaldaVex.Core.Infrastructure.Exchange.ExchangeVersion cachedExchangeVersion;
 
         public ExchangeServerVersionResolver(CaldaVex.Core.Infrastructure.Exchange.WebService.IExchangeHttpClient exchangeHttpClient)
         {
@@ -128,7 +128,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Runtime
             isInitialized = true;
         }
 
-        public async System.Threading.Tasks.Task<CaldaVex.Core.Infrastructure.Exchange.Runtime.ExchangeVersion> GetVersionAsync()
+        public async System.Threading.Tasks.Task<CaldaVex.Core.Infrastructure.Exchange.ExchangeVersion> GetVersionAsync()
         {
             disposalFlag.AssertNotDisposed("Unable to get the Exchange server version as the version resolver instance has been disposed.");
             // Initialize must run first, because it supplies the URL the request is posted to.
@@ -167,7 +167,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Runtime
                 // int.Parse throws FormatException on text such as "15a". That exception is caught
                 // below and wrapped as an invalid response. For example, MajorVersion="15" and
                 // MinorVersion="1" give version 15.1.
-                cachedExchangeVersion = new CaldaVex.Core.Infrastructure.Exchange.Runtime.ExchangeVersion(int.Parse(majorVersion), int.Parse(minorVersion));
+                cachedExchangeVersion = new CaldaVex.Core.Infrastructure.Exchange.ExchangeVersion(int.Parse(majorVersion), int.Parse(minorVersion));
                 return cachedExchangeVersion;
             }
             catch (System.FormatException ex)

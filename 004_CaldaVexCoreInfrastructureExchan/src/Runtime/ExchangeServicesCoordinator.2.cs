@@ -8,7 +8,6 @@ using System.Runtime.Remoting.Contexts;
 using System.Threading;
 using System.Threading.Tasks;
 using CaldaVex.Core.Common;
-using CaldaVex.Core.Common.Diagnostics;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Network.Http;
 using CaldaVex.Core.Common.Runtime;

@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using CaldaVex.Core.Common;
-using CaldaVex.Core.Common.Diagnostics;
 using CaldaVex.Core.Common.Network.Http;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Wcf;

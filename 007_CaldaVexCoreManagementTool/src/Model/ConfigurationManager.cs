@@ -145,9 +145,9 @@ namespace CaldaVex.Core.ManagementTool.Model
 			// Both statuses mean existing configuration was found, so a reference copy is kept. An
 			// upgraded configuration still counts as pending an update because it differs from
 			// what is stored.
-			if (configurationLoadStatus == ConfigurationLoadStatus.Successful || configurationLoadStatus == ConfigurationLoadStatus.UpgradedFromPreviousVersion)
+			if (configurationLoadStatus == ConfigurationLoadStatus.LoadedFromCurrentVersion || configurationLoadStatus == ConfigurationLoadStatus.UpgradedFromPreviousVersion)
 			{
-				ConfigurationManagerState nextState = configurationLoadStatus == ConfigurationLoadStatus.Successful
+				ConfigurationManagerState nextState = configurationLoadStatus == ConfigurationLoadStatus.LoadedFromCurrentVersion
 					? ConfigurationManagerState.LoadedAndUpToDate
 					: ConfigurationManagerState.LoadedAndPendingUpdate;
 
@@ -158,7 +158,7 @@ namespace CaldaVex.Core.ManagementTool.Model
 
 				if (!this.stateMachine.Transition(nextState))
 				{
-					throw new InitializationException(string.Format("Failed to transition to loaded state '{0}'. The current state is '{1}'.", nextState, this.stateMachine.State));
+					throw new InitializationException(string.Format("Failed to transition to loaded state '{0}'. The current state is '{1}'.", nextState, this.stateMachine.State), null);
 				}
 			}
 			else
@@ -169,7 +169,7 @@ namespace CaldaVex.Core.ManagementTool.Model
 
 				if (!this.stateMachine.Transition(ConfigurationManagerState.LoadedAndPendingFirstSave))
 				{
-					throw new InitializationException(string.Format("Failed to transition to loaded state '{0}'. The current state is '{1}'.", ConfigurationManagerState.LoadedAndPendingFirstSave, this.stateMachine.State));
+					throw new InitializationException(string.Format("Failed to transition to loaded state '{0}'. The current state is '{1}'.", ConfigurationManagerState.LoadedAndPendingFirstSave, this.stateMachine.State), null);
 				}
 			}
 

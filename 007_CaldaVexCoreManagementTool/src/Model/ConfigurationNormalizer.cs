@@ -179,7 +179,7 @@ namespace CaldaVex.Core.ManagementTool.Model
 			// A back-end application type in the policy forces a trusted connection, overriding
 			// whatever the loaded configuration asked for; without the back-end type the loaded
 			// value is left as it is.
-			if (this.moduleConfigurationDependencyPolicy.ExpectedApplicationTypes.Contains(ApplicationType.BackEnd) &&
+			if (this.moduleConfigurationDependencyPolicy.ExpectedApplicationTypes.Contains(ApplicationType.Agent) &&
 				configuration.UcmaAdaptor.UseUntrustedConnection)
 			{
 				Logger.Verbose(
@@ -192,7 +192,7 @@ namespace CaldaVex.Core.ManagementTool.Model
 			{
 				Logger.Verbose(
 					"Skipping disabling UCMA debug mode as {0}.",
-					!this.moduleConfigurationDependencyPolicy.ExpectedApplicationTypes.Contains(ApplicationType.BackEnd)
+					!this.moduleConfigurationDependencyPolicy.ExpectedApplicationTypes.Contains(ApplicationType.Agent)
 						? "the module configuration dependency policy has declared that a trusted connection is not required"
 						: "debug mode is not enabled");
 			}
@@ -211,7 +211,7 @@ namespace CaldaVex.Core.ManagementTool.Model
 
 			// The mobile host name falls back to the local host name only when the mobile module
 			// is enabled; an empty value stays empty otherwise.
-			if (this.enabledModules.Contains(ModuleIdentifier.MobileClients) &&
+			if (this.enabledModules.Contains(ModuleIdentifier.MobileChat) &&
 				string.IsNullOrEmpty(configuration.MobileChatFeature.Hostname))
 			{
 				Logger.Verbose("Populating mobile host name as '{0}' as the loaded value was empty.", this.localHostname);
@@ -221,7 +221,7 @@ namespace CaldaVex.Core.ManagementTool.Model
 			{
 				Logger.Verbose(
 					"Skipping populating mobile host name as {0}.",
-					!this.enabledModules.Contains(ModuleIdentifier.MobileClients)
+					!this.enabledModules.Contains(ModuleIdentifier.MobileChat)
 					 	? "the mobile module is not enabled"
 					 	: "a host name is already populated");
 			}

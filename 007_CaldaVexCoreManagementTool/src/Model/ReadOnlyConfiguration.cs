@@ -1,3 +1,4 @@
+using CaldaVex.Core.Host.Data.Configuration.AddIns;
 using CaldaVex.Core.Host.Data.Configuration.Media;
 using CaldaVex.Core.Host.Data.Configuration.Web;
 

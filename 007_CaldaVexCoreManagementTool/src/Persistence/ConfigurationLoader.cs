@@ -66,7 +66,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence
                     // are caught. Any other exception, including one from conversion, leaves this
                     // method.
                     var convertedExistingConfiguration = configurationEntityToModelEntityConverter.GetConfiguration(configuration);
-                    return new ConfigurationLoadResult(convertedExistingConfiguration, isUpgraded ? ConfigurationLoadStatus.Upgraded : ConfigurationLoadStatus.Loaded);
+                    return new ConfigurationLoadResult(convertedExistingConfiguration, isUpgraded ? ConfigurationLoadStatus.UpgradedFromPreviousVersion : ConfigurationLoadStatus.LoadedFromCurrentVersion);
                 }
                 catch (DataReadException<ReadConfigurationFailureReason> ex)
                 {

@@ -5,7 +5,6 @@ namespace CaldaVex.Core.ManagementTool.Persistence
     using CaldaVex.Core.Common.Utilities;
     using CaldaVex.Core.ManagementTool.Model;
     using PreV26 = CaldaVex.Core.ManagementTool.Persistence.Configuration.PreV26;
-    using V158 = CaldaVex.Core.ManagementTool.Persistence.Configuration.V158;
     using V162 = CaldaVex.Core.ManagementTool.Persistence.Configuration.V162;
     using V163 = CaldaVex.Core.ManagementTool.Persistence.Configuration.V163;
     using V164 = CaldaVex.Core.ManagementTool.Persistence.Configuration.V164;

@@ -123,11 +123,11 @@ namespace CaldaVex.Core.ManagementTool.Persistence
 
 			// Module sections are validated only when their module is enabled. With an empty
 			// enabledModules, only the six shared sections are checked.
-			if (enabledModules.Any(identifier => identifier == ModuleIdentifier.WebClient))
+			if (enabledModules.Any(identifier => identifier == ModuleIdentifier.PrivateApi))
 			{
 				validationErrors = validationErrors.Concat(webModuleConfigurationValidator.Validate(configuration.WebClientFeature));
 			}
-			if (enabledModules.Any(identifier => identifier == ModuleIdentifier.MobileClient))
+			if (enabledModules.Any(identifier => identifier == ModuleIdentifier.MobileChat))
 			{
 				validationErrors = validationErrors.Concat(mobileModuleConfigurationValidator.Validate(configuration.MobileChatFeature));
 			}

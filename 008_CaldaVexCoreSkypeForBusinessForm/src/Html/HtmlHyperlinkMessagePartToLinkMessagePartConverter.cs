@@ -45,7 +45,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Html
             }
             else if (this.chatIdHelper.IsUrlForUserLinkMessagePart(hyperlinkUrl))
             {
-                string userId = chatIdHelper.NormalizeAndValidate(hyperlinkUrl, ChatType.User);
+                string userId = chatIdHelper.NormalizeAndValidate(hyperlinkUrl, ChatType.Private);
 
                 messagePartAccumulator.Add(new UserLinkMessagePart(hyperlinkDisplayText, userId));
             }

@@ -1,6 +1,5 @@
 using CaldaVex.Core.Collaboration.Formatting;
 using CaldaVex.Core.Collaboration.Model.Messages;
-using CaldaVex.Core.Common.Extensions;
 using CaldaVex.Core.Common.Runtime;
 using System.Collections.Generic;
 

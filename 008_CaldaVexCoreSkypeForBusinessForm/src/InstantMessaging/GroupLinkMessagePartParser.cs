@@ -15,7 +15,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.InstantMessaging
         private const string GroupLinkPattern = "<a\\shref=\"(?<GroupUri>ma-chan://[^/]+/[a-z0-9-]+)\">(?<GroupName>.*?)</a>";
 
         public GroupLinkMessagePartParser()
-            : base(pattern: GroupLinkPattern, isCaseSensitive: true)
+            : base(pattern: GroupLinkPattern, ignoreCase: false)
         { }
 
         protected override void Evaluate(Match match, ParserContext context)

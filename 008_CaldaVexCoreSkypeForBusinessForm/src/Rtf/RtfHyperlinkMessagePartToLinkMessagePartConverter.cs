@@ -73,7 +73,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
             {
                 // This hyperlink represents a group link
 
-                string groupChatId = chatIdHelper.NormalizeAndValidate(messagePart.Url, ChatType.GroupChat);
+                string groupChatId = chatIdHelper.NormalizeAndValidate(messagePart.Url, ChatType.Group);
 
                 // Accumulate the new message part
                 messagePartAccumulator.Add(new GroupLinkMessagePart(messagePart.Text, groupChatId));
@@ -85,7 +85,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
             {
                 // This hyperlink represents a user link
 
-                string userChatId = chatIdHelper.NormalizeAndValidate(messagePart.Url, ChatType.OneToOneChat);
+                string userChatId = chatIdHelper.NormalizeAndValidate(messagePart.Url, ChatType.Private);
 
                 // Accumulate the new message part
                 messagePartAccumulator.Add(new UserLinkMessagePart(messagePart.Text, userChatId));

@@ -287,8 +287,8 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
         }
 
         /// <summary>
-        /// Reads either a <see cref="RtfTokenType.Control"/> or a
-        /// <see cref="RtfTokenType.Destination"/> token.
+        /// Reads either a <see cref="RtfTokenType.Keyword"/> or a
+        /// <see cref="RtfTokenType.ExtensionKeyword"/> token (or a control symbol).
         /// </summary>
         private void ReadKeywordToken()
         {
@@ -378,8 +378,8 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
             }
 
             SetCurrentToken(isDestinationControlWord
-                ? RtfTokenType.Destination
-                : RtfTokenType.Control,
+                ? RtfTokenType.ExtensionKeyword
+                : RtfTokenType.Keyword,
                 stringBuilder.ToString());
 
             // Cleanup

@@ -207,7 +207,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
                     this.helperStringBuilder.Append(Regex.Unescape("\\u" + hexNumber.Substring(hexNumber.Length - 4)));
                 }
 
-                this.rtfLexer.NextToken(fastRead: false);
+                this.rtfLexer.NextToken(skipTextTokenContent: false);
                 if (this.CurrentTokenType == RtfTokenType.Text)
                 {
                     // Ignore the first character as this is a "replacement" character for any unicode character.
@@ -224,7 +224,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
 
                     // The lexer is advanced directly here, so font changes inside the run do not
                     // update currentFontId.
-                    this.rtfLexer.NextToken(fastRead: false);
+                    this.rtfLexer.NextToken(skipTextTokenContent: false);
                 }
             }
 
@@ -257,7 +257,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
             while (this.CurrentTokenType == RtfTokenType.EncodedText)
             {
                 this.helperStringBuilder.Append(this.CurrentTokenKey);
-                this.rtfLexer.NextToken(fastRead: false);
+                this.rtfLexer.NextToken(skipTextTokenContent: false);
             }
 
             // Get the encoding from the font table or fall back to the standard

@@ -299,7 +299,7 @@ namespace CaldaVex.Core.Ucma.ActiveDirectory
                 // ArgumentException from normalization is caught below and reported as a search
                 // failure rather than escaping to the caller.
                 var escapedUserId = LdapSearchFilterTemplateUtilities.EscapeSpecialCharacters(
-                    ChatIdHelper.NormalizeAndValidate(userId, ChatType.Default)
+                    ChatIdHelper.NormalizeAndValidate(userId, ChatType.Private)
                 );
                 // Only entries whose msRTCSIP-UserEnabled is TRUE match, so a disabled user yields
                 // an empty result set and surfaces as ObjectNotFound, not as an entry with missing

@@ -74,37 +74,37 @@ namespace CaldaVex.Core.Ucma.ActiveDirectory
                 {
                     case ActiveDirectoryFailureReason.InvalidSearchFilter:
                     {
-                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the search filter was invalid. See the inner exception for details.", SearchFailureReason.InvalidQuery, exception));
+                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the search filter was invalid. See the inner exception for details.", SearchFailureReason.InvalidSearchParameters, exception));
                         break;
                     }
                     case ActiveDirectoryFailureReason.InvalidQuery:
                     {
-                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the LDAP query failed. See the inner exception for details.", SearchFailureReason.ServerSideExecutionError, exception));
+                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the LDAP query failed. See the inner exception for details.", SearchFailureReason.RequestProcessingError, exception));
                         break;
                     }
                     case ActiveDirectoryFailureReason.LdapProtocolError:
                     {
-                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the LDAP search operation failed. See the inner exception for details.", SearchFailureReason.ServerSideExecutionError, exception));
+                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the LDAP search operation failed. See the inner exception for details.", SearchFailureReason.RequestProcessingError, exception));
                         break;
                     }
                     case ActiveDirectoryFailureReason.ServerNotOperational:
                     {
-                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the directory server is not operational. See the inner exception for details.", SearchFailureReason.ServerUnavailable, exception));
+                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the directory server is not operational. See the inner exception for details.", SearchFailureReason.CommunicationError, exception));
                         break;
                     }
                     case ActiveDirectoryFailureReason.ServerBusy:
                     {
-                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the directory server is busy. See the inner exception for details.", SearchFailureReason.InsufficientServerResources, exception));
+                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the directory server is busy. See the inner exception for details.", SearchFailureReason.ServiceBusy, exception));
                         break;
                     }
                     case ActiveDirectoryFailureReason.NotEstablished:
                     {
-                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the connection to the directory is not established. See the inner exception for details.", SearchFailureReason.ServerUnavailable, exception));
+                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the connection to the directory is not established. See the inner exception for details.", SearchFailureReason.CommunicationError, exception));
                         break;
                     }
                     default:
                     {
-                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search. See the inner exception for details.", SearchFailureReason.UnknownError, exception));
+                        this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search. See the inner exception for details.", SearchFailureReason.Unknown, exception));
                         break;
                     }
                 }
@@ -113,7 +113,7 @@ namespace CaldaVex.Core.Ucma.ActiveDirectory
             }
             catch (InvalidOperationException exception)
             {
-                this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the search could not be performed in the current state. See the inner exception for details.", SearchFailureReason.ClientSideExecutionError, exception));
+                this.CompleteWithException(new UserSearchException("Failed to perform Active Directory user search as the search could not be performed in the current state. See the inner exception for details.", SearchFailureReason.Unknown, exception));
                 return;
             }
 
@@ -198,7 +198,7 @@ namespace CaldaVex.Core.Ucma.ActiveDirectory
 
             try
             {
-                normalizedSipAddressPropertyValue = ChatIdHelper.NormalizeAndValidate(sipAddressPropertyValue);
+                normalizedSipAddressPropertyValue = ChatIdHelper.NormalizeAndValidate(sipAddressPropertyValue, Collaboration.Model.ChatType.Private);
             }
             catch (ArgumentException exception)
             {

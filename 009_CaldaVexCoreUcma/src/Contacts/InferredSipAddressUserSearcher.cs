@@ -67,7 +67,7 @@ namespace CaldaVex.Core.Ucma.Contacts
             {
                 // A validation failure here is logged and returns an empty result, so a malformed
                 // term never throws to the caller.
-                normalizedUserId = ChatIdHelper.NormalizeAndValidate(SipPrefix + userAtHostCandidate, ChatType.Unknown);
+                normalizedUserId = ChatIdHelper.NormalizeAndValidate(SipPrefix + userAtHostCandidate, ChatType.Private);
             }
             catch (ArgumentException argumentException)
             {

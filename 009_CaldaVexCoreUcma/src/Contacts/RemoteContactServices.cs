@@ -42,7 +42,7 @@ namespace CaldaVex.Core.Ucma.Contacts
 
             // The ID is normalized before the operation is built, so the event matching in the add
             // operation compares against the normalized form.
-            string normalizedContactId = ChatIdHelper.NormalizeAndValidate(contactId, ChatType.Unknown);
+            string normalizedContactId = ChatIdHelper.NormalizeAndValidate(contactId, ChatType.Private);
 
             try
             {
@@ -67,7 +67,7 @@ namespace CaldaVex.Core.Ucma.Contacts
 
             this.AssertNotDisposed("remove contact");
 
-            string normalizedContactId = ChatIdHelper.NormalizeAndValidate(contactId, ChatType.Unknown);
+            string normalizedContactId = ChatIdHelper.NormalizeAndValidate(contactId, ChatType.Private);
 
             try
             {

@@ -3,7 +3,6 @@ namespace CaldaVex.Core.Ucma.Contacts
     using CaldaVex.Core.Collaboration.Model.Users;
     using CaldaVex.Core.Common.Concurrency;
     using CaldaVex.Core.Common.Concurrency.Tap;
-    using CaldaVex.Core.Common.Exceptions;
     using CaldaVex.Core.Common.Runtime;
     using System;
     using System.Collections.Generic;

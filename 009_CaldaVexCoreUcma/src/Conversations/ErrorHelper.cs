@@ -30,7 +30,7 @@ namespace CaldaVex.Core.Ucma.Conversations
             // A non-null response with code None is treated like a null one and falls through to
             // the media type check below, since UCMA may not expose the SIP code for every
             // failure.
-            if (sipResponseData != null && sipResponseData.ResponseCode != WrappedSipErrorCode.None)
+            if (sipResponseData != null && sipResponseData.ResponseCode != WrappedSipErrorCode.Unknown)
             {
                 // The groupings here must stay in step with the two description methods below, so
                 // a reason and its text describe the same cause.
@@ -40,20 +40,20 @@ namespace CaldaVex.Core.Ucma.Conversations
                     case WrappedSipErrorCode.NotAcceptable:
                     case WrappedSipErrorCode.BusyHere:
                     case WrappedSipErrorCode.BusyEverywhere:
-                        return MessageSendFailureReason.RecipientUnavailable;
+                        return MessageSendFailureReason.DestinationUnavailable;
                     case WrappedSipErrorCode.BadRequest:
                     case WrappedSipErrorCode.NotFound:
                     case WrappedSipErrorCode.Gone:
                     case WrappedSipErrorCode.DoesNotExist:
-                        return MessageSendFailureReason.RecipientDoesNotExist;
+                        return MessageSendFailureReason.DestinationDoesNotExist;
                     case WrappedSipErrorCode.Unauthorized:
                     case WrappedSipErrorCode.Forbidden:
-                        return MessageSendFailureReason.Forbidden;
+                        return MessageSendFailureReason.NotAuthorized;
                     // CallDoesNotExist is grouped with Decline rather than with the "does not
                     // exist" codes, so callers see it as a refusal by the recipient.
                     case WrappedSipErrorCode.CallDoesNotExist:
                     case WrappedSipErrorCode.Decline:
-                        return MessageSendFailureReason.DeclinedByRecipient;
+                        return MessageSendFailureReason.Declined;
                     // TimedOut has its own reason here, but the description methods have no
                     // matching case and give it the generic default text.
                     case WrappedSipErrorCode.TimedOut:
@@ -67,7 +67,7 @@ namespace CaldaVex.Core.Ucma.Conversations
             // response text is the only remaining signal.
             if (IsUnsupportedMediaTypeResponse(sipResponseData, diagnosticHeader))
             {
-                return MessageSendFailureReason.RecipientUnavailable;
+                return MessageSendFailureReason.DestinationUnavailable;
             }
 
             // Also the result when both arguments are null.
@@ -87,7 +87,7 @@ namespace CaldaVex.Core.Ucma.Conversations
         {
             // Same branching as GetMessageSendFailureReason; keep the case groups aligned so the
             // text matches the reason sent to the user.
-            if (sipResponseData != null && sipResponseData.ResponseCode != WrappedSipErrorCode.None)
+            if (sipResponseData != null && sipResponseData.ResponseCode != WrappedSipErrorCode.Unknown)
             {
                 switch (sipResponseData.ResponseCode)
                 {
@@ -140,7 +140,7 @@ namespace CaldaVex.Core.Ucma.Conversations
         {
             // Mirrors GetMessageSendErrorDescription with establish-call wording; the same
             // fall-through applies when the code is None.
-            if (sipResponseData != null && sipResponseData.ResponseCode != WrappedSipErrorCode.None)
+            if (sipResponseData != null && sipResponseData.ResponseCode != WrappedSipErrorCode.Unknown)
             {
                 switch (sipResponseData.ResponseCode)
                 {
@@ -343,19 +343,19 @@ namespace CaldaVex.Core.Ucma.Conversations
                 case WrappedCommandFailureReason.UserDenied:
                 case WrappedCommandFailureReason.UserNotAnswered:
                 case WrappedCommandFailureReason.UserRemoved:
-                    return MultipartyChatCreationFailureReason.RecipientDeclined;
+                    return MultipartyChatCreationFailureReason.Denied;
                 case WrappedCommandFailureReason.ServerBusy:
-                    return MultipartyChatCreationFailureReason.ServerBusy;
+                    return MultipartyChatCreationFailureReason.ServerUnavailable;
                 case WrappedCommandFailureReason.UserBusy:
-                    return MultipartyChatCreationFailureReason.RecipientBusy;
+                    return MultipartyChatCreationFailureReason.UserUnavailable;
                 case WrappedCommandFailureReason.MaximumMeetingSizeExceeded:
-                    return MultipartyChatCreationFailureReason.MeetingSizeLimitReached;
+                    return MultipartyChatCreationFailureReason.MultipartyParticipantLimitExceeded;
                 case WrappedCommandFailureReason.MaximumConferencesExceeded:
-                    return MultipartyChatCreationFailureReason.MaximumConferencesExceeded;
+                    return MultipartyChatCreationFailureReason.MultipartyLimitExceeded;
                 case WrappedCommandFailureReason.ConferenceDoesNotExist:
                 // An invalid ID is reported the same way as a conference that does not exist.
                 case WrappedCommandFailureReason.InvalidConferenceId:
-                    return MultipartyChatCreationFailureReason.ConferenceDoesNotExist;
+                    return MultipartyChatCreationFailureReason.MultipartyDoesNotExist;
                 case WrappedCommandFailureReason.NotSupported:
                     return MultipartyChatCreationFailureReason.NotSupported;
                 default:
@@ -379,18 +379,18 @@ namespace CaldaVex.Core.Ucma.Conversations
                 case WrappedCommandFailureReason.UserDenied:
                 case WrappedCommandFailureReason.UserNotAnswered:
                 case WrappedCommandFailureReason.UserRemoved:
-                    return MultipartyChatJoinFailureReason.RecipientDeclined;
+                    return MultipartyChatJoinFailureReason.Denied;
                 case WrappedCommandFailureReason.ServerBusy:
-                    return MultipartyChatJoinFailureReason.ServerBusy;
+                    return MultipartyChatJoinFailureReason.ServerUnavailable;
                 case WrappedCommandFailureReason.UserBusy:
-                    return MultipartyChatJoinFailureReason.RecipientBusy;
+                    return MultipartyChatJoinFailureReason.UserUnavailable;
                 case WrappedCommandFailureReason.MaximumMeetingSizeExceeded:
-                    return MultipartyChatJoinFailureReason.MeetingSizeLimitReached;
+                    return MultipartyChatJoinFailureReason.MultipartyParticipantLimitExceeded;
                 case WrappedCommandFailureReason.MaximumConferencesExceeded:
-                    return MultipartyChatJoinFailureReason.MaximumConferencesExceeded;
+                    return MultipartyChatJoinFailureReason.MultipartyLimitExceeded;
                 case WrappedCommandFailureReason.ConferenceDoesNotExist:
                 case WrappedCommandFailureReason.InvalidConferenceId:
-                    return MultipartyChatJoinFailureReason.ConferenceDoesNotExist;
+                    return MultipartyChatJoinFailureReason.MultipartyDoesNotExist;
                 case WrappedCommandFailureReason.NotSupported:
                     return MultipartyChatJoinFailureReason.NotSupported;
                 default:
@@ -416,13 +416,13 @@ namespace CaldaVex.Core.Ucma.Conversations
                 case WrappedCommandFailureReason.UserDenied:
                 case WrappedCommandFailureReason.UserNotAnswered:
                 case WrappedCommandFailureReason.UserRemoved:
-                    return MultipartyChatEscalationFailureReason.RecipientDeclined;
+                    return MultipartyChatEscalationFailureReason.Denied;
                 case WrappedCommandFailureReason.ServerBusy:
-                    return MultipartyChatEscalationFailureReason.ServerBusy;
+                    return MultipartyChatEscalationFailureReason.ServerUnavailable;
                 case WrappedCommandFailureReason.UserBusy:
-                    return MultipartyChatEscalationFailureReason.RecipientBusy;
+                    return MultipartyChatEscalationFailureReason.UserUnavailable;
                 case WrappedCommandFailureReason.MaximumConferencesExceeded:
-                    return MultipartyChatEscalationFailureReason.MaximumConferencesExceeded;
+                    return MultipartyChatEscalationFailureReason.MultipartyLimitExceeded;
                 case WrappedCommandFailureReason.ConferenceDoesNotExist:
                 // A missing conference during escalation is reported as NotSupported, not as
                 // ConferenceDoesNotExist.

@@ -1,6 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using CaldaVex.Core.Common.Diagnostics;
-using CaldaVex.Core.Common.Extensions;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 

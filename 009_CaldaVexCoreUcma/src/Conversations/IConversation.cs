@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using CaldaVex.Core.Collaboration.Connectors;
-using CaldaVex.Core.Common.Compatibility;
-using CaldaVex.Core.Common.ExtensionMethods;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Monitoring;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Ucma.Conversations.Multiparty;
 using CaldaVex.Core.Ucma.Conversations.Private;
-using CaldaVex.Core.Ucma.Extensions;
 using WrappedConversation = CaldaVex.Core.Ucma.Wrappers.Collaboration.IWrappedConversation;
 using WrappedCall = CaldaVex.Core.Ucma.Wrappers.Collaboration.IWrappedCall;
 using WrappedInstantMessagingCall = CaldaVex.Core.Ucma.Wrappers.Collaboration.IWrappedInstantMessagingCall;

@@ -5,7 +5,6 @@ using CaldaVex.Core.Common.Concurrency;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Ucma.Wrappers.Collaboration;
-using CaldaVex.Core.Ucma.Wrappers.Collaboration.Relay;
 using CaldaVex.Core.Ucma.Wrappers.Utilities;
 
 namespace CaldaVex.Core.Ucma.Conversations

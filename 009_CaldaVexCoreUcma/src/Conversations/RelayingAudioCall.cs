@@ -104,12 +104,12 @@ namespace CaldaVex.Core.Ucma.Conversations
                 case WrappedSipErrorCode.TemporarilyUnavailable:
                 case WrappedSipErrorCode.BusyHere:
                 case WrappedSipErrorCode.BusyEverywhere:
-                    return CallNegotiationFailureReason.RemoteEndpointUnavailable;
+                    return CallNegotiationFailureReason.RemoteUnavailable;
                 case WrappedSipErrorCode.Decline:
-                    return CallNegotiationFailureReason.RemoteEndpointRejected;
+                    return CallNegotiationFailureReason.DeclinedRemotely;
                 case WrappedSipErrorCode.NotAcceptable:
                 case WrappedSipErrorCode.BadRequest:
-                    return CallNegotiationFailureReason.OfferFormatNotSupported;
+                    return CallNegotiationFailureReason.MediaNegotiationFailed;
                 default:
                     return CallNegotiationFailureReason.Unknown;
             }
@@ -402,7 +402,7 @@ namespace CaldaVex.Core.Ucma.Conversations
             catch (WrappedOperationFailureException exception)
             {
                 stateMachine.Transition(RelayingAudioCallState.Ended);
-                throw new CallNegotiationException("Could not renegotiate the call as a failure occured while negotiating media. See the inner exception for details.", exception, CallNegotiationFailureReason.OfferFormatNotSupported);
+                throw new CallNegotiationException("Could not renegotiate the call as a failure occured while negotiating media. See the inner exception for details.", exception, CallNegotiationFailureReason.MediaNegotiationFailed);
             }
             catch (WrappedOperationTimeoutException exception)
             {
@@ -453,7 +453,7 @@ namespace CaldaVex.Core.Ucma.Conversations
             catch (WrappedOperationFailureException exception)
             {
                 stateMachine.Transition(RelayingAudioCallState.Ended);
-                throw new CallNegotiationException("Could not start the call as a failure occured while negotiating media. See the inner exception for details.", exception, CallNegotiationFailureReason.OfferFormatNotSupported);
+                throw new CallNegotiationException("Could not start the call as a failure occured while negotiating media. See the inner exception for details.", exception, CallNegotiationFailureReason.MediaNegotiationFailed);
             }
             catch (WrappedOperationTimeoutException exception)
             {
@@ -488,7 +488,7 @@ namespace CaldaVex.Core.Ucma.Conversations
             catch (WrappedOperationFailureException exception)
             {
                 stateMachine.Transition(RelayingAudioCallState.Ended);
-                throw new CallNegotiationException("Could not accept the call as a failure occured while negotiating media. See the inner exception for details.", exception, CallNegotiationFailureReason.OfferFormatNotSupported);
+                throw new CallNegotiationException("Could not accept the call as a failure occured while negotiating media. See the inner exception for details.", exception, CallNegotiationFailureReason.MediaNegotiationFailed);
             }
             catch (WrappedOperationTimeoutException exception)
             {
@@ -595,7 +595,7 @@ namespace CaldaVex.Core.Ucma.Conversations
             // metadata or Other is reported as TerminatedRemotely.
             var reason = e.Metadata is RelayingAudioCallStateChangedReason
                         && (RelayingAudioCallStateChangedReason)e.Metadata == RelayingAudioCallStateChangedReason.EndedLocally
-                         ? CallEndedReason.TerminatedLocally : CallEndedReason.TerminatedRemotely;
+                         ? CallEndedReason.EndedLocally : CallEndedReason.EndedRemotely;
 
             EventUtilities.SafeRaise(this, ref CallEnded, new CallEndedEventArgs(Id, reason));
         }

@@ -140,7 +140,7 @@ namespace CaldaVex.Core.Ucma.FileTransfer
 
         // Counts only the bytes copied. For example, a 1,000-byte input at position 200 written to
         // a new file gives 800.
-        return this.fileUtilities.GetSize(filePath);
+        return await this.fileUtilities.GetSize(filePath);
       }
       catch (IOException exception)
       {

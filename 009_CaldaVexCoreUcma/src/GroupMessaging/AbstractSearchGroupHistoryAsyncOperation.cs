@@ -94,7 +94,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
             catch (ArgumentException argEx)
             {
                 // Any exceptions thrown from a wrapper indicating a problem with the arguments used to initiate an operation
-                CompleteWithException(new HistorySearchException($"Could not search group history for group '{groupUri}' as the search parameters are invalid; see the inner exception for details.", argEx, SearchFailureReason.BadSearchParameters));
+                CompleteWithException(new HistorySearchException($"Could not search group history for group '{groupUri}' as the search parameters are invalid; see the inner exception for details.", argEx, SearchFailureReason.InvalidSearchParameters));
             }
             catch (InvalidOperationException invOpEx)
             {
@@ -113,31 +113,31 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
         {
             try
             {
-                // The group URI is normalized as a multi-party chat ID before the lookup, so the
+                // The group URI is normalized as a group chat ID before the lookup, so the
                 // key used for the pool lookup has a consistent form.
-                var normalizedChatId = ChatIdHelper.NormalizeAndValidate(groupUri.AbsoluteUri, ChatType.MultiParty);
+                var normalizedChatId = ChatIdHelper.NormalizeAndValidate(groupUri.AbsoluteUri, ChatType.Group);
                 var groupPoolAddress = await groupPoolAffinityAddressResolver.GetPoolAddressAsync(normalizedChatId);
                 // A null endpoint from the collection is converted below into a ServiceUnavailable
                 // failure instead of causing a null dereference later.
                 var groupChatEndpoint = groupChatEndpointCollectionResolver.Dependency.GetEndpoint(new Uri(groupPoolAddress));
 
-                return groupChatEndpoint ?? throw new HistorySearchException($"Could not search group history for group '{groupUri}' as the hosting group chat endpoint could not be resolved.", null, SearchFailureReason.ServiceUnavailable);
+                return groupChatEndpoint ?? throw new HistorySearchException($"Could not search group history for group '{groupUri}' as the hosting group chat endpoint could not be resolved.", null, SearchFailureReason.CommunicationError);
             }
             catch (ArgumentException argEx)
             {
                 // Any exceptions thrown from a wrapper indicating a problem with the arguments used to initiate an operation
-                throw new HistorySearchException($"Could not search group history for group '{groupUri}' as the search parameters are invalid; see the inner exception for details.", argEx, SearchFailureReason.BadSearchParameters);
+                throw new HistorySearchException($"Could not search group history for group '{groupUri}' as the search parameters are invalid; see the inner exception for details.", argEx, SearchFailureReason.InvalidSearchParameters);
             }
             catch (InvalidOperationException invOpEx)
             {
                 // Any native operation failure when there is no connection to the server
-                throw new HistorySearchException($"Could not search group history for group '{groupUri}' as the underlying operation is not in a valid state; see the inner exception for details.", invOpEx, SearchFailureReason.ServiceUnavailable);
+                throw new HistorySearchException($"Could not search group history for group '{groupUri}' as the underlying operation is not in a valid state; see the inner exception for details.", invOpEx, SearchFailureReason.CommunicationError);
             }
             catch (ResolveGroupPoolAddressException ex)
             {
                 // A failure to resolve the pool address is reported as ServiceUnavailable, not as
                 // bad parameters, because the search input itself was accepted.
-                throw new HistorySearchException($"Could not search group history for group '{groupUri}' as the endpoint could not be resolved; see the inner exception for details.", ex, SearchFailureReason.ServiceUnavailable);
+                throw new HistorySearchException($"Could not search group history for group '{groupUri}' as the endpoint could not be resolved; see the inner exception for details.", ex, SearchFailureReason.CommunicationError);
             }
         }
 
@@ -175,7 +175,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
             catch (ArgumentException argEx)
             {
                 // Any exceptions thrown from a wrapper indicating a problem with the arguments used to initiate an operation
-                throw new HistorySearchException("Failed to perform group history search as the search parameters are invalid. See the inner exception for details.", argEx, SearchFailureReason.BadSearchParameters);
+                throw new HistorySearchException("Failed to perform group history search as the search parameters are invalid. See the inner exception for details.", argEx, SearchFailureReason.InvalidSearchParameters);
             }
             catch (NullReferenceException nullEx) when (treatNullResultsAsEmpty)
             {
@@ -191,7 +191,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
             {
                 // Without the empty-result option, the null reference is attributed to the search
                 // parameters, not to the service being unavailable.
-                throw new HistorySearchException("Failed to perform group history search as the search parameters caused the operation on the remote server to fail. See the inner exception for details.", nullEx, SearchFailureReason.BadSearchParameters);
+                throw new HistorySearchException("Failed to perform group history search as the search parameters caused the operation on the remote server to fail. See the inner exception for details.", nullEx, SearchFailureReason.InvalidSearchParameters);
             }
             catch (InvalidOperationException invOpEx)
             {
@@ -204,10 +204,10 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
                 // a command the server rejected.
                 if (GroupChatErrorHelper.IsServerBusyException(wcfex))
                 {
-                    throw new HistorySearchException("Failed to perform group history search as the server is busy. See the inner exception for details.", wcfex, SearchFailureReason.ServerBusy);
+                    throw new HistorySearchException("Failed to perform group history search as the server is busy. See the inner exception for details.", wcfex, SearchFailureReason.ServiceBusy);
                 }
 
-                throw new HistorySearchException("Failed to search history because the server failed to process the command. See the inner exception for details.", wcfex, SearchFailureReason.FailedToProcessRequest);
+                throw new HistorySearchException("Failed to search history because the server failed to process the command. See the inner exception for details.", wcfex, SearchFailureReason.RequestProcessingError);
             }
             catch (WrappedChatServerConnectionException wcsoex)
             {
@@ -219,7 +219,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
             catch (WrappedRealTimeException wrtEx)
             {
                 // Any wrapper exceptions that are captured but do not have a simple mapping to an internal connector exception, or should have a mapping but haven't due to incomplete implementation
-                throw new HistorySearchException("Failed to search history. See the inner exception for details.", wrtEx, SearchFailureReason.UnknownProblem);
+                throw new HistorySearchException("Failed to search history. See the inner exception for details.", wrtEx, SearchFailureReason.Unknown);
             }
         }
     }

@@ -60,7 +60,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
             AssertionHelper.NotNull(options, "options");
             // Contextual results are always converted as Forwards. The options object is checked
             // for null but is not otherwise used in the conversion.
-            return HistorySearchTypeConverter.GetSearchResults(results, HistorySearchPagingDirection.Forwards);
+            return HistorySearchTypeConverter.GetSearchResults(results, HistorySearchPagingDirection.Next);
         }
 
         #endregion

@@ -112,7 +112,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
         {
             AssertionHelper.NotNull(initialCriteriaOptions, "initialCriteriaOptions");
             var searchGroupIds = initialCriteriaOptions.ChatIds
-                .Select(c => ChatIdHelper.CreateNormalizedUri(c, ChatType.GroupExModeratedConference))
+                .Select(c => ChatIdHelper.CreateNormalizedUri(c, ChatType.Group))
                 .ToList();
 
             // ToList makes every per-room search enqueue right away and exactly once. A deferred
@@ -142,7 +142,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
             AssertionHelper.NotNull(pagingCriteriaOptions, "pagingCriteriaOptions");
             // Paging continues within one room, so only a single search is queued, using the
             // normalized room URI.
-            var groupSearchId = ChatIdHelper.CreateNormalizedUri(pagingCriteriaOptions.ChatId, ChatType.GroupExModeratedConference);
+            var groupSearchId = ChatIdHelper.CreateNormalizedUri(pagingCriteriaOptions.ChatId, ChatType.Group);
             var pagingSearchOperation = this.searchGroupHistoryAsyncOperationFactory.CreatePagingSearchGroupHistoryAsyncOperation(groupSearchId, pagingCriteriaOptions, cancellationToken);
             return WrapSearchAsIncrementalOperationAsync(pagingCriteriaOptions.ChatId, pagingSearchOperation, progressHandler, cancellationToken);
         }
@@ -180,7 +180,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 
             // The URI is normalized as a moderated group conference, whatever the form of the
             // incoming chat ID.
-            var groupSearchId = ChatIdHelper.CreateNormalizedUri(options.ChatId, ChatType.GroupExModeratedConference);  
+            var groupSearchId = ChatIdHelper.CreateNormalizedUri(options.ChatId, ChatType.Group);  
             // Contextual options take precedence. The paging operation is built only when the
             // options are not contextual.
             var searchOperation = contextualOptions  != null 

@@ -192,19 +192,19 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
                         {
                             // At least one snapshot came back but none had the exact name. This is
                             // reported as GroupNotFound, the same as an empty search.
-                            throw new GetGroupMetadataException("Cannot retrieve group ID as the group search returned no results.", GroupOperationFailureReason.GroupNotFound);
+                            throw new GetGroupMetadataException("Cannot retrieve group ID as the group search returned no results.", GroupOperationFailureReason.GroupDoesNotExist);
                         }
 
                         // The room URI is normalized and validated as a group chat ID, so callers
                         // get the same ID format that the other methods in this class take as
                         // groupId.
-                        return ChatIdHelper.NormalizeAndValidate(match.ChatRoomUri.AbsoluteUri, ChatType.GroupChat);
+                        return ChatIdHelper.NormalizeAndValidate(match.ChatRoomUri.AbsoluteUri, ChatType.Group);
                     }
                 }
 
                 // Reached when every endpoint returned an empty result, or when there are no
                 // endpoints at all.
-                throw new GetGroupMetadataException("Cannot retrieve group ID as the group search returned no results.", GroupOperationFailureReason.GroupNotFound);
+                throw new GetGroupMetadataException("Cannot retrieve group ID as the group search returned no results.", GroupOperationFailureReason.GroupDoesNotExist);
             }
             catch (WrappedChatServerConnectionException ex)
             {
@@ -214,7 +214,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
             }
             catch (WrappedRealTimeException ex)
             {
-                throw new GetGroupMetadataException("Failed to get chat ID by name. See the inner exception for details.", ex, GroupOperationFailureReason.UnknownFailure);
+                throw new GetGroupMetadataException("Failed to get chat ID by name. See the inner exception for details.", ex, GroupOperationFailureReason.Unknown);
             }
             catch (WrappedCommandFailedException ex)
             {
@@ -225,7 +225,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
                     throw new GetGroupMetadataException("Failed to get group ID by name as the server is busy. See the inner exception for details.", ex, GroupOperationFailureReason.ServerBusy);
                 }
 
-                throw new GetGroupMetadataException("Failed to get chat ID by name. See the inner exception for details.", ex, GroupOperationFailureReason.UnknownFailure);
+                throw new GetGroupMetadataException("Failed to get chat ID by name. See the inner exception for details.", ex, GroupOperationFailureReason.Unknown);
             }
             catch (InvalidOperationException ex)
             {
@@ -268,7 +268,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 
                 // The normalized URI built here has the same form as the IDs returned by
                 // GetGroupIdByNameAsync.
-                var groupChatUri = ChatIdHelper.CreateNormalizedUri(groupId, ChatType.GroupChat);
+                var groupChatUri = ChatIdHelper.CreateNormalizedUri(groupId, ChatType.Group);
                 var fetchedGroupChat = await groupChatEndpoint.GroupChatServices.ChatRoomManagementServices.GetChatRoomAsync(groupChatUri);
 
                 // Metadata is always returned in the order name, topic, description, add-in. When
@@ -286,7 +286,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
             }
             catch (WrappedRealTimeException ex)
             {
-                throw new GetGroupMetadataException("Failed to get group metadata. See the inner exception for details.", ex, GroupOperationFailureReason.UnknownFailure);
+                throw new GetGroupMetadataException("Failed to get group metadata. See the inner exception for details.", ex, GroupOperationFailureReason.Unknown);
             }
             catch (WrappedCommandFailedException ex)
             {
@@ -295,7 +295,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
                     throw new GetGroupMetadataException("Failed to get group metadata as the server is busy. See the inner exception for details.", ex, GroupOperationFailureReason.ServerBusy);
                 }
 
-                throw new GetGroupMetadataException("Failed to get group metadata. See the inner exception for details.", ex, GroupOperationFailureReason.UnknownFailure);
+                throw new GetGroupMetadataException("Failed to get group metadata. See the inner exception for details.", ex, GroupOperationFailureReason.Unknown);
             }
             catch (InvalidOperationException ex)
             {
@@ -337,18 +337,18 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
                 {
                     // This GroupJoinException is thrown inside the try but is not one of the
                     // caught types, so it propagates unchanged.
-                    throw new GroupJoinException($"Cannot join group with ID '{groupId}' as the group pool hosting the group is not connected.", GroupOperationFailureReason.UnknownFailure);
+                    throw new GroupJoinException($"Cannot join group with ID '{groupId}' as the group pool hosting the group is not connected.", GroupOperationFailureReason.Unknown);
                 }
             }
             catch (InvalidOperationException ex)
             {
-                throw new GroupJoinException($"Cannot join group with ID '{groupId}' as the group pool address could not be resolved.", ex, GroupOperationFailureReason.UnknownFailure);
+                throw new GroupJoinException($"Cannot join group with ID '{groupId}' as the group pool address could not be resolved.", ex, GroupOperationFailureReason.Unknown);
             }
             catch (ResolveGroupPoolAddressException ex)
             {
                 // Only a resolver failure of GroupNotFound keeps that reason. Every other resolver
                 // failure becomes UnknownFailure.
-                var reason = ex.FailureReason == ResolveGroupPoolAddressExceptionReason.GroupNotFound ? GroupOperationFailureReason.GroupNotFound : GroupOperationFailureReason.UnknownFailure;
+                var reason = ex.FailureReason == ResolveGroupPoolAddressFailureReason.PoolNotFound ? GroupOperationFailureReason.GroupDoesNotExist : GroupOperationFailureReason.Unknown;
                 throw new GroupJoinException($"Cannot join group with ID '{groupId}' as the group pool address could not be resolved.", ex, reason);
             }
 

@@ -48,7 +48,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 			// operations, and it waits for them synchronously.
 			if (disposalFlag.TrySet())
 			{
-				asyncOperationBuffer.CancelAll(synchronous: true);
+				asyncOperationBuffer.CancelAll(true);
 			}
 		}
 

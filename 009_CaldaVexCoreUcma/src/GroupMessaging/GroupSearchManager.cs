@@ -80,10 +80,10 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
                 // apart from a general ServerError.
                 if (GroupChatErrorHelper.IsServerBusyException(ex))
                 {
-                    throw new GroupSearchException("Failed to perform group search as the chat server is busy. See the inner exception for details.", ex, SearchFailureReason.ServerBusy);
+                    throw new GroupSearchException("Failed to perform group search as the chat server is busy. See the inner exception for details.", ex, SearchFailureReason.ServiceBusy);
                 }
 
-                throw new GroupSearchException("Failed to search for groups as the chat server failed to process the command. See the inner exception for details.", ex, SearchFailureReason.ServerError);
+                throw new GroupSearchException("Failed to search for groups as the chat server failed to process the command. See the inner exception for details.", ex, SearchFailureReason.RequestProcessingError);
             }
         }
     }

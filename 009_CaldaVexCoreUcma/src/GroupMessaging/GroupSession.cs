@@ -198,7 +198,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 			this.localUserResolver = localUserResolver;
 			// The normalized ID is stored and used in every message, exception and event from this
 			// instance, not the caller's original string.
-			this.groupId = ChatIdHelper.NormalizeAndValidate(groupId, ChatType.GroupChat);
+			this.groupId = ChatIdHelper.NormalizeAndValidate(groupId, ChatType.Group);
 			this.counterBundle = counterBundle;
 			this.messagereceiptProvider = messagereceiptProvider;
 			this.groupMetadataBuilder = groupMetadataBuilder;
@@ -289,7 +289,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 			{
 				// The state stays Joining while this awaits. SendMessageAsync and
 				// GetChatHistoryAsync reject calls until the Joined transition below has run.
-				await this.chatRoomSession.JoinAsync(ChatIdHelper.CreateNormalizedUri(this.groupId, ChatType.GroupChat));
+				await this.chatRoomSession.JoinAsync(ChatIdHelper.CreateNormalizedUri(this.groupId, ChatType.Group));
 			}
 			catch (WrappedCommandFailedException joinException)
 			{
@@ -305,12 +305,12 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 
 				if (joinException.ErrorCode == WrappedGroupChatErrorCode.ErrorPermission)
 				{
-					throw new GroupJoinException("Failed to join group '" + this.groupId + "' as the local user is not a member.", joinException, GroupOperationFailureReason.LocalUserNotMember);
+					throw new GroupJoinException("Failed to join group '" + this.groupId + "' as the local user is not a member.", joinException, GroupOperationFailureReason.NotAuthorized);
 				}
 
 				if (joinException.ErrorCode == WrappedGroupChatErrorCode.NodeDisabled)
 				{
-					throw new GroupJoinException("Failed to join group '" + this.groupId + "' as the group is disabled.", joinException, GroupOperationFailureReason.GroupIsDisabled);
+					throw new GroupJoinException("Failed to join group '" + this.groupId + "' as the group is disabled.", joinException, GroupOperationFailureReason.GroupDisabled);
 				}
 
 				// This check matches the exception text exactly with an ordinal comparison,
@@ -318,7 +318,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 				// wording or case, the failure falls through to the busy check and then to Other.
 				if (String.Equals(joinException.Message, "Failed to join channel", StringComparison.Ordinal))
 				{
-					throw new GroupJoinException("Failed to join group '" + this.groupId + "' because the user is not a member or the group does not exist.", joinException, GroupOperationFailureReason.LocalUserNotMemberOrDoesNotExist);
+					throw new GroupJoinException("Failed to join group '" + this.groupId + "' because the user is not a member or the group does not exist.", joinException, GroupOperationFailureReason.UserUnauthorizedOrGroupDoesNotExist);
 				}
 
 				// Busy detection runs after the specific codes and the text match, so a busy
@@ -330,7 +330,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 
 				// Anything unmatched is reported as Other with the original exception kept as the
 				// inner exception.
-				throw new GroupJoinException("Failed to join group '" + this.groupId + "'. See the inner exception for details.", joinException, GroupOperationFailureReason.Other);
+				throw new GroupJoinException("Failed to join group '" + this.groupId + "'. See the inner exception for details.", joinException, GroupOperationFailureReason.Unknown);
 			}
 			catch (WrappedRealTimeException joinException)
 			{
@@ -338,7 +338,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 				this.LogAndTransitionToLeftStateAfterJoinFailure();
 
 				// This exception type is thrown if the local user's SIP endpoint is blocked by the contact list server.
-				throw new GroupJoinException("Failed to join group '" + this.groupId + "'. See the inner exception for details.", joinException, GroupOperationFailureReason.Other);
+				throw new GroupJoinException("Failed to join group '" + this.groupId + "'. See the inner exception for details.", joinException, GroupOperationFailureReason.Unknown);
 			}
 			catch (WrappedChatServerConnectionException serverConnectionException)
 			{
@@ -370,7 +370,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 			if (!groupParticipants.Any(user => user.UserId.Equals(localUserId, StringComparison.Ordinal)))
 			{
 				// Force inclusion of the local user.
-				groupParticipants.Add(new GroupParticipant(localUserId, isManager: false, isPresenter: false, metadata: Enumerable.Empty<IUserMetadata>()));
+				groupParticipants.Add(new GroupParticipant(localUserId, isManager: false, isPresenter: false, userMetadata: Enumerable.Empty<IUserMetadata>()));
 
 				// Log success.
 				Logger.Verbose("Completing group join of group '{0}' by constructing join group result with '{1}' users - including forced inclusion of local user, and metadata '{2}'.", this.groupId, groupParticipants.Count, String.Join(",", groupMetadata));
@@ -382,7 +382,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 			}
 
 			// Aliases are not resolved for persistent chat, so no aliases task is supplied.
-			return new JoinGroupResult(groupParticipants, groupMetadata, aliasesTask: null);
+			return new JoinGroupResult(groupParticipants, groupMetadata, groupAliasesDiscoveryTask: null);
 		}
 
 		/// <summary>
@@ -417,14 +417,14 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 					throw new GroupLeaveException("Failed to leave group '" + this.groupId + "' as the server is busy. See the inner exception for details.", leaveException, GroupOperationFailureReason.ServerBusy);
 				}
 
-				throw new GroupLeaveException("Failed to leave group '" + this.groupId + "' as the server failed to process the command. See the inner exception for details.", leaveException, GroupOperationFailureReason.Other);
+				throw new GroupLeaveException("Failed to leave group '" + this.groupId + "' as the server failed to process the command. See the inner exception for details.", leaveException, GroupOperationFailureReason.Unknown);
 			}
 			catch (WrappedRealTimeException leaveException)
 			{
 				// Transit back to joined state.
 				this.stateMachine.Transition(GroupSessionState.Joined);
 
-				throw new GroupLeaveException("Failed to leave group '" + this.groupId + "'. See the inner exception for details.", leaveException, GroupOperationFailureReason.Other);
+				throw new GroupLeaveException("Failed to leave group '" + this.groupId + "'. See the inner exception for details.", leaveException, GroupOperationFailureReason.Unknown);
 			}
 			catch (WrappedChatServerConnectionException serverConnectionException)
 			{
@@ -495,7 +495,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 				// The limit applies to the formatted content, not to the caller's text. For
 				// example, with a limit of 100, formatted content of 101 characters throws even if
 				// the original text was shorter.
-				if (formattedOutboundMessage.MessageContent.Length > this.messageLengthLimitManager.GetMaxMessageLength(ChatType.GroupChat).MaxUnformattedLength)
+				if (formattedOutboundMessage.MessageContent.Length > this.messageLengthLimitManager.GetMaxMessageLength(ChatType.Group).MaxUnformattedLength)
 				{
 					throw new MessageSendException("The message content exceeds the allowed message length.", null, MessageSendFailureReason.MessageTooLong);
 				}
@@ -505,15 +505,15 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 				// A story title switches the check to the story limits. The body is measured
 				// against the story length limit and the title against its own limit, each of
 				// which can fail independently.
-				if (formattedOutboundMessage.MessageContent.Length > this.messageLengthLimitManager.GetMaxStoryLength(ChatType.GroupChat).MaxUnformattedLength)
+				if (formattedOutboundMessage.MessageContent.Length > this.messageLengthLimitManager.GetMaxStoryLength(ChatType.Group).MaxUnformattedLength)
 				{
-					throw new MessageSendException("The story content exceeds the allowed message length.", null, MessageSendFailureReason.MessageStoryTooLong);
+					throw new MessageSendException("The story content exceeds the allowed message length.", null, MessageSendFailureReason.StoryContentTooLong);
 				}
 				// The title limit is compared directly as a number, unlike the body limits, which
 				// are read from MaxUnformattedLength.
-				if (formattedOutboundMessage.StoryTitle.Length > this.messageLengthLimitManager.GetMaxStoryTitleLength(ChatType.GroupChat))
+				if (formattedOutboundMessage.StoryTitle.Length > this.messageLengthLimitManager.GetMaxStoryTitleLength(ChatType.Group))
 				{
-					throw new MessageSendException("The story title exceeds the allowed message length.", null, MessageSendFailureReason.MessageStoryTitleTooLong);
+					throw new MessageSendException("The story title exceeds the allowed message length.", null, MessageSendFailureReason.StoryTitleTooLong);
 				}
 			}
 
@@ -586,7 +586,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 					throw new GetChatHistoryException("Failed to retrieve chat history for group '" + this.groupId + "' as the server is busy. See the inner exception for details.", commandFailedException, GetChatHistoryFailureReason.ServerBusy);
 				}
 
-				throw new GetChatHistoryException("Failed to retrieve chat history for group '" + this.groupId + "' as the server failed to process the command. See the inner exception for details.", commandFailedException, GetChatHistoryFailureReason.Other);
+				throw new GetChatHistoryException("Failed to retrieve chat history for group '" + this.groupId + "' as the server failed to process the command. See the inner exception for details.", commandFailedException, GetChatHistoryFailureReason.Unknown);
 			}
 			catch (WrappedChatServerConnectionException serverConnectionException)
 			{
@@ -618,7 +618,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 			AssertionHelper.NotNull(chatRoomParticipant, "chatRoomParticipant");
 
 			// Convert.
-			string normalizedParticipantId = ChatIdHelper.NormalizeAndValidate(chatRoomParticipant.SipUri.AbsoluteUri, ChatType.Person);
+			string normalizedParticipantId = ChatIdHelper.NormalizeAndValidate(chatRoomParticipant.SipUri.AbsoluteUri, ChatType.Private);
 			// Participant IDs are normalized the same way as sender IDs, so ordinal comparisons
 			// with the local user ID hold. The display name is the only metadata attached.
 			return new GroupParticipant(normalizedParticipantId, chatRoomParticipant.IsManager, chatRoomParticipant.IsPresenter, EnumerableUtilities.ToEnumerable(new DisplayNameMetadata(chatRoomParticipant.Name)));
@@ -652,7 +652,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 			MessageData formattedMessageData = this.inboundMessageFormatter.Format(chatMessage);
 
 			// Return the new instance.
-			return new Message(new PersistentGroupMessageId(chatMessage.MessageId, messageOrderingIdProvider.GetNextOrderingId(), new DateTimeOffset(chatMessage.Timestamp)), ChatIdHelper.NormalizeAndValidate(chatMessage.SenderId.AbsoluteUri, ChatType.Person), formattedMessageData.MessageContent, timestamp, formattedMessageData.Metadata);
+			return new Message(new PersistentGroupMessageId(chatMessage.MessageId, messageOrderingIdProvider.GetNextOrderingId(), new DateTimeOffset(chatMessage.Timestamp)), ChatIdHelper.NormalizeAndValidate(chatMessage.SenderId.AbsoluteUri, ChatType.Private), formattedMessageData.MessageContent, timestamp, formattedMessageData.Metadata);
 		}
 
 		/// <summary>
@@ -773,7 +773,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 			}
 
 			// Form a facade group message.
-			Message message = new Message(convertedMessageId, ChatIdHelper.NormalizeAndValidate(chatMessageReceivedEventArgs.Message.SenderId.AbsoluteUri, ChatType.Person), formattedMessageData.MessageContent, timestampInLocalTimeZone, formattedMessageData.Metadata);
+			Message message = new Message(convertedMessageId, ChatIdHelper.NormalizeAndValidate(chatMessageReceivedEventArgs.Message.SenderId.AbsoluteUri, ChatType.Private), formattedMessageData.MessageContent, timestampInLocalTimeZone, formattedMessageData.Metadata);
 
 			// Increment counter.
 			this.counterBundle.GroupMessagesReceivedCounter.Increment(1);
@@ -848,7 +848,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 			Logger.Verbose("Handling participant attendance changed event in group '{0}' for user '{1}' by inspecting for the local user.", this.groupId, participantAttendanceChangedEventArgs.ChatRoomParticipant.SipUri.AbsoluteUri);
 
 			// Normalize the ID - Lync can change URI case in different contexts!
-			string normalizedUserId = ChatIdHelper.NormalizeAndValidate(participantAttendanceChangedEventArgs.ChatRoomParticipant.SipUri.AbsoluteUri, ChatType.Person);
+			string normalizedUserId = ChatIdHelper.NormalizeAndValidate(participantAttendanceChangedEventArgs.ChatRoomParticipant.SipUri.AbsoluteUri, ChatType.Private);
 
 			// Get the user ID.
 			string localUserId = this.localUserResolver.Dependency;

@@ -95,7 +95,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 
 			// Every sender must resolve to a user chat type, and the first one that does not is
 			// reported. An empty sender list passes.
-			foreach (string invalidSenderId in criteriaHistorySearchOptions.SenderIds.Where(senderId => ChatIdHelper.GetChatType(senderId) != ChatType.User))
+			foreach (string invalidSenderId in criteriaHistorySearchOptions.SenderIds.Where(senderId => ChatIdHelper.GetChatType(senderId) != ChatType.Private))
 			{
 				throw new ArgumentException("The given sender ID '" + invalidSenderId + "' is not a valid user ID.");
 			}

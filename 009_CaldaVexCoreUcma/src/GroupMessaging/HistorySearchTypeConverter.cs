@@ -41,7 +41,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 		public IEnumerable<HistorySearchResultSet> GetSearchResults(IEnumerable<WrappedChatHistoryResult> results)
 		{
 			AssertionHelper.NotNull(results, "results");
-			return GetSearchResults(results, HistorySearchPagingDirection.Earlier);
+			return GetSearchResults(results, HistorySearchPagingDirection.Previous);
 		}
 
 		public IEnumerable<HistorySearchResultSet> GetSearchResults(IEnumerable<WrappedChatHistoryResult> results, HistorySearchPagingDirection pagingDirection)
@@ -49,12 +49,12 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 			AssertionHelper.NotNull(results, "results");
 			return results.Select(delegate (WrappedChatHistoryResult result)
 			{
-				string chatId = ChatIdHelper.NormalizeAndValidate(result.ChatRoomUri.AbsoluteUri, ChatType.GroupChat);
+				string chatId = ChatIdHelper.NormalizeAndValidate(result.ChatRoomUri.AbsoluteUri, ChatType.Group);
 				IRtfPreferringInboundMessageFormatter messageFormatter = messageFormatterFactory.CreateRtfPreferringInboundMessageFormatter(chatId);
 				IEnumerable<IMessage> messages = result.Messages.Select((WrappedChatMessage wrappedMessage) => GetMessage(wrappedMessage, messageFormatter));
 				// For Earlier paging the server returns newest first, so the list is reversed to
 				// oldest first; for Later it is kept in server order.
-				return (pagingDirection == HistorySearchPagingDirection.Earlier) ? new HistorySearchResultSet(chatId, messages.Reverse()) : new HistorySearchResultSet(chatId, messages);
+				return (pagingDirection == HistorySearchPagingDirection.Previous) ? new HistorySearchResultSet(chatId, messages.Reverse()) : new HistorySearchResultSet(chatId, messages);
 			}).ToList();
 		}
 
@@ -77,7 +77,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 		{
 			AssertionHelper.NotNull(options, "options");
 			// A null SenderIds gives an empty author list, not a null one.
-			List<Uri> authors = ((options.SenderIds?.Select((string author) => ChatIdHelper.CreateNormalizedUri(author, ChatType.User)))?? Enumerable.Empty<Uri>()).ToList();
+			List<Uri> authors = ((options.SenderIds?.Select((string author) => ChatIdHelper.CreateNormalizedUri(author, ChatType.Private)))?? Enumerable.Empty<Uri>()).ToList();
 			var (startDate, endDate) = GetStartAndEndDate(options.DateCriteria);
 			return new WrappedChatHistoryQueryOptions
 			{
@@ -99,7 +99,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 			{
 				throw new ArgumentException("The given message ID is not of a recognized type.");
 			}
-			List<Uri> authors = ((options.SenderIds?.Select((string author) => ChatIdHelper.CreateNormalizedUri(author, ChatType.User)))?? Enumerable.Empty<Uri>()).ToList();
+			List<Uri> authors = ((options.SenderIds?.Select((string author) => ChatIdHelper.CreateNormalizedUri(author, ChatType.Private)))?? Enumerable.Empty<Uri>()).ToList();
 			var (startDate, endDate) = GetStartAndEndDate(options.DateCriteria);
 			return new WrappedChatHistoryQueryOptions
 			{
@@ -109,10 +109,10 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 				MatchCaseSensitive = options.MatchCase,
 				MatchExactPhrase = options.MatchExact,
 				ResultLimit = options.Limit,
-				SearchOrderReversed = options.Direction == HistorySearchPagingDirection.Earlier,
+				SearchOrderReversed = options.Direction == HistorySearchPagingDirection.Previous,
 				SearchString = options.SearchTerm,
 				StartingMessageId = persistentGroupMessageId.MessageId,
-				SortOrderReversed = options.Direction == HistorySearchPagingDirection.Earlier
+				SortOrderReversed = options.Direction == HistorySearchPagingDirection.Previous
 			};
 		}
 
@@ -123,8 +123,8 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 				throw new ArgumentException("The given message ID is not of a recognized type.");
 			}
 			long messageId = persistentGroupMessageId.MessageId;
-			bool searchOrderReversed = options.Direction == HistorySearchPagingDirection.Earlier;
-			bool sortOrderReversed = options.Direction == HistorySearchPagingDirection.Earlier;
+			bool searchOrderReversed = options.Direction == HistorySearchPagingDirection.Previous;
+			bool sortOrderReversed = options.Direction == HistorySearchPagingDirection.Previous;
 			return new WrappedChatHistoryQueryOptions
 			{
 				SearchOrderReversed = searchOrderReversed,
@@ -165,7 +165,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 			MessageData messageData = messageFormatter.Format(chatMessage);
 			// Each message takes a new ordering ID, so converting the same result twice gives
 			// different IDs.
-			return new Message(new PersistentGroupMessageId(chatMessage.MessageId, messageOrderingIdProvider.GetNextOrderingId(), new DateTimeOffset(chatMessage.Timestamp)), ChatIdHelper.NormalizeAndValidate(chatMessage.SenderId.AbsoluteUri, ChatType.User), messageData.MessageContent, timestamp, messageData.Metadata);
+			return new Message(new PersistentGroupMessageId(chatMessage.MessageId, messageOrderingIdProvider.GetNextOrderingId(), new DateTimeOffset(chatMessage.Timestamp)), ChatIdHelper.NormalizeAndValidate(chatMessage.SenderId.AbsoluteUri, ChatType.Private), messageData.MessageContent, timestamp, messageData.Metadata);
 		}
 	}
 }

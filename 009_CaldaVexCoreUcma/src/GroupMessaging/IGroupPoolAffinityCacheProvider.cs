@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CaldaVex.Core.Common.Utilities.TimeManagement;
 
 namespace CaldaVex.Core.Ucma.GroupMessaging
 {

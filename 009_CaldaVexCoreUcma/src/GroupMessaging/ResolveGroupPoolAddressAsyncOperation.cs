@@ -45,7 +45,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 			{
 				// The URI is built inside the try so a malformed group ID surfaces as an
 				// ArgumentException through the catch below.
-				Uri chatRoom = ChatIdHelper.CreateNormalizedUri(groupId, Collaboration.Model.ChatType.GroupChat);
+				Uri chatRoom = ChatIdHelper.CreateNormalizedUri(groupId, Collaboration.Model.ChatType.Group);
 				Logger.Verbose("Querying the group chat endpoint to get the group address with ID '{0}'.", new object[1] { groupId });
 				await groupChatEndpoint.GroupChatServices.ChatRoomManagementServices.GetChatRoomAsync(chatRoom);
 				Logger.Info("Group pool address for group with ID '{0}' was resolved successfully as '{1}'.", new object[2] { groupId, groupChatEndpoint.LookupServerAddress });

@@ -160,7 +160,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
             catch (WrappedRealTimeException e)
             {
                 // We cannot know whether the remote party has received the request or not.
-                var exception = new GroupSearchException("Failed to search for groups. See the inner exception for details.", e, SearchFailureReason.Unspecified);
+                var exception = new GroupSearchException("Failed to search for groups. See the inner exception for details.", e, SearchFailureReason.Unknown);
 
                 this.AddGlobalError(exception);
             }
@@ -170,14 +170,14 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
                 // being reported as an invalid response.
                 if (GroupChatErrorHelper.IsServerBusyException(e))
                 {
-                    var exception = new GroupSearchException("Failed to perform group search as the chat server is busy. See the inner exception for details.", e, SearchFailureReason.ServerBusy);
+                    var exception = new GroupSearchException("Failed to perform group search as the chat server is busy. See the inner exception for details.", e, SearchFailureReason.ServiceBusy);
 
                     this.AddGlobalError(exception);
 
                     return;
                 }
 
-                var otherFailureException = new GroupSearchException("Failed to search for groups as the chat server failed to process the command. See the inner exception for details.", e, SearchFailureReason.InvalidResponse);
+                var otherFailureException = new GroupSearchException("Failed to search for groups as the chat server failed to process the command. See the inner exception for details.", e, SearchFailureReason.InvalidResultsSet);
 
                 this.AddGlobalError(otherFailureException);
             }

@@ -123,7 +123,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 						break;
 					case WrappedGroupChatErrorCode.ErrorPermission:
 						detailMessage = "Failed to send the message because of invalid permissions. See the inner exception for details.";
-						messageSendFailureReason = MessageSendFailureReason.RestrictedAccess;
+						messageSendFailureReason = MessageSendFailureReason.NotAuthorized;
 						break;
 					case WrappedGroupChatErrorCode.MsgNotSupported:
 						detailMessage = "Failed to send the message because the operation is not supported. See the inner exception for details.";

@@ -66,7 +66,7 @@ namespace CaldaVex.Core.Ucma.Identity
             // transformable and then fails in DoAuthenticateAsync with RequiredClaimMissing.
             return base.IsTransformable(claimsIdentity)
                 && claimsIdentity.HasClaim(WindowsDomainClaimType)
-                && claimsIdentity.HasClaim(ClaimTypes.Name);
+                && claimsIdentity.HasClaim(System.IdentityModel.Claims.ClaimTypes.Name);
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace CaldaVex.Core.Ucma.Identity
             AssertionHelper.NotNull(claimsIdentity, nameof(claimsIdentity));
 
             string domain = claimsIdentity.GetFirstClaimValue(WindowsDomainClaimType);
-            string accountName = claimsIdentity.GetFirstClaimValue(ClaimTypes.Name);
+            string accountName = claimsIdentity.GetFirstClaimValue(System.IdentityModel.Claims.ClaimTypes.Name);
             string password = claimsIdentity.GetFirstClaimValue(PasswordClaimType);
 
             // Each claim is checked for both null and empty values. A claim that is present but

@@ -54,7 +54,7 @@ namespace CaldaVex.Core.Ucma.Identity
 
             // Only the presence of the claims is checked here. Empty values are caught later in
             // DoClaimsTransformationAsync.
-            return claimsIdentity.HasClaim(ClaimTypes.Name)
+            return claimsIdentity.HasClaim(System.IdentityModel.Claims.ClaimTypes.Name)
                 && claimsIdentity.HasClaim(WindowsDomainClaimType);
         }
 
@@ -69,7 +69,7 @@ namespace CaldaVex.Core.Ucma.Identity
         {
             AssertionHelper.NotNull(claimsIdentity, nameof(claimsIdentity));
 
-            string accountName = claimsIdentity.GetFirstClaimValue(ClaimTypes.Name);
+            string accountName = claimsIdentity.GetFirstClaimValue(System.IdentityModel.Claims.ClaimTypes.Name);
             string domain = claimsIdentity.GetFirstClaimValue(WindowsDomainClaimType);
 
             if (string.IsNullOrEmpty(accountName)
@@ -91,7 +91,7 @@ namespace CaldaVex.Core.Ucma.Identity
                 string sid = await sidProvider.GetSidAsync(domain, accountName);
                 // The SID claim goes through ReplaceClaims rather than being appended, so that
                 // applying the transformation again does not leave two SID claims.
-                var newClaims = claimsIdentity.Claims.ReplaceClaims(new Claim(ClaimTypes.Sid, sid));
+                var newClaims = claimsIdentity.Claims.ReplaceClaims(new Claim(System.IdentityModel.Claims.ClaimTypes.Sid, sid));
 
                 // A new identity is returned with the original authentication type, and the input
                 // identity is not changed.

@@ -54,7 +54,7 @@ namespace CaldaVex.Core.Ucma.Identity
                 // The agent ID is used as the SIP address unchanged, so it must already pass
                 // peer-to-peer chat ID validation; an ArgumentException from this check is
                 // rewrapped below.
-                ChatIdHelper.AssertValid(agentId, ChatType.PeerToPeer);
+                ChatIdHelper.AssertValid(agentId, ChatType.Private);
 
                 Claim sipAddressClaim = new Claim("http://schemas.zalvono.com/identity/claims/sipaddress", agentId);
 

@@ -57,7 +57,7 @@ namespace CaldaVex.Core.Ucma.Identity
                 // The directory value is validated as a peer-to-peer chat ID before it becomes a
                 // claim; an ArgumentException here is reported as InvalidItem with the search term
                 // in the message.
-                ChatIdHelper.AssertValid(sipAddress, ChatType.PeerToPeer);
+                ChatIdHelper.AssertValid(sipAddress, ChatType.Private);
 
                 Claim sipAddressClaim = new Claim("http://schemas.zalvono.com/identity/claims/sipaddress", sipAddress);
 

@@ -21,7 +21,7 @@ namespace CaldaVex.Core.Ucma.Identity
             {
                 // The result of normalization is discarded; the call is made only so invalid
                 // addresses fail with an ArgumentException.
-                ChatIdHelper.NormalizeAndValidate(sipAddress.AbsoluteUri, ChatType.PeerToPeer);
+                ChatIdHelper.NormalizeAndValidate(sipAddress.AbsoluteUri, ChatType.Private);
             }
             catch (ArgumentException e)
             {
@@ -42,7 +42,7 @@ namespace CaldaVex.Core.Ucma.Identity
 
             try
             {
-                ChatIdHelper.NormalizeAndValidate(sipAddress, ChatType.PeerToPeer);
+                ChatIdHelper.NormalizeAndValidate(sipAddress, ChatType.Private);
             }
             catch (ArgumentException e)
             {

@@ -18,7 +18,7 @@ namespace CaldaVex.Core.Ucma.Identity
             AssertionHelper.NotNull(sipAddress, nameof(sipAddress));
 
             // Validation is left to the helper; exceptions it throws are not wrapped here.
-            return ChatIdHelper.CreateNormalizedUri(sipAddress.AbsoluteUri, ChatType.PeerToPeer);
+            return ChatIdHelper.CreateNormalizedUri(sipAddress.AbsoluteUri, ChatType.Private);
         }
 
         /// <summary>Normalizes the given SIP addresses.</summary>
@@ -30,7 +30,7 @@ namespace CaldaVex.Core.Ucma.Identity
 
             // Unlike the non-normalizing strategy, this returns the canonical form instead of the
             // caller's value.
-            return ChatIdHelper.CreateNormalizedUri(sipAddress, ChatType.PeerToPeer);
+            return ChatIdHelper.CreateNormalizedUri(sipAddress, ChatType.Private);
         }
         #endregion
         #endregion

@@ -29,14 +29,14 @@ namespace CaldaVex.Core.Ucma.Identity
 
         protected override bool IsTransformable(ClaimsIdentity claimsIdentity)
         {
-            return claimsIdentity.HasClaim(ClaimTypes.Upn);
+            return claimsIdentity.HasClaim(System.IdentityModel.Claims.ClaimTypes.Upn);
         }
 
         protected override async Task<ClaimsIdentity> DoClaimsTransformationAsync(ClaimsIdentity claimsIdentity)
         {
             AssertionHelper.NotNull(claimsIdentity, "claimsIdentity");
 
-            string upnClaimValue = claimsIdentity.GetFirstClaimValue(ClaimTypes.Upn);
+            string upnClaimValue = claimsIdentity.GetFirstClaimValue(System.IdentityModel.Claims.ClaimTypes.Upn);
 
             // An empty UPN value is rejected before any lookup, so the SID provider is never asked
             // to resolve an empty string.
@@ -51,7 +51,7 @@ namespace CaldaVex.Core.Ucma.Identity
 
                 // ReplaceClaims is given only the SID claim, so the other claims of the source
                 // identity are carried into the new identity.
-                return new ClaimsIdentity(claimsIdentity.Claims.ReplaceClaims(new Claim(ClaimTypes.Sid, sid)), claimsIdentity.AuthenticationType);
+                return new ClaimsIdentity(claimsIdentity.Claims.ReplaceClaims(new Claim(System.IdentityModel.Claims.ClaimTypes.Sid, sid)), claimsIdentity.AuthenticationType);
             }
             catch (WindowsAccountResolutionException windowsDomainResolutionException)
             {

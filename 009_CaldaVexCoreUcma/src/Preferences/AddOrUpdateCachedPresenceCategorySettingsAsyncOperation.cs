@@ -59,27 +59,27 @@ namespace CaldaVex.Core.Ucma.Preferences
             catch (InvalidOperationException e)
             {
                 CompleteWithException(new PreferencesSaveException("Could not publish presence categories as the operation is invalid at this time. See the inner exception for details.",
-                    e, PreferencesOperationFailureReason.EndpointFailure));
+                    e, PreferencesOperationFailureReason.RequestFailure));
             }
             catch (ArgumentException e)
             {
                 CompleteWithException(new PreferencesSaveException("Could not publish presence categories as invalid arguments were supplied. See the inner exception for details.",
-                    e, PreferencesOperationFailureReason.EndpointSaveFailure));
+                    e, PreferencesOperationFailureReason.RequestFailure));
             }
             catch (WrappedPublishSubscribeException e)
             {
                 CompleteWithException(new PreferencesSaveException("Could not publish presence categories as the request was rejected by the server. See the inner exception for details.",
-                    e, PreferencesOperationFailureReason.Rejected));
+                    e, PreferencesOperationFailureReason.RequestFailure));
             }
             catch (WrappedOperationFailureException e)
             {
                 CompleteWithException(new PreferencesSaveException("Could not publish presence categories as the request failed. See the inner exception for details.",
-                    e, PreferencesOperationFailureReason.EndpointFailure));
+                    e, PreferencesOperationFailureReason.RequestFailure));
             }
             catch (WrappedRealTimeException e)
             {
                 CompleteWithException(new PreferencesSaveException("Could not publish presence categories as the request failed. See the inner exception for details.",
-                    e, PreferencesOperationFailureReason.EndpointFailure));
+                    e, PreferencesOperationFailureReason.RequestFailure));
             }
         }
 

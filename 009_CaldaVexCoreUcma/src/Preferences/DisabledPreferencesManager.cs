@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors;
-using CaldaVex.Core.Collaboration.Model.Connectors;
 using CaldaVex.Core.Collaboration.Model.Filters;
 using CaldaVex.Core.Collaboration.Model.Invitations;
 using CaldaVex.Core.Collaboration.Model.Preferences;

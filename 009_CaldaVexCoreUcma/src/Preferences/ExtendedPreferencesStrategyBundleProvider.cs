@@ -170,15 +170,15 @@ namespace CaldaVex.Core.Ucma.Preferences
         /// </summary>
         protected override IPreferencesStrategyBundle CreatePreferencesStrategyBundle()
         {
-            // A client with messaging but no calls takes a reduced bundle: contacts may be real,
-            // everything else is disabled. Any client that supports calls goes on to the full
+            // A client with messaging but no group chat takes a reduced bundle: contacts may be real,
+            // everything else is disabled. Any client that supports group chat goes on to the full
             // bundle below.
-            if (SupportedModalities.HasFlag(SupportedModalities.Messaging) &&
-                !SupportedModalities.HasFlag(SupportedModalities.Call))
+            if (SupportedModalities.HasFlag(SupportedModalities.InstantMessaging) &&
+                !SupportedModalities.HasFlag(SupportedModalities.GroupChat))
             {
                 // The cast assumes the resolved local endpoint is a user endpoint; any other
                 // endpoint type throws InvalidCastException while the bundle is being built.
-                IContactPreferencesLoadSaveStrategy contactPreferencesLoadSaveStrategy =
+                IContactPreferencesLoadSaveStrategy reducedContactPreferencesLoadSaveStrategy =
                     SupportedPreferences.HasFlag(SupportedPreferences.Contacts)
                         ? new ContactPreferencesLoadSaveStrategy(
                             new UcsContactPreferencesProvider(
@@ -196,16 +196,16 @@ namespace CaldaVex.Core.Ucma.Preferences
                 // The dock still merges, but it draws on an empty dock source and disabled group
                 // and filter strategies, so only contacts can appear in it.
                 return new PreferencesStrategyBundle(
-                    invitationPreferencesLoadSaveStrategy: DisabledInvitationPreferencesLoadSaveStrategy,
-                    groupPreferencesLoadSaveStrategy: DisabledGroupPreferencesLoadSaveStrategy,
-                    contactPreferencesLoadSaveStrategy: contactPreferencesLoadSaveStrategy,
-                    dockStructureLoadSaveStrategy: new DockMergingStrategy(
+                    invitationPreferencesStrategy: DisabledInvitationPreferencesLoadSaveStrategy,
+                    groupPreferencesStrategy: DisabledGroupPreferencesLoadSaveStrategy,
+                    contactPreferencesStrategy: reducedContactPreferencesLoadSaveStrategy,
+                    preferencesMergingStrategy: new DockMergingStrategy(
                         SupportedPreferences,
                         GroupChatDisabledDockStructureLoadSaveStrategy,
                         DisabledGroupPreferencesLoadSaveStrategy,
                         DisabledFilterPreferencesLoadSaveStrategy,
-                        contactPreferencesLoadSaveStrategy),
-                    filterPreferencesLoadSaveStrategy: DisabledFilterPreferencesLoadSaveStrategy,
+                        reducedContactPreferencesLoadSaveStrategy),
+                    filterPreferencesStrategy: DisabledFilterPreferencesLoadSaveStrategy,
                     customPreferencesStrategy: DisabledCustomPreferencesStrategy);
             }
 
@@ -230,8 +230,8 @@ namespace CaldaVex.Core.Ucma.Preferences
                                     invitationCategoryParser,
                                     invitationPresenceCategoryFactory),
                                 AsyncOperationBuffer,
-                                eventReceivalProvider: new EventReceivalProvider<IGroupInvitationSetting>(),
-                                loadObserverInvokerProvider: new EventReceivalProvider<IGroupInvitationSetting>(),
+                                cachedInstanceAddedOrUpdatedEventReceivalProvider: new EventReceivalProvider<IGroupInvitationSetting>(),
+                                cachedInstanceRemovedEventReceivalProvider: new EventReceivalProvider<IGroupInvitationSetting>(),
                                 presenceCategorySettingCacheAsyncOperationFactory: 
                                     new PresenceCategorySettingCacheAsyncOperationFactory<string, IGroupInvitationSetting>(asyncOperationTimeout)),
                             invitationSettingFactory,
@@ -256,8 +256,8 @@ namespace CaldaVex.Core.Ucma.Preferences
                                     groupCategoryParser,
                                     groupPresenceCategoryFactory),
                                 AsyncOperationBuffer,
-                                eventReceivalProvider: new EventReceivalProvider<IGroupSetting>(),
-                                loadObserverInvokerProvider: new EventReceivalProvider<IGroupSetting>(),
+                                cachedInstanceAddedOrUpdatedEventReceivalProvider: new EventReceivalProvider<IGroupSetting>(),
+                                cachedInstanceRemovedEventReceivalProvider: new EventReceivalProvider<IGroupSetting>(),
                                 presenceCategorySettingCacheAsyncOperationFactory:
                                     new PresenceCategorySettingCacheAsyncOperationFactory<string, IGroupSetting>(asyncOperationTimeout)),
                             new PresenceCategorySettingCache<string, IGroupUpdateSetting>(
@@ -270,8 +270,8 @@ namespace CaldaVex.Core.Ucma.Preferences
                                     groupUpdateCategoryParser,
                                     groupUpdatePresenceCategoryFactory),
                                 AsyncOperationBuffer,
-                                eventReceivalProvider: new EventReceivalProvider<IGroupUpdateSetting>(),
-                                loadObserverInvokerProvider: new EventReceivalProvider<IGroupUpdateSetting>(),
+                                cachedInstanceAddedOrUpdatedEventReceivalProvider: new EventReceivalProvider<IGroupUpdateSetting>(),
+                                cachedInstanceRemovedEventReceivalProvider: new EventReceivalProvider<IGroupUpdateSetting>(),
                                 presenceCategorySettingCacheAsyncOperationFactory:
                                     new PresenceCategorySettingCacheAsyncOperationFactory<string, IGroupUpdateSetting>(asyncOperationTimeout)),
                             groupPreferenceConverter,
@@ -315,8 +315,8 @@ namespace CaldaVex.Core.Ucma.Preferences
                                     filterPresenceCategoryParser,
                                     filterPresenceCategoryFactory),
                                 AsyncOperationBuffer,
-                                eventReceivalProvider: new EventReceivalProvider<IFilterSetting>(),
-                                loadObserverInvokerProvider: new EventReceivalProvider<IFilterSetting>(),
+                                cachedInstanceAddedOrUpdatedEventReceivalProvider: new EventReceivalProvider<IFilterSetting>(),
+                                cachedInstanceRemovedEventReceivalProvider: new EventReceivalProvider<IFilterSetting>(),
                                 presenceCategorySettingCacheAsyncOperationFactory:
                                     new PresenceCategorySettingCacheAsyncOperationFactory<string, IFilterSetting>(asyncOperationTimeout)),
                             FilterPreferenceConverter,

@@ -73,7 +73,7 @@ namespace CaldaVex.Core.Ucma.Preferences
                     .Select(readOperationRejectionWithException => readOperationRejectionWithException.Exception).FirstOrDefault();
                 throw new PreferencesLoadException("Failed to load dock structure as the preferences label could not be read due to '" +
                         string.Join(", ", readableStatus.RejectedOperations) +
-                        "'." + (exception == null ? string.Empty : "See the inner exception for details."), exception, PreferencesOperationFailureReason.LabelDataReadFailure);
+                        "'." + (exception == null ? string.Empty : "See the inner exception for details."), exception, PreferencesOperationFailureReason.InvalidData);
             }
 
             // A reader that reports the data readable can still fail while reading; that failure
@@ -108,7 +108,7 @@ namespace CaldaVex.Core.Ucma.Preferences
             {
                 throw new PreferencesLoadException(
                     $"Failed to load the dock structure from the preferences label as the reader '{this.dockStructureReader}' determined that it could read with state '{readableStatus}' but encountered an error during reading. See the exception for details.",
-                    e, PreferencesOperationFailureReason.LabelDataReadFailure);
+                    e, PreferencesOperationFailureReason.InvalidData);
             }
         }
 
@@ -147,7 +147,7 @@ namespace CaldaVex.Core.Ucma.Preferences
             {
                 // Only write exceptions are wrapped; a failure in SetAsync propagates unchanged.
                 throw new PreferencesSaveException("Failed to set the dock structure as the data could not be written to the preferences label. See the inner exception for details.", e,
-                    PreferencesOperationFailureReason.LabelDataReadFailure);
+                    PreferencesOperationFailureReason.InvalidData);
             }
         }
     }

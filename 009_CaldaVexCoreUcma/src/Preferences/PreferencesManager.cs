@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors;
-using CaldaVex.Core.Collaboration.Model.Connectors;
-using CaldaVex.Core.Collaboration.Model.Connectors.Preferences;
 using CaldaVex.Core.Collaboration.Model.Filters;
 using CaldaVex.Core.Collaboration.Model.Invitations;
 using CaldaVex.Core.Collaboration.Model.Preferences;

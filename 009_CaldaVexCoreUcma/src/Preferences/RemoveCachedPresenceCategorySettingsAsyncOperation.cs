@@ -107,7 +107,7 @@ namespace CaldaVex.Core.Ucma.Preferences
                     new PreferencesSaveException(
                         "Could not delete presence categories as the operation is invalid at this time. See the inner exception for details.",
                         e,
-                        PreferencesOperationFailureReason.OperationInvalidOrDisallowedAtTime));
+                        PreferencesOperationFailureReason.RequestFailure));
             }
             catch (WrappedPublishSubscribeException e)
             {
@@ -115,7 +115,7 @@ namespace CaldaVex.Core.Ucma.Preferences
                     new PreferencesSaveException(
                         "Could not delete presence categories as the request was rejected by the server. See the inner exception for details.",
                         e,
-                        PreferencesOperationFailureReason.RemoteEndpointRejectedRequest));
+                        PreferencesOperationFailureReason.RequestFailure));
             }
             catch (WrappedRealTimeException e)
             {
@@ -125,7 +125,7 @@ namespace CaldaVex.Core.Ucma.Preferences
                     new PreferencesSaveException(
                         "Could not publish presence categories as the request failed. See the inner exception for details.",
                         e,
-                        PreferencesOperationFailureReason.OperationInvalidOrDisallowedAtTime));
+                        PreferencesOperationFailureReason.RequestFailure));
             }
         }
 

@@ -47,8 +47,8 @@ namespace CaldaVex.Core.Ucma.Presence
             // becomes null here and is dropped below.
             var mobilePhoneNumber = ConvertActiveDirectoryPhoneNumberToMetadataPhoneNumber(resolvedActiveDirectoryPhoneNumbers.MobilePhoneNumber, PhoneType.Mobile);
             var homePhoneNumber = ConvertActiveDirectoryPhoneNumberToMetadataPhoneNumber(resolvedActiveDirectoryPhoneNumbers.HomePhoneNumber, PhoneType.Home);
-            var ipPhoneNumber = ConvertActiveDirectoryPhoneNumberToMetadataPhoneNumber(resolvedActiveDirectoryPhoneNumbers.IpPhoneNumber, PhoneType.IpPhone);
-            var workPhoneNumber = ConvertActiveDirectoryPhoneNumberToMetadataPhoneNumber(resolvedActiveDirectoryPhoneNumbers.WorkPhoneNumber, PhoneType.Business);
+            var ipPhoneNumber = ConvertActiveDirectoryPhoneNumberToMetadataPhoneNumber(resolvedActiveDirectoryPhoneNumbers.IpPhoneNumber, PhoneType.IP);
+            var workPhoneNumber = ConvertActiveDirectoryPhoneNumberToMetadataPhoneNumber(resolvedActiveDirectoryPhoneNumbers.WorkPhoneNumber, PhoneType.Work);
 
             // Null entries are filtered out, so a user with only a mobile and a work number yields
             // one metadata item holding two phone numbers.

@@ -204,19 +204,19 @@ namespace CaldaVex.Core.Ucma.Presence
             }
             catch (WrappedPublishSubscribeException publishSubscribeException)
             {
-                throw new PresencePublishSubscribeException("Could not " + operationDescription + " as the presence publication failed. See the inner exception for details.", publishSubscribeException);
+                throw new PresencePublishSubscribeException("Could not " + operationDescription + " as the presence publication failed. See the inner exception for details.", publishSubscribeException, PresencePublishSubscribeFailureReason.Unknown);
             }
             catch (WrappedOperationFailureException operationFailureException)
             {
-                throw new PresencePublishSubscribeException("Could not " + operationDescription + " as the presence publication failed. See the inner exception for details.", operationFailureException);
+                throw new PresencePublishSubscribeException("Could not " + operationDescription + " as the presence publication failed. See the inner exception for details.", operationFailureException, PresencePublishSubscribeFailureReason.Unknown);
             }
             catch (WrappedRealTimeException realTimeException)
             {
-                throw new PresencePublishSubscribeException("Could not " + operationDescription + " as the presence publication failed. See the inner exception for details.", realTimeException);
+                throw new PresencePublishSubscribeException("Could not " + operationDescription + " as the presence publication failed. See the inner exception for details.", realTimeException, PresencePublishSubscribeFailureReason.Unknown);
             }
             catch (XmlException xmlException)
             {
-                throw new PresencePublishSubscribeException("Could not " + operationDescription + " as the presence publication failed. See the inner exception for details.", xmlException);
+                throw new PresencePublishSubscribeException("Could not " + operationDescription + " as the presence publication failed. See the inner exception for details.", xmlException, PresencePublishSubscribeFailureReason.Unknown);
             }
         }
 

@@ -120,7 +120,7 @@ namespace CaldaVex.Core.Ucma.Presence
             this.augmentedUserMetadataEventReceivalProvider.EventReceived -= OnAugmentedUserMetadataReceived;
             // Pending augmentation operations are cancelled before the event queue is disposed, so
             // that cancelled work does not enqueue into a disposed queue.
-            this.augmentUserMetadataAsyncOperationBuffer.CancelAll(throwOnFirstException: true);
+            this.augmentUserMetadataAsyncOperationBuffer.CancelAll(true);
             this.eventRaisingQueue.Dispose();
         }
         #endregion

@@ -85,7 +85,7 @@ namespace CaldaVex.Core.Ucma.Presence
 			// below.
 			throw new GetUserMetadataException(String.Format(
 				"Failed to get user metadata for '{0}' users. See the inner exception for details.", userIds.Count()),
-				publishSubscribeException, GetUserMetadataFailureReason.FailedWithRetryRecommendation);
+				publishSubscribeException, GetUserMetadataFailureReason.SubscriptionFailed);
 		}
 
 		/// <summary>
@@ -134,7 +134,7 @@ namespace CaldaVex.Core.Ucma.Presence
 			// Real-time failures are reported as not worth retrying.
 			throw new GetUserMetadataException(String.Format(
 				"Failed to get user metadata for '{0}' users. See the inner exception for details.", userIds.Count()),
-				realTimeException, GetUserMetadataFailureReason.FailedWithoutRetryRecommendation);
+				realTimeException, GetUserMetadataFailureReason.Unknown);
 		}
 
 		/// <summary>
@@ -171,7 +171,7 @@ namespace CaldaVex.Core.Ucma.Presence
 			// both see the normalized form.
 			var metadataChanges = notifications.Select(notification =>
 			{
-				var userId = ChatIdHelper.NormalizeAndValidate(userIdSelector(notification));
+				var userId = ChatIdHelper.NormalizeAndValidate(userIdSelector(notification), ChatType.Private);
 				var userMetadataUpdates = userMetadataUpdateExtractor(userId, notification);
 				// A notification with source network None makes GetRemoteUserStatus throw, so such
 				// notifications are expected to go through ReportEmptyNotifications instead.
@@ -218,12 +218,12 @@ namespace CaldaVex.Core.Ucma.Presence
 				.Where(notification => sourceNetworkSelector(notification) == WrappedSourceNetwork.None)
 				.Select(notification =>
 				{
-					var userId = ChatIdHelper.NormalizeAndValidate(userIdSelector(notification));
+					var userId = ChatIdHelper.NormalizeAndValidate(userIdSelector(notification), ChatType.Private);
 					// Users in the local SIP domain with no publications are treated as missing
 					// from the directory; users in other domains are reported as not found.
 					var remoteUserStatus = ChatIdHelper.IsFromDomain(userId, localSipDomain)
-						? RemoteUserStatus.NotInDirectory
-						: RemoteUserStatus.NotFound;
+						? RemoteUserStatus.NonExistent
+						: RemoteUserStatus.External;
 
 					return new UserMetadataQueryResult(userId, remoteUserStatus, Enumerable.Empty<IUserMetadata>());
 				})
@@ -260,7 +260,7 @@ namespace CaldaVex.Core.Ucma.Presence
 			switch (sourceNetwork)
 			{
 				// Anonymous, federated and everyone sources all map to External.
-				case WrappedSourceNetwork.Anonymous:
+				case WrappedSourceNetwork.PublicCloud:
 				case WrappedSourceNetwork.Federated:
 				case WrappedSourceNetwork.Everyone:
 					return RemoteUserStatus.External;

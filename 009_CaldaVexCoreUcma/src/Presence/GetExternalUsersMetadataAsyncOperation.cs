@@ -69,7 +69,7 @@ namespace CaldaVex.Core.Ucma.Presence
                 // The handler is attached before subscribing so metadata delivered during the
                 // subscribe call is not missed.
                 Logger.Verbose("Adding '{0}' valid external user targets as part of operation to fetch '{1}' total external user metadata.", validUserIds.Count(), userIds.Count);
-                await presenceSubscriptionManager.SubscribeAsync(validUserIds, SubscriptionMode.NonContactGroupImmediate);
+                await presenceSubscriptionManager.SubscribeAsync(validUserIds, SubscriptionMode.Transient);
             }
             catch (ArgumentException argumentException)
             {
@@ -200,7 +200,7 @@ namespace CaldaVex.Core.Ucma.Presence
             {
                 try
                 {
-                    validTargets.Add(ChatIdHelper.NormalizeAndValidate(userId, ChatType.OneToOne));
+                    validTargets.Add(ChatIdHelper.NormalizeAndValidate(userId, ChatType.Private));
                 }
                 catch (ArgumentException validationError)
                 {
@@ -210,7 +210,7 @@ namespace CaldaVex.Core.Ucma.Presence
                     // tracks users who were actually subscribed. If one were left in, the
                     // operation could only finish by timeout.
                     userIds.Remove(userId);
-                    invalidUserIdErrors.Add(userId, new GetUserMetadataException("Failed to get user metadata for external user '" + userId + "' as the user ID is invalid. See the inner exception for details.", validationError, GetUserMetadataFailureReason.ArgumentFailure));
+                    invalidUserIdErrors.Add(userId, new GetUserMetadataException("Failed to get user metadata for external user '" + userId + "' as the user ID is invalid. See the inner exception for details.", validationError, GetUserMetadataFailureReason.InvalidUserId));
                 }
             }
 

@@ -158,7 +158,7 @@ namespace CaldaVex.Core.Ucma.Presence
 
 					// NonExistent also covers a presence query timeout, which is why the message
 					// names both causes.
-					this.AddErrors(notFoundUsers.Select(userId => new KeyValuePair<string, Exception>(userId, new GetUserMetadataException("Cannot retrieve user metadata as either the query timed out or the user does not exist.", null, GetUserMetadataFailureReason.NonExistentTarget))).ToList());
+					this.AddErrors(notFoundUsers.Select(userId => new KeyValuePair<string, Exception>(userId, new GetUserMetadataException("Cannot retrieve user metadata as either the query timed out or the user does not exist.", null, GetUserMetadataFailureReason.UserNonExistent))).ToList());
 				}));
 			}
 			catch (GetUserMetadataException ex)
@@ -211,7 +211,7 @@ namespace CaldaVex.Core.Ucma.Presence
 			catch (TimeoutException timeoutException)
 			{
 				Logger.Verbose("Handling timeout from external user metadata fetch by completing all '{0}' pending users with exception.", this.unresolvedExternalUserIds.Count);
-				this.ResolveAllExternalUserIdsWithException(id => new GetUserMetadataException("Failed to get user metadata for user '" + id + "' as the operation timed out. See the inner exception for details.", timeoutException, GetUserMetadataFailureReason.NonExistentTarget));
+				this.ResolveAllExternalUserIdsWithException(id => new GetUserMetadataException("Failed to get user metadata for user '" + id + "' as the operation timed out. See the inner exception for details.", timeoutException, GetUserMetadataFailureReason.UserNonExistent));
 			}
 			catch (GetUserMetadataException getUserMetadataException)
 			{
@@ -277,12 +277,12 @@ namespace CaldaVex.Core.Ucma.Presence
 				{
 					// Normalizes each ID; an invalid ID throws ArgumentException and is turned
 					// into a per-user error, so one bad ID does not fail the whole operation.
-					chatIds.Add(ChatIdHelper.NormalizeAndValidate(userId, ChatType.InstantMessage));
+					chatIds.Add(ChatIdHelper.NormalizeAndValidate(userId, ChatType.Private));
 				}
 				catch (ArgumentException ex)
 				{
 					Logger.Verbose("Marking result of retrieving user metadata for user '{0}' out of a total of '{1}' as failed as the user ID is invalid.", userId, this.userIds.Count());
-					invalidGetUserMetadataResults.Add(userId, new GetUserMetadataException("Cannot get user metadata for user '" + userId + "' as the ID is invalid. See the inner exception for details.", ex, GetUserMetadataFailureReason.InvalidTarget));
+					invalidGetUserMetadataResults.Add(userId, new GetUserMetadataException("Cannot get user metadata for user '" + userId + "' as the ID is invalid. See the inner exception for details.", ex, GetUserMetadataFailureReason.InvalidUserId));
 				}
 			}
 

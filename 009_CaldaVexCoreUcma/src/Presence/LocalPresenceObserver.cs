@@ -103,7 +103,7 @@ namespace CaldaVex.Core.Ucma.Presence
         {
             // This runs outside the try block, so any exception from normalizing the owner URI
             // reaches the caller of the notification event.
-            var normalizedUserId = ChatIdHelper.NormalizeAndValidate(localEndpointResolver.Dependency.OwnerUri, ChatType.AdHoc);
+            var normalizedUserId = ChatIdHelper.NormalizeAndValidate(localEndpointResolver.Dependency.OwnerUri, ChatType.Private);
 
             try
             {

@@ -72,7 +72,7 @@ namespace CaldaVex.Core.Ucma.Presence
                     userId);
                 // A user who is not found counts as missing metadata. Any other search failure is
                 // reported as an unknown error.
-                var failureReason = exception.FailureReason == ActiveDirectoryMetadataSearchException.FailureReasonType.UserNotFound
+                var failureReason = exception.FailureReason == ActiveDirectoryMetadataSearchFailureReason.ObjectNotFound
                     ? EmailAddressResolutionFailureReason.NoEmailAddressMetadataFound
                     : EmailAddressResolutionFailureReason.UnknownError;
                 this.userEmailAddressPublisher.EmailAddress = new FailedEmailAddressResolutionResult(failureReason);

@@ -6,7 +6,6 @@ namespace CaldaVex.Core.Ucma.Presence
     using System.Threading.Tasks;
     using CaldaVex.Core.Collaboration.Connectors;
     using CaldaVex.Core.Collaboration.Model.Users;
-    using CaldaVex.Core.Collaboration.Protocols.Signaling.SessionEndpoint;
     using CaldaVex.Core.Common.Concurrency.Tap;
     using CaldaVex.Core.Common.Logging;
     using CaldaVex.Core.Common.Runtime;
@@ -197,7 +196,7 @@ namespace CaldaVex.Core.Ucma.Presence
 
             // Pending and running transitions are cancelled before the timers are disposed, so no
             // queued callback recreates a timer afterwards.
-            this.machineStateTransitionAsyncOperationBuffer.CancelAll(cancelCurrentlyExecutingOperation: true);
+            this.machineStateTransitionAsyncOperationBuffer.CancelAll(true);
             this.idleInactivityTimeoutScheduledTaskTimer?.Dispose();
             this.awayInactivityTimeoutScheduledTaskTimer?.Dispose();
         }
@@ -264,7 +263,7 @@ namespace CaldaVex.Core.Ucma.Presence
             }
 
             // Set the endpoint presence to idle.
-            var endpointPresenceState = PresenceState.Idle;
+            var endpointPresenceState = PresenceState.AvailableIdle;
             Logger.Verbose(
                 "Setting endpoint presence state to '{0}'.",
                 endpointPresenceState);
@@ -425,8 +424,8 @@ namespace CaldaVex.Core.Ucma.Presence
                 return;
             }
 
-            var oldState = this.isActive ? EndpointState.Active : EndpointState.Inactive;
-            var newState = isPrefererred ? EndpointState.Active : EndpointState.Inactive;
+            var oldState = this.isActive ? EndpointState.Active : EndpointState.Candidate;
+            var newState = isPrefererred ? EndpointState.Active : EndpointState.Candidate;
 
             this.isActive = isPrefererred;
             Logger.Verbose(

@@ -56,7 +56,7 @@ namespace CaldaVex.Core.Ucma.Presence
         /// </summary>
         private static readonly IDictionary<ClientDeviceType, string> ClientDeviceTypeToCategoryXmlString = new Dictionary<ClientDeviceType, string>
         {
-            { ClientDeviceType.Computer, "computer" },
+            { ClientDeviceType.Local, "computer" },
             { ClientDeviceType.Mobile, "mobile" },
             { ClientDeviceType.Web, "web" }
         };

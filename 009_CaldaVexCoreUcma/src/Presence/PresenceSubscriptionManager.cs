@@ -88,7 +88,7 @@ namespace CaldaVex.Core.Ucma.Presence
 
             // Only application-mode subscriptions get a subscription context, and one context
             // instance is shared by every target in this call; any other mode passes null.
-            var wrappedRemoteSubscriptionContext = subscriptionMode != SubscriptionMode.Application ? null : new WrappedRemoteSubscriptionContext();
+            var wrappedRemoteSubscriptionContext = subscriptionMode != SubscriptionMode.Transient ? null : new WrappedRemoteSubscriptionContext();
             // The list is materialised here so the user IDs are enumerated once, before the call
             // that may throw.
             var remoteSubscriptionTarget =
@@ -108,7 +108,7 @@ namespace CaldaVex.Core.Ucma.Presence
                         "Failed to subscribe to the given users as the users did not contain any new targets. See the inner exception for details.",
                         e,
                         userIds,
-                        PresencePublishSubscribeFailureReason.NoNewSubscriptionTarget);
+                        PresencePublishSubscribeFailureReason.UsersAlreadySubscribed);
                 }
 
                 // Any other argument failure is rethrown with the original as the inner exception
@@ -204,7 +204,7 @@ namespace CaldaVex.Core.Ucma.Presence
             {
                 // The URI is normalised to a peer chat ID so listeners receive the same ID form
                 // used elsewhere, not the raw SIP address.
-                string userId = ChatIdHelper.NormalizeAndValidate(stateChange.Key.Uri, ChatType.Peer);
+                string userId = ChatIdHelper.NormalizeAndValidate(stateChange.Key.Uri, ChatType.Private);
                 WrappedRemotePresentitySubscriptionState previousState = stateChange.Value.PreviousState;
                 WrappedRemotePresentitySubscriptionState currentState = stateChange.Value.State;
                 WrappedRemotePresentitySubscriptionStateTransitionReason transitionReason = stateChange.Value.TransitionReason;
@@ -220,7 +220,7 @@ namespace CaldaVex.Core.Ucma.Presence
                         currentState,
                         userId,
                         transitionReason);
-                    EventUtilities.SafeRaise(this, ref this.UserSubscriptionFailed, () => new UserSubscriptionFailedEventArgs(userId, PresencePublishSubscribeFailureReason.NonExistentUser));
+                    EventUtilities.SafeRaise(this, ref this.UserSubscriptionFailed, () => new UserSubscriptionFailedEventArgs(userId, PresencePublishSubscribeFailureReason.UserDoesNotExist));
                 }
                 else if (currentState == WrappedRemotePresentitySubscriptionState.Subscribed)
                 {
@@ -266,7 +266,7 @@ namespace CaldaVex.Core.Ucma.Presence
             Logger.Verbose("Beginning processing of '{0}' remote presence notifications by extracting user metadata.", remotePresentityNotifications.Count());
             foreach (WrappedRemotePresentityNotification remotePresentityNotification in remotePresentityNotifications)
             {
-                string userId = ChatIdHelper.NormalizeAndValidate(remotePresentityNotification.PresentityUri, ChatType.Peer);
+                string userId = ChatIdHelper.NormalizeAndValidate(remotePresentityNotification.PresentityUri, ChatType.Private);
                 WrappedAggregatedPresenceState aggregatedPresenceState = remotePresentityNotification.AggregatedPresenceState;
                 WrappedNote personalNote = remotePresentityNotification.PersonalNote;
                 WrappedNote outOfOfficeNote = remotePresentityNotification.OutOfOfficeNote;
@@ -292,7 +292,7 @@ namespace CaldaVex.Core.Ucma.Presence
                 ExternalStateMetadata externalStateMetadata = userMetadata.OfType<ExternalStateMetadata>().FirstOrDefault();
                 if (externalStateMetadata != null)
                 {
-                    remoteUserStatus = externalStateMetadata.IsExternal ? RemoteUserStatus.External : RemoteUserStatus.Exchange;
+                    remoteUserStatus = externalStateMetadata.IsExternal ? RemoteUserStatus.External : RemoteUserStatus.Internal;
                 }
 
                 Logger.Verbose("Raising metadata received event with resolved metadata update '{0}' and remote user status '{1}'.", userMetadataUpdate, remoteUserStatus);

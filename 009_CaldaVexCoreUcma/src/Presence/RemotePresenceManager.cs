@@ -218,12 +218,12 @@ namespace CaldaVex.Core.Ucma.Presence
             //
             // If the subscription failed because all targets were already subscribed, either unsubscribe and resubscribe as contacts or do nothing
             //
-            catch (PresencePublishSubscribeException ex) when (ex.FailureReason == PresencePublishSubscribeFailureReason.NoNewTargets)
+            catch (PresencePublishSubscribeException ex) when (ex.FailureReason == PresencePublishSubscribeFailureReason.UsersAlreadySubscribed)
             {
                 //
                 // If this is a true subscription request as the user is not yet a contact, unsubscribe and attempt a resubscription as a contact
                 // 
-                if (subscriptionMode == SubscriptionMode.Resource)
+                if (subscriptionMode == SubscriptionMode.NewContact)
                 {
                     // Resource mode means the users were requested as new contacts while already
                     // subscribed, so they are unsubscribed and subscribed again in Resource mode.
@@ -286,7 +286,7 @@ namespace CaldaVex.Core.Ucma.Presence
             // The update counter counts metadata items per update, not events, so one event
             // carrying three items adds three.
             counterBundle.UserMetadataUpdatesCounter.Increment(userMetadataReceivedEventArgs.Update.Metadata.Count());
-            this.RaiseEvent(ref UserMetadataReceived, userMetadataReceivedEventArgs);
+            this.SafeRaise(ref UserMetadataReceived, userMetadataReceivedEventArgs);
         }
 
         /// <summary>
@@ -337,7 +337,7 @@ namespace CaldaVex.Core.Ucma.Presence
         private void OnUserSubscriptionFailed(object sender, UserSubscriptionFailedEventArgs userSubscriptionFailedEventArgs)
         {
             // Subscription failures are forwarded unchanged, with the original event arguments.
-            this.RaiseEvent(ref UserSubscriptionFailed, userSubscriptionFailedEventArgs);
+            this.SafeRaise(ref UserSubscriptionFailed, userSubscriptionFailedEventArgs);
         }
 
         #endregion
@@ -367,7 +367,7 @@ namespace CaldaVex.Core.Ucma.Presence
                 //
                 // Attempt to resubscribe to the specified users as new contacts
                 //
-                await presenceSubscriptionManager.SubscribeAsync(userIds, SubscriptionMode.Resource);
+                await presenceSubscriptionManager.SubscribeAsync(userIds, SubscriptionMode.NewContact);
             }
 
             //

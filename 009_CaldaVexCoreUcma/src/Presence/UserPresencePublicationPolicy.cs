@@ -15,7 +15,7 @@ namespace CaldaVex.Core.Ucma.Presence
 		{
 			get
 			{
-				return this.supportedModalities.HasFlag(SupportedModalities.ImMessaging);
+				return this.supportedModalities.HasFlag(SupportedModalities.InstantMessaging);
 			}
 		}
 
@@ -31,7 +31,7 @@ namespace CaldaVex.Core.Ucma.Presence
 		{
 			get
 			{
-				return this.supportedModalities.HasFlag(SupportedModalities.ImMessaging);
+				return this.supportedModalities.HasFlag(SupportedModalities.InstantMessaging);
 			}
 		}
 
@@ -43,15 +43,15 @@ namespace CaldaVex.Core.Ucma.Presence
 		public void AssertValidPresenceOperation(PresenceOperationType presenceOperationType)
 		{
 			// Operation types other than these three pass without any check.
-			if (presenceOperationType == PresenceOperationType.SetMachineState && !this.supportedModalities.HasFlag(SupportedModalities.ImMessaging))
+			if (presenceOperationType == PresenceOperationType.SetMachineState && !this.supportedModalities.HasFlag(SupportedModalities.InstantMessaging))
 			{
 				throw new NotSupportedException("Cannot set machine state as IM is not enabled.");
 			}
-			if (presenceOperationType == PresenceOperationType.SetUserState && !this.supportedModalities.HasFlag(SupportedModalities.ImMessaging))
+			if (presenceOperationType == PresenceOperationType.SetUserState && !this.supportedModalities.HasFlag(SupportedModalities.InstantMessaging))
 			{
 				throw new NotSupportedException("Cannot set user state as IM is not enabled.");
 			}
-			if (presenceOperationType == PresenceOperationType.ResetPresenceState && !this.supportedModalities.HasFlag(SupportedModalities.ImMessaging))
+			if (presenceOperationType == PresenceOperationType.ResetPresenceState && !this.supportedModalities.HasFlag(SupportedModalities.InstantMessaging))
 			{
 				throw new NotSupportedException("Cannot reset user state as IM is not enabled.");
 			}

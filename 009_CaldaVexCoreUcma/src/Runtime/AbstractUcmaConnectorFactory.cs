@@ -499,7 +499,7 @@ namespace CaldaVex.Core.Ucma.Runtime
                 messageTrimmer, inlineHyperlinkMessagePartParser, formattedHyperlinkMessagePartParser,
                 brokenFormattedHyperlinkMessagePartParser, brokenHyperlinkMessagePartParser,
                 hyperlinkNormalizer, multipartMessageProcessor, chatIdHelper, rtfMessagePartConverter,
-                platformInitializationSettings.SupportedModalities.HasFlag(SupportedModalities.FileTransfer));
+                platformInitializationSettings.SupportedModalities.HasFlag(SupportedModalities.PrivateFileTransfer));
             inboundInstantMessagingMessageFormatterStrategy = new InboundMessageFormatterStrategy(
                 instantMessageFormatterProvider.GetInboundTextMessageFormatter(),
                 instantMessageFormatterProvider.GetInboundRtfMessageFormatter(),
@@ -637,7 +637,7 @@ namespace CaldaVex.Core.Ucma.Runtime
             IEndpointCredentialSettingsResolutionStrategy endpointCredentialSettingsResolutionStrategy;
             // Only a Bot under a non-local platform resolves credentials remotely. Every other
             // combination resolves them locally.
-            if (applicationType == ApplicationType.Bot)
+            if (applicationType == ApplicationType.User)
             {
                 endpointCredentialSettingsResolutionStrategy = collaborationPlatform.AuthenticationMode != AuthenticationMode.Local
                     ? (IEndpointCredentialSettingsResolutionStrategy)new RemotelyAuthenticatedEndpointCredentialsSettingsResolutionStrategy(sipAddressNormalizationStrategy)
@@ -650,7 +650,7 @@ namespace CaldaVex.Core.Ucma.Runtime
 
             // Only the Application type gets an application endpoint. Bot and any other type get a
             // user endpoint.
-            ILocalEndpointFactory<TLocalEndpoint, TGroupChatEndpoint> localEndpointFactory = applicationType == ApplicationType.Application
+            ILocalEndpointFactory<TLocalEndpoint, TGroupChatEndpoint> localEndpointFactory = applicationType == ApplicationType.Agent
                 ? (ILocalEndpointFactory<TLocalEndpoint, TGroupChatEndpoint>)new ApplicationEndpointFactory<TLocalEndpoint, TGroupChatEndpoint>(collaborationPlatform, executionContext)
                 : new UserEndpointFactory<TLocalEndpoint, TGroupChatEndpoint>(collaborationPlatform, executionContext);
             LocalEndpointResolver<TLocalEndpoint> localEndointResolver = new LocalEndpointResolver<TLocalEndpoint>();
@@ -666,7 +666,7 @@ namespace CaldaVex.Core.Ucma.Runtime
                 endpointConnectionSettings.ActiveDirectorySearcher, new PhoneNumberSanitizer());
             LocalUserEmailAddressManager localEmailAddressManager = new LocalUserEmailAddressManager(
                 localActiveDirectoryUserAttributeProvider, localUserEmailAddressResolver);
-            IPresencePublicationPolicy presencePublicationPolicy = applicationType != ApplicationType.Application
+            IPresencePublicationPolicy presencePublicationPolicy = applicationType != ApplicationType.Agent
                 ? (IPresencePublicationPolicy)new UserPresencePublicationPolicy(supportedModalities)
                 : agentPresencePublicationPolicy;
             IConversationArchiverTrashCan conversationArchiverTrashCan;
@@ -687,13 +687,13 @@ namespace CaldaVex.Core.Ucma.Runtime
             IInitialPresenceAutoPublicationStrategy initialPresenceAutoPublicationStrategy;
             // Without the People modality, no initial presence is auto-published, whatever the
             // application type.
-            if (!supportedModalities.HasFlag(SupportedModalities.People))
+            if (!supportedModalities.HasFlag(SupportedModalities.InstantMessaging))
             {
                 initialPresenceAutoPublicationStrategy = new DisabledInitialPresenceAutoPublicationStrategy();
             }
             else
             {
-                initialPresenceAutoPublicationStrategy = applicationType == ApplicationType.Application
+                initialPresenceAutoPublicationStrategy = applicationType == ApplicationType.Agent
                     ? (IInitialPresenceAutoPublicationStrategy)new AgentInitialPresenceAutoPublicationStrategy()
                     : new InitialPresenceAutoPublicationStrategy();
             }
@@ -803,7 +803,7 @@ namespace CaldaVex.Core.Ucma.Runtime
             CallIdProvider callIdProvider = new CallIdProvider(new GuidUniqueIdProvider());
             // Formatters, archivers, history loaders and conversation factories are built only for
             // the People modality. Without it, nothing in this block exists.
-            if (supportedModalities.HasFlag(SupportedModalities.People))
+            if (supportedModalities.HasFlag(SupportedModalities.InstantMessaging))
             {
                 AsynchronousScheduledTaskQueuePolicy instantMessagingConversationTaskQueuePolicy =
                     new AsynchronousScheduledTaskQueuePolicy(swallowUnhandledExceptions,
@@ -820,8 +820,8 @@ namespace CaldaVex.Core.Ucma.Runtime
                             new PlainTextMessagePartToRtfTextMessagePartConverter(),
                             new DownloadLinkMessagePartToRtfTextMessagePartConverter(),
                             new UserLinkMessagePartToRtfHyperlinkMessagePartConverter(),
-                            new EmojiMessagePartToRtfTextMessagePartConverter(emojiToEmoticonMapper))),
-                        new GuidUniqueIdProvider()), new InstantMessageIdSequencePropertiesProvider());
+                            new EmojiMessagePartToRtfTextMessagePartConverter(emojiToEmoticonMapper)),
+                        new GuidUniqueIdProvider())), new InstantMessageIdSequencePropertiesProvider());
                 ConversationToHtmlFormatter conversationToHtmlFormatter = new ConversationToHtmlFormatter(
                     new MessageContentToHtmlFormatter(
                         EnumerableUtilities.CreateEnumerable<IMessagePartConverter<IMessagePart, XNode>>(
@@ -889,8 +889,8 @@ namespace CaldaVex.Core.Ucma.Runtime
                 UploadFileAsyncOperationFactory uploadAsyncOperationFactory = new UploadFileAsyncOperationFactory(new GuidUniqueIdProvider());
                 ManagedFileTransferCallFactory managedFileTransferCallFactory = new ManagedFileTransferCallFactory(new FileTransferMessageParser(new QuotedPrintableHelper()), new FileTransferMessageSerializer());
                 MessageContentAlertTransformer messageContentAlertTransformer = new MessageContentAlertTransformer();
-                IInstantMessagingConversationFactory privateConversationFactory = new PrivateInstantMessagingConversationFactory(
-                    timestampProvider, counterBundle, applicationType == ApplicationType.Application, instantMessagingConversationTaskQueuePolicy,
+                IPrivateInstantMessagingConversationFactory privateConversationFactory = new PrivateInstantMessagingConversationFactory(
+                    timestampProvider, counterBundle, applicationType == ApplicationType.Agent, instantMessagingConversationTaskQueuePolicy,
                     new ComposingStateStrategyFactory(counterBundle), inboundInstantMessagingMessageFormatterStrategy,
                     outboundInstantMessagingMessageGenerationStrategy, localUserIdResolver,
                     privateConversationHistoryManagerFactory, new ConversationIdUtilities(new ConversationIndexUtilities(timestampProvider)),
@@ -900,7 +900,7 @@ namespace CaldaVex.Core.Ucma.Runtime
                 IFileTransferCacheProvider fileTransferCacheProvider;
                 // Each connector with file transfer gets a new unique id. That id names both its
                 // cache and its access manager, so caches of different connectors stay apart.
-                if (supportedModalities.HasFlag(SupportedModalities.FileTransfer))
+                if (supportedModalities.HasFlag(SupportedModalities.PrivateFileTransfer))
                 {
                     string endpointUniqueId = uniqueIdProvider.GetNewUniqueId();
                     ScopeBasedAccessManager accessManager = 
@@ -920,7 +920,7 @@ namespace CaldaVex.Core.Ucma.Runtime
                     privateConversationFactory, outboundTextMessageFormatter, instantMessageLengthLimitManager,
                     localEndointResolver, fileTransferCacheProvider, managedFileTransferCallFactory, callIdProvider, supportedModalities);
 
-                if (supportedModalities.HasFlag(SupportedModalities.MultipartyChat))
+                if (supportedModalities.HasFlag(SupportedModalities.Multiparty))
                 {
                     // The platform flag decides between automatic conference setup and manual
                     // configuration.
@@ -966,15 +966,15 @@ namespace CaldaVex.Core.Ucma.Runtime
                             new MultipartyChatNotifyComposingAsyncOperationFactory(multipartyPerformanceCounterBundle),
                             new MultipartyChatComposingStateStrategyFactory(true, multipartyPerformanceCounterBundle), localUserIdResolver,
                             multipartyConversationHistoryManagerFactory, collaborationPlatform.SipUriParser,
-                            multipartyPerformanceCounterBundle, supportedModalities.HasFlag(SupportedModalities.AudioVideoConferencing));
+                            multipartyPerformanceCounterBundle, supportedModalities.HasFlag(SupportedModalities.MultipartyAudio));
                     multipartyConversationManager = new MultipartyConversationManager(multipartyConversationFactory, outboundTextMessageFormatter,
-                        instantMessageLengthLimitManager, localEndointResolver, new GuidUniqueIdProvider(), conversationAggregateManager, callIdProvider, supportedModalities.HasFlag(SupportedModalities.AudioVideoConferencing));
+                        instantMessageLengthLimitManager, localEndointResolver, new GuidUniqueIdProvider(), conversationAggregateManager, callIdProvider, supportedModalities.HasFlag(SupportedModalities.MultipartyAudio));
                 }
             }
             IUserSearchManager userSearchManager;
             // User search needs both the People modality and an Active Directory searcher. If
             // either is missing, it is disabled.
-            if (supportedModalities.HasFlag(SupportedModalities.People)
+            if (supportedModalities.HasFlag(SupportedModalities.InstantMessaging)
                 && endpointConnectionSettings.ActiveDirectorySearcher != null)
             {
                 IUserSearcher activeDirectoryUserSearcher = new ActiveDirectoryUserSearcher(
@@ -1091,12 +1091,12 @@ namespace CaldaVex.Core.Ucma.Runtime
                 : new CallClosingAwayStateConversationHandlingStrategy(conversationAggregateManager);
             // The preferred endpoint manager is active only for a Bot with the People modality,
             // using the configured idle and away delays.
-            IPreferredEndpointManager preferredEndpointManager = applicationType != ApplicationType.Bot || !supportedModalities.HasFlag(SupportedModalities.People)
+            IPreferredEndpointManager preferredEndpointManager = applicationType != ApplicationType.User || !supportedModalities.HasFlag(SupportedModalities.InstantMessaging)
                 ? disabledPreferredEndpointManager
                 : (IPreferredEndpointManager)new PreferredEndpointManager(localEndointResolver, localPresenceCategoryObserver, servicesPresenceCategoryValueAggregator, localPresenceManager, awayStateConversationHandlingStrategy,
                     timestampProvider, timerFactory, idleStateTransitionDelay, awayStateTransitionDelay);
             // Subscriber notifications are disabled without People and for the Application type.
-            ISubscriberNotificationManager subscriberNotificationManager = !supportedModalities.HasFlag(SupportedModalities.People) || applicationType == ApplicationType.Application
+            ISubscriberNotificationManager subscriberNotificationManager = !supportedModalities.HasFlag(SupportedModalities.InstantMessaging) || applicationType == ApplicationType.Agent
                 ? disabledSubscriberNotificationManager
                 : (ISubscriberNotificationManager)new SubscriberNotificationManager(localEndointResolver);
 
@@ -1113,7 +1113,7 @@ namespace CaldaVex.Core.Ucma.Runtime
             IPreferencesManager preferencesManager;
             // Only the Bot type gets real preferences management. Its operations use
             // PreferredAsyncOperationTimeout as read at this moment, 30 seconds unless changed.
-            if (applicationType == ApplicationType.Bot)
+            if (applicationType == ApplicationType.User)
             {
                 ExtendedPreferencesStrategyBundleProvider extendedPreferencesStrategyBundleProvider = new ExtendedPreferencesStrategyBundleProvider(
                     new SequenceIdManager(),
@@ -1161,7 +1161,7 @@ namespace CaldaVex.Core.Ucma.Runtime
             IUserPhotoTransferManager personalUserPhotoTransferManager;
             // Photo transfer is enabled only for the Bot type. It can download from a URI, Active
             // Directory or Exchange.
-            if (applicationType == ApplicationType.Bot)
+            if (applicationType == ApplicationType.User)
             {
                 UriUserPhotoDownloader uriUserPhotoDownloader = new UriUserPhotoDownloader(fileTransferHttpClient);
                 ActiveDirectoryUserPhotoDownloader activeDirectoryUserPhotoDownloader =

@@ -115,7 +115,7 @@ namespace CaldaVex.Core.Ucma.Runtime
 
 			// The ordering ID is not stored in the text. A fresh one is taken on every call, so
 			// deserializing the same string twice gives different ordering IDs.
-			int orderingId = messageOrderingIdProvider.GetNextOrderingId();
+			long orderingId = messageOrderingIdProvider.GetNextOrderingId();
 			// FromUnixTimeMilliseconds throws ArgumentOutOfRangeException for values beyond the
 			// DateTimeOffset range, and that exception is not wrapped.
 			DateTimeOffset timestamp = DateTimeOffset.FromUnixTimeMilliseconds(timestampMilliseconds);

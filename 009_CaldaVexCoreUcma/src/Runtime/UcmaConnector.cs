@@ -609,8 +609,8 @@ namespace CaldaVex.Core.Ucma.Runtime
 					string normalizedPrivateChatId = ChatIdHelper.NormalizeAndValidate(chatId, ChatType.Private);
 					privateConversationAggregateManager.NotifyComposing(normalizedPrivateChatId);
 	                break;
-				case ChatType.MultiParty:
-					string normalizedMultipartyChatId = ChatIdHelper.NormalizeAndValidate(chatId, ChatType.MultiParty);
+				case ChatType.Multiparty:
+					string normalizedMultipartyChatId = ChatIdHelper.NormalizeAndValidate(chatId, ChatType.Multiparty);
 					multipartyConversationManager.NotifyComposing(normalizedMultipartyChatId);
 					break;
 				default:
@@ -647,8 +647,8 @@ namespace CaldaVex.Core.Ucma.Runtime
 					string normalizedPrivateChatId = ChatIdHelper.NormalizeAndValidate(chatId, ChatType.Private);
 					privateConversationAggregateManager.NotifyNotComposing(normalizedPrivateChatId);
 	                break;
-				case ChatType.MultiParty:
-					string normalizedMultipartyChatId = ChatIdHelper.NormalizeAndValidate(chatId, ChatType.MultiParty);
+				case ChatType.Multiparty:
+					string normalizedMultipartyChatId = ChatIdHelper.NormalizeAndValidate(chatId, ChatType.Multiparty);
 					multipartyConversationManager.NotifyNotComposing(normalizedMultipartyChatId);
 					break;
 				default:
@@ -910,7 +910,7 @@ namespace CaldaVex.Core.Ucma.Runtime
 			        return groupManager.SendMessageAsync(normalizedChatId, message, Enumerable.Empty<IMessageMetadata>());
 				case ChatType.Private:
 					return privateConversationAggregateManager.SendMessageAsync(normalizedChatId, message);
-				case ChatType.MultiParty:
+				case ChatType.Multiparty:
 					return multipartyConversationManager.SendMessageAsync(normalizedChatId, message);
 				default:
 					throw new NotSupportedException(string.Format("Cannot send message to chat '{0}' of type '{1}' because the chat type is not supported.", normalizedChatId, chatType));
@@ -948,7 +948,7 @@ namespace CaldaVex.Core.Ucma.Runtime
 						throw new NotSupportedException(string.Format("Cannot send message with metadata to chat '{0}' of type '{1}' because the chat type does not support message metadata.", normalizedChatId, chatType));
 
 					return privateConversationAggregateManager.SendMessageAsync(normalizedChatId, message);
-				case ChatType.MultiParty:
+				case ChatType.Multiparty:
 					if (metadata.Any())
 						throw new NotSupportedException(string.Format("Cannot send message with metadata to chat '{0}' of type '{1}' because the chat type does not support message metadata.", normalizedChatId, chatType));
 
@@ -1233,7 +1233,7 @@ namespace CaldaVex.Core.Ucma.Runtime
 
             // Deal with multiparty chats.
             IGrouping<ChatType, IMarkAsReadUpdate> multipartyChatUpdates;
-            if (updateGroups.TryGetValue(ChatType.MultiParty, out multipartyChatUpdates))
+            if (updateGroups.TryGetValue(ChatType.Multiparty, out multipartyChatUpdates))
             {
                 foreach (string multipartyChatId in multipartyChatUpdates.Select(u => u.Id))
                     multipartyConversationManager.NotifyRead(multipartyChatId);
@@ -1352,7 +1352,7 @@ namespace CaldaVex.Core.Ucma.Runtime
             disposalFlag.AssertNotDisposed("Cannot create multiparty as the connector has been disposed.");
             AssertSessionConnected();
 
-	        string normalizedMultipartyChatId = ChatIdHelper.NormalizeAndValidate(multipartyChatId, ChatType.MultiParty);
+	        string normalizedMultipartyChatId = ChatIdHelper.NormalizeAndValidate(multipartyChatId, ChatType.Multiparty);
             return multipartyConversationManager.CreateMultipartyChatAsync(normalizedMultipartyChatId, userIds, subject);
         }
 
@@ -1366,7 +1366,7 @@ namespace CaldaVex.Core.Ucma.Runtime
             disposalFlag.AssertNotDisposed("Cannot close multiparty as the connector has been disposed.");
             AssertSessionConnected();
 
-            string normalizedMultipartyChatId = ChatIdHelper.NormalizeAndValidate(chatId, ChatType.MultiParty);
+            string normalizedMultipartyChatId = ChatIdHelper.NormalizeAndValidate(chatId, ChatType.Multiparty);
             multipartyConversationManager.CloseChat(normalizedMultipartyChatId);
         }
 
@@ -1382,7 +1382,7 @@ namespace CaldaVex.Core.Ucma.Runtime
             disposalFlag.AssertNotDisposed("Cannot join multiparty as the connector has been disposed.");
             AssertSessionConnected();
 
-            string normalizedMultipartyChatId = ChatIdHelper.NormalizeAndValidate(multipartyChatId, ChatType.MultiParty);
+            string normalizedMultipartyChatId = ChatIdHelper.NormalizeAndValidate(multipartyChatId, ChatType.Multiparty);
             return multipartyConversationManager.JoinMultipartyChatAsync(normalizedMultipartyChatId);
         }
 
@@ -1400,7 +1400,7 @@ namespace CaldaVex.Core.Ucma.Runtime
             disposalFlag.AssertNotDisposed("Cannot invite multiparty chat users as the connector has been disposed.");
             AssertSessionConnected();
 
-            string normalizedMultipartyChatId = ChatIdHelper.NormalizeAndValidate(multipartyChatId, ChatType.MultiParty);
+            string normalizedMultipartyChatId = ChatIdHelper.NormalizeAndValidate(multipartyChatId, ChatType.Multiparty);
             return multipartyConversationManager.InviteUsers(normalizedMultipartyChatId, userIds);
         }
 
@@ -1851,7 +1851,7 @@ namespace CaldaVex.Core.Ucma.Runtime
             {
 				case ChatType.Private:
 					return privateConversationAggregateManager.CreateCallId();
-				case ChatType.MultiParty:
+				case ChatType.Multiparty:
 					return multipartyConversationManager.CreateCallId();
 				default:
 					throw new NotSupportedException("Creating a call ID that is not for a private or multiparty chat is not supported.");
@@ -1883,7 +1883,7 @@ namespace CaldaVex.Core.Ucma.Runtime
 			{
 				case ChatType.Private:
 					return privateConversationAggregateManager.StartCallAsync(callId, chatId, initialOffer);
-				case ChatType.MultiParty:
+				case ChatType.Multiparty:
 					return multipartyConversationManager.StartCallAsync(callId, chatId, initialOffer);
 				default:
 					throw new NotSupportedException("Cannot start a call that is not in a private or multiparty chat.");
@@ -1931,7 +1931,7 @@ namespace CaldaVex.Core.Ucma.Runtime
 				case ChatType.Private:
 					privateConversationAggregateManager.EndCall(callId, chatId);
 					break;
-				case ChatType.MultiParty:
+				case ChatType.Multiparty:
 					multipartyConversationManager.EndCall(callId, chatId);
 					break;
 				default:
@@ -1963,7 +1963,7 @@ namespace CaldaVex.Core.Ucma.Runtime
 			{
 				case ChatType.Private:
 					return privateConversationAggregateManager.RenegotiateCallAsync(callId, chatId, initialOffer);
-				case ChatType.MultiParty:
+				case ChatType.Multiparty:
 					return multipartyConversationManager.RenegotiateCallAsync(callId, chatId, initialOffer);
 				default:
 					throw new NotSupportedException("Cannot renegotiate a call that is not in a private or multiparty chat.");
@@ -1994,7 +1994,7 @@ namespace CaldaVex.Core.Ucma.Runtime
 			{
 				case ChatType.Private:
 					return privateConversationAggregateManager.SendCallAnswerAsync(callId, chatId, answer);
-				case ChatType.MultiParty:
+				case ChatType.Multiparty:
 					return multipartyConversationManager.SendCallAnswerAsync(callId, chatId, answer);
 				default:
 					throw new NotSupportedException("Cannot send a call answer to a call that is not in a private or multiparty chat.");
@@ -2100,7 +2100,7 @@ namespace CaldaVex.Core.Ucma.Runtime
 
             try
             {
-				LogOnResult result = await sessionManager.LogOnAsync(claimsIdentity, presenceState, SupportedModalities.HasFlag(SupportedModalities.PinnedNotes));
+				LogOnResult result = await sessionManager.LogOnAsync(claimsIdentity, presenceState, SupportedModalities.HasFlag(SupportedModalities.PrivateAudio));
 				Logger.Verbose("Handling successful session log on by notifying of completion via the completion source with result '{0}'.", result);
                 taskCompletionSource.SetResult(result);
             }

@@ -19,7 +19,7 @@ namespace CaldaVex.Core.Ucma.Runtime
         {
             var isInstantMessagingSupported = supportedModalities.HasFlag(SupportedModalities.InstantMessaging);
 
-            return applicationType == ApplicationType.Endpoint && isInstantMessagingSupported
+            return applicationType == ApplicationType.User && isInstantMessagingSupported
                 || IsPrivateConversationHistorySavingEnabled(applicationType, supportedModalities, isPrivateConversationHistorySavingEnabled)
                 || IsSettingExchangeUserPhotoEnabled(applicationType, isSetUserPhotoEnabled);
         }
@@ -29,7 +29,7 @@ namespace CaldaVex.Core.Ucma.Runtime
         /// </summary>
         public static bool IsSettingExchangeUserPhotoEnabled(ApplicationType applicationType, bool isSetUserPhotoEnabled)
         {
-            return isSetUserPhotoEnabled && applicationType == ApplicationType.Endpoint;
+            return isSetUserPhotoEnabled && applicationType == ApplicationType.User;
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace CaldaVex.Core.Ucma.Runtime
         {
             return supportedModalities.HasFlag(SupportedModalities.InstantMessaging)
                 && isPrivateConversationHistorySavingEnabled
-                && applicationType != ApplicationType.Server;
+                && applicationType != ApplicationType.Agent;
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace CaldaVex.Core.Ucma.Runtime
         {
             return supportedModalities.HasFlag(SupportedModalities.InstantMessaging)
                 && declineIncomingConversationsWhileAway
-                && applicationType == ApplicationType.Endpoint;
+                && applicationType == ApplicationType.User;
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace CaldaVex.Core.Ucma.Runtime
         {
             // Remote authentication cannot host Server applications, but it does allow Endpoint
             // ones.
-            if (authenticationMode == AuthenticationMode.Remote && applicationType == ApplicationType.Server)
+            if (authenticationMode == AuthenticationMode.Remote && applicationType == ApplicationType.Agent)
             {
                 throw new NotSupportedException("Cannot create application endpoints on an untrusted platform.");
             }
@@ -91,7 +91,7 @@ namespace CaldaVex.Core.Ucma.Runtime
         /// </summary>
         public static void AssertFileTransferConfigurationValid(SupportedModalities supportedModalities, IFileTransferRepository fileTransferRepository)
         {
-            if (supportedModalities.HasFlag(SupportedModalities.FileTransfer) && supportedModalities.HasFlag(SupportedModalities.InstantMessaging) && fileTransferRepository == null)
+            if (supportedModalities.HasFlag(SupportedModalities.PrivateFileTransfer) && supportedModalities.HasFlag(SupportedModalities.InstantMessaging) && fileTransferRepository == null)
             {
                 throw new NotSupportedException("Cannot create a connector for an application that supports Instant Messaging without a file transfer repository.");
             }

@@ -77,7 +77,7 @@ namespace CaldaVex.Core.Ucma.Session
                     "Could not retrieve persistent chat configuration because the operation to obtain provisioning " +
                     "data failed. See the inner exception for details.",
                     publishSubscribeException,
-                    ConnectionFailureReason.MalformedConfiguration);
+                    ConnectionFailureReason.ConfigurationResolutionFailed);
             }
             catch (WrappedRealTimeException realTimeException)
             {
@@ -85,7 +85,7 @@ namespace CaldaVex.Core.Ucma.Session
                     "Could not retrieve persistent chat configuration because the operation to obtain provisioning " +
                     "data failed. See the inner exception for details.",
                     realTimeException,
-                    ConnectionFailureReason.MalformedConfiguration);
+                    ConnectionFailureReason.ConfigurationResolutionFailed);
             }
 
             // A missing configuration is reported as ServerAddressNotSupported, the same reason
@@ -96,7 +96,7 @@ namespace CaldaVex.Core.Ucma.Session
                     "Could not obtain persistent chat configuration as the provisioning data contains " +
                     "no persistent chat configuration. A persistent chat pool may not be properly configured " +
                     "in the topology.",
-                    ConnectionFailureReason.ServerAddressNotSupported);
+                    ConnectionFailureReason.ConfigurationResolutionFailed);
             }
 
             return provisioningData.PersistentChatConfiguration;

@@ -37,7 +37,7 @@ namespace CaldaVex.Core.Ucma.Session
             {
                 throw new ConnectionException(
                     "Could not obtain look up server address as a persistent chat pool is not available in the topology.",
-                    ConnectionFailureReason.GroupChatServiceUnavailable);
+                    ConnectionFailureReason.ServerComponentNotFound);
             }
 
             // The pool list is copied once so that the emptiness check and the conversion below
@@ -47,7 +47,7 @@ namespace CaldaVex.Core.Ucma.Session
             {
                 throw new ConnectionException(
                     "Could not obtain look up server address as no persistent chat pool is available in the topology.",
-                    ConnectionFailureReason.GroupChatServiceUnavailable);
+                    ConnectionFailureReason.ServerComponentNotFound);
             }
 
             // The enabled flag is checked only after the address checks, so a missing pool is
@@ -56,7 +56,7 @@ namespace CaldaVex.Core.Ucma.Session
             {
                 throw new ConnectionException(
                     "Could not obtain look up server address as the user is not enabled for persistent chat.",
-                    ConnectionFailureReason.UserNotEnabledForGroupChatService);
+                    ConnectionFailureReason.ModalityNotEnabled);
             }
 
             // The preferred address is converted on its own and need not appear in the fallback
@@ -83,7 +83,7 @@ namespace CaldaVex.Core.Ucma.Session
             {
                 throw new ConnectionException(
                     $"Could not obtain look up server address as the retrieved value '{address}' is not a well formed URI.",
-                    ConnectionFailureReason.GroupChatIntermediaryAddressAcquisition);
+                    ConnectionFailureReason.ServerComponentNotFound);
             }
 
             return uri;

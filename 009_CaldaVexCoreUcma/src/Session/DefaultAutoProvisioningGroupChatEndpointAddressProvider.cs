@@ -37,14 +37,14 @@ namespace CaldaVex.Core.Ucma.Session
                 throw new ConnectionException(
                     "Could not obtain look up server address as a persistent chat pool is not available in the " +
                     "topology.",
-                    ConnectionFailureReason.ServerAddressNotSupported);
+                    ConnectionFailureReason.ConfigurationResolutionFailed);
             }
 
             if (!groupChatServerConfiguration.IsPersistentChatEnabled)
             {
                 throw new ConnectionException(
                     "Could not obtain look up server address as the user is not enabled for persistent chat.",
-                    ConnectionFailureReason.EndpointUriNotSupported);
+                    ConnectionFailureReason.ConfigurationResolutionFailed);
             }
 
             // Should always be URI compatible
@@ -53,7 +53,7 @@ namespace CaldaVex.Core.Ucma.Session
                 throw new ConnectionException(
                     "Could not obtain look up server address as the retrieved value '" + rawEndpointAddress + "' " +
                     "is not a well formed URI.",
-                    ConnectionFailureReason.MalformedConfiguration);
+                    ConnectionFailureReason.ConfigurationResolutionFailed);
             }
 
             // The same URI serves as both the primary address and the sole entry of the address

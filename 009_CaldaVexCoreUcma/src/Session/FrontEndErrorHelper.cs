@@ -35,7 +35,7 @@ namespace CaldaVex.Core.Ucma.Session
                     "Log on failed because the credentials could not be validated by the remote server " +
                         "because the authentication protocol used was not supported.",
                     authenticationException,
-                    AuthenticationFailureReason.AuthenticationProtocolNotSupported);
+                    AuthenticationFailureReason.Infrastructure);
             }
 
             // Clock skew is reported under the same AuthenticationProtocolNotSupported reason as
@@ -46,7 +46,7 @@ namespace CaldaVex.Core.Ucma.Session
                     "Log on failed because the credentials could not be validated by the remote server " +
                         "because of a clock skew.",
                     authenticationException,
-                    AuthenticationFailureReason.AuthenticationProtocolNotSupported);
+                    AuthenticationFailureReason.Infrastructure);
             }
 
             if (authenticationException.FailureReason == WrappedAuthenticationFailureReason.NoAuthenticatingAuthority)
@@ -58,7 +58,7 @@ namespace CaldaVex.Core.Ucma.Session
                     AuthenticationFailureReason.InvalidCredentials);
             }
 
-            if (authenticationException.FailureReason == WrappedAuthenticationFailureReason.BadCredentials)
+            if (authenticationException.FailureReason == WrappedAuthenticationFailureReason.InvalidCredentials)
             {
                 throw new AuthenticationException(
                     "Log on failed because the remote server determined that the credentials were invalid.",
@@ -87,7 +87,7 @@ namespace CaldaVex.Core.Ucma.Session
                 authenticationException,
                 isCredentialsException
                     ? AuthenticationFailureReason.InvalidCredentials
-                    : AuthenticationFailureReason.MalformedAccountOrSignInNameOrPassword);
+                    : AuthenticationFailureReason.InvalidCredentials);
         }
 
         public static void HandleException(WrappedFailureResponseException failureResponseException)
@@ -135,7 +135,7 @@ namespace CaldaVex.Core.Ucma.Session
                     "Failed to connect to the front end server because the account is disabled (error code " +
                         "4050 was returned). See the inner exception for details.",
                     failureResponseException,
-                    AuthenticationFailureReason.AccountDisabled);
+                    AuthenticationFailureReason.IdentityNotEnabled);
             }
 
             if (failureResponseException.InnerException is WrappedRegisterException registerException &&
@@ -160,14 +160,14 @@ namespace CaldaVex.Core.Ucma.Session
                         "the inner exception for details. Ensure that the local process can connect to all frontend " +
                         "pools/nodes in the topology.",
                     failureResponseException,
-                    ConnectionFailureReason.RedirectFailed);
+                    ConnectionFailureReason.CouldNotConnect);
             }
 
-            // No failure reason is passed, so the ConnectionException keeps its default reason.
+            // No specific failure reason is known, so Unknown is reported.
             throw new ConnectionException(
                 "Failed to connect to the front end server because a failed response was received. See the inner exception for " +
                 "details.",
-                failureResponseException);
+                failureResponseException, ConnectionFailureReason.Unknown);
         }
 
         public static void HandleException(WrappedConnectionFailureException connectionFailureException)
@@ -180,7 +180,7 @@ namespace CaldaVex.Core.Ucma.Session
             {
                 throw new ConnectionException(
                     "Failed to establish a connection to the remote host. See the inner exception for details.",
-                    connectionFailureException);
+                    connectionFailureException, ConnectionFailureReason.Unknown);
             }
 
             #pragma warning disable IDE0010 // Missing switch cases covered by default
@@ -195,21 +195,21 @@ namespace CaldaVex.Core.Ucma.Session
                             $"The connection failed with socket error '{socketException.SocketErrorCode}'. " +
                             $"See the inner exception for details.",
                         connectionFailureException,
-                        ConnectionFailureReason.InvalidEndpoint);
+                        ConnectionFailureReason.ConfigurationResolutionFailed);
                 case SocketError.TimedOut:
                     throw new ConnectionException(
                         $"Failed to establish a connection as the connection to the remote host timed out. " +
                             $"The connection failed with socket error '{socketException.SocketErrorCode}'. " +
                             $"See the inner exception for details.",
                         connectionFailureException,
-                        ConnectionFailureReason.Timeout);
+                        ConnectionFailureReason.ConnectionTimedOut);
                 case SocketError.ConnectionRefused:
                     throw new ConnectionException(
                         $"Failed to establish a connection as the remote host refused the connection. " +
                             $"The connection failed with socket error '{socketException.SocketErrorCode}'. " +
                             $"See the inner exception for details.",
                         connectionFailureException,
-                        ConnectionFailureReason.ConnectionDenied);
+                        ConnectionFailureReason.ConnectionRefused);
                 case SocketError.ConnectionReset:
                     throw new ConnectionException(
                         $"Failed to establish a connection as the remote host closed the connection. " +
@@ -217,12 +217,12 @@ namespace CaldaVex.Core.Ucma.Session
                             $"This may be because the local host has not been added as a trusted application server or " +
                             $"because the local certificate is invalid.",
                         connectionFailureException,
-                        ConnectionFailureReason.ConnectionDenied);
+                        ConnectionFailureReason.ConnectionRefused);
                 default:
                     throw new ConnectionException(
                         $"Failed to establish a connection as the socket connection failed with socket error " +
                             $"'{socketException.SocketErrorCode}'. See the inner exception for details.",
-                        connectionFailureException);
+                        connectionFailureException, ConnectionFailureReason.Unknown);
             }
         }
 
@@ -238,7 +238,7 @@ namespace CaldaVex.Core.Ucma.Session
                     throw new ConnectionException(
                         "Failed to establish a connection as the remote certificate has an untrusted chain.",
                         tlsFailureException,
-                        ConnectionFailureReason.TrustedUntrustedCertificate);
+                        ConnectionFailureReason.RemoteCertificateChainUntrusted);
             }
 
             switch (tlsFailureException.FailureReason)
@@ -247,31 +247,31 @@ namespace CaldaVex.Core.Ucma.Session
                     throw new ConnectionException(
                         "Failed to establish a connection as the remote certificate has an incorrect name.",
                         tlsFailureException,
-                        ConnectionFailureReason.TlsInvalidServerCertificate);
+                        ConnectionFailureReason.InvalidCertificate);
                 case WrappedTlsFailureReason.CertificateExpired:
                     throw new ConnectionException(
                         "Failed to establish a connection as the remote certificate has expired.",
                         tlsFailureException,
-                        ConnectionFailureReason.TlsCertificatePolicyNotTrusted);
+                        ConnectionFailureReason.RemoteCertificateChainUntrusted);
                 case WrappedTlsFailureReason.UntrustedRemoteCertificate:
                     throw new ConnectionException(
                         "Failed to establish a connection as the remote certificate has an untrusted chain.",
                         tlsFailureException,
-                        ConnectionFailureReason.TrustedUntrustedCertificate);
+                        ConnectionFailureReason.RemoteCertificateChainUntrusted);
                 case WrappedTlsFailureReason.RemoteDisconnected:
                     // Occurs when scanning ports, presumably due to immediate remote disconnect after TLS attempt.
                     throw new ConnectionException(
                         "Failed to establish a connection as the remote host closed the connection. This may " +
                         "be because the local host has not been added as a trusted application server.",
                         tlsFailureException,
-                        ConnectionFailureReason.ConnectionDenied);
+                        ConnectionFailureReason.ConnectionRefused);
             }
 
             // Reasons not listed above fall through to a generic TLS failure with no specific
             // failure reason.
             throw new ConnectionException(
                 "Failed to establish a connection due to a TLS failure. See the inner exception for details.",
-                tlsFailureException);
+                tlsFailureException, ConnectionFailureReason.Unknown);
         }
     }
 }

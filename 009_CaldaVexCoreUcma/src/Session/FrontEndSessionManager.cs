@@ -12,7 +12,6 @@ using CaldaVex.Core.Common.Identity;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;
-using CaldaVex.Core.Ucma.Instrumentation;
 using CaldaVex.Core.Ucma.Wrappers.Collaboration;
 using CaldaVex.Core.Ucma.Wrappers.Collaboration.PersistentChat;
 using CaldaVex.Core.Ucma.Wrappers.Signaling;
@@ -357,14 +356,14 @@ namespace CaldaVex.Core.Ucma.Session
                     "Failed to establish a connection as the operation failed. See the inner " +
                     "exception for details.",
                     exception,
-                    ConnectionFailureReason.General);
+                    ConnectionFailureReason.Unknown);
             }
             catch (WrappedRealTimeException exception)
             {
                 throw new ConnectionException(
                     "Failed to establish a connection. See the inner exception for details.",
                     exception,
-                    ConnectionFailureReason.General);
+                    ConnectionFailureReason.Unknown);
             }
 
             Logger.Verbose(
@@ -374,9 +373,9 @@ namespace CaldaVex.Core.Ucma.Session
 
             localEndpointResolver.NotifyEndpointEstablished();
 
-            // The owner address is normalised as an archived group chat identifier before being
+            // The owner address is normalised as a user identifier before being
             // published as the user id and used to resolve the email address.
-            var localUserId = ChatIdHelper.NormalizeAndValidate(LocalEndpoint.OwnerUri, ChatType.ArchivedGroup);
+            var localUserId = ChatIdHelper.NormalizeAndValidate(LocalEndpoint.OwnerUri, ChatType.Private);
             localUserIdResolver.UserId = localUserId;
 
             localUserDisplayNameResolver.DisplayName = LocalEndpoint.OwnerDisplayName;
@@ -615,10 +614,10 @@ namespace CaldaVex.Core.Ucma.Session
                         disconnectionReason = DisconnectionReason.TooManyEndpoints;
                         break;
                     case WrappedRegistrationTransitionReason.UserChanged:
-                        disconnectionReason = DisconnectionReason.RoutingPolicyChange;
+                        disconnectionReason = DisconnectionReason.AccountUnavailable;
                         break;
                     case WrappedRegistrationTransitionReason.ConnectionDropped:
-                        disconnectionReason = DisconnectionReason.LinkDown;
+                        disconnectionReason = DisconnectionReason.LostConnection;
                         break;
                 }
 
@@ -643,9 +642,9 @@ namespace CaldaVex.Core.Ucma.Session
                     previousState,
                     newState,
                     reason,
-                    DisconnectionReason.ServicesUnavailable);
+                    DisconnectionReason.AccountUnavailable);
 
-                HandleDisconnection(DisconnectionReason.ServicesUnavailable);
+                HandleDisconnection(DisconnectionReason.AccountUnavailable);
                 return;
             }
 

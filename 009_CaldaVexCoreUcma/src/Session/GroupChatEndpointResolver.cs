@@ -18,7 +18,7 @@ namespace CaldaVex.Core.Ucma.Session
 	/// a group chat endpoint instance may be resolved without being ready for use.
 	/// </para>
 	/// </remarks>
-	internal sealed class GroupChatEndpointResolver<TGroupChatEndpoint> : AbstractEndpointResolver<TGroupChatEndpoint>, IGroupChatEndpointPublisher<TGroupChatEndpoint>
+	internal sealed class GroupChatEndpointResolver<TGroupChatEndpoint> : AbstractEndpointResolver<TGroupChatEndpoint>, IGroupChatEndpointPublisher<TGroupChatEndpoint>, IGroupChatEndpointResolver<TGroupChatEndpoint>
 		where TGroupChatEndpoint : class, IWrappedGroupChatEndpoint
 	{
 		/// <summary>

@@ -34,14 +34,14 @@ namespace CaldaVex.Core.Ucma.Session
 			{
 				throw new ConnectionException(
 					"Failed to connect to the group chat server as the channel server is not available.",
-					ConnectionFailureReason.NoServerAvailable);
+					ConnectionFailureReason.ServerNotAvailable);
 			}
 
 			// Every other chat server connection failure keeps the original exception as the inner
 			// exception, with no specific failure reason.
 			throw new ConnectionException(
 				"Failed to establish a connection to the group chat server. See the inner exception for details.",
-				chatServerConnectionException);
+				chatServerConnectionException, ConnectionFailureReason.Unknown);
 		}
 
 
@@ -89,7 +89,7 @@ namespace CaldaVex.Core.Ucma.Session
 					throw new ConnectionException(
 						"Failed to connect to the group chat server as the frontend server could not route the request - the group chat server may not be resolvable. {0}",
 						failureResponseException,
-						ConnectionFailureReason.ServerUnreachable);
+						ConnectionFailureReason.ServerNotFound);
 				}
 
 				// Error 1038 with socket error 10061 means the connection was refused, so the
@@ -99,7 +99,7 @@ namespace CaldaVex.Core.Ucma.Session
 					throw new ConnectionException(
 						"Failed to connect to the group chat server as the frontend server could not route the request - the group chat server may not be running.",
 						failureResponseException,
-						ConnectionFailureReason.ServerUnreachable);
+						ConnectionFailureReason.ServerNotFound);
 				}
 
 				// The text match is case-sensitive; a 1010 without this text falls through to the
@@ -109,7 +109,7 @@ namespace CaldaVex.Core.Ucma.Session
 					throw new ConnectionException(
 						"Failed to connect to the group chat server as the frontend server could not route the request - the group chat server certificate may be expired or invalid.",
 						failureResponseException,
-						ConnectionFailureReason.ServerCertificateExpired);
+						ConnectionFailureReason.RemoteCertificateExpired);
 				}
 
 				// Must match IsServerBusyException, which uses the same code.
@@ -136,7 +136,7 @@ namespace CaldaVex.Core.Ucma.Session
 					throw new ConnectionException(
 						"Failed to connect to the group chat server as the look up server address '" + lookUpServerAddress.AbsoluteUri + "' was not found.",
 						failureResponseException,
-						ConnectionFailureReason.LookUpServerAddressNotFound);
+						ConnectionFailureReason.ServerComponentNotFound);
 				}
 
 				if (sipResponseData.ResponseCode == WrappedSipErrorCode.TemporarilyUnavailable)
@@ -144,20 +144,20 @@ namespace CaldaVex.Core.Ucma.Session
 					throw new ConnectionException(
 						"Failed to connect to the group chat server as the look up server is unavailable.",
 						failureResponseException,
-						ConnectionFailureReason.NoServerAvailable);
+						ConnectionFailureReason.ServerNotAvailable);
 				}
 
 				// ACHTUNG! As this is the unknown response code exception handler, do not add other cases here. Put them above
 				throw new ConnectionException(
 					"Failed to connect to the group chat server. See the inner exception for details.",
-					failureResponseException);
+					failureResponseException, ConnectionFailureReason.Unknown);
 			}
 
 
 			// Reached only when there is neither a matching diagnostic nor any SIP response data.
 			throw new ConnectionException(
 				"Failed to connect to the group chat server as a failed response was returned. See the inner exception for details.",
-				failureResponseException);
+				failureResponseException, ConnectionFailureReason.Unknown);
 		}
 
 

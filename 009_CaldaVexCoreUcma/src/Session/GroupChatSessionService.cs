@@ -1,6 +1,5 @@
 namespace CaldaVex.Core.Ucma.Session
 {
-    using Collaboration.PersistentChat;
     using Common.Concurrency;
     using Common.Concurrency.Tap;
     using Common.Logging;
@@ -314,32 +313,30 @@ namespace CaldaVex.Core.Ucma.Session
             // Store a reference to the local endpoint for simpler operations / error handling.
             this.localEndpoint = initialLocalEndpoint;
 
+            // Group chat must be enabled for the local user before any endpoint is created.
+            await this.groupChatEnabledPolicy.AssertGroupChatEnabledAsync();
+
             // Get the group chat endpoint addresses from the listening and associated media servers.
-            var groupChatEndpointAddressesFromProvider = await this.groupChatEndpointAddressProvider.GetAddressesAsync();
+            var groupChatEndpointAddressBundle = await this.groupChatEndpointAddressProvider.GetGroupChatEndpointAddressBundleAsync();
 
-            // Only establish one group chat endpoints for the default pool.
-            var defaultGroupChatEndpointAddress = groupChatEndpointAddressesFromProvider.LookupServerAddresses.First();
+            // The preferred address is the default pool.
+            var defaultGroupChatEndpointAddress = groupChatEndpointAddressBundle.PreferredAddress;
 
-            // Get the endpoints via the loosely typed local endpoint.
-            this.defaultGroupChatEndpointPublisher.SetEndpointAndAddresses(
-                this.localEndpoint.GroupChatEndpoints, defaultGroupChatEndpointAddress);
+            // One group chat endpoint is created per pool address, through the local endpoint.
+            var endpointAddressToEndpoint = groupChatEndpointAddressBundle.Addresses
+                .Concat(new[] { defaultGroupChatEndpointAddress })
+                .Distinct()
+                .ToDictionary(address => address, address => this.localEndpoint.CreateGroupChatEndpoint(address));
+            this.groupChatEndpoints = endpointAddressToEndpoint.Values.ToList();
 
-            // Check if multi-pool endpoints are enabled.
-            if (this.groupChatEnabledPolicy.MultiPoolEnabled)
-            {
-                // Is so, create the group chat endpoints.
-                this.groupChatEndpoints =
-                    this.localEndpoint.GetGroupChatEndpoints(groupChatEndpointAddressesFromProvider);
-
-                // Convert the multi-pool endpoint URIs to a collection and set it on the endpoint resolver.
-                this.groupChatEndpointsPublisher.SetEndpointCollection(
-                    new GroupChatEndpointCollection<TGroupChatEndpoint>(this.groupChatEndpoints));
-            }
+            // Publish the default pool endpoint and the collection of all pool endpoints.
+            this.defaultGroupChatEndpointPublisher.SetEndpointAndAddress(
+                endpointAddressToEndpoint[defaultGroupChatEndpointAddress], defaultGroupChatEndpointAddress);
+            this.groupChatEndpointsPublisher.SetEndpointCollection(
+                new GroupChatEndpointCollection<TGroupChatEndpoint>(endpointAddressToEndpoint));
 
             // Establish the group chat endpoints.
             var establishmentTasks = new List<Task>();
-            // When the multi-pool policy is off, groupChatEndpoints is not assigned in this
-            // method, so this loop relies on it already holding endpoints.
             foreach (var groupChatEndpoint in this.groupChatEndpoints)
             {
                 // Establishment of every endpoint starts at once, and each one is flagged as
@@ -503,7 +500,7 @@ namespace CaldaVex.Core.Ucma.Session
 
                 // Handled as a Shutdown even when the server side caused it, since the state
                 // change gives no other reason.
-                this.HandleDisconnection(DisconnectionReason.Shutdown);
+                this.HandleDisconnection(DisconnectionReason.Unknown);
                 return;
             }
 
@@ -572,14 +569,14 @@ namespace CaldaVex.Core.Ucma.Session
                     throw new ConnectionException(
                         "Failed to establish a connection to the group chat server as the server is busy. See the inner exception for details.",
                         wrappedCommandFailedException,
-                        ConnectionFailureReason.NoResourcesAvailable);
+                        ConnectionFailureReason.ServerBusy);
                 }
                 else
                 {
                     throw new ConnectionException(
                         "Failed to establish a connection to the group chat server because the command failed. See the inner exception for details.",
                         wrappedCommandFailedException,
-                        ConnectionFailureReason.Unspecified);
+                        ConnectionFailureReason.Unknown);
                 }
             }
             catch (WrappedChatServerConnectionException wrappedChatServerConnectionException)
@@ -598,7 +595,7 @@ namespace CaldaVex.Core.Ucma.Session
                 throw new ConnectionException(
                     "Failed to establish a connection to the group chat server because of a real time error. See the inner exception for details.",
                     wrappedRealTimeException,
-                    ConnectionFailureReason.Unspecified);
+                    ConnectionFailureReason.Unknown);
             }
             catch (TimeoutException)
             {

@@ -149,7 +149,7 @@ namespace CaldaVex.Core.Ucma.Session
             var localEndpoint = this.localEndpointResolver.Dependency;
 
             // Local endpoint no longer available so skip refreshing and leave as is
-            if (localEndpoint.State != EndpointState.Established)
+            if (localEndpoint.State != WrappedLocalEndpointState.Established)
             {
                 Logger.Verbose(
                     "Could not obtain ICE servers token as the local endpoint is in the '{0}' state.",

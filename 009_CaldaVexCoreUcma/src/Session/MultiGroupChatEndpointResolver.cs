@@ -1,6 +1,5 @@
 namespace CaldaVex.Core.Ucma.Session
 {
-    using Collaboration.PersistentChat;
     using Common.Runtime;
 
     using Ucma.Wrappers.Collaboration.PersistentChat;

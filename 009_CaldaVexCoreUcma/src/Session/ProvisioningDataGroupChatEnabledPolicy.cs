@@ -33,7 +33,7 @@ namespace CaldaVex.Core.Ucma.Session
                 throw new ConnectionException(
                     "The user is not enabled for persistent chat according to the " +
                     "provisioning data.",
-                    ConnectionFailureReason.EndpointUriNotSupported);
+                    ConnectionFailureReason.ConfigurationResolutionFailed);
             }
         }
 

@@ -110,9 +110,9 @@ namespace CaldaVex.Core.Ucma.Session
 			NetworkCredential accountCredential = null;
 
 			// AccountUpn	se::upn
-			if (claimsIdentity.HasClaim(ClaimTypes.Upn))
+			if (claimsIdentity.HasClaim(System.IdentityModel.Claims.ClaimTypes.Upn))
 			{
-				string accountUpn = claimsIdentity.GetFirstClaimValue(ClaimTypes.Upn);
+				string accountUpn = claimsIdentity.GetFirstClaimValue(System.IdentityModel.Claims.ClaimTypes.Upn);
 
 				// A UPN is passed as the user name with no domain, for example a value in
 				// user@domain form.
@@ -121,7 +121,7 @@ namespace CaldaVex.Core.Ucma.Session
 			else
 			{
 				// AccountUsername		se::name
-				string accountUsername = claimsIdentity.GetFirstClaimValue(ClaimTypes.Name);
+				string accountUsername = claimsIdentity.GetFirstClaimValue(System.IdentityModel.Claims.ClaimTypes.Name);
 
 				// AccountDomain		se::windowsdomain
 				string accountDomain = claimsIdentity.GetFirstClaimValue("http://schemas.zalvono.com/identity/claims/windowsdomain");

@@ -70,7 +70,7 @@ namespace CaldaVex.Core.Ucma.UserPhotos
                     {
                         throw new UserPhotoDownloadException(
                             $"Unable to download user photo '{photoId}' as the HTTP response was invalid.",
-                            UserPhotoDownloadFailureReason.InvalidHttpResponse);
+                            UserPhotoDownloadFailureReason.InvalidResponse);
                     }
 
                     string mediaType = response.ContentType.MediaType;
@@ -101,7 +101,7 @@ namespace CaldaVex.Core.Ucma.UserPhotos
                 throw new UserPhotoDownloadException(
                     $"Unable to download user photo '{photoId}' as the URL is invalid. See the inner exception for details.",
                     uofe,
-                    UserPhotoDownloadFailureReason.InvalidRequest);
+                    UserPhotoDownloadFailureReason.InvalidPhotoUrl);
             }
             catch (HttpRequestException hre)
             {
@@ -110,7 +110,7 @@ namespace CaldaVex.Core.Ucma.UserPhotos
                 throw new UserPhotoDownloadException(
                     $"Unable to download user photo '{photoId}' as the HTTP client could not make an outbound connection. See the inner exception for details.",
                     hre,
-                    UserPhotoDownloadFailureReason.ServerDisruption);
+                    UserPhotoDownloadFailureReason.ConnectionFailure);
             }
         }
 
@@ -157,9 +157,9 @@ namespace CaldaVex.Core.Ucma.UserPhotos
                 // Both 401 and 403 count as authentication failures.
                 case HttpStatusCode.Unauthorized:
                 case HttpStatusCode.Forbidden:
-                    return UserPhotoDownloadFailureReason.Authentication;
+                    return UserPhotoDownloadFailureReason.AccessDenied;
                 case HttpStatusCode.NotFound:
-                    return UserPhotoDownloadFailureReason.NotFound;
+                    return UserPhotoDownloadFailureReason.FileNotFound;
                 // These 5xx codes are all treated as the server being unavailable rather than the
                 // request being wrong.
                 case HttpStatusCode.InternalServerError:
@@ -168,7 +168,7 @@ namespace CaldaVex.Core.Ucma.UserPhotos
                 case HttpStatusCode.ServiceUnavailable:
                 case HttpStatusCode.GatewayTimeout:
                 case HttpStatusCode.HttpVersionNotSupported:
-                    return UserPhotoDownloadFailureReason.ServerDisruption;
+                    return UserPhotoDownloadFailureReason.ConnectionFailure;
                 default:
                     return UserPhotoDownloadFailureReason.Unknown;
             }

@@ -236,21 +236,21 @@ namespace CaldaVex.Core.Ucma.UserPhotos
                 switch (ere.FailureReason)
                 {
                     case ExchangeRequestFailureReason.Authentication:
-                        throw new UserPhotoUploadException("Failed to upload user photo as it failed to authenticate with the exchange server due to invalid credentials. See inner exception for details.", ere, UserPhotoUploadFailureReason.Authentication);
+                        throw new UserPhotoUploadException("Failed to upload user photo as it failed to authenticate with the exchange server due to invalid credentials. See inner exception for details.", ere, UserPhotoUploadFailureReason.Unauthorized);
                     case ExchangeRequestFailureReason.Response:
                         throw new UserPhotoUploadException("Failed to upload user photo as there was an error with the request made to the exchange server. See inner exception for details.", ere, UserPhotoUploadFailureReason.InvalidRequest);
                     case ExchangeRequestFailureReason.Unavailable:
-                        throw new UserPhotoUploadException("Failed to upload user photo as there was an infrastructural issue with the exchange server. See the inner exception for details.", ere, UserPhotoUploadFailureReason.ServerDisruption);
+                        throw new UserPhotoUploadException("Failed to upload user photo as there was an infrastructural issue with the exchange server. See the inner exception for details.", ere, UserPhotoUploadFailureReason.Infrastructure);
                     case ExchangeRequestFailureReason.FileTypeNotSupported:
-                        throw new UserPhotoUploadException("Failed to upload user photo as an invalid file was uploaded to the underlying system. See the inner exception for details.", ere, UserPhotoUploadFailureReason.InvalidFileType);
+                        throw new UserPhotoUploadException("Failed to upload user photo as an invalid file was uploaded to the underlying system. See the inner exception for details.", ere, UserPhotoUploadFailureReason.InvalidFileFormat);
                     case ExchangeRequestFailureReason.FileSizeExceeded:
-                        throw new UserPhotoUploadException("Failed to upload user photo as the uploaded photo size exceeds the file size limit imposed by the underlying system. See the inner exception for details.", ere, UserPhotoUploadFailureReason.FileSizeExceeded);
+                        throw new UserPhotoUploadException("Failed to upload user photo as the uploaded photo size exceeds the file size limit imposed by the underlying system. See the inner exception for details.", ere, UserPhotoUploadFailureReason.TooLarge);
                     case ExchangeRequestFailureReason.BelowMinimumFileSize:
-                        throw new UserPhotoUploadException("Failed to upload user photo as the uploaded photo is below the minimum size imposed by the the underlying system. See inner exception for details.", ere, UserPhotoUploadFailureReason.BelowMinimumFileSize);
+                        throw new UserPhotoUploadException("Failed to upload user photo as the uploaded photo is below the minimum size imposed by the the underlying system. See inner exception for details.", ere, UserPhotoUploadFailureReason.TooSmall);
                     case ExchangeRequestFailureReason.FileNotAnImage:
-                        throw new UserPhotoUploadException("Failed to upload user photo as the uploaded file is not an image. See inner exception for details.", ere, UserPhotoUploadFailureReason.FileNotAnImage);
+                        throw new UserPhotoUploadException("Failed to upload user photo as the uploaded file is not an image. See inner exception for details.", ere, UserPhotoUploadFailureReason.NotAnImage);
                     case ExchangeRequestFailureReason.MailboxNotFound:
-                        throw new UserPhotoUploadException("Failed to upload user photo as the user has no mailbox. See inner exception for details.", ere, UserPhotoUploadFailureReason.MailboxNotFound);
+                        throw new UserPhotoUploadException("Failed to upload user photo as the user has no mailbox. See inner exception for details.", ere, UserPhotoUploadFailureReason.NoMailbox);
                     default:
                         throw new UserPhotoUploadException(
                             "Failed to upload user photo as there was an error with the request made to the underlying system. See the inner exception for details.",

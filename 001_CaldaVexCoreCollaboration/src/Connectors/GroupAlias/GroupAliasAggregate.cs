@@ -129,7 +129,8 @@ namespace CaldaVex.Core.Collaboration.Connectors.GroupAlias
               this.Id,
               v192SetGroupAliasEventData.UserId,
               v192SetGroupAliasEventData.Alias,
-              committedEvent.EventId));
+              committedEvent.EventId,
+              committedEvent.RequestId));
           break;
 
         case V192ClearGroupAliasEventData v192ClearGroupAliasEventData:
@@ -148,7 +149,8 @@ namespace CaldaVex.Core.Collaboration.Connectors.GroupAlias
               this.Id,
               v192ClearGroupAliasEventData.UserId,
               null,
-              committedEvent.EventId));
+              committedEvent.EventId,
+              committedEvent.RequestId));
           break;
 
         default:

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
-using CaldaVex.Core.Common.Runtime.StringTypes;
 using CaldaVex.Core.Collaboration.EventSourcing;
 using CaldaVex.Core.Collaboration.Connectors.GroupAlias.V192;
 

@@ -88,10 +88,10 @@ namespace CaldaVex.Core.Collaboration.Connectors.GroupAlias
                 // sent as a set command.
                 if (!string.IsNullOrEmpty(userAlias))
                 {
-                    return await groupAliasAggregate.HandleAsync(new SetGroupAliasCommand(userAlias, userId, clientId));
+                    return await groupAliasAggregate.HandleAsync(new SetGroupAliasCommand(userAlias, userId, clientId), System.Threading.CancellationToken.None);
                 }
 
-                return await groupAliasAggregate.HandleAsync(new ClearGroupAliasCommand(userId, clientId));
+                return await groupAliasAggregate.HandleAsync(new ClearGroupAliasCommand(userId, clientId), System.Threading.CancellationToken.None);
             }
             catch (AggregateOperationException aggregateOperationException)
             {
@@ -99,8 +99,7 @@ namespace CaldaVex.Core.Collaboration.Connectors.GroupAlias
                 // callers cannot tell transient from permanent by reason alone.
                 switch (aggregateOperationException.FailureReason)
                 {
-                    case AggregateOperationFailureReason.TransientInfrastructureFailure:
-                    case AggregateOperationFailureReason.PermanentInfrastructureFailure:
+                    case AggregateOperationFailureReason.Infrastructure:
                     {
                         throw new GroupAliasUpdateException("Cannot set alias '" + userAlias + "' for '" + userId + "' as infrastructure failed.", aggregateOperationException, GroupAliasUpdateFailureReason.Infrastructure);
                     }

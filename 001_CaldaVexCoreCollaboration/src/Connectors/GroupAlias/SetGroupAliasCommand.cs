@@ -1,7 +1,6 @@
 using System;
 
 using CaldaVex.Core.Common.Runtime;
-using CaldaVex.Core.Common.Runtime.StringTypes;
 using CaldaVex.Core.Collaboration.EventSourcing;
 
 namespace CaldaVex.Core.Collaboration.Connectors.GroupAlias

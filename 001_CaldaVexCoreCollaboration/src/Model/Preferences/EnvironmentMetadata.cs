@@ -1,4 +1,5 @@
 using System;
+using CaldaVex.Core.Collaboration.Model.Groups;
 
 namespace CaldaVex.Core.Collaboration.Model.Preferences
 {

@@ -1,6 +1,7 @@
 using System;
 using CaldaVex.Core.Collaboration.Model.Messages;
 using CaldaVex.Core.Common.Runtime;
+using CaldaVex.Core.Collaboration.Model.Groups;
 
 namespace CaldaVex.Core.Collaboration.Model.Preferences
 {

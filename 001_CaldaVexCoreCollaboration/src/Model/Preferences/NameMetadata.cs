@@ -1,5 +1,6 @@
 using System;
 using CaldaVex.Core.Common.Runtime;
+using CaldaVex.Core.Collaboration.Model.Groups;
 
 namespace CaldaVex.Core.Collaboration.Model.Preferences
 {

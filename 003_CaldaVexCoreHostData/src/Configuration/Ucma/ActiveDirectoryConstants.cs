@@ -1,3 +1,5 @@
+using System.Text.RegularExpressions;
+
 namespace CaldaVex.Core.Host.Data.Configuration.Ucma
 {
   /// <summary>
@@ -29,5 +31,10 @@ namespace CaldaVex.Core.Host.Data.Configuration.Ucma
 	  public const string EnabledUserSearchFilterClause = "(msRTCSIP-UserEnabled=TRUE)";
 
 	  public const string SipAddressPropertyName = "msRTCSIP-PrimaryUserAddress";
+
+	  /// <summary>
+	  /// Matches each filter clause that holds the {0} placeholder, such as (sAMAccountName={0}).
+	  /// </summary>
+	  public static readonly Regex PlaceholderClauseRegex = new Regex(@"\([^()]*\{0\}[^()]*\)", RegexOptions.Compiled);
   }
 }

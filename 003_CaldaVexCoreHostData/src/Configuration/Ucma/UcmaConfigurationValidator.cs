@@ -1,9 +1,7 @@
 namespace CaldaVex.Core.Host.Data.Configuration.Ucma
 {
     using CaldaVex.Core.Common.Runtime;
-    using CaldaVex.Core.Common.Runtime.Recording;
     using CaldaVex.Core.Common.Runtime.Validation;
-    using CaldaVex.Core.Host.Data.Configuration.Backup;
     using CaldaVex.Core.Host.Data.Configuration.General;
     using System;
     using System.Collections.Generic;
@@ -52,8 +50,8 @@ namespace CaldaVex.Core.Host.Data.Configuration.Ucma
         private static bool GetIsActiveDirectoryAuthenticationRequired(IModuleConfigurationDependencyPolicy moduleConfigurationDependencyPolicy)
         {
             // The LDAP search filter is dependent on the types of identity claims that will be provided when submitting a request.
-            return moduleConfigurationDependencyPolicy.ExpectedIdentityClaimTypes.Contains("http://schemas.zalvono.com/identity/claims/username")
-                || moduleConfigurationDependencyPolicy.ExpectedIdentityClaimTypes.Contains("http://schemas.zalvono.com/identity/claims/userid");
+            return moduleConfigurationDependencyPolicy.ExpectedIdentityClaimTypes.Contains("http://schemas.chatvendor.example/identity/claims/username")
+                || moduleConfigurationDependencyPolicy.ExpectedIdentityClaimTypes.Contains("http://schemas.chatvendor.example/identity/claims/userid");
         }
 
         /// <summary>

@@ -215,7 +215,7 @@ namespace CaldaVex.Core.ManagementTool.Infrastructure.Operations
             //
             // WebClient feature updates
             //
-            if (enabledModules.Contains(ModuleIdentifier.WebClient))
+            if (enabledModules.Contains(ModuleIdentifier.PrivateApi))
             {
                 const string webClientFeatureDescription = @"Brivarex Collaboration Foundation WebClient";
 
@@ -248,7 +248,7 @@ namespace CaldaVex.Core.ManagementTool.Infrastructure.Operations
             //
             // Mobile feature updates
             //
-            if (enabledModules.Contains(ModuleIdentifier.Mobile))
+            if (enabledModules.Contains(ModuleIdentifier.MobileChat))
             {
                 // Socket Server
                 const string mobileClientSocketListenerDescription = @"Brivarex Collaboration Foundation Mobile Client Socket Listener";
@@ -330,7 +330,7 @@ namespace CaldaVex.Core.ManagementTool.Infrastructure.Operations
                 }
 
                 // APNSCertificate certificate
-                if (newConfiguration.MobileChatFeature.SupportedPlatforms.HasFlag(MobilePlatforms.iOS))
+                if (newConfiguration.MobileChatFeature.SupportedPlatforms.HasFlag(MobilePlatforms.Apple))
                 {
                     string newApnsCertificateThumbprint = newConfiguration.MobileChatFeature.ApnsCertificateThumbprint;
                     ICertificate apnsNewCertificate = string.IsNullOrEmpty(newApnsCertificateThumbprint) ? null : certificateManager.GetCertificate(X509FindType.FindByThumbprint, newApnsCertificateThumbprint, StoreName.My, StoreLocation.LocalMachine);
@@ -344,7 +344,7 @@ namespace CaldaVex.Core.ManagementTool.Infrastructure.Operations
             //
             // API feature updates
             //
-            if (enabledModules.Contains(ModuleIdentifier.API))
+            if (enabledModules.Contains(ModuleIdentifier.FoundationApi))
             {
                 const string infoServiceFeatureDescription = @"Brivarex Collaboration Foundation API";
 
@@ -385,7 +385,7 @@ namespace CaldaVex.Core.ManagementTool.Infrastructure.Operations
             //
             // Foundation API file permissions
             //
-            if (enabledModules.Contains(ModuleIdentifier.API))
+            if (enabledModules.Contains(ModuleIdentifier.FoundationApi))
             {
                 string foundationApiAgentsConfigurationFilePath = GetFoundationApiConfigFilePath(@"Agents.xml");
                 string foundationApiUsersConfigurationFilePath = GetFoundationApiConfigFilePath(@"Users.xml");

@@ -19,7 +19,6 @@ using CaldaVex.Core.Host.Data.Licensing;
 using CaldaVex.Core.Host.Data.Pooling.Management;
 using CaldaVex.Core.ManagementTool.Infrastructure;
 using CaldaVex.Core.ManagementTool.Model;
-using CaldaVex.Core.ManagementTool.Model.ActiveDirectory;
 using CaldaVex.Core.ManagementTool.ViewModels.ActiveDirectory;
 using CaldaVex.Core.ManagementTool.ViewModels.Database;
 using CaldaVex.Core.ManagementTool.ViewModels.General;

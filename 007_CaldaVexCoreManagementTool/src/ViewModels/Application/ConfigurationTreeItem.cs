@@ -1,12 +1,6 @@
 using CaldaVex.Core.Common.Configuration;
-using CaldaVex.Core.Common.Configuration.Runtime;
-using CaldaVex.Core.Common.Interprocess;
 using CaldaVex.Core.Common.Logging;
-using CaldaVex.Core.Common.Logging.Runtime;
-using CaldaVex.Core.Common.Messages.Management;
 using CaldaVex.Core.Common.Runtime;
-using CaldaVex.Core.Common.Threading;
-using CaldaVex.Core.ManagementTool.Utilities;
 using CaldaVex.Core.ManagementTool.Views;
 using System.Collections.Generic;
 using System.Configuration;

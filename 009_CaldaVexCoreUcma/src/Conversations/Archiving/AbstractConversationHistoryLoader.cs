@@ -66,19 +66,19 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
             }
             catch (ArgumentOutOfRangeException exception)
             {
-                throw new GetChatHistoryException("Unable to fetch recent " + description + " as the given message count is invalid. See the inner exception for details.", exception, GetChatHistoryFailureReason.InvalidParameters);
+                throw new GetChatHistoryException("Unable to fetch recent " + description + " as the given message count is invalid. See the inner exception for details.", exception, GetChatHistoryFailureReason.IllegalArgumentError);
             }
             catch (ExchangeRequestException exception)
             {
-                throw new GetChatHistoryException("Unable to fetch recent " + description + " as an operation on the Exchange services failed. See the inner exception for details.", exception, GetChatHistoryFailureReason.OperationProcessingFailure);
+                throw new GetChatHistoryException("Unable to fetch recent " + description + " as an operation on the Exchange services failed. See the inner exception for details.", exception, GetChatHistoryFailureReason.RequestProcessingError);
             }
             catch (InvalidOperationException exception)
             {
-                throw new GetChatHistoryException("Unable to fetch recent " + description + " as the loader is not in a valid state. See the inner exception for details.", exception, GetChatHistoryFailureReason.OperationProcessingFailure);
+                throw new GetChatHistoryException("Unable to fetch recent " + description + " as the loader is not in a valid state. See the inner exception for details.", exception, GetChatHistoryFailureReason.RequestProcessingError);
             }
             catch (ExchangeServicesProvisionException exception)
             {
-                throw new GetChatHistoryException("Unable to fetch recent " + description + " as the Exchange services are unavailable. See the inner exception for details.", exception, GetChatHistoryFailureReason.OperationProcessingFailure);
+                throw new GetChatHistoryException("Unable to fetch recent " + description + " as the Exchange services are unavailable. See the inner exception for details.", exception, GetChatHistoryFailureReason.RequestProcessingError);
             }
         }
 

@@ -10,8 +10,6 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
     using CaldaVex.Core.Common.Monitoring;
     using CaldaVex.Core.Common.Runtime;
     using CaldaVex.Core.Common.Utilities;
-    using CaldaVex.Core.Conversations;
-    using CaldaVex.Core.Conversations.Archiving;
     using CaldaVex.Core.Infrastructure.Exchange;
     using CaldaVex.Core.Infrastructure.Exchange.EmailAddress;
     using CaldaVex.Core.Infrastructure.Exchange.MailboxServices;
@@ -361,7 +359,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
                             false,
                             conversationSnippet,
                             remoteParticipantIds,
-                            ArchivedConversationType.CreatedByUcmaEndpoint,
+                            ArchivedConversationType.Multiparty,
                             this.stateProvider.ConferenceUri);
                     // The counter goes up before the store, so it counts attempts, including ones
                     // that then fail.
@@ -448,7 +446,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
                             false,
                             conversationSnippet,
                             remoteParticipantIds,
-                            ArchivedConversationType.CreatedByUcmaEndpoint,
+                            ArchivedConversationType.Multiparty,
                             this.stateProvider.ConferenceUri);
                     this.counterBundle
                         .MissedConversationItemsCreatedCounter

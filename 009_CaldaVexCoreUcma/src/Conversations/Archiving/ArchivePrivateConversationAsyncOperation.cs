@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Threading.Tasks;
-using CaldaVex.Core.Collaboration.Model.Participants;
 using CaldaVex.Core.Common.Concurrency.Tap;
-using CaldaVex.Core.Common.Exceptions;
-using CaldaVex.Core.Common.Extensions;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Monitoring;
 using CaldaVex.Core.Common.Runtime;
@@ -108,7 +105,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
                 string remoteUserId = this.stateProvider.RemoteUserId;
                 string localUserId = this.stateProvider.LocalUserId;
                 UserInfo localUserInfo = await this.participantsInfoManager.GetLocalUserInfoAsync();
-                Dictionary<string, UserInfo> remoteUserInfo = await this.participantsInfoManager.GetRemoteUserInfoAsync(remoteUserId.ToEnumerable());
+                IReadOnlyDictionary<string, UserInfo> remoteUserInfo = await this.participantsInfoManager.GetRemoteUserInfoAsync(remoteUserId.ToEnumerable());
                 // The indexer throws KeyNotFoundException if the lookup left out the remote user.
                 // The catch block below handles that like any other failure.
                 UserInfo remoteUserParticipantInfo = remoteUserInfo[remoteUserId];
@@ -185,7 +182,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
                     #endregion
                     #region Store Item
                     ConversationHistoryItem conversationItem = new ConversationHistoryItem(toAddresses, fromAddress, subject, conversationHtml, conversationIndex, conversationXml, false,
-                        conversationSnippet, remoteUserId.ToEnumerable(), ArchivedConversationType.Person);
+                        conversationSnippet, remoteUserId.ToEnumerable(), ArchivedConversationType.Private, null);
                     this.counterBundle.ConversationHistoryItemsCreatedCounter.Increment();
                     string itemId = await operationMonitor.ExecuteAsync<ConversationHistoryItem, string>(async item => await this.exchangeServicesCoordinator.StoreConversationHistoryItemAsync(item), conversationItem);
                     // Recording the id right after the store means the next run threads onto this
@@ -224,7 +221,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
                     #endregion
                     #region Store Item
                     MissedConversationItem missedConversationItem = new MissedConversationItem(toAddresses, fromAddress, subject, conversationHtml, conversationIndex, conversationXml,
-                        false, conversationSnippet, remoteUserId.ToEnumerable(), ArchivedConversationType.Person);
+                        false, conversationSnippet, remoteUserId.ToEnumerable(), ArchivedConversationType.Private);
                     this.counterBundle.MissedConversationItemsCreatedCounter.Increment();
                     string itemId = await operationMonitor.ExecuteAsync<MissedConversationItem, string>(async converationItem => await this.exchangeServicesCoordinator.StoreMissedConversationItemAsync(converationItem), missedConversationItem);
                     this.stateProvider.LastArchivedItemId = itemId;

@@ -36,7 +36,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
             PerformanceCounterBundle counterBundle)
             : base(
                 exchangeServicesCoordinator, remoteUserId, conversationItemXmlReader, archivedMessageConverter,
-                timestampProvider, conversationItemCategoryDescription: "conversation history")
+                timestampProvider, description: "conversation history")
         {
             // The base class also receives the coordinator; it is checked again here because this
             // class keeps its own reference.

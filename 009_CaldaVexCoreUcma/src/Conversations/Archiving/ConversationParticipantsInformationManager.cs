@@ -4,7 +4,6 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
-    using Collaboration.Conversations;
     using Collaboration.Model.Messages;
     using Common;
     using Common.Logging;
@@ -12,7 +11,6 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
     using Common.Utilities;
     using Infrastructure.Exchange;
     using Infrastructure.Exchange.EmailAddress;
-    using Infrastructure.Exchange.Exceptions;
     using Infrastructure.Exchange.Runtime;
 
     /// <summary>

@@ -2,7 +2,6 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
 {
     using System;
     using System.Threading.Tasks;
-    using Collaboration.Conversations.Messages;
     using Common.Concurrency.Tap;
     using Common.Logging;
     using Common.Monitoring;

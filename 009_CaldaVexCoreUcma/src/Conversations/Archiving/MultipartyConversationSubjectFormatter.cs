@@ -3,7 +3,6 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
     using System;
     using System.Linq;
     using System.Text;
-    using Collaboration.Conversations;
     using Common.Runtime;
 
     internal sealed class MultipartyConversationSubjectFormatter : IMultipartyConversationSubjectFormatter

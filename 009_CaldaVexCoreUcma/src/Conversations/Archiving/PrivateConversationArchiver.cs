@@ -4,7 +4,6 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
     using System.Collections.Generic;
     using System.Threading.Tasks;
     using Collaboration.Model.Messages;
-    using Collaboration.Conversations.Messages;
     using Common.Concurrency.Tap;
     using Common.Logging;
     using Common.Monitoring;
@@ -13,9 +12,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
     using Common.Utilities;
     using Infrastructure.Exchange;
     using Infrastructure.Exchange.EmailAddress;
-    using Infrastructure.Exchange.Exceptions;
     using Infrastructure.Exchange.MailboxServices;
-    using Infrastructure.Exchange.MailboxServices.Exchange;
     using Infrastructure.Exchange.Runtime;
 
     /// <summary>

@@ -36,10 +36,10 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
 
             WrappedConferenceAccessLevel accessLevel =
                 ConferenceAccessLevelHelper.GetMostPermissiveAccessLevel( conferencingCapabilities.AllowedAccessLevels );
-            if ( accessLevel == WrappedConferenceAccessLevel.Locked || accessLevel == WrappedConferenceAccessLevel.Hidden )
+            if ( accessLevel == WrappedConferenceAccessLevel.Locked || accessLevel == WrappedConferenceAccessLevel.Invited )
             {
                 throw new ConferenceInitializationException(
-                    $"Cannot create conference join options as the most permissive access level '{accessLevel}' does not allow other users to join." );
+                    $"Cannot create conference join options as the most permissive access level '{accessLevel}' does not allow other users to join.", null );
             }
 
             // DefaultIfEmpty gives the enum's default value when no leader assignments are

@@ -136,7 +136,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
 
                 // Only a user denial maps to Denied; every other failure reason maps to Failed.
                 var inboundConferenceSessionJoinResult = wrappedConferenceFailureReason == WrappedCommandFailureReason.UserDenied
-                    ? InboundConferenceSessionJoinResult.Denied
+                    ? InboundConferenceSessionJoinResult.RejectedFromLobby
                     : InboundConferenceSessionJoinResult.Failed;
 
                 Verbose(

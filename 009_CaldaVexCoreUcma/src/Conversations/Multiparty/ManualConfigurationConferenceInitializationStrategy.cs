@@ -104,7 +104,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                 // initialization stops here instead of applying the settings. Unknown is treated
                 // the same way, because it cannot be shown to admit anyone.
                 if (mostPermissiveAccessLevel == WrappedConferenceAccessLevel.Locked ||
-                    mostPermissiveAccessLevel == WrappedConferenceAccessLevel.Unknown)
+                    mostPermissiveAccessLevel == WrappedConferenceAccessLevel.None)
                 {
                     // There is no inner exception, because the failure is a decision made here
                     // rather than an error raised by the platform.

@@ -200,7 +200,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                     new MessageSendException(
                         ErrorHelper.GetMessageSendErrorDescription(ex.FailureReason),
                         ex,
-                        MessageSendFailureReason.Unspecified));
+                        MessageSendFailureReason.Unknown));
 
             }
             catch (WrappedRealTimeException ex)
@@ -211,7 +211,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                     new MessageSendException(
                         "Could not send multiparty message. See the inner exception for details.",
                         ex,
-                        MessageSendFailureReason.Unspecified));
+                        MessageSendFailureReason.Unknown));
             }
         }
     }

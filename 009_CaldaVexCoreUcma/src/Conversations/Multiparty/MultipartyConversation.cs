@@ -11,9 +11,7 @@ using CaldaVex.Core.Common.Concurrency.Tap;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;
-using CaldaVex.Core.Ucma.Configuration;
 using CaldaVex.Core.Ucma.Conversations.Archiving;
-using CaldaVex.Core.Ucma.PerformanceCounting;
 using CaldaVex.Core.Ucma.Wrappers.Collaboration;
 using CaldaVex.Core.Ucma.Wrappers.Signaling;
 
@@ -126,7 +124,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             this.isMultipartyAudioEnabled = isMultipartyAudioEnabled;
 
             // Text is the default until an invitation supplies its own modalities.
-            activeModalities = SupportedChatModalities.Text;
+            activeModalities = SupportedChatModalities.Message;
         }
 
         // The audio call lock prevents simultaneous accesses to the audio call instance field
@@ -294,33 +292,33 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             {
                 // Every failure moves to Ended before rethrowing, so the instance never stays in
                 // EscalatingLocally.
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatEscalationException(
                     "Could not locally escalate call as initializing the conference failed. See the inner exception for details.",
-                    MultipartyChatEscalationFailureReason.UnknownServerFault,
+                    MultipartyChatEscalationFailureReason.Unknown,
                     exception);
             }
             catch (InvalidOperationException)
             {
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw;
             }
             catch (TimeoutException)
             {
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw;
             }
             catch (WrappedOperationFailureException exception)
             {
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatEscalationException(
                     "Could not locally escalate call as part of establishing a multiparty as " + ErrorHelper.GetOperationFailureReasonDescription(exception.FailureReason) + ".",
-                    MultipartyChatEscalationFailureReason.UnknownServerFault,
+                    MultipartyChatEscalationFailureReason.Unknown,
                     exception);
             }
             catch (WrappedConferenceFailureException exception)
             {
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatEscalationException(
                     "Could not locally escalate call as part of establishing a multiparty. See inner exception for details.",
                     ErrorHelper.GetMultipartyChatEscalationErrorReason(exception.FailureReason),
@@ -328,18 +326,18 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             }
             catch (WrappedFailureRequestException exception)
             {
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatEscalationException(
                     "Could not locally escalate call as part of establishing a multiparty. See inner exception for details.",
-                    MultipartyChatEscalationFailureReason.UnknownServerFault,
+                    MultipartyChatEscalationFailureReason.Unknown,
                     exception);
             }
             catch (WrappedRealTimeException exception)
             {
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatEscalationException(
                     "Could not alocally escalate escalated call as part of establishing a multiparty. See inner exception for details.",
-                    MultipartyChatEscalationFailureReason.UnknownServerFault,
+                    MultipartyChatEscalationFailureReason.Unknown,
                     exception);
             }
 
@@ -495,7 +493,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                         string.Format(
                             "Cannot join multiparty as the current state '{0}' indicates a join is already in progress.",
                             State),
-                        MultipartyChatJoinFailureReason.AlreadyInvitationAlreadyBeingProcessed,
+                        MultipartyChatJoinFailureReason.JoinInProgress,
                         null);
                 }
 
@@ -518,28 +516,28 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             catch (InvalidOperationException)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw;
             }
             catch (TimeoutException)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw;
             }
             catch (WrappedOperationFailureException exception)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatJoinException(
                     "Failed to establish multiparty conversation as the operation to establish the conferenced instant messaging call failed because " + ErrorHelper.GetOperationFailureReasonDescription(exception.FailureReason) + ". See the inner exception for details.",
-                    MultipartyChatJoinFailureReason.UnknownServerFault,
+                    MultipartyChatJoinFailureReason.Unknown,
                     exception);
             }
             catch (WrappedConferenceFailureException exception)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatJoinException(
                     "Failed to establish multiparty conversation as the operation to establish the conferenced instant messaging call failed. See the inner exception for details.",
                     ErrorHelper.GetMultiPartyChatJoinFailureReason(exception.FailureReason),
@@ -548,28 +546,28 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             catch (WrappedFailureRequestException exception)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatJoinException(
                     "Failed to establish multiparty conversation as the operation to establish the conferenced instant messaging call failed. See the inner exception for details.",
-                    MultipartyChatJoinFailureReason.UnknownServerFault,
+                    MultipartyChatJoinFailureReason.Unknown,
                     exception);
             }
             catch (WrappedFailureResponseException exception)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatJoinException(
                     "Failed to establish multiparty conversation as the operation to establish the conferenced instant messaging call failed. See the inner exception for details.",
-                    MultipartyChatJoinFailureReason.UnknownServerFault,
+                    MultipartyChatJoinFailureReason.Unknown,
                     exception);
             }
             catch (WrappedRealTimeException exception)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatJoinException(
                     "Failed to establish multiparty conversation as the operation to establish the conferenced instant messaging call failed. See the inner exception for details.",
-                    MultipartyChatJoinFailureReason.UnknownServerFault,
+                    MultipartyChatJoinFailureReason.Unknown,
                     exception);
             }
 
@@ -604,10 +602,10 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
 
                 default:
                     Logger.Verbose("Handling establishment of conferenced session for conversation '{0}' with unrecognized result joined status '{1}' by declaring multiparty conversation '{2}' as ended.", conversation.Id, conferenceSessionJoinedStatus, MultipartyConversationId);
-                    TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                    TrySetAsEnded(MultipartyChatEndedReason.Ended);
                     throw new MultipartyChatJoinException(
                         string.Format("Failed to establish multiparty conversation as an unknown result '{0}' was encountered while establishing the conversation.", conferenceSessionJoinedStatus),
-                        MultipartyChatJoinFailureReason.UnknownServerFault,
+                        MultipartyChatJoinFailureReason.Unknown,
                         null);
             }
         }
@@ -642,37 +640,37 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             }
             catch (ConferenceInitializationException exception)
             {
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatCreationException(
                     "Could not create multiparty conversation as initializing the conference failed. See the inner exception for details.",
-                    MultipartyChatCreationFailureReason.UnknownServerFault,
+                    MultipartyChatCreationFailureReason.Unknown,
                     exception);
             }
             catch (InvalidOperationException)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw;
             }
             catch (TimeoutException)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw;
             }
             catch (WrappedOperationFailureException exception)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatCreationException(
                     "Failed to establish multiparty conversation as the operation to establish the conferenced instant messaging call failed because " + ErrorHelper.GetOperationFailureReasonDescription(exception.FailureReason) + ". See the inner exception for details.",
-                    MultipartyChatCreationFailureReason.UnknownServerFault,
+                    MultipartyChatCreationFailureReason.Unknown,
                     exception);
             }
             catch (WrappedConferenceFailureException exception)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatCreationException(
                     "Failed to establish multiparty conversation as the operation to establish the conferenced instant messaging call failed. See the inner exception for details.",
                     ErrorHelper.GetMultipartyChatCreationFailureReason(exception.FailureReason),
@@ -681,28 +679,28 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             catch (WrappedFailureRequestException exception)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatCreationException(
                     "Failed to establish multiparty conversation as the operation to establish the conferenced instant messaging call failed. See the inner exception for details.",
-                    MultipartyChatCreationFailureReason.UnknownServerFault,
+                    MultipartyChatCreationFailureReason.Unknown,
                     exception);
             }
             catch (WrappedFailureResponseException exception)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatCreationException(
                     "Failed to establish multiparty conversation as the operation to establish the conferenced instant messaging call failed. See the inner exception for details.",
-                    MultipartyChatCreationFailureReason.UnknownServerFault,
+                    MultipartyChatCreationFailureReason.Unknown,
                     exception);
             }
             catch (WrappedRealTimeException exception)
             {
                 Logger.Verbose("Handling failure to establish confererenced instant mesasging call in UCMA conversation '{0}' for multiparty conversation '{1}' by declaring the conversation as ended.", conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
                 throw new MultipartyChatCreationException(
                     "Failed to establish multiparty conversation as the operation to establish the conferenced instant messaging call failed. See the inner exception for details.",
-                    MultipartyChatCreationFailureReason.UnknownServerFault,
+                    MultipartyChatCreationFailureReason.Unknown,
                     exception);
             }
 
@@ -866,7 +864,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
         /// <returns>A boolean indicating whether the conversation was declared as ended.</returns>
         public bool TryClose()
         {
-            return TrySetAsEnded(MultipartyChatEndedReason.Closed);
+            return TrySetAsEnded(MultipartyChatEndedReason.ClosedLocally);
         }
 
         #region IDisposable implementation
@@ -957,7 +955,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             // | Audio, and an empty list gives None.
             if (mediaTypes.Contains(WrappedMediaType.Message, StringComparer.OrdinalIgnoreCase))
             {
-                modalities |= SupportedChatModalities.Text;
+                modalities |= SupportedChatModalities.Message;
             }
 
             if (mediaTypes.Contains(WrappedMediaType.Audio, StringComparer.OrdinalIgnoreCase))
@@ -1003,37 +1001,37 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             catch (InvalidOperationException exception)
             {
                 Logger.Error("Failed to accept remote escalation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' was invalid in the current state. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (WrappedOperationTimeoutException exception)
             {
                 Logger.Error("Failed to accept remote escalation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' timed out. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (WrappedConferenceFailureException exception)
             {
                 Logger.Error("Failed to accept remote escalation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' failed. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (WrappedFailureRequestException exception)
             {
                 Logger.Error("Failed to accept remote escalation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' failed. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (WrappedOperationFailureException exception)
             {
                 Logger.Error("Failed to accept remote escalation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' failed. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (WrappedRealTimeException exception)
             {
                 Logger.Error("Failed to accept remote escalation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' failed. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (OperationCanceledException exception)
             {
                 Logger.Error("Failed to accept remote escalation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' failed. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
 
             var participants = GetMultipartyChatParticipants();
@@ -1377,7 +1375,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             //Get the remote participant details
             var remoteParticipantId = ChatIdHelper.NormalizeAndValidate(
                 sipUriParser.ExtractUserAtHost(remoteParticipant.Uri),
-                ChatType.MultipartyChat);
+                ChatType.Private);
             var remoteParticipantModalities = GetModalitiesFromMediaTypes(remoteParticipant.ActiveMediaTypes);
 
             //Raise the modalities changed event
@@ -1397,7 +1395,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
         {
             var remoteParticipantId = ChatIdHelper.NormalizeAndValidate(
                 sipUriParser.ExtractUserAtHost(wrappedPropertiesChangedEventArgs.ConversationParticipant.Uri),
-                ChatType.MultipartyChat);
+                ChatType.Private);
             var remoteParticipantModalities = GetModalitiesFromMediaTypes(wrappedPropertiesChangedEventArgs.ConversationParticipant.ActiveMediaTypes);
 
             EventUtilities.SafeRaise(this, ref ParticipantModalitiesChanged, new MultipartyChatParticipantModalitiesChangedEventArgs(
@@ -1488,49 +1486,49 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                     // to.
                     default:
                         Logger.Error("Handling completion of establishment of new conferenced call for UCMA conversation '{0}' and call ID '{1}' with unknown result '{2}' by declaring multiparty conversation '{3}' as ended.", conversation.Id, instantMessagingCall.CallId, conferenceSessionJoinedStatus, MultipartyConversationId);
-                        TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                        TrySetAsEnded(MultipartyChatEndedReason.Ended);
                         break;
                 }
             }
             catch (OperationCanceledException exception)
             {
                 Logger.Error("Failed to auto-accept incoming invitation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' was canceled. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (InvalidOperationException exception)
             {
                 Logger.Error("Failed to auto-accept incoming invitation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' was invalid in the current state. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (TimeoutException exception)
             {
                 Logger.Error("Failed to auto-accept incoming invitation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' timed out. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (WrappedConferenceFailureException exception)
             {
                 Logger.Error("Failed to auto-accept incoming invitation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' failed. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (WrappedFailureRequestException exception)
             {
                 Logger.Error("Failed to auto-accept incoming invitation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' failed. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (WrappedFailureResponseException exception)
             {
                 Logger.Error("Failed to auto-accept incoming invitation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' failed. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (WrappedOperationFailureException exception)
             {
                 Logger.Error("Failed to auto-accept incoming invitation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' failed. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (WrappedRealTimeException exception)
             {
                 Logger.Error("Failed to auto-accept incoming invitation for multiparty conversation '{0}' as the operation to establish a conferenced call in UCMA conversation '{1}' failed. See the exception for details. The conversation will be declared ended.", exception, MultipartyConversationId, conversation.Id);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
         }
 
@@ -1670,8 +1668,8 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                         var conferenceSessionJoinResult = await joinMultipartyConversationStateProvider.InboundConferenceSessionJoinTask;
 
                         var multipartyChatEndedReason = conferenceSessionJoinResult == InboundConferenceSessionJoinResult.RejectedFromLobby
-                            ? MultipartyChatEndedReason.RejectedFromLobby
-                            : MultipartyChatEndedReason.Unknown;
+                            ? MultipartyChatEndedReason.UserDenied
+                            : MultipartyChatEndedReason.Ended;
 
                         Logger.Verbose("Handling resolution of conference session join result for UCMA conversation '{0}' as '{1}' for multiparty conversation '{2}' by declaring multiparty conversation as ended with reason '{3}'.", conversation.Id, conferenceSessionJoinResult, MultipartyConversationId, multipartyChatEndedReason);
                         TrySetAsEnded(multipartyChatEndedReason);
@@ -1686,15 +1684,15 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                         switch (currentState)
                         {
                             case MultipartyConversationState.Incoming:
-                                multipartyChatEndedReason = MultipartyChatEndedReason.InvitationCancelled;
+                                multipartyChatEndedReason = MultipartyChatEndedReason.InvitationAbandoned;
                                 break;
 
                             case MultipartyConversationState.InLobby:
-                                multipartyChatEndedReason = MultipartyChatEndedReason.RejectedFromLobby;
+                                multipartyChatEndedReason = MultipartyChatEndedReason.UserDenied;
                                 break;
 
                             default:
-                                multipartyChatEndedReason = MultipartyChatEndedReason.Unknown;
+                                multipartyChatEndedReason = MultipartyChatEndedReason.Ended;
                                 break;
                         }
 
@@ -1726,27 +1724,27 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             catch (InvalidOperationException exception)
             {
                 Logger.Error("Failed to establish confererenced instant messaging call in UCMA conversation '{0}' for multiparty conversation '{1}'. See the exception for details. The conversation will be declared as ended.", exception, conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (TimeoutException exception)
             {
                 Logger.Error("Failed to establish confererenced instant messaging call in UCMA conversation '{0}' for multiparty conversation '{1}'. See the exception for details. The conversation will be declared as ended.", exception, conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (WrappedOperationFailureException exception)
             {
                 Logger.Error("Failed to establish confererenced instant messaging call in UCMA conversation '{0}' for multiparty conversation '{1}'. See the exception for details. The conversation will be declared as ended.", exception, conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (WrappedFailureResponseException exception)
             {
                 Logger.Error("Failed to establish confererenced instant messaging call in UCMA conversation '{0}' for multiparty conversation '{1}'. See the exception for details. The conversation will be declared as ended.", exception, conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             catch (WrappedRealTimeException exception)
             {
                 Logger.Error("Failed to establish confererenced instant messaging call in UCMA conversation '{0}' for multiparty conversation '{1}'. See the exception for details. The conversation will be declared as ended.", exception, conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
         }
 
@@ -1779,8 +1777,8 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                 // If the IM block all mode is enabled then we are no longer engaged in a multiparty chat and
                 // therefore should de-activate the text modality
                 activeModalities = instantMessagingBlockAll == WrappedInstantMessagingBlockAllMode.Enabled
-                    ? activeModalities & ~SupportedChatModalities.Text
-                    : activeModalities | SupportedChatModalities.Text;
+                    ? activeModalities & ~SupportedChatModalities.Message
+                    : activeModalities | SupportedChatModalities.Message;
 
                 Logger.Verbose("Handling notification of instant messaging MCU session properties change for conference session '{0}' in UCMA conversation '{1}' for multiparty conversation '{2}' by raising active modalities changed as the instant messaging block all model is '{3}'.", conversation.ConferenceSession.ConferenceUri, conversation.Id, MultipartyConversationId, instantMessagingBlockAll);
                 EventUtilities.SafeRaise(this, ref ActiveModalitiesChanged, new MultipartyChatActiveModalitiesChangedEventArgs(
@@ -1799,7 +1797,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             Logger.Verbose("Handling notification of MCU session properties change for instant messaging MCU in conference session '{0}' in UCMA conversation '{1}' for multiparty conversation '{2}' by declaring multiparty conversation as ended.", conversation.ConferenceSession.ConferenceUri, conversation.Id, MultipartyConversationId, instantMessagingBlockAll);
             // The clean-up runs only for the call that actually moved the state to Ended. The
             // state stays Ended and does not move to Disposed.
-            if (!TrySetAsEnded(MultipartyChatEndedReason.RemovedFromConference))
+            if (!TrySetAsEnded(MultipartyChatEndedReason.Ended))
             {
                 return;
             }
@@ -1835,7 +1833,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             if (mediaFlowStateChangedEventArgs.State == WrappedMediaFlowState.Terminated)
             {
                 Logger.Verbose("Handling notification of flow state change from '{0}' to '{1}' on call '{2}' in UCMA conversation '{3}' for multiparty conversation '{4}' by declaring conversation as ended.", mediaFlowStateChangedEventArgs.PreviousState, mediaFlowStateChangedEventArgs.State, instantMessagingFlow.Call.CallId, conversation.Id, MultipartyConversationId);
-                TrySetAsEnded(MultipartyChatEndedReason.Unknown);
+                TrySetAsEnded(MultipartyChatEndedReason.Ended);
             }
             else
             {
@@ -1877,10 +1875,10 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             // always agree.
             var timestamp = timestampProvider.GetDateTimeOffset();
             var message = new Message(
-                new InstantMessageId(timestamp, messageOrderingIdProvider.GetNextOrderingId()),
+                new InstantMessageId(timestamp, messageOrderingIdProvider.GetNextOrderingId(), null, 0L),
                 ChatIdHelper.NormalizeAndValidate(
                     sipUriParser.ExtractUserAtHost(instantMessageReceivedEventArgs.Sender.Uri),
-                    ChatType.MultipartyChat),
+                    ChatType.Private),
                 messageContent,
                 timestamp.UtcDateTime);
 
@@ -1969,8 +1967,8 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
 
                 if (!string.IsNullOrEmpty(callId))
                 {
-                    var callEndedReason = (stateChangedEventArgs.Metadata as MultipartyConversationEndedStateMetadata)?.EndedReason == MultipartyChatEndedReason.Unknown
-                        ? CallEndedReason.RemovedExplicitly
+                    var callEndedReason = (stateChangedEventArgs.Metadata as MultipartyConversationEndedStateMetadata)?.EndedReason == MultipartyChatEndedReason.Ended
+                        ? CallEndedReason.EndedRemotely
                         : CallEndedReason.Unknown;
                     Logger.Verbose("Raising call ended event for audio call '{0}' with reason '{1}' as the multiparty conversation '{2}' has ended.", callId, callEndedReason, MultipartyConversationId);
                     // CallEnded is raised outside audioCallLock, so subscribers never run while
@@ -2040,12 +2038,12 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             var dedupeAddedParticipants = addedParticipants.Where(addedParticipant => !participantAttendanceChangedEventReceivalProvider.NotifyEventReceived(new MultipartyChatParticipantAttendanceChangedData(
                 ChatIdHelper.NormalizeAndValidate(
                     sipUriParser.ExtractUserAtHost(addedParticipant.Uri),
-                    ChatType.MultipartyChat), MultipartyChatParticipantState.Added))).ToList();
+                    ChatType.Private), MultipartyChatParticipantState.Joined))).ToList();
 
             var dedupeRemovedParticipants = removedParticipants.Where(removedParticipant => !participantAttendanceChangedEventReceivalProvider.NotifyEventReceived(new MultipartyChatParticipantAttendanceChangedData(
                 ChatIdHelper.NormalizeAndValidate(
                     sipUriParser.ExtractUserAtHost(removedParticipant.Uri),
-                    ChatType.MultipartyChat), MultipartyChatParticipantState.Removed))).ToList();
+                    ChatType.Private), MultipartyChatParticipantState.Left))).ToList();
 
             // Counts the attendance events that were consumed elsewhere. For example, 3 added and
             // 1 removed, with 2 added and 0 removed surviving deduplication, gives 3 + 1 - 2 - 0 =
@@ -2061,17 +2059,17 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             var attendanceChanges = dedupeAddedParticipants.Select(addedParticipant => new MultipartyChatParticipantStateChange(
                 ChatIdHelper.NormalizeAndValidate(
                     sipUriParser.ExtractUserAtHost(addedParticipant.Uri),
-                    ChatType.MultipartyChat),
+                    ChatType.Private),
                 addedParticipant.DisplayName,
-                MultipartyChatParticipantState.Added))
+                MultipartyChatParticipantState.Joined))
                 .ToList();
 
             attendanceChanges.AddRange(dedupeRemovedParticipants.Select(removedParticipant => new MultipartyChatParticipantStateChange(
                 ChatIdHelper.NormalizeAndValidate(
                     sipUriParser.ExtractUserAtHost(removedParticipant.Uri),
-                    ChatType.MultipartyChat),
+                    ChatType.Private),
                 removedParticipant.DisplayName,
-                MultipartyChatParticipantState.Removed)));
+                MultipartyChatParticipantState.Left)));
 
             EventUtilities.SafeRaise(this, ref ParticipantsChanged, new MultipartyChatParticipantsChangedEventArgs(MultipartyConversationId, attendanceChanges));
         }

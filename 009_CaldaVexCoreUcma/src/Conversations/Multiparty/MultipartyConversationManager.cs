@@ -407,7 +407,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                     // conversation is created, so nothing needs cleaning up here.
                     throw new MultipartyChatEscalationException(
                         "Unable to escalate private conversation '" + privateChatId + "' to multiparty with ID '" + multipartyChatId + "' as the subject could not be updated on the conversation. See inner exception for details.",
-                        MultipartyChatEscalationFailureReason.UpdateWrappedConversationFailed,
+                        MultipartyChatEscalationFailureReason.Unknown,
                         exception);
                 }
             }
@@ -570,7 +570,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             {
                 // The limit check comes before the chat lookup, so an oversized message sent to an
                 // unknown chat fails with MessageTooLarge rather than SendFailed.
-                throw new MessageSendException(string.Format("Cannot send message as its length '{0}' exceeds the maximum length enforced by the chat system of '{1}'.", formattedMessage.Length, maxLength), MessageSendFailureReason.MessageTooLarge);
+                throw new MessageSendException(string.Format("Cannot send message as its length '{0}' exceeds the maximum length enforced by the chat system of '{1}'.", formattedMessage.Length, maxLength), MessageSendFailureReason.MessageTooLong);
             }
 
             Logger.Verbose("Allowing sending of message of length '{0}' as it does not exceed underlying maximum length of '{1}'.", formattedMessage.Length, maxLength);
@@ -580,7 +580,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             {
                 // A missing chat is reported as MessageSendException so callers can handle all
                 // send failures through a single exception type.
-                throw new MessageSendException("Cannot send message as the multiparty conversation does not exist.", MessageSendFailureReason.SendFailed);
+                throw new MessageSendException("Cannot send message as the multiparty conversation does not exist.", MessageSendFailureReason.Unknown);
             }
 
             return await multipartyConversation.SendMessageAsync(mediaMessage);
@@ -882,7 +882,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                     var endedMetadata = stateChangedEventArgs.Metadata as MultipartyConversationEndedStateMetadata;
                     // If the Ended metadata is missing or of a different type, the reason defaults
                     // to Unknown.
-                    var endedReason = endedMetadata?.EndedReason ?? MultipartyChatEndedReason.Unknown;
+                    var endedReason = endedMetadata?.EndedReason ?? MultipartyChatEndedReason.Ended;
 
                     Logger.Verbose("Handling multiparty conversation state change for multiparty conversation '{0}' from '{1}' to '{2}' by removing multiparty conversation.", chatId, previousState, newState);
 
@@ -931,7 +931,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
 
                     var incomingMetadata = stateChangedEventArgs.Metadata as IncomingMultipartyConversationStateMetadata;
                     // When the invitation metadata is missing, the chat is reported as text only.
-                    var activeModalities = incomingMetadata?.ActiveModalities ?? SupportedChatModalities.Text;
+                    var activeModalities = incomingMetadata?.ActiveModalities ?? SupportedChatModalities.Message;
 
                     EventUtilities.SafeRaise(this, ref MultipartyChatInvitationReceived, new MultipartyChatInvitationReceivedEventArgs(chatId, multipartyConversation.Subject, activeModalities));
                     break;

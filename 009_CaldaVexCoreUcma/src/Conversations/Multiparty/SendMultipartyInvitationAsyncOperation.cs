@@ -3,7 +3,6 @@ using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Collaboration.Model;
 using CaldaVex.Core.Collaboration.Model.Multiparty;
 using CaldaVex.Core.Common.Concurrency.Tap;
-using CaldaVex.Core.Common.Extensions;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Monitoring;
 using CaldaVex.Core.Common.Utilities;
@@ -61,7 +60,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             string normalizedUserId;
             try
             {
-                normalizedUserId = ChatIdHelper.NormalizeAndValidate( this.userId, ChatType.SfbMultiparty );
+                normalizedUserId = ChatIdHelper.NormalizeAndValidate( this.userId, ChatType.Multiparty );
             }
             catch ( System.ArgumentException anException )
             {
@@ -112,27 +111,27 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                     {
                         // the user is not in the possible invitees list (either blocked or the sip schedule could not be found).
                         this.CompleteWithResult( new MultipartyChatInvitationResult( normalizedUserId,
-                                                                                     MultipartyChatInvitationResultStatus.NoScheduleFound ) );
+                                                                                     MultipartyChatInvitationResultStatus.UserNotFound ) );
                         break;
                     }
                     case ProcessAbortedByUser:
                     {
                         // the owner of the conversation cancelled the processing of their pending invitation (through Conversation.TerminateConference or closing the conversation).
                         this.CompleteWithResult( new MultipartyChatInvitationResult( normalizedUserId,
-                                                                                     MultipartyChatInvitationResultStatus.Cancelled ) );
+                                                                                     MultipartyChatInvitationResultStatus.Failed ) );
 
                         break;
                     }
                     case WssofflineObjectNotFound:
                     {
                         this.CompleteWithResult( new MultipartyChatInvitationResult( normalizedUserId,
-                                                                                     MultipartyChatInvitationResultStatus.Unreachable ) );
+                                                                                     MultipartyChatInvitationResultStatus.Disconnected ) );
                         break;
                     }
                     default:
                     {
                         this.CompleteWithResult( new MultipartyChatInvitationResult( normalizedUserId,
-                                                                                     MultipartyChatInvitationResultStatus.Denied ) );
+                                                                                     MultipartyChatInvitationResultStatus.Declined ) );
                         break;
                     }
                 }
@@ -188,7 +187,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                 return;
             }
 
-            if ( newState != MultipartyChatParticipantState.Online )
+            if ( newState != MultipartyChatParticipantState.Joined )
             {
                 Logger.Verbose(
                     "Ignoring multiparty participant state change for participant '{0}' in multiparty conversation '{1}' to state '{2}' as the change does not represent the completion of an invitation.",
@@ -203,8 +202,8 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             consumableEventArgs.Consumed = true;
             // Normalizes again here because the normalized value from DoProcess is local to that
             // method. The ID already passed validation there.
-            this.CompleteWithResult( new MultipartyChatInvitationResult( ChatIdHelper.NormalizeAndValidate( this.userId, ChatType.SfbMultiparty ),
-                                                                         MultipartyChatInvitationResultStatus.Success ) );
+            this.CompleteWithResult( new MultipartyChatInvitationResult( ChatIdHelper.NormalizeAndValidate( this.userId, ChatType.Multiparty ),
+                                                                         MultipartyChatInvitationResultStatus.Accepted ) );
         }
 
         /// <summary>
@@ -235,7 +234,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
 
             Logger.Verbose( "Handling lobby participant removal in conversation '{0}' for user '{1}' by completing with the denied reason.",
                             this.conversation.Id, this.userId );
-            this.CompleteWithResult( new MultipartyChatInvitationResult( this.userId, MultipartyChatInvitationResultStatus.Denied ) );
+            this.CompleteWithResult( new MultipartyChatInvitationResult( this.userId, MultipartyChatInvitationResultStatus.Declined ) );
         }
     }
 }

@@ -1,7 +1,6 @@
 using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Collaboration.Model;
 using CaldaVex.Core.Collaboration.Model.Messages;
-using CaldaVex.Core.Ucma.Abstractions;
 using CaldaVex.Core.Ucma.Wrappers.Collaboration;
 using System;
 using System.Collections.Generic;

@@ -505,7 +505,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
             }
             catch (FileTransferCacheException e)
             {
-                throw new FileTransferException("Failed to download file as the operation to get the file from the transfer cache failed. See the inner exception for details.", e, FileTransferFailureReason.UndefinedError);
+                throw new FileTransferException("Failed to download file as the operation to get the file from the transfer cache failed. See the inner exception for details.", e, FileTransferFailureReason.Unknown);
             }
         }
 
@@ -581,7 +581,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
             }
             catch (FileTransferCacheException e)
             {
-                throw new FileTransferException("Failed to upload file as the operation to save the file to the transfer cache failed. See the inner exception for details.", e, FileTransferFailureReason.UndefinedError);
+                throw new FileTransferException("Failed to upload file as the operation to save the file to the transfer cache failed. See the inner exception for details.", e, FileTransferFailureReason.Unknown);
             }
         }
 

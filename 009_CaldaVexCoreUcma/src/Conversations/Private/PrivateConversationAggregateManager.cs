@@ -889,7 +889,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
                 {
                     // A failure to decline is only logged, because the call is being discarded in
                     // either case.
-                    callReceivedEventArgs.Call.Decline(SipResponseCode.Decline);
+                    callReceivedEventArgs.Call.Decline((int)WrappedSipErrorCode.Decline);
                 }
                 catch (WrappedRealTimeException e)
                 {
@@ -1082,21 +1082,21 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
         {
             AssertionHelper.NotNull(localEndpoint, nameof(localEndpoint));
 
-            localEndpoint.RegisterForIncomingCall<IWrappedInstantMessagingCall>(OnInstantMessagingCall);
+            localEndpoint.RegisterForIncomingCall(OnInstantMessagingCall);
 
             // These conditions must match the ones in UnregisterLocalEndpointEventHandlers
             // exactly. If they differ, a handler stays registered after disposal or an unregister
             // targets one that was never added.
             if (fileTransferCacheProvider.IsFileTransferSupported)
             {
-                localEndpoint.RegisterForIncomingCall<IWrappedFileTransferCall>(OnFileTransferCall);
+                localEndpoint.RegisterForIncomingCall(OnFileTransferCall);
             }
 
             // Audio calls are only handled when the Audio flag is set in the supported modalities
             // passed to the constructor.
-            if (this.supportedModalities.HasFlag(SupportedModalities.Audio))
+            if (this.supportedModalities.HasFlag(SupportedModalities.PrivateAudio))
             {
-                localEndpoint.RegisterForIncomingCall<IWrappedAudioCall>(OnAudioCall);
+                localEndpoint.RegisterForIncomingCall(OnAudioCall);
             }
         }
 
@@ -1104,16 +1104,16 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
         {
             AssertionHelper.NotNull(localEndpoint, nameof(localEndpoint));
 
-            localEndpoint.UnregisterForIncomingCall<IWrappedInstantMessagingCall>(OnInstantMessagingCall);
+            localEndpoint.UnregisterForIncomingCall(OnInstantMessagingCall);
 
             if (fileTransferCacheProvider.IsFileTransferSupported)
             {
-                localEndpoint.UnregisterForIncomingCall<IWrappedFileTransferCall>(OnFileTransferCall);
+                localEndpoint.UnregisterForIncomingCall(OnFileTransferCall);
             }
 
-            if (this.supportedModalities.HasFlag(SupportedModalities.Audio))
+            if (this.supportedModalities.HasFlag(SupportedModalities.PrivateAudio))
             {
-                localEndpoint.UnregisterForIncomingCall<IWrappedAudioCall>(OnAudioCall);
+                localEndpoint.UnregisterForIncomingCall(OnAudioCall);
             }
         }
         

@@ -186,7 +186,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
                     this.eventQueue.Enqueue(
                         this,
                         () => this.IncomingChatStateChanged,
-                        new IncomingChatStateChangedEventArgs(this.RemoteUserId, incomingChatMetadata, chatRequestId, IncomingChatState.Incoming, IncomingChatStateChangeReason.CallAdded));
+                        new IncomingChatStateChangedEventArgs(this.RemoteUserId, incomingChatMetadata, chatRequestId, IncomingChatState.Incoming, IncomingChatStateChangeReason.RequestReceived));
                 }
             }
 
@@ -379,8 +379,8 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
                 foreach (var c in allConversationsForAccept)
                 {
                     // Once the last incoming conversation is gone, this queues a single
-                    // IncomingChatState.None event with reason IncomingConversationsHandled.
-                    this.UnsafeRemoveIncomingConversation(c.WrappedConversation.Id, IncomingChatStateChangeReason.IncomingConversationsHandled);
+                    // IncomingChatState.Idle event with reason IncomingConversationsHandled.
+                    this.UnsafeRemoveIncomingConversation(c.WrappedConversation.Id, IncomingChatStateChangeReason.AcceptedLocally);
                 }
 
                 return allConversationsForAccept;
@@ -411,7 +411,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
                 }
 
                 var incomingConversation = this.incomingInstantMessagingConversationsById[conversationId];
-                this.UnsafeRemoveIncomingConversation(conversationId, IncomingChatStateChangeReason.CallUsedForAutoAccepting);
+                this.UnsafeRemoveIncomingConversation(conversationId, IncomingChatStateChangeReason.AutoAccepted);
                 return incomingConversation;
             }
         }
@@ -451,7 +451,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
 
                 foreach (var conv in conversationsToDecline)
                 {
-                    this.UnsafeRemoveIncomingConversation(conv.WrappedConversation.Id, IncomingChatStateChangeReason.IncomingConversationsDeclined);
+                    this.UnsafeRemoveIncomingConversation(conv.WrappedConversation.Id, IncomingChatStateChangeReason.DeclinedLocally);
                 }
 
                 // Returns every call of the declined conversations so the caller can decline them.
@@ -641,7 +641,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
 
                 // Incoming bookkeeping is cleared first, while the call's conversation can still
                 // be found.
-                this.UnsafeRemoveIncomingCall(call, IncomingChatStateChangeReason.CallDisconnected);
+                this.UnsafeRemoveIncomingCall(call, IncomingChatStateChangeReason.CanceledRemotely);
                 result = this.UnsafeRemoveCallFromConversationIfExists(call);
             }
 
@@ -691,7 +691,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
                 this.UnsafeRemoveCallFromInternalCollectionsIfExists(call);
             }
 
-            this.UnsafeRemoveIncomingConversation(conversation.WrappedConversation.Id, IncomingChatStateChangeReason.CallDisconnected);
+            this.UnsafeRemoveIncomingConversation(conversation.WrappedConversation.Id, IncomingChatStateChangeReason.CanceledRemotely);
 
             // Looked up by reference. A default key means the conversation is not in the sorted
             // list.
@@ -774,7 +774,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
             }
 
             Logger.Verbose("Removing UCMA conversation '{0}' from incoming call collections in conversation with remote user '{1}' and queuing incoming state changed event as there are now no incoming conversations.", conversationId, this.RemoteUserId);
-            this.eventQueue.Enqueue(this, () => this.IncomingChatStateChanged, new IncomingChatStateChangedEventArgs(this.RemoteUserId, Enumerable.Empty<IIncomingChatMetadata>(), null, IncomingChatState.None, changeReason));
+            this.eventQueue.Enqueue(this, () => this.IncomingChatStateChanged, new IncomingChatStateChangedEventArgs(this.RemoteUserId, Enumerable.Empty<IIncomingChatMetadata>(), null, IncomingChatState.Idle, changeReason));
         }
 
         /// <summary>
@@ -810,7 +810,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
             if (this.incomingInstantMessagingConversationsById.Count == 0)
             {
                 Logger.Verbose("Queuing incoming state changed event and clearing incoming chat requests in conversation with remote user '{0}' as there are now no incoming conversations.", call.CallId, this.RemoteUserId);
-                this.eventQueue.Enqueue(this, () => this.IncomingChatStateChanged, new IncomingChatStateChangedEventArgs(this.RemoteUserId, Enumerable.Empty<IIncomingChatMetadata>(), null, IncomingChatState.None, changeReason));
+                this.eventQueue.Enqueue(this, () => this.IncomingChatStateChanged, new IncomingChatStateChangedEventArgs(this.RemoteUserId, Enumerable.Empty<IIncomingChatMetadata>(), null, IncomingChatState.Idle, changeReason));
             }
         }
 

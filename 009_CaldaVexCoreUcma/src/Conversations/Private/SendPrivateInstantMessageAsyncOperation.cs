@@ -111,7 +111,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
 			// by establishing a new call
 			// 
 			if (this.currentInstantMessagingCall == null
-				|| this.currentInstantMessagingCall.State != WrappedCallState.Ready
+				|| this.currentInstantMessagingCall.State != WrappedCallState.Established
 				|| this.currentInstantMessagingCall.Flow == null
 				|| this.currentInstantMessagingCall.Flow.State != WrappedMediaFlowState.Active)
 			{

@@ -36,7 +36,7 @@ namespace CaldaVex.Core.Ucma.Formatting.GroupMessaging
 
             // The URI is built from the sanitized ID so it holds no characters the XML cannot
             // carry.
-            var uri = ChatIdHelper.CreateNormalizedUri(sanitizedUserId, ChatType.P2P);
+            var uri = ChatIdHelper.CreateNormalizedUri(sanitizedUserId, ChatType.Private);
             messagePartAccumulator.Add(new WrappedOutboundHyperLinkMessagePart(sanitizedDisplayName, uri));
         }
     }

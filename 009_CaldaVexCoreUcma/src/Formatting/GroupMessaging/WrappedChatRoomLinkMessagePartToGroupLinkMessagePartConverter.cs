@@ -21,7 +21,7 @@ namespace CaldaVex.Core.Ucma.Formatting.GroupMessaging
 
             // Chat room links may also point at 1:1 chats, so the link type is guessed from the resulting URI
             var chatType = ChatIdHelper.GetChatType(messagePart.ChatRoomLink.ToString());
-            if (chatType == ChatType.P2P)
+            if (chatType == ChatType.Private)
             {
                 result = new UserLinkMessagePart(messagePart.DisplayText, messagePart.ChatRoomLink.ToString());
             }

@@ -151,7 +151,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging.FileTransfer
                         new FileTransferException(
                             string.Format(/* language=text */ "Cannot upload file '{0}' as uploads are not enabled for chat room '{1}'.", 
                                 fileName, chatRoomUri), 
-                            FileTransferFailureReason.PermissionDenied));
+                            FileTransferFailureReason.Disabled));
                     return;
                 }
 
@@ -179,7 +179,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging.FileTransfer
             }
             catch (WcfRequestException ex)
             {
-                CompleteWithException(new FileTransferException(string.Format(/* language=text */ "Failed to upload file '{0}' to chat room '{1}' as the communication with the file store failed. See the inner exception for details.", fileName, chatRoomUri), ex, FileTransferFailureReason.ServiceConnectionFailure));
+                CompleteWithException(new FileTransferException(string.Format(/* language=text */ "Failed to upload file '{0}' to chat room '{1}' as the communication with the file store failed. See the inner exception for details.", fileName, chatRoomUri), ex, FileTransferFailureReason.Communication));
             }
             catch (WrappedCommandFailedException ex)
             {
@@ -187,24 +187,24 @@ namespace CaldaVex.Core.Ucma.GroupMessaging.FileTransfer
             }
             catch (WrappedChatServerConnectionException ex)
             {
-                CompleteWithException(new FileTransferException(string.Format(/* language=text */ "Failed to upload file '{0}' to chat room '{1}' as the file token could not be retrieved due to connectivity issue. See the inner exception for details.", fileName, chatRoomUri), ex, FileTransferFailureReason.ServiceConnectionFailure));
+                CompleteWithException(new FileTransferException(string.Format(/* language=text */ "Failed to upload file '{0}' to chat room '{1}' as the file token could not be retrieved due to connectivity issue. See the inner exception for details.", fileName, chatRoomUri), ex, FileTransferFailureReason.Communication));
             }
             catch (WrappedRealTimeException ex)
             {
                 CompleteWithException(
                     new FileTransferException(
-                        string.Format(/* language=text */ "Failed to upload file '{0}' to chat room '{1}' as the file token could not be retrieved due to an error occurring while communicating with the server. See the inner exception for details.", fileName, chatRoomUri), ex, FileTransferFailureReason.ServiceConnectionFailure));
+                        string.Format(/* language=text */ "Failed to upload file '{0}' to chat room '{1}' as the file token could not be retrieved due to an error occurring while communicating with the server. See the inner exception for details.", fileName, chatRoomUri), ex, FileTransferFailureReason.Communication));
             }
             catch (FileTransferWebOperationException ex)
             {
-                // Unauthorized and PermissionDenied from the transfer itself map to
-                // ServiceConnectionFailure, not PermissionDenied; only NotFound keeps its own
-                // reason and everything else becomes Unknown.
+                // Protocol and Communication failures of the transfer itself map to
+                // Communication; only NotFound keeps its own reason and everything else becomes
+                // Unknown.
                 CompleteWithException(new FileTransferException(
                     string.Format(/* language=text */ "Failed to upload file '{0}' to chat room '{1}' as the upload failed during transfer. See the inner exception for details.", fileName, chatRoomUri), 
                     ex, 
-                    ex.FailureReason == FileTransferWebOperationFailureReason.Unauthorized || ex.FailureReason == FileTransferWebOperationFailureReason.PermissionDenied 
-                        ? FileTransferFailureReason.ServiceConnectionFailure 
+                    ex.FailureReason == FileTransferWebOperationFailureReason.Protocol || ex.FailureReason == FileTransferWebOperationFailureReason.Communication 
+                        ? FileTransferFailureReason.Communication 
                         : (ex.FailureReason == FileTransferWebOperationFailureReason.NotFound 
                             ? FileTransferFailureReason.NotFound 
                             : FileTransferFailureReason.Unknown)));
@@ -324,7 +324,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging.FileTransfer
                                                         /* language=text */ string.Format(
                                                                                           "Size of file '{0}' has exceeded the maximum upload size of {1} bytes.",
                                                                                           fileName, maxUploadSizeBytes),
-                                                        FileTransferFailureReason.FileTooLarge);
+                                                        FileTransferFailureReason.SizeLimitExceeded);
                     }
 
                     offset += bytesRead;

@@ -151,14 +151,14 @@ namespace CaldaVex.Core.Ucma.GroupMessaging.FileTransfer
                 throw new FileTransferException(
                     /* language=text */
                     "Cannot read from the current stream as it is currently in use by a previous read operation. See the inner exception for details.",
-                    ex, FileTransferFailureReason.ServiceFailure);
+                    ex, FileTransferFailureReason.Communication);
             }
             catch (XmlException ex)
             {
                 throw new FileTransferException(
                     /* language=text */
                     "Cannot read from the current stream as the binary XML data was invalid. See the inner exception for details.",
-                    ex, FileTransferFailureReason.ServiceFailure);
+                    ex, FileTransferFailureReason.Communication);
             }
         }
 
@@ -242,21 +242,21 @@ namespace CaldaVex.Core.Ucma.GroupMessaging.FileTransfer
                 throw new FileTransferException(
                     /* language=text */
                     "Cannot initialize current stream as the stream input data is not valid. See the inner exception for details.",
-                    ex, FileTransferFailureReason.ServiceFailure);
+                    ex, FileTransferFailureReason.Communication);
             }
             catch (InvalidOperationException ex)
             {
                 throw new FileTransferException(
                     /* language=text */
                     "Cannot initialize current stream as the stream is currently in use by a previous read operation. See the inner exception for details.",
-                    ex, FileTransferFailureReason.ServiceFailure);
+                    ex, FileTransferFailureReason.Communication);
             }
             catch (XmlException ex)
             {
                 throw new FileTransferException(
                     /* language=text */
                     "Cannot initialize current stream as the binary XML data was invalid. See the inner exception for details.",
-                    ex, FileTransferFailureReason.ServiceFailure);
+                    ex, FileTransferFailureReason.Communication);
             }
         }
     }

@@ -81,7 +81,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
             this.eventReceivalProvider = eventReceivalProvider;
 
             // Use a case-insensitive dictionary as contact identifiers are not case-sensitive therein
-            this.contacts = contacts.ToDictionary(preference => ChatIdHelper.NormalizeAndValidate(preference.Id), StringComparer.OrdinalIgnoreCase);
+            this.contacts = contacts.ToDictionary(preference => ChatIdHelper.NormalizeAndValidate(preference.Id, ChatType.Private), StringComparer.OrdinalIgnoreCase);
             this.addedContacts = new List<IContactPreference>();
             this.failedContacts = new List<IContactPreference>();
         }
@@ -158,8 +158,8 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
                 // until a matching notification arrives. If none arrives, the timeout decides the
                 // result.
                 await this.contactGroupServices.AddContactAsync(
-                    contact.Id, displayName, subscribed: true, presenceUri: string.Empty, signalingUri: string.Empty,
-                    watcherIds: new[] { 1 });
+                    contact.Id, displayName, isSubscribed: true, contactData: string.Empty, contactExtension: string.Empty,
+                    groupIds: new[] { 1 });
             }
             catch (InvalidOperationException exception)
             {

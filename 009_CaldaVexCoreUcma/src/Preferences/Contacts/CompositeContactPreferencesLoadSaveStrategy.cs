@@ -163,8 +163,8 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
                 return await taskFunction();
             }
             catch (PreferencesSaveException exception)
-                when (exception.FailureReason == PreferencesOperationFailureReason.OutOfDateConversation ||
-                      exception.FailureReason == PreferencesOperationFailureReason.HasChanged)
+                when (exception.FailureReason == PreferencesOperationFailureReason.Conflict ||
+                      exception.FailureReason == PreferencesOperationFailureReason.Conflict)
             {
                 Logger.Info(
                     "Could not {0} as the local preferences are out of date with respect to the server. See the exception for details.",

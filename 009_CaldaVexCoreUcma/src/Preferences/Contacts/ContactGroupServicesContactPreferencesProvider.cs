@@ -157,7 +157,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
 
             var asyncOperation =
                 new AddContactsAsyncOperation(
-                    this.localEndpointResolver.Dependency.ContactGroupServices,
+                    ((IWrappedUserEndpoint)this.localEndpointResolver.Dependency).ContactGroupServices,
                     contactsToAdd,
                     this.eventReceivalProvider);
 
@@ -197,7 +197,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
             // identifiers; an identifier that differs in form matches nothing and is silently left
             // out.
             var contactPreferences = this.contacts.Values
-                .Where(c => contactIds.Contains(c.Uri.NormalizeAndValidate()))
+                .Where(c => contactIds.Contains(ChatIdHelper.NormalizeAndValidate(c.Uri, ChatType.Private)))
                 .Select(CreateContactPreference)
                 .ToList();
 
@@ -211,10 +211,10 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
                     this.contacts.Any() ? string.Join(", ", this.contacts) : "<none>");
                 // When none of the identifiers is known, no server call is made. Every requested
                 // identifier is returned in the first set and the second set is empty.
-                return new RemoveContactsResult(contactIds.Select(id => id.NormalizeAndValidate()).Select(id => new ContactPreference(id, Enumerable.Empty<IContactMetadata>())), Enumerable.Empty<IContactPreference>());
+                return new RemoveContactsResult(contactIds.Select(id => ChatIdHelper.NormalizeAndValidate(id, ChatType.Private)).Select(id => new ContactPreference(id, Enumerable.Empty<IContactMetadata>())), Enumerable.Empty<IContactPreference>());
             }
 
-            var asyncOperation = new RemoveContactsAsyncOperation(this.localEndpointResolver.Dependency.ContactGroupServices, contactPreferences);
+            var asyncOperation = new RemoveContactsAsyncOperation(((IWrappedUserEndpoint)this.localEndpointResolver.Dependency).ContactGroupServices, contactPreferences);
 
             try
             {
@@ -257,7 +257,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
                 ? new DisplayNameMetadata(contact.Name).ToEnumerable()
                 : Enumerable.Empty<IContactMetadata>();
 
-            return new ContactPreference(contact.Uri.NormalizeAndValidate(), metadata);
+            return new ContactPreference(ChatIdHelper.NormalizeAndValidate(contact.Uri, ChatType.Private), metadata);
         }
 
         /// <summary>
@@ -282,7 +282,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
         /// </summary>
         private async void BindEventHandlersAndSubscribe()
         {
-            var contactGroupServices = this.localEndpointResolver.Dependency.ContactGroupServices;
+            var contactGroupServices = ((IWrappedUserEndpoint)this.localEndpointResolver.Dependency).ContactGroupServices;
 
             // Bind delegate for event where contact groups are updated.
             contactGroupServices.ContactGroupNotificationReceived += this.OnContactGroupNotificationReceived;
@@ -337,7 +337,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
             // because contact group services is reached through the established dependency.
             if (this.localEndpointResolver.EndpointIsEstablished)
             {
-                this.localEndpointResolver.Dependency.ContactGroupServices.ContactGroupNotificationReceived
+                ((IWrappedUserEndpoint)this.localEndpointResolver.Dependency).ContactGroupServices.ContactGroupNotificationReceived
                     -= this.OnContactGroupNotificationReceived;
             }
 
@@ -366,7 +366,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
                 // Respond differently depending on whether the user is UCS enabled.
                 // UCS contact groups can end up becoming default groups or become remote, potentially causing issues when emitting already-known contact groups.
                 // It is therefore necessary to calculate the difference between new and existing contact groups in the event of this being a UCS user.
-                if (this.localEndpointResolver.Dependency.ContactGroupServices.UcsEnabled)
+                if (((IWrappedUserEndpoint)this.localEndpointResolver.Dependency).ContactGroupServices.UcsEnabled)
                 {
                     // UCS users will receive multiple full notifications, including one at initial subscription even if not logged in.
                     // Therefore a different strategy is needeed for handling 'first' creation, update and remove as opposed to non-UCS endpoints.
@@ -521,7 +521,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
                         // The receival key is normalized here, while the Add case above passes the
                         // raw URI. A pending operation only matches if it registered the same
                         // form.
-                        var receivalKey = wrappedNotificationItem.Item.Uri.NormalizeAndValidate();
+                        var receivalKey = ChatIdHelper.NormalizeAndValidate(wrappedNotificationItem.Item.Uri, ChatType.Private);
                         if (added)
                         {
                             Logger.Verbose("Notifying of addition of contact '{0}' from update operation as it was added. The contacts are now '{1}'.", wrappedNotificationItem.Item.Uri, string.Join(", ", this.contacts.Values.Select(contact => contact.Uri)));
@@ -554,7 +554,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
         private async Task HandleFirstTimeContactGroupsNotificationsReceivedAsync(
             WrappedContactGroupNotificationEventArgs contactGroupNotificationEventArgs)
         {
-            if (!this.localEndpointResolver.Dependency.ContactGroupServices.UcsEnabled)
+            if (!((IWrappedUserEndpoint)this.localEndpointResolver.Dependency).ContactGroupServices.UcsEnabled)
             {
                 // If there are no existing contact groups for the endpoint, then create a new contact group.
                 // This allows for all contacts to be enumerated and also automatically forwards presence information for contacts.
@@ -564,7 +564,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
                     Logger.Verbose("Creating a new default contact group with name '{0}' for local user '{1}' as there are no existing contact groups and the user is not UCS-enabled.", "~", this.localEndpointResolver.Dependency.OwnerUri);
                     try
                     {
-                        await this.localEndpointResolver.Dependency.ContactGroupServices.AddContactGroupAsync("~", string.Empty);
+                        await ((IWrappedUserEndpoint)this.localEndpointResolver.Dependency).ContactGroupServices.AddContactGroupAsync("~", string.Empty);
 
                         Logger.Info("Created a new default contact group with name '{0}' for local user '{1}' as there were no existing contact groups and the user is not UCS-enabled.", "~", this.localEndpointResolver.Dependency.OwnerUri);
                     }

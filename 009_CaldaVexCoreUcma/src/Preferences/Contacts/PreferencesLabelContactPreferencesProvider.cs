@@ -94,7 +94,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
 
                     item = new ImContactPreferenceItem
                     {
-                        Uri = ChatIdHelper.NormalizeAndValidate(contact.Id, ChatType.IndividualChat),
+                        Uri = ChatIdHelper.NormalizeAndValidate(contact.Id, ChatType.Private),
                         Name = displayNameMetadata == null ? string.Empty : displayNameMetadata.DisplayName,
                         Joined = false
                     };
@@ -203,7 +203,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
             if (!string.IsNullOrEmpty(imContactPreferenceItem.Name))
                 imContactPreferenceMetadatas.Add(new DisplayNameMetadata(imContactPreferenceItem.Name));
 
-            return new ContactPreference(ChatIdHelper.NormalizeAndValidate(imContactPreferenceItem.Uri, ChatType.IndividualChat), imContactPreferenceMetadatas);
+            return new ContactPreference(ChatIdHelper.NormalizeAndValidate(imContactPreferenceItem.Uri, ChatType.Private), imContactPreferenceMetadatas);
         }
     }
 }

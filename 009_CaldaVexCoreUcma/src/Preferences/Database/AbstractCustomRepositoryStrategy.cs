@@ -76,7 +76,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Database
                 throw new PreferencesLoadException( "Failed to get label '" + this.LabelName + "' from the remote repository. " +
                     "See the inner exception for details.",
                     ex,
-                    PreferencesOperationFailureReason.TransportError ) ;
+                    PreferencesOperationFailureReason.ConnectionFailure ) ;
             }
             catch ( PreferencesRepositoryException ex )
             {
@@ -90,7 +90,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Database
                 throw new PreferencesLoadException( "Failed to get label '" + this.LabelName + "' from the remote repository as the data could not " +
                     "be deserialized. See the inner exception for details.",
                     ex,
-                    PreferencesOperationFailureReason.DataError ) ;
+                    PreferencesOperationFailureReason.InvalidData ) ;
             }
         }
 
@@ -156,7 +156,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Database
                     "as the operation is invalid. " +
                     "See the inner exception for details.",
                     ex,
-                    PreferencesOperationFailureReason.TransportError ) ;
+                    PreferencesOperationFailureReason.ConnectionFailure ) ;
             }
         }
 
@@ -169,24 +169,24 @@ namespace CaldaVex.Core.Ucma.Preferences.Database
             switch ( repositoryFailureReason )
             {
                 case PreferencesRepositoryFailureReason.InvalidData :
-                    return PreferencesOperationFailureReason.DataError ;
+                    return PreferencesOperationFailureReason.InvalidData ;
 
                 case PreferencesRepositoryFailureReason.RemoteConnectionError :
-                    return PreferencesOperationFailureReason.TransportError ;
+                    return PreferencesOperationFailureReason.ConnectionFailure ;
 
                 case PreferencesRepositoryFailureReason.VersionConflict :
-                    return PreferencesOperationFailureReason.VersionConflict ;
+                    return PreferencesOperationFailureReason.Conflict ;
 
                 case PreferencesRepositoryFailureReason.KeyNotFound :
                 case PreferencesRepositoryFailureReason.PathNotFound :
                 case PreferencesRepositoryFailureReason.EntryNotFound :
-                    return PreferencesOperationFailureReason.MissingData ;
+                    return PreferencesOperationFailureReason.InvalidData ;
 
                 case PreferencesRepositoryFailureReason.RemoteConnectionRequestError :
-                    return PreferencesOperationFailureReason.RequestError ;
+                    return PreferencesOperationFailureReason.RequestFailure ;
 
                 case PreferencesRepositoryFailureReason.RemoteConnectionRequestErrorMaybeVersionConflict :
-                    return PreferencesOperationFailureReason.RequestErrorMaybeVersionConflict ;
+                    return PreferencesOperationFailureReason.MaybeConflict ;
 
                 default :
                     return PreferencesOperationFailureReason.Unknown ;
@@ -208,8 +208,8 @@ namespace CaldaVex.Core.Ucma.Preferences.Database
 
             PreferencesOperationFailureReason failureReason = GetFailureReason( preferencesRepositoryException.FailureReason ) ;
 
-            return failureReason == PreferencesOperationFailureReason.VersionConflict ||
-                   failureReason == PreferencesOperationFailureReason.RequestErrorMaybeVersionConflict ;
+            return failureReason == PreferencesOperationFailureReason.Conflict ||
+                   failureReason == PreferencesOperationFailureReason.MaybeConflict ;
         }
 
         private async Task<int> FetchLatestSequenceIdAsync()
@@ -226,7 +226,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Database
                 throw new PreferencesSaveException( "Failed to load existing sequence ID from remote repository for label '" + this.LabelName + "'. " +
                     "See the inner exception for details.",
                     ex,
-                    PreferencesOperationFailureReason.TransportError ) ;
+                    PreferencesOperationFailureReason.ConnectionFailure ) ;
             }
             catch ( PreferencesRepositoryException ex )
             {

@@ -89,7 +89,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Database
                         }
                         catch (PreferencesRepositoryException e)
                         {
-                            throw new PreferencesLoadException("Could not load label '" + labelName + "' for endpoint ID '" + endpointId + "' from the local repository. See the inner exception for details.", e, /*FailureReason:*/ PreferencesOperationFailureReason.KeyNotFound);
+                            throw new PreferencesLoadException("Could not load label '" + labelName + "' for endpoint ID '" + endpointId + "' from the local repository. See the inner exception for details.", e, /*FailureReason:*/ PreferencesOperationFailureReason.InvalidData);
                         }
                         catch (SerializationException e)
                         {
@@ -126,7 +126,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Database
                         }
                         catch (InvalidOperationException e)
                         {
-                            throw new PreferencesLoadException("Could not retrieve preference bundle for endpoint ID '" + endpointId + "' with label '" + labelName + "' from remote repository. See the inner exception for details.", e, PreferencesOperationFailureReason.RemoteConnectionError);
+                            throw new PreferencesLoadException("Could not retrieve preference bundle for endpoint ID '" + endpointId + "' with label '" + labelName + "' from remote repository. See the inner exception for details.", e, PreferencesOperationFailureReason.ConnectionFailure);
                         }
 
                         // Set off the bundle preference state on the local repository - we always update the local repository in this situation as we are aware that our current copy is
@@ -148,7 +148,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Database
                         }
                         catch (PreferencesRepositoryException e)
                         {
-                            throw new PreferencesLoadException("Could not set preference bundle for endpoint ID '" + endpointId + "' with label '" + labelName + "' in local repository. See the inner exception for details.", e, /*FailureReason:*/ PreferencesOperationFailureReason.KeyNotFound);
+                            throw new PreferencesLoadException("Could not set preference bundle for endpoint ID '" + endpointId + "' with label '" + labelName + "' in local repository. See the inner exception for details.", e, /*FailureReason:*/ PreferencesOperationFailureReason.InvalidData);
                         }
                         catch (SerializationException e)
                         {
@@ -203,7 +203,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Database
                 }
                 catch (InvalidOperationException e)
                 {
-                    throw new PreferencesSaveException("Could not save preferences label '" + labelName + "' to the remote preference repository for endpoint '" + endpointId + "'. See the inner exception for details.", e, PreferencesOperationFailureReason.RemoteConnectionError);
+                    throw new PreferencesSaveException("Could not save preferences label '" + labelName + "' to the remote preference repository for endpoint '" + endpointId + "'. See the inner exception for details.", e, PreferencesOperationFailureReason.ConnectionFailure);
                 }
 
                 // Example: a set sent with sequence ID 3 that the server accepts as 4 records 4
@@ -220,7 +220,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Database
                 }
                 catch (PreferencesRepositoryException e)
                 {
-                    throw new PreferencesSaveException("Could not save preferences label '" + labelName + "' to the local preference repository for endpoint '" + endpointId + "'. See the inner exception for details.", e, /*FailureReason:*/ PreferencesOperationFailureReason.KeyNotFound);
+                    throw new PreferencesSaveException("Could not save preferences label '" + labelName + "' to the local preference repository for endpoint '" + endpointId + "'. See the inner exception for details.", e, /*FailureReason:*/ PreferencesOperationFailureReason.InvalidData);
                 }
             }
             , (TImpl)value));
@@ -235,17 +235,17 @@ namespace CaldaVex.Core.Ucma.Preferences.Database
             switch (repositoryFailureReason)
             {
                 case PreferencesRepositoryFailureReason.RemoteConnectionError:
-                    return PreferencesOperationFailureReason.RemoteConnectionError;
+                    return PreferencesOperationFailureReason.ConnectionFailure;
                 case PreferencesRepositoryFailureReason.VersionConflict:
-                    return PreferencesOperationFailureReason.VersionConflict;
+                    return PreferencesOperationFailureReason.Conflict;
                 case PreferencesRepositoryFailureReason.RemoteConnectionRequestErrorMaybeVersionConflict:
-                    return PreferencesOperationFailureReason.RemoteConnectionRequestErrorMaybeVersionConflict;
+                    return PreferencesOperationFailureReason.MaybeConflict;
                 case PreferencesRepositoryFailureReason.RemoteConnectionRequestError:
-                    return PreferencesOperationFailureReason.RemoteConnectionRequestError;
+                    return PreferencesOperationFailureReason.RequestFailure;
                 case PreferencesRepositoryFailureReason.KeyNotFound:
                 case PreferencesRepositoryFailureReason.PathNotFound:
                 case PreferencesRepositoryFailureReason.EntryNotFound:
-                    return PreferencesOperationFailureReason.KeyNotFound;
+                    return PreferencesOperationFailureReason.InvalidData;
                 case PreferencesRepositoryFailureReason.InvalidData:
                     return PreferencesOperationFailureReason.InvalidData;
             }

@@ -1,4 +1,3 @@
-using CaldaVex.Core.Collaboration.Connectors.Preferences;
 using CaldaVex.Core.Common.Concurrency.Tap;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Ucma.Preferences.Database.Labels;

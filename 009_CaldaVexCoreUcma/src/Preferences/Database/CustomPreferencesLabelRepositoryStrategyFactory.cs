@@ -1,5 +1,4 @@
 using JetBrains.Annotations;
-using CaldaVex.Core.Collaboration.Connectors.Preferences;
 using CaldaVex.Core.Common.Runtime;
 
 namespace CaldaVex.Core.Ucma.Preferences.Database

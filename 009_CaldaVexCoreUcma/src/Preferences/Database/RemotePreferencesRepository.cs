@@ -152,7 +152,7 @@ internal sealed class RemotePreferencesRepository :
             
             // A failure with no error code cannot be told apart from a conflict, so it gets the
             // separate "maybe" reason.
-            if (wrappedCommandFailedException.ErrorCode == WrappedErrorCode.None)
+            if (wrappedCommandFailedException.ErrorCode == WrappedGroupChatErrorCode.UnknownServerError)
             {
                 throw new PreferencesRepositoryException("Failed to set remote preference bundle for label '" +
                     key + "' and sequence ID '" + sequenceId + "' as the server failed to process request. " +

@@ -154,7 +154,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
                     contactMatchCriteria = new ContactMatchCriteria(
                         false,
                         Enumerable.Empty<string>(),
-                        MatchMode.Exclude
+                        MatchMode.Blacklist
                     );
 
                     break;
@@ -164,7 +164,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
                     contactMatchCriteria = new ContactMatchCriteria(
                         true,
                         Enumerable.Empty<string>(),
-                        MatchMode.Exclude
+                        MatchMode.Blacklist
                     );
 
                     break;
@@ -177,9 +177,9 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
                     contactMatchCriteria = new ContactMatchCriteria(
                         false,
                         filterSetting.SpecificSenders
-                            .Select(s => ChatIdHelper.NormalizeAndValidate(s, ChatType.OneOnOne))
+                            .Select(s => ChatIdHelper.NormalizeAndValidate(s, ChatType.Private))
                             .ToList(),
-                        MatchMode.Include
+                        MatchMode.Whitelist
                     );
 
                     break;
@@ -312,7 +312,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
                     contactMatchCriteria = new ContactMatchCriteria(
                         true,
                         new List<string>(),
-                        MatchMode.Exclude
+                        MatchMode.Blacklist
                     );
 
                     break;
@@ -321,7 +321,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
                     contactMatchCriteria = new ContactMatchCriteria(
                         false,
                         new List<string>(),
-                        MatchMode.Exclude
+                        MatchMode.Blacklist
                     );
 
                     break;
@@ -332,7 +332,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
                     contactMatchCriteria = new ContactMatchCriteria(
                         true,
                         new List<string>(),
-                        MatchMode.Include
+                        MatchMode.Whitelist
                     );
 
                     break;
@@ -345,8 +345,8 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
                         // Ignore user URIs without well-formed Contact IDs
                         filterPreferenceItem.SpecifiedUsers.Uris
                             .Where(userUri => userUri.HasWellFormedUri)
-                            .Select(userUri => ChatIdHelper.NormalizeAndValidate(userUri.Uri.AbsoluteUri, ChatType.OneOnOne)),
-                        MatchMode.Include
+                            .Select(userUri => ChatIdHelper.NormalizeAndValidate(userUri.Uri.AbsoluteUri, ChatType.Private)),
+                        MatchMode.Whitelist
                     );
 
                     break;
@@ -412,7 +412,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
                 List<AbstractChannelUriPreferenceItem> channelUris = new List<AbstractChannelUriPreferenceItem>();
                 foreach (KeyValuePair<string, ChatType> kvp in chatMatchCriteria.ChatIdsByType)
                 {
-                    if (kvp.Value == ChatType.GroupChat)
+                    if (kvp.Value == ChatType.Group)
                     {
                         // Only group-chat IDs become room items; every other chat type is stored
                         // as a user item. Each key must parse as an absolute URI, or the Uri
@@ -450,7 +450,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
                 filterPreferenceItem.SpecifiedUsers.Uris.AddRange(contactMatchCriteria.ContactIds.Select(cid => new UserUriPreferenceItem(cid)));
                 filterPreferenceItem.UserBehavior = FilterUserBehavior.SpecifiedUsers;
             }
-            else if (contactMatchCriteria != null && contactMatchCriteria.MatchMode == MatchMode.Include)
+            else if (contactMatchCriteria != null && contactMatchCriteria.MatchMode == MatchMode.Whitelist)
             {
                 filterPreferenceItem.UserBehavior = FilterUserBehavior.Me;
             }

@@ -29,7 +29,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Groups
             AssertionHelper.NotNull(groupSetting, "groupSetting");
             AssertionHelper.NotNull(messageOrderingIdProvider, "messageOrderingIdProvider");
 
-            var metadatas = new List<IGroupMetadata>();
+            var metadatas = new List<Collaboration.Model.Groups.IGroupMetadata>();
 
             // The normalized URL is both the preference ID and the value compared against the
             // stored name.

@@ -5,8 +5,6 @@ namespace CaldaVex.Core.Ucma.Preferences.Groups {
     using Common.Logging;
     using Common.Runtime;
     using Common.Utilities;
-    using Core.Preferences;
-    using Exceptions;
     using Presence;
     using Wrappers.Collaboration.Presence;
 

@@ -181,7 +181,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Groups {
         private IGroupPreference CreateGroupPreference(IChatRoomPreferenceItem chatRoomPreferenceItem) {
             AssertionHelper.NotNull(chatRoomPreferenceItem, nameof(chatRoomPreferenceItem));
 
-            var metadata = new List<IGroupMetadata>();
+            var metadata = new List<Collaboration.Model.Groups.IGroupMetadata>();
 
             // Throws if the stored URI is not a valid group ID, which makes the whole
             // LoadGroupsAsync call fail.

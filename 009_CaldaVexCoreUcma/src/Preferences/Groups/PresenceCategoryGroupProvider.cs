@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors;
-using CaldaVex.Core.Collaboration.Model.Conversations;
 using CaldaVex.Core.Collaboration.Model.Messages;
 using CaldaVex.Core.Collaboration.Model.Preferences;
 using CaldaVex.Core.Common.Logging;
@@ -440,7 +439,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Groups
                     {
                         throw new PreferencesSaveException(
                             "Could not add groups as group with ID '" + groupPreference.Id + "' does not belong to a connected pool.",
-                            null, PreferencesOperationFailureReason.PoolUnavailable);
+                            null, PreferencesOperationFailureReason.ConnectionFailure);
                     }
 
                     // Determine friendly name of pool via the endpoint's server configuration.
@@ -465,7 +464,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Groups
                 throw new PreferencesSaveException(
                     "Could not add groups as group pool addresses could not be resolved; see the inner exception for details.", 
                     ex,
-                    PreferencesOperationFailureReason.UnableToDetermineAffinity);
+                    PreferencesOperationFailureReason.ConnectionFailure);
             }
         }
         #endregion

@@ -67,11 +67,11 @@ namespace CaldaVex.Core.Ucma.Preferences.Invitations
 
             var invitationMetadata = new IInvitationMetadata[]
                                      {
-                                         new DisplayNameMetadata(chatRoomInvitation.ChatRoomSnapshot.Name), 
+                                         new CaldaVex.Core.Collaboration.Model.Invitations.DisplayNameMetadata(chatRoomInvitation.ChatRoomSnapshot.Name), 
                                          new UserCountMetadata(chatRoomInvitation.ChatRoomSnapshot.NumberOfParticipants)
                                      };
 
-            var chatId = ChatIdHelper.NormalizeAndValidate(chatRoomInvitation.ChatRoomSnapshot.ChatRoomUri.AbsoluteUri, ChatType.MultiParty);
+            var chatId = ChatIdHelper.NormalizeAndValidate(chatRoomInvitation.ChatRoomSnapshot.ChatRoomUri.AbsoluteUri, ChatType.Group);
 
             return new InvitationPreference(new GroupInvitationId(chatRoomInvitation.InvitationId), chatId, invitationMetadata.CreateEnumerable(), isNew);
         }

@@ -132,7 +132,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Invitations
                                     Uri =
                                         ChatIdHelper.NormalizeAndValidate(
                                             missingExistingInvitation.ChatRoomSnapshot.ChatRoomUri.AbsoluteUri,
-                                            ChatType.Persistent)
+                                            ChatType.Group)
                                 });
                         }
 
@@ -183,28 +183,28 @@ namespace CaldaVex.Core.Ucma.Preferences.Invitations
                 throw new PreferencesLoadException(
                     "Could not load preferences as the connection to the chat server failed. See the inner exception for details.",
                     chatEx,
-                    PreferencesOperationFailureReason.ServiceUnavailable);
+                    PreferencesOperationFailureReason.ConnectionFailure);
             }
             catch (WrappedCommandFailedException chatEx)
             {
                 throw new PreferencesLoadException(
                     "Could not load preferences as an error occurred on the remote server. See the inner exception for details.",
                     chatEx,
-                    PreferencesOperationFailureReason.Server);
+                    PreferencesOperationFailureReason.RequestFailure);
             }
             catch (WrappedRealTimeException realTimeEx)
             {
                 throw new PreferencesLoadException(
                     "Could not load preferences as the connection to the chat server failed. See the inner exception for details.",
                     realTimeEx,
-                    PreferencesOperationFailureReason.ServiceUnavailable);
+                    PreferencesOperationFailureReason.ConnectionFailure);
             }
             catch (InvalidOperationException invalidOpEx)
             {
                 throw new PreferencesLoadException(
                     "Could not load preferences as the connection is not in a valid state. See the inner exception for details.",
                     invalidOpEx,
-                    PreferencesOperationFailureReason.LocalConnectionInvalidState);
+                    PreferencesOperationFailureReason.ConnectionFailure);
             }
         }
 
@@ -268,14 +268,14 @@ namespace CaldaVex.Core.Ucma.Preferences.Invitations
                 throw new PreferencesSaveException(
                     "Could not mark invitations as read because invitations could not be loaded. See the inner exception for details.",
                     loadEx,
-                    PreferencesOperationFailureReason.Client);
+                    PreferencesOperationFailureReason.InvalidArguments);
             }
             catch (PreferencesSaveException saveEx)
             {
                 throw new PreferencesSaveException(
                     "Could not mark invitations as read because invitations could not be saved. See the inner exception for details.",
                     saveEx,
-                    PreferencesOperationFailureReason.Client);
+                    PreferencesOperationFailureReason.InvalidArguments);
             }
         }
 
@@ -330,7 +330,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Invitations
                         LastInviteId = invitationId,
                         Name = groupName,
                         ReceivedDate = chatRoomInvitationEventArgs.Invitation.PublishTime,
-                        Uri = ChatIdHelper.NormalizeAndValidate(groupId, ChatType.Persistent)
+                        Uri = ChatIdHelper.NormalizeAndValidate(groupId, ChatType.Group)
                     });
 
                 await this.repositoryStrategy.SetAsync(label).ConfigureAwait(false);
@@ -365,13 +365,13 @@ namespace CaldaVex.Core.Ucma.Preferences.Invitations
             // A display name entry is added only when the item has a name. Otherwise the
             // invitation has no metadata.
             var label = !string.IsNullOrEmpty(invitationPreferenceItem.Name)
-                ? EnumerableUtilities.CreateEnumerable<IInvitationMetadata>(new DisplayNameMetadata(invitationPreferenceItem.Name))
+                ? EnumerableUtilities.CreateEnumerable<IInvitationMetadata>(new CaldaVex.Core.Collaboration.Model.Invitations.DisplayNameMetadata(invitationPreferenceItem.Name))
                 : Enumerable.Empty<IInvitationMetadata>();
             // The item's LastInviteId becomes the invitation ID. This is what LoadInvitationsAsync
             // takes the maximum of when it builds its browse cursor.
             var invitation = new InvitationPreference(
                 new GroupInvitationId(invitationPreferenceItem.LastInviteId),
-                ChatIdHelper.NormalizeAndValidate(invitationPreferenceItem.Uri, ChatType.Persistent),
+                ChatIdHelper.NormalizeAndValidate(invitationPreferenceItem.Uri, ChatType.Group),
                 label,
                 invitationPreferenceItem.IsNew);
             return invitation;

@@ -74,19 +74,19 @@ namespace CaldaVex.Core.Ucma.Preferences.Invitations
             {
                 // Each backend failure is wrapped with a failure reason so callers can tell
                 // connectivity faults from server errors and invalid connection states.
-                throw new PreferencesLoadException("Could not load preferences as the connection to the chat server failed. See the inner exception for details.", ex, PreferencesOperationFailureReason.BackendConnectivityIssue);
+                throw new PreferencesLoadException("Could not load preferences as the connection to the chat server failed. See the inner exception for details.", ex, PreferencesOperationFailureReason.ConnectionFailure);
             }
             catch (WrappedCommandFailedException ex)
             {
-                throw new PreferencesLoadException("Could not load preferences as an error occurred on the remote server. See the inner exception for details.", ex, PreferencesOperationFailureReason.BackendCommunicationError);
+                throw new PreferencesLoadException("Could not load preferences as an error occurred on the remote server. See the inner exception for details.", ex, PreferencesOperationFailureReason.RequestFailure);
             }
             catch (Wrappers.Signaling.WrappedRealTimeException ex)
             {
-                throw new PreferencesLoadException("Could not load preferences as the connection to the chat server failed. See the inner exception for details.", ex, PreferencesOperationFailureReason.BackendConnectivityIssue);
+                throw new PreferencesLoadException("Could not load preferences as the connection to the chat server failed. See the inner exception for details.", ex, PreferencesOperationFailureReason.ConnectionFailure);
             }
             catch (InvalidOperationException ex)
             {
-                throw new PreferencesLoadException("Could not load preferences as the connection is not in a valid state. See the inner exception for details.", ex, PreferencesOperationFailureReason.ConnectionNotValid);
+                throw new PreferencesLoadException("Could not load preferences as the connection is not in a valid state. See the inner exception for details.", ex, PreferencesOperationFailureReason.ConnectionFailure);
             }
         }
 

@@ -47,7 +47,7 @@ namespace CaldaVex.Core.Ucma.Wrappers.Utilities
         /// </summary>
         public static WrappedDeviceType ToWrappedDeviceType(this ClientDeviceType clientDeviceType)
         {
-            return clientDeviceType == ClientDeviceType.Computer
+            return clientDeviceType == ClientDeviceType.Local
                 ? WrappedDeviceType.Computer
                 : clientDeviceType == ClientDeviceType.Mobile
                     ? WrappedDeviceType.Mobile

@@ -27,16 +27,16 @@ namespace CaldaVex.Core.Ucma.Wrappers.Utilities {
           type = PhoneType.Work;
           break;
         case "home":
-          type = PhoneType.Residence;
+          type = PhoneType.Home;
           break;
         case "mobile":
           type = PhoneType.Mobile;
           break;
         case "ip":
-          type = PhoneType.Ip;
+          type = PhoneType.IP;
           break;
         default:
-          type = PhoneType.Unknown;
+          type = PhoneType.Other;
           break;
       }
 
@@ -110,13 +110,13 @@ namespace CaldaVex.Core.Ucma.Wrappers.Utilities {
     public static PresenceState ToPresenceState(this WrappedPresenceAvailability presenceAvailability) {
       switch (presenceAvailability) {
         case WrappedPresenceAvailability.Online:
-          return PresenceState.Online;
+          return PresenceState.Available;
         case WrappedPresenceAvailability.IdleOnline:
-          return PresenceState.IdleOnline;
+          return PresenceState.AvailableIdle;
         case WrappedPresenceAvailability.Busy:
           return PresenceState.Busy;
         case WrappedPresenceAvailability.IdleBusy:
-          return PresenceState.IdleBusy;
+          return PresenceState.BusyIdle;
         case WrappedPresenceAvailability.DoNotDisturb:
           return PresenceState.DoNotDisturb;
         case WrappedPresenceAvailability.BeRightBack:
@@ -126,7 +126,7 @@ namespace CaldaVex.Core.Ucma.Wrappers.Utilities {
         case WrappedPresenceAvailability.Offline:
           return PresenceState.Offline;
         case WrappedPresenceAvailability.None:
-          return PresenceState.None;
+          return PresenceState.Unknown;
         default:
           throw new ArgumentException(string.Format("Cannot convert unknown presence availability '{0}'.", presenceAvailability));
       }

@@ -1,6 +1,4 @@
 namespace CaldaVex.Core.Infrastructure.Exchange.Exchange.Service.Reference {
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
     public partial class ExchangeServicePortTypeClient : System.ServiceModel.ClientBase<ExchangeServicePortType>, ExchangeServicePortType {
         
         public ServerVersionInfo CopyFolder(ExchangeImpersonationType ExchangeImpersonation, MailboxCultureType MailboxCulture, RequestServerVersion RequestServerVersion, CopyFolderType CopyFolder1, out CopyFolderResponseType CopyFolderResponse1) {

@@ -1,7 +1,5 @@
 namespace CaldaVex.Core.Infrastructure.Exchange.Exchange.Service.Reference {
     /// <remarks/>
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public partial class ExchangeServicePortTypeClient : System.ServiceModel.ClientBase<ExchangeServicePortType>, ExchangeServicePortType {
         
         /// <remarks/>

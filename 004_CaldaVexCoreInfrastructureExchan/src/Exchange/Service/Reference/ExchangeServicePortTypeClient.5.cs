@@ -1,6 +1,4 @@
 namespace CaldaVex.Core.Infrastructure.Exchange.Exchange.Service.Reference {
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public partial class ExchangeServicePortTypeClient : System.ServiceModel.ClientBase<ExchangeServicePortType>, ExchangeServicePortType {
         
         public ServerVersionInfo ApplyConversationAction(RequestServerVersion RequestServerVersion, ExchangeImpersonationType ExchangeImpersonation, ApplyConversationActionType ApplyConversationAction1, out ApplyConversationActionResponseType ApplyConversationActionResponse1) {

@@ -542,7 +542,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V161
 			var mobileApnsPort = GetSettingsValue(stagingConfigFileReader, "mobile.apns.port", v => int.Parse(v), () => default(int?));
 
 			// Read push connection type
-			var mobileGallaViaPushConnectionType = GetSettingsValue(stagingConfigFileReader, "mobile.bb10.pushmode", v => (GallaViaPushConnectionType)Enum.Parse(typeof(GallaViaPushConnectionType), v, true), () => GallaViaPushConnectionType.Bes);
+			var mobileGallaViaPushConnectionType = GetSettingsValue(stagingConfigFileReader, "mobile.bb10.pushmode", v => (BlackBerryPushConnectionType)Enum.Parse(typeof(BlackBerryPushConnectionType), v, true), () => BlackBerryPushConnectionType.Bes);
 
 			// Read push notifications GCM server URL
 			var mobileGcmUrl = GetSettingsValue(stagingConfigFileReader, "mobile.gcm.url", v => v, () => default(string));

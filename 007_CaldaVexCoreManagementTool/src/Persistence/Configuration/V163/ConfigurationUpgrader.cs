@@ -7,7 +7,6 @@ using CaldaVex.Core.Common.Data;
 namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V163
 {
     using PreviousModel = V162.Model;
-    using Model = V163.Model;
 
     internal sealed class ConfigurationUpgrader : IUpgrader<PreviousModel.ConfigurationBundle, Model.ConfigurationBundle>
     {
@@ -199,15 +198,15 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V163
             var mobileChatFeature = new Model.MobileChatFeatureConfiguration(hostname, socketServerPort, fileServerProxyBaseUrl,
                 identificationServicePort,
                 sessionServicePort, socketServerSecurityEnabled: isSocketServerSecurityEnabled,
-                socketServerCertificateSearchCriteria: socketServerCertificate,
+                socketServerCertificate: socketServerCertificate,
                 identificationServiceSecurityEnabled: isIdentificationServiceSecurityEnabled,
-                identificationServiceCertificateSearchCriteria: identificationServiceCertificate,
+                identificationServiceCertificate: identificationServiceCertificate,
                 sessionServiceOverrideConfiguration: isSessionServiceOverrideConfigurationEnabled,
                 sessionServiceSecurityEnabled: isSessionServiceSecurityEnabled,
-                sessionServiceCertificateSearchCriteria: sessionServiceCertificate,
+                sessionServiceCertificate: sessionServiceCertificate,
                 supportedPlatforms: supportedPlatforms,
-                apnsCertificateSearchCriteria: apnsCertificate,
-                apnsHostname: apnsHostname, apnsPort: apnsPort, usesThirdPartyPushServer: usesThirdPartyPushServer,
+                apnsCertificate: apnsCertificate,
+                apnsHostName: apnsHostname, apnsPort: apnsPort, isApnsCertificateRevocationCheckDisabled: usesThirdPartyPushServer,
                 blackBerry10MdsPushServiceUrl: blackBerry10MdsPushServiceUrl,
                 blackBerry10PushConnectionType: blackBerry10PushConnectionType,
                 androidPushServiceUrl: androidPushServiceUrl, poolingEnabled: isPoolingEnabled,
@@ -215,7 +214,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V163
                 sessionExpirationEnabled: isSessionExpirationEnabled,
                 sessionExpirationTimeoutInterval: sessionExpirationTimeoutIntervalInSeconds,
                 copyPasteDisabled: isCopyPasteDisabled,
-                isAppTunnelLongpollingEnabled: isAppTunnelLongpollingEnabled,
+                isLongpollingEnabled: isAppTunnelLongpollingEnabled,
 
                 notificationMessagePreviewDisabled: isNotificationMessagePreviewDisabled,
                 notificationConversationInformationDisabled: isNotificationConversationInformationDisabled

@@ -918,9 +918,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171
                 windowsAuthenticationProtocol,
                 preAuthenticatedHttpHeaderName,
                 authenticationTokenSigningCertificate,
-                sessionTimeoutWarningDialog: null,
-                announcementBar: null,
-                audioVideoEnabled: isAudioVideoEnabled);
+                logOffRedirectUrl: null,
+                authenticationFailureRedirectUrl: null,
+                isAuthenticationMechanismSelectionEnabled: isAudioVideoEnabled);
 
             return current;
         }

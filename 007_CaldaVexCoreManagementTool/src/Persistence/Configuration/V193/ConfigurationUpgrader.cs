@@ -7,10 +7,10 @@ using CaldaVex.Core.Common.Data;
 
 using PreviousVersion = CaldaVex.Core.ManagementTool.Persistence.Configuration.V192;
 
-using V193 = CaldaVex.Core.ManagementTool.Persistence.Configuration.V193.Model;
 
 namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
 {
+    using V193 = CaldaVex.Core.ManagementTool.Persistence.Configuration.V193.Model;
     /// <summary>
     /// Converts a V192 configuration bundle into the V193 format section by section. Enum values
     /// are mapped explicitly, and any value with no mapping is reported as a DataUpgradeException.

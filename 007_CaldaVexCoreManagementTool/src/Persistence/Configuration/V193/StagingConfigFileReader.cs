@@ -33,7 +33,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
             {
                 throw new DataReadException<ReadConfigurationFailureReason>(
                     $"Could not find setting '{key}' in the settings configuration.",
-                    reason: ReadConfigurationFailureReason.MissingData);
+                    failureReason: ReadConfigurationFailureReason.MissingData);
             }
 
             return settings[key];
@@ -94,7 +94,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
                 {
                     throw new DataReadException<ReadConfigurationFailureReason>(
                         "Could not read settings keys from staging config file as the configuration element was not found.",
-                        reason: ReadConfigurationFailureReason.BadFormat);
+                        failureReason: ReadConfigurationFailureReason.BadFormat);
                 }
 
                 XAttribute versionAttribute = configurationElement.Attribute("version");
@@ -102,7 +102,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
                 {
                     throw new DataReadException<ReadConfigurationFailureReason>(
                         "Could not read settings keys from staging config file as the version attribute was not found.",
-                        reason: ReadConfigurationFailureReason.BadFormat);
+                        failureReason: ReadConfigurationFailureReason.BadFormat);
                 }
 
                 // An attribute that is present but empty is accepted as the version; only a
@@ -119,7 +119,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
                 {
                     throw new DataReadException<ReadConfigurationFailureReason>(
                         "Could not read settings keys from staging config file as the settings element was not found.",
-                        reason: ReadConfigurationFailureReason.BadFormat);
+                        failureReason: ReadConfigurationFailureReason.BadFormat);
                 }
 
                 // Missing "key" or "value" attributes throw a NullReferenceException, and

@@ -56,7 +56,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
                 {
                     throw new DataReadException<ReadConfigurationFailureReason>(
                         $"Failed to parse configuration value '{value}' to a dictionary.",
-                        reason: ReadConfigurationFailureReason.BadFormat);
+                        failureReason: ReadConfigurationFailureReason.BadFormat);
                 }
 
                 dictionary[kvp[0]] = kvp[1];

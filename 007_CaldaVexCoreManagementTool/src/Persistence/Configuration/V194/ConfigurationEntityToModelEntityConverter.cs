@@ -384,11 +384,11 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
                 case Model.AdminConfigurableModalitiesIdentifier.Audio:
                     return AdminConfigurableModalities.Audio;
                 case Model.AdminConfigurableModalitiesIdentifier.InstantMessaging:
-                    return AdminConfigurableModalities.Chat;
+                    return AdminConfigurableModalities.InstantMessaging;
                 case Model.AdminConfigurableModalitiesIdentifier.GroupChat:
                     return AdminConfigurableModalities.GroupChat;
                 case Model.AdminConfigurableModalitiesIdentifier.PrivateFileTransfer:
-                    return AdminConfigurableModalities.FileTransfer;
+                    return AdminConfigurableModalities.PrivateFileTransfer;
                 default:
                     throw new ArgumentException($"Cannot convert unknown supported modality '{supportedModalitiesIdentifier}' for configuration property '{propertyDescription}'.");
             }
@@ -424,7 +424,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
                 case Model.UserConfigurableModalitiesIdentifier.GroupChat:
                     return UserConfigurableModalities.GroupChat;
                 case Model.UserConfigurableModalitiesIdentifier.InstantMessaging:
-                    return UserConfigurableModalities.Chat;
+                    return UserConfigurableModalities.InstantMessaging;
                 default:
                     throw new ArgumentException($"Cannot convert unknown user configurable modality '{userConfigurableModalitiesIdentifier}' for configuration property '{propertyDescription}'.");
             }

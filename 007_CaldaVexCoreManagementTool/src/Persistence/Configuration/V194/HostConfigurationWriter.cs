@@ -12,6 +12,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
 	using CaldaVex.Core.Host.Data.Configuration.Web;
 	using CaldaVex.Core.ManagementTool.Model;
 	using CaldaVex.Core.ManagementTool.Persistence.Configuration.V194.Model;
+	using ConfigurationBundle = CaldaVex.Core.ManagementTool.Persistence.Configuration.V194.Model.ConfigurationBundle;
 
 	/// <summary>
 	///     Provides save operations for version 18.1-19.4 host configuration.

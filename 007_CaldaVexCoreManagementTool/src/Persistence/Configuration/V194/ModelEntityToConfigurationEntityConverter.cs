@@ -34,12 +34,12 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
             // sets are translated into the saved model's own types.
             var generalConfiguration = new V194.Model.GeneralConfiguration(loggingLevel: ConvertLoggingLevel(configuration.General.LoggingLevel),
                                                                            logFileLocation: configuration.General.LogFileLocation,
-                                                                           infoPort: configuration.General.InfoServicePort,
+                                                                           infoServicePort: configuration.General.InfoServicePort,
                                                                            maximumConcurrentDownloads: configuration.General.MaximumConcurrentDownloads,
                                                                            maximumConcurrentUploads: configuration.General.MaximumConcurrentUploads,
-                                                                           maximumUploadFileSize: configuration.General.MaximumUploadFileSizeInKb,
+                                                                           maximumUploadFileSizeInKb: configuration.General.MaximumUploadFileSizeInKb,
                                                                            adminConfigurableModalities: ConvertAdminConfigurableModalityIdentifier(configuration.General.AdminConfigurableModalities),
-                                                                           userConfigurableModalities: ConvertUserConfigurableModalitiesIdentifier(configuration.General.OptionalModalities),
+                                                                           optionalModalities: ConvertUserConfigurableModalitiesIdentifier(configuration.General.OptionalModalities),
                                                                            isComposingStateEnabled: configuration.General.IsComposingStateEnabled,
                                                                            maximumMessageLength: configuration.General.MaximumMessageLength,
                                                                            maximumStoryLength: configuration.General.MaximumStoryLength,
@@ -59,7 +59,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
                                                                                    serverName: configuration.UcmaAdaptor.ServerName,
                                                                                    serverPort: configuration.UcmaAdaptor.ServerPort,
                                                                                    listenPort: configuration.UcmaAdaptor.ListenPort,
-                                                                                   certificateSearchCriteria: GetCertificateSearchCriteria(configuration.UcmaAdaptor.CertificateThumbprint),
+                                                                                   certificate: GetCertificateSearchCriteria(configuration.UcmaAdaptor.CertificateThumbprint),
                                                                                    isGroupChatAutoProvisioningEnabled: configuration.UcmaAdaptor.IsGroupChatAutoProvisioningEnabled,
                                                                                    lookupServerAddress: configuration.UcmaAdaptor.LookupServerAddress,
                                                                                    isActiveDirectoryAutodiscoveryEnabled: configuration.UcmaAdaptor.IsActiveDirectoryAutodiscoveryEnabled,
@@ -70,19 +70,19 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
                                                                                    activeDirectoryTimeout: (int)configuration.UcmaAdaptor.ActiveDirectoryTimeout.TotalSeconds,
                                                                                    useDefaultActiveDirectoryNamingContext: configuration.UcmaAdaptor.UseDefaultActiveDirectoryNamingContext,
                                                                                    activeDirectoryNamingContext: configuration.UcmaAdaptor.ActiveDirectoryNamingContext,
-                                                                                   activeDirectorySearchFilterTemplate: configuration.UcmaAdaptor.ActiveDirectorySearchFilterTemplate,
+                                                                                   activeDirectorySearchFilter: configuration.UcmaAdaptor.ActiveDirectorySearchFilterTemplate,
                                                                                    activeDirectoryDefaultDomain: configuration.UcmaAdaptor.ActiveDirectoryDefaultDomain,
-                                                                                   isActiveDirectoryRestrictByGroupMembershipEnabled: configuration.UcmaAdaptor.IsActiveDirectoryRestrictByGroupMembershipEnabled,
+                                                                                   isActiveDirectoryRestrictByGroupEnabled: configuration.UcmaAdaptor.IsActiveDirectoryRestrictByGroupMembershipEnabled,
                                                                                    activeDirectoryRestrictedGroupDistinguishedName: configuration.UcmaAdaptor.ActiveDirectoryRestrictedGroupDistinguishedName,
                                                                                    localPreferencesRepositoryDirectory: configuration.UcmaAdaptor.LocalPreferencesRepositoryDirectory,
-                                                                                   localServerHostname: configuration.UcmaAdaptor.LocalServerHostname,
+                                                                                   localServerHostName: configuration.UcmaAdaptor.LocalServerHostname,
                                                                                    useUntrustedConnection: configuration.UcmaAdaptor.UseUntrustedConnection,
                                                                                    isUntrustedConnectionTransportSecurityDisabled: configuration.UcmaAdaptor.IsUntrustedConnectionTransportSecurityDisabled,
-                                                                                   sipAuthenticationProtocol: ConvertSipAuthenticationProtocol(configuration.UcmaAdaptor.UntrustedConnectionAuthenticationProtocol),
+                                                                                   untrustedConnectionAuthenticationProtocol: ConvertSipAuthenticationProtocol(configuration.UcmaAdaptor.UntrustedConnectionAuthenticationProtocol),
                                                                                    isConversationHistorySavingEnabled: configuration.UcmaAdaptor.IsConversationHistorySavingEnabled,
                                                                                    isConversationHistoryLoadingEnabled: configuration.UcmaAdaptor.IsConversationHistoryLoadingEnabled,
                                                                                    customPreferencesRepositoryDirectory: configuration.UcmaAdaptor.CustomPreferencesRepositoryDirectory,
-                                                                                   isExchangeWebServicesAutodiscoveryEnabled: configuration.UcmaAdaptor.IsExchangeWebServicesAutodiscoveryEnabled,
+                                                                                   isAutodiscoverExchangeWebServicesEnabled: configuration.UcmaAdaptor.IsExchangeWebServicesAutodiscoveryEnabled,
                                                                                    useDefaultExchangeAutodiscoverUrls: configuration.UcmaAdaptor.UseDefaultExchangeAutodiscoverUrls,
                                                                                    exchangeAutodiscoverUrls: configuration.UcmaAdaptor.ExchangeAutodiscoverUrls,
                                                                                    exchangeWebServicesUrl: configuration.UcmaAdaptor.ExchangeWebServicesUrl,
@@ -91,44 +91,44 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
                                                                                    awaySessionTimeout: (int)configuration.UcmaAdaptor.AwaySessionTimeout.TotalSeconds,
                                                                                    declineIncomingConversationsWhileAway: configuration.UcmaAdaptor.DeclineIncomingConversationsWhileAway,
                                                                                    useMultipleGroupChatPools: configuration.UcmaAdaptor.UseMultipleGroupChatPools,
-                                                                                   groupChatPoolAddresses: configuration.UcmaAdaptor.GroupChatPoolAddresses);
+                                                                                   poolAddresses: configuration.UcmaAdaptor.GroupChatPoolAddresses);
 
             // The authentication method must be Manual, Ntlm or Windows, otherwise
             // ArgumentException is thrown before the bundle is built.
             var fapiFeatureConfiguration = new V194.Model.FoundationApiFeatureConfiguration(superUser: configuration.FoundationApiFeature.SuperUser,
                                                                                             authenticationMethod: ConvertFoundationApiAuthenticationMethod(configuration.FoundationApiFeature.AuthenticationMethod),
                                                                                             port: configuration.FoundationApiFeature.Port,
-                                                                                            certificateSearchCriteria: GetCertificateSearchCriteria(configuration.FoundationApiFeature.HttpsCertificateThumbprint),
-                                                                                            isSecurityDisabled: configuration.FoundationApiFeature.SecurityDisabled,
+                                                                                            httpsCertificateSearchCriteria: GetCertificateSearchCriteria(configuration.FoundationApiFeature.HttpsCertificateThumbprint),
+                                                                                            securityDisabled: configuration.FoundationApiFeature.SecurityDisabled,
                                                                                             encryptionKey: configuration.FoundationApiFeature.EncryptionKey,
-                                                                                            searchChannelsTimeout: (int)configuration.FoundationApiFeature.SearchChannelsTimeout.TotalSeconds);
+                                                                                            searchChannelsTimeoutSeconds: (int)configuration.FoundationApiFeature.SearchChannelsTimeout.TotalSeconds);
 
             // Each certificate field gets its own criteria, so a blank thumbprint nulls only that
             // one lookup and leaves the others as set.
-            var mobileChatFeatureConfiguration = new V194.Model.MobileChatFeatureConfiguration(hostname: configuration.MobileChatFeature.Hostname,
+            var mobileChatFeatureConfiguration = new V194.Model.MobileChatFeatureConfiguration(hostName: configuration.MobileChatFeature.Hostname,
                                                                                                socketServerPort: configuration.MobileChatFeature.SocketServerPort,
                                                                                                externalFileDownloadServiceProxyBaseUrl: configuration.MobileChatFeature.ExternalFileDownloadServiceProxyBaseUrl,
                                                                                                sessionServiceProxyBaseUrl: configuration.MobileChatFeature.SessionServiceProxyBaseUrl,
                                                                                                identificationServicePort: configuration.MobileChatFeature.IdentificationServicePort,
                                                                                                sessionServicePort: configuration.MobileChatFeature.SessionServicePort,
-                                                                                               isSocketServerSecurityDisabled: configuration.MobileChatFeature.SocketServerSecurityDisabled,
-                                                                                               socketServerCertificateSearchCriteria: GetCertificateSearchCriteria(configuration.MobileChatFeature.SocketServerCertificateThumbprint),
-                                                                                               isIdentificationServiceSecurityDisabled: configuration.MobileChatFeature.IdentificationServiceSecurityDisabled,
-                                                                                               identificationServiceCertificateSearchCriteria: GetCertificateSearchCriteria(configuration.MobileChatFeature.IdentificationServiceCertificateThumbprint),
-                                                                                               useSessionServiceOverrideConfiguration: configuration.MobileChatFeature.SessionServiceOverrideConfiguration,
-                                                                                               isSessionServiceSecurityDisabled: configuration.MobileChatFeature.SessionServiceSecurityDisabled,
-                                                                                               sessionServiceCertificateSearchCriteria: GetCertificateSearchCriteria(configuration.MobileChatFeature.SessionServiceCertificateThumbprint),
-                                                                                               authenticationTokenSigningCertificateSearchCriteria: GetCertificateSearchCriteria(configuration.MobileChatFeature.AuthenticationTokenSigningCertificateThumbprint),
+                                                                                               socketServerSecurityDisabled: configuration.MobileChatFeature.SocketServerSecurityDisabled,
+                                                                                               socketServerCertificate: GetCertificateSearchCriteria(configuration.MobileChatFeature.SocketServerCertificateThumbprint),
+                                                                                               identificationServiceSecurityDisabled: configuration.MobileChatFeature.IdentificationServiceSecurityDisabled,
+                                                                                               identificationServiceCertificate: GetCertificateSearchCriteria(configuration.MobileChatFeature.IdentificationServiceCertificateThumbprint),
+                                                                                               sessionServiceOverrideConfiguration: configuration.MobileChatFeature.SessionServiceOverrideConfiguration,
+                                                                                               sessionServiceSecurityDisabled: configuration.MobileChatFeature.SessionServiceSecurityDisabled,
+                                                                                               sessionServiceCertificate: GetCertificateSearchCriteria(configuration.MobileChatFeature.SessionServiceCertificateThumbprint),
+                                                                                               authenticationTokenSigningCertificate: GetCertificateSearchCriteria(configuration.MobileChatFeature.AuthenticationTokenSigningCertificateThumbprint),
                                                                                                supportedPlatforms: ConvertMobileChatPlatformIdentifier(configuration.MobileChatFeature.SupportedPlatforms),
-                                                                                               apnsCertificateSearchCriteria: GetCertificateSearchCriteria(configuration.MobileChatFeature.ApnsCertificateThumbprint),
-                                                                                               apnsHostname: configuration.MobileChatFeature.ApnsHostname,
+                                                                                               apnsCertificate: GetCertificateSearchCriteria(configuration.MobileChatFeature.ApnsCertificateThumbprint),
+                                                                                               apnsHostName: configuration.MobileChatFeature.ApnsHostname,
                                                                                                apnsPort: configuration.MobileChatFeature.ApnsPort,
-                                                                                               apnsCertificateRevocationCheckDisabled: configuration.MobileChatFeature.ApnsCertificateRevocationCheckDisabled,
+                                                                                               isApnsCertificateRevocationCheckDisabled: configuration.MobileChatFeature.ApnsCertificateRevocationCheckDisabled,
                                                                                                isApnsDisabled: configuration.MobileChatFeature.IsApnsDisabled,
-                                                                                               longPollingEnabled: configuration.MobileChatFeature.LongPollingEnabled,
-                                                                                               fcmPushServiceUrl: configuration.MobileChatFeature.FcmPushServiceUrl,
+                                                                                               isLongpollingEnabled: configuration.MobileChatFeature.LongPollingEnabled,
+                                                                                               androidPushServiceUrl: configuration.MobileChatFeature.FcmPushServiceUrl,
                                                                                                poolingEnabled: configuration.MobileChatFeature.PoolingEnabled,
-                                                                                               storedProceduresConnectionString: configuration.MobileChatFeature.DatabaseConnectionString,
+                                                                                               poolingConnectionString: configuration.MobileChatFeature.DatabaseConnectionString,
                                                                                                sessionExpirationEnabled: configuration.MobileChatFeature.SessionExpirationEnabled,
                                                                                                sessionExpirationTimeoutInterval: (int)configuration.MobileChatFeature.SessionExpirationTimeoutInterval.TotalSeconds,
                                                                                                copyPasteDisabled: configuration.MobileChatFeature.CopyPasteDisabled,
@@ -136,22 +136,22 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
                                                                                                notificationConversationInformationDisabled: configuration.MobileChatFeature.NotificationConversationInformationDisabled);
 
             // Both session timeouts are truncated to whole seconds.
-            var webClientFeatureConfiguration = new V194.Model.WebClientFeatureConfiguration(longPollingSessionTimeout: (int)configuration.WebClientFeature.LongPollingSessionTimeout.TotalSeconds,
-                                                                                             isHttpsDisabled: configuration.WebClientFeature.DisableHttps,
+            var webClientFeatureConfiguration = new V194.Model.WebClientFeatureConfiguration(longPollingSessionTimeoutInSeconds: (int)configuration.WebClientFeature.LongPollingSessionTimeout.TotalSeconds,
+                                                                                             disableHttps: configuration.WebClientFeature.DisableHttps,
                                                                                              port: configuration.WebClientFeature.Port,
-                                                                                             certificateSearchCriteria: GetCertificateSearchCriteria(configuration.WebClientFeature.HttpsCertificateThumbprint),
-                                                                                             sessionTimeout: (int)configuration.WebClientFeature.SessionTimeout.TotalSeconds,
+                                                                                             httpsCertificate: GetCertificateSearchCriteria(configuration.WebClientFeature.HttpsCertificateThumbprint),
+                                                                                             sessionTimeoutInSeconds: (int)configuration.WebClientFeature.SessionTimeout.TotalSeconds,
                                                                                              authenticationMechanisms: ConvertAuthenticationMechanismIdentifier(configuration.WebClientFeature.AuthenticationMechanisms),
                                                                                              windowsAuthenticationProtocol: ConvertWindowsAuthenticationProtocol(configuration.WebClientFeature.WindowsAuthenticationProtocol),
                                                                                              preAuthenticatedHttpHeaderName: configuration.WebClientFeature.PreAuthenticatedHttpHeaderName,
-                                                                                             authenticationTokenSigningCertificateSearchCriteria: GetCertificateSearchCriteria(configuration.WebClientFeature.AuthenticationTokenSigningCertificateThumbprint),
-                                                                                             logOffRedirectUseUrl: configuration.WebClientFeature.LogOffRedirectUrl,
+                                                                                             authenticationTokenSigningCertificate: GetCertificateSearchCriteria(configuration.WebClientFeature.AuthenticationTokenSigningCertificateThumbprint),
+                                                                                             logOffRedirectUrl: configuration.WebClientFeature.LogOffRedirectUrl,
                                                                                              authenticationFailureRedirectUrl: configuration.WebClientFeature.AuthenticationFailureRedirectUrl,
                                                                                              isAuthenticationMechanismSelectionEnabled: configuration.WebClientFeature.IsAuthenticationMechanismSelectionEnabled,
                                                                                              webServiceBasePath: configuration.WebClientFeature.WebServiceBasePath);
 
-            var addInsConfiguration = new V194.Model.AddInsConfiguration(areAddInsEnabled: configuration.AddIns.AreAddInsEnabled,
-                                                                         addInRewriteRules: configuration.AddIns.AddInRewriteRules);
+            var addInsConfiguration = new V194.Model.AddInsConfiguration(areAddinsEnabled: configuration.AddIns.AreAddInsEnabled,
+                                                                         addinRewriteRules: configuration.AddIns.AddInRewriteRules);
 
             // The ice-server sequence is passed lazily; ConvertIceServer runs only when the bundle
             // or a later reader enumerates it, so a null entry would fail at that point rather
@@ -229,7 +229,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
             // Every certificate lookup produced here searches the local machine's personal store
             // by thumbprint, so a certificate installed only in a user store or another store is
             // not found by these criteria.
-            var certificateSearchCriteria = new V194.Model.CertificateSearchCriteria(certificateThumbprint: certificate,
+            var certificateSearchCriteria = new V194.Model.CertificateSearchCriteria(findValue: certificate,
                                                                                      findType: X509FindType.FindByThumbprint,
                                                                                      storeLocation: StoreLocation.LocalMachine,
                                                                                      storeName: StoreName.My);

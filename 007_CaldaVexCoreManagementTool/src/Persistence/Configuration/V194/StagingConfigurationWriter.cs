@@ -8,6 +8,7 @@ using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Host.Data.Configuration.Web;
 using CaldaVex.Core.ManagementTool.Model;
 using CaldaVex.Core.ManagementTool.Persistence.Configuration.V194.Model;
+using ConfigurationBundle = CaldaVex.Core.ManagementTool.Persistence.Configuration.V194.Model.ConfigurationBundle;
 
 namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
 {

@@ -16,7 +16,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
 		/// Both the success status and the rejections share this description, so results from this
 		/// reader can be told apart from other versions' readers.
 		/// </summary>
-		private static readonly IReadOperationDescription ReadOperationDescription = new ReadOperationDescription($"Read configuration v{ConfigurationVersions.V213}");
+		private static readonly IReadOperationDescription ReadOperationDescription = new ReadOperationDescription($"Read configuration v{ConfigurationConstants.Version}");
 
 		/// <summary>
 		/// One cached success status is shared across all calls. This assumes ReadableStatus is not
@@ -67,7 +67,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
 
 			try
 			{
-				Logger.Verbose("Reading version '{0}' configuration from file at '{1}'.", ConfigurationVersions.V213, PathResolver.TryGetAbsolutePath(this.stagingConfigFilePath));
+				Logger.Verbose("Reading version '{0}' configuration from file at '{1}'.", ConfigurationConstants.Version, PathResolver.TryGetAbsolutePath(this.stagingConfigFilePath));
 
 				IStagingConfigFileReader stagingConfigFileReader;
 				// The reader is created from a new stream, separate from the one CanRead opened.
@@ -125,7 +125,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
 			}
 
 			return securityDisabled.Value
-				? TransportType.NonTls
+				? TransportType.Tcp
 				: TransportType.Tls;
 		}
 
@@ -146,14 +146,14 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
 
 		public override string ToString()
 		{
-			return $"[Configuration Reader: Version='{ConfigurationVersions.V213}']";
+			return $"[Configuration Reader: Version='{ConfigurationConstants.Version}']";
 		}
 
 		private ReadableStatus CanRead(IConfigurationEnvironment environment)
 		{
 			if (environment.FileExists(this.stagingConfigFilePath) == false)
 			{
-				var reason = $"Determined that environment cannot be read for version '{ConfigurationVersions.V213}' as no staging configuration file exists at '{PathResolver.TryGetAbsolutePath(this.stagingConfigFilePath)}'.";
+				var reason = $"Determined that environment cannot be read for version '{ConfigurationConstants.Version}' as no staging configuration file exists at '{PathResolver.TryGetAbsolutePath(this.stagingConfigFilePath)}'.";
 
 				return new ReadableStatus(new ReadOperationRejection(ReadOperationDescription, reason));
 			}
@@ -187,15 +187,15 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
 			var version = stagingConfigFileReader.GetVersion();
 			// The comparison is ordinal, so the version must match exactly, including case and
 			// whitespace. A null or empty version is rejected and shown as "<empty>".
-			if (string.Equals(version, ConfigurationVersions.V213, StringComparison.Ordinal) == false)
+			if (string.Equals(version, ConfigurationConstants.Version, StringComparison.Ordinal) == false)
 			{
 				var reason =
-					$"Determined that environment cannot be read as the staging file configuration version '{(string.IsNullOrEmpty(version) ? "<empty>" : version)}' does not match '{ConfigurationVersions.V213}'.";
+					$"Determined that environment cannot be read as the staging file configuration version '{(string.IsNullOrEmpty(version) ? "<empty>" : version)}' does not match '{ConfigurationConstants.Version}'.";
 
 				return new ReadableStatus(new ReadOperationRejection(ReadOperationDescription, reason));
 			}
 
-			Logger.Verbose("Determined that environment can be read as the staging file configuration version '{0}' matches as the correct version.", ConfigurationVersions.V213);
+			Logger.Verbose("Determined that environment can be read as the staging file configuration version '{0}' matches as the correct version.", ConfigurationConstants.Version);
 			return SuccessfulReadableState;
 		}
 

@@ -45,13 +45,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
 
                 V213Model.ConfigurationBundle bundle =
                     new V213Model.ConfigurationBundle(
-                        foundationApiFeature: foundationApiFeatureConfiguration,
-                        general: generalConfiguration,
-                        ucmaAdaptor: ucmaAdaptorConfiguration,
-                        mindAlignAdaptor: mindAlignAdaptorConfiguration,
-                        mobileChatFeature: mobileChatFeatureConfiguration,
-                        sharePointFeature: sharePointFeatureConfiguration,
-                        webClientFeature: webClientFeatureConfiguration);
+                        foundationApiFeatureConfiguration: foundationApiFeatureConfiguration,
+                        generalConfiguration: generalConfiguration,
+                        ucmaAdaptorConfiguration: ucmaAdaptorConfiguration,
+                        mindAlignAdaptorConfiguration: mindAlignAdaptorConfiguration,
+                        mobileChatFeatureConfiguration: mobileChatFeatureConfiguration,
+                        sharePointFeatureConfiguration: sharePointFeatureConfiguration,
+                        webClientFeatureConfiguration: webClientFeatureConfiguration);
 
                 return Task.FromResult(bundle);
             }
@@ -100,7 +100,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
                     infoServicePort: infoServicePort,
                     maximumConcurrentDownloads: maximumConcurrentDownloads,
                     maximumConcurrentUploads: maximumConcurrentUploads,
-                    maximumUploadFileSizeInKilobytes: maximumUploadFileSizeInKilobytes,
+                    maximumUploadFileSizeInKb: maximumUploadFileSizeInKilobytes,
                     isInstantMessagingDisabled: isInstantMessagingDisabled,
                     isComposingStateEnabled: isComposingStateEnabled,
                     maximumMessageLength: maximumMessageLength,
@@ -151,14 +151,14 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
 
             V213Model.UcmaAdaptorConfiguration ucmaConfguration =
                 new V213Model.UcmaAdaptorConfiguration(
-                    autoProvisionToAllUsers: autoProvisionToAllUsers,
-                    autoProvisionApplicationId: autoProvisionApplicationId,
-                    ucmaServerVersion: ucmaServerVersion,
+                    isAutoProvisioningEnabled: autoProvisionToAllUsers,
+                    autoProvisioningApplicationId: autoProvisionApplicationId,
+                    serverVersion: ucmaServerVersion,
                     serverName: serverName,
                     serverPort: serverPort,
                     listenPort: listenPort,
-                    certificateSearchCriteria: certificateSearchCriteria,
-                    autoProvisionGroupChatProvider: autoProvisionGroupChatProvider,
+                    certificate: certificateSearchCriteria,
+                    isGroupChatAutoProvisioningEnabled: autoProvisionGroupChatProvider,
                     lookupServerAddress: lookupServerAddress,
                     isActiveDirectoryAutodiscoveryEnabled:
                         isActiveDirectoryAutodiscoveryEnabled,
@@ -171,8 +171,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
                     activeDirectoryNamingContext: activeDirectoryNamingContext,
                     allowMultipleActiveDirectoryLogOnForests:
                         allowMultipleActiveDirectoryLogOnForests,
-                    namingContextSearchFilter: namingContextSearchFilter,
-                    userPhotoDirectory: string.Empty,
+                    activeDirectorySearchFilter: namingContextSearchFilter,
+                    activeDirectoryDefaultDomain: string.Empty,
                     localPreferencesRepositoryDirectory: localPreferencesRepositoryDirectory,
                     isDebugEnabled: debugEnabled,
                     debugTransportType: debugTransportType,
@@ -247,7 +247,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
                     superUser: superUser,
                     authenticationMethod: authenticationMethod,
                     port: port,
-                    httpsCertificateToUse: httpsCertificateToUse,
+                    httpsCertificateSearchCriteria: httpsCertificateToUse,
                     useHttps: useHttps,
                     encryptionKey: encryptionKey);
 
@@ -287,22 +287,22 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
 
             V213Model.MobileChatFeatureConfiguration mobileChatConfiguration =
                 new V213Model.MobileChatFeatureConfiguration(
-                    hostname: hostname,
-                    socketServicePort: socketServicePort,
-                    challengeResponseProxyBaseUrl: challengeResponseProxyBaseUrl,
+                    hostName: hostname,
+                    socketServerPort: socketServicePort,
+                    challengeResponseProxyUrl: challengeResponseProxyBaseUrl,
                     fileServerProxyBaseUrl: fileServerProxyBaseUrl,
                     webServicePort: webServicePort,
                     fileServerPort: fileServerPort,
                     securityEnabled: securityEnabled,
                     securityCertificate: securityCertificate,
-                    mdsPushServiceUrl: mdsPushServiceUrl,
-                    deviceTargetPort: deviceTargetPort,
-                    nonprovisionedDeviceGloballyUniqueIdPrefix: null,
-                    preprovisioningPin: null,
+                    blackBerryMdsPushServiceUrl: mdsPushServiceUrl,
+                    blackBerryDeviceTargetPort: deviceTargetPort,
+                    blackBerry10MdsPushServiceUrl: null,
+                    blackBerry10DeviceTargetPort: null,
                     activeDirectoryLdapPath: activeDirectoryLdapPath,
                     supportedPlatforms: supportedPlatforms,
                     apnsCertificate: apnsCertificate,
-                    apnsHostname: apnsHostname,
+                    apnsHostName: apnsHostname,
                     apnsPort: apnsPort);
 
             return mobileChatConfiguration;
@@ -324,7 +324,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
             V213Model.SharePointFeatureConfiguration configuration =
                 new V213Model.SharePointFeatureConfiguration(
                     port: port,
-                    ssoCertificate: ssoCertificate,
+                    singleSignOnCertificate: ssoCertificate,
                     authorizedHosts: authorizedHosts);
 
             return configuration;
@@ -370,7 +370,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
                     authenticationMethod: authenticationMethod,
                     chatRoomUserLimit: chatRoomUserLimit,
                     exampleUserName: exampleUserName,
-                    savePreferenceIntervalInSeconds: savePreferenceIntervalInSeconds,
+                    savePreferencesIntervalInSeconds: savePreferenceIntervalInSeconds,
                     longPollingTimeoutInSeconds: longPollingTimeoutInSeconds,
                     defaultUserName: defaultUserName,
                     useSso: useSso,

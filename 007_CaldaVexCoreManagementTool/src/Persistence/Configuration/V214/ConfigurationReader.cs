@@ -126,7 +126,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V214
 				return null;
 			}
 
-			return securityDisabled.Value ? TransportType.Tls : TransportType.Mtls;
+			return securityDisabled.Value ? TransportType.Tcp : TransportType.Tls;
 		}
 
 		public override string ToString()

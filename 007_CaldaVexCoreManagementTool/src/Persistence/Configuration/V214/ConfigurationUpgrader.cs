@@ -261,7 +261,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V214
                                                                  supportedPlatforms,
                                                                  apnsCertificate,
                                                                  apnsHostname,
-                                                                 apnsPort);
+                                                                 apnsPort,
+                                                                 null,
+                                                                 null);
         }
         /// <summary>
         /// The list of authorized hosts is passed on as the same reference, not copied.
@@ -336,7 +338,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V214
                                                                 theme,
                                                                 view,
                                                                 enableAddins,
-                                                                addinRewriteRules);
+                                                                addinRewriteRules,
+                                                                null,
+                                                                null);
 
         }
         /// <summary>

@@ -214,10 +214,10 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V215
         private static TransportType? GetTransportType(bool? securityDisabled)
         {
             // A null value gives null (not set). A value of true maps to Tcp and false maps to
-            // Mtls. For example, "security.disabled=false" yields Mtls.
+            // Tls. For example, "security.disabled=false" yields Tls.
             return
                 !securityDisabled.HasValue ? null :
-                (TransportType?)(securityDisabled.Value ? TransportType.Tcp : TransportType.Mtls);
+                (TransportType?)(securityDisabled.Value ? TransportType.Tcp : TransportType.Tls);
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V215
     using System.Xml.Linq;
     using Common;
     using Common.Data;
-    using Common.Extensions;
     using Common.Logging;
 
     /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using CaldaVex.Core.Common.Data;
 using CaldaVex.Core.Common.Logging;
-using CaldaVex.Core.ManagementTool.Persistence.Configuration.V27.Staging;
 
 namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V27
 {

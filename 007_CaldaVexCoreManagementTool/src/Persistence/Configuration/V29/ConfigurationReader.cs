@@ -192,9 +192,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V29
                 return null;
             }
 
-            // true maps to Hybrid and false maps to Certificate. For example,
-            // "debug.connector.ucma.security.disabled" = "True" gives TransportType.Hybrid.
-            return securityDisabled.Value ? TransportType.Hybrid : TransportType.Certificate;
+            // true maps to Tcp and false maps to Tls. For example,
+            // "debug.connector.ucma.security.disabled" = "True" gives TransportType.Tcp.
+            return securityDisabled.Value ? TransportType.Tcp : TransportType.Tls;
         }
 
         /// <summary>

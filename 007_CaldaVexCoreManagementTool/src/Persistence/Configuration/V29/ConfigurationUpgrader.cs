@@ -510,10 +510,10 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V29
                     upgraded = null;
                     break;
                 // Both old server versions collapse into the single Ocs2007R2 value, so this
-                // upgrade cannot be reversed. A stored Ocs2007 and a stored Ocs2007R2 both come
+                // upgrade cannot be reversed. A stored R2 and a stored R2Qfe1 both come
                 // out as Ocs2007R2.
-                case V27.Model.OcsServerVersion.Ocs2007:
-                case V27.Model.OcsServerVersion.Ocs2007R2:
+                case V27.Model.OcsServerVersion.R2:
+                case V27.Model.OcsServerVersion.R2Qfe1:
                     upgraded = Model.UcmaServerVersion.Ocs2007R2;
                     break;
                 default:

@@ -10,7 +10,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
     internal sealed class ConfigFileReaderFactory : IConfigFileReaderFactory
     {
         /// <summary>
-        /// This is the only place that builds a staging reader, and it always returns a V215
+        /// This is the only place that builds a staging reader, and it always returns a V30
         /// reader. The stream is disposed after a successful load but left open if parsing fails.
         /// </summary>
         public IStagingConfigFileReader GetStagingConfigFileReader(Stream fileStream)
@@ -20,7 +20,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
             {
                 XDocument document = XDocument.Load(fileStream);
                 fileStream.Dispose();
-                return new V215.StagingConfigFileReader(document);
+                return new StagingConfigFileReader(document);
             }
             catch (XmlException exception)
             {

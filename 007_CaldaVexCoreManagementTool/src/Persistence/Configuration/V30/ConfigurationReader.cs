@@ -201,17 +201,17 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
             string loginServerHost = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.login.loginserverhost", v => v, () => null);
             // int.Parse uses the current culture and no range check is applied here. A port of
             // 70000 is accepted as it stands, while "80a" or an empty value fails as BadFormat.
-            int? loginServerPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.login.loginserverport", v => int.Parse(v), () => null);
+            int? loginServerPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.login.loginserverport", v => int.Parse(v), () => (int?)null);
             string serverHost = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.serverhost", v => v, () => null);
-            int? serverPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.serverport", v => int.Parse(v), () => null);
+            int? serverPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.serverport", v => int.Parse(v), () => (int?)null);
             string tomcatHost = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.tomcathost", v => v, () => null);
-            int? tomcatPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.tomcatport", v => int.Parse(v), () => null);
+            int? tomcatPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.tomcatport", v => int.Parse(v), () => (int?)null);
             // bool.Parse accepts "true" or "false" in any letter case, with surrounding whitespace
             // allowed. Values such as "1" or "yes" fail as BadFormat.
-            bool? tomcatUseHTTPS = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.tomcatusehttps", v => bool.Parse(v), () => null);
-            bool? useWebService = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.login.usewebservice", v => bool.Parse(v), () => null);
+            bool? tomcatUseHTTPS = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.tomcatusehttps", v => bool.Parse(v), () => (bool?)null);
+            bool? useWebService = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.login.usewebservice", v => bool.Parse(v), () => (bool?)null);
             string domain = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.domain", v => v, () => null);
-            int? tokenLifetimeMinutes = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.tokenlifetime.minutes", v => int.Parse(v), () => null);
+            int? tokenLifetimeMinutes = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.tokenlifetime.minutes", v => int.Parse(v), () => (int?)null);
             string ssoTokenGeneratingUsername = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.sso.tokengeneratingusername", v => v, () => null);
             string ssoTokenGeneratingPassword = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.sso.tokengeneratingpassword", v => v, () => null);
 	        string sslIssuer = this.GetSettingsValue(stagingConfigFileReader, "connector.ma.sso.issuer", v => v, () => null);
@@ -246,12 +246,12 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
             string superuser = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.superuser", s => s, () => null);
             // Enum.Parse ignores case here. It also accepts a numeric string, even one that
             // matches no named member, and returns that number cast to the enum type.
-            FoundationApiAuthenticationMethod? suserAuthenticationMethod = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.service.authenticationmode", s => (FoundationApiAuthenticationMethod)Enum.Parse(typeof(FoundationApiAuthenticationMethod), s, true), () => null);
-            int? port = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.service.port", s => int.Parse(s), () => null);
+            FoundationApiAuthenticationMethod? suserAuthenticationMethod = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.service.authenticationmode", s => (FoundationApiAuthenticationMethod)Enum.Parse(typeof(FoundationApiAuthenticationMethod), s, true), () => (FoundationApiAuthenticationMethod?)null);
+            int? port = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.service.port", s => int.Parse(s), () => (int?)null);
             // The thumbprint text is only wrapped in search criteria for the LocalMachine "My"
             // store. It is not looked up or checked for format at this point.
             CertificateSearchCriteria certificateSearchCriteria = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.service.certificate.thumbprint", v => new CertificateSearchCriteria(v, System.Security.Cryptography.X509Certificates.X509FindType.FindByThumbprint, System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine, System.Security.Cryptography.X509Certificates.StoreName.My), () => null);
-            bool? useHttps = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.service.https", v => bool.Parse(v), () => null);
+            bool? useHttps = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.service.https", v => bool.Parse(v), () => (bool?)null);
             string encryptionKey = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.authentication.encryptionkey", v => v, () => null);
 
             var foundationApiFeatureConfiguration = new FoundationApiFeatureConfiguration(
@@ -270,16 +270,16 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
             string loggingFileLocation = this.GetSettingsValue(stagingConfigFileReader, "logging.filelocation", v => v, () => null);
             // An unknown logging level name fails the whole read as BadFormat. It does not fall
             // back to a default.
-            LoggingLevel? loggingLevel = this.GetSettingsValue(stagingConfigFileReader, "logging.level", v => (LoggingLevel)Enum.Parse(typeof(LoggingLevel), v, true), () => null);
-            AdaptorType? adaptorType = this.GetSettingsValue(stagingConfigFileReader, "global.service.connectortype", v => (AdaptorType)Enum.Parse(typeof(AdaptorType), v, true), () => null);
-            int? messagingListenPort = this.GetSettingsValue(stagingConfigFileReader, "global.service.serviceinfo.port", v => int.Parse(v), () => null);
-            bool? enableComposingState = this.GetSettingsValue(stagingConfigFileReader, "global.message.composingstateenabled", v => bool.Parse(v), () => null);
-            bool? disableIm = this.GetSettingsValue(stagingConfigFileReader, "global.message.disableim", v => bool.Parse(v), () => null);
-            int? fileTransferDownloadMaxConcurrent = this.GetSettingsValue(stagingConfigFileReader, "global.filetransfer.download.maxconcurrent", v => int.Parse(v), () => null);
-            int? fileTransferUploadMaxConcurrent = this.GetSettingsValue(stagingConfigFileReader, "global.filetransfer.upload.maxconcurrent", v => int.Parse(v), () => null);
-            int? messageMaximumLength = this.GetSettingsValue(stagingConfigFileReader, "global.message.maxlength", v => int.Parse(v), () => null);
-            int? storyMaximumLength = this.GetSettingsValue(stagingConfigFileReader, "global.story.maxlength", v => int.Parse(v), () => null);
-            int? fileTransferUploadMaxSizeKb = this.GetSettingsValue(stagingConfigFileReader, "global.filetransfer.upload.maxsize.kb", v => int.Parse(v), () => null);
+            LoggingLevel? loggingLevel = this.GetSettingsValue(stagingConfigFileReader, "logging.level", v => (LoggingLevel)Enum.Parse(typeof(LoggingLevel), v, true), () => (LoggingLevel?)null);
+            AdaptorType? adaptorType = this.GetSettingsValue(stagingConfigFileReader, "global.service.connectortype", v => (AdaptorType)Enum.Parse(typeof(AdaptorType), v, true), () => (AdaptorType?)null);
+            int? messagingListenPort = this.GetSettingsValue(stagingConfigFileReader, "global.service.serviceinfo.port", v => int.Parse(v), () => (int?)null);
+            bool? enableComposingState = this.GetSettingsValue(stagingConfigFileReader, "global.message.composingstateenabled", v => bool.Parse(v), () => (bool?)null);
+            bool? disableIm = this.GetSettingsValue(stagingConfigFileReader, "global.message.disableim", v => bool.Parse(v), () => (bool?)null);
+            int? fileTransferDownloadMaxConcurrent = this.GetSettingsValue(stagingConfigFileReader, "global.filetransfer.download.maxconcurrent", v => int.Parse(v), () => (int?)null);
+            int? fileTransferUploadMaxConcurrent = this.GetSettingsValue(stagingConfigFileReader, "global.filetransfer.upload.maxconcurrent", v => int.Parse(v), () => (int?)null);
+            int? messageMaximumLength = this.GetSettingsValue(stagingConfigFileReader, "global.message.maxlength", v => int.Parse(v), () => (int?)null);
+            int? storyMaximumLength = this.GetSettingsValue(stagingConfigFileReader, "global.story.maxlength", v => int.Parse(v), () => (int?)null);
+            int? fileTransferUploadMaxSizeKb = this.GetSettingsValue(stagingConfigFileReader, "global.filetransfer.upload.maxsize.kb", v => int.Parse(v), () => (int?)null);
 
             var generalConfiguration = new GeneralConfiguration(
                 loggingLevel,
@@ -299,34 +299,34 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
 
         private UcmaAdaptorConfiguration LoadUcmaAdaptorConfiguration(IStagingConfigFileReader stagingConfigFileReader)
         {
-            bool? autoProvisioningEnabled = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.autoprovisioning.enabled", v => bool.Parse(v), () => null);
+            bool? autoProvisioningEnabled = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.autoprovisioning.enabled", v => bool.Parse(v), () => (bool?)null);
             string autoProvisioningApplicationId = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.autoprovisioning.applicationid", v => v, () => null);
-            UcmaServerVersion? ucmaServerVersion = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.serverversion", v => (UcmaServerVersion)Enum.Parse(typeof(UcmaServerVersion), v, true), () => null);
+            UcmaServerVersion? ucmaServerVersion = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.serverversion", v => (UcmaServerVersion)Enum.Parse(typeof(UcmaServerVersion), v, true), () => (UcmaServerVersion?)null);
             string ucmaServerName = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.servername", v => v, () => null);
-            int? ucmaServerPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.serverport", v => int.Parse(v), () => null);
-            int? ucmaListenPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.listenport", v => int.Parse(v), () => null);
+            int? ucmaServerPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.serverport", v => int.Parse(v), () => (int?)null);
+            int? ucmaListenPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.listenport", v => int.Parse(v), () => (int?)null);
             CertificateSearchCriteria certificateSearchCriteria = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.certificatethumbprint", v => new CertificateSearchCriteria(v, System.Security.Cryptography.X509Certificates.X509FindType.FindByThumbprint, System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine, System.Security.Cryptography.X509Certificates.StoreName.My), () => null);
-            bool? groupChatAutoProvision = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.groupchat.autoprovision", v => bool.Parse(v), () => null);
+            bool? groupChatAutoProvision = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.groupchat.autoprovision", v => bool.Parse(v), () => (bool?)null);
             string groupChatLookupServerAddress = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.groupchat.lookupserveraddress", v => v, () => null);
-            bool? activeDirectoryAutoDiscover = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.autodiscover", v => bool.Parse(v), () => null);
+            bool? activeDirectoryAutoDiscover = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.autodiscover", v => bool.Parse(v), () => (bool?)null);
             string activeDirectoryForestName = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.forestname", v => v, () => null);
             string activeDirectoryServerName = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.servername", v => v, () => null);
-            bool? activeDirectoryUseDefaultPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.usedefaultport", v => bool.Parse(v), () => null);
-            int? activeDirectoryPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.port", v => int.Parse(v), () => null);
-            bool? activeDirectoryUseDefaultNamingContext = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.usedefaultnamingcontext", v => bool.Parse(v), () => null);
+            bool? activeDirectoryUseDefaultPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.usedefaultport", v => bool.Parse(v), () => (bool?)null);
+            int? activeDirectoryPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.port", v => int.Parse(v), () => (int?)null);
+            bool? activeDirectoryUseDefaultNamingContext = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.usedefaultnamingcontext", v => bool.Parse(v), () => (bool?)null);
             string activeDirectoryNamingContext = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.namingcontext", v => v, () => null);
-            bool? activeDirectoryUseMultipleForests = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.usemultipleforests", v => bool.Parse(v), () => null);
+            bool? activeDirectoryUseMultipleForests = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.usemultipleforests", v => bool.Parse(v), () => (bool?)null);
             string activeDirectorySearchFilter = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.searchfilter", v => v, () => null);
             // This is the only UCMA setting whose fallback is an empty string rather than null.
             // The fallback applies only outside Default mode.
             string activeDirectoryDefaultDomain = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.defaultdomain", v => v, () => string.Empty);
             string localPreferencesRepository = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.localpreferencesrepository", v => v, () => null);
-            bool? groupChatLoggingEnabled = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.groupchat.logging.enabled", v => bool.Parse(v), () => null);
-            bool? ucmaDebugEnabled = this.GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.enabled", v => bool.Parse(v), () => null);
+            bool? groupChatLoggingEnabled = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.groupchat.logging.enabled", v => bool.Parse(v), () => (bool?)null);
+            bool? ucmaDebugEnabled = this.GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.enabled", v => bool.Parse(v), () => (bool?)null);
             // The debug "security disabled" flag is turned into a transport here, so a true value
             // in the file produces Tcp and a false value produces Tls. See GetTransportType.
-            TransportType? ucmaTransportType = GetTransportType(this.GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.security.disabled", v => bool.Parse(v), () => null));
-            SipAuthenticationProtocol? sipAuthenticationProtocol = this.GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.sipauthenticationprotocol", v => (SipAuthenticationProtocol)Enum.Parse(typeof(SipAuthenticationProtocol), v, true), () => null);
+            TransportType? ucmaTransportType = GetTransportType(this.GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.security.disabled", v => bool.Parse(v), () => (bool?)null));
+            SipAuthenticationProtocol? sipAuthenticationProtocol = this.GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.sipauthenticationprotocol", v => (SipAuthenticationProtocol)Enum.Parse(typeof(SipAuthenticationProtocol), v, true), () => (SipAuthenticationProtocol?)null);
 
             var ucmaAdaptorConfiguration = new UcmaAdaptorConfiguration(
                 autoProvisioningEnabled,
@@ -360,15 +360,15 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
         private MobileChatFeatureConfiguration LoadMobileChatFeatureConfiguration(IStagingConfigFileReader stagingConfigFileReader)
         {
             string hostname = this.GetSettingsValue(stagingConfigFileReader, "mobile.hostname", v => v, () => null);
-            int? socketServerPort = this.GetSettingsValue(stagingConfigFileReader, "mobile.socketserverport", v => int.Parse(v), () => null);
+            int? socketServerPort = this.GetSettingsValue(stagingConfigFileReader, "mobile.socketserverport", v => int.Parse(v), () => (int?)null);
             string challengeResponseUrl = this.GetSettingsValue(stagingConfigFileReader, "mobile.proxy.challengeresponseurl", v => v, () => null);
             string fileServerBaseUrl = this.GetSettingsValue(stagingConfigFileReader, "mobile.proxy.fileserverbaseurl", v => v, () => null);
-            int? port = this.GetSettingsValue(stagingConfigFileReader, "mobile.webservice.port", v => int.Parse(v), () => null);
-            int? fileServerPort = this.GetSettingsValue(stagingConfigFileReader, "mobile.fileserver.port", v => int.Parse(v), () => null);
-            bool? useHttps = this.GetSettingsValue(stagingConfigFileReader, "mobile.security.enabled", v => bool.Parse(v), () => null);
+            int? port = this.GetSettingsValue(stagingConfigFileReader, "mobile.webservice.port", v => int.Parse(v), () => (int?)null);
+            int? fileServerPort = this.GetSettingsValue(stagingConfigFileReader, "mobile.fileserver.port", v => int.Parse(v), () => (int?)null);
+            bool? useHttps = this.GetSettingsValue(stagingConfigFileReader, "mobile.security.enabled", v => bool.Parse(v), () => (bool?)null);
             CertificateSearchCriteria certificateSearchCriteria = this.GetSettingsValue(stagingConfigFileReader, "mobile.security.certificatethumbprint", v => new CertificateSearchCriteria(v, System.Security.Cryptography.X509Certificates.X509FindType.FindByThumbprint, System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine, System.Security.Cryptography.X509Certificates.StoreName.My), () => null);
             string blackBerry7MdsUrl = this.GetSettingsValue(stagingConfigFileReader, "mobile.bb.mdsurl", v => v, () => null);
-            int? blackBerry7PushPort = this.GetSettingsValue(stagingConfigFileReader, "mobile.bb.pushport", v => int.Parse(v), () => null);
+            int? blackBerry7PushPort = this.GetSettingsValue(stagingConfigFileReader, "mobile.bb.pushport", v => int.Parse(v), () => (int?)null);
             string blackBerry10MdsUrl = this.GetSettingsValue(stagingConfigFileReader, "mobile.bb10.mdsurl", v => v, () => null);
             // Unlike the BlackBerry 7 push port, this value is kept as raw text and never parsed
             // as a number, so any string is accepted.
@@ -379,7 +379,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
             var platforms = this.GetSettingsValue(stagingConfigFileReader, "mobile.platforms", v => StagingConfigurationValueParserSerializer.ParseAsCollection(v).Select(p => (MobileChatPlatformIdentifier)Enum.Parse(typeof(MobileChatPlatformIdentifier), p, true)).ToList(), () => null);
             CertificateSearchCriteria apnsCertificateSearchCriteria = this.GetSettingsValue(stagingConfigFileReader, "mobile.apns.certificatethumbprint", v => new CertificateSearchCriteria(v, System.Security.Cryptography.X509Certificates.X509FindType.FindByThumbprint, System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine, System.Security.Cryptography.X509Certificates.StoreName.My), () => null);
             string apnsHostname = this.GetSettingsValue(stagingConfigFileReader, "mobile.apns.hostname", v => v, () => null);
-            int? apnsPort = this.GetSettingsValue(stagingConfigFileReader, "mobile.apns.port", v => int.Parse(v), () => null);
+            int? apnsPort = this.GetSettingsValue(stagingConfigFileReader, "mobile.apns.port", v => int.Parse(v), () => (int?)null);
             // Outside Default mode, a missing push mode falls back to Bes instead of null. The
             // same rule applies to the BlackBerry 10 setting on the next line.
             var blackBerry7PushMode = this.GetSettingsValue(stagingConfigFileReader, "mobile.bb.pushmode", v => (BlackBerryPushConnectionType)Enum.Parse(typeof(BlackBerryPushConnectionType), v, true), () => BlackBerryPushConnectionType.Bes);
@@ -411,7 +411,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
 
         private SharePointFeatureConfiguration LoadSharePointFeatureConfiguration(IStagingConfigFileReader stagingConfigFileReader)
         {
-            int? port = this.GetSettingsValue(stagingConfigFileReader, "global.service.gcwasharepointapi.port", v => int.Parse(v), () => null);
+            int? port = this.GetSettingsValue(stagingConfigFileReader, "global.service.gcwasharepointapi.port", v => int.Parse(v), () => (int?)null);
             CertificateSearchCriteria certificateSearchCriteria = this.GetSettingsValue(stagingConfigFileReader, "global.service.gcwasharepointapi.certificate.thumbprint", v => new CertificateSearchCriteria(v, System.Security.Cryptography.X509Certificates.X509FindType.FindByThumbprint, System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine, System.Security.Cryptography.X509Certificates.StoreName.My), () => null);
             // The method group is passed directly as the conversion, so any exception from the
             // collection parser becomes a BadFormat failure for this key.
@@ -427,7 +427,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
 
         private AddInsConfiguration LoadAddInsConfiguration(IStagingConfigFileReader stagingConfigFileReader)
         {
-            bool? enabled = this.GetSettingsValue(stagingConfigFileReader, "global.service.addins.enabled", v => bool.Parse(v), () => null);
+            bool? enabled = this.GetSettingsValue(stagingConfigFileReader, "global.service.addins.enabled", v => bool.Parse(v), () => (bool?)null);
             // Any exception the dictionary parser throws, for example on a malformed entry, is
             // reported as BadFormat for this key.
             var urlRewriterules = this.GetSettingsValue(stagingConfigFileReader, "global.service.addins.urlrewriterules", StagingConfigurationValueParserSerializer.ParseAsDictionary, () => null);
@@ -439,36 +439,36 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
 
         private WebClientFeatureConfiguration LoadWebClientFeatureConfiguration(IStagingConfigFileReader stagingConfigFileReader)
         {
-            WebAuthenticationMethod? authenticationMethod = this.GetSettingsValue(stagingConfigFileReader, "gcwa.authenticationmethod", v => (WebAuthenticationMethod)Enum.Parse(typeof(WebAuthenticationMethod), v, true), () => null);
+            WebAuthenticationMethod? authenticationMethod = this.GetSettingsValue(stagingConfigFileReader, "gcwa.authenticationmethod", v => (WebAuthenticationMethod)Enum.Parse(typeof(WebAuthenticationMethod), v, true), () => (WebAuthenticationMethod?)null);
             // The key is looked up exactly as written here. A file that spells it differently
             // counts as missing data.
-            int? groupSizePresenceThreshold = this.GetSettingsValue(stagingConfigFileReader, "gcwa.groupsizepresencethreshhold", v => int.Parse(v), () => null);
+            int? groupSizePresenceThreshold = this.GetSettingsValue(stagingConfigFileReader, "gcwa.groupsizepresencethreshhold", v => int.Parse(v), () => (int?)null);
             string exampleUserName = this.GetSettingsValue(stagingConfigFileReader, "gcwa.exampleusername", v => v, () => null);
-            int? savePreferencesIntervalSeconds = this.GetSettingsValue(stagingConfigFileReader, "gcwa.saveprefsinterval.seconds", v => int.Parse(v), () => null);
+            int? savePreferencesIntervalSeconds = this.GetSettingsValue(stagingConfigFileReader, "gcwa.saveprefsinterval.seconds", v => int.Parse(v), () => (int?)null);
             // This key sits under "global." but belongs to the web client group. Session timeout
             // below follows the same pattern.
-            int? sessionLongPollSeconds = this.GetSettingsValue(stagingConfigFileReader, "global.session.longpoll.seconds", v => int.Parse(v), () => null);
+            int? sessionLongPollSeconds = this.GetSettingsValue(stagingConfigFileReader, "global.session.longpoll.seconds", v => int.Parse(v), () => (int?)null);
             string defaultUserName = this.GetSettingsValue(stagingConfigFileReader, "gcwa.defaultusername", v => v, () => null);
-            bool? useSso = this.GetSettingsValue(stagingConfigFileReader, "gcwa.usesso", v => bool.Parse(v), () => null);
+            bool? useSso = this.GetSettingsValue(stagingConfigFileReader, "gcwa.usesso", v => bool.Parse(v), () => (bool?)null);
             string helpUrl = this.GetSettingsValue(stagingConfigFileReader, "gcwa.helpurl", v => v, () => null);
             string homeUrl = this.GetSettingsValue(stagingConfigFileReader, "gcwa.homeurl", v => v, () => null);
             string productName = this.GetSettingsValue(stagingConfigFileReader, "gcwa.productname", v => v, () => null);
             string platformName = this.GetSettingsValue(stagingConfigFileReader, "gcwa.platformname", v => v, () => null);
-            bool? useHttps = this.GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.https", v => bool.Parse(v), () => null);
-            int? port = this.GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.port", v => int.Parse(v), () => null);
+            bool? useHttps = this.GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.https", v => bool.Parse(v), () => (bool?)null);
+            int? port = this.GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.port", v => int.Parse(v), () => (int?)null);
             CertificateSearchCriteria certificateSearchCriteria = this.GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.certificate.thumbprint", v => new CertificateSearchCriteria(v, System.Security.Cryptography.X509Certificates.X509FindType.FindByThumbprint, System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine, System.Security.Cryptography.X509Certificates.StoreName.My), () => null);
-            bool? enableThreading = this.GetSettingsValue(stagingConfigFileReader, "gcwa.enablethreading", v => bool.Parse(v), () => null);
-            bool? useProfilePictures = this.GetSettingsValue(stagingConfigFileReader, "gcwa.enableprofilepictures", v => bool.Parse(v), () => null);
-            bool? enableVersionSwitching = this.GetSettingsValue(stagingConfigFileReader, "gcwa.enableversionswitching", v => bool.Parse(v), () => null);
-            int? sessionTimeout = this.GetSettingsValue(stagingConfigFileReader, "global.session.timeout.seconds", v => int.Parse(v), () => null);
+            bool? enableThreading = this.GetSettingsValue(stagingConfigFileReader, "gcwa.enablethreading", v => bool.Parse(v), () => (bool?)null);
+            bool? useProfilePictures = this.GetSettingsValue(stagingConfigFileReader, "gcwa.enableprofilepictures", v => bool.Parse(v), () => (bool?)null);
+            bool? enableVersionSwitching = this.GetSettingsValue(stagingConfigFileReader, "gcwa.enableversionswitching", v => bool.Parse(v), () => (bool?)null);
+            int? sessionTimeout = this.GetSettingsValue(stagingConfigFileReader, "global.session.timeout.seconds", v => int.Parse(v), () => (int?)null);
             string welcomeMessageText = this.GetSettingsValue(stagingConfigFileReader, "gcwa.welcomemessagetext", v => v, () => null);
             string welcomeMessageLink = this.GetSettingsValue(stagingConfigFileReader, "gcwa.welcomemessagelink", v => v, () => null);
             // Unlike the other enum settings, theme and view are parsed case-sensitively, so
             // "dark" fails where "Dark" would match a member of that name.
-            WebClientTheme? webClientTheme = this.GetSettingsValue(stagingConfigFileReader, "gcwa.theme", v => (WebClientTheme)Enum.Parse(typeof(WebClientTheme), v, false), () => null);
-            WebClientView? webClientView = this.GetSettingsValue(stagingConfigFileReader, "gcwa.view", v => (WebClientView)Enum.Parse(typeof(WebClientView), v, false), () => null);
-            bool? logoutWhenIdle = this.GetSettingsValue(stagingConfigFileReader, "gcwa.logoutwhenidle", v => bool.Parse(v), () => null);
-            int? idleTimeout = this.GetSettingsValue(stagingConfigFileReader, "gcwa.idletimeout", v => int.Parse(v), () => null);
+            WebClientTheme? webClientTheme = this.GetSettingsValue(stagingConfigFileReader, "gcwa.theme", v => (WebClientTheme)Enum.Parse(typeof(WebClientTheme), v, false), () => (WebClientTheme?)null);
+            WebClientView? webClientView = this.GetSettingsValue(stagingConfigFileReader, "gcwa.view", v => (WebClientView)Enum.Parse(typeof(WebClientView), v, false), () => (WebClientView?)null);
+            bool? logoutWhenIdle = this.GetSettingsValue(stagingConfigFileReader, "gcwa.logoutwhenidle", v => bool.Parse(v), () => (bool?)null);
+            int? idleTimeout = this.GetSettingsValue(stagingConfigFileReader, "gcwa.idletimeout", v => int.Parse(v), () => (int?)null);
 
             var webClientFeatureConfiguration = new WebClientFeatureConfiguration(
                 authenticationMethod,

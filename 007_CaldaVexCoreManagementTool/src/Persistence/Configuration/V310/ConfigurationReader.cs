@@ -9,7 +9,6 @@ using CaldaVex.Core.ManagementTool.Persistence.Configuration.V310.Model;
 using CertificateSearchCriteria = CaldaVex.Core.ManagementTool.Persistence.Configuration.V310.Model.CertificateSearchCriteria;
 using LoggingLevel = CaldaVex.Core.ManagementTool.Persistence.Configuration.V310.Model.LoggingLevel;
 using UcmaServerVersion = CaldaVex.Core.ManagementTool.Persistence.Configuration.V310.Model.UcmaServerVersion;
-using UcmaGroupChatLookupAuthorizationMode = CaldaVex.Core.ManagementTool.Persistence.Configuration.V310.Model.UcmaGroupChatLookupAuthorizationMode;
 
 namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V310
 {

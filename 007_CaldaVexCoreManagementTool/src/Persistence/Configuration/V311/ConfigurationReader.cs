@@ -277,8 +277,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
                 superUser: superUser,
                 authenticationMethod: this.GetSettingsValue(stagingConfigFileReader, "foundationapi.service.authenticationmode", v => (FoundationApiAuthenticationMethod?)Enum.Parse(typeof(FoundationApiAuthenticationMethod), v, true), () => null),
                 port: this.GetSettingsValue<int?>(stagingConfigFileReader, "foundationapi.service.port", v => Int32.Parse(v), () => null),
-                certificateSearchCriteria: this.GetSettingsValue(stagingConfigFileReader, "foundationapi.service.certificate.thumbprint", (v) => new CertificateSearchCriteria(v, X509FindType.FindByThumbprint, StoreLocation.LocalMachine, StoreName.My), () => null),
-                useSsl: this.GetSettingsValue<Boolean?>(stagingConfigFileReader, "foundationapi.service.https", v => Boolean.Parse(v), () => null),
+                httpsCertificateSearchCriteria: this.GetSettingsValue(stagingConfigFileReader, "foundationapi.service.certificate.thumbprint", (v) => new CertificateSearchCriteria(v, X509FindType.FindByThumbprint, StoreLocation.LocalMachine, StoreName.My), () => null),
+                useHttps: this.GetSettingsValue<Boolean?>(stagingConfigFileReader, "foundationapi.service.https", v => Boolean.Parse(v), () => null),
                 encryptionKey: this.GetSettingsValue(stagingConfigFileReader, "foundationapi.authentication.encryptionkey", v => v, () => null)
             );
 
@@ -309,15 +309,15 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
             var loadGeneralConfiguration = new GeneralConfiguration
             (
                 loggingLevel: loggingLevel,
-                logFilePath: logFilePath,
-                servicePort: serviceInfoPort,
-                concurrentDownloadLimit: concurrentDownloadLimit,
-                concurrentUploadLimit: concurrentUploadLimit,
-                uploadSettingsMaximumSize: uploadSettingsMaximumSize,
-                disableInstantMessaging: disableInstantMessaging,
-                composingStateEnabled: composingStateEnabled,
-                messageMaximumLength: messageMaximumLength,
-                storyMaximumLength: storyMaximumLength,
+                logFileLocation: logFilePath,
+                infoServicePort: serviceInfoPort,
+                maximumConcurrentDownloads: concurrentDownloadLimit,
+                maximumConcurrentUploads: concurrentUploadLimit,
+                maximumUploadFileSizeInKb: uploadSettingsMaximumSize,
+                isInstantMessagingDisabled: disableInstantMessaging,
+                isComposingStateEnabled: composingStateEnabled,
+                maximumMessageLength: messageMaximumLength,
+                maximumStoryLength: storyMaximumLength,
                 licenseToken: licenseToken
             );
 
@@ -361,31 +361,31 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
             var adGroupName = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.groupmembership.name", v => v, () => null);
             var loadUcmaAdaptorConfiguration = new UcmaAdaptorConfiguration
             (
-                autoProvisioningEnabled: autoProvisioningEnabled,
-                uCmaApplicationId: uCmaApplicationId,
-                uCmaServerVersion: uCmaServerVersion,
-                uCmaServerName: uCmaServerName,
-                uCmaServerPort: uCmaServerPort,
-                uCmaListenPort: uCmaListenPort,
-                uCmaCertificateSearchCriteria: uCmaCertificateSearchCriteria,
-                groupChatAutoProvisioningEnabled: groupChatAutoProvisioningEnabled,
-                groupChatLookupServerAddress: groupChatLookupServerAddress,
-                autoDiscoverEnabled: autoDiscoverEnabled,
-                forestName: forestName,
-                instanceName: instanceName,
-                useDefaultPort: useDefaultPort,
-                activeDirectoryPort: activeDirectoryPort,
-                useDefaultNamingContext: useDefaultNamingContext,
-                namingContext: namingContext,
-                searchFilter: searchFilter,
-                defaultADDomain: defaultADDomain,
-                adPresenceBasedGroupEnabled: adPresenceBasedGroupEnabled,
-                adGroupName: adGroupName,
-                uCmaLocalPreferencesRepository: uCmaLocalPreferencesRepository,
-                uCmaDebugEnabled: uCmaDebugEnabled,
-                requireSecurity: uCmaRequireSecurity,
-                uCmaSipAuthenticationProtocol: uCmaSipAuthenticationProtocol,
-                enableUcmaSystemLogging: enableUcmaSystemLogging
+                isAutoProvisioningEnabled: autoProvisioningEnabled,
+                autoProvisioningApplicationId: uCmaApplicationId,
+                serverVersion: uCmaServerVersion,
+                serverName: uCmaServerName,
+                serverPort: uCmaServerPort,
+                listenPort: uCmaListenPort,
+                certificate: uCmaCertificateSearchCriteria,
+                isGroupChatAutoProvisioningEnabled: groupChatAutoProvisioningEnabled,
+                lookupServerAddress: groupChatLookupServerAddress,
+                isActiveDirectoryAutodiscoveryEnabled: autoDiscoverEnabled,
+                activeDirectoryForestName: forestName,
+                activeDirectoryServerName: instanceName,
+                useDefaultActiveDirectoryServerPort: useDefaultPort,
+                activeDirectoryServerPort: activeDirectoryPort,
+                useDefaultActiveDirectoryNamingContext: useDefaultNamingContext,
+                activeDirectoryNamingContext: namingContext,
+                activeDirectorySearchFilter: searchFilter,
+                activeDirectoryDefaultDomain: defaultADDomain,
+                isActiveDirectoryRestrictByGroupEnabled: adPresenceBasedGroupEnabled,
+                activeDirectoryRestrictedGroupDistinguishedName: adGroupName,
+                localPreferencesRepositoryDirectory: uCmaLocalPreferencesRepository,
+                isDebugEnabled: uCmaDebugEnabled,
+                isDebugTransportSecure: uCmaRequireSecurity,
+                debugAuthenticationProtocol: uCmaSipAuthenticationProtocol,
+                groupChatSdkLoggingEnabled: enableUcmaSystemLogging
             );
 
             return loadUcmaAdaptorConfiguration;
@@ -427,30 +427,30 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
 
             var mobileChatFeatureConfiguration = new MobileChatFeatureConfiguration
             (
-                mobileHostname: mobileHostname,
+                hostName: mobileHostname,
                 socketServerPort: socketServerPort,
-                proxyBaseUrl: proxyBaseUrl,
+                fileServerProxyBaseUrl: proxyBaseUrl,
                 identificationServicePort: identificationServicePort,
                 sessionServicePort: sessionServicePort,
                 socketServerSecurityEnabled: socketServerSecurityEnabled,
-                socketServerCertificateSearchCriteria: socketServerCertificateSearchCriteria,
+                socketServerCertificate: socketServerCertificateSearchCriteria,
                 identificationServiceSecurityEnabled: identificationServiceSecurityEnabled,
-                identificationServiceCertificateSearchCriteria: identificationServiceCertificateSearchCriteria,
-                sessionServiceOverrideHttpConfiguration: sessionServiceOverrideHttpConfiguration,
+                identificationServiceCertificate: identificationServiceCertificateSearchCriteria,
+                sessionServiceOverrideConfiguration: sessionServiceOverrideHttpConfiguration,
                 sessionServiceSecurityEnabled: sessionServiceSecurityEnabled,
-                sessionServiceCertificateSearchCriteria: sessionServiceCertificateSearchCriteria,
-                blackBerryMdsServerLocation: blackBerryMdsServerLocation,
+                sessionServiceCertificate: sessionServiceCertificateSearchCriteria,
+                blackBerry10MdsPushServiceUrl: blackBerryMdsServerLocation,
                 supportedPlatforms: supportedPlatforms,
-                apnsCertificateSearchCriteria: apnsCertificateSearchCriteria,
-                apnsHostname: apnsHostname,
+                apnsCertificate: apnsCertificateSearchCriteria,
+                apnsHostName: apnsHostname,
                 apnsPort: apnsPort,
-                sessionServiceLongPollingEnabled: sessionServiceLongPollingEnabled,
-                blackBerryPushConnectionMode: blackBerryPushConnectionMode,
-                gcmUrl: gcmUrl,
+                isAppTunnelLongpollingEnabled: sessionServiceLongPollingEnabled,
+                blackBerry10PushConnectionType: blackBerryPushConnectionMode,
+                androidPushServiceUrl: gcmUrl,
                 sessionExpirationEnabled: sessionExpirationEnabled,
-                sessionExpirationTimeout: sessionExpirationTimeout,
+                sessionExpirationTimeoutInterval: sessionExpirationTimeout,
                 poolingEnabled: poolingEnabled,
-                connectionString: connectionString
+                poolingConnectionString: connectionString
             );
 
             return mobileChatFeatureConfiguration;
@@ -468,7 +468,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
             var sharePointFeatureConfiguration = new SharePointFeatureConfiguration
             (
                 port: port,
-                certificateSearchCriteria: certificateSearchCriteria,
+                singleSignOnCertificate: certificateSearchCriteria,
                 authorizedHosts: allowableHostnames
             );
             return sharePointFeatureConfiguration;
@@ -518,29 +518,29 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
             var loadWebClientFeatureConfiguration = new WebClientFeatureConfiguration
             (
                 authenticationMethod: authenticationMethod,
-                groupSizePresenceThreshhold: groupSizePresenceThreshhold,
+                chatRoomUserLimit: groupSizePresenceThreshhold,
                 exampleUserName: exampleUserName,
-                savePreferencesIntervalSeconds: savePreferencesIntervalSeconds,
-                sessionLongPollTime: sessionLongPollTime,
-                defaultUsername: defaultUsername,
-                sso: sso,
+                savePreferencesIntervalInSeconds: savePreferencesIntervalSeconds,
+                longPollingTimeoutInSeconds: sessionLongPollTime,
+                defaultUserName: defaultUsername,
+                useSso: sso,
                 helpUrl: helpUrl,
-                homeUrl: homeUrl,
+                splashScreenUrl: homeUrl,
                 productName: productName,
                 platformName: platformName,
-                useSsl: useSsl,
+                useHttps: useSsl,
                 port: port,
-                certificateSearchCriteria: certificateSearchCriteria,
+                httpsCertificate: certificateSearchCriteria,
                 enableThreading: enableThreading,
                 enableProfilePictures: enableProfilePictures,
                 enableVersionSwitching: enableVersionSwitching,
-                sessionTimeOutIntervalSeconds: sessionTimeOutIntervalSeconds,
+                sessionTimeoutInSeconds: sessionTimeOutIntervalSeconds,
                 welcomeMessageText: welcomeMessageText,
                 welcomeMessageLink: welcomeMessageLink,
                 theme: theme,
                 view: view,
-                autoTimeOutEnabled: autoTimeOutEnabled,
-                autoTimeOutIntervalSeconds: autoTimeOutIntervalSeconds
+                logoutWhenIdle: autoTimeOutEnabled,
+                idleTimeout: autoTimeOutIntervalSeconds
             );
 
             return loadWebClientFeatureConfiguration;

@@ -179,10 +179,10 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
             var fileDownloadPort = previous.FileServerPort;
             var areSecureConnectionsRequired = previous.SecurityEnabled;
             var serverCertificateCriteria = UpgradeCertificateSearchCriteria(previous.SecurityCertificate);
-            // Redirection is off and has no port, because the previous schema holds no values for
+            // Redirection is off and has no certificate, because the previous schema holds no values for
             // either.
             var isSslRedirectionEnabled = false;
-            var sslRedirectionPort = null as Int32?;
+            var sslRedirectionPort = null as V311.Model.CertificateSearchCriteria;
             // Debug logging is switched on for every upgraded configuration, whatever the old
             // settings were.
             var enableDebugLogging = true;

@@ -8,8 +8,7 @@ using CaldaVex.Core.Common.Runtime;
 namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V36
 {
     /// <summary>
-    /// Lives in the V36 namespace but always returns the V213 reader, whatever version the file
-    /// holds.
+    /// Builds the V36 staging reader from a stream.
     /// </summary>
     internal sealed class ConfigFileReaderFactory : IConfigFileReaderFactory
     {
@@ -25,7 +24,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V36
                 // The stream is disposed only after a successful load. If the XML does not parse,
                 // the caller still owns the stream and must dispose of it.
                 fileStream.Dispose();
-                return new V213.StagingConfigFileReader(document);
+                return new StagingConfigFileReader(document);
             }
             catch (XmlException e)
             {

@@ -176,7 +176,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V36
                 return null;
             }
 
-            return securityDisabled.Value ? TransportType.Unsecured : TransportType.Secured;
+            return securityDisabled.Value ? TransportType.Tcp : TransportType.Tls;
         }
 
         private static bool IsSensitiveKey(string settingsKey)

@@ -39,14 +39,14 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V36
                 var addinsConfiguration = UpgradeAddinsConfiguration(previous.AddIns);
 
                 var configurationBundle = new Model.ConfigurationBundle(
-                    foundationApiFeature: foundationApiConfiguration,
-                    general: generalConfiguration,
-                    ucmaAdaptor: ucmaConfiguration,
-                    mindAlignAdaptor: mindAlignConfiguration,
-                    mobileChatFeature: mobileChatConfiguration,
-                    sharePointFeature: sharePointConfiguration,
-                    webClientFeature: webClientConfiguration,
-                    addIns: addinsConfiguration);
+                    foundationApiFeatureConfiguration: foundationApiConfiguration,
+                    generalConfiguration: generalConfiguration,
+                    ucmaAdaptorConfiguration: ucmaConfiguration,
+                    mindAlignAdaptorConfiguration: mindAlignConfiguration,
+                    mobileChatFeatureConfiguration: mobileChatConfiguration,
+                    sharePointFeatureConfiguration: sharePointConfiguration,
+                    webClientFeatureConfiguration: webClientConfiguration,
+                    addInsConfiguration: addinsConfiguration);
                 // The work is synchronous, so the result is wrapped in a completed task rather
                 // than run on another thread.
                 return Task.FromResult(configurationBundle);
@@ -148,7 +148,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V36
                 serverName: serverName,
                 serverPort: serverPort,
                 listenPort: listenPort,
-                certificateSearchCriteria: certificateSearchCriteria,
+                certificate: certificateSearchCriteria,
                 isGroupChatAutoProvisioningEnabled: isGroupChatAutoProvisioningEnabled,
                 lookupServerAddress: lookupServerAddress,
                 isActiveDirectoryAutodiscoveryEnabled: isActiveDirectoryAutodiscoveryEnabled,
@@ -235,7 +235,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V36
                 superUser: superUser,
                 authenticationMethod: authenticationMethod,
                 port: port,
-                httpsCertificate: httpsCertificate,
+                httpsCertificateSearchCriteria: httpsCertificate,
                 useHttps: useHttps,
                 encryptionKey: encryptionKey);
             return foundationApiFeatureConfiguration;
@@ -272,7 +272,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V36
             var apnsPort = previous.ApnsPort;
             var blackBerry10MdsPushServiceUrl = previous.BlackBerry10MdsPushServiceUrl;
             // The 3.1 property BlackBerry10DeviceTargetPort is passed to the 3.6 parameter named
-            // blackBerry10TargetPort.
+            // blackBerry10DeviceTargetPort.
             var blackBerry10TargetPort = previous.BlackBerry10DeviceTargetPort;
             var blackBerryPushConnectionType = UpgradeBlackBerryPushConnectionType(previous.BlackBerryPushConnectionType);
             // The same converter serves both the BlackBerry and BlackBerry 10 push connection
@@ -281,7 +281,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V36
             var androidPushServiceUrl = previous.AndroidPushServiceUrl;
 
             var mobileChatFeatureConfiguration = new Model.MobileChatFeatureConfiguration(
-                hostname: hostname,
+                hostName: hostname,
                 socketServerPort: socketServerPort,
                 challengeResponseProxyUrl: challengeResponseProxyUrl,
                 fileServerProxyBaseUrl: fileServerProxyBaseUrl,
@@ -292,15 +292,17 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V36
                 blackBerryMdsPushServiceUrl: blackBerryMdsPushServiceUrl,
                 blackBerryDeviceTargetPort: blackBerryDeviceTargetPort,
                 blackBerry10MdsPushServiceUrl: blackBerry10MdsPushServiceUrl,
-                blackBerry10TargetPort: blackBerry10TargetPort,
+                blackBerry10DeviceTargetPort: blackBerry10TargetPort,
                 activeDirectoryLdapPath: activeDirectoryLdapPath,
                 supportedPlatforms: supportedPlatforms,
                 apnsCertificate: apnsCertificate,
-                apnsHostname: apnsHostname,
+                apnsHostName: apnsHostname,
                 apnsPort: apnsPort,
                 blackBerryPushConnectionType: blackBerryPushConnectionType,
                 blackBerry10PushConnectionType: blackBerry10PushConnectionType,
-                androidPushServiceUrl: androidPushServiceUrl);
+                androidPushServiceUrl: androidPushServiceUrl,
+                poolingEnabled: null,
+                poolingConnectionString: null);
             return mobileChatFeatureConfiguration;
         }
 
@@ -366,7 +368,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V36
                 authenticationMethod: authenticationMethod,
                 chatRoomUserLimit: chatRoomUserLimit,
                 exampleUserName: exampleUserName,
-                savePreferenceIntervalInSeconds: savePreferenceIntervalInSeconds,
+                savePreferencesIntervalInSeconds: savePreferenceIntervalInSeconds,
                 longPollingTimeoutInSeconds: longPollingTimeoutInSeconds,
                 defaultUserName: defaultUserName,
                 useSso: useSso,

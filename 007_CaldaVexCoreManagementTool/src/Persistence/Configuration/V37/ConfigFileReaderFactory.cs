@@ -21,7 +21,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V37 {
 
                 // A V37 factory hands out the V36 reader type, so both versions share the same
                 // settings file format.
-                return new Persistence.Configuration.V36.StagingConfigFileReader(document);
+                return new StagingConfigFileReader(document);
             } catch(XmlException exception) {
                 // Only XmlException is translated here. Other errors, such as IO failures, reach
                 // the caller unchanged.

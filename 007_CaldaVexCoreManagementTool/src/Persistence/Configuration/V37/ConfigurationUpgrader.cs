@@ -31,14 +31,14 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V37
         var addInsConfiguration = UpgradeAddinsConfiguration(previous.AddIns);
 
         var upgradedConfiguration = new ConfigurationBundle(
-          foundationApiFeature: foundationApiFeatureConfiguration,
-          general: generalConfiguration,
-          ucmaAdaptor: ucmaAdaptorConfiguration,
-          mindAlignAdaptor: mindAlignAdaptorConfiguration,
-          mobileChatFeature: mobileChatFeatureConfiguration,
-          sharePointFeature: sharePointFeatureConfiguration,
-          webClientFeature: webClientFeatureConfiguration,
-          addIns: addInsConfiguration);
+          foundationApiFeatureConfiguration: foundationApiFeatureConfiguration,
+          generalConfiguration: generalConfiguration,
+          ucmaAdaptorConfiguration: ucmaAdaptorConfiguration,
+          mindAlignAdaptorConfiguration: mindAlignAdaptorConfiguration,
+          mobileChatFeatureConfiguration: mobileChatFeatureConfiguration,
+          sharePointFeatureConfiguration: sharePointFeatureConfiguration,
+          webClientFeatureConfiguration: webClientFeatureConfiguration,
+          addInsConfiguration: addInsConfiguration);
 
         // The work is synchronous and the method is not async. A failure is thrown straight to the
         // caller rather than carried in a faulted task; only success is wrapped in a completed
@@ -99,7 +99,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V37
         isComposingStateEnabled: isComposingStateEnabled,
         maximumMessageLength: maximumMessageLength,
         maximumStoryLength: maximumStoryLength,
-        storyExcludeTags: null);
+        licenseToken: null);
       return upgraded;
     }
 
@@ -216,7 +216,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V37
         superUser: superUser,
         authenticationMethod: authenticationMethod,
         port: port,
-        httpsCertificate: httpsCertificate,
+        httpsCertificateSearchCriteria: httpsCertificate,
         useHttps: useHttps,
         encryptionKey: encryptionKey);
       return configuration;
@@ -254,7 +254,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V37
       var poolingEnabled = previous.PoolingEnabled;
       var poolingConnectionString = previous.PoolingConnectionString;
       return new MobileChatFeatureConfiguration(
-        hostname: hostname,
+        hostName: hostname,
         socketServerPort: socketServerPort,
         challengeResponseProxyUrl: challengeResponseProxyUrl,
         fileServerProxyBaseUrl: fileServerProxyBaseUrl,
@@ -269,7 +269,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V37
         activeDirectoryLdapPath: activeDirectoryLdapPath,
         supportedPlatforms: supportedPlatforms,
         apnsCertificate: apnsCertificate,
-        apnsHostname: apnsHostname,
+        apnsHostName: apnsHostname,
         apnsPort: apnsPort,
         blackBerryPushConnectionType: blackBerryPushConnectionType,
         blackBerry10PushConnectionType: blackBerry10PushConnectionType,
@@ -323,7 +323,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V37
         port: port,
         chatRoomUserLimit: chatRoomUserLimit,
         exampleUserName: exampleUserName,
-        savePreferenceIntervalInSeconds: savePreferenceIntervalInSeconds,
+        savePreferencesIntervalInSeconds: savePreferenceIntervalInSeconds,
         longPollingTimeoutInSeconds: longPollingTimeoutInSeconds,
         defaultUserName: defaultUserName,
         useSso: useSso,

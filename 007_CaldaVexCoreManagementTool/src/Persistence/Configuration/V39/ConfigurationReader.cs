@@ -4,7 +4,6 @@ using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using CaldaVex.Core.Common.Data;
-using CaldaVex.Core.Common.Helpers;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.ManagementTool.Persistence.Configuration.V39.Model;
 // ReSharper disable PossibleInvalidOperationException

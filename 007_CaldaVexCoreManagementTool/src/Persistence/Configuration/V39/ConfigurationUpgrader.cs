@@ -3,9 +3,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using CaldaVex.Core.Common.Data;
 using CaldaVex.Core.ManagementTool.Persistence.Configuration.V37.Model;
-using V39 = CaldaVex.Core.ManagementTool.Persistence.Configuration.V39.Model;
 
 namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V39 {
+	using V39 = CaldaVex.Core.ManagementTool.Persistence.Configuration.V39.Model;
 	internal sealed class ConfigurationUpgrader :
 		IUpgrader<ConfigurationBundle, V39.ConfigurationBundle> {
 		/// <summary>

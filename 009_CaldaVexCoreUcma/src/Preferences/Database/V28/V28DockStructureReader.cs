@@ -55,7 +55,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Database.V28
 			if (parseResult.ReadOperationRejection != null)
 			{
 				// Ignore this as ReadableAsync should be called before ReadAsync.
-				throw new ArgumentException($"The preferences label cannot be read by this reader as the XML document could not be parsed due to '{parseResult.ReadOperationRejection.Message}'.");
+				throw new ArgumentException($"The preferences label cannot be read by this reader as the XML document could not be parsed due to '{parseResult.ReadOperationRejection.Reason}'.");
 			}
 			try
 			{

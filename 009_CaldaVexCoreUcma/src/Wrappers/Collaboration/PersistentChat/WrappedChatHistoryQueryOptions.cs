@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CaldaVex.Core.Common.Collections;
-using CaldaVex.Core.Common.Collections.Adapters;
 using CaldaVex.Core.Common.Runtime;
 
 namespace CaldaVex.Core.Ucma.Wrappers.Collaboration.PersistentChat

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using CaldaVex.Core.Common.Collections;
-using CaldaVex.Core.Common.Collections.Adapters;
 using CaldaVex.Core.Common.Runtime;
 
 namespace CaldaVex.Core.Ucma.Wrappers.Collaboration.PersistentChat

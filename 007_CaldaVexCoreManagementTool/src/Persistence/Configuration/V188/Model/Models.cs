@@ -45,12 +45,6 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V188.Model
 		FoundationApi
 	}
 
-	internal enum WindowsAuthenticationProtocol
-	{
-		Ntlm,
-		Kerberos
-	}
-
 	internal enum AuthenticationMechanism
 	{
 		Password,

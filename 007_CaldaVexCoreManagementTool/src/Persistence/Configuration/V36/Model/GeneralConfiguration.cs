@@ -1,5 +1,4 @@
 using CaldaVex.Core.Common.Configuration;
-using CaldaVex.Core.Foundation.Adaptor;
 
 namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V36.Model {
     /// <summary>

@@ -1,4 +1,3 @@
-using CaldaVex.Core.Common.Sip.Communications;
 
 namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V37.Model
 {

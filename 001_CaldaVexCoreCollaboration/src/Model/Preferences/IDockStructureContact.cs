@@ -1,0 +1,9 @@
+namespace CaldaVex.Core.Collaboration.Model.Preferences
+{
+    /// <summary>
+    /// A contact placed in the dock structure, under the folder named by its parent folder ID.
+    /// </summary>
+    public interface IDockStructureContact : IDockStructureLeaf
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace CaldaVex.Core.Infrastructure.Exchange.Ews
+{
+    /// <summary>
+    /// How a contains expression compares.
+    /// </summary>
+    internal enum WrappedContainmentComparison
+    {
+        /// <summary>
+        /// IgnoreCase.
+        /// </summary>
+        IgnoreCase
+    }
+}

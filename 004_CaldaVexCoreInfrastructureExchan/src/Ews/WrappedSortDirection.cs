@@ -1,0 +1,18 @@
+namespace CaldaVex.Core.Infrastructure.Exchange.Ews
+{
+    /// <summary>
+    /// The direction of a sort order.
+    /// </summary>
+    internal enum WrappedSortDirection
+    {
+        /// <summary>
+        /// Ascending.
+        /// </summary>
+        Ascending,
+
+        /// <summary>
+        /// Descending.
+        /// </summary>
+        Descending
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace CaldaVex.Core.Infrastructure.Exchange.WebService
+{
+    /// <summary>
+    /// Thrown when a token for Exchange Web Services could not be obtained.
+    /// </summary>
+    [Serializable]
+    public sealed class ExchangeWebServicesTokenResolutionException : Exception
+    {
+        /// <summary>
+        /// Initialises a new instance of the <see cref="ExchangeWebServicesTokenResolutionException"/> class.
+        /// </summary>
+        /// <param name="message">The message that describes the failure.</param>
+        /// <param name="innerException">The exception that caused the failure, if any.</param>
+        public ExchangeWebServicesTokenResolutionException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+
+namespace CaldaVex.Core.Common.Data
+{
+    /// <summary>
+    /// Thrown when data cannot be read; carries the reason why.
+    /// </summary>
+    /// <typeparam name="TFailureReason">The type of the failure reason.</typeparam>
+    [Serializable]
+    public class DataReadException<TFailureReason> : Exception
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="DataReadException{TFailureReason}"/> class.
+        /// </summary>
+        /// <param name="message">The message.</param>
+        /// <param name="failureReason">The reason of the failure.</param>
+        public DataReadException(string message, TFailureReason failureReason)
+            : this(message, null, failureReason)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="DataReadException{TFailureReason}"/> class.
+        /// </summary>
+        /// <param name="message">The message.</param>
+        /// <param name="innerException">The exception that caused this one; may be null.</param>
+        /// <param name="failureReason">The reason of the failure.</param>
+        public DataReadException(string message, Exception innerException, TFailureReason failureReason)
+            : base(message, innerException)
+        {
+            FailureReason = failureReason;
+        }
+
+        /// <summary>
+        /// Gets the reason of the failure.
+        /// </summary>
+        public TFailureReason FailureReason { get; }
+
+        public override string ToString()
+        {
+            return "Failure Reason='" + FailureReason + "': " + base.ToString();
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+
+namespace CaldaVex.Core.Common.StreamHandling
+{
+    /// <summary>
+    /// Thrown when a stream cannot be read or processed, e.g. as it breaks off or is not in the expected format.
+    /// </summary>
+    [Serializable]
+    public class StreamHandlingException : IOException
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="StreamHandlingException"/> class.
+        /// </summary>
+        /// <param name="message">The message.</param>
+        public StreamHandlingException(string message)
+            : base(message)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="StreamHandlingException"/> class.
+        /// </summary>
+        /// <param name="message">The message.</param>
+        /// <param name="innerException">The exception that caused this one; may be null.</param>
+        public StreamHandlingException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace CaldaVex.Core.Common.Utilities
+{
+    /// <summary>
+    /// Thrown when a process cannot be started.
+    /// </summary>
+    [Serializable]
+    public class ProcessException : Exception
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ProcessException"/> class.
+        /// </summary>
+        /// <param name="message">The message.</param>
+        /// <param name="innerException">The exception that caused this one.</param>
+        public ProcessException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+    }
+}

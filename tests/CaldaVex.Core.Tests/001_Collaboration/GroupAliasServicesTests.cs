@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using CaldaVex.Core.Collaboration.Connectors.GroupAlias;
+using CaldaVex.Core.Collaboration.EventSourcing;
+using Xunit;
+
+namespace CaldaVex.Core.Tests.Collaboration
+{
+    public sealed class GroupAliasServicesTests
+    {
+        private readonly InMemoryEventsStore<BaseGroupAliasEventData> store = new InMemoryEventsStore<BaseGroupAliasEventData>();
+
+        private GroupAliasServices CreateServices()
+        {
+            return new GroupAliasServices(new GroupAliasAggregateFactory(store, new EventBus<BaseGroupAliasEventData>(), TimeSpan.FromMinutes(5)));
+        }
+
+        [Fact]
+        public async Task SetAliasIsStoredAndAnnouncedWithTheClientId()
+        {
+            using (var services = CreateServices())
+            {
+                GroupAliasUpdatedEventArgs update = null;
+                services.GroupAliasUpdated += (sender, args) => update = args;
+
+                long version = await services.SetGroupAliasAsync("group", "sip:ann@example.org", "Annie", "client-1");
+                IReadOnlyDictionary<string, string> aliases = await services.GetGroupAliasesAsync("group", new[] { "SIP:ANN@example.org", "sip:bob@example.org" });
+
+                Assert.Equal(1, version);
+                Assert.Equal("Annie", Assert.Single(aliases).Value);
+                Assert.Equal("client-1", update.ClientId);
+                Assert.Equal("Annie", update.Alias);
+            }
+        }
+
+        [Fact]
+        public async Task AliasHeldByAnotherUserIsRefusedAndTheRecordStaysWhole()
+        {
+            using (var services = CreateServices())
+            {
+                await services.SetGroupAliasAsync("group", "sip:ann@example.org", "Annie", "client-1");
+
+                var exception = await Assert.ThrowsAsync<GroupAliasUpdateException>(
+                    () => services.SetGroupAliasAsync("group", "sip:bob@example.org", "ANNIE", "client-2"));
+                Assert.Equal(GroupAliasUpdateFailureReason.AliasAlreadyInUse, exception.FailureReason);
+
+                Assert.Equal(2, await services.SetGroupAliasAsync("group", "sip:bob@example.org", "Bobby", "client-2"));
+            }
+
+            // A new aggregate replays the record from the store without a gap.
+            using (var services = CreateServices())
+            {
+                var aliases = await services.GetGroupAliasesAsync("group", new[] { "sip:ann@example.org", "sip:bob@example.org" });
+                Assert.Equal("Bobby", aliases["sip:bob@example.org"]);
+            }
+        }
+
+        [Fact]
+        public async Task SettingTheSameAliasAgainIsRefusedAndAnEmptyAliasClearsIt()
+        {
+            using (var services = CreateServices())
+            {
+                await services.SetGroupAliasAsync("group", "sip:ann@example.org", "Annie", "client-1");
+
+                var exception = await Assert.ThrowsAsync<GroupAliasUpdateException>(
+                    () => services.SetGroupAliasAsync("group", "sip:ann@example.org", "Annie", "client-1"));
+                Assert.Equal(GroupAliasUpdateFailureReason.AliasAlreadySet, exception.FailureReason);
+
+                await services.SetGroupAliasAsync("group", "sip:ann@example.org", string.Empty, "client-1");
+                Assert.Empty(await services.GetGroupAliasesAsync("group", new[] { "sip:ann@example.org" }));
+            }
+        }
+    }
+}
