@@ -57,6 +57,18 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
             CollaborationPlatform.ConnectionManager.DnsLoadBalancingDisabled = false;
         }
 
+        /// <summary>
+        /// Creates a user endpoint for the SIP address of the credentials; it registers once established.
+        /// </summary>
+        public IUnwrappableLocalEndpoint<LocalEndpoint, IUnwrappableGroupChatEndpoint<PersistentChatEndpoint>> CreateUserEndpoint(IEndpointConnectionSettings connectionSettings, IEndpointCredentialsSettings endpointCredentialsSettings, IInitialPresenceAutoPublicationSettings initialPresenceAutoPublicationSettings, CaldaVex.Core.Common.Runtime.IExecutionContext executionContext)
+        {
+            AssertionHelper.NotNull(endpointCredentialsSettings, "endpointCredentialsSettings");
+            AssertionHelper.NotNull(executionContext, "executionContext");
+
+            UserEndpoint userEndpoint = ExceptionWrappingHelper.ExecuteAndWrapExceptions(() => new UserEndpoint(CollaborationPlatform, new UserEndpointSettings(endpointCredentialsSettings.SipAddress.OriginalString)));
+            return new WrappedUserEndpoint(userEndpoint, executionContext);
+        }
+
         public IWrappedSipUriParser SipUriParser { get { return SipUriParserInstance; } }
         public bool IsGroupRtfMessageSupported { get { return true; } }
         public bool IsReportingImMediaCapabilitiesSupported { get { return true; } }

@@ -63,9 +63,9 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
                     CollaborationPlatform collaborationPlatform = ExceptionWrappingHelper.ExecuteAndWrapExceptions(() => new CollaborationPlatform(serverPlatformSettings));
                     ConfigurePlatform(
                         collaborationPlatform,
-                        !serverPlatformInitializationSettings.SupportedModalities.HasFlag(SupportedModalities.Message),
+                        !serverPlatformInitializationSettings.SupportedModalities.HasFlag(SupportedModalities.InstantMessaging),
                         serverPlatformInitializationSettings.ComposingTimeoutInterval,
-                        serverPlatformInitializationSettings.SupportedModalities.HasFlag(SupportedModalities.Mcu));
+                        serverPlatformInitializationSettings.SupportedModalities.HasFlag(SupportedModalities.MultipartyAudio));
                     return new WrappedServerCollaborationPlatform(collaborationPlatform, platformInitializationSettings.ExecutionContext);
                 }
 
@@ -75,9 +75,9 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
                     CollaborationPlatform collaborationPlatform = new CollaborationPlatform(new ProvisionedApplicationPlatformSettings(serverAutoProvisioningSettings.ApplicationName, serverAutoProvisioningSettings.ApplicationId) { DefaultAudioVideoProviderEnabled = false });
                     ConfigurePlatform(
                         collaborationPlatform,
-                        !serverAutoProvisioningSettings.SupportedModalities.HasFlag(SupportedModalities.Message),
+                        !serverAutoProvisioningSettings.SupportedModalities.HasFlag(SupportedModalities.InstantMessaging),
                         serverAutoProvisioningSettings.ComposingTimeoutInterval,
-                        serverAutoProvisioningSettings.SupportedModalities.HasFlag(SupportedModalities.Mcu));
+                        serverAutoProvisioningSettings.SupportedModalities.HasFlag(SupportedModalities.MultipartyAudio));
                     return new WrappedServerCollaborationPlatform(collaborationPlatform, platformInitializationSettings.ExecutionContext);
                 }
 
@@ -93,9 +93,9 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
                     };
                     ConfigurePlatform(
                         collaborationPlatform,
-                        !untrustedClientSettings.SupportedModalities.HasFlag(SupportedModalities.Message),
+                        !untrustedClientSettings.SupportedModalities.HasFlag(SupportedModalities.InstantMessaging),
                         untrustedClientSettings.ComposingTimeoutInterval,
-                        untrustedClientSettings.SupportedModalities.HasFlag(SupportedModalities.Mcu));
+                        untrustedClientSettings.SupportedModalities.HasFlag(SupportedModalities.MultipartyAudio));
                     return new WrappedClientCollaborationPlatform(collaborationPlatform, platformInitializationSettings.ExecutionContext);
                 }
 
@@ -116,14 +116,14 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
         {
             AssertionHelper.NotNull(platformInitializationSettings, "platformInitializationSettings");
 
-            // Only untrusted client settings use provisioning sign-in; both server modes fall
-            // through to SignInToUser.
+            // Only untrusted client settings authenticate remotely; both server modes fall
+            // through to Local.
             if (platformInitializationSettings as UntrustedClientPlatformInitializationSettings != null)
             {
-                return AuthenticationMode.ProvisioningUserSignInToApplication;
+                return AuthenticationMode.Remote;
             }
 
-            return AuthenticationMode.SignInToUser;
+            return AuthenticationMode.Local;
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
             collaborationPlatform.UnregisterPlatformExtension("MediaProviderFactory", Video);
             collaborationPlatform.UnregisterPlatformExtension("CallFactory", Video);
 
-            // Mcu registers the custom audio factories; without it the video conference factories
+            // MultipartyAudio registers the custom audio factories; without it the video conference factories
             // are removed as well.
             if (registerVoiceExtensions)
             {
@@ -159,7 +159,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
             collaborationPlatform.RegisterPlatformExtension(new FileTransferCallFactory());
             collaborationPlatform.RegisterPlatformExtension(new FileTransferMediaProviderFactory());
 
-            // When Message is supported, the message extensions stay registered and configuration
+            // When InstantMessaging is supported, the message extensions stay registered and configuration
             // stops here.
             if (!unregisterImExtensions)
             {
@@ -227,10 +227,10 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
                 string persistentChatEndpointAssemblyName = persistentChatEndpointAssembly.GetName().Name;
                 FileVersionInfo persistentChatEndpointAssemblyFileVersionInfo = FileVersionInfo.GetVersionInfo(persistentChatEndpointAssembly.Location);
 
-                // The separator depends on the Message flag, not on the UCMA entry, which is
+                // The separator depends on the InstantMessaging flag, not on the UCMA entry, which is
                 // always written; with GroupChat alone the PCSDK text directly follows the UCMA
                 // text.
-                if (supportedModalities.HasFlag(SupportedModalities.Message))
+                if (supportedModalities.HasFlag(SupportedModalities.InstantMessaging))
                 {
                     stringBuilder.Append(", ");
                 }

@@ -15,7 +15,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
         #region Constructors
         public WrappedClientCollaborationPlatform(
             CollaborationPlatform collaborationPlatform, IExecutionContext executionContext)
-            : base(collaborationPlatform, AuthenticationMode.EndpointCredentials)
+            : base(collaborationPlatform, AuthenticationMode.Remote)
         {
             AssertionHelper.NotNull(executionContext, "executionContext");
 

@@ -7,7 +7,6 @@ using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.Infrastructure.Ucma50.Collaboration.Audio;
 using CaldaVex.Core.Infrastructure.Ucma50.Utilities;
 using CaldaVex.Core.Ucma.Wrappers.Collaboration;
-using CaldaVex.Core.Ucma.Wrappers.Collaboration.Audio;
 using CaldaVex.Core.Ucma.Wrappers.Utilities;
 
 namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Ucma.Wrappers.Collaboration;
 using Microsoft.Rtc.Collaboration;
-using Microsoft.Rtc.Collaboration.ConferenceManagement;
 using CaldaVex.Core.Infrastructure.Ucma50.Utilities;
 
 namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration

@@ -158,7 +158,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
             await ExceptionWrappingHelper.ExecuteAndWrapExceptionsAsync(() =>
                 Task.Factory.FromAsync(
                 beginMethod: (asyncCallback, state) =>
-                this.instantMessagingCall.BeginEstablish(destinationUri, null, new ProvisionalResponseOptions(), new ToastMessage(toastMessage.RoutingId, toastMessage.RoutingType, toastMessage.Xml), asyncCallback, state),
+                this.instantMessagingCall.BeginEstablish(destinationUri, null, new ProvisionalResponseOptions(), new ToastMessage(toastMessage.Message), asyncCallback, state),
                 endMethod: this.instantMessagingCall.EndEstablish,
                 state: null));
         }

@@ -7,6 +7,9 @@ using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Infrastructure.Ucma50.Signaling;
 using CaldaVex.Core.Ucma;
 using CaldaVex.Core.Ucma.Wrappers;
+using CaldaVex.Core.Ucma.Wrappers.Collaboration;
+using CaldaVex.Core.Ucma.Wrappers.Collaboration.PersistentChat;
+using Microsoft.Rtc.Collaboration.PersistentChat;
 
 namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
 {
@@ -29,7 +32,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
         public WrappedServerCollaborationPlatform(
             CollaborationPlatform collaborationPlatform,
             IExecutionContext platformExecutionContext)
-            : base(collaborationPlatform, AuthenticationMode.None)
+            : base(collaborationPlatform, AuthenticationMode.Local)
         {
             // The base constructor has already run by this point, so this check happens after the
             // platform has been handed to the base class.
@@ -47,6 +50,21 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
         /// This property will always return <c>true</c> for server endpoints.
         /// </remarks>
         public override bool CanCreateApplicationEndpoints => true;
+
+        /// <summary>
+        /// Creates a trusted application endpoint for the SIP address of the credentials.
+        /// </summary>
+        public override IUnwrappableLocalEndpoint<LocalEndpoint, IUnwrappableGroupChatEndpoint<PersistentChatEndpoint>> CreateApplicationEndpoint(
+            IEndpointConnectionSettings connectionSettings, TrustedEndpointCredentialsSettings trustedEndpointCredentialsSettings,
+            IInitialPresenceAutoPublicationSettings initialPresenceAutoPublicationSettings, IExecutionContext executionContext)
+        {
+            AssertionHelper.NotNull(trustedEndpointCredentialsSettings, nameof(trustedEndpointCredentialsSettings));
+            AssertionHelper.NotNull(executionContext, nameof(executionContext));
+
+            ApplicationEndpoint applicationEndpoint = new ApplicationEndpoint(
+                CollaborationPlatform, new ApplicationEndpointSettings(trustedEndpointCredentialsSettings.SipAddress.OriginalString));
+            return new WrappedApplicationEndpoint(applicationEndpoint, executionContext);
+        }
 
         /// <summary>
         /// Starts the platform. This method call is mandatory before endpoints can be established on the CollaborationPlatform.

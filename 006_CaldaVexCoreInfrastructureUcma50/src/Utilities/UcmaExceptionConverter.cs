@@ -38,7 +38,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
             AssertionHelper.NotNull(tlsFailureException, "tlsFailureException");
 
             // The reason is mapped before the certificate is read, so an unrecognised reason still
-            // yields Unknown even when certificate details are missing.
+            // yields Other even when certificate details are missing.
             var failureReason = tlsFailureException.FailureReason.Convert();
 
             string subjectName = null;
@@ -94,8 +94,6 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             AssertionHelper.NotNull(messageParsingException, "messageParsingException");
 
-            // Parsing reasons are renamed during mapping: InvalidMessageFormat becomes
-            // MessageDataCorrupt.
             var reason = messageParsingException.Reason.Convert();
 
             return new WrappedMessageParsingException(
@@ -349,22 +347,24 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             switch (operationFailureReason)
             {
-                case OperationFailureReason.OperationAborted:
-                    return WrappedOperationFailureReason.OperationAborted;
-                case OperationFailureReason.InvalidParameter:
-                    return WrappedOperationFailureReason.InvalidParameter;
-                case OperationFailureReason.Unexpected:
-                    return WrappedOperationFailureReason.Unexpected;
-                case OperationFailureReason.InvalidOperation:
-                    return WrappedOperationFailureReason.InvalidOperation;
-                case OperationFailureReason.PolicyRestriction:
-                    return WrappedOperationFailureReason.PolicyRestriction;
-                case OperationFailureReason.AdminRestriction:
-                    return WrappedOperationFailureReason.AdminRestriction;
-                case OperationFailureReason.ProxyInternalError:
-                    return WrappedOperationFailureReason.ProxyInternalError;
-                case OperationFailureReason.RegistrationRequired:
-                    return WrappedOperationFailureReason.RegistrationRequired;
+                case OperationFailureReason.Aborted:
+                    return WrappedOperationFailureReason.Aborted;
+                case OperationFailureReason.ConnectionThrottling:
+                    return WrappedOperationFailureReason.ConnectionThrottling;
+                case OperationFailureReason.EndpointTerminated:
+                    return WrappedOperationFailureReason.EndpointTerminated;
+                case OperationFailureReason.InvalidSessionState:
+                    return WrappedOperationFailureReason.InvalidSessionState;
+                case OperationFailureReason.MediaFailure:
+                    return WrappedOperationFailureReason.MediaFailure;
+                case OperationFailureReason.SessionRetrying:
+                    return WrappedOperationFailureReason.SessionRetrying;
+                case OperationFailureReason.SessionTerminated:
+                    return WrappedOperationFailureReason.SessionTerminated;
+                case OperationFailureReason.SessionTerminatedAfter200Response:
+                    return WrappedOperationFailureReason.SessionTerminatedAfter200Response;
+                case OperationFailureReason.Unknown:
+                    return WrappedOperationFailureReason.Unknown;
                 default:
                     return WrappedOperationFailureReason.Unknown;
             }
@@ -392,139 +392,138 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         }
 
         /// <summary>
-        /// Unknown is mapped explicitly and is also the fallback for unlisted reasons.
+        /// None is mapped explicitly and is also the fallback for unlisted reasons.
         /// </summary>
         public static WrappedAuthenticationFailureReason Convert(this AuthenticationFailureReason authenticationFailureReason)
         {
             switch (authenticationFailureReason)
             {
-                case AuthenticationFailureReason.ProxyAuthenticationRequired:
-                    return WrappedAuthenticationFailureReason.ProxyAuthenticationRequired;
-                case AuthenticationFailureReason.WwwAuthenticationRequired:
-                    return WrappedAuthenticationFailureReason.WwwAuthenticationRequired;
-                case AuthenticationFailureReason.RequestPending:
-                    return WrappedAuthenticationFailureReason.RequestPending;
-                case AuthenticationFailureReason.Forbidden:
-                    return WrappedAuthenticationFailureReason.Forbidden;
-                case AuthenticationFailureReason.Unknown:
-                    return WrappedAuthenticationFailureReason.Unknown;
-                case AuthenticationFailureReason.ServerTimeTooFarOff:
-                    return WrappedAuthenticationFailureReason.ServerTimeTooFarOff;
-                case AuthenticationFailureReason.QopMismatch:
-                    return WrappedAuthenticationFailureReason.QopMismatch;
+                case AuthenticationFailureReason.InvalidCredentials:
+                    return WrappedAuthenticationFailureReason.InvalidCredentials;
+                case AuthenticationFailureReason.MissingCredentials:
+                    return WrappedAuthenticationFailureReason.MissingCredentials;
+                case AuthenticationFailureReason.NoAuthenticatingAuthority:
+                    return WrappedAuthenticationFailureReason.NoAuthenticatingAuthority;
+                case AuthenticationFailureReason.NoCommonProtocols:
+                    return WrappedAuthenticationFailureReason.NoCommonProtocols;
+                case AuthenticationFailureReason.None:
+                    return WrappedAuthenticationFailureReason.None;
+                case AuthenticationFailureReason.SkewedClock:
+                    return WrappedAuthenticationFailureReason.SkewedClock;
+                case AuthenticationFailureReason.UnchallengingServer:
+                    return WrappedAuthenticationFailureReason.UnchallengingServer;
                 default:
-                    return WrappedAuthenticationFailureReason.Unknown;
+                    return WrappedAuthenticationFailureReason.None;
             }
         }
 
         /// <summary>
-        /// Unknown is mapped explicitly and is also the fallback for unlisted reasons.
+        /// Other is mapped explicitly and is also the fallback for unlisted reasons.
         /// </summary>
         public static WrappedTlsFailureReason Convert(this TlsFailureReason tlsFailureReason)
         {
             switch (tlsFailureReason)
             {
-                case TlsFailureReason.ClientCertificateExpired:
-                    return WrappedTlsFailureReason.ClientCertificateExpired;
-                case TlsFailureReason.ClientCertificateNameMismatch:
-                    return WrappedTlsFailureReason.ClientCertificateNameMismatch;
-                case TlsFailureReason.ClientCertificateNotPrivateKeyPair:
-                    return WrappedTlsFailureReason.ClientCertificateNotPrivateKeyPair;
-                case TlsFailureReason.Unknown:
-                    return WrappedTlsFailureReason.Unknown;
-                case TlsFailureReason.ClientCertificateUntrusted:
-                    return WrappedTlsFailureReason.ClientCertificateUntrusted;
-                case TlsFailureReason.PeerCertificateExpired:
-                    return WrappedTlsFailureReason.PeerCertificateExpired;
-                case TlsFailureReason.PeerCertificateNameMismatch:
-                    return WrappedTlsFailureReason.PeerCertificateNameMismatch;
-                case TlsFailureReason.PeerCertificateUntrusted:
-                    return WrappedTlsFailureReason.PeerCertificateUntrusted;
-                case TlsFailureReason.TlsInternalFailure:
-                    return WrappedTlsFailureReason.TlsInternalFailure;
+                case TlsFailureReason.CertificateExpired:
+                    return WrappedTlsFailureReason.CertificateExpired;
+                case TlsFailureReason.IncorrectNameInRemoteCertificate:
+                    return WrappedTlsFailureReason.IncorrectNameInRemoteCertificate;
+                case TlsFailureReason.LocalCertificateNotFound:
+                    return WrappedTlsFailureReason.LocalCertificateNotFound;
+                case TlsFailureReason.Other:
+                    return WrappedTlsFailureReason.Other;
+                case TlsFailureReason.RemoteCertificateInvalidUsage:
+                    return WrappedTlsFailureReason.RemoteCertificateInvalidUsage;
+                case TlsFailureReason.RemoteCertificateRevoked:
+                    return WrappedTlsFailureReason.RemoteCertificateRevoked;
+                case TlsFailureReason.RemoteDisconnected:
+                    return WrappedTlsFailureReason.RemoteDisconnected;
+                case TlsFailureReason.TlsNegotiationFailure:
+                    return WrappedTlsFailureReason.TlsNegotiationFailure;
+                case TlsFailureReason.UntrustedRemoteCertificate:
+                    return WrappedTlsFailureReason.UntrustedRemoteCertificate;
                 default:
-                    return WrappedTlsFailureReason.Unknown;
+                    return WrappedTlsFailureReason.Other;
             }
         }
 
         /// <summary>
-        /// Unlisted parsing reasons fall back to PartialMessageData, not to an unknown value.
+        /// Unlisted parsing reasons fall back to Other.
         /// </summary>
         public static WrappedParsingFailureReason Convert(this ParsingFailureReason parsingFailureReason)
         {
             switch (parsingFailureReason)
             {
-                case ParsingFailureReason.InvalidMessageFormat:
-                    return WrappedParsingFailureReason.MessageDataCorrupt;
-                case ParsingFailureReason.MissingEndOfLine:
-                    return WrappedParsingFailureReason.MissingEndOfLine;
-                case ParsingFailureReason.PartialMessageData:
-                    return WrappedParsingFailureReason.PartialMessageData;
+                case ParsingFailureReason.BadHeader:
+                    return WrappedParsingFailureReason.BadHeader;
+                case ParsingFailureReason.BadMessageBody:
+                    return WrappedParsingFailureReason.BadMessageBody;
+                case ParsingFailureReason.Other:
+                    return WrappedParsingFailureReason.Other;
                 default:
-                    return WrappedParsingFailureReason.PartialMessageData;
+                    return WrappedParsingFailureReason.Other;
             }
         }
 
         /// <summary>
-        /// NoError is carried over as a distinct code; only values missing from this list collapse
-        /// to UnknownError.
+        /// Values missing from this list collapse to UnknownServerError.
         /// </summary>
         public static WrappedGroupChatErrorCode Convert(this PersistentChatErrorCode persistentChatErrorCode)
         {
             switch (persistentChatErrorCode)
             {
-                case PersistentChatErrorCode.Banned:
-                    return WrappedGroupChatErrorCode.Banned;
-                case PersistentChatErrorCode.Blocked:
-                    return WrappedGroupChatErrorCode.Blocked;
-                case PersistentChatErrorCode.ChatSessionNotFound:
-                    return WrappedGroupChatErrorCode.ChatSessionNotFound;
-                case PersistentChatErrorCode.ClosedRoom:
-                    return WrappedGroupChatErrorCode.ClosedRoom;
-                case PersistentChatErrorCode.ConnectionReset:
-                    return WrappedGroupChatErrorCode.ConnectionReset;
-                case PersistentChatErrorCode.NoError:
-                    return WrappedGroupChatErrorCode.NoError;
-                case PersistentChatErrorCode.NotAcceptable:
-                    return WrappedGroupChatErrorCode.NotAcceptable;
-                case PersistentChatErrorCode.NotDelegated:
-                    return WrappedGroupChatErrorCode.NotDelegated;
-                case PersistentChatErrorCode.NotImplemented:
-                    return WrappedGroupChatErrorCode.NotImplemented;
-                case PersistentChatErrorCode.NotLoggedIn:
-                    return WrappedGroupChatErrorCode.NotLoggedIn;
-                case PersistentChatErrorCode.NotMember:
-                    return WrappedGroupChatErrorCode.NotMember;
-                case PersistentChatErrorCode.OpenRoom:
-                    return WrappedGroupChatErrorCode.OpenRoom;
-                case PersistentChatErrorCode.PresenceDisposed:
-                    return WrappedGroupChatErrorCode.PresenceDisposed;
-                case PersistentChatErrorCode.QoS:
-                    return WrappedGroupChatErrorCode.QoS;
-                case PersistentChatErrorCode.ReadWrite:
-                    return WrappedGroupChatErrorCode.ReadWrite;
-                case PersistentChatErrorCode.ReadWriteAnonymousWarning:
-                    return WrappedGroupChatErrorCode.ReadWriteAnonymousWarning;
-                case PersistentChatErrorCode.ReadWriteNamedWarning:
-                    return WrappedGroupChatErrorCode.ReadWriteNamedWarning;
-                case PersistentChatErrorCode.ReadOnly:
-                    return WrappedGroupChatErrorCode.ReadOnly;
-                case PersistentChatErrorCode.ReadOnlyUnprivileged:
-                    return WrappedGroupChatErrorCode.ReadOnlyUnprivileged;
-                case PersistentChatErrorCode.RedirectToPool:
-                    return WrappedGroupChatErrorCode.RedirectToPool;
-                case PersistentChatErrorCode.RedirectToServer:
-                    return WrappedGroupChatErrorCode.RedirectToServer;
-                case PersistentChatErrorCode.RoomNotFound:
-                    return WrappedGroupChatErrorCode.RoomNotFound;
-                case PersistentChatErrorCode.ServerTimeout:
-                    return WrappedGroupChatErrorCode.ServerTimeout;
-                case PersistentChatErrorCode.TooManyUsers:
-                    return WrappedGroupChatErrorCode.TooManyUsers;
-                case PersistentChatErrorCode.UnknownError:
-                    return WrappedGroupChatErrorCode.UnknownError;
+                case PersistentChatErrorCode.UnknownServerError:
+                    return WrappedGroupChatErrorCode.UnknownServerError;
+                case PersistentChatErrorCode.CannotGetParticipantList:
+                    return WrappedGroupChatErrorCode.CannotGetParticipantList;
+                case PersistentChatErrorCode.CommandFailed:
+                    return WrappedGroupChatErrorCode.CommandFailed;
+                case PersistentChatErrorCode.DataCollision:
+                    return WrappedGroupChatErrorCode.DataCollision;
+                case PersistentChatErrorCode.DatabaseConnection:
+                    return WrappedGroupChatErrorCode.DatabaseConnection;
+                case PersistentChatErrorCode.DuplicateAddinName:
+                    return WrappedGroupChatErrorCode.DuplicateAddinName;
+                case PersistentChatErrorCode.DuplicateRoomName:
+                    return WrappedGroupChatErrorCode.DuplicateRoomName;
+                case PersistentChatErrorCode.ErrorPermission:
+                    return WrappedGroupChatErrorCode.ErrorPermission;
+                case PersistentChatErrorCode.FileDownloadFailed:
+                    return WrappedGroupChatErrorCode.FileDownloadFailed;
+                case PersistentChatErrorCode.FileUploadFailed:
+                    return WrappedGroupChatErrorCode.FileUploadFailed;
+                case PersistentChatErrorCode.InvalidArgument:
+                    return WrappedGroupChatErrorCode.InvalidArgument;
+                case PersistentChatErrorCode.InvalidFlowOfOperations:
+                    return WrappedGroupChatErrorCode.InvalidFlowOfOperations;
+                case PersistentChatErrorCode.InvalidToken:
+                    return WrappedGroupChatErrorCode.InvalidToken;
+                case PersistentChatErrorCode.LimitExceeded:
+                    return WrappedGroupChatErrorCode.LimitExceeded;
+                case PersistentChatErrorCode.MsgNotSupported:
+                    return WrappedGroupChatErrorCode.MsgNotSupported;
+                case PersistentChatErrorCode.NoSuchNode:
+                    return WrappedGroupChatErrorCode.NoSuchNode;
+                case PersistentChatErrorCode.NoSuchPrincipal:
+                    return WrappedGroupChatErrorCode.NoSuchPrincipal;
+                case PersistentChatErrorCode.NodeDisabled:
+                    return WrappedGroupChatErrorCode.NodeDisabled;
+                case PersistentChatErrorCode.NodeHierarchyViolation:
+                    return WrappedGroupChatErrorCode.NodeHierarchyViolation;
+                case PersistentChatErrorCode.PresenterNotInMemList:
+                    return WrappedGroupChatErrorCode.PresenterNotInMemList;
+                case PersistentChatErrorCode.PrincipalsAlreadyDefined:
+                    return WrappedGroupChatErrorCode.PrincipalsAlreadyDefined;
+                case PersistentChatErrorCode.PrincipalsNotInScope:
+                    return WrappedGroupChatErrorCode.PrincipalsNotInScope;
+                case PersistentChatErrorCode.ServerError:
+                    return WrappedGroupChatErrorCode.ServerError;
+                case PersistentChatErrorCode.UnableToCreateRoom:
+                    return WrappedGroupChatErrorCode.UnableToCreateRoom;
+                case PersistentChatErrorCode.UserNotJoined:
+                    return WrappedGroupChatErrorCode.UserNotJoined;
                 default:
-                    return WrappedGroupChatErrorCode.UnknownError;
+                    return WrappedGroupChatErrorCode.UnknownServerError;
             }
         }
 

@@ -83,7 +83,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             AssertionHelper.NotNull(presenceSubscriptionStateChangedEventArgs, "presenceSubscriptionStateChangedEventArgs");
 
-            return new WrappedPresenceSubscriptionStateChangedEventArgs(ToWrapped(presenceSubscriptionStateChangedEventArgs.State), ToWrapped(presenceSubscriptionStateChangedEventArgs.PreviousState), WrappedSubscriptionStateTransitionReason.Expired);
+            return new WrappedPresenceSubscriptionStateChangedEventArgs(ToWrapped(presenceSubscriptionStateChangedEventArgs.State), ToWrapped(presenceSubscriptionStateChangedEventArgs.PreviousState), WrappedSubscriptionStateTransitionReason.ServerEvent);
         }
 
         /// <summary>
@@ -120,7 +120,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             // Start from None and OR in each recognised flag. An input that sets none of the flags
             // below comes back as None.
-            WrappedInstantMessagingFormat wrappedInstantMessagingFormat = WrappedInstantMessagingFormat.None;
+            WrappedInstantMessagingFormat wrappedInstantMessagingFormat = default(WrappedInstantMessagingFormat);
 
             // All is tested first and returned alone, so an input that holds every bit of All maps
             // straight to the wrapped All. Only inputs that hold a subset fall through to the
@@ -133,27 +133,17 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
 
             if (instantMessagingFormat.HasFlag(InstantMessagingFormat.Html))
             {
-                wrappedInstantMessagingFormat |= WrappedInstantMessagingFormat.Html;
+                wrappedInstantMessagingFormat |= WrappedInstantMessagingFormat.HtmlText;
             }
 
             if (instantMessagingFormat.HasFlag(InstantMessagingFormat.Plain))
             {
-                wrappedInstantMessagingFormat |= WrappedInstantMessagingFormat.Plain;
+                wrappedInstantMessagingFormat |= WrappedInstantMessagingFormat.PlainText;
             }
 
             if (instantMessagingFormat.HasFlag(InstantMessagingFormat.Rtf))
             {
-                wrappedInstantMessagingFormat |= WrappedInstantMessagingFormat.Rtf;
-            }
-
-            if (instantMessagingFormat.HasFlag(InstantMessagingFormat.Xml))
-            {
-                wrappedInstantMessagingFormat |= WrappedInstantMessagingFormat.Xml;
-            }
-
-            if (instantMessagingFormat.HasFlag(InstantMessagingFormat.Ms_Text))
-            {
-                wrappedInstantMessagingFormat |= WrappedInstantMessagingFormat.Ms_Text;
+                wrappedInstantMessagingFormat |= WrappedInstantMessagingFormat.RichTextFormat;
             }
 
             return wrappedInstantMessagingFormat;
@@ -191,14 +181,13 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         /// <param name="trustedDomainMode">Type to convert.</param>
         public static WrappedTrustedDomainMode ToWrapped(this TrustedDomainMode trustedDomainMode)
         {
-            // Only Blocked and Allowed are mapped. Any other value throws ArgumentException rather
-            // than picking a default.
+            // This is a one-to-one mapping by name. A value not listed throws.
             switch (trustedDomainMode)
             {
-                case TrustedDomainMode.Blocked:
-                    return WrappedTrustedDomainMode.Blocked;
-                case TrustedDomainMode.Allowed:
-                    return WrappedTrustedDomainMode.Allowed;
+                case TrustedDomainMode.CommunicationServer:
+                    return WrappedTrustedDomainMode.CommunicationServer;
+                case TrustedDomainMode.Other:
+                    return WrappedTrustedDomainMode.Other;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown trusted domain mode '{0}'.", trustedDomainMode), "trustedDomainMode");
             }
@@ -353,22 +342,21 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         /// <param name="localEndpointState">Type to convert.</param>
         public static WrappedLocalEndpointState ToWrapped(this Microsoft.Rtc.Collaboration.LocalEndpointState localEndpointState)
         {
-            // The SDK's Invalid maps to wrapped Unknown. Every other listed state keeps its name.
-            // A value not listed throws.
+            // This is a one-to-one mapping by name. A value not listed throws.
             switch (localEndpointState)
             {
-                case Microsoft.Rtc.Collaboration.LocalEndpointState.Active:
-                    return WrappedLocalEndpointState.Active;
-                case Microsoft.Rtc.Collaboration.LocalEndpointState.Idle:
-                    return WrappedLocalEndpointState.Idle;
+                case Microsoft.Rtc.Collaboration.LocalEndpointState.Established:
+                    return WrappedLocalEndpointState.Established;
+                case Microsoft.Rtc.Collaboration.LocalEndpointState.Establishing:
+                    return WrappedLocalEndpointState.Establishing;
                 case Microsoft.Rtc.Collaboration.LocalEndpointState.Terminated:
                     return WrappedLocalEndpointState.Terminated;
                 case Microsoft.Rtc.Collaboration.LocalEndpointState.Terminating:
                     return WrappedLocalEndpointState.Terminating;
-                case Microsoft.Rtc.Collaboration.LocalEndpointState.Invalid:
-                    return WrappedLocalEndpointState.Unknown;
-                case Microsoft.Rtc.Collaboration.LocalEndpointState.Initializing:
-                    return WrappedLocalEndpointState.Initializing;
+                case Microsoft.Rtc.Collaboration.LocalEndpointState.Idle:
+                    return WrappedLocalEndpointState.Idle;
+                case Microsoft.Rtc.Collaboration.LocalEndpointState.Reestablishing:
+                    return WrappedLocalEndpointState.Reestablishing;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown local endpoint state '{0}'.", localEndpointState), "localEndpointState");
             }
@@ -383,18 +371,18 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
             // Only these six reasons are mapped. Any other reason throws ArgumentException.
             switch (localEndpointStateTransitionReason)
             {
-                case Microsoft.Rtc.Collaboration.LocalEndpointStateTransitionReason.Initializing:
-                    return WrappedLocalEndpointStateTransitionReason.Initializing;
-                case Microsoft.Rtc.Collaboration.LocalEndpointStateTransitionReason.Unregistering:
-                    return WrappedLocalEndpointStateTransitionReason.Unregistering;
-                case Microsoft.Rtc.Collaboration.LocalEndpointStateTransitionReason.Registered:
-                    return WrappedLocalEndpointStateTransitionReason.Registered;
-                case Microsoft.Rtc.Collaboration.LocalEndpointStateTransitionReason.Reactivating:
-                    return WrappedLocalEndpointStateTransitionReason.Reactivating;
-                case Microsoft.Rtc.Collaboration.LocalEndpointStateTransitionReason.Deleting:
-                    return WrappedLocalEndpointStateTransitionReason.Deleting;
-                case Microsoft.Rtc.Collaboration.LocalEndpointStateTransitionReason.RegistrationFailed:
-                    return WrappedLocalEndpointStateTransitionReason.RegistrationFailed;
+                case Microsoft.Rtc.Collaboration.LocalEndpointStateTransitionReason.None:
+                    return WrappedLocalEndpointStateTransitionReason.None;
+                case Microsoft.Rtc.Collaboration.LocalEndpointStateTransitionReason.TooManyActiveEndpoints:
+                    return WrappedLocalEndpointStateTransitionReason.TooManyActiveEndpoints;
+                case Microsoft.Rtc.Collaboration.LocalEndpointStateTransitionReason.OwnerDisabledOrRemoved:
+                    return WrappedLocalEndpointStateTransitionReason.OwnerDisabledOrRemoved;
+                case Microsoft.Rtc.Collaboration.LocalEndpointStateTransitionReason.RegistrationRefreshSucceeded:
+                    return WrappedLocalEndpointStateTransitionReason.RegistrationRefreshSucceeded;
+                case Microsoft.Rtc.Collaboration.LocalEndpointStateTransitionReason.RegistrationRefreshFailed:
+                    return WrappedLocalEndpointStateTransitionReason.RegistrationRefreshFailed;
+                case Microsoft.Rtc.Collaboration.LocalEndpointStateTransitionReason.ServerDiscoveryFailed:
+                    return WrappedLocalEndpointStateTransitionReason.ServerDiscoveryFailed;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown local endpoint state transition reason '{0}'.", localEndpointStateTransitionReason), "localEndpointStateTransitionReason");
             }
@@ -432,18 +420,17 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         /// <param name="registrationState">Type to convert.</param>
         public static WrappedRegistrationState ToWrapped(this Microsoft.Rtc.Signaling.RegistrationState registrationState)
         {
-            // The names differ between the two enums: Registered maps to Active and Unregistered
-            // maps to Idle. Unknown and Registering keep their names.
+            // This is a one-to-one mapping by name. A value not listed throws.
             switch (registrationState)
             {
-                case Microsoft.Rtc.Signaling.RegistrationState.Registered:
-                    return WrappedRegistrationState.Active;
-                case Microsoft.Rtc.Signaling.RegistrationState.Unknown:
-                    return WrappedRegistrationState.Unknown;
-                case Microsoft.Rtc.Signaling.RegistrationState.Unregistered:
-                    return WrappedRegistrationState.Idle;
                 case Microsoft.Rtc.Signaling.RegistrationState.Registering:
                     return WrappedRegistrationState.Registering;
+                case Microsoft.Rtc.Signaling.RegistrationState.Registered:
+                    return WrappedRegistrationState.Registered;
+                case Microsoft.Rtc.Signaling.RegistrationState.Unregistering:
+                    return WrappedRegistrationState.Unregistering;
+                case Microsoft.Rtc.Signaling.RegistrationState.Unregistered:
+                    return WrappedRegistrationState.Unregistered;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown registration state '{0}'.", registrationState), "registrationState");
             }
@@ -458,28 +445,32 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
             // This is a one-to-one mapping by name. A value not listed throws.
             switch (registrationTransitionReason)
             {
-                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.NetworkUnavailable:
-                    return WrappedRegistrationTransitionReason.NetworkUnavailable;
-                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.SendingRegister:
-                    return WrappedRegistrationTransitionReason.SendingRegister;
-                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.RegisterFailed:
-                    return WrappedRegistrationTransitionReason.RegisterFailed;
-                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.NetworkAvailable:
-                    return WrappedRegistrationTransitionReason.NetworkAvailable;
-                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.Initializing:
-                    return WrappedRegistrationTransitionReason.Initializing;
-                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.Unregistering:
-                    return WrappedRegistrationTransitionReason.Unregistering;
-                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.Registered:
-                    return WrappedRegistrationTransitionReason.Registered;
-                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.UnregisterFailed:
-                    return WrappedRegistrationTransitionReason.UnregisterFailed;
-                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.Unregistered:
-                    return WrappedRegistrationTransitionReason.Unregistered;
-                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.Refreshing:
-                    return WrappedRegistrationTransitionReason.Refreshing;
-                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.Unprepared:
-                    return WrappedRegistrationTransitionReason.Unprepared;
+                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.Authentication:
+                    return WrappedRegistrationTransitionReason.Authentication;
+                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.ConnectionDropped:
+                    return WrappedRegistrationTransitionReason.ConnectionDropped;
+                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.ConnectionFailure:
+                    return WrappedRegistrationTransitionReason.ConnectionFailure;
+                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.Credentials:
+                    return WrappedRegistrationTransitionReason.Credentials;
+                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.None:
+                    return WrappedRegistrationTransitionReason.None;
+                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.PreferredRegistrarChanged:
+                    return WrappedRegistrationTransitionReason.PreferredRegistrarChanged;
+                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.RegistrationRefresh:
+                    return WrappedRegistrationTransitionReason.RegistrationRefresh;
+                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.Timeout:
+                    return WrappedRegistrationTransitionReason.Timeout;
+                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.TooManyActiveEndpoint:
+                    return WrappedRegistrationTransitionReason.TooManyActiveEndpoint;
+                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.UnauthorizedAccess:
+                    return WrappedRegistrationTransitionReason.UnauthorizedAccess;
+                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.UserChanged:
+                    return WrappedRegistrationTransitionReason.UserChanged;
+                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.UserMoved:
+                    return WrappedRegistrationTransitionReason.UserMoved;
+                case Microsoft.Rtc.Signaling.RegistrationTransitionReason.UserServicesUnavailable:
+                    return WrappedRegistrationTransitionReason.UserServicesUnavailable;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown registration transition reason '{0}'.", registrationTransitionReason), "registrationTransitionReason");
             }
@@ -542,8 +533,6 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             AssertionHelper.NotNull(chatRoomSessionStateChangedEventArgs, "chatRoomSessionStateChangedEventArgs");
 
-            // The SDK's Established maps to the wrapped Idle state. See the session-state switch
-            // below.
             return new WrappedChatRoomSessionStateChangedEventArgs(chatRoomSessionStateChangedEventArgs.State.ToWrapped());
         }
 
@@ -556,7 +545,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
             AssertionHelper.NotNull(chatRoomInvitationEventArgs, "chatRoomInvitationEventArgs");
 
             // The chat room is wrapped through ToWrapped, which asserts it is not null.
-            return new WrappedChatRoomInvitationEventArgs(chatRoomInvitationEventArgs.ChatRoom.ToWrapped());
+            return new WrappedChatRoomInvitationEventArgs(chatRoomInvitationEventArgs.Invitation.ToWrapped());
         }
 
         /// <summary>
@@ -642,16 +631,16 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
             // This is a one-to-one mapping by name. A value not listed throws.
             switch (persistentChatEndpointState)
             {
-                case Microsoft.Rtc.Collaboration.PersistentChat.PersistentChatEndpointState.Initializing:
-                    return WrappedGroupChatEndpointState.Initializing;
-                case Microsoft.Rtc.Collaboration.PersistentChat.PersistentChatEndpointState.Active:
-                    return WrappedGroupChatEndpointState.Active;
-                case Microsoft.Rtc.Collaboration.PersistentChat.PersistentChatEndpointState.Terminating:
-                    return WrappedGroupChatEndpointState.Terminating;
+                case Microsoft.Rtc.Collaboration.PersistentChat.PersistentChatEndpointState.Established:
+                    return WrappedGroupChatEndpointState.Established;
+                case Microsoft.Rtc.Collaboration.PersistentChat.PersistentChatEndpointState.Establishing:
+                    return WrappedGroupChatEndpointState.Establishing;
+                case Microsoft.Rtc.Collaboration.PersistentChat.PersistentChatEndpointState.Idle:
+                    return WrappedGroupChatEndpointState.Idle;
                 case Microsoft.Rtc.Collaboration.PersistentChat.PersistentChatEndpointState.Terminated:
                     return WrappedGroupChatEndpointState.Terminated;
-                case Microsoft.Rtc.Collaboration.PersistentChat.PersistentChatEndpointState.Inactive:
-                    return WrappedGroupChatEndpointState.Inactive;
+                case Microsoft.Rtc.Collaboration.PersistentChat.PersistentChatEndpointState.Terminating:
+                    return WrappedGroupChatEndpointState.Terminating;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown persistent chat endpoint state '{0}'.", persistentChatEndpointState), "persistentChatEndpointState");
             }
@@ -761,7 +750,6 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             AssertionHelper.NotNull(composingStateChangedEventArgs, "composingStateChangedEventArgs");
 
-            // Composing maps to the wrapped Active state.
             return new WrappedComposingStateChangedEventArgs(composingStateChangedEventArgs.Participant.ToWrapped(), composingStateChangedEventArgs.ComposingState.ToWrapped());
         }
 
@@ -784,13 +772,13 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         /// <param name="composingState">Type to convert.</param>
         public static WrappedComposingState ToWrapped(this ComposingState composingState)
         {
-            // Composing maps to Active and Idle stays Idle. Any other value throws.
+            // This is a one-to-one mapping by name. A value not listed throws.
             switch (composingState)
             {
+                case ComposingState.Composing:
+                    return WrappedComposingState.Composing;
                 case ComposingState.Idle:
                     return WrappedComposingState.Idle;
-                case ComposingState.Composing:
-                    return WrappedComposingState.Active;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown composting state '{0}'.", composingState), "composingState");
             }
@@ -830,16 +818,15 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         /// <param name="mediaFlowState">Type to convert.</param>
         public static WrappedMediaFlowState ToWrapped(this Microsoft.Rtc.Collaboration.MediaFlowState mediaFlowState)
         {
-            // The names differ between the two enums: Terminated maps to Inactive and Idle maps to
-            // On_Hold.
+            // This is a one-to-one mapping by name. A value not listed throws.
             switch (mediaFlowState)
             {
                 case Microsoft.Rtc.Collaboration.MediaFlowState.Active:
                     return WrappedMediaFlowState.Active;
                 case Microsoft.Rtc.Collaboration.MediaFlowState.Terminated:
-                    return WrappedMediaFlowState.Inactive;
+                    return WrappedMediaFlowState.Terminated;
                 case Microsoft.Rtc.Collaboration.MediaFlowState.Idle:
-                    return WrappedMediaFlowState.On_Hold;
+                    return WrappedMediaFlowState.Idle;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown media flow state value '{0}'.", mediaFlowState), "mediaFlowState");
             }
@@ -851,66 +838,61 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         /// <param name="callStateTransitionReason">Type to convert.</param>
         public static WrappedCallStateTransitionReason ToWrapped(this Microsoft.Rtc.Collaboration.CallStateTransitionReason callStateTransitionReason)
         {
-            // This is a one-to-one mapping by name, except that WaitStateTimerExpired maps to a
-            // wrapped member with a different name. A value not listed throws.
+            // This is a one-to-one mapping by name. A value not listed throws.
             switch (callStateTransitionReason)
             {
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.UserCleanedUp:
-                    return WrappedCallStateTransitionReason.UserCleanedUp;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.UserAccepted:
-                    return WrappedCallStateTransitionReason.UserAccepted;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.UserAnswering:
-                    return WrappedCallStateTransitionReason.UserAnswering;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.SentTransferInvite:
-                    return WrappedCallStateTransitionReason.SentTransferInvite;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.SentConsultationInvite:
-                    return WrappedCallStateTransitionReason.SentConsultationInvite;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.InviteRejectedThirdPartyTerminated:
-                    return WrappedCallStateTransitionReason.InviteRejectedThirdPartyTerminated;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.InviteReceived:
-                    return WrappedCallStateTransitionReason.InviteReceived;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.UserTransferredCallerAccepted:
-                    return WrappedCallStateTransitionReason.UserTransferredCallerAccepted;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.UserTransferredTargetAccepted:
-                    return WrappedCallStateTransitionReason.UserTransferredTargetAccepted;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.UserTransferred:
-                    return WrappedCallStateTransitionReason.UserTransferred;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.ReceivedConsultationInvite:
-                    return WrappedCallStateTransitionReason.ReceivedConsultationInvite;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.WaitStateTimerExpired:
-                    return WrappedCallStateTransitionReason.WaitStateTimerTimerExpired;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.ReceivedInviteAlreadyAccepted:
-                    return WrappedCallStateTransitionReason.ReceivedInviteAlreadyAccepted;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.ThirdPartyTerminated:
-                    return WrappedCallStateTransitionReason.ThirdPartyTerminated;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.UserJoined:
-                    return WrappedCallStateTransitionReason.UserJoined;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.TimedOutEstablishingModality:
-                    return WrappedCallStateTransitionReason.TimedOutEstablishingModality;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.ConferenceSessionInviteSent:
-                    return WrappedCallStateTransitionReason.ConferenceSessionInviteSent;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.ReceivedConferenceSessionInviteAlreadyAccepted:
-                    return WrappedCallStateTransitionReason.ReceivedConferenceSessionInviteAlreadyAccepted;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.ReceivedConferenceSessionInvite:
-                    return WrappedCallStateTransitionReason.ReceivedConferenceSessionInvite;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.EstablishingModality:
-                    return WrappedCallStateTransitionReason.EstablishingModality;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.ModalityInvitationStarted:
-                    return WrappedCallStateTransitionReason.ModalityInvitationStarted;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.Active:
-                    return WrappedCallStateTransitionReason.Active;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.UserConsultationAccepted:
-                    return WrappedCallStateTransitionReason.UserConsultationAccepted;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.UserConsultationRejected:
-                    return WrappedCallStateTransitionReason.UserConsultationRejected;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.InviteRejectedThirdPartyTransferred:
-                    return WrappedCallStateTransitionReason.InviteRejectedThirdPartyTransferred;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.InviteRejectedPartitionUnpublished:
-                    return WrappedCallStateTransitionReason.InviteRejectedPartitionUnpublished;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.ThirdPartyFinishedEstablishingModality:
-                    return WrappedCallStateTransitionReason.ThirdPartyFinishedEstablishingModality;
-                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.ModalityInvitationComplete:
-                    return WrappedCallStateTransitionReason.ModalityInvitationComplete;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.Accepted:
+                    return WrappedCallStateTransitionReason.Accepted;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.CallDelayed:
+                    return WrappedCallStateTransitionReason.CallDelayed;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.CallParked:
+                    return WrappedCallStateTransitionReason.CallParked;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.CallReplaced:
+                    return WrappedCallStateTransitionReason.CallReplaced;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.CallTransferred:
+                    return WrappedCallStateTransitionReason.CallTransferred;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.Canceled:
+                    return WrappedCallStateTransitionReason.Canceled;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.Deflected:
+                    return WrappedCallStateTransitionReason.Deflected;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.DeflectedByAutomaticCallDistributor:
+                    return WrappedCallStateTransitionReason.DeflectedByAutomaticCallDistributor;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.DeflectedToAnotherDestination:
+                    return WrappedCallStateTransitionReason.DeflectedToAnotherDestination;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.DeflectedToDelegate:
+                    return WrappedCallStateTransitionReason.DeflectedToDelegate;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.DeflectedToTeam:
+                    return WrappedCallStateTransitionReason.DeflectedToTeam;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.DeflectedWithUnknownReason:
+                    return WrappedCallStateTransitionReason.DeflectedWithUnknownReason;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.EstablishFailed:
+                    return WrappedCallStateTransitionReason.EstablishFailed;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.Established:
+                    return WrappedCallStateTransitionReason.Established;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.Establishing:
+                    return WrappedCallStateTransitionReason.Establishing;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.None:
+                    return WrappedCallStateTransitionReason.None;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.ParkFailed:
+                    return WrappedCallStateTransitionReason.ParkFailed;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.Ringing:
+                    return WrappedCallStateTransitionReason.Ringing;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.Terminated:
+                    return WrappedCallStateTransitionReason.Terminated;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.TerminatedLocally:
+                    return WrappedCallStateTransitionReason.TerminatedLocally;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.TerminatedRemotely:
+                    return WrappedCallStateTransitionReason.TerminatedRemotely;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.TransferAccepted:
+                    return WrappedCallStateTransitionReason.TransferAccepted;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.TransferFailed:
+                    return WrappedCallStateTransitionReason.TransferFailed;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.TransferSent:
+                    return WrappedCallStateTransitionReason.TransferSent;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.TransferredLocally:
+                    return WrappedCallStateTransitionReason.TransferredLocally;
+                case Microsoft.Rtc.Collaboration.CallStateTransitionReason.TransferredRemotely:
+                    return WrappedCallStateTransitionReason.TransferredRemotely;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown call state transition reason value '{0}'.", callStateTransitionReason), "callStateTransitionReason");
             }
@@ -925,20 +907,20 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
             // This is a one-to-one mapping by name. A value not listed throws.
             switch (callState)
             {
-                case Microsoft.Rtc.Collaboration.CallState.Active:
-                    return WrappedCallState.Active;
                 case Microsoft.Rtc.Collaboration.CallState.Established:
                     return WrappedCallState.Established;
-                case Microsoft.Rtc.Collaboration.CallState.Accepted:
-                    return WrappedCallState.Accepted;
-                case Microsoft.Rtc.Collaboration.CallState.Transferring:
-                    return WrappedCallState.Transferring;
-                case Microsoft.Rtc.Collaboration.CallState.Acquiring:
-                    return WrappedCallState.Acquiring;
-                case Microsoft.Rtc.Collaboration.CallState.Connecting:
-                    return WrappedCallState.Connecting;
+                case Microsoft.Rtc.Collaboration.CallState.Establishing:
+                    return WrappedCallState.Establishing;
+                case Microsoft.Rtc.Collaboration.CallState.Idle:
+                    return WrappedCallState.Idle;
+                case Microsoft.Rtc.Collaboration.CallState.Incoming:
+                    return WrappedCallState.Incoming;
                 case Microsoft.Rtc.Collaboration.CallState.Terminated:
                     return WrappedCallState.Terminated;
+                case Microsoft.Rtc.Collaboration.CallState.Terminating:
+                    return WrappedCallState.Terminating;
+                case Microsoft.Rtc.Collaboration.CallState.Transferring:
+                    return WrappedCallState.Transferring;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown media state value '{0}'.", callState), "callState");
             }
@@ -950,15 +932,15 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         /// <param name="chatRoomSessionState">Type to convert.</param>
         public static WrappedChatRoomSessionState ToWrapped(this Microsoft.Rtc.Collaboration.PersistentChat.ChatRoomSessionState chatRoomSessionState)
         {
-            // Established maps to the wrapped Idle state. The other states keep their names.
+            // This is a one-to-one mapping by name. A value not listed throws.
             switch (chatRoomSessionState)
             {
-                case Microsoft.Rtc.Collaboration.PersistentChat.ChatRoomSessionState.Active:
-                    return WrappedChatRoomSessionState.Active;
-                case Microsoft.Rtc.Collaboration.PersistentChat.ChatRoomSessionState.Inactive:
-                    return WrappedChatRoomSessionState.Inactive;
-                case Microsoft.Rtc.Collaboration.PersistentChat.ChatRoomSessionState.Established:
+                case Microsoft.Rtc.Collaboration.PersistentChat.ChatRoomSessionState.Idle:
                     return WrappedChatRoomSessionState.Idle;
+                case Microsoft.Rtc.Collaboration.PersistentChat.ChatRoomSessionState.Established:
+                    return WrappedChatRoomSessionState.Established;
+                case Microsoft.Rtc.Collaboration.PersistentChat.ChatRoomSessionState.Establishing:
+                    return WrappedChatRoomSessionState.Establishing;
                 case Microsoft.Rtc.Collaboration.PersistentChat.ChatRoomSessionState.Terminated:
                     return WrappedChatRoomSessionState.Terminated;
                 case Microsoft.Rtc.Collaboration.PersistentChat.ChatRoomSessionState.Terminating:
@@ -1157,18 +1139,18 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             switch (expiryPolicy)
             {
-                case Microsoft.Rtc.Collaboration.Presence.ExpiryPolicy.EndOfMeeting:
-                    return WrappedExpiryPolicy.EndOfMeeting;
-                case Microsoft.Rtc.Collaboration.Presence.ExpiryPolicy.Expired:
-                    return WrappedExpiryPolicy.Expired;
-                case Microsoft.Rtc.Collaboration.Presence.ExpiryPolicy.Indefinitely:
-                    return WrappedExpiryPolicy.Indefinitely;
-                case Microsoft.Rtc.Collaboration.Presence.ExpiryPolicy.OnLogoff:
-                    return WrappedExpiryPolicy.OnLogoff;
-                case Microsoft.Rtc.Collaboration.Presence.ExpiryPolicy.Settings:
-                    return WrappedExpiryPolicy.Settings;
-                case Microsoft.Rtc.Collaboration.Presence.ExpiryPolicy.TimedExpiry:
-                    return WrappedExpiryPolicy.TimedExpiry;
+                case Microsoft.Rtc.Collaboration.Presence.ExpiryPolicy.Endpoint:
+                    return WrappedExpiryPolicy.Endpoint;
+                case Microsoft.Rtc.Collaboration.Presence.ExpiryPolicy.Persistent:
+                    return WrappedExpiryPolicy.Persistent;
+                case Microsoft.Rtc.Collaboration.Presence.ExpiryPolicy.User:
+                    return WrappedExpiryPolicy.User;
+                case Microsoft.Rtc.Collaboration.Presence.ExpiryPolicy.Time:
+                    return WrappedExpiryPolicy.Time;
+                case Microsoft.Rtc.Collaboration.Presence.ExpiryPolicy.Custom:
+                    return WrappedExpiryPolicy.Custom;
+                case Microsoft.Rtc.Collaboration.Presence.ExpiryPolicy.Undefined:
+                    return WrappedExpiryPolicy.Undefined;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown expiry policy '{0}'.", expiryPolicy), "expiryPolicy");
             }
@@ -1180,25 +1162,25 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         /// <param name="presenceAvailability">Type to convert.</param>
         public static WrappedPresenceAvailability ToWrapped(this Microsoft.Rtc.Collaboration.Presence.PresenceAvailability presenceAvailability)
         {
-            // The SDK's None maps to wrapped Invalid. The other values keep their names.
+            // This is a one-to-one mapping by name. A value not listed throws.
             switch (presenceAvailability)
             {
                 case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.None:
-                    return WrappedPresenceAvailability.Invalid;
-                case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.Busy:
-                    return WrappedPresenceAvailability.Busy;
-                case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.IdleBusy:
-                    return WrappedPresenceAvailability.IdleBusy;
-                case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.Away:
-                    return WrappedPresenceAvailability.Away;
-                case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.BeRightBack:
-                    return WrappedPresenceAvailability.BeRightBack;
-                case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.DoNotDisturb:
-                    return WrappedPresenceAvailability.DoNotDisturb;
+                    return WrappedPresenceAvailability.None;
                 case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.Online:
                     return WrappedPresenceAvailability.Online;
                 case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.IdleOnline:
                     return WrappedPresenceAvailability.IdleOnline;
+                case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.Busy:
+                    return WrappedPresenceAvailability.Busy;
+                case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.IdleBusy:
+                    return WrappedPresenceAvailability.IdleBusy;
+                case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.DoNotDisturb:
+                    return WrappedPresenceAvailability.DoNotDisturb;
+                case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.BeRightBack:
+                    return WrappedPresenceAvailability.BeRightBack;
+                case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.Away:
+                    return WrappedPresenceAvailability.Away;
                 case Microsoft.Rtc.Collaboration.Presence.PresenceAvailability.Offline:
                     return WrappedPresenceAvailability.Offline;
                 default:
@@ -1215,18 +1197,18 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
             // This is a one-to-one mapping by name. A value not listed throws.
             switch (deviceType)
             {
-                case Microsoft.Rtc.Collaboration.Presence.DeviceType.Pc:
-                    return WrappedDeviceType.Pc;
-                case Microsoft.Rtc.Collaboration.Presence.DeviceType.Phone:
-                    return WrappedDeviceType.Phone;
-                case Microsoft.Rtc.Collaboration.Presence.DeviceType.Pda:
-                    return WrappedDeviceType.Pda;
-                case Microsoft.Rtc.Collaboration.Presence.DeviceType.Exchange:
-                    return WrappedDeviceType.Exchange;
-                case Microsoft.Rtc.Collaboration.Presence.DeviceType.Rtc:
-                    return WrappedDeviceType.Rtc;
-                case Microsoft.Rtc.Collaboration.Presence.DeviceType.Xmpp:
-                    return WrappedDeviceType.Xmpp;
+                case Microsoft.Rtc.Collaboration.Presence.DeviceType.Undefined:
+                    return WrappedDeviceType.Undefined;
+                case Microsoft.Rtc.Collaboration.Presence.DeviceType.Computer:
+                    return WrappedDeviceType.Computer;
+                case Microsoft.Rtc.Collaboration.Presence.DeviceType.DeskPhone:
+                    return WrappedDeviceType.DeskPhone;
+                case Microsoft.Rtc.Collaboration.Presence.DeviceType.Mobile:
+                    return WrappedDeviceType.Mobile;
+                case Microsoft.Rtc.Collaboration.Presence.DeviceType.Web:
+                    return WrappedDeviceType.Web;
+                case Microsoft.Rtc.Collaboration.Presence.DeviceType.Custom:
+                    return WrappedDeviceType.Custom;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown device type '{0}'.", deviceType), "deviceType");
             }
@@ -1240,18 +1222,18 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             switch (collaborationSubscriptionState)
             {
-                case Microsoft.Rtc.Collaboration.Presence.CollaborationSubscriptionState.Inactive:
-                    return WrappedCollaborationSubscriptionState.Inactive;
-                case Microsoft.Rtc.Collaboration.Presence.CollaborationSubscriptionState.Pending:
-                    return WrappedCollaborationSubscriptionState.Pending;
-                case Microsoft.Rtc.Collaboration.Presence.CollaborationSubscriptionState.Active:
-                    return WrappedCollaborationSubscriptionState.Active;
+                case Microsoft.Rtc.Collaboration.Presence.CollaborationSubscriptionState.Idle:
+                    return WrappedCollaborationSubscriptionState.Idle;
+                case Microsoft.Rtc.Collaboration.Presence.CollaborationSubscriptionState.Subscribing:
+                    return WrappedCollaborationSubscriptionState.Subscribing;
+                case Microsoft.Rtc.Collaboration.Presence.CollaborationSubscriptionState.Subscribed:
+                    return WrappedCollaborationSubscriptionState.Subscribed;
+                case Microsoft.Rtc.Collaboration.Presence.CollaborationSubscriptionState.WaitingForRetry:
+                    return WrappedCollaborationSubscriptionState.WaitingForRetry;
+                case Microsoft.Rtc.Collaboration.Presence.CollaborationSubscriptionState.Unsubscribing:
+                    return WrappedCollaborationSubscriptionState.Unsubscribing;
                 case Microsoft.Rtc.Collaboration.Presence.CollaborationSubscriptionState.Terminated:
                     return WrappedCollaborationSubscriptionState.Terminated;
-                case Microsoft.Rtc.Collaboration.Presence.CollaborationSubscriptionState.Updating:
-                    return WrappedCollaborationSubscriptionState.Updating;
-                case Microsoft.Rtc.Collaboration.Presence.CollaborationSubscriptionState.Initializing:
-                    return WrappedCollaborationSubscriptionState.Initializing;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert collaboration subscription state of unknown value '{0}'.", collaborationSubscriptionState), "collaborationSubscriptionState");
             }
@@ -1265,20 +1247,20 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             switch (presenceStateType)
             {
-                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.Invalid:
-                    return WrappedPresenceStateType.Invalid;
-                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.Category:
-                    return WrappedPresenceStateType.Category;
-                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.Aggregated:
-                    return WrappedPresenceStateType.Aggregated;
-                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.LocalUser:
-                    return WrappedPresenceStateType.LocalUser;
-                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.User:
-                    return WrappedPresenceStateType.User;
-                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.Endpoint:
-                    return WrappedPresenceStateType.Endpoint;
-                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.PhoneNumber:
-                    return WrappedPresenceStateType.PhoneNumber;
+                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.Unknown:
+                    return WrappedPresenceStateType.Unknown;
+                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.AggregateState:
+                    return WrappedPresenceStateType.AggregateState;
+                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.AggregateEndpointState:
+                    return WrappedPresenceStateType.AggregateEndpointState;
+                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.UserState:
+                    return WrappedPresenceStateType.UserState;
+                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.PhoneState:
+                    return WrappedPresenceStateType.PhoneState;
+                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.EndpointState:
+                    return WrappedPresenceStateType.EndpointState;
+                case Microsoft.Rtc.Collaboration.Presence.PresenceStateType.CalendarState:
+                    return WrappedPresenceStateType.CalendarState;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown presence state type '{0}'.", presenceStateType), "presenceStateType");
             }
@@ -1313,10 +1295,10 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
             {
                 case Microsoft.Rtc.Collaboration.Presence.ServiceCapabilitySupport.Unknown:
                     return WrappedServiceCapabilitySupport.Unknown;
-                case Microsoft.Rtc.Collaboration.Presence.ServiceCapabilitySupport.Yes:
-                    return WrappedServiceCapabilitySupport.Yes;
-                case Microsoft.Rtc.Collaboration.Presence.ServiceCapabilitySupport.No:
-                    return WrappedServiceCapabilitySupport.No;
+                case Microsoft.Rtc.Collaboration.Presence.ServiceCapabilitySupport.Enabled:
+                    return WrappedServiceCapabilitySupport.Enabled;
+                case Microsoft.Rtc.Collaboration.Presence.ServiceCapabilitySupport.Disabled:
+                    return WrappedServiceCapabilitySupport.Disabled;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown service capability support '{0}'.", serviceCapabilitySupport), "serviceCapabilitySupport");
             }
@@ -1330,20 +1312,20 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             switch (remotePresentitySubscriptionState)
             {
-                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionState.Inactive:
-                    return WrappedRemotePresentitySubscriptionState.Inactive;
+                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionState.Idle:
+                    return WrappedRemotePresentitySubscriptionState.Idle;
+                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionState.Subscribing:
+                    return WrappedRemotePresentitySubscriptionState.Subscribing;
+                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionState.Subscribed:
+                    return WrappedRemotePresentitySubscriptionState.Subscribed;
+                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionState.Polling:
+                    return WrappedRemotePresentitySubscriptionState.Polling;
+                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionState.WaitingForRetry:
+                    return WrappedRemotePresentitySubscriptionState.WaitingForRetry;
+                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionState.Unsubscribing:
+                    return WrappedRemotePresentitySubscriptionState.Unsubscribing;
                 case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionState.Terminated:
                     return WrappedRemotePresentitySubscriptionState.Terminated;
-                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionState.Pending:
-                    return WrappedRemotePresentitySubscriptionState.Pending;
-                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionState.Terminating:
-                    return WrappedRemotePresentitySubscriptionState.Terminating;
-                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionState.Updating:
-                    return WrappedRemotePresentitySubscriptionState.Updating;
-                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionState.Active:
-                    return WrappedRemotePresentitySubscriptionState.Active;
-                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionState.Initializing:
-                    return WrappedRemotePresentitySubscriptionState.Initializing;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert remote presentity subscription state of unknown value '{0}'.", remotePresentitySubscriptionState), "remotePresentitySubscriptionState");
             }
@@ -1357,12 +1339,12 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             switch (remotePresentitySubscriptionStateTransitionReason)
             {
-                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionStateTransitionReason.Expired:
-                    return WrappedRemotePresentitySubscriptionStateTransitionReason.Expired;
-                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionStateTransitionReason.TerminatedByProvider:
-                    return WrappedRemotePresentitySubscriptionStateTransitionReason.TerminatedByProvider;
-                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionStateTransitionReason.TerminatedByUser:
-                    return WrappedRemotePresentitySubscriptionStateTransitionReason.TerminatedByUser;
+                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionStateTransitionReason.None:
+                    return WrappedRemotePresentitySubscriptionStateTransitionReason.None;
+                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionStateTransitionReason.SubscriptionLimitReached:
+                    return WrappedRemotePresentitySubscriptionStateTransitionReason.SubscriptionLimitReached;
+                case Microsoft.Rtc.Collaboration.Presence.RemotePresentitySubscriptionStateTransitionReason.AutomatedService:
+                    return WrappedRemotePresentitySubscriptionStateTransitionReason.AutomatedService;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert remote presentity subscription state transition reason of unknown value '{0}'.", remotePresentitySubscriptionStateTransitionReason), "remotePresentitySubscriptionStateTransitionReason");
             }
@@ -1434,22 +1416,24 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             switch (conversationState)
             {
-                case Microsoft.Rtc.Collaboration.ConversationState.Terminated:
-                    return WrappedConversationState.Terminated;
-                case Microsoft.Rtc.Collaboration.ConversationState.Active:
-                    return WrappedConversationState.Active;
                 case Microsoft.Rtc.Collaboration.ConversationState.Idle:
                     return WrappedConversationState.Idle;
+                case Microsoft.Rtc.Collaboration.ConversationState.Establishing:
+                    return WrappedConversationState.Establishing;
                 case Microsoft.Rtc.Collaboration.ConversationState.Established:
                     return WrappedConversationState.Established;
-                case Microsoft.Rtc.Collaboration.ConversationState.Inactive:
-                    return WrappedConversationState.Inactive;
+                case Microsoft.Rtc.Collaboration.ConversationState.Conferencing:
+                    return WrappedConversationState.Conferencing;
+                case Microsoft.Rtc.Collaboration.ConversationState.Conferenced:
+                    return WrappedConversationState.Conferenced;
+                case Microsoft.Rtc.Collaboration.ConversationState.InLobby:
+                    return WrappedConversationState.InLobby;
+                case Microsoft.Rtc.Collaboration.ConversationState.Incoming:
+                    return WrappedConversationState.Incoming;
                 case Microsoft.Rtc.Collaboration.ConversationState.Terminating:
                     return WrappedConversationState.Terminating;
-                case Microsoft.Rtc.Collaboration.ConversationState.Invalid:
-                    return WrappedConversationState.Invalid;
-                case Microsoft.Rtc.Collaboration.ConversationState.Initializing:
-                    return WrappedConversationState.Initializing;
+                case Microsoft.Rtc.Collaboration.ConversationState.Terminated:
+                    return WrappedConversationState.Terminated;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert conversation state of unknown value '{0}.", conversationState), "conversationState");
             }
@@ -1478,20 +1462,20 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             switch (conferenceSessionState)
             {
-                case Microsoft.Rtc.Collaboration.ConferenceSessionState.Initializing:
-                    return WrappedConferenceSessionState.Initializing;
                 case Microsoft.Rtc.Collaboration.ConferenceSessionState.Idle:
                     return WrappedConferenceSessionState.Idle;
-                case Microsoft.Rtc.Collaboration.ConferenceSessionState.Terminated:
-                    return WrappedConferenceSessionState.Terminated;
-                case Microsoft.Rtc.Collaboration.ConferenceSessionState.Terminating:
-                    return WrappedConferenceSessionState.Terminating;
-                case Microsoft.Rtc.Collaboration.ConferenceSessionState.Invalid:
-                    return WrappedConferenceSessionState.Invalid;
-                case Microsoft.Rtc.Collaboration.ConferenceSessionState.Inactive:
-                    return WrappedConferenceSessionState.Inactive;
-                case Microsoft.Rtc.Collaboration.ConferenceSessionState.Active:
-                    return WrappedConferenceSessionState.Active;
+                case Microsoft.Rtc.Collaboration.ConferenceSessionState.Connecting:
+                    return WrappedConferenceSessionState.Connecting;
+                case Microsoft.Rtc.Collaboration.ConferenceSessionState.Connected:
+                    return WrappedConferenceSessionState.Connected;
+                case Microsoft.Rtc.Collaboration.ConferenceSessionState.Disconnecting:
+                    return WrappedConferenceSessionState.Disconnecting;
+                case Microsoft.Rtc.Collaboration.ConferenceSessionState.Disconnected:
+                    return WrappedConferenceSessionState.Disconnected;
+                case Microsoft.Rtc.Collaboration.ConferenceSessionState.Reconnecting:
+                    return WrappedConferenceSessionState.Reconnecting;
+                case Microsoft.Rtc.Collaboration.ConferenceSessionState.InLobby:
+                    return WrappedConferenceSessionState.InLobby;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert conference session state state of unknown value '{0}.", conferenceSessionState), "conferenceSessionState");
             }
@@ -1542,10 +1526,12 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             switch (instantMessagingBlockAllMode)
             {
-                case InstantMessagingBlockAllMode.None:
-                    return WrappedInstantMessagingBlockAllMode.None;
-                case InstantMessagingBlockAllMode.BlockAll:
-                    return WrappedInstantMessagingBlockAllMode.BlockAll;
+                case InstantMessagingBlockAllMode.Disabled:
+                    return WrappedInstantMessagingBlockAllMode.Disabled;
+                case InstantMessagingBlockAllMode.Enabled:
+                    return WrappedInstantMessagingBlockAllMode.Enabled;
+                case InstantMessagingBlockAllMode.NotSupported:
+                    return WrappedInstantMessagingBlockAllMode.NotSupported;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert instant messaging block all mode of unknown value '{0}.", instantMessagingBlockAllMode), "instantMessagingBlockAllMode");
             }
@@ -1588,12 +1574,12 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
             // Only these three reasons are mapped. Any other reason throws.
             switch (lobbyRemovalReason)
             {
-                case LobbyRemovalReason.ConferenceTerminated:
-                    return WrappedLobbyRemovalReason.ConferenceTerminated;
-                case LobbyRemovalReason.EscalatedToConference:
-                    return WrappedLobbyRemovalReason.EscalatedToConference;
-                case LobbyRemovalReason.CancelledByParticipant:
-                    return WrappedLobbyRemovalReason.CancelledByParticipant;
+                case LobbyRemovalReason.None:
+                    return WrappedLobbyRemovalReason.None;
+                case LobbyRemovalReason.Admitted:
+                    return WrappedLobbyRemovalReason.Admitted;
+                case LobbyRemovalReason.LeftLobby:
+                    return WrappedLobbyRemovalReason.LeftLobby;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert lobby removal reason of unknown value '{0}.", lobbyRemovalReason), "lobbyRemovalReason");
             }
@@ -1642,16 +1628,18 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
             // This is a one-to-one mapping by name. A value not listed throws.
             switch (messageType)
             {
-                case Microsoft.Rtc.Signaling.MessageType.Info:
-                    return WrappedMessageType.Info;
                 case Microsoft.Rtc.Signaling.MessageType.Message:
                     return WrappedMessageType.Message;
-                case Microsoft.Rtc.Signaling.MessageType.Notify:
-                    return WrappedMessageType.Notify;
+                case Microsoft.Rtc.Signaling.MessageType.Info:
+                    return WrappedMessageType.Info;
                 case Microsoft.Rtc.Signaling.MessageType.Options:
                     return WrappedMessageType.Options;
+                case Microsoft.Rtc.Signaling.MessageType.BeNotify:
+                    return WrappedMessageType.BeNotify;
                 case Microsoft.Rtc.Signaling.MessageType.Service:
                     return WrappedMessageType.Service;
+                case Microsoft.Rtc.Signaling.MessageType.Notify:
+                    return WrappedMessageType.Notify;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown message type '{0}'.", messageType), "messageType");
             }
@@ -1703,12 +1691,12 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         {
             switch (relayLocation)
             {
-                case Microsoft.Rtc.Internal.Collaboration.RelayLocation.External:
-                    return WrappedRelayLocation.External;
-                case Microsoft.Rtc.Internal.Collaboration.RelayLocation.Internal:
-                    return WrappedRelayLocation.Internal;
-                case Microsoft.Rtc.Internal.Collaboration.RelayLocation.InternalDefault:
-                    return WrappedRelayLocation.InternalDefault;
+                case Microsoft.Rtc.Internal.Collaboration.RelayLocation.Internet:
+                    return WrappedRelayLocation.Internet;
+                case Microsoft.Rtc.Internal.Collaboration.RelayLocation.Intranet:
+                    return WrappedRelayLocation.Intranet;
+                case Microsoft.Rtc.Internal.Collaboration.RelayLocation.All:
+                    return WrappedRelayLocation.All;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert relay location '{0}'.", relayLocation), "relayLocation");
             }
@@ -1747,15 +1735,15 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
             switch (conferenceAccessLevel)
             {
                 case Microsoft.Rtc.Collaboration.ConferenceAccessLevel.None:
-                    return WrappedConferenceAccessLevel.Admin;
-                case Microsoft.Rtc.Collaboration.ConferenceAccessLevel.Invited:
-                    return WrappedConferenceAccessLevel.Presenter;
-                case Microsoft.Rtc.Collaboration.ConferenceAccessLevel.Locked:
-                    return WrappedConferenceAccessLevel.Attendee;
+                    return WrappedConferenceAccessLevel.None;
                 case Microsoft.Rtc.Collaboration.ConferenceAccessLevel.SameEnterprise:
-                    return WrappedConferenceAccessLevel.Observer;
+                    return WrappedConferenceAccessLevel.SameEnterprise;
+                case Microsoft.Rtc.Collaboration.ConferenceAccessLevel.Locked:
+                    return WrappedConferenceAccessLevel.Locked;
+                case Microsoft.Rtc.Collaboration.ConferenceAccessLevel.Invited:
+                    return WrappedConferenceAccessLevel.Invited;
                 case Microsoft.Rtc.Collaboration.ConferenceAccessLevel.Everyone:
-                    return WrappedConferenceAccessLevel.Quest;
+                    return WrappedConferenceAccessLevel.Everyone;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unrecognized conference access level value '{0}'", conferenceAccessLevel));
             }
@@ -1770,11 +1758,11 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
             switch (automaticLeaderAssignment)
             {
                 case Microsoft.Rtc.Collaboration.AutomaticLeaderAssignment.Disabled:
-                    return WrappedAutomaticLeaderAssignment.Never;
+                    return WrappedAutomaticLeaderAssignment.Disabled;
                 case Microsoft.Rtc.Collaboration.AutomaticLeaderAssignment.SameEnterprise:
                     return WrappedAutomaticLeaderAssignment.SameEnterprise;
                 case Microsoft.Rtc.Collaboration.AutomaticLeaderAssignment.Everyone:
-                    return WrappedAutomaticLeaderAssignment.SameEnterpriseAuthenticated;
+                    return WrappedAutomaticLeaderAssignment.Everyone;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown automatic leader assignment value '{0}'", automaticLeaderAssignment));
             }
@@ -1791,9 +1779,9 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
                 // Only Disabled and EnabledForGatewayParticipants are mapped. Any other value
                 // throws.
                 case Microsoft.Rtc.Collaboration.LobbyBypass.Disabled:
-                    return WrappedLobbyBypass.None;
+                    return WrappedLobbyBypass.Disabled;
                 case Microsoft.Rtc.Collaboration.LobbyBypass.EnabledForGatewayParticipants:
-                    return WrappedLobbyBypass.OrganizationMembers;
+                    return WrappedLobbyBypass.EnabledForGatewayParticipants;
                 default:
                     throw new ArgumentException(string.Format("Cannot convert unknown lobby bypass value '{0}", lobbyBypass));
             }

@@ -70,8 +70,8 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities {
 
 		public static ComposingState ToUcma(this WrappedComposingState wrappedComposingState) {
 			switch (wrappedComposingState) {
-				case WrappedComposingState.Active:
-					return ComposingState.Active;
+				case WrappedComposingState.Composing:
+					return ComposingState.Composing;
 				case WrappedComposingState.Idle:
 					return ComposingState.Idle;
 				default:
@@ -104,14 +104,14 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities {
 
 		public static ConferenceAccessLevel ToUcma(this WrappedConferenceAccessLevel wrappedConferenceAccessLevel) {
 			switch (wrappedConferenceAccessLevel) {
-				case WrappedConferenceAccessLevel.Default:
-					return ConferenceAccessLevel.Default;
+				case WrappedConferenceAccessLevel.None:
+					return ConferenceAccessLevel.None;
+				case WrappedConferenceAccessLevel.SameEnterprise:
+					return ConferenceAccessLevel.SameEnterprise;
 				case WrappedConferenceAccessLevel.Locked:
 					return ConferenceAccessLevel.Locked;
 				case WrappedConferenceAccessLevel.Invited:
 					return ConferenceAccessLevel.Invited;
-				case WrappedConferenceAccessLevel.SameEnterprise:
-					return ConferenceAccessLevel.SameEnterprise;
 				case WrappedConferenceAccessLevel.Everyone:
 					return ConferenceAccessLevel.Everyone;
 				default:
@@ -163,18 +163,18 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities {
 
 		public static ExpiryPolicy ToUcma(this WrappedExpiryPolicy wrappedExpiryPolicy) {
 			switch (wrappedExpiryPolicy) {
-				case WrappedExpiryPolicy.FixedDuration:
-					return ExpiryPolicy.FixedDuration;
-				case WrappedExpiryPolicy.Connected:
-					return ExpiryPolicy.Connected;
-				case WrappedExpiryPolicy.Disconnected:
-					return ExpiryPolicy.Disconnected;
-				case WrappedExpiryPolicy.Idle:
-					return ExpiryPolicy.Idle;
-				case WrappedExpiryPolicy.Undisturbed:
-					return ExpiryPolicy.Undisturbed;
-				case WrappedExpiryPolicy.VisibleToExternal:
-					return ExpiryPolicy.VisibleToExternal;
+				case WrappedExpiryPolicy.Endpoint:
+					return ExpiryPolicy.Endpoint;
+				case WrappedExpiryPolicy.Persistent:
+					return ExpiryPolicy.Persistent;
+				case WrappedExpiryPolicy.User:
+					return ExpiryPolicy.User;
+				case WrappedExpiryPolicy.Time:
+					return ExpiryPolicy.Time;
+				case WrappedExpiryPolicy.Custom:
+					return ExpiryPolicy.Custom;
+				case WrappedExpiryPolicy.Undefined:
+					return ExpiryPolicy.Undefined;
 				default:
 					throw new ArgumentException(
 						$"Cannot convert unrecognized wrapped expiry policy value '{wrappedExpiryPolicy}'.");
@@ -183,18 +183,18 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities {
 
 		public static DeviceType ToUcma(this WrappedDeviceType wrappedDeviceType) {
 			switch (wrappedDeviceType) {
-				case WrappedDeviceType.Desktop:
-					return DeviceType.Desktop;
-				case WrappedDeviceType.Fax:
-					return DeviceType.Fax;
+				case WrappedDeviceType.Undefined:
+					return DeviceType.Undefined;
+				case WrappedDeviceType.Computer:
+					return DeviceType.Computer;
+				case WrappedDeviceType.DeskPhone:
+					return DeviceType.DeskPhone;
 				case WrappedDeviceType.Mobile:
 					return DeviceType.Mobile;
-				case WrappedDeviceType.Phone:
-					return DeviceType.Phone;
-				case WrappedDeviceType.Unspecified:
-					return DeviceType.Unspecified;
-				case WrappedDeviceType.Webapp:
-					return DeviceType.Webapp;
+				case WrappedDeviceType.Web:
+					return DeviceType.Web;
+				case WrappedDeviceType.Custom:
+					return DeviceType.Custom;
 				default:
 					// Unlike the earlier enum conversions, this one and the ones after it also
 					// report the parameter name in the exception.
@@ -223,18 +223,20 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities {
 
 		public static PresenceStateType ToUcma(this WrappedPresenceStateType wrappedPresenceStateType) {
 			switch (wrappedPresenceStateType) {
-				case WrappedPresenceStateType.InACall:
-					return PresenceStateType.InACall;
-				case WrappedPresenceStateType.InAConferenceCall:
-					return PresenceStateType.InAConferenceCall;
-				case WrappedPresenceStateType.InAMeeting:
-					return PresenceStateType.InAMeeting;
-				case WrappedPresenceStateType.Offline:
-					return PresenceStateType.Offline;
-				case WrappedPresenceStateType.Online:
-					return PresenceStateType.Online;
 				case WrappedPresenceStateType.Unknown:
 					return PresenceStateType.Unknown;
+				case WrappedPresenceStateType.AggregateState:
+					return PresenceStateType.AggregateState;
+				case WrappedPresenceStateType.AggregateEndpointState:
+					return PresenceStateType.AggregateEndpointState;
+				case WrappedPresenceStateType.UserState:
+					return PresenceStateType.UserState;
+				case WrappedPresenceStateType.PhoneState:
+					return PresenceStateType.PhoneState;
+				case WrappedPresenceStateType.EndpointState:
+					return PresenceStateType.EndpointState;
+				case WrappedPresenceStateType.CalendarState:
+					return PresenceStateType.CalendarState;
 				default:
 					throw new ArgumentException($"Cannot convert unknown presence state type type '{wrappedPresenceStateType}'.",
 						nameof(wrappedPresenceStateType));
@@ -260,16 +262,18 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities {
 
 		public static MessageType ToUcma(this WrappedMessageType wrappedMessageType) {
 			switch (wrappedMessageType) {
-				case WrappedMessageType.Ambiguous:
-					return MessageType.Ambiguous;
-				case WrappedMessageType.Cancel:
-					return MessageType.Cancel;
-				case WrappedMessageType.Incoming:
-					return MessageType.Incoming;
-				case WrappedMessageType.Outgoing:
-					return MessageType.Outgoing;
-				case WrappedMessageType.Stale:
-					return MessageType.Stale;
+				case WrappedMessageType.Message:
+					return MessageType.Message;
+				case WrappedMessageType.Info:
+					return MessageType.Info;
+				case WrappedMessageType.Options:
+					return MessageType.Options;
+				case WrappedMessageType.BeNotify:
+					return MessageType.BeNotify;
+				case WrappedMessageType.Service:
+					return MessageType.Service;
+				case WrappedMessageType.Notify:
+					return MessageType.Notify;
 				default:
 					throw new ArgumentException($"Cannot convert unknown message type '{wrappedMessageType}'.",
 						nameof(wrappedMessageType));

@@ -104,11 +104,11 @@ namespace CaldaVex.Core.ManagementTool.ViewModels
 
 			// These map validation codes to the property names used for binding; the names must
 			// match the property names exactly or the errors will not reach the fields.
-			AddErrorMapping(UcmaValidationErrorCode.InvalidExchangeAutodiscoverUrlProvided, "ExchangeWebServicesUrl");
-			AddErrorMapping(UcmaValidationErrorCode.ExchangeWebServicesUrlMissing, "ExchangeWebServicesUrl");
-			AddErrorMapping(UcmaValidationErrorCode.ExchangeAutodiscoverUrlMissing, "AutodiscoverUrls");
-			AddErrorMapping(UcmaValidationErrorCode.ExchangeAutodiscoverUrlsMissing, "AutodiscoverUrls");
-			AddErrorMapping(UcmaValidationErrorCode.InvalidNumberOfExchangeAutodiscoverUrlsProvided, "AutodiscoverUrls");
+			AddErrorMapping(UcmaValidationErrorCode.ExchangeWebServicesUrlInvalid, "ExchangeWebServicesUrl");
+			AddErrorMapping(UcmaValidationErrorCode.ExchangeWebServicesUrlNotSupplied, "ExchangeWebServicesUrl");
+			AddErrorMapping(UcmaValidationErrorCode.ExchangeAutodiscoverUrlNotSupplied, "AutodiscoverUrls");
+			AddErrorMapping(UcmaValidationErrorCode.ExchangeAutodiscoverUrlsNotSupplied, "AutodiscoverUrls");
+			AddErrorMapping(UcmaValidationErrorCode.ExchangeAutodiscoverUrlInvalid, "AutodiscoverUrls");
 		}
 
 		#endregion

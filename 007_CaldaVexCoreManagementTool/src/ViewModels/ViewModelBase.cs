@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Linq.Expressions;
 using CaldaVex.Core.Common.Runtime;
 
@@ -26,7 +27,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels
         /// Raises when a property has changed notifying any attached listeners.
         /// </summary>
         /// <param name="propertyName">Name of property changed (while written as C#).</param>
-        protected void RaisePropertyChanged(string propertyName)
+        protected void RaisePropertyChanged([CallerMemberName] string propertyName = null)
         {
             AssertionHelper.NotNull(propertyName, "propertyName");
 

@@ -13,8 +13,9 @@ using CaldaVex.Core.Common.Scheduling.Tasks;
 namespace CaldaVex.Core.Common.ActiveDirectory
 {
     /// <summary>
-    /// Searches Active Directory through one bound LDAP connection. The connection is closed once it has been idle
-    /// for the connection idle time and bound anew by the next search.
+    /// Searches Active Directory through one bound LDAP connection. The connection is closed once no search has used it
+    /// for the connection idle time (so that a connection the server has dropped meanwhile is not kept) and bound anew
+    /// by the next search; a connection that fails a search is closed at once.
     /// </summary>
     public sealed class LdapConnectionActiveDirectorySearcher : ILdapConnectionActiveDirectorySearcher
     {
@@ -29,14 +30,17 @@ namespace CaldaVex.Core.Common.ActiveDirectory
         private readonly TimeSpan timeout;
         private readonly LocatorFlags locatorFlags;
         private readonly string namingContext;
+        private readonly TimeSpan connectionIdleTime;
         private LdapConnection connection;
+        private int activeRequests;
+        private DateTime lastUsedUtc;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="LdapConnectionActiveDirectorySearcher"/> class.
         /// </summary>
         /// <param name="ldapConnectionFactory">Creates the LDAP connection.</param>
         /// <param name="scheduledTaskTimerFactory">Creates the timer that closes an idle connection.</param>
-        /// <param name="connectionIdleTime">The time after which an unused connection is closed.</param>
+        /// <param name="connectionIdleTime">The time without searches after which the connection is closed.</param>
         /// <param name="searchOperationMonitor">Monitors the searches.</param>
         /// <param name="bindOperationMonitor">Monitors the binds of the connection.</param>
         /// <param name="serverName">The server, domain or forest name.</param>
@@ -61,9 +65,10 @@ namespace CaldaVex.Core.Common.ActiveDirectory
             this.timeout = timeout;
             this.locatorFlags = locatorFlags;
             this.namingContext = namingContext;
+            this.connectionIdleTime = connectionIdleTime;
 
             this.idleConnectionTimer = scheduledTaskTimerFactory.CreateScheduledTaskTimer(new RegularSchedulingPolicy(connectionIdleTime));
-            this.idleConnectionTimer.SetTask(new SchedulableActionTask("Close idle LDAP connection", CloseConnection));
+            this.idleConnectionTimer.SetTask(new SchedulableActionTask("Close idle LDAP connection", CloseIdleConnection));
         }
 
         /// <inheritdoc />
@@ -71,7 +76,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
         {
             this.disposalFlag.AssertNotDisposed("Cannot initialize a disposed Active Directory searcher.");
 
-            return GetConnectionAsync();
+            return InitializeConnectionAsync();
         }
 
         /// <inheritdoc />
@@ -141,12 +146,21 @@ namespace CaldaVex.Core.Common.ActiveDirectory
 
             return this.searchOperationMonitor.ExecuteAsync(async state =>
             {
-                LdapConnection ldapConnection = await GetConnectionAsync().ConfigureAwait(false);
-
                 // With no attribute names LDAP returns all attributes; "1.1" asks for none (RFC 4511).
                 string[] attributes = propertyNames.Count == 0 ? new[] { "1.1" } : propertyNames.ToArray();
-                SearchRequest request = new SearchRequest(this.namingContext, searchFilter, SearchScope.Subtree, attributes);
-                limitCriteria?.ApplyTo(request, pagingCookie);
+                SearchRequest request;
+
+                try
+                {
+                    request = new SearchRequest(this.namingContext, searchFilter, SearchScope.Subtree, attributes);
+                    limitCriteria?.ApplyTo(request, pagingCookie);
+                }
+                catch (Exception exception) when (LdapExceptionTranslator.IsTranslatable(exception))
+                {
+                    throw LdapExceptionTranslator.Translate(string.Format("Could not make the LDAP search request with filter '{0}' for searcher '{1}'.", searchFilter, this), exception);
+                }
+
+                LdapConnection ldapConnection = await GetConnectionAsync().ConfigureAwait(false);
 
                 Logger.Verbose("Performing LDAP search with filter '{0}', attributes '{1}' and limit '{2}' through searcher '{3}'.", searchFilter, string.Join(", ", attributes), limitCriteria, this);
 
@@ -171,8 +185,10 @@ namespace CaldaVex.Core.Common.ActiveDirectory
 
                     throw LdapExceptionTranslator.Translate(string.Format("The LDAP search with filter '{0}' through searcher '{1}' failed.", searchFilter, this), exception);
                 }
-
-                this.idleConnectionTimer.Schedule();
+                finally
+                {
+                    ReleaseConnection();
+                }
 
                 List<ActiveDirectorySearchEntry> entries = response.Entries.Cast<SearchResultEntry>().Select(CreateSearchEntry).ToList();
                 byte[] nextCookie = response.Controls.OfType<PageResultResponseControl>().Select(control => control.Cookie).FirstOrDefault();
@@ -208,6 +224,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
             {
                 if (this.connection != null)
                 {
+                    this.activeRequests++;
                     return Task.FromResult(this.connection);
                 }
             }
@@ -253,11 +270,61 @@ namespace CaldaVex.Core.Common.ActiveDirectory
                         newConnection.Dispose();
                     }
 
+                    this.activeRequests++;
                     this.idleConnectionTimer.Schedule();
 
                     return this.connection;
                 }
             }, this.serverName);
+        }
+
+        private async Task InitializeConnectionAsync()
+        {
+            await GetConnectionAsync().ConfigureAwait(false);
+            ReleaseConnection();
+        }
+
+        /// <summary>
+        /// Marks the end of a request that <see cref="GetConnectionAsync"/> handed the connection to.
+        /// </summary>
+        private void ReleaseConnection()
+        {
+            lock (this.syncRoot)
+            {
+                this.activeRequests--;
+                this.lastUsedUtc = DateTime.UtcNow;
+            }
+        }
+
+        /// <summary>
+        /// Closes the connection if no request has used it for the idle time; otherwise checks again later.
+        /// </summary>
+        private void CloseIdleConnection()
+        {
+            LdapConnection idleConnection = null;
+
+            lock (this.syncRoot)
+            {
+                if (this.connection == null)
+                {
+                    return;
+                }
+
+                if (this.activeRequests == 0 && DateTime.UtcNow - this.lastUsedUtc >= this.connectionIdleTime)
+                {
+                    idleConnection = this.connection;
+                    this.connection = null;
+                }
+            }
+
+            if (idleConnection == null)
+            {
+                this.idleConnectionTimer.Schedule();
+                return;
+            }
+
+            Logger.Verbose("Closing idle LDAP connection of searcher '{0}'.", this);
+            idleConnection.Dispose();
         }
 
         private void CloseConnection()

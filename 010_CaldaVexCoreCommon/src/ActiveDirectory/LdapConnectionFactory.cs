@@ -9,10 +9,15 @@ namespace CaldaVex.Core.Common.ActiveDirectory
 {
     /// <summary>
     /// Creates LDAP connections to a directory server that bind with the credentials of the current process
-    /// (Negotiate) and sign and seal their traffic.
+    /// (Negotiate) and protect their traffic: with SSL on the LDAPS ports, by signing and sealing on all others.
     /// </summary>
     public sealed class LdapConnectionFactory
     {
+        /// <summary>
+        /// The ports of LDAP over SSL and of the global catalog over SSL.
+        /// </summary>
+        private static readonly int[] SslPorts = { 636, 3269 };
+
         /// <summary>
         /// Creates an LDAP connection that is not yet bound.
         /// </summary>
@@ -41,8 +46,16 @@ namespace CaldaVex.Core.Common.ActiveDirectory
                 connection.SessionOptions.ProtocolVersion = 3;
                 connection.SessionOptions.LocatorFlag = locatorFlags;
                 connection.SessionOptions.ReferralChasing = ReferralChasingOptions.None;
-                connection.SessionOptions.Signing = true;
-                connection.SessionOptions.Sealing = true;
+
+                if (Array.IndexOf(SslPorts, serverPort) >= 0)
+                {
+                    connection.SessionOptions.SecureSocketLayer = true;
+                }
+                else
+                {
+                    connection.SessionOptions.Signing = true;
+                    connection.SessionOptions.Sealing = true;
+                }
             }
             catch (Exception)
             {

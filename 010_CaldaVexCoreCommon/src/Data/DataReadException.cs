@@ -24,8 +24,8 @@ namespace CaldaVex.Core.Common.Data
         /// </summary>
         /// <param name="message">The message.</param>
         /// <param name="innerException">The exception that caused this one; may be null.</param>
-        /// <param name="failureReason">The reason of the failure.</param>
-        public DataReadException(string message, Exception innerException, TFailureReason failureReason)
+        /// <param name="failureReason">The reason of the failure; the default reason when none is given.</param>
+        public DataReadException(string message, Exception innerException, TFailureReason failureReason = default)
             : base(message, innerException)
         {
             FailureReason = failureReason;

@@ -95,6 +95,24 @@ namespace CaldaVex.Core.Common.Utilities
         }
 
         /// <summary>
+        /// Raises an event through the given handler list; the event arguments are built only when
+        /// there are handlers.
+        /// </summary>
+        /// <typeparam name="T">The type of the event arguments.</typeparam>
+        /// <param name="sender">The sender of the event.</param>
+        /// <param name="eventHandler">The handler list; may be null.</param>
+        /// <param name="eventArgsFactory">Builds the event arguments.</param>
+        public static void SafeRaise<T>(object sender, EventHandler<T> eventHandler, Func<T> eventArgsFactory)
+        {
+            AssertionHelper.NotNull(eventArgsFactory, nameof(eventArgsFactory));
+
+            if (eventHandler != null)
+            {
+                SafeRaise(sender, eventHandler, eventArgsFactory());
+            }
+        }
+
+        /// <summary>
         /// Raises an event through the given handler list.
         /// </summary>
         /// <param name="eventHandler">The handler list; may be null.</param>

@@ -7,7 +7,6 @@ using Microsoft.Rtc.Collaboration;
 using Microsoft.Rtc.Collaboration.AudioVideo;
 using Microsoft.Rtc.Collaboration.ComponentModel;
 using Microsoft.Rtc.Internal.Collaboration;
-using Microsoft.Rtc.Sip.Messages;
 
 namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.Audio
 {

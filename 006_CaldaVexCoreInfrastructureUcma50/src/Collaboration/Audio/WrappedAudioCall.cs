@@ -85,7 +85,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.Audio
         public Task EstablishAsync(string destinationUri)
         {
             return ExceptionWrappingHelper.ExecuteAndWrapExceptionsAsync(
-                () => Task.Factory.FromAsync<CallMessageData>(
+                () => Task.Factory.FromAsync<string, CallMessageData>(
                     this.audioVideoCall.BeginEstablish,
                     this.audioVideoCall.EndEstablish,
                     destinationUri,
@@ -124,6 +124,13 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.Audio
             return Task.Factory.FromAsync<CallMessageData>(
                 this.audioVideoCall.BeginAccept,
                 this.audioVideoCall.EndAccept,
+                null);
+        }
+        private Task<CallMessageData> EstablishCallAsync()
+        {
+            return Task.Factory.FromAsync<CallMessageData>(
+                this.audioVideoCall.BeginEstablish,
+                this.audioVideoCall.EndEstablish,
                 null);
         }
         private Task TerminateCallAsync()

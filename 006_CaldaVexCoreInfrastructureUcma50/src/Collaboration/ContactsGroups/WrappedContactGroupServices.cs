@@ -11,7 +11,6 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.ContactsGroups
 
     using Microsoft.Rtc.Collaboration.ContactsGroups;
     using Microsoft.Rtc.Collaboration.Presence;
-    using Microsoft.Rtc.Internal.Collaboration.ContactsGroups;
 
     using WrappedContact = CaldaVex.Core.Ucma.Wrappers.Collaboration.ContactsGroups.WrappedContact;
     using ContactsContact = Microsoft.Rtc.Collaboration.ContactsGroups.Contact;
@@ -19,6 +18,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.ContactsGroups
     using ContactsPubOperation = Microsoft.Rtc.Collaboration.Presence.PublishOperation;
 
     using UcmaUtilities = CaldaVex.Core.Infrastructure.Ucma50.Utilities;
+    using CaldaVex.Core.Infrastructure.Ucma50.Utilities;
 
     /// <summary>
     /// Wrapped ContactGroupService.
@@ -185,7 +185,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.ContactsGroups
                     return WrappedPublishOperation.Delete;
 
                 case ContactsPubOperation.Replace:
-                    return WrappedPublishOperation.Replace;
+                    return WrappedPublishOperation.Update;
                 
                 default:
                     // An operation value outside Add, Delete and Replace throws, which fails the

@@ -12,7 +12,6 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
     using Microsoft.Rtc.Collaboration;
     using Microsoft.Rtc.Collaboration.ComponentModel;
     using Microsoft.Rtc.Internal.Collaboration;
-    using Microsoft.Rtc.Internal.Collaboration.AudioVideo;
     using Microsoft.Rtc.Internal.Collaboration.Media;
     using Microsoft.Rtc.Internal.Media;
     using Microsoft.Rtc.Signaling;

@@ -9,7 +9,6 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
     using Common.Utilities;
     using Microsoft.Rtc.Collaboration;
     using Microsoft.Rtc.Collaboration.ComponentModel;
-    using Microsoft.Rtc.Internal.Collaboration.AudioVideo;
 
     /// <summary>
     /// File transfer media provider type.

@@ -11,6 +11,10 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
         ConnectionFailure,
         CredentialsRejected,
         FipsEncryptionNegotiationFailure,
-        AllocationFailed
+        AllocationFailed,
+        NoMediaRelayPingMessageResponse,
+        NoAllocationResponse,
+        ConnectionReset,
+        UnableToConnect
     }
 }

@@ -1,18 +1,13 @@
 using CaldaVex.Core.Collaboration;
-using CaldaVex.Core.Collaboration.MediaTransport;
 using CaldaVex.Core.Common.Logging;
 using Microsoft.Rtc.Collaboration;
-using Microsoft.Rtc.Collaboration.Sip;
 using Microsoft.Rtc.Internal.Media;
-using Microsoft.Rtc.Internal.Sdp;
 using Microsoft.Rtc.Internal.Sip;
-using Microsoft.Rtc.Internal.Stun;
 using Microsoft.Rtc.Internal.Collaboration.Media;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Net.Sockets;
-using CaldaVex.Core.Collaboration.Common;
 
 namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CaldaVex.Core.Collaboration;
 using Microsoft.Rtc.Internal.Collaboration.Media;
-using CaldaVex.Core.Collaboration.Common;
 
 namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
 {

@@ -57,7 +57,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.PersistentChat
             try
             {
                 // Create the GetFileToken command and send it through the endpoint.
-                var getFileTokenCommandType = type == WrappedGetFileTokenCommandType.Read
+                var getFileTokenCommandType = type == WrappedGetFileTokenCommandType.Download
                     ? GetFileTokenCommand.Types.Read
                     : GetFileTokenCommand.Types.Write;
 

@@ -169,28 +169,28 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.PersistentChat
             // without adding it below makes AppendEmoticon throw.
             switch (chatEmoticon)
             {
-                case WrappedChatEmoticon.BigSmile:
-                    return ChatEmoticon.BigSmile;
-                case WrappedChatEmoticon.Embarrassed:
-                    return ChatEmoticon.Embarrassed;
-                case WrappedChatEmoticon.Envelope:
-                    return ChatEmoticon.Envelope;
-                case WrappedChatEmoticon.Film:
-                    return ChatEmoticon.Film;
-                case WrappedChatEmoticon.FirstPlace:
-                    return ChatEmoticon.FirstPlace;
-                case WrappedChatEmoticon.Gift:
-                    return ChatEmoticon.Gift;
-                case WrappedChatEmoticon.HeartEmoticon:
-                    return ChatEmoticon.HeartEmoticon;
-                case WrappedChatEmoticon.LinkEmoticon:
-                    return ChatEmoticon.LinkEmoticon;
-                case WrappedChatEmoticon.Normal:
-                    return ChatEmoticon.Normal;
-                case WrappedChatEmoticon.SecondPlace:
-                    return ChatEmoticon.SecondPlace;
-                case WrappedChatEmoticon.ThirdPlace:
-                    return ChatEmoticon.ThirdPlace;
+                case WrappedChatEmoticon.Smile:
+                    return ChatEmoticon.Smile;
+                case WrappedChatEmoticon.Frown:
+                    return ChatEmoticon.Frown;
+                case WrappedChatEmoticon.Cool:
+                    return ChatEmoticon.Cool;
+                case WrappedChatEmoticon.Laughing:
+                    return ChatEmoticon.Laughing;
+                case WrappedChatEmoticon.Shocked:
+                    return ChatEmoticon.Shocked;
+                case WrappedChatEmoticon.Confused:
+                    return ChatEmoticon.Confused;
+                case WrappedChatEmoticon.Crying:
+                    return ChatEmoticon.Crying;
+                case WrappedChatEmoticon.Tongue:
+                    return ChatEmoticon.Tongue;
+                case WrappedChatEmoticon.Wink:
+                    return ChatEmoticon.Wink;
+                case WrappedChatEmoticon.Angry:
+                    return ChatEmoticon.Angry;
+                case WrappedChatEmoticon.Kissing:
+                    return ChatEmoticon.Kissing;
                 default:
                     throw new InvalidEnumArgumentException("Invalid enum argument");
             }

@@ -2,8 +2,8 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.PersistentChat
 {
     using System;
     using System.Collections.ObjectModel;
+    using System.Linq;
     using System.Threading.Tasks;
-    using Common.Collaboration.PersistentChat;
     using Common.Concurrency.Tap;
     using Common.Runtime;
     using Common.Utilities;
@@ -73,7 +73,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.PersistentChat
                                             criteria, searchDescription, false, callback, null),
                 this.GroupChatEndpoint.EndBrowseChatRooms);
 
-            return chatRoomSnapshots.ToWrapped();
+            return new ReadOnlyCollection<WrappedChatRoomSnapshot>(chatRoomSnapshots.Select(chatRoomSnapshot => chatRoomSnapshot.ToWrapped()).ToList());
         }
 
         /// <summary>

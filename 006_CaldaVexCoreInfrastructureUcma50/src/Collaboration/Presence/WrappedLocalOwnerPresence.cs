@@ -9,12 +9,12 @@ using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.Infrastructure.Ucma50.Utilities;
 using CaldaVex.Core.Ucma.Wrappers.Collaboration.Presence;
 using CaldaVex.Core.Ucma.Wrappers.Utilities;
-using Ucma = Microsoft.Rtc.Collaboration.Presence;
 
 #endregion
 
 namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.Presence
 {
+	using Ucma = Microsoft.Rtc.Collaboration.Presence;
 	/// <summary>
 	/// Adapts the platform's local owner presence; platform events are passed on through the
 	/// execution context as this object's own events.

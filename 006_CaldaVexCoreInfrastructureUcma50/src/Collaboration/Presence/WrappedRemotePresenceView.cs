@@ -8,12 +8,12 @@ using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.Infrastructure.Ucma50.Utilities;
 using CaldaVex.Core.Ucma.Wrappers.Collaboration.Presence;
-using Ucma = Microsoft.Rtc.Collaboration.Presence;
 
 #endregion
 
 namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.Presence
 {
+	using Ucma = Microsoft.Rtc.Collaboration.Presence;
 	/// <summary>
 	/// Adapts a platform remote presence view, passing its notifications and subscription state
 	/// changes on through the execution context.

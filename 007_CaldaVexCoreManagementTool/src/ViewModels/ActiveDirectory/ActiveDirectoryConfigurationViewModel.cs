@@ -1062,17 +1062,17 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.ActiveDirectory
         {
             // Each validation error code is mapped to the property that shows the error. Both
             // search filter codes point to the same field.
-            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectoryRestrictedGroup, "RestrictedGroupDistinguishedName");
-            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectoryServerNameRequired, "ActiveDirectoryServerName");
-            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectoryForestNameRequired, "SelectedActiveDirectoryForest");
-            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectoryServerPortRequired, "ActiveDirectoryServerPort");
-            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectoryTimeoutOutOfRange, "ActiveDirectoryTimeout");
-            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectoryNamingContextRequired, "ActiveDirectoryNamingContext");
+            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectoryRestrictedMembershipGroupIsNotSpecified, "RestrictedGroupDistinguishedName");
+            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectoryServerNameNotSpecified, "ActiveDirectoryServerName");
+            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectoryForestNameNotSpecified, "SelectedActiveDirectoryForest");
+            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectoryServerPortInvalid, "ActiveDirectoryServerPort");
+            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectoryTimeoutInvalid, "ActiveDirectoryTimeout");
+            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectoryNamingContextNotSpecified, "ActiveDirectoryNamingContext");
             // A template that is empty, or one with more than one substitution token, is reported
             // against the filter field. The default template uses only {0}, repeated three times,
             // which counts as a single token.
-            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectorySearchFilterTemplateEmpty, "ActiveDirectorySearchFilterTemplate");
-            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectorySearchFilterTemplateContainsMultipleSubstitutionTokens, "ActiveDirectorySearchFilterTemplate");
+            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectorySearchFilterTemplateNotSpecified, "ActiveDirectorySearchFilterTemplate");
+            AddErrorMapping(UcmaValidationErrorCode.ActiveDirectorySearchFilterTemplateInvalid, "ActiveDirectorySearchFilterTemplate");
         }
     }
 }

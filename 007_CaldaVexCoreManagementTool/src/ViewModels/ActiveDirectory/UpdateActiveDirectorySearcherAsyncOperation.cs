@@ -64,9 +64,9 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.ActiveDirectory
 			}
 
 			var validationErrors = this.activeDirectoryConfigurationValidator.Validate(this.configuration);
-			// "Not configured" alone does not stop the update; any other validation error stops it
+			// A missing restricted group (the one being searched for) alone does not stop the update; any other validation error stops it
 			// with the searcher left null.
-			if (validationErrors.Any(validationError => validationError.ErrorCode != UcmaValidationErrorCode.ActiveDirectoryNotConfigured))
+			if (validationErrors.Any(validationError => validationError.ErrorCode != UcmaValidationErrorCode.ActiveDirectoryRestrictedMembershipGroupIsNotSpecified))
 			{
 				Logger.Warn("Unable to update the Active Directory searcher for the group search manager as the current configuration is not valid with errors '{0}'.", string.Join(", ", validationErrors));
 

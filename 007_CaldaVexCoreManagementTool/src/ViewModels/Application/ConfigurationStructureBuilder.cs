@@ -340,9 +340,9 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Application
             // The category item has no Page, so selecting it shows no settings page of its own.
             ConfigurationTreeItem featureCategory = new ConfigurationTreeItem("Feature");
 
-            // The web client pages are tied to the ManagedModuleOnly module identifier, not to an
+            // The web client pages are tied to the PrivateApi module identifier, not to an
             // identifier named after the web client.
-            if (this.features.Contains(ModuleIdentifier.ManagedModuleOnly))
+            if (this.features.Contains(ModuleIdentifier.PrivateApi))
             {
                 // Feature pages go into the category's children rather than the top-level tree,
                 // but into the same flat page list.

@@ -174,7 +174,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.CustomPreferencesRepository
 
         private void AddPropertyToErrorMappings()
         {
-            this.AddErrorMapping(UcmaValidationErrorCode.CustomPreferencesRepositoryDirectoryPathNotDefined,
+            this.AddErrorMapping(UcmaValidationErrorCode.CustomPreferencesDirectoryInvalid,
                 nameof(this.CustomPreferencesRepository));
         }
     }

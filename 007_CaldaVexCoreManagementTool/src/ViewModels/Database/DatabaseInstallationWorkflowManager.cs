@@ -585,7 +585,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Database
 			{
 				string overridenConnectionString;
 
-				if (installationParameters.OverrideCredentials && SelectedAuthenticationMethod == DatabaseAuthenticationMethod.UserNameAndPassword)
+				if (installationParameters.OverrideCredentials && SelectedAuthenticationMethod == DatabaseAuthenticationMethod.Sql)
 				{
 					Logger.Verbose("Processing queued database install script creation operation by creating overridden connection string from parameters '{0}'.", installationParameters);
 
@@ -693,11 +693,11 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Database
 				{
 					switch (SelectedAuthenticationMethod)
 					{
-						case DatabaseAuthenticationMethod.UserNameAndPassword:
+						case DatabaseAuthenticationMethod.Sql:
 							Logger.Verbose("Processing queued database installation operation by creating connection string from parameters '{0}'.", installationParameters);
 							connectionString = connectionStringHelper.OverrideCredentials(installationParameters.ConnectionString, installationParameters.UserName, installationParameters.Password);
 							break;
-						case DatabaseAuthenticationMethod.IntegratedSecurity:
+						case DatabaseAuthenticationMethod.Windows:
 							// Integrated security authenticates with the Windows identity of the
 							// running thread. The connection string is therefore only switched to
 							// it here, and the work itself runs under impersonation of the
@@ -792,11 +792,11 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Database
 				{
 					switch (SelectedAuthenticationMethod)
 					{
-						case DatabaseAuthenticationMethod.UserNameAndPassword:
+						case DatabaseAuthenticationMethod.Sql:
 							Logger.Verbose("Processing queued database update operation by creating connection string from parameters '{0}'.", installationParameters);
 							connectionString = connectionStringHelper.OverrideCredentials(installationParameters.ConnectionString, installationParameters.UserName, installationParameters.Password);
 							break;
-						case DatabaseAuthenticationMethod.IntegratedSecurity:
+						case DatabaseAuthenticationMethod.Windows:
 							connectionString = connectionStringHelper.AddIntegratedSecurity(connectionString);
 							Logger.Verbose("Marking queued database update operation to be run as impersonated user '{0}' with integrated authentication.", installationParameters.UserName);
 							runImpersonated = true;
@@ -881,11 +881,11 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Database
 				{
 					switch (SelectedAuthenticationMethod)
 					{
-						case DatabaseAuthenticationMethod.UserNameAndPassword:
+						case DatabaseAuthenticationMethod.Sql:
 							Logger.Verbose("Processing queued database inspection operation by creating connection string from parameters '{0}'.", installationParameters);
 							connectionString = connectionStringHelper.OverrideCredentials(installationParameters.ConnectionString, installationParameters.UserName, installationParameters.Password);
 							break;
-						case DatabaseAuthenticationMethod.IntegratedSecurity:
+						case DatabaseAuthenticationMethod.Windows:
 							connectionString = connectionStringHelper.AddIntegratedSecurity(connectionString);
 							Logger.Verbose("Marking queued database inspection operation to be run as impersonated user '{0}' with integrated security.", installationParameters.UserName);
 							runImpersonated = true;

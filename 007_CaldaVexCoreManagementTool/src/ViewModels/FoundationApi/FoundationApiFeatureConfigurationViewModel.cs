@@ -207,8 +207,8 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.FoundationApi
 
         Logger.Error("Failed to update available certificates. See the exception for details.", exception);
         displayService.ShowError(
-          errorCaption: "Error updating available certificates",
-          errorMessage: $"An error occurred when trying to update available certificates: '{exception}'.");
+          title: "Error updating available certificates",
+          message: $"An error occurred when trying to update available certificates: '{exception}'.");
       }
     }
 
@@ -221,7 +221,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.FoundationApi
     {
       // These mappings attach errors with the given codes to the named property so the view can
       // show them beside that field.
-      AddErrorMapping(FoundationApiValidationErrorCode.PortInvalid, nameof(Port));
+      AddErrorMapping(FoundationApiValidationErrorCode.ServicePortInvalid, nameof(Port));
       AddErrorMapping(FoundationApiValidationErrorCode.SuperUserNotSupplied, nameof(SuperUser));
       // This code comes from the management-side code type, not the host-side one used by the
       // other mappings.

@@ -14,7 +14,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.FoundationApi
     {
       switch (validationErrorCode)
       {
-        case FoundationApiValidationErrorCode.PortInvalid:
+        case FoundationApiValidationErrorCode.ServicePortInvalid:
           return TextResources.ApiValidationErrorCodeServicePortInvalid;
 
         case FoundationApiValidationErrorCode.SuperUserNotSupplied:

@@ -137,8 +137,8 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
         {
             // Both rule errors attach to the list as a whole, since a duplicate or bad regex is
             // not tied to one bound field.
-            AddErrorMapping(AddInsValidationErrorCode.IsDuplicateAddInRewriteRuleDefinition, nameof(AddInRewriteRules));
-            AddErrorMapping(AddInsValidationErrorCode.IsInvalidAddInRewriteRuleRegularExpression, nameof(AddInRewriteRules));
+            AddErrorMapping(AddInsValidationErrorCode.RewriteRuleTemplateNotValid, nameof(AddInRewriteRules));
+            AddErrorMapping(AddInsValidationErrorCode.RewriteRuleRegularExpressionNotValid, nameof(AddInRewriteRules));
         }
     }   
 }

@@ -173,10 +173,10 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
         {
             // All four call routing errors map to the single "IceServers" property because the
             // servers are shown as one list rather than as separate fields.
-            AddErrorMapping(CallRoutingValidationErrorCode.InvalidIceServerAddress, "IceServers");
-            AddErrorMapping(CallRoutingValidationErrorCode.RequiredUserNameMissing, "IceServers");
-            AddErrorMapping(CallRoutingValidationErrorCode.RequiredPasswordMissing, "IceServers");
-            AddErrorMapping(CallRoutingValidationErrorCode.IceServerAddressMissing, "IceServers");
+            AddErrorMapping(CallRoutingValidationErrorCode.IceServerAddressNotValid, "IceServers");
+            AddErrorMapping(CallRoutingValidationErrorCode.IceServerUserNameNotValid, "IceServers");
+            AddErrorMapping(CallRoutingValidationErrorCode.IceServerPasswordNotValid, "IceServers");
+            AddErrorMapping(CallRoutingValidationErrorCode.IceServerAddressNotSpecified, "IceServers");
         }
 
         #endregion

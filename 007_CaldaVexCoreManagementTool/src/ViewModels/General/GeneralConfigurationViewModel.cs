@@ -87,13 +87,13 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
             {
                 // The early return matters because the flag is toggled with XOR below; flipping
                 // without this check would invert a value that already matches.
-                if (configuration.AdminConfigurableModalities.HasFlag(AdminConfigurableModalities.IsAudioCallingEnabled) == value)
+                if (configuration.AdminConfigurableModalities.HasFlag(AdminConfigurableModalities.Audio) == value)
                     return;
 
                 // XOR flips just this bit and leaves the other modality flags untouched; it is
                 // correct only because the check above guarantees the bit currently differs from
                 // value.
-                configuration.AdminConfigurableModalities ^= AdminConfigurableModalities.IsAudioCallingEnabled;
+                configuration.AdminConfigurableModalities ^= AdminConfigurableModalities.Audio;
                 NotifyConfigurationChanged(nameof(IsAudioCallingEnabled));
             }
         }
@@ -114,7 +114,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
 
         /// <summary>
         /// Plain pass-through value; range checks happen in validation, reported under
-        /// GeneralValidationErrorCode.InfoServicePort.
+        /// GeneralValidationErrorCode.InformationServicePortNotValid.
         /// </summary>
         public int InfoServicePort
         {
@@ -181,10 +181,10 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
             get => generalConfigurationPolicy.IsInstantMessagingEffectivelyEnabled(configuration);
             set
             {
-                if (configuration.AdminConfigurableModalities.HasFlag(AdminConfigurableModalities.IsInstantMessagingEnabled) == value)
+                if (configuration.AdminConfigurableModalities.HasFlag(AdminConfigurableModalities.InstantMessaging) == value)
                     return;
 
-                configuration.AdminConfigurableModalities ^= AdminConfigurableModalities.IsInstantMessagingEnabled;
+                configuration.AdminConfigurableModalities ^= AdminConfigurableModalities.InstantMessaging;
                 NotifyConfigurationChanged(nameof(IsInstantMessagingEnabled));
             }
         }
@@ -194,10 +194,10 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
             get => generalConfigurationPolicy.IsPrivateFileTransferEffectivelyEnabled(moduleConfigurationDependencyPolicy, configuration);
             set
             {
-                if (configuration.AdminConfigurableModalities.HasFlag(AdminConfigurableModalities.IsPrivateFileTransferEnabled) == value)
+                if (configuration.AdminConfigurableModalities.HasFlag(AdminConfigurableModalities.PrivateFileTransfer) == value)
                     return;
 
-                configuration.AdminConfigurableModalities ^= AdminConfigurableModalities.IsPrivateFileTransferEnabled;
+                configuration.AdminConfigurableModalities ^= AdminConfigurableModalities.PrivateFileTransfer;
                 NotifyConfigurationChanged(nameof(IsPrivateFileTransferEnabled));
             }
         }
@@ -207,10 +207,10 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
             get => generalConfigurationPolicy.IsGroupChatEffectivelyEnabled(configuration);
             set
             {
-                if (configuration.AdminConfigurableModalities.HasFlag(AdminConfigurableModalities.IsGroupChatEnabled) == value)
+                if (configuration.AdminConfigurableModalities.HasFlag(AdminConfigurableModalities.GroupChat) == value)
                     return;
 
-                configuration.AdminConfigurableModalities ^= AdminConfigurableModalities.IsGroupChatEnabled;
+                configuration.AdminConfigurableModalities ^= AdminConfigurableModalities.GroupChat;
                 NotifyConfigurationChanged(nameof(IsGroupChatEnabled));
             }
         }
@@ -224,10 +224,10 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
             get => generalConfigurationPolicy.IsOptionalInstantMessagingEffectivelyEnabled(moduleConfigurationDependencyPolicy, configuration);
             set
             {
-                if (configuration.OptionalModalities.HasFlag(UserConfigurableModalities.IsInstantMessagingOptional) == value)
+                if (configuration.OptionalModalities.HasFlag(UserConfigurableModalities.InstantMessaging) == value)
                     return;
 
-                configuration.OptionalModalities ^= UserConfigurableModalities.IsInstantMessagingOptional;
+                configuration.OptionalModalities ^= UserConfigurableModalities.InstantMessaging;
                 NotifyConfigurationChanged(nameof(IsInstantMessagingOptional));
             }
         }
@@ -237,10 +237,10 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
             get => generalConfigurationPolicy.IsOptionalGroupChatEffectivelyEnabled(moduleConfigurationDependencyPolicy, configuration);
             set
             {
-                if (configuration.OptionalModalities.HasFlag(UserConfigurableModalities.IsGroupChatOptional) == value)
+                if (configuration.OptionalModalities.HasFlag(UserConfigurableModalities.GroupChat) == value)
                     return;
 
-                configuration.OptionalModalities ^= UserConfigurableModalities.IsGroupChatOptional;
+                configuration.OptionalModalities ^= UserConfigurableModalities.GroupChat;
                 NotifyConfigurationChanged(nameof(IsGroupChatOptional));
             }
         }
@@ -304,15 +304,15 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
         /// </summary>
         private void AddPropertyToErrorMappings()
         {
-            AddErrorMapping(GeneralValidationErrorCode.InfoServicePort, nameof(InfoServicePort));
-            AddErrorMapping(GeneralValidationErrorCode.MaximumConcurrentDownloads, nameof(MaximumConcurrentDownloads));
-            AddErrorMapping(GeneralValidationErrorCode.MaximumConcurrentUploads, nameof(MaximumConcurrentUploads));
-            AddErrorMapping(GeneralValidationErrorCode.MaximumUploadFileSizeInKb, nameof(MaximumUploadFileSizeInKB));
-            AddErrorMapping(GeneralValidationErrorCode.AdminConfigurableModalities, nameof(IsInstantMessagingEnabled));
-            AddErrorMapping(GeneralValidationErrorCode.MaximumMessageLength, nameof(MaximumMessageLength));
-            AddErrorMapping(GeneralValidationErrorCode.MaximumStoryLength, nameof(MaximumStoryLength));
-            AddErrorMapping(GeneralValidationErrorCode.IsAudioCallingEnabled, nameof(IsAudioCallingEnabled));
-            AddErrorMapping(GeneralValidationErrorCode.IsPrivateFileTransferEnabled, nameof(IsPrivateFileTransferEnabled));
+            AddErrorMapping(GeneralValidationErrorCode.InformationServicePortNotValid, nameof(InfoServicePort));
+            AddErrorMapping(GeneralValidationErrorCode.MaximumConcurrentDownloadsLessThanZero, nameof(MaximumConcurrentDownloads));
+            AddErrorMapping(GeneralValidationErrorCode.MaximumConcurrentUploadsLessThanZero, nameof(MaximumConcurrentUploads));
+            AddErrorMapping(GeneralValidationErrorCode.MaximumUploadFileSizeLessThanZero, nameof(MaximumUploadFileSizeInKB));
+            AddErrorMapping(GeneralValidationErrorCode.AtLeastOneModalityMustBeEnabled, nameof(IsInstantMessagingEnabled));
+            AddErrorMapping(GeneralValidationErrorCode.MaximumMessageLengthLessThanZero, nameof(MaximumMessageLength));
+            AddErrorMapping(GeneralValidationErrorCode.MaximumStoryLengthLessThanMaximumMessageLength, nameof(MaximumStoryLength));
+            AddErrorMapping(GeneralValidationErrorCode.InstantMessagingMustBeEnabledWhenAudioIsEnabled, nameof(IsAudioCallingEnabled));
+            AddErrorMapping(GeneralValidationErrorCode.InstantMessagingMustBeEnabledWhenPrivateFileTransferIsEnabled, nameof(IsPrivateFileTransferEnabled));
         }
     }
 }

@@ -26,7 +26,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
                 case GeneralValidationErrorCode.LogFilePathNotSpecified:
                     return TextResources.GeneralValidationErrorCodeLogFilePathNotSpecified;
                 // The RCS port code is shown with the information service port text.
-                case GeneralValidationErrorCode.RcsServicePortNotValid:
+                case GeneralValidationErrorCode.InformationServicePortNotValid:
                     return TextResources.GeneralValidationErrorCodeInformationServicePortNotValid;
                 case GeneralValidationErrorCode.MaximumUploadFileSizeLessThanZero:
                     return TextResources.GeneralValidationErrorCodeMaximumUploadFileSizeLessThanZero;
@@ -34,9 +34,9 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
                     return TextResources.GeneralValidationErrorCodeMaximumMessageLengthLessThanZero;
                 case GeneralValidationErrorCode.MaximumStoryLengthLessThanMaximumMessageLength:
                     return TextResources.GeneralValidationErrorCodeMaximumStoryLengthLessThanMaximumMessageLength;
-                case GeneralValidationErrorCode.InstantMessagingRequiredWhenAudioEnabled:
+                case GeneralValidationErrorCode.InstantMessagingMustBeEnabledWhenAudioIsEnabled:
                     return TextResources.GeneralValidationErrorCodeInstantMessagingMustBeEnabledWhenAudioIsEnabled;
-                case GeneralValidationErrorCode.InstantMessagingRequiredWhenPrivateFileTransferEnabled:
+                case GeneralValidationErrorCode.InstantMessagingMustBeEnabledWhenPrivateFileTransferIsEnabled:
                     return TextResources.GeneralValidationErrorCodeInstantMessagingMustBeEnabledWhenPrivateFileTransferIsEnabled;
                 // Unlisted codes yield null, meaning this formatter gives no message for them.
                 default:

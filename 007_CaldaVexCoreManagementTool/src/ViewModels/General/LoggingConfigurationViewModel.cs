@@ -4,6 +4,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;
+using CaldaVex.Core.Host.Data.Configuration.General;
 using CaldaVex.Core.ManagementTool.Model;
 using CaldaVex.Core.ManagementTool.Properties;
 using CaldaVex.Core.ManagementTool.ViewModels.Validation;
@@ -97,7 +98,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
 
         private void AddPropertyToErrorMappings()
         {
-            AddErrorMapping(GeneralValidationErrorCode.LogFileLocation, nameof(LogFileLocation));
+            AddErrorMapping(GeneralValidationErrorCode.LogFilePathNotSpecified, nameof(LogFileLocation));
         }
     }
 }

@@ -131,8 +131,8 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.GroupAliases
     private void AddPropertyToErrorMappings()
     {
       // Both connection string codes map to the same field, so either error is shown on it.
-      AddErrorMapping(GroupAliasesValidationErrorCode.ConnectionStringNotSpecified, nameof(GroupAliasesConnectionString));
-      AddErrorMapping(GroupAliasesValidationErrorCode.DatabaseConnectionStringInvalid, nameof(GroupAliasesConnectionString));
+      AddErrorMapping(GroupAliasesValidationErrorCode.GroupAliasesDatabaseConnectionStringNotSpecified, nameof(GroupAliasesConnectionString));
+      AddErrorMapping(GroupAliasesValidationErrorCode.GroupAliasesDatabaseConnectionStringInvalid, nameof(GroupAliasesConnectionString));
     }
   }
 }

@@ -13,10 +13,10 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.GroupAliases
     {
       switch (validationErrorCode)
       {
-        case GroupAliasesValidationErrorCode.ConnectionStringNotSpecified:
+        case GroupAliasesValidationErrorCode.GroupAliasesDatabaseConnectionStringNotSpecified:
           return TextResources.GroupAliasesValidationErrorCodeDatabaseConnectionStringNotSpecified;
 
-        case GroupAliasesValidationErrorCode.DatabaseConnectionStringInvalid:
+        case GroupAliasesValidationErrorCode.GroupAliasesDatabaseConnectionStringInvalid:
           return TextResources.GroupAliasesValidationErrorCodeDatabaseConnectionStringInvalid;
       }
 

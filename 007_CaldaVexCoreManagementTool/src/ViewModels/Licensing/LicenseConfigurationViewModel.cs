@@ -159,9 +159,9 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Licensing
 			// page, so the handler must be removed to stop a disposed page reacting to selections.
 			this.openFileViewModel.FileSelected += this.OnFileSelected;
 
-			// Links the NoLicense validation error to the HasLicense property so the error is
+			// Links the LicenseTokenNotSpecified validation error to the HasLicense property so the error is
 			// displayed next to that field.
-			this.AddErrorMapping(GeneralValidationErrorCode.NoLicense, LicenseConfigurationViewModel.hasLicensePropertyName);
+			this.AddErrorMapping(GeneralValidationErrorCode.LicenseTokenNotSpecified, LicenseConfigurationViewModel.hasLicensePropertyName);
 		}
 
 		/// <summary>
@@ -530,11 +530,11 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Licensing
 				var description = licenseValidationException.FailureReason switch
 				{
 					LicenseTokenValidationFailureReason.InvalidSignature => TextResources.LicenseConfigurationErrorInvalidSignatureDescription,
-					LicenseTokenValidationFailureReason.LicensePropertiesMismatch => TextResources.LicenseConfigurationErrorInvalidTokenPropertiesDescription,
-					LicenseTokenValidationFailureReason.InvalidLicense => TextResources.LicenseConfigurationErrorInvalidLicensePropertiesDescription,
+					LicenseTokenValidationFailureReason.InvalidTokenProperties => TextResources.LicenseConfigurationErrorInvalidTokenPropertiesDescription,
+					LicenseTokenValidationFailureReason.InvalidLicenseProperties => TextResources.LicenseConfigurationErrorInvalidLicensePropertiesDescription,
 					LicenseTokenValidationFailureReason.NotYetValid => TextResources.LicenseConfigurationErrorNotYetValidDescription,
 					LicenseTokenValidationFailureReason.Expired => TextResources.LicenseConfigurationErrorExpiredDescription,
-					LicenseTokenValidationFailureReason.NoExpirationDate => TextResources.LicenseConfigurationErrorNoExpirationDescription,
+					LicenseTokenValidationFailureReason.NoExpiration => TextResources.LicenseConfigurationErrorNoExpirationDescription,
 					LicenseTokenValidationFailureReason.InvalidToken => TextResources.LicenseConfigurationErrorInvalidTokenDescription,
 					_ => TextResources.LicenseConfigurationErrorUnknownDescription
 				};

@@ -108,15 +108,15 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Licensing
         {
             switch (licenseValidationErrorCode)
             {
-                case LicenseValidationErrorCode.NotContainingApiLicense:
+                case LicenseValidationErrorCode.NoApiModuleLicense:
                     return TextResources.LicenseConfigurationErrorNoApiModule;
-                case LicenseValidationErrorCode.NotContainingCapacity:
+                case LicenseValidationErrorCode.NoDeviceCapacity:
                     return TextResources.LicenseConfigurationErrorNoDeviceCapacity;
-                case LicenseValidationErrorCode.NotContainingMobileLicense:
+                case LicenseValidationErrorCode.NoMobileModuleLicense:
                     return TextResources.LicenseConfigurationErrorNoMobileModule;
-                case LicenseValidationErrorCode.NotContainingWebLicense:
+                case LicenseValidationErrorCode.NoWebModuleLicense:
                     return TextResources.LicenseConfigurationErrorNoWebModule;
-                case LicenseValidationErrorCode.NotContainingUserCapacity:
+                case LicenseValidationErrorCode.NoUserCapacity:
                     return TextResources.LicenseConfigurationErrorNoUserCapacity;
                 default:
                     // An unrecognised code throws, which aborts the whole error message rather

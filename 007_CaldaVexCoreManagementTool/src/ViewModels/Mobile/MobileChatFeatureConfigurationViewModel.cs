@@ -514,17 +514,17 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Mobile
         /// </summary>
         private void AddPropertyToErrorMappings()
         {
-            AddErrorMapping(MobileModuleValidationErrorCode.HostnameMissing, nameof(Hostname));
-            AddErrorMapping(MobileModuleValidationErrorCode.IdentificationServiceCertificateRequired, nameof(IdentificationServiceCertificate));
-            AddErrorMapping(MobileModuleValidationErrorCode.IdentificationServicePortDuplicatedBySessionServicePort, nameof(IdentificationServicePort));
-            AddErrorMapping(MobileModuleValidationErrorCode.SessionServiceCertificateRequired, nameof(SessionServiceCertificate));
-            AddErrorMapping(MobileModuleValidationErrorCode.SocketServerPortDuplicatedByInternalPort, nameof(SocketServerPort));
-            AddErrorMapping(MobileModuleValidationErrorCode.SocketServerPortDuplicatedByExternalPort, nameof(SocketServerPort));
-            AddErrorMapping(MobileModuleValidationErrorCode.IdentificationServicePortDuplicatedBySocketServerPort, nameof(IdentificationServicePort));
-            AddErrorMapping(MobileModuleValidationErrorCode.SessionServicePortDuplicateBySocketServerPort, nameof(SessionServicePort));
-            AddErrorMapping(MobileModuleValidationErrorCode.SocketServerCertificateRequired, nameof(SocketServerCertificate));
-            AddErrorMapping(MobileModuleValidationErrorCode.SelectedAuthenticationTokenSigningCertificate, nameof(SelectedAuthenticationTokenCertificate));
-            AddErrorMapping(MobileModuleValidationErrorCode.SessionExpirationZeroTimeout, nameof(SessionExpirationTimeoutInterval));
+            AddErrorMapping(MobileModuleValidationErrorCode.MobileServerHostnameNotSpecified, nameof(Hostname));
+            AddErrorMapping(MobileModuleValidationErrorCode.IdentificationServiceCertificateThumbprintNotSpecified, nameof(IdentificationServiceCertificate));
+            AddErrorMapping(MobileModuleValidationErrorCode.SecureAndNonSecureServicesOnSamePort, nameof(IdentificationServicePort));
+            AddErrorMapping(MobileModuleValidationErrorCode.SessionServiceCertificateThumbprintNotSpecified, nameof(SessionServiceCertificate));
+            AddErrorMapping(MobileModuleValidationErrorCode.InvalidSocketPort, nameof(SocketServerPort));
+            AddErrorMapping(MobileModuleValidationErrorCode.SocketAndWebServicesOnTheSamePort, nameof(SocketServerPort));
+            AddErrorMapping(MobileModuleValidationErrorCode.InvalidIdentificationServicePort, nameof(IdentificationServicePort));
+            AddErrorMapping(MobileModuleValidationErrorCode.InvalidSessionServicePort, nameof(SessionServicePort));
+            AddErrorMapping(MobileModuleValidationErrorCode.SocketServerCertificateThumbprintNotSpecified, nameof(SocketServerCertificate));
+            AddErrorMapping(MobileModuleValidationErrorCode.AuthenticationTokenSigningCertificateNotSpecified, nameof(SelectedAuthenticationTokenCertificate));
+            AddErrorMapping(MobileModuleValidationErrorCode.MobileSessionExpirationLessThanOneDay, nameof(SessionExpirationTimeoutInterval));
         }
         #endregion
     }

@@ -110,7 +110,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Ucma
 			// Only these two protocols can be chosen for the untrusted connection.
 			IEnumerable<SipAuthenticationProtocols> supportedProtocols =
 				EnumerableUtilities.CreateEnumerable(
-					SipAuthenticationProtocols.NegotiatedHeader,
+					SipAuthenticationProtocols.Kerberos,
 					SipAuthenticationProtocols.Ntlm);
 
 			UntrustedConnectionAuthenticationProtocols = new ListCollectionView(supportedProtocols.ToList());
@@ -885,25 +885,25 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Ucma
 		/// </summary>
 		private void AddPropertyToErrorMappings()
 		{
-			AddErrorMapping(UcmaValidationErrorCode.ServicePrincipalNameRequired, "AutoProvisioningApplicationId");
-			AddErrorMapping(UcmaValidationErrorCode.AutoProvisioningRequired, "IsAutoProvisioningEnabled");
-			AddErrorMapping(UcmaValidationErrorCode.LookupServerAddressesRequired, "LookupServerAddress");
-			AddErrorMapping(UcmaValidationErrorCode.LookupServerAddressesInvalid, "LookupServerAddress");
-			AddErrorMapping(UcmaValidationErrorCode.ServerNameRequired, "ServerName");
-			AddErrorMapping(UcmaValidationErrorCode.ServerPortRequired, "ServerPort");
-			AddErrorMapping(UcmaValidationErrorCode.ListenPortRequired, "ListenPort");
-			AddErrorMapping(UcmaValidationErrorCode.LocalServerHostnameRequired, "LocalServerHostname");
-			AddErrorMapping(UcmaValidationErrorCode.TransportSecurityInvalid, "UseUntrustedConnection");
-			AddErrorMapping(UcmaValidationErrorCode.LocalPreferencesDirectoryRequired, "LocalPreferencesRepository");
-			AddErrorMapping(UcmaValidationErrorCode.CertificateThumbprintRequired, "Certificate");
-			AddErrorMapping(UcmaValidationErrorCode.ServerVersionInvalidForAutoProvisioning, "SelectedServerVersion");
-			AddErrorMapping(UcmaValidationErrorCode.ServerVersionInvalidForGroupChatAutoProvisioning, "SelectedServerVersion");
-			AddErrorMapping(UcmaValidationErrorCode.PrivateFileTransferCacheDirectoryRequired, nameof(PrivateFileTransferCacheDirectory));
-			AddErrorMapping(UcmaValidationErrorCode.IdleSessionTimeoutRequired, nameof(IdleSessionTimeoutInSeconds));
-			AddErrorMapping(UcmaValidationErrorCode.AwaySessionTimeoutRequired, nameof(AwaySessionTimeoutInSeconds));
-			AddErrorMapping(UcmaValidationErrorCode.PoolAddressRequired, "GroupChatPoolAddresses");
-			AddErrorMapping(UcmaValidationErrorCode.MultiplePoolMigrationUnsupported, "GroupChatPoolAddresses");
-			AddErrorMapping(UcmaValidationErrorCode.GroupChatPoolAddressesDuplicated, "GroupChatPoolAddresses");
+			AddErrorMapping(UcmaValidationErrorCode.AutoprovisionApplicationIdNotSupplied, "AutoProvisioningApplicationId");
+			AddErrorMapping(UcmaValidationErrorCode.AutoProvisioningNotSupported, "IsAutoProvisioningEnabled");
+			AddErrorMapping(UcmaValidationErrorCode.GroupChatLookupServerAddressNotSpecified, "LookupServerAddress");
+			AddErrorMapping(UcmaValidationErrorCode.GroupChatLookUpServerAddressNotValidSipUri, "LookupServerAddress");
+			AddErrorMapping(UcmaValidationErrorCode.ServerNameNotSupplied, "ServerName");
+			AddErrorMapping(UcmaValidationErrorCode.ServerPortInvalid, "ServerPort");
+			AddErrorMapping(UcmaValidationErrorCode.ListenPortInvalid, "ListenPort");
+			AddErrorMapping(UcmaValidationErrorCode.LocalServerHostnameNotSupplied, "LocalServerHostname");
+			AddErrorMapping(UcmaValidationErrorCode.DebugModeEnabled, "UseUntrustedConnection");
+			AddErrorMapping(UcmaValidationErrorCode.LocalPreferencesRepositoryPathNotSupplied, "LocalPreferencesRepository");
+			AddErrorMapping(UcmaValidationErrorCode.PlatformCertificateNotSupplied, "Certificate");
+			AddErrorMapping(UcmaValidationErrorCode.PrivateFileTransfersRequiresCompatibleUcmaServerVersion, "SelectedServerVersion");
+			AddErrorMapping(UcmaValidationErrorCode.AudioModalityRequiresCompatibleUcmaServerVersion, "SelectedServerVersion");
+			AddErrorMapping(UcmaValidationErrorCode.PrivateFileTransferCacheDirectoryInvalid, nameof(PrivateFileTransferCacheDirectory));
+			AddErrorMapping(UcmaValidationErrorCode.InvalidIdleSessionTimeout, nameof(IdleSessionTimeoutInSeconds));
+			AddErrorMapping(UcmaValidationErrorCode.InvalidAwaySessionTimeout, nameof(AwaySessionTimeoutInSeconds));
+			AddErrorMapping(UcmaValidationErrorCode.GroupChatPoolAddressesNotSpecified, "GroupChatPoolAddresses");
+			AddErrorMapping(UcmaValidationErrorCode.GroupChatPoolAddressNotSpecified, "GroupChatPoolAddresses");
+			AddErrorMapping(UcmaValidationErrorCode.GroupChatPoolAddressNotValidSipUri, "GroupChatPoolAddresses");
 		}
 	}
 }

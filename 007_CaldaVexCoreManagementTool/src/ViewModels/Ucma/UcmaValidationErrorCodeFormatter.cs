@@ -26,7 +26,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Ucma
                     return TextResources.UcmaValidationErrorCodeAutoProvisioningNotSupported;
                 case UcmaValidationErrorCode.AutoprovisionApplicationIdNotSupplied:
                     return TextResources.UcmaValidationErrorCodeAutoprovisionApplicationIdNotSupplied;
-                case UcmaValidationErrorCode.GroupChatLookUpServerAddressNotSpecified:
+                case UcmaValidationErrorCode.GroupChatLookupServerAddressNotSpecified:
                     return TextResources.UcmaValidationErrorCodeGroupChatLookUpServerAddressNotSpecified;
                 case UcmaValidationErrorCode.GroupChatPoolAddressNotValidSipUri:
                     return TextResources.UcmaValidationErrorCodeGroupChatPoolAddressNotValidSipUri;
@@ -60,7 +60,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Ucma
                     return TextResources.UcmaValidationErrorCodeServerNameNotSupplied;
                 case UcmaValidationErrorCode.ServerPortInvalid:
                     return TextResources.UcmaValidationErrorCodeServerPortInvalid;
-                case UcmaValidationErrorCode.CustomPreferencesRepositoryInvalid:
+                case UcmaValidationErrorCode.CustomPreferencesDirectoryInvalid:
                     return TextResources.UcmaValidationErrorCodeCustomPreferencesRepositoryInvalid;
                 case UcmaValidationErrorCode.ExchangeAutodiscoverUrlInvalid:
                     return TextResources.UcmaValidationErrorCodeExchangeAutodiscoverUrlInvalid;
@@ -76,7 +76,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Ucma
                     return TextResources.UcmaValidationErrorCodePrivateFileTransfersRequiresCompatibleUcmaServerVersion;
                 case UcmaValidationErrorCode.AudioModalityRequiresCompatibleUcmaServerVersion:
                     return TextResources.UcmaValidationErrorCodeAudioModalityRequiresCompatibleUcmaServerVersion;
-                case UcmaValidationErrorCode.PrivateFileTransfersCacheInvalid:
+                case UcmaValidationErrorCode.PrivateFileTransferCacheDirectoryInvalid:
                     return TextResources.UcmaValidationErrorCodePrivateFileTransfersCacheInvalid;
                 case UcmaValidationErrorCode.InvalidIdleSessionTimeout:
                     return TextResources.UcmaValidationErrorCodeInvalidIdleSessionTimeout;
@@ -87,7 +87,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Ucma
                 // The plural pool-address code shares its resource string with the single-address
                 // code handled above. Both codes therefore show the same text, and editing that
                 // one resource changes the message for both.
-                case UcmaValidationErrorCode.GroupChatPoolAddressesNotValidSipUri:
+                case UcmaValidationErrorCode.GroupChatLookUpServerAddressNotValidSipUri:
                     return TextResources.UcmaValidationErrorCodeGroupChatPoolAddressNotValidSipUri;
                 // Codes without a case yield null rather than an exception, so callers get no
                 // message for them. The switch does not distinguish an unmapped member from a

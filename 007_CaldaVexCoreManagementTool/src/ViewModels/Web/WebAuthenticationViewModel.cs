@@ -49,7 +49,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Web
             this.configuration = configuration;
 
             var windowsAuthenticationProtocols = EnumerableUtilities.CreateEnumerable(
-                WindowsAuthenticationProtocol.Kerberos, WindowsAuthenticationProtocol.NegotiateNTLM);
+                WindowsAuthenticationProtocol.Kerberos, WindowsAuthenticationProtocol.Ntlm);
 
             this.certificates = certificateViewModelCollection;
             this.webConfigurationPolicy = webConfigurationPolicy;
@@ -124,23 +124,23 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Web
         public bool UsePreAuthenticatedHttpHeaderAuthentication
         {
             get {
-                return configuration.AuthenticationMechanisms.HasFlag(AuthenticationMechanisms.HttpHeader);
+                return configuration.AuthenticationMechanisms.HasFlag(AuthenticationMechanisms.PreAuthenticatedHttpHeader);
             }
 
             set
             {
-                if (configuration.AuthenticationMechanisms.HasFlag(AuthenticationMechanisms.HttpHeader) == value)
+                if (configuration.AuthenticationMechanisms.HasFlag(AuthenticationMechanisms.PreAuthenticatedHttpHeader) == value)
                 {
                     return;
                 }
 
                 if (value)
                 {
-                    configuration.AuthenticationMechanisms |= AuthenticationMechanisms.HttpHeader;
+                    configuration.AuthenticationMechanisms |= AuthenticationMechanisms.PreAuthenticatedHttpHeader;
                 }
                 else
                 {
-                    configuration.AuthenticationMechanisms &= ~AuthenticationMechanisms.HttpHeader;
+                    configuration.AuthenticationMechanisms &= ~AuthenticationMechanisms.PreAuthenticatedHttpHeader;
                 }
 
                 NotifyConfigurationChanged();

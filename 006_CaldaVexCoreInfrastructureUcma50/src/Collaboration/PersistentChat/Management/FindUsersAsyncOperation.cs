@@ -5,7 +5,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.PersistentChat.Manag
     using System.Reflection;
     using Common.Concurrency.Tap;
     using Common.Runtime;
-    using Microsoft.Rtc.Chat.Endpoint.Messaging;
+    using ChatServices = Microsoft.Rtc.Chat.Endpoint.Messaging.ChatServices;
     using Microsoft.Rtc.Collaboration.PersistentChat;
     using Ucma.Wrappers.Collaboration.PersistentChat.Management;
 
@@ -63,7 +63,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.PersistentChat.Manag
 
                 // Every summary is created with raised set to false.
                 var summaries = from rawUserDataRecord in reply.results
-                                select new WrappedUserPrincipalSummary((Uri)rawUserDataRecord.UserUri, rawUserDataRecord.DisplayName, rawUserDataRecord.Email, raised: false);
+                                select new WrappedUserPrincipalSummary((Uri)rawUserDataRecord.UserUri, rawUserDataRecord.DisplayName, rawUserDataRecord.Email, isExternal: false);
 
                 this.CompleteWithResult(new WrappedFindUsersResult(summaries, reply.moreAvailable));
             }

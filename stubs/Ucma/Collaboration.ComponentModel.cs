@@ -1,0 +1,292 @@
+// Stand-in for Microsoft UCMA 5.0's extension points for calls and media (namespaces
+// Microsoft.Rtc.Collaboration.ComponentModel and Microsoft.Rtc.Collaboration.AudioVideo): call and media provider
+// factories, media providers, offer/answer contexts, SDP containers and the audio/video call. Media is not negotiated
+// by the stand-in (RTP/SDP stay inert): calls whose kind comes from a registered CallFactory are routed like any other.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Net;
+using Microsoft.Rtc.Collaboration.ComponentModel;
+using Microsoft.Rtc.Internal.Collaboration;
+using Microsoft.Rtc.Internal.Media;
+
+using Microsoft.Rtc.Signaling;
+using Microsoft.Rtc.StandIn;
+
+namespace Microsoft.Rtc.Collaboration
+{
+    public class SdpContentDescription
+    {
+        private readonly byte[] body;
+
+        public SdpContentDescription(byte[] body)
+        {
+            this.body = body ?? throw new ArgumentNullException(nameof(body));
+        }
+
+        public byte[] GetBody() => (byte[])body.Clone();
+    }
+
+    public class SdpOffer
+    {
+        public SdpOffer(SdpContentDescription offer) : this(new[] { offer }, null)
+        {
+        }
+
+        public SdpOffer(IEnumerable<SdpContentDescription> offers, IEnumerable<SignalingHeader> signalingHeaders)
+        {
+            Offers = new Collection<SdpContentDescription>(new List<SdpContentDescription>(offers));
+            SignalingHeaders = new List<SignalingHeader>(signalingHeaders ?? new SignalingHeader[0]);
+        }
+
+        public Collection<SdpContentDescription> Offers { get; }
+        public IEnumerable<SignalingHeader> SignalingHeaders { get; }
+    }
+
+    public class SdpAnswer
+    {
+        public SdpAnswer(SdpContentDescription answer) : this(answer, SdpAnswerStatus.Ok)
+        {
+        }
+
+        public SdpAnswer(SdpContentDescription answer, SdpAnswerStatus status)
+        {
+            Answer = answer;
+            Status = status;
+        }
+
+        public SdpContentDescription Answer { get; }
+        public SdpAnswerStatus Status { get; }
+    }
+}
+
+namespace Microsoft.Rtc.Collaboration.ComponentModel
+{
+    public enum SdpAnswerStatus { Ok, Accepted }
+
+    public enum SdpOfferAnswerReason { Outgoing, IncomingOffer, OutgoingRefer, IncomingRefer }
+
+    public class FactoryContext
+    {
+        internal FactoryContext(Conversation conversation)
+        {
+            Conversation = conversation;
+        }
+
+        public Conversation Conversation { get; }
+    }
+
+    /// <summary>Makes calls of the media types it names; registered with the platform.</summary>
+    public abstract class CallFactory
+    {
+        public abstract Collection<string> MediaTypes { get; }
+
+        public abstract object Create(IEnumerable<string> mediaTypes, FactoryContext context);
+    }
+
+    /// <summary>Makes the media providers of the media types it names; registered with the platform.</summary>
+    public abstract class MediaProviderFactory
+    {
+        public abstract Collection<string> MediaTypes { get; }
+
+        public abstract object Create(IEnumerable<string> mediaTypes, FactoryContext context);
+    }
+
+    /// <summary>The signaling session of a call dialog.</summary>
+    public class SignalingSession
+    {
+        internal SignalingSession(bool isIncoming)
+        {
+            IsIncoming = isIncoming;
+        }
+
+        public bool IsIncoming { get; }
+    }
+
+    /// <summary>The dialog of a call.</summary>
+    public class CallDialogContext
+    {
+        internal CallDialogContext(Call call)
+        {
+            Call = call;
+            DialogContext = new DialogContext(call?.CallId ?? Guid.NewGuid().ToString());
+        }
+
+        internal Call Call { get; }
+        public DialogContext DialogContext { get; }
+
+        public SignalingSession GetSignalingSession() => new SignalingSession(Call?.State == CallState.Incoming);
+    }
+
+    public class FlowConfigurationRequestedEventArgs : EventArgs
+    {
+        public FlowConfigurationRequestedEventArgs(MediaFlow flow)
+        {
+            Flow = flow;
+        }
+
+        public MediaFlow Flow { get; }
+    }
+
+    /// <summary>One round of SDP offer and answer of a dialog.</summary>
+    public class OfferAnswerContext
+    {
+        internal OfferAnswerContext(CallDialogContext callDialogContext, SdpOfferAnswerReason reason, bool isEarlyDialog, bool isPrimarySession)
+        {
+            CallDialogContext = callDialogContext;
+            Reason = reason;
+            IsEarlyDialog = isEarlyDialog;
+            IsPrimarySession = isPrimarySession;
+        }
+
+        public CallDialogContext CallDialogContext { get; }
+        public bool IsEarlyDialog { get; }
+        public bool IsPrimarySession { get; }
+        public SdpOfferAnswerReason Reason { get; }
+
+        public RealTimeConnection GetConnection() => new RealTimeConnection { LocalEndpoint = new IPEndPoint(IPAddress.Loopback, 0), RemoteEndpoint = new IPEndPoint(IPAddress.Loopback, 0), ProtocolName = "TLS" };
+
+        public RtpEndpointLocation GetLocalEndpointLocation() => RtpEndpointLocation.None;
+
+        public MediaRelayToken GetMediaRelayToken() => new MediaRelayToken(new List<MediaRelay>(), "standin", "standin", 480);
+    }
+
+    /// <summary>A provider of media for calls: produces SDP offers and answers. The stand-in never calls it itself.</summary>
+    public abstract class MediaProvider
+    {
+        public abstract IEnumerable<string> SupportedMediaTypes { get; }
+
+        public bool IsEarlyMediaPreferred { get; set; }
+        public bool IsEscalationSupported { get; set; }
+        public bool IsMcuSupported { get; set; }
+
+        protected abstract IAsyncResult BeginGetOffer(OfferAnswerContext offerAnswerContext, Collection<SdpContentDescription> lastLocalOutgoingSdps, AsyncCallback userCallback, object state);
+
+        protected abstract SdpOffer EndGetOffer(IAsyncResult result);
+
+        protected abstract IAsyncResult BeginGetAnswer(OfferAnswerContext offerAnswerContext, SdpOffer offer, AsyncCallback userCallback, object state);
+
+        protected abstract SdpAnswer EndGetAnswer(IAsyncResult result);
+
+        protected abstract void SetAnswer(OfferAnswerContext context, SdpOffer originalOffer, SdpAnswer answer);
+
+        protected abstract IAsyncResult BeginTerminateMedia(CallDialogContext callDialogContext, bool isTerminatingSignalingSession, AsyncCallback userCallback, object state);
+
+        protected abstract void EndTerminateMedia(IAsyncResult result);
+
+        /// <summary>Asks for a new offer/answer round on the dialog; the stand-in has no media, so the dialog stays as it is.</summary>
+        protected IAsyncResult BeginSdpRenegotiation(CallDialogContext callDialogContext, AsyncCallback userCallback, object state)
+            => Apm.Run(() => callDialogContext, userCallback, state);
+
+        protected void EndSdpRenegotiation(IAsyncResult result) => Apm.End(result);
+
+        /// <summary>Hands a new flow to the call of the dialog.</summary>
+        protected void RaiseFlowConfigurationRequestedHandler(OfferAnswerContext context, FlowConfigurationRequestedEventArgs args)
+        {
+            context?.CallDialogContext?.Call?.OfferFlow(args.Flow);
+        }
+    }
+}
+
+namespace Microsoft.Rtc.Signaling
+{
+    /// <summary>The SIP dialog of a call.</summary>
+    public class DialogContext
+    {
+        internal DialogContext(string callId)
+        {
+            CallID = callId;
+        }
+
+        public string CallID { get; }
+    }
+}
+
+namespace Microsoft.Rtc.Collaboration.AudioVideo
+{
+    public class AudioVideoMcuSessionProperties
+    {
+        public bool SupportsAudio { get; internal set; }
+    }
+
+    public class AudioVideoMcuParticipantEndpointProperties
+    {
+        public bool IsAudioMuted { get; internal set; }
+    }
+
+    public class AudioVideoMcuSession
+    {
+        public event EventHandler<ParticipantEndpointPropertiesChangedEventArgs<AudioVideoMcuParticipantEndpointProperties>> ParticipantEndpointPropertiesChanged;
+        public event EventHandler<PropertiesChangedEventArgs<AudioVideoMcuSessionProperties>> PropertiesChanged;
+
+        public bool TryGetParticipantEndpointProperties(ParticipantEndpoint participantEndpoint, out AudioVideoMcuParticipantEndpointProperties properties)
+        {
+            properties = null;
+            return false;
+        }
+    }
+
+    /// <summary>An audio/video call; routed like any call, its media stays with the bound provider.</summary>
+    public class AudioVideoCall : Call
+    {
+        public AudioVideoCall(Conversation conversation) : base(conversation)
+        {
+        }
+
+        public override string DefaultMediaType { get => "audio"; set { } }
+        public override ReadOnlyCollection<string> SupportedMediaTypes => new ReadOnlyCollection<string>(new[] { "audio" });
+
+        public MediaProvider MediaProvider { get; private set; }
+
+        public IAsyncResult BeginEstablish(string destinationUri, AsyncCallback userCallback, object state) => BeginEstablish(destinationUri, null, userCallback, state);
+
+        /// <summary>Joins the audio of the conversation's conference.</summary>
+        public IAsyncResult BeginEstablish(AsyncCallback userCallback, object state)
+            => Apm.Run<CallMessageData>(() => throw Conversation.ConferenceSession.RefuseAudio(), userCallback, state);
+
+        public void BindMediaProvider(MediaProvider mediaProvider)
+        {
+            MediaProvider = mediaProvider ?? throw new ArgumentNullException(nameof(mediaProvider));
+        }
+
+        internal override Call CreateIncomingCall(Conversation calleeConversation) => new AudioVideoCall(calleeConversation);
+    }
+}
+
+namespace Microsoft.Rtc.Collaboration.AudioVideo
+{
+    using Microsoft.Rtc.Internal.Media;
+
+    /// <summary>
+    /// The process-wide media stack of the platform; file transfer reaches it by reflection (Initialize, CreateConference).
+    /// </summary>
+    internal static class MediaStackManager
+    {
+        private static string applicationName;
+
+        internal static void Initialize(string name)
+        {
+            applicationName = applicationName ?? name;
+        }
+
+        internal static ConferenceHolder CreateConference()
+        {
+            if (applicationName == null)
+            {
+                throw new InvalidOperationException("The media stack has not been initialized.");
+            }
+            return new ConferenceHolder(new RtpConference());
+        }
+
+        /// <summary>Holds the RTP conference made for a media session.</summary>
+        internal sealed class ConferenceHolder
+        {
+            internal ConferenceHolder(RtpConference conference)
+            {
+                Conference = conference;
+            }
+
+            internal RtpConference Conference { get; }
+        }
+    }
+}
