@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows;
 using CaldaVex.Core.Common.Runtime;
 using Microsoft.Win32;
-using CaldaVex.Core.ManagementTool.Resources;
 using CaldaVex.Core.ManagementTool.ViewModels;
 using CaldaVex.Core.ManagementTool.ViewModels.Application;
 using CaldaVex.Core.ManagementTool.Views.Windows;

@@ -3,7 +3,6 @@ namespace CaldaVex.Core.ManagementTool.Views.Windows;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using CaldaVex.Core.ManagementTool.Views.Resources;
 
 internal partial class PortManagerWindow : Window
 {

@@ -7,8 +7,6 @@ using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Runtime.Validation;
 using CaldaVex.Core.ManagementTool.ViewModels.Application;
 
-using Messages = CaldaVex.Core.ManagementTool.Views.Resources.Messages;
-
 internal partial class ValidationWarningWindow : Window
 {
     /// <summary>
