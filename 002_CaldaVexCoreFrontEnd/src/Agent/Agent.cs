@@ -585,13 +585,13 @@ namespace CaldaVex.Core.FrontEnd.Agent
             var msgSenderId = this.channelService.TranslateChatConnectionChannelUri(messageEvent.FromId);
             // The sender alias is taken from the first alias metadata entry; it stays null when
             // there is none.
-            var sender = chatEventEventArgs.ChatEvent.MessageMetadata.OfType<SenderAliasMessageMetadata>().FirstOrDefault()?.SenderAlias;
+            var senderAlias = chatEventEventArgs.ChatEvent.MessageMetadata.OfType<SenderAliasMessageMetadata>().FirstOrDefault()?.SenderAlias;
 
             Logger.Verbose(
                 "Handling receipt of message in channel '{0}' from sender '{1}' with alias '{2}' by agent '{3}' by adding a message event.",
                 msgChannelId,
                 msgSenderId,
-                sender ?? "<none>",
+                senderAlias ?? "<none>",
                 this.AgentId);
             // Time is the current local time turned into Unix time when the event is queued, not
             // when the message was sent.
@@ -601,12 +601,12 @@ namespace CaldaVex.Core.FrontEnd.Agent
                     Time = TimeUtilities.GetUnixTimeFromDateTime(DateTime.Now),
                     ChannelId = msgChannelId.AbsoluteUri,
                     Sender = msgSenderId.AbsoluteUri,
-                    SenderAlias = sender,
+                    SenderAlias = senderAlias,
                     Content = messageEvent.Message,
                     MessageParts = messageEvent.MessageParts,
                     Origin = messageEvent.FromId.Equals(this.agentStateProvider.ChatSystemUserId, StringComparison.OrdinalIgnoreCase) 
-                        ? EventSource.AgentReport
-                        : EventSource.NonSubscriber
+                        ? EventSource.Local
+                        : EventSource.Remote
                 });
         }
 
@@ -620,13 +620,13 @@ namespace CaldaVex.Core.FrontEnd.Agent
             var storyEvent = chatEventEventArgs.ChatEvent;
             var msgChannelId = this.channelService.TranslateChatConnectionChannelUri(storyEvent.ChatId);
             var msgSenderId = this.channelService.TranslateChatConnectionChannelUri(storyEvent.FromId);
-            var sender = chatEventEventArgs.ChatEvent.MessageMetadata.OfType<SenderAliasMessageMetadata>().FirstOrDefault()?.SenderAlias;
+            var senderAlias = chatEventEventArgs.ChatEvent.MessageMetadata.OfType<SenderAliasMessageMetadata>().FirstOrDefault()?.SenderAlias;
 
             Logger.Verbose(
                 "Handling receipt of story in channel '{0}' from sender '{1}' with alias '{2}' by agent '{3}' by adding a message event.",
                 msgChannelId,
                 msgSenderId,
-                sender ?? "<none>",
+                senderAlias ?? "<none>",
                 this.AgentId);
             this.eventQueue.SafeAdd(
                 new MessageEvent
@@ -634,13 +634,13 @@ namespace CaldaVex.Core.FrontEnd.Agent
                     Time = TimeUtilities.GetUnixTimeFromDateTime(DateTime.Now),
                     ChannelId = msgChannelId.AbsoluteUri,
                     Sender = msgSenderId.AbsoluteUri,
-                    SenderAlias = sender,
+                    SenderAlias = senderAlias,
                     Subject = storyEvent.Subject,
                     Content = storyEvent.Message,
                     MessageParts = storyEvent.MessageParts,
                     Origin = storyEvent.FromId.Equals(this.agentStateProvider.ChatSystemUserId, StringComparison.OrdinalIgnoreCase) 
-                        ? EventSource.AgentReport
-                        : EventSource.NonSubscriber
+                        ? EventSource.Local
+                        : EventSource.Remote
                 });
         }
 

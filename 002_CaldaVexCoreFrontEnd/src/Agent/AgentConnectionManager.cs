@@ -138,7 +138,7 @@ namespace CaldaVex.Core.FrontEnd.Agent
 
             Connector.LogOn(
                 identity,
-                PresenceState.Available,
+                Compatibility.Model.Contacts.PresenceState.Available,
                 false,
                 null);
         }
@@ -179,7 +179,7 @@ namespace CaldaVex.Core.FrontEnd.Agent
                 ApplicationType.Agent,
                 agentStateProvider.SupportedModalities,
                 SupportedPreferences.None,
-                ClientDeviceType.Browser,
+                ClientDeviceType.Web,
                 "agent",
                 null,
                 AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance);

@@ -50,7 +50,7 @@ namespace CaldaVex.Core.FrontEnd.Agent
             // comparer are skipped instead of throwing on Add.
             if (!channelStates.ContainsKey(channelId))
             {
-                ChannelProvisionedState provisionedState = ChannelProvider.ProvisionedChannelStates.ContainsKey(channelId) ? ChannelProvider.ProvisionedChannelStates[channelId] : ChannelProvisionedState.Unknown;
+                ChannelProvisionedState provisionedState = ChannelProvider.ProvisionedChannelStates.ContainsKey(channelId) ? ChannelProvider.ProvisionedChannelStates[channelId] : ChannelProvisionedState.Idle;
                 channelStates.Add(channelId, provisionedState);
             }
 

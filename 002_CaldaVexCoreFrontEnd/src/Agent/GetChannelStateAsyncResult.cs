@@ -96,14 +96,14 @@ namespace CaldaVex.Core.FrontEnd.Agent
             this.chatEventRouter.UserInfoEventReceived += OnUserInfoEventReceived;
             // The channel type is chosen by the prefix of the translated ID and is only followed
             // when the agent supports that modality. Group (chat room) is tested before user.
-            if (AgentStateProvider.SupportedModalities.HasFlag(SupportedModalities.ChatRoom) && this.translatedChannelId.StartsWith(this.channelService.ChatConnectionChatRoomPrefix, StringComparison.Ordinal))
+            if (AgentStateProvider.SupportedModalities.HasFlag(SupportedModalities.GroupChat) && this.translatedChannelId.StartsWith(this.channelService.ChatConnectionChatRoomPrefix, StringComparison.Ordinal))
             {
                 Logger.Verbose("Requesting group information for channel '{0}' with translated ID '{1}'.", channelId, this.translatedChannelId);
                 // RequestGroupInfo takes an array, so the single ID is wrapped as a one-element
                 // array.
                 this.connector.RequestGroupInfo(this.translatedChannelId.ToEnumerable<string>().ToArray());
             }
-            else if (AgentStateProvider.SupportedModalities.HasFlag(SupportedModalities.InstantMessage) && this.translatedChannelId.StartsWith(this.channelService.ChatConnectionUserPrefix, StringComparison.Ordinal))
+            else if (AgentStateProvider.SupportedModalities.HasFlag(SupportedModalities.InstantMessaging) && this.translatedChannelId.StartsWith(this.channelService.ChatConnectionUserPrefix, StringComparison.Ordinal))
             {
                 Logger.Verbose("Requesting user information for channel '{0}' with translated ID '{1}'.", channelId, this.translatedChannelId);
                 this.connector.RequestUserInfo(this.translatedChannelId.ToEnumerable());

@@ -3,15 +3,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 
-using CaldaVex.Core.Common.Diagnostics;
 using CaldaVex.Core.Common.Logging;
-using CaldaVex.Core.Common.Runtime.Threading;
 using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
 using CaldaVex.Core.FrontEnd.Compatibility.Model;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Events;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Search;
+using IConnector = CaldaVex.Core.FrontEnd.Compatibility.Connectors.IConnector;
 
 
 namespace CaldaVex.Core.FrontEnd.Agent
@@ -145,12 +144,12 @@ namespace CaldaVex.Core.FrontEnd.Agent
 
 			foreach (string chatConnectionChannelUri in searchCriteria.ChannelIds.Select(channelService.TranslateApiChannelUri))
 			{
-				if (AgentStateProvider.SupportedModalities.HasFlag(SupportedModalities.ChatRoom) &&
+				if (AgentStateProvider.SupportedModalities.HasFlag(SupportedModalities.GroupChat) &&
 					chatConnectionChannelUri.StartsWith(channelService.ChatConnectionChatRoomPrefix, StringComparison.Ordinal))
 				{
 					chatRoomIds.Add(chatConnectionChannelUri);
 				}
-				else if (AgentStateProvider.SupportedModalities.HasFlag(SupportedModalities.Person) &&
+				else if (AgentStateProvider.SupportedModalities.HasFlag(SupportedModalities.InstantMessaging) &&
 						 chatConnectionChannelUri.StartsWith(channelService.ChatConnectionUserPrefix, StringComparison.Ordinal))
 				{
 					userIds.Add(chatConnectionChannelUri);

@@ -1,6 +1,5 @@
 using System;
 
-using CaldaVex.Core.Common.Diagnostics;
 
 
 namespace CaldaVex.Core.FrontEnd.Agent

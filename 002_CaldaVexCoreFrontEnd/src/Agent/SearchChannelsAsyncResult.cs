@@ -114,7 +114,7 @@ namespace CaldaVex.Core.FrontEnd.Agent
                     enabledModalities);
             }
 
-            if (enabledModalities.HasFlag(SupportedModalities.InstantMessage))
+            if (enabledModalities.HasFlag(SupportedModalities.InstantMessaging))
             {
                 Logger.Verbose(
                     "Requesting user list for search term '{0}' on first name as the supported modalities are '{1}'.",
@@ -186,7 +186,7 @@ namespace CaldaVex.Core.FrontEnd.Agent
                 }
                 else if (error.Equals(ErrorType.SearchUsersFailed.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    if (!enabledModalities.HasFlag(SupportedModalities.InstantMessage))
+                    if (!enabledModalities.HasFlag(SupportedModalities.InstantMessaging))
                     {
                         Logger.Verbose(
                             "Ignoring user list search failed error for search term '{0}' as the supported modalities are '{1}'.",
@@ -221,7 +221,7 @@ namespace CaldaVex.Core.FrontEnd.Agent
             SupportedModalities enabledModalities = this.AgentStateProvider.SupportedModalities;
             // A list for a disabled modality is dropped before it is counted, otherwise the
             // completed count could reach the expected total too early.
-            if (!enabledModalities.HasFlag(SupportedModalities.InstantMessage))
+            if (!enabledModalities.HasFlag(SupportedModalities.InstantMessaging))
             {
                 Logger.Verbose(
                     "Ignoring user directory list for channel search for search term '{0}' as the enabled modalities are '{1}'.",
@@ -315,7 +315,7 @@ namespace CaldaVex.Core.FrontEnd.Agent
                 result += 1;
             }
 
-            if (enabledModalities.HasFlag(SupportedModalities.InstantMessage))
+            if (enabledModalities.HasFlag(SupportedModalities.InstantMessaging))
             {
                 result += 2;
             }

@@ -3,7 +3,6 @@ namespace CaldaVex.Core.FrontEnd.Agent
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using CaldaVex.Core.Collaboration.Extensions;
     using CaldaVex.Core.Collaboration.Formatting;
     using CaldaVex.Core.Collaboration.Model.Messages;
     using CaldaVex.Core.Common.Logging;
@@ -326,7 +325,7 @@ namespace CaldaVex.Core.FrontEnd.Agent
             Logger.Verbose("Successfully sent story to channel with ID '{0}'.", this.channelId);
 
             var messageContent = storySentEvent.MessageContent;
-            var story = this.GetApiMessage(storySentEvent.ChatId, messageContent.Body, messageContent.Subject, storySentEvent.Body);
+            var story = this.GetApiMessage(storySentEvent.ChatId, messageContent.Body, (messageContent as StoryContent)?.Subject, storySentEvent.Body);
 
             this.Complete(false, story);
         }

@@ -60,7 +60,7 @@ namespace CaldaVex.Core.FrontEnd.Agent
             // connector, yet the operation still completes successfully.
             if (channelAgentState.IsComposing.HasValue)
             {
-                var composingState = channelAgentState.IsComposing.Value ? ComposingState.Composing : ComposingState.NotComposing;
+                var composingState = channelAgentState.IsComposing.Value ? ComposingState.Typing : ComposingState.Idle;
                 Logger.Verbose("Notifying composing for channel '{0}' as '{1}' as part of updating agent channel state '{2}'.", translatedChannelId, composingState, channelAgentState);
                 connector.ChangeComposingState(translatedChannelId, composingState);
             }

@@ -1,6 +1,7 @@
 using System;
 using CaldaVex.Core.FrontEnd.Mobile.Device;
 using CaldaVex.Core.FrontEnd.UserServices;
+using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Device;
 
 namespace CaldaVex.Core.FrontEnd.Mobile
 {

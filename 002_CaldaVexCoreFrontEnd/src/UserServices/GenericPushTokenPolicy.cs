@@ -3,7 +3,6 @@ namespace CaldaVex.Core.FrontEnd.UserServices {
   using CaldaVex.Core.Common.Runtime;
   using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Device;
   using System;
-  using IDevicePushToken = Protocol.Model.Device.IDevicePushToken;
 
   /// <summary>
   /// Only GenericDevicePushToken values with a non-empty DeviceId are valid; other token types, or
@@ -12,10 +11,10 @@ namespace CaldaVex.Core.FrontEnd.UserServices {
   public sealed class GenericPushTokenPolicy : IPushTokenPolicy {
 
     /* IsValidPushToken Method */
-    public Boolean IsValidPushToken(IDevicePushToken devicePushToken) => !String.IsNullOrEmpty((devicePushToken as GenericDevicePushToken)?.DeviceId);
+    public Boolean IsValidPushToken(Protocol.Model.Device.IDevicePushToken devicePushToken) => !String.IsNullOrEmpty((devicePushToken as GenericDevicePushToken)?.DeviceId);
 
     /* GetPushToken Method */
-    public Common.Api.Push.IDevicePushToken GetPushToken(IDevicePushToken devicePushToken) {
+    public IDevicePushToken GetPushToken(Protocol.Model.Device.IDevicePushToken devicePushToken) {
       AssertionHelper.NotNull(devicePushToken, nameof(devicePushToken));
       if (!IsValidPushToken(devicePushToken)) {
         // This also fires for a generic token whose DeviceId is empty.
@@ -23,7 +22,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices {
       }
 
       // The cast cannot fail because IsValidPushToken has already confirmed the type.
-      return new Common.Api.Push.GenericDevicePushToken(((GenericDevicePushToken)devicePushToken).DeviceId);
+      return new GenericDevicePushToken(((GenericDevicePushToken)devicePushToken).DeviceId);
     }
   }
 }

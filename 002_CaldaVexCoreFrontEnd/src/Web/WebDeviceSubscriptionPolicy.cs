@@ -67,7 +67,7 @@ namespace CaldaVex.Core.FrontEnd.Web
             // Each HasFlag check is independent, so persistent chat and instant messaging can be
             // enabled alone, together or not at all; with neither, only the six base feeds are
             // returned.
-            if (supportedModalities.HasFlag(SupportedModalities.PersistentChat))
+            if (supportedModalities.HasFlag(SupportedModalities.GroupChat))
             {
                 results.AddRange(
                     EnumerableUtilities.CreateEnumerable<ISubscription>(
@@ -91,7 +91,7 @@ namespace CaldaVex.Core.FrontEnd.Web
 
                 // Calls are added only when instant messaging is also enabled, because this check
                 // is nested inside it; Voice on its own adds nothing.
-                if (supportedModalities.HasFlag(SupportedModalities.Voice))
+                if (supportedModalities.HasFlag(SupportedModalities.PrivateAudio))
                 {
                     results.Add(new AllCallsSubscription(responseGenerator, sessionModel.Calls));
                 }

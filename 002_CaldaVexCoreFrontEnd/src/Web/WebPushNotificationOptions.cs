@@ -1,4 +1,3 @@
-using CaldaVex.Core.Common.Interception;
 using CaldaVex.Core.FrontEnd.UserServices.Connection;
 
 namespace CaldaVex.Core.FrontEnd.Web

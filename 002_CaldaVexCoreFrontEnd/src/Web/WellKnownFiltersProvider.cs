@@ -42,7 +42,7 @@ namespace CaldaVex.Core.FrontEnd.Web
             // The filter list is fixed at construction: live stream and mentions only when the
             // session supports text, otherwise an empty list. A later change in modalities is not
             // reflected.
-            WellKnownFilters = sessionStateModel.SupportedModalities.HasFlag(SupportedModalities.Text)
+            WellKnownFilters = sessionStateModel.SupportedModalities.HasFlag(SupportedModalities.InstantMessaging)
                 ? EnumerableUtilities.CreateEnumerable(
                     UserServices.Session.WellKnownFilters.LiveStream,
                     UserServices.Session.WellKnownFilters.MyMentions)

@@ -10,6 +10,7 @@ using CaldaVex.Core.FrontEnd.Compatibility.Model.Events;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.FileTransfer;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Search;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Tree;
+using UserField = CaldaVex.Core.FrontEnd.Compatibility.Model.Search.UserField;
 
 namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors
 {

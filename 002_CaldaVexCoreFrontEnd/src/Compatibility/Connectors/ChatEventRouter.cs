@@ -1,6 +1,5 @@
 using System;
 using CaldaVex.Core.Collaboration;
-using CaldaVex.Core.Collaboration.Events;
 using CaldaVex.Core.Common.Utilities;
 
 using ChatEvent = CaldaVex.Core.FrontEnd.Compatibility.Model.Events.ChatEvent;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Claims;
 using CaldaVex.Core.Collaboration.Connectors;
-using CaldaVex.Core.Collaboration.Connectors.Authentication;
-using CaldaVex.Core.Collaboration.Connectors.EventArgs;
 using CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim;
 using CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim.Formatting;
 using CaldaVex.Core.FrontEnd.Compatibility.Model;
@@ -14,6 +12,7 @@ using CaldaVex.Core.FrontEnd.Compatibility.Model.Search;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Tree;
 using CaldaVex.Core.FrontEnd.UserServices;
 using CaldaVex.Core.Collaboration.Model.Messages;
+using UserField = CaldaVex.Core.FrontEnd.Compatibility.Model.Search.UserField;
 
 namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using CaldaVex.Core.Common.Extensions;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Throttling;

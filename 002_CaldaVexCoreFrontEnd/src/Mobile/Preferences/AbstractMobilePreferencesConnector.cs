@@ -7,12 +7,12 @@ using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Collaboration.Model;
 using CaldaVex.Core.Collaboration.Model.Messages;
 using CaldaVex.Core.Collaboration.Model.Preferences;
-using CaldaVex.Core.Collaboration.Services.Handlers;
 using CaldaVex.Core.Common.Concurrency.Tap;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
+using IGroupMetadata = CaldaVex.Core.Collaboration.Model.Groups.IGroupMetadata;
 
 namespace CaldaVex.Core.FrontEnd.Mobile.Preferences;
 
@@ -90,7 +90,7 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
     {
         // The modality check runs before initialization, so an unsupported call never causes the
         // package to be loaded.
-        if (!this.SupportedModalities.HasFlag(SupportedModalities.GroupMessaging))
+        if (!this.SupportedModalities.HasFlag(SupportedModalities.GroupChat))
         {
             throw new NotSupportedException("Cannot load groups as group messaging is not enabled.");
         }
@@ -182,7 +182,7 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
     {
         AssertionHelper.NotNull(groups, nameof(groups));
 
-        if (!this.SupportedModalities.HasFlag(SupportedModalities.GroupMessaging))
+        if (!this.SupportedModalities.HasFlag(SupportedModalities.GroupChat))
         {
             throw new NotSupportedException("Cannot add groups as group messaging is not enabled.");
         }
@@ -223,7 +223,7 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
                     Logger.Verbose("Adding group '{0}' to mobile group preferences with name '{1}'.", groupId, name);
                     // A newly added group has no last read message. Keying by ID means a duplicate
                     // ID within one request keeps only the last occurrence.
-                    changedMobileGroupPreferencesById[groupId] = new(groupId, group.Name, SerializedLastReadMessageId: null);
+                    changedMobileGroupPreferencesById[groupId] = new(groupId, group.Name, lastReadId: null);
                 }
 
                 // Saves are scheduled only when something changed, so re-adding known groups does
@@ -286,7 +286,7 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
                 foreach (var contact in cs)
                 {
                     var contactId = contact.Id;
-                    if (this.Connector.GetChatType(contactId) != ChatType.Contact)
+                    if (this.Connector.GetChatType(contactId) != ChatType.Private)
                     {
                         throw new ArgumentException(
                             "Cannot add contact with invalid ID '" + contactId + "'.");
@@ -437,7 +437,7 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
     {
         AssertionHelper.NotNull(groupIds, nameof(groupIds));
 
-        if (!this.SupportedModalities.HasFlag(SupportedModalities.GroupMessaging))
+        if (!this.SupportedModalities.HasFlag(SupportedModalities.GroupChat))
         {
             throw new NotSupportedException("Cannot remove groups as group messaging is not enabled.");
         }
@@ -497,7 +497,7 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
         var updatesByChatType = updates.GroupBy((update) => this.GetChatType(update.Id)).ToDictionary((grouping) => grouping.Key);
 
         // First handle contacts which are simple as they delegate to the base implementation
-        if (updatesByChatType.TryGetValue(ChatType.Contact, out var contactMarkAsReadUpdates))
+        if (updatesByChatType.TryGetValue(ChatType.Private, out var contactMarkAsReadUpdates))
         {
             // Contact read state is not stored in the package, so contacts go straight to the
             // wrapped connector and are not synchronized across devices.
@@ -507,7 +507,7 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
         // This check comes after contacts are forwarded. Without group messaging the call throws
         // even when it held only contact updates, yet those contact updates have already been
         // applied.
-        if (!this.SupportedModalities.HasFlag(SupportedModalities.GroupMessaging))
+        if (!this.SupportedModalities.HasFlag(SupportedModalities.GroupChat))
         {
             throw new NotSupportedException("Cannot mark groups as read as group messaging is not enabled.");
         }

@@ -15,6 +15,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences
     using CaldaVex.Core.FrontEnd.UserServices.Model.Users;
     using CaldaVex.Core.FrontEnd.UserServices.Preferences;
     using CaldaVex.Core.FrontEnd.Mobile.Device;
+    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Device;
     using CaldaVex.Core.FrontEnd.Mobile.Preferences.V25;
     using CaldaVex.Core.FrontEnd.Mobile.Preferences.V210;
     using CaldaVex.Core.FrontEnd.Mobile.Preferences.V31;
@@ -82,7 +83,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences
 
             // Sessions without the mobile modality get the simple policy and never reach the
             // device type check, so a non-mobile identifier is accepted here.
-            if (!sessionModel.SupportedModalities.HasFlag(SupportedModalities.Mobile))
+            if (!sessionModel.SupportedModalities.HasFlag(SupportedModalities.InstantMessaging))
             {
                 return new SimpleNotificationPreferencesPolicy();
             }
@@ -233,7 +234,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences
 
             // Loader and saver are built before this check and are shared by both model types, so
             // preferences use the same storage keys whether or not the session is mobile.
-            if (!supportedModalities.HasFlag(SupportedModalities.Mobile))
+            if (!supportedModalities.HasFlag(SupportedModalities.InstantMessaging))
             {
                 return new SimpleMobileNotificationPreferencesModel(
                     genericNotificationPreferencesPackageLoader,

@@ -34,6 +34,7 @@ using CaldaVex.Core.Common.Monitoring;
 using CaldaVex.Core.Common.Scheduling;
 using CaldaVex.Core.Common.Scheduling.Tasks;
 using CaldaVex.Core.FrontEnd.UserServices.Preferences.V191;
+using IConnector = CaldaVex.Core.Collaboration.Connectors.IConnector;
 
 namespace CaldaVex.Core.FrontEnd.Mobile.Session
 {
@@ -218,7 +219,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Session
             // Mobile preferences are only wired in when the modalities include
             // MessagingAndPreferences. Otherwise the connector passes through unchanged and
             // nothing is loaded or saved for it.
-            if (!supportedModalities.HasFlag(SupportedModalities.MessagingAndPreferences))
+            if (!supportedModalities.HasFlag(SupportedModalities.InstantMessaging))
                 return connector;
 
             var readableCustomPreferencesEnvironment = new ReadableCustomPreferencesEnvironment(connector);

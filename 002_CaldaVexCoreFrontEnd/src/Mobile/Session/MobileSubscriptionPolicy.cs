@@ -70,7 +70,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Session
             // devices with push metadata generation enabled. Apple devices, and any device in
             // Disabled mode, get the plain composite.
             if (deviceIdentifier is AbstractAndroidDeviceIdentifier &&
-                pushMessageMetadataGenerationMode != PushMessageMetadataGenerationMode.Disabled)
+                pushMessageMetadataGenerationMode != PushMessageMetadataGenerationMode.None)
             {
                 return new MetadataFlushingSubscription(rawCompositeSubscription, sessionModel, userInfoManager,
                     responseGenerator);

@@ -1,6 +1,5 @@
 using CaldaVex.Core.Common.Data;
 using CaldaVex.Core.Common.Logging;
-using CaldaVex.Core.Common.Reliability;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Runtime.Validation;
 using CaldaVex.Core.FrontEnd.UserServices.Connection;

@@ -1,7 +1,6 @@
 using System;
 using CaldaVex.Core.Common.Concurrency;
 using CaldaVex.Core.Common.Logging;
-using CaldaVex.Core.FrontEnd.Compatibility.Helpers;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Delta

@@ -446,7 +446,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model
                         // written out.
                         switch (chatType)
                         {
-                            case ChatType.Contact:
+                            case ChatType.Private:
                                 contactLeaves.Add(
                                     new DockStructureContact(nodeId, folder.Id));
                                 break;

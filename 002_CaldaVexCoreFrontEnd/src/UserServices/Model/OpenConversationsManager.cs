@@ -7,7 +7,6 @@ using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.FrontEnd.UserServices.Model.Messages;
 using CaldaVex.Core.FrontEnd.UserServices.Model.PrivateChats;
 using CaldaVex.Core.FrontEnd.UserServices.Model.Users;
-using CaldaVex.Core.FrontEnd.UserServices.Protocol.Api;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Conversation;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Model

@@ -101,8 +101,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model
 
       // Both flags must be set to report true. This check runs before the single-flag comparison
       // below, which compares with equality and would otherwise report such a value as "private".
-      if (chatCapabilitySupport.HasFlag(ChatCapabilitySupport.SupportedForPrivate) && 
-          chatCapabilitySupport.HasFlag(ChatCapabilitySupport.SupportedForGroup))
+      if (chatCapabilitySupport.HasFlag(ChatCapabilitySupport.Private) && 
+          chatCapabilitySupport.HasFlag(ChatCapabilitySupport.Group))
       {
         // We just return true here for backwards compatibility since both are supported.
         return true;
@@ -110,7 +110,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model
 
       // Exact equality with SupportedForGroup gives "group". Any other remaining value gives
       // "private", which includes SupportedForPrivate and any extra flags combined with group.
-      return chatCapabilitySupport == ChatCapabilitySupport.SupportedForGroup ? "group" : "private";
+      return chatCapabilitySupport == ChatCapabilitySupport.Group ? "group" : "private";
     }
 
     /// <summary>
@@ -123,7 +123,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model
     private int GetMessageMaxLength()
     {
       // We don't have a textual content type anymore, so we check if APIs api can ship RTF or HTML content and use that instead.
-      if (supportedModalities.HasFlag(SupportedModalities.FormattedTextChat))
+      if (supportedModalities.HasFlag(SupportedModalities.InstantMessaging))
       {
         // A connector that supports formatted text reports the group limit. Both branches read
         // MaxFormattedLength, so the flag only chooses the chat type.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Events;
-using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.MoveIm;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Observation

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Events;
-using CaldaVex.Core.FrontEnd.Compatibility.Model.Responses;
 using CaldaVex.Core.FrontEnd.UserServices.Observation.Policies;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Screens;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Events;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Conversation;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Groups;
-using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.MoveIm;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Screens;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
 

@@ -1,6 +1,4 @@
-using CaldaVex.Core.FrontEnd.Compatibility.Model.Responses;
 using CaldaVex.Core.FrontEnd.UserServices.Observation.Policies;
-using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.MoveIm;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Screens;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;

@@ -24,7 +24,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation
             IPushConnectionFactory pushConnectionFactory,
             ISessionModel sessionModel,
             IPushTokenPolicy pushTokenPolicy,
-            IDevicePushToken devicePushToken)
+            Protocol.Model.Device.IDevicePushToken devicePushToken)
         {
             AssertionHelper.NotNull(responseManager, "responseManager");
             AssertionHelper.NotNull(pushConnectionFactory, "pushConnectionFactory");
@@ -137,6 +137,6 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation
         private readonly IPushConnectionFactory pushConnectionFactory;
         private readonly ISessionModel sessionModel;
         private readonly IPushTokenPolicy pushTokenPolicy;
-        private readonly IDevicePushToken devicePushToken;
+        private readonly Protocol.Model.Device.IDevicePushToken devicePushToken;
     }
 }

@@ -6,6 +6,7 @@ using CaldaVex.Core.FrontEnd.UserServices.Model.Groups;
 using CaldaVex.Core.FrontEnd.UserServices.Model.MultipartyChats;
 using CaldaVex.Core.FrontEnd.UserServices.Model.Users;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Modality;
+using SupportedModalities = CaldaVex.Core.Collaboration.Connectors.SupportedModalities;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Preferences
 {

@@ -66,7 +66,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Search
                 // connector's own form before it can anchor paging.
                 var pagingId = this.connector.DeserializeMessageId(request.RelativeMessageId);
                 // Only Before moves backwards; any other direction value pages forwards.
-                var pagingDirection = request.RelativeDirection == SearchDirection.Before ? HistorySearchPagingDirection.MovingBackwards : HistorySearchPagingDirection.MovingForwards;
+                var pagingDirection = request.RelativeDirection == SearchDirection.Previous ? HistorySearchPagingDirection.Previous : HistorySearchPagingDirection.Next;
 
                 var criteria = new PagingCriteriaHistorySearchOptions(
                     request.Limit,

@@ -16,6 +16,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Message = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Conversation.Message;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Search {
 
@@ -111,9 +112,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Search {
                         // InvalidParameters to InvalidSearchHistoryParameters. Any other reason
                         // maps to Unspecified.
                         var errorCode = ErrorCode.Unspecified;
-                        if( hse.FailureReason == SearchFailureReason.Timeout ) {
+                        if( hse.FailureReason == SearchFailureReason.ServiceBusy ) {
                             errorCode = ErrorCode.TimedOut;
-                        } else if( hse.FailureReason == SearchFailureReason.InvalidParameters ) {
+                        } else if( hse.FailureReason == SearchFailureReason.InvalidSearchParameters ) {
                             errorCode = ErrorCode.InvalidSearchHistoryParameters;
                         }
                         return new ErrorResponse {

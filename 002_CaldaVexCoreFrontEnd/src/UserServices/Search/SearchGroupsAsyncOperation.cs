@@ -16,6 +16,7 @@ using CaldaVex.Core.FrontEnd.UserServices.Protocol.Faults;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Directory;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
 using DirectoryGroup = CaldaVex.Core.Collaboration.Model.Groups.DirectoryGroup;
+using CaldaVex.Core.Common;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Search
 {
@@ -84,7 +85,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Search
             // client errors.
             try
             {
-                return await this.connector.SearchGroupsAsync(searchInput, cancellationToken: this.cancellationTokenSource.Token);
+                return await this.connector.SearchGroupsAsync(searchInput, new SynchronousProgress<QueryProgressNotification<string, DirectoryGroup>>(progress => { }), this.cancellationTokenSource.Token);
             }
             catch (Exception e)
             {

@@ -1,6 +1,7 @@
 using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Common.Concurrency.Tap;
 using CaldaVex.Core.Common.Runtime;
+using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Search
 {

@@ -13,6 +13,7 @@ using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Faults;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Directory;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
+using CaldaVex.Core.Common;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Search
 {
@@ -87,7 +88,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Search
             // mapped to client errors only in GeneratePersistentResponse.
             try
             {
-                return await this.connector.SearchUsersAsync(searchInput, cancellationToken: this.cancellationTokenSource.Token);
+                return await this.connector.SearchUsersAsync(searchInput, new SynchronousProgress<QueryProgressNotification<string, User>>(progress => { }), this.cancellationTokenSource.Token);
             }
             catch (Exception e)
             {
@@ -124,7 +125,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Search
                         // A user search failure whose reason is Timeout is reported as TimedOut,
                         // the same code a TimeoutException produces; any other reason becomes
                         // Unspecified.
-                        var responseError = searchException.FailureReason == SearchFailureReason.Timeout ? ErrorCode.TimedOut : ErrorCode.Unspecified;
+                        var responseError = searchException.FailureReason == SearchFailureReason.ServiceBusy ? ErrorCode.TimedOut : ErrorCode.Unspecified;
 
                         return new ErrorResponse
                         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using JetBrains.Annotations;
 using System.Linq;
 using System.Threading;
 using CaldaVex.Core.Collaboration.Connectors;
@@ -223,7 +224,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Session
             // connector over the root, and it hands the root back as transformation data.
             ConnectorCreationResult<CoupledConnector<ILegacyConnector, IShimmableConnector>, IShimmableConnector> legacyConnectorCreationResult =
                 legacyConnectorFactory.CreateCoupledConnector<IShimmableConnector>(
-                    ApplicationType.AnExchange,
+                    ApplicationType.User,
                     supportedModalities,
                     supportedPreferences,
                     clientDeviceType,
@@ -426,7 +427,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Session
             var preferencesPersistenceManager = new PreferencesPersistenceManager(boundedShimmableConnector);
             // Desktop contacts need the Presence modality, and desktop groups need GroupChat.
             // Otherwise disabled models stand in, so both fields are never null.
-            IDesktopContactsModel desktopContactsModel = supportedModalities.HasFlag(SupportedModalities.Presence)
+            IDesktopContactsModel desktopContactsModel = supportedModalities.HasFlag(SupportedModalities.InstantMessaging)
                 ? (IDesktopContactsModel)CreateDesktopContactsModel(boundedTopmostConnector, sessionStateModel)
                 : new DisabledDesktopContactsModel();
             IDesktopGroupsModel desktopGroupsModel = supportedModalities.HasFlag(SupportedModalities.GroupChat)

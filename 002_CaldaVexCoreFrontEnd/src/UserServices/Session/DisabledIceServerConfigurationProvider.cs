@@ -1,6 +1,5 @@
 using CaldaVex.Core.Common.Data;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
-using CaldaVex.Core.FrontEnd.UserServices.Protocol.Messages;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.SessionConfiguration;
 using System;
 using System.Collections.Generic;

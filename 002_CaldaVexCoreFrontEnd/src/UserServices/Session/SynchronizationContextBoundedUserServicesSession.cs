@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;
-using CaldaVex.Core.FrontEnd.Compatibility.Connection;
 using CaldaVex.Core.FrontEnd.UserServices.Connection;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Screens;

@@ -8,7 +8,6 @@ using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
 using CaldaVex.Core.FrontEnd.UserServices.FileTransfer;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
 using CaldaVex.Core.FrontEnd.UserServices.Model.Messages;
-using CaldaVex.Core.FrontEnd.UserServices.Protocol.Messages;
 using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.FrontEnd.UserServices.Connection.Validation;
 using System;

@@ -203,7 +203,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Session
             // A private chat counts when its ID has a user model; a group counts only when its
             // model exists and its state is Joined, so groups that are known but not joined return
             // false.
-            var isInPrivateChat = conversationType == ChatType.PrivateChat && sessionModel.Users.HasModel(conversationId);
+            var isInPrivateChat = conversationType == ChatType.Private && sessionModel.Users.HasModel(conversationId);
             var isInGroupChat = conversationType == ChatType.Group && sessionModel.Groups.HasModel(conversationId) &&
                                 sessionModel.Groups.GetModel(conversationId).State == Model.Groups.GroupState.Joined;
             return Task.FromResult(isInGroupChat || isInPrivateChat);

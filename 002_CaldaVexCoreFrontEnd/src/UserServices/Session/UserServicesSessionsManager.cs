@@ -504,12 +504,12 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Session
             SupportedPreferences supportedOptions = (SupportedPreferences)0;
             if (supportedModalities.HasFlag(Protocol.Model.Modality.SupportedModalities.InstantMessaging))
             {
-                supportedOptions |= SupportedPreferences.InstantMessaging;
+                supportedOptions |= SupportedPreferences.Contacts;
             }
 
             if (supportedModalities.HasFlag(Protocol.Model.Modality.SupportedModalities.GroupChat))
             {
-                supportedOptions |= SupportedPreferences.GroupChat;
+                supportedOptions |= SupportedPreferences.Groups;
             }
 
             return supportedOptions;
@@ -533,8 +533,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Session
             SupportedModalities supportedModality = (SupportedModalities)0;
             if (supportedModalities.HasFlag(Protocol.Model.Modality.SupportedModalities.InstantMessaging))
             {
-                supportedModality |= SupportedModalities.InstantMessage;
-                supportedModality |= SupportedModalities.PresenceNotification;
+                supportedModality |= SupportedModalities.InstantMessaging;
+                supportedModality |= SupportedModalities.InstantMessaging;
                 if (includePrivateAudio && supportedModalities.HasFlag(Protocol.Model.Modality.SupportedModalities.PrivateAudio))
                 {
                     supportedModality |= SupportedModalities.PrivateAudio;

@@ -1,5 +1,4 @@
 using System;
-using CaldaVex.Core.Common.Exceptions;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;

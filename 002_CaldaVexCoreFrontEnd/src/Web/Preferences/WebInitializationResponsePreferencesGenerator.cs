@@ -53,7 +53,7 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences
 
             // CustomNotificationPreferences also stays lazy, so the ArgumentException in the
             // converter below only surfaces when that sequence is enumerated.
-            return new WebNotificationPreferences
+            return new Protocol.Preferences.WebNotificationPreferences
             {
                 CustomNotificationPreferences = customNotificationPreferences.Select(GetWebCustomNotificationPreference),
                 GlobalToastNotificationOptions = WebNotificationPreferencesDeltaUtilities.ConvertGlobalNotificationOptions(notificationPreferences.GetGlobalToastNotificationOptions()),

@@ -117,14 +117,14 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences
 
             // Both custom kinds require the Im modality; the check runs before any state change so
             // a rejected call leaves the dictionary untouched.
-            if (!supportedModalities.HasFlag(SupportedModalities.Im) && changedPreferenceisCustomGroupPreference)
+            if (!supportedModalities.HasFlag(SupportedModalities.InstantMessaging) && changedPreferenceisCustomGroupPreference)
             {
                 throw new ArgumentException(
                     string.Format("Cannot set custom group notification for '{0}' when supported modalities are '{1}'.",
                         chatId, supportedModalities));
             }
 
-            if (!supportedModalities.HasFlag(SupportedModalities.Im) && changedPreferenceisCustomContactPreference)
+            if (!supportedModalities.HasFlag(SupportedModalities.InstantMessaging) && changedPreferenceisCustomContactPreference)
             {
                 throw new ArgumentException(
                     string.Format("Cannot set custom contact notification for '{0}' when supported modalities are '{1}'.",
@@ -395,7 +395,7 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences
         private bool AreGlobalNotificationOptionsCompatibleWithModalities(
             WebGlobalNotificationOptions globalNotificationModel)
         {
-            if (!supportedModalities.HasFlag(SupportedModalities.Im))
+            if (!supportedModalities.HasFlag(SupportedModalities.InstantMessaging))
             {
                 if (globalNotificationModel.HasFlag(WebGlobalNotificationOptions.LiveStream) ||
                     globalNotificationModel.HasFlag(WebGlobalNotificationOptions.Mentions) ||
@@ -404,7 +404,7 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences
                     return false;
                 }
             }
-            if (!supportedModalities.HasFlag(SupportedModalities.Conferencing) &&
+            if (!supportedModalities.HasFlag(SupportedModalities.Multiparty) &&
                 globalNotificationModel.HasFlag(WebGlobalNotificationOptions.Ims))
             {
                 return false;

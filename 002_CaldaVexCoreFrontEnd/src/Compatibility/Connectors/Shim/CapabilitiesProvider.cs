@@ -63,29 +63,29 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             this.staticCapabilities["search.users.results.email"] = "true";
             this.staticCapabilities["search.chathistory"] = "group";
             // Each flagged feature turns into "true" or "false" through HasFlag.
-            this.staticCapabilities["search.chathistory.case"] = capabilities.HistorySearchCriteria.HasFlag(SupportedHistorySearchCriteria.CaseSensitivity) ? "true" : "false";
-            this.staticCapabilities["search.chathistory.exact"] = capabilities.HistorySearchCriteria.HasFlag(SupportedHistorySearchCriteria.WholeWord) ? "true" : "false";
+            this.staticCapabilities["search.chathistory.case"] = capabilities.HistorySearchCriteria.HasFlag(SupportedHistorySearchCriteria.Case) ? "true" : "false";
+            this.staticCapabilities["search.chathistory.exact"] = capabilities.HistorySearchCriteria.HasFlag(SupportedHistorySearchCriteria.Exact) ? "true" : "false";
             this.staticCapabilities["search.chathistory.maxmessages"] = capabilities.MaxMessagesFromHistorySearch.ToString(CultureInfo.InvariantCulture);
             this.staticCapabilities["history.enabled"] = "group";
             this.staticCapabilities["history.maxmessages"] = "50";
-            this.staticCapabilities["filter.chats.any"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.AnyChat) ? "true" : "false";
-            this.staticCapabilities["filter.chats.group"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.GroupChat) ? "true" : "false";
-            this.staticCapabilities["filter.chats.private"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.PrivateChat) ? "true" : "false";
-            this.staticCapabilities["filter.chats.specific"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.SpecificChat) ? "true" : "false";
-            this.staticCapabilities["filter.enabled"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.FilteringSupported) ? "true" : "false";
-            this.staticCapabilities["filter.expert"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.ExpertFiltering) ? "true" : "false";
-            this.staticCapabilities["filter.markasread"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.MarkingChatAsReadCompletelyBlocksMessages) ? "true" : "false";
-            this.staticCapabilities["filter.senders.any"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.AnyUsers) ? "true" : "false";
-            this.staticCapabilities["filter.senders.me"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.OwnUser) ? "true" : "false";
-            this.staticCapabilities["filter.senders.notme"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.AnyUserExceptSelf) ? "true" : "false";
+            this.staticCapabilities["filter.chats.any"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.ChatsAny) ? "true" : "false";
+            this.staticCapabilities["filter.chats.group"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.ChatsGroup) ? "true" : "false";
+            this.staticCapabilities["filter.chats.private"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.ChatsPrivate) ? "true" : "false";
+            this.staticCapabilities["filter.chats.specific"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.ChatsSpecific) ? "true" : "false";
+            this.staticCapabilities["filter.enabled"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.Enabled) ? "true" : "false";
+            this.staticCapabilities["filter.expert"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.Expert) ? "true" : "false";
+            this.staticCapabilities["filter.markasread"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.MarkAsRead) ? "true" : "false";
+            this.staticCapabilities["filter.senders.any"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.SendersAny) ? "true" : "false";
+            this.staticCapabilities["filter.senders.me"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.SendersMe) ? "true" : "false";
+            this.staticCapabilities["filter.senders.notme"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.SendersNotMe) ? "true" : "false";
             this.staticCapabilities["filter.senders.notspecific"] = "false";
-            this.staticCapabilities["filter.senders.specific"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.SpecificUsers) ? "true" : "false";
-            this.staticCapabilities["filters.senders.specificmatcheswhole"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.UserDescriptionMustMatchWholeInput) ? "true" : "false";
-            this.staticCapabilities["filter.text.all"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.ApplyToAllConditions) ? "true" : "false";
-            this.staticCapabilities["filter.text.case"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.CaseSensitivity) ? "true" : "false";
-            this.staticCapabilities["filter.text.regex"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.RegularExpressions) ? "true" : "false";
-            this.staticCapabilities["filter.text.whole"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.WholeWords) ? "true" : "false";
-            this.staticCapabilities["filter.text.optional"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.OptionalMatchingIsSupported) ? "true" : "false";
+            this.staticCapabilities["filter.senders.specific"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.SendersSpecific) ? "true" : "false";
+            this.staticCapabilities["filters.senders.specificmatcheswhole"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.SendersSpecificMatchesWhole) ? "true" : "false";
+            this.staticCapabilities["filter.text.all"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.TextAll) ? "true" : "false";
+            this.staticCapabilities["filter.text.case"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.TextCase) ? "true" : "false";
+            this.staticCapabilities["filter.text.regex"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.TextRegex) ? "true" : "false";
+            this.staticCapabilities["filter.text.whole"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.TextWhole) ? "true" : "false";
+            this.staticCapabilities["filter.text.optional"] = capabilities.FilterCriteria.HasFlag(SupportedFilterCriteria.TextOptional) ? "true" : "false";
             this.staticCapabilities["threading.regex"] = @"(\s|^)#[a-z0-9_-]+";
             this.staticCapabilities["notes.enabled"] = capabilities.UserNotesSupported ? "true" : "false";
             this.staticCapabilities["message.autostory"] = "false";
@@ -118,7 +118,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             // from the arguments.
             return new Dictionary<string, string>(this.staticCapabilities)
                        {
-                           ["message.imdisabled"] = supportedModalities.HasFlag(SupportedModalities.Im) ? "false" : "true",
+                           ["message.imdisabled"] = supportedModalities.HasFlag(SupportedModalities.InstantMessaging) ? "false" : "true",
                            ["convention.id.contactprefix"] = userPrefix,
                            ["convention.contact.prefix"] = userPrefix,
                            ["convention.id.groupprefix"] = groupPrefix,

@@ -1,5 +1,4 @@
 using System;
-using CaldaVex.Core.Collaboration.Connectors.EventArgs;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Events;
 
 namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim

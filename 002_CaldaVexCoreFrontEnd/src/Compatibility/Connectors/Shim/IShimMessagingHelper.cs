@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CaldaVex.Core.Collaboration.Connectors.FileTransfer;
 using CaldaVex.Core.Collaboration.Model.Messages;
 using CaldaVex.Core.FrontEnd.Compatibility.Model;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.FileTransfer;

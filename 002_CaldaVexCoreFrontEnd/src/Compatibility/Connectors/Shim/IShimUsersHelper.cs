@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CaldaVex.Core.Common.Extensions;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Search;
 using System.Threading.Tasks;

@@ -64,18 +64,18 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
         }
 
         /// <summary>
-        /// Names differ between the two models: Chat becomes Group, IM becomes Private,
-        /// MultipartyIM becomes Multiparty.
+        /// Each chat type maps to the legacy chat type of the same name: Group, Private and
+        /// Multiparty.
         /// </summary>
         public static CaldaVex.Core.FrontEnd.Compatibility.Model.ChatType ToLegacyChatType(this CaldaVex.Core.Collaboration.Model.ChatType chatType)
         {
             switch(chatType)
             {
-                case CaldaVex.Core.Collaboration.Model.ChatType.Chat:
+                case CaldaVex.Core.Collaboration.Model.ChatType.Group:
                     return CaldaVex.Core.FrontEnd.Compatibility.Model.ChatType.Group;
-                case CaldaVex.Core.Collaboration.Model.ChatType.IM:
+                case CaldaVex.Core.Collaboration.Model.ChatType.Private:
                     return CaldaVex.Core.FrontEnd.Compatibility.Model.ChatType.Private;
-                case CaldaVex.Core.Collaboration.Model.ChatType.MultipartyIM:
+                case CaldaVex.Core.Collaboration.Model.ChatType.Multiparty:
                     return CaldaVex.Core.FrontEnd.Compatibility.Model.ChatType.Multiparty;
                 // Any unlisted chat type throws; unlike the presence conversion, no parameter name
                 // is given.

@@ -8,7 +8,6 @@ using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Collaboration.Formatting;
 using CaldaVex.Core.Collaboration.Model;
 using CaldaVex.Core.Collaboration.Model.Messages;
-using CaldaVex.Core.Collaboration.Model.Search;
 using CaldaVex.Core.Collaboration.Model.Users;
 using CaldaVex.Core.Common.Identity;
 using CaldaVex.Core.Common.Logging;
@@ -27,6 +26,7 @@ using ChatType = CaldaVex.Core.FrontEnd.Compatibility.Model.ChatType;
 using PresenceState = CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts.PresenceState;
 using NextGenChatType = CaldaVex.Core.Collaboration.Model.ChatType;
 using NextGenPresenceState = CaldaVex.Core.Collaboration.Model.Users.PresenceState;
+using UserField = CaldaVex.Core.FrontEnd.Compatibility.Model.Search.UserField;
 
 namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 {
@@ -153,7 +153,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 UnregisterConnectorEventHandlers();
 
                 // Presence is only reset for a client application that completed log on.
-                if (applicationType == ApplicationType.Client && isConnected)
+                if (applicationType == ApplicationType.User && isConnected)
                 {
                     await usersHelper.ResetPresenceAsync();
                 }
@@ -254,7 +254,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                     // A starting presence is only passed to the connector when this is not a
                     // client application and presence is a supported modality. In every other case
                     // null is passed and the connector's own default applies.
-                    var nextGenPresenceState = applicationType != ApplicationType.Client && supportedModalities.HasFlag(SupportedModalities.Presence)
+                    var nextGenPresenceState = applicationType != ApplicationType.User && supportedModalities.HasFlag(SupportedModalities.InstantMessaging)
                         ? LegacyToNextGenTypeConverter.ToNextGenPresenceState(presenceState)
                         : (NextGenPresenceState?)null;
 
@@ -296,8 +296,8 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                     // strings do not depend on the server's locale. Without the messaging modality
                     // they are null and the connector is not asked for them.
                     var capabilitiesDictionary = capabilitiesProvider.GetCapabilities(supportedModalities, newConnector.UserIdPrefix, newConnector.GroupIdPrefix,
-                        supportedModalities.HasFlag(SupportedModalities.Messaging) ? newConnector.GetMaxMessageLength(NextGenChatType.Users).MaxFormattedLength.ToString(CultureInfo.InvariantCulture) : null,
-                        supportedModalities.HasFlag(SupportedModalities.Messaging) ? newConnector.GetMaxStoryLength(NextGenChatType.Users).MaxFormattedLength.ToString(CultureInfo.InvariantCulture) : null);
+                        supportedModalities.HasFlag(SupportedModalities.InstantMessaging) ? newConnector.GetMaxMessageLength(NextGenChatType.Private).MaxFormattedLength.ToString(CultureInfo.InvariantCulture) : null,
+                        supportedModalities.HasFlag(SupportedModalities.InstantMessaging) ? newConnector.GetMaxStoryLength(NextGenChatType.Private).MaxFormattedLength.ToString(CultureInfo.InvariantCulture) : null);
 
                     var presenceStates = capabilitiesProvider.PresenceStates;
                     // The user counts as external if any ExternalStateMetadata entry says so.
@@ -407,7 +407,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 
                     // A connection refused because the user lacks access to a required modality is
                     // reported as an authentication failure, not as a connection failure.
-                    if (ce.FailureReason == ConnectionFailureReason.AccessNotPermitted)
+                    if (ce.FailureReason == ConnectionFailureReason.ModalityNotEnabled)
                     {
                         Logger.Error("Log on failed for '{0}' because the user is not enabled for a rqeuired modality. Sending authentication error event. See the exception for details.", ce, claimsIdentity.ToFriendlyString());
                         errorCode = ErrorCode.AuthenticateFailed;
@@ -477,7 +477,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                     var logOffSaveTask = preferencesHelper.SavePreferencesAsync(dock, invitations, customPreferences);
                     // Only client applications reset presence on log off. Other application types
                     // use an already completed task so that WhenAll still waits on the save.
-                    var logOffPresenceTask = applicationType == ApplicationType.Client
+                    var logOffPresenceTask = applicationType == ApplicationType.User
                         ? usersHelper.ResetPresenceAsync()
                         : Task.CompletedTask;
                     await Task.WhenAll(logOffSaveTask, logOffPresenceTask);
@@ -682,15 +682,15 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
         /// </summary>
         public int GetStoryMaxLength()
         {
-            return newConnector.SupportedModalities.HasFlag(SupportedModalities.Messaging) ? newConnector.GetMaxStoryLength(NextGenChatType.Users).MaxUnformattedLength : 0;
+            return newConnector.SupportedModalities.HasFlag(SupportedModalities.InstantMessaging) ? newConnector.GetMaxStoryLength(NextGenChatType.Private).MaxUnformattedLength : 0;
         }
         /// <summary>
-        /// Without the messaging modality the limit is taken from the Values chat type instead of
-        /// Users, so this never falls back to 0 the way the story limit does.
+        /// Without the messaging modality the limit is taken from the Group chat type instead of
+        /// Private, so this never falls back to 0 the way the story limit does.
         /// </summary>
         public int GetMessageMaxLength()
         {
-            return newConnector.SupportedModalities.HasFlag(SupportedModalities.Messaging) ? newConnector.GetMaxMessageLength(NextGenChatType.Users).MaxUnformattedLength : newConnector.GetMaxMessageLength(NextGenChatType.Values).MaxUnformattedLength;
+            return newConnector.SupportedModalities.HasFlag(SupportedModalities.InstantMessaging) ? newConnector.GetMaxMessageLength(NextGenChatType.Private).MaxUnformattedLength : newConnector.GetMaxMessageLength(NextGenChatType.Group).MaxUnformattedLength;
         }
         // Utiliy methods for get/subcribing to user and groups on log on.
         private void JoinDockGroups(IEnumerable<Node> nodes)
@@ -808,12 +808,12 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
         }
         private void OnActiveEndpointChanged(object sender, ActiveEndpointChangedEventArgs args)
         {
-            // Active and Standby both count as active. An event is raised only when the state
+            // Active and Candidate (standby) both count as active. An event is raised only when the state
             // crosses between the active and inactive groups. For example, Active to Standby
             // raises nothing, while Standby to an inactive state raises the event with false.
             var previousIsActive = args.PreviousState == EndpointState.Active
-                                   || args.PreviousState == EndpointState.Standby;
-            var endpointIsActive = args.State == EndpointState.Active || args.State == EndpointState.Standby;
+                                   || args.PreviousState == EndpointState.Candidate;
+            var endpointIsActive = args.State == EndpointState.Active || args.State == EndpointState.Candidate;
 
             if (previousIsActive != endpointIsActive)
             {

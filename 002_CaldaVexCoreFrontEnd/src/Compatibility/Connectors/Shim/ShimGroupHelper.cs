@@ -181,15 +181,15 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 {
                     // Both InvalidGroup and NotAuthorized map to NoJoinPermission, because the
                     // front-end has no separate code for an unknown group in this case.
-                    case GroupOperationFailureReason.InvalidGroup:
+                    case GroupOperationFailureReason.UserUnauthorizedOrGroupDoesNotExist:
                         code = ErrorCode.NoJoinPermission;
                         reasonDescription = $" because the group does not exist or the local user is not authorized. Sending error event with code {code}.";
                         break;
-                    case GroupOperationFailureReason.Disabled:
+                    case GroupOperationFailureReason.GroupDisabled:
                         code = ErrorCode.GroupDisabled;
                         reasonDescription = $" because the group is disabled. Sending error event with code {code}.";
                         break;
-                    case GroupOperationFailureReason.NonExistent:
+                    case GroupOperationFailureReason.GroupDoesNotExist:
                         code = ErrorCode.GroupNameInvalid;
                         reasonDescription = $" because the group does not exist. Sending error event with code {code}.";
                         break;
@@ -507,7 +507,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                     Logger.Error("Could not retrieve group search results for user '{0}'. See the exception for details. Sending group list error event.", exception, this.shimConnectorState.LoggedOnUserId);
                     // Only ServerBusy gets its own code; every other search failure reason is
                     // reported as ServerError.
-                    ErrorCode code = groupSearchException.FailureReason == SearchFailureReason.ServerBusy ? ErrorCode.SearchServerBusy : ErrorCode.ServerError;
+                    ErrorCode code = groupSearchException.FailureReason == SearchFailureReason.ServiceBusy ? ErrorCode.SearchServerBusy : ErrorCode.ServerError;
                     EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.RequestGroupListFailed, code)));
                 }
                 else if (innerException is NotSupportedException)
@@ -611,7 +611,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                     Logger.Error("Could not retrieve group search results for user '{0}' because an error occurred during the history search operation. See the exception for details.", exception, this.shimConnectorState.LoggedOnUserId);
                     // Only ServerBusy is told apart; any other history search failure reason is
                     // sent as Unspecified.
-                    ErrorCode code = historySearchException.FailureReason == SearchFailureReason.ServerBusy ? ErrorCode.SearchServerBusy : ErrorCode.Unspecified;
+                    ErrorCode code = historySearchException.FailureReason == SearchFailureReason.ServiceBusy ? ErrorCode.SearchServerBusy : ErrorCode.Unspecified;
                     EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.SearchHistoryFailed, code) { Destination = searchId }));
                 }
             }
@@ -839,7 +839,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             if (isAuditorium && canSendMessage)
             {
                 // Add presenter to the local user to indicate that they can send messages, as the connector/next gen API does not return indicate CanSendMessage
-                EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new GroupMemberModeEvent(groupId, group.Name, userSettingMap[localUser.UserId], new Mode(ModeValue.SetPresenter), false, null)));
+                EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new GroupMemberModeEvent(groupId, group.Name, userSettingMap[localUser.UserId], new Mode(new[] { ModeValue.SetPresenter }), false, null)));
             }
 
             // Add manager status, next gen API does not return this information of each other participant
@@ -849,7 +849,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 // from the key stored above, because userSettingMap uses the default,
                 // case-sensitive comparer. It also throws if the participant list repeats a user,
                 // since Add above would already have failed on the duplicate.
-                EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new GroupMemberModeEvent(groupId, group.Name, userSettingMap[gp.UserId], new Mode(ModeValue.SetManager), false, null)));
+                EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new GroupMemberModeEvent(groupId, group.Name, userSettingMap[gp.UserId], new Mode(new[] { ModeValue.SetManager }), false, null)));
             }
 
             // Send auditorium event so client can display correct UI
@@ -921,9 +921,9 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 {
                     // The group name is not known in this notification, so an empty name is sent.
                     var groupName = string.Empty;
-                    var mode = modeMetadata.IsAuditorium ? GroupModeValue.SetAuditorium : GroupModeValue.ClearAuditorium;
+                    var mode = modeMetadata.IsAuditorium ? GroupModeValue.SetAuditorium : GroupModeValue.UnsetAuditorium;
                     Logger.Verbose("Processing group mode metadata change of '{0}' to auditorium enabled '{1}' by adding group mode event with value '{2}'.", groupId, modeMetadata.IsAuditorium, mode);
-                    EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new GroupModeEvent(groupId, groupName, new GroupMode(mode))));
+                    EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new GroupModeEvent(groupId, groupName, new GroupMode(new[] { mode }))));
                 }
                 else if (m is AddInMetadata addInMetadata)
                 {
@@ -979,13 +979,13 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 
             // Both the presenter and the manager flag are always sent, set or cleared, so the
             // front-end state is overwritten rather than merged.
-            Mode mode = new Mode((participantChangedEventArgs.Participant.IsPresenter ? ModeValue.SetPresenter : ModeValue.ClearPresenter), (participantChangedEventArgs.Participant.IsManager ? ModeValue.SetManager : ModeValue.ClearManager));
+            Mode mode = new Mode(new[] { participantChangedEventArgs.Participant.IsPresenter ? ModeValue.SetPresenter : ModeValue.UnsetPresenter, participantChangedEventArgs.Participant.IsManager ? ModeValue.SetManager : ModeValue.UnsetManager });
             // An active participant is sent as a join followed by their modes. An inactive one is
             // sent only as a leave.
             if (participantChangedEventArgs.IsActive)
             {
                 EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new GroupJoinedEvent(groupId, name, incomingUser)));
-                EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new GroupMemberModeEvent(groupId, name, incomingUser, mode, false)));
+                EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new GroupMemberModeEvent(groupId, name, incomingUser, mode, false, null)));
             }
             else
             {
@@ -1008,9 +1008,9 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             string name = string.Empty;
             // As with participant changes, both flags are sent explicitly set or cleared on every
             // change.
-            Mode mode = new Mode((participantPrivilegeChangedEventArgs.Participant.IsPresenter ? ModeValue.SetPresenter : ModeValue.ClearPresenter), (participantPrivilegeChangedEventArgs.Participant.IsManager ? ModeValue.SetManager : ModeValue.ClearManager));
+            Mode mode = new Mode(new[] { participantPrivilegeChangedEventArgs.Participant.IsPresenter ? ModeValue.SetPresenter : ModeValue.UnsetPresenter, participantPrivilegeChangedEventArgs.Participant.IsManager ? ModeValue.SetManager : ModeValue.UnsetManager });
 
-            EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new GroupMemberModeEvent(groupId, name, incomingMessageSender, mode, false)));
+            EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new GroupMemberModeEvent(groupId, name, incomingMessageSender, mode, false, null)));
         }
     }
 }

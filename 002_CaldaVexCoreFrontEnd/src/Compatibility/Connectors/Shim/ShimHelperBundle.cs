@@ -1,6 +1,5 @@
 using CaldaVex.Core.Common.Runtime;
 
-using CaldaVex.Core.Collaboration.Contracts.Common;
 
 namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 {

@@ -373,17 +373,21 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
         /// <inheritdoc />
         public async Task<FileDownloadResponse> DownloadFileAsync(string chatId, string fileId)
         {
-            // No exceptions are caught here, so failures from resolving the file ID propagate to
-            // the awaiting caller.
-            var fileTransferResponse = await connector.ResolveFileIdAsync(fileId);
+            // No exceptions are caught here, so failures from resolving the file ID or from the
+            // download propagate to the awaiting caller.
+            var fileTransferResponse = await connector.DownloadFileAsync(connector.DeserializeFileId(fileId), chatId);
+            var fileContent = fileTransferResponse.Metadata.OfType<FileContentMetadata>().FirstOrDefault()?.FileContent;
             // The size is reported in whole kilobytes, rounded down. For example, 2,500,000 bytes
-            // gives 2441, and a file under 1024 bytes gives 0.
-            var fileSize = (int)(fileTransferResponse.File.LongLength / (long)1024);
+            // gives 2441, and a file under 1024 bytes gives 0. Without size metadata it stays -1
+            // (unknown).
+            var fileSizeBytes = fileTransferResponse.Metadata.OfType<FileSizeMetadata>().FirstOrDefault()?.FileSizeBytes;
+            var fileSize = fileSizeBytes.HasValue ? fileSizeBytes.Value / 1024L : -1L;
             var fileMetaData = fileTransferResponse.Metadata.OfType<FileNameMetadata>().FirstOrDefault();
             // When the connector supplies no file name metadata, the fixed name "file.bin" is
             // used.
             var fileName = fileMetaData?.Name ?? "file.bin";
-            return new FileDownloadResponse(fileTransferResponse.File, fileName, fileSize);
+            // Completing the response tells the connector the download has been consumed.
+            return new FileDownloadResponse(fileName, fileSize, fileContent, chatId, fileId, () => fileTransferResponse.CompletionHandle?.SetAsCompleted());
         }
 
         /// <inheritdoc />
@@ -720,16 +724,16 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                             // reasons become Unspecified.
                             switch (ex.FailureReason)
                             {
-                                case FileTransferFailureReason.FileSizeTooBig:
+                                case FileTransferFailureReason.SizeLimitExceeded:
                                     errorCode = ErrorCode.FileTooLargeAsConfigured;
                                     break;
-                                case FileTransferFailureReason.NoSuchFile:
+                                case FileTransferFailureReason.NotFound:
                                     errorCode = ErrorCode.FileNotExist;
                                     break;
-                                case FileTransferFailureReason.BadRequest:
+                                case FileTransferFailureReason.Invalid:
                                     errorCode = ErrorCode.InvalidUploadQueryString;
                                     break;
-                                case FileTransferFailureReason.NotPermitted:
+                                case FileTransferFailureReason.Disabled:
                                     errorCode = ErrorCode.UploadNotEnabled;
                                     break;
                                 default:
@@ -782,10 +786,10 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                             // map to UploadServerError.
                             switch (ex.FailureReason)
                             {
-                                case ThrottleReason.FileSize:
+                                case ThrottleReason.ContentTooLong:
                                     errorCode = ErrorCode.FileTooLargeAsConfigured;
                                     break;
-                                case ThrottleReason.RateLimit:
+                                case ThrottleReason.ConcurrentOperationLimitExceeded:
                                     errorCode = ErrorCode.TooManyUploadRequests;
                                     break;
                                 default:
@@ -931,17 +935,17 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                         EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.MessageSendingFailed,
                             ErrorCode.StoryContentTooLong, requestId, chatId)));
                         break;
-                    case MessageSendFailureReason.StorySubjectTooLong:
+                    case MessageSendFailureReason.StoryTitleTooLong:
                         Logger.Error("Failed to send message to chat with ID '{0}' since the story subject is too long. See the exception for details.", e, chatId);
                         EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.MessageSendingFailed,
                             ErrorCode.StorySubjectTooLong, requestId, chatId)));
                         break;
-                    case MessageSendFailureReason.UserUnavailable:
+                    case MessageSendFailureReason.DestinationUnavailable:
                         Logger.Error("Failed to send message to chat with ID '{0}' because the user is unavailable. See the exception for details.", e, chatId);
                         EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.MessageSendingFailed,
                             ErrorCode.UserUnavailable, requestId, chatId)));
                         break;
-                    case MessageSendFailureReason.UserDoesNotExist:
+                    case MessageSendFailureReason.DestinationDoesNotExist:
                         Logger.Error("Failed to send message to chat with ID '{0}' because the user does not exist. See the exception for details.", e, chatId);
                         EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.MessageSendingFailed,
                             ErrorCode.UserNotExist, requestId, chatId)));
@@ -1002,7 +1006,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             {
                 // Any throttle reason other than file size is reported as TooManyUploadRequests,
                 // even for a plain message send.
-                ErrorCode errorCode = e.FailureReason == ThrottleReason.FileSize ? ErrorCode.FileTooLargeAsConfigured : ErrorCode.TooManyUploadRequests;
+                ErrorCode errorCode = e.FailureReason == ThrottleReason.ContentTooLong ? ErrorCode.FileTooLargeAsConfigured : ErrorCode.TooManyUploadRequests;
                 Logger.Verbose("Adding error with code '{0}' because the operation to send mesage to '{1}' was throttled with reason '{2}'.", errorCode, chatId, e.FailureReason);
                 EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.MessageSendingFailed,
                     errorCode, requestId, chatId)));
@@ -1114,7 +1118,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                         EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.StorySendingFailed,
                             ErrorCode.StoryContentTooLong, requestId, chatId)));
                         break;
-                    case MessageSendFailureReason.StorySubjectTooLong:
+                    case MessageSendFailureReason.StoryTitleTooLong:
                         Logger.Error("Failed to send message to chat with ID '{0}' since the story subject is too long, see inner exception for details.", e, chatId);
                         EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.StorySendingFailed,
                             ErrorCode.StorySubjectTooLong, requestId, chatId)));
@@ -1169,7 +1173,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             }
             catch (OperationThrottledException e)
             {
-                ErrorCode errorCode = e.FailureReason == ThrottleReason.FileSize ? ErrorCode.FileTooLargeAsConfigured : ErrorCode.TooManyUploadRequests;
+                ErrorCode errorCode = e.FailureReason == ThrottleReason.ContentTooLong ? ErrorCode.FileTooLargeAsConfigured : ErrorCode.TooManyUploadRequests;
                 Logger.Verbose("Adding error with code '{0}' because the operation to send story to '{1}' was throttled with reason '{2}'.", errorCode, chatId, e.FailureReason);
                 EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.MessageSendingFailed,
                     errorCode, requestId, chatId)));
@@ -1293,7 +1297,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
         private void OnComposingStateChanged(object sender, ComposingStateChangedEventArgs composingStateChangedEventArgs)
         {
             // The connector's boolean is translated to the two legacy composing states.
-            var composingState = composingStateChangedEventArgs.IsComposing ? ComposingState.Typing : ComposingState.NotTyping;
+            var composingState = composingStateChangedEventArgs.IsComposing ? ComposingState.Typing : ComposingState.Idle;
             EventUtilities.SafeRaise(this, ref ChatEventAdded,
                 new ChatEventEventArgs<ChatEvent>(
                     new ComposingStateChangedEvent(
@@ -1441,7 +1445,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             // they raise no event.
             switch (changeReason)
             {
-                case IncomingChatStateChangeReason.Cancel:
+                case IncomingChatStateChangeReason.CanceledRemotely:
                     EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(
                         new ChatRequestCanceledEvent(incomingChatStateChangedEventArgs.RequesterId, existingEntryForChat.Key)));
                     break;

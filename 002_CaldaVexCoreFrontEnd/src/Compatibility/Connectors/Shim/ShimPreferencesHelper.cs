@@ -433,8 +433,8 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 // failures.
                 switch (exception.FailureReason)
                 {
-                    case PreferencesOperationFailureReason.AlreadyAppliedPreferenceConflict:
-                    case PreferencesOperationFailureReason.LocalPreferencesAlreadyUpdatedConflict:
+                    case PreferencesOperationFailureReason.Conflict:
+                    case PreferencesOperationFailureReason.MaybeConflict:
                         Logger.Verbose("Could not save preferences for '{0}' as there was a preferences conflict with another endpoint. Sending error event.", exception, shimConnectorState.LoggedOnUserId);
                         EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.SavePreferencesFailed, ErrorCode.OutOfDate)));
                         break;
@@ -509,11 +509,11 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             if (preferenceContactIds.Any(cId => !nodeContactIds.Any(n => n.Equals(cId, StringComparison.Ordinal))) ||
                 nodeContactIds.Any(n => !preferenceContactIds.Any(cId => cId.Equals(n, StringComparison.Ordinal))) ||
                 preferenceContactMatchCriteria != null &&
-                (!(!preferenceContactMatchCriteria.IncludeOwnMessages && preferenceContactMatchCriteria.MatchMode == MatchMode.Exclude && !filterNode.ContactMatchCriteria.Me) &&
-                 (preferenceContactMatchCriteria.IncludeOwnMessages || preferenceContactMatchCriteria.MatchMode != MatchMode.Exclude || filterNode.ContactMatchCriteria.Negative ||
+                (!(!preferenceContactMatchCriteria.IncludeOwnMessages && preferenceContactMatchCriteria.MatchMode == MatchMode.Blacklist && !filterNode.ContactMatchCriteria.Me) &&
+                 (preferenceContactMatchCriteria.IncludeOwnMessages || preferenceContactMatchCriteria.MatchMode != MatchMode.Blacklist || filterNode.ContactMatchCriteria.Negative ||
                   // ReSharper disable once RedundantBoolCompare
                   filterNode.ContactMatchCriteria.Negative == filterNode.ContactMatchCriteria.Me &&
-                  preferenceContactMatchCriteria.MatchMode == MatchMode.Normal && preferenceContactMatchCriteria.IncludeOwnMessages == true)))
+                  preferenceContactMatchCriteria.MatchMode == MatchMode.Whitelist && preferenceContactMatchCriteria.IncludeOwnMessages == true)))
             {
                 return true;
             }
@@ -694,7 +694,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 // IncludeOwnMessages=false with Exclude gives (true, true).
                 // IncludeOwnMessages=true with Normal gives (true, false). Any other pairing gives
                 // (false, false).
-                nodeContactMatchCriteria = new CaldaVex.Core.FrontEnd.Compatibility.Model.Filter.ContactMatchCriteria(!contactMatchCriteria.IncludeOwnMessages && contactMatchCriteria.MatchMode == MatchMode.Exclude || contactMatchCriteria.IncludeOwnMessages && contactMatchCriteria.MatchMode == MatchMode.Normal, contactMatchCriteria.MatchMode == MatchMode.Exclude && !contactMatchCriteria.IncludeOwnMessages);
+                nodeContactMatchCriteria = new CaldaVex.Core.FrontEnd.Compatibility.Model.Filter.ContactMatchCriteria(!contactMatchCriteria.IncludeOwnMessages && contactMatchCriteria.MatchMode == MatchMode.Blacklist || contactMatchCriteria.IncludeOwnMessages && contactMatchCriteria.MatchMode == MatchMode.Whitelist, contactMatchCriteria.MatchMode == MatchMode.Blacklist && !contactMatchCriteria.IncludeOwnMessages);
             }
             else
             {
@@ -743,7 +743,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             }
             catch (PreferencesLoadException e)
             {
-                if (e.FailureReason == PreferencesOperationFailureReason.CorruptPreferences)
+                if (e.FailureReason == PreferencesOperationFailureReason.InvalidData)
                 {
                     Logger.Error("Failed to load {0} preferences as a problem was encountered with the saved data. See the exception for details. A default value will instead be loaded.", e, description);
                     return defaultValueFunc();
@@ -764,7 +764,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
         {
             AssertionHelper.NotNull(groupNodesById, nameof(groupNodesById));
 
-            var groupPreferences = await this.connector.LoadGroupPreferencesAsync();
+            var groupPreferences = await this.connector.LoadGroupPreferencesAsync(false);
             // Stored preferences are indexed case-insensitively. A node id that differs only in
             // case from a stored one counts as the same group.
             var groupPreferencesById = groupPreferences.ToDictionary(gp => gp.Id, gp => gp, StringComparer.OrdinalIgnoreCase);
@@ -840,7 +840,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
         {
             AssertionHelper.NotNull(userNodesById, nameof(userNodesById));
 
-            var contactPreferences = await this.connector.LoadContactPreferencesAsync();
+            var contactPreferences = await this.connector.LoadContactPreferencesAsync(false);
             var contactPreferencesById = contactPreferences.ToDictionary(cp => cp.Id, cp => cp, StringComparer.OrdinalIgnoreCase);
 
             // The display name metadata is attached only when the node has a name.
@@ -956,7 +956,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             AssertionHelper.NotNull(filterNodesById, nameof(filterNodesById));
             AssertionHelper.NotNull(groupNodesById, nameof(groupNodesById));
 
-            var filterPreferences = await connector.LoadFilterPreferencesAsync();
+            var filterPreferences = await connector.LoadFilterPreferencesAsync(false);
             var filterPreferencesById = filterPreferences.ToDictionary(fp => fp.Id, fp => fp, StringComparer.OrdinalIgnoreCase);
 
             // Filters that are new, or whose stored form differs from the node by CheckForUpdate,
@@ -1010,7 +1010,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 // The reverse mapping: IncludeOwnMessages is the inverse of Negative. MatchMode is
                 // Normal when names are listed, or when Me is set without Negative. Otherwise it
                 // is Exclude. Names default to an empty list rather than null.
-                var contactMatchCriteria = new ContactMatchCriteria(!filterNode.ContactMatchCriteria.Negative, filterNode.ContactMatchCriteria.Names ?? Array.Empty<string>(), filterNode.ContactMatchCriteria.Names != null && filterNode.ContactMatchCriteria.Names.Any() || filterNode.ContactMatchCriteria.Me && !filterNode.ContactMatchCriteria.Negative ? MatchMode.Normal : MatchMode.Exclude);
+                var contactMatchCriteria = new ContactMatchCriteria(!filterNode.ContactMatchCriteria.Negative, filterNode.ContactMatchCriteria.Names ?? Array.Empty<string>(), filterNode.ContactMatchCriteria.Names != null && filterNode.ContactMatchCriteria.Names.Any() || filterNode.ContactMatchCriteria.Me && !filterNode.ContactMatchCriteria.Negative ? MatchMode.Whitelist : MatchMode.Blacklist);
 
                 // Positive parts are joined with single spaces. Each conjunctive part adds its own
                 // leading space, so one conjunctive part of "a" and "b" saves as " a b". Negative
@@ -1289,7 +1289,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 Logger.Verbose("Handling update of filter '{0}' with name '{1}' by loading group preferences for construction of filter updated event.", filterUpdatedEventArgs.UpdatedFilter.Id, filterUpdatedEventArgs.UpdatedFilter.DisplayName);
                 // Group preferences are reloaded so that group ids in the filter can be shown as
                 // names.
-                var groupPreferences = await this.connector.LoadGroupPreferencesAsync().ConfigureAwait(false);
+                var groupPreferences = await this.connector.LoadGroupPreferencesAsync(false).ConfigureAwait(false);
 
                 Logger.Verbose("Adding filter updated event for added filter '{0}' and '{1}' loaded group preferences.", filterUpdatedEventArgs.UpdatedFilter.Id, groupPreferences.Count());
                 var filterNode = GetFilterNode(filterUpdatedEventArgs.UpdatedFilter, groupPreferences);
@@ -1340,7 +1340,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             try
             {
                 Logger.Verbose("Handling addition of filter '{0}' with name '{1}' by loading group preferences for construction of filter added event.", filterAddedEventArgs.AddedFilter.Id, filterAddedEventArgs.AddedFilter.DisplayName);
-                var groupPreferences = await this.connector.LoadGroupPreferencesAsync().ConfigureAwait(false);
+                var groupPreferences = await this.connector.LoadGroupPreferencesAsync(false).ConfigureAwait(false);
 
                 Logger.Verbose("Adding filter added event for added filter '{0}' and '{1}' loaded group preferences.", filterAddedEventArgs.AddedFilter.Id, groupPreferences.Count());
                 var filterNode = GetFilterNode(filterAddedEventArgs.AddedFilter, groupPreferences);

@@ -20,6 +20,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 	using Contacts = CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts;
 	using DisplayNameMetadata = CaldaVex.Core.Collaboration.Model.Users.DisplayNameMetadata;
 	using User = CaldaVex.Core.Collaboration.Model.Users.User;
+	using UserField = CaldaVex.Core.FrontEnd.Compatibility.Model.Search.UserField;
 
 	/// <summary>
 	/// Helper class to interact with users on CaldaVex.
@@ -89,7 +90,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 
 			try
 			{
-				IncrementalOperationResult<string, IContactPreference> incrementalAddResult = await connector.AddContactsAsync(new ContactPreference(contactId, Enumerable.Empty<IContactMetadata>()).ToEnumerable()).ConfigureAwait(false);
+				IncrementalOperationResult<string, IContactPreference> incrementalAddResult = await connector.AddContactsAsync(new ContactPreference(contactId, Enumerable.Empty<IContactMetadata>()).ToEnumerable(), null).ConfigureAwait(false);
 				// Success is judged by the contact appearing in the returned values, compared
 				// case-insensitively, not by the absence of errors. A missing entry reports
 				// AddContactFailed with Unspecified.
@@ -105,7 +106,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 					{
 						// Contacts added here are subscribed with ExpireWhenDisposed, unlike the
 						// public SubscribeUser, which uses Persistent.
-						SubscribeUser(contactId.ToEnumerable(), SubscriptionMode.ExpireWhenDisposed);
+						SubscribeUser(contactId.ToEnumerable(), SubscriptionMode.Transient);
 					}
 				}
 				else
@@ -138,7 +139,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 // StaleVersion and Cancelled mean another endpoint changed preferences at the same
                 // time. The add is dropped quietly with no error event, so the front end gets
                 // neither a success nor a failure for this contact.
-                if (ex.FailureReason == PreferencesOperationFailureReason.StaleVersion || ex.FailureReason == PreferencesOperationFailureReason.Cancelled)
+                if (ex.FailureReason == PreferencesOperationFailureReason.Conflict || ex.FailureReason == PreferencesOperationFailureReason.MaybeConflict)
                 {
                     Logger.Verbose("Failed to add contact with ID '{0}' as there was a preferences conflict with another endpoint. See inner exception for details.", ex, contactId);
                 	//Ignore not yet saved contacts
@@ -174,7 +175,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 
 			try
 			{
-				IncrementalOperationResult<string, IContactPreference> incrementalRemoveResult = await connector.RemoveContactsAsync(contactId.ToEnumerable()).ConfigureAwait(false);
+				IncrementalOperationResult<string, IContactPreference> incrementalRemoveResult = await connector.RemoveContactsAsync(contactId.ToEnumerable(), null).ConfigureAwait(false);
 				// Only an error keyed by this contact ID raises a failure. Success raises nothing
 				// here; the ContactRemovedEvent comes from OnContactRemoved.
 				if (incrementalRemoveResult.Errors.Any(kvp => kvp.Key.Equals(contactId, StringComparison.OrdinalIgnoreCase)))
@@ -211,7 +212,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 			{
                 // Same conflict rule as AddContact: a stale or cancelled save is logged verbosely
                 // and returns without an error event.
-                if (ex.FailureReason == PreferencesOperationFailureReason.StaleVersion || ex.FailureReason == PreferencesOperationFailureReason.Cancelled)
+                if (ex.FailureReason == PreferencesOperationFailureReason.Conflict || ex.FailureReason == PreferencesOperationFailureReason.MaybeConflict)
                 {
                     Logger.Verbose("Failed to remove contact with ID '{0}' as there was a preferences conflict with another endpoint. See inner exception for details.", ex, contactId);
                 	//Ignore not yet saved contacts
@@ -412,7 +413,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 				var code = ex.FailureReason switch
 				{
 					SearchFailureReason.InvalidSearchParameters => ErrorCode.InvalidSearchUsersParameters,
-					SearchFailureReason.ServerBusy => ErrorCode.SearchServerBusy,
+					SearchFailureReason.ServiceBusy => ErrorCode.SearchServerBusy,
 					_ => ErrorCode.Unspecified,
 				};
 				EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(
@@ -586,7 +587,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 		{
 			// Public subscriptions are Persistent, while auto-subscriptions for added contacts use
 			// ExpireWhenDisposed.
-			SubscribeUser(userIds, SubscriptionMode.Persistent);
+			SubscribeUser(userIds, SubscriptionMode.NewContact);
 		}
 
 		#endregion
@@ -734,10 +735,10 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 
 		private void OnUserSubscriptionFailed(object sender, UserSubscriptionFailedEventArgs userSubscriptionFailedEventArgs)
 		{
-			// Only UnauthorizedUser gets its own code. Every other subscription failure is
+			// Only UserDoesNotExist gets its own code. Every other subscription failure is
 			// reported as Unspecified.
-			var errorCode = userSubscriptionFailedEventArgs.ReasonForFailure == PresencePublishSubscribeFailureReason.UnauthorizedUser
-				? ErrorCode.Unauthorized
+			var errorCode = userSubscriptionFailedEventArgs.ReasonForFailure == PresencePublishSubscribeFailureReason.UserDoesNotExist
+				? ErrorCode.NoPermission
 				: ErrorCode.Unspecified;
 
 			EventUtilities.SafeRaise(this, ref ChatEventAdded,
@@ -771,7 +772,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 					Logger.Verbose("Auto-subscribing newly added contact '{0}'.", userId);
 					// The subscription task is not awaited, so these catches only see exceptions
 					// thrown before SubscribeUsersAsync returns its task.
-					_ = this.connector.SubscribeUsersAsync(userId.ToEnumerable(), SubscriptionMode.ExpireWhenDisposed);
+					_ = this.connector.SubscribeUsersAsync(userId.ToEnumerable(), SubscriptionMode.Transient);
 				}
 				catch (PresencePublishSubscribeException ex)
 				{

@@ -53,30 +53,41 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling
 
         protected async override void DoProcess()
         {
-            // The promise is captured before awaiting. A different promise after the await means
-            // this run has been superseded, and its result must not be delivered.
-            var thisPromise = this.Promise;
-
-            // The promise is passed so the policy can relate the granted operation to this run.
-            this.throttlePolicyOperation = SafeExecutePolicyFunction(() => this.fileUploadPolicy.BeginOperation(this.batchRequest, this.connector, this.Promise));
-            if (this.throttlePolicyOperation == null)
+            var policyOperation = SafeExecutePolicyFunction(() => this.fileUploadPolicy.TryBeginOperation());
+            if (policyOperation == null)
             {
                 // The method returns without completing the promise. Completion is left to
                 // whatever disposed the policy or cancels the operation.
                 Logger.Debug("DoProcess aborting - RequestOperation failed, policy disposed"); return;
             }
 
-            // The batch is sent only after a slot is held, which keeps concurrent uploads within
-            // the policy's limits.
-            var fileUploadResult = await this.connector.PostFilesBatchAsync(this.batchRequest, -1, true);
-
-            var promise = this.Promise;
-            if (thisPromise == promise)
+            if (policyOperation.IsRejected)
             {
-                // IsThrottled is true only for the Throttled status. Every other status, including
-                // failures, is reported as not throttled.
-                promise.Complete(new ThrottledFileUploadResult(fileUploadResult.Status == FileUploadRequestStatus.Throttled));
+                Logger.Info("Operation to upload file batch '{0}' to chat '{1}' on connector '{2}' has been throttled due to violation of '{3}'.", this.batchRequest.BatchId, this.batchRequest.ChatId, this.connector, this.fileUploadPolicy);
+                // A rejected operation is still ended, so whatever the policy recorded for the
+                // attempt is released. It is not kept, so OnComplete does not end it twice.
+                policyOperation.EndOperation();
+                this.CompleteWithResult(new ThrottledFileUploadResult(true));
+                return;
             }
+
+            this.throttlePolicyOperation = policyOperation;
+
+            // The batch is sent only after a slot is held, which keeps concurrent uploads within
+            // the policy's limits. Upload failures are reported by the connector's own events, so
+            // only a throw from the connector fails this operation.
+            try
+            {
+                await this.connector.UploadFilesAsync(this.batchRequest);
+            }
+            catch (Exception e) when (!ExceptionHelper.IsCriticalException(e))
+            {
+                this.CompleteWithException(e);
+                return;
+            }
+
+            // Already ended (cancelled meanwhile) leaves the first outcome in place.
+            this.CompleteWithResult(new ThrottledFileUploadResult(false));
         }
 
         /// <summary>

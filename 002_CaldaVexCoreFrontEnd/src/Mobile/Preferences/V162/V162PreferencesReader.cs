@@ -106,8 +106,8 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V162
 				// Only a not-found load failure keeps its own reason; every other environment
 				// failure code collapses to Unknown.
 				ReadPreferencesFailureReason reason = (exception.FailureReason ==
-				                                       PreferencesOperationFailureReason.NotFound)
-						? ReadPreferencesFailureReason.NotFound
+				                                       PreferencesOperationFailureReason.LocalRepositoryFailure)
+						? ReadPreferencesFailureReason.Unknown
 						: ReadPreferencesFailureReason.Unknown;
 				throw new DataReadException<ReadPreferencesFailureReason>(
 					$@"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error. See the inner exception for details.",

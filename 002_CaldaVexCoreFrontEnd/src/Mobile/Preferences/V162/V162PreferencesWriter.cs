@@ -55,7 +55,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V162
 			catch (PreferencesSaveException exception) {
 				WritePreferencesFailureReason reason;
 				switch (exception.FailureReason) {
-					case PreferencesOperationFailureReason.NotFound:
+					case PreferencesOperationFailureReason.LocalRepositoryFailure:
 						// A not-found failure on save is reported as a conflict, since the target
 						// the write expected is no longer there.
 						reason = WritePreferencesFailureReason.Conflict;
@@ -63,7 +63,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V162
 					case PreferencesOperationFailureReason.InvalidData:
 					// Oversized data is reported as invalid data, so callers treat it like
 					// malformed content rather than a transient failure.
-					case PreferencesOperationFailureReason.DataTooLarge:
+					case PreferencesOperationFailureReason.InvalidArguments:
 						reason = WritePreferencesFailureReason.InvalidData;
 						break;
 					default:

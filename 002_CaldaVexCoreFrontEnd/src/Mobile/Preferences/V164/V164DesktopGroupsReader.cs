@@ -9,6 +9,7 @@ using CaldaVex.Core.FrontEnd.Mobile.Preferences.RepositoryDsos.V162;
 using CaldaVex.Core.FrontEnd.Mobile.Preferences.RepositoryDsos.V164;
 using CaldaVex.Core.FrontEnd.UserServices;
 using CaldaVex.Core.FrontEnd.UserServices.Preferences;
+using V162DesktopGroup = CaldaVex.Core.FrontEnd.Mobile.Preferences.V162.V162DesktopGroup;
 
 namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V164
 {
@@ -137,7 +138,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V164
             }
             catch (PreferencesLoadException ex)
             {
-                throw new DataReadException<ReadPreferencesFailureReason>($"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error. See the inner exception for details.", ex, ex.FailureReason == PreferencesOperationFailureReason.ChangeConflict ? ReadPreferencesFailureReason.InvalidData : ReadPreferencesFailureReason.Unknown);
+                throw new DataReadException<ReadPreferencesFailureReason>($"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error. See the inner exception for details.", ex, ex.FailureReason == PreferencesOperationFailureReason.Conflict ? ReadPreferencesFailureReason.InvalidData : ReadPreferencesFailureReason.Unknown);
             }
             catch (TimeoutException ex)
             {

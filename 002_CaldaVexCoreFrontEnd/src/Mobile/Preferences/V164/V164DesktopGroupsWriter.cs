@@ -72,11 +72,11 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V164
                 var failureReason = WritePreferencesFailureReason.Unknown;
                 switch (ex.FailureReason)
                 {
-                    case PreferencesOperationFailureReason.ChangeConflict:
+                    case PreferencesOperationFailureReason.Conflict:
                         failureReason = WritePreferencesFailureReason.Conflict;
                         break;
-                    case PreferencesOperationFailureReason.MalformedData:
                     case PreferencesOperationFailureReason.InvalidData:
+                    case PreferencesOperationFailureReason.InvalidArguments:
                         failureReason = WritePreferencesFailureReason.InvalidData;
                         break;
                 }

@@ -63,7 +63,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V164
                     // Invalid data and an item too large for the store are both reported as
                     // invalid data.
                     case PreferencesOperationFailureReason.InvalidData:
-                    case PreferencesOperationFailureReason.ItemTooLarge:
+                    case PreferencesOperationFailureReason.InvalidArguments:
                         reason = WritePreferencesFailureReason.InvalidData;
                         break;
                 }

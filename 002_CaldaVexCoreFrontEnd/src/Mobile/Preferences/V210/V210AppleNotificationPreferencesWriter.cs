@@ -58,8 +58,8 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V210
                     case PreferencesOperationFailureReason.Conflict:
                         failureReason = WritePreferencesFailureReason.Conflict;
                         break;
-                    case PreferencesOperationFailureReason.OutOfStorage:
-                    case PreferencesOperationFailureReason.PayloadTooBig:
+                    case PreferencesOperationFailureReason.InvalidArguments:
+                    case PreferencesOperationFailureReason.InvalidData:
                         failureReason = WritePreferencesFailureReason.InvalidData;
                         break;
                     default:

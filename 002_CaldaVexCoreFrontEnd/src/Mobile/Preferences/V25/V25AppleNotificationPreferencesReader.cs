@@ -179,8 +179,8 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V25
                     $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error. See the inner exception for details.";
                 // Only a rejected load maps to Unauthorized; every other store failure code
                 // becomes Unknown.
-                var loadPreferencesFailureReason = (ReadPreferencesFailureReason)(exception.FailureReason == PreferencesOperationFailureReason.PreferenceLoadRejected
-                    ? ReadPreferencesFailureReason.Unauthorized
+                var loadPreferencesFailureReason = (ReadPreferencesFailureReason)(exception.FailureReason == PreferencesOperationFailureReason.RequestFailure
+                    ? ReadPreferencesFailureReason.Unknown
                     : ReadPreferencesFailureReason.Unknown);
                 throw new DataReadException<ReadPreferencesFailureReason>(message, exception, loadPreferencesFailureReason);
             }

@@ -183,8 +183,8 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V25
                     $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error. See the inner exception for details.";
                 // Only a rejected load maps to Unauthorized; all other store failure codes become
                 // Unknown.
-                var loadPreferencesFailureReason = (ReadPreferencesFailureReason)(exception.FailureReason == PreferencesOperationFailureReason.PreferenceLoadRejected
-                    ? ReadPreferencesFailureReason.Unauthorized
+                var loadPreferencesFailureReason = (ReadPreferencesFailureReason)(exception.FailureReason == PreferencesOperationFailureReason.RequestFailure
+                    ? ReadPreferencesFailureReason.Unknown
                     : ReadPreferencesFailureReason.Unknown);
                 throw new DataReadException<ReadPreferencesFailureReason>(message, exception, loadPreferencesFailureReason);
             }

@@ -4,7 +4,6 @@ using System.Runtime.Serialization.Json;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Common.Data;
-using CaldaVex.Core.Common.Data.DataFile;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.FrontEnd.Mobile.Preferences.RepositoryDsos.V27;
 using CaldaVex.Core.FrontEnd.UserServices;

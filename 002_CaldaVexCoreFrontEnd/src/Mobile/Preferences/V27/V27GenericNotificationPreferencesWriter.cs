@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Common.Data;
-using CaldaVex.Core.Common.Data.DataFile;
 using CaldaVex.Core.FrontEnd.Mobile.Preferences.RepositoryDsos.V27;
 using CaldaVex.Core.FrontEnd.UserServices;
 using CaldaVex.Core.FrontEnd.UserServices.Preferences;
@@ -49,7 +48,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V27
                 // invalid data, and anything else is unknown.
                 var reason = exception.FailureReason == PreferencesOperationFailureReason.Conflict
                         ? WritePreferencesFailureReason.Conflict
-                        : exception.FailureReason == PreferencesOperationFailureReason.InvalidData || exception.FailureReason == PreferencesOperationFailureReason.InvalidKey
+                        : exception.FailureReason == PreferencesOperationFailureReason.InvalidData || exception.FailureReason == PreferencesOperationFailureReason.InvalidArguments
                             ? WritePreferencesFailureReason.InvalidData
                             : WritePreferencesFailureReason.Unknown;
 

@@ -124,7 +124,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V31
                 String exceptionMessage = String.Format("The value for the preferences with the expected key '{0}' could not be loaded as the environment encountered an error. See the inner exception for details.", customPreferencesKey);
                 // Only KeyNotFound gets its own reason, NonexistingPreferences, and every other
                 // environment code becomes Unknown.
-                ReadPreferencesFailureReason failureReason = (e.FailureReason == PreferencesOperationFailureReason.KeyNotFound) ? ReadPreferencesFailureReason.NonexistingPreferences : ReadPreferencesFailureReason.Unknown;
+                ReadPreferencesFailureReason failureReason = (e.FailureReason == PreferencesOperationFailureReason.LocalRepositoryFailure) ? ReadPreferencesFailureReason.Unknown : ReadPreferencesFailureReason.Unknown;
                 throw new DataReadException<ReadPreferencesFailureReason>(exceptionMessage, e, failureReason);
             }
             catch (TimeoutException e)

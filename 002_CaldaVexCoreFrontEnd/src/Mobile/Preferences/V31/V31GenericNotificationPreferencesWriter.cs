@@ -72,12 +72,12 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V31
 				{
 					// Only a change conflict becomes Conflict, so callers can tell it apart from
 					// bad data.
-					case PreferencesOperationFailureReason.ChangeConflict:
+					case PreferencesOperationFailureReason.Conflict:
 						failureReason = WritePreferencesFailureReason.Conflict;
 						break;
 					// Malformed and invalid data are both reported as InvalidData.
-					case PreferencesOperationFailureReason.MalformedData:
 					case PreferencesOperationFailureReason.InvalidData:
+					case PreferencesOperationFailureReason.InvalidArguments:
 						failureReason = WritePreferencesFailureReason.InvalidData;
 						break;
 				}

@@ -62,12 +62,12 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Connection.Validation
             {
                 switch (deviceScreenIdentifier.ScreenType)
                 {
-                    case DeviceScreenType.RecentGroupsListing:
-                    case DeviceScreenType.GroupInfoListing:
-                    case DeviceScreenType.GroupInfoSummary:
-                    case DeviceScreenType.MultipartyInfo:
-                    case DeviceScreenType.MultipartyInfoListing:
-                    case DeviceScreenType.MultipartyInfoSummary:
+                    case DeviceScreenType.ChatRoomsFromDesktopScreen:
+                    case DeviceScreenType.ChatRoomConversationScreen:
+                    case DeviceScreenType.ChatRoomInfoScreen:
+                    case DeviceScreenType.MultipartyConversationScreen:
+                    case DeviceScreenType.MultipartyChatInfoScreen:
+                    case DeviceScreenType.InviteMultipartyChatUsersScreen:
                         return true;
 
                     default:

@@ -61,9 +61,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Connection.Validation
             {
                 switch (deviceScreenIdentifier.ScreenType)
                 {
-                    case DeviceScreenType.PrivateConversation:
-                    case DeviceScreenType.SecondaryView:
-                    case DeviceScreenType.RecentConversationsListing:
+                    case DeviceScreenType.PrivateConversationScreen:
+                    case DeviceScreenType.ContactsFromDesktopScreen:
+                    case DeviceScreenType.MoveIm:
                     case DeviceScreenType.PresenceScreen:
                         return true;
 
@@ -77,11 +77,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Connection.Validation
             {
                 switch (subscriptionIdentifier.SubscriptionType)
                 {
-                    case SubscriptionType.RecentConversations:
+                    case SubscriptionType.GlobalPrivateChatState:
                     case SubscriptionType.PrivateConversation:
-                    // Quote subscriptions are counted as instant messaging entities.
-                    case SubscriptionType.Quote:
-                    case SubscriptionType.SecondaryView:
+                    // Contacts subscriptions are counted as instant messaging entities.
+                    case SubscriptionType.Contacts:
+                    case SubscriptionType.DesktopContacts:
                     case SubscriptionType.AllPrivateConversations:
                         return true;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests;
-using CaldaVex.Core.FrontEnd.UserServices.RequestHandlers.Validation;
 using CaldaVex.Core.Common.Runtime.Validation;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Connection.Validation

@@ -3,7 +3,6 @@ using System.Linq;
 
 using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests;
-using CaldaVex.Core.FrontEnd.UserServices.RequestHandlers.Validation;
 using CaldaVex.Core.Common.Runtime.Validation;
 using CaldaVex.Core.Common.Utilities;
 

@@ -136,7 +136,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Filters
             // underlying messages.
             // The cases we consider here are therefore new messages being filtered as they come in. This means that we can just take the added messages
             // and pretend that they are a delta update to us.
-            if (messagesChangedEventArgs.ChangeReason != MessagesChangeReason.HistoryLoaded && messagesChangedEventArgs.ChangeReason != MessagesChangeReason.OlderHistoryLoaded && messagesChangedEventArgs.ChangeReason != MessagesChangeReason.MessagesSent &&
+            if (messagesChangedEventArgs.ChangeReason != MessagesChangeReason.HistoryLoaded && messagesChangedEventArgs.ChangeReason != MessagesChangeReason.MoreHistoryLoaded && messagesChangedEventArgs.ChangeReason != MessagesChangeReason.MessagesSent &&
                 messagesChangedEventArgs.MessagesAdded.Any())
             {
                 // One notification covers all added messages; the items themselves are collected

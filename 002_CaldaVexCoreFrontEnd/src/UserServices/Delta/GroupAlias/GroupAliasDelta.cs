@@ -143,8 +143,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.GroupAlias
 
 			var groupAliasProperties = GroupAliasProperties.None;
 
-			// State is re-sent only when the mapped state is something other than No.
-			if (groupAliasState != GroupAliasState.No)
+			// State is re-sent only when the mapped state is something other than NotPublished.
+			if (groupAliasState != GroupAliasState.NotPublished)
 			{
 				groupAliasProperties |= GroupAliasProperties.State;
 			}

@@ -1,4 +1,3 @@
-using CaldaVex.Core.Common.Extensions;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;

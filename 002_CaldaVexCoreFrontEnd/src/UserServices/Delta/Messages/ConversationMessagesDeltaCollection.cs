@@ -1,5 +1,4 @@
 using CaldaVex.Core.Common.Logging;
-using CaldaVex.Core.Common.Net;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.FrontEnd.UserServices.Model;

@@ -4,6 +4,8 @@ using CaldaVex.Core.FrontEnd.UserServices.Delta.Users;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Faults;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
 using System.Collections.Generic;
+using ErrorCode = CaldaVex.Core.FrontEnd.UserServices.Protocol.Faults.ErrorCode;
+using ErrorType = CaldaVex.Core.FrontEnd.UserServices.Protocol.Faults.ErrorType;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Observation
 {

@@ -323,9 +323,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Calls
         {
             switch (callNegotiationFailureReason)
             {
-                case CallNegotiationFailureReason.RecipientIsBusy:
+                case CallNegotiationFailureReason.RemoteUnavailable:
                     return CallTerminationReason.RemoteUnavailable;
-                case CallNegotiationFailureReason.DeclinedByRecipient:
+                case CallNegotiationFailureReason.DeclinedRemotely:
                     return CallTerminationReason.DeclinedRemotely;
                 default:
                     return CallTerminationReason.CallError;

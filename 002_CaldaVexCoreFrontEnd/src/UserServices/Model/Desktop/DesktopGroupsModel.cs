@@ -7,9 +7,7 @@ using CaldaVex.Core.Common.Concurrency;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;
-using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Entities;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Preferences;
-using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.EventArguments;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Model.Desktop
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CaldaVex.Core.Collaboration.Common.Sessions;
 using CaldaVex.Core.Common.Collections;
 using CaldaVex.Core.Common.Concurrency;
 using CaldaVex.Core.Common.Logging;

@@ -1,4 +1,3 @@
-using CaldaVex.Core.Collaboration.Common.Sessions;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.FrontEnd.UserServices.Model.Messages;
 

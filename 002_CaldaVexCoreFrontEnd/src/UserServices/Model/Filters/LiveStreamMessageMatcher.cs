@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using CaldaVex.Core.Collaboration.Common.Connector;
-using CaldaVex.Core.Collaboration.Common.Sessions;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;

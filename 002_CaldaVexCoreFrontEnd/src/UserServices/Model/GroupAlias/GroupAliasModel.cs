@@ -564,9 +564,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.GroupAlias
                 // the underlying connector can returns the connector failure reason cast to the model failure
                 // reason.
                 GroupAliasStateChangeReason groupAliasStateChangeReason = (GroupAliasStateChangeReason)
-                    (groupAliasPublicationException.FailureReason == GroupAliasPublicationFailureReason.MaximumLengthExceeded
-                        ? GroupAliasStateChangeReason.MaximumLengthExceeded
-                        : GroupAliasStateChangeReason.AliasStatusConflicts);
+                    (groupAliasPublicationException.FailureReason == GroupAliasPublicationFailureReason.AliasTooLong
+                        ? GroupAliasStateChangeReason.InfrastructureFailure
+                        : GroupAliasStateChangeReason.GroupAliasInUse);
                 // The failure reason is passed through so that LastStateChangeReason holds it
                 // after the revert transition. The other catch blocks pass no reason, so it is
                 // reset to null.

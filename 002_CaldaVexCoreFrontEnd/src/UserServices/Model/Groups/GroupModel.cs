@@ -298,16 +298,16 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Groups
 
                 switch (failureReason)
                 {
-                    case GroupOperationFailureReason.DoesNotExist:
+                    case GroupOperationFailureReason.UserUnauthorizedOrGroupDoesNotExist:
                         failureReasonExceptionClause = " because the group does not exist or the local user is not authorized.";
                         break;
-                    case GroupOperationFailureReason.NotEnabled:
+                    case GroupOperationFailureReason.GroupDisabled:
                         failureReasonExceptionClause = " because the group is disabled.";
                         break;
-                    case GroupOperationFailureReason.NotExist:
+                    case GroupOperationFailureReason.GroupDoesNotExist:
                         failureReasonExceptionClause = " because the group does not exist.";
                         break;
-                    case GroupOperationFailureReason.NotAuthorised:
+                    case GroupOperationFailureReason.NotAuthorized:
                         failureReasonExceptionClause = " because the user is not authorised.";
                         break;
                 }

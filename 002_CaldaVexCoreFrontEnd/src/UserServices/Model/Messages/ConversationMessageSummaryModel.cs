@@ -104,9 +104,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Messages
             // ignored.
             switch (messagesChangedEventArgs.ChangeReason)
             {
-                case MessagesChangeReason.NewMessage:
-                case MessagesChangeReason.MessageStateChanged:
-                case MessagesChangeReason.MessagesHistoryLoaded:
+                case MessagesChangeReason.MessagesReceived:
+                case MessagesChangeReason.MessagesSent:
+                case MessagesChangeReason.HistoryLoaded:
 
                     // get the latest message from the conversation
                     TMessage latestMessage = this.messagesModel.GetMessages().LastOrDefault();

@@ -1,6 +1,5 @@
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
-using CaldaVex.Core.FrontEnd.UserServices.Database;
 using CaldaVex.Core.FrontEnd.UserServices.Model.Filters;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Model.Messages

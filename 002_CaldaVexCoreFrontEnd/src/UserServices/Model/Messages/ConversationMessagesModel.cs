@@ -675,7 +675,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Messages
                     // Make the paging search request.
                     var earliestMessageId = this.historyMessages[0].Message.Id;
                     Logger.Verbose("Making paging history search request in conversation '{0}' for '{1}' more messages from earliest message ID '{2}'.", this.Id, messagesToLoad, earliestMessageId);
-                    var searchOptions = new PagingContiguousHistorySearchOptions(messagesToLoad, this.ConnectorConversationId, earliestMessageId, HistorySearchPagingDirection.Backwards);
+                    var searchOptions = new PagingContiguousHistorySearchOptions(messagesToLoad, this.ConnectorConversationId, earliestMessageId, HistorySearchPagingDirection.Previous);
                     var searchResults = await this.connector.SearchHistoryAsync(searchOptions, null, CancellationToken.None);
 
                     // Analyse the results of the search request.

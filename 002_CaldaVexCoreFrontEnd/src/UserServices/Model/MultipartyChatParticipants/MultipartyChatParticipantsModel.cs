@@ -512,7 +512,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.MultipartyChatParticipants
             {
                 case MultipartyChatInvitationResultStatus.Declined: reason = MultipartyChatParticipantStateChangeReason.InvitationDeclined; break;
                 case MultipartyChatInvitationResultStatus.UserNotFound: reason = MultipartyChatParticipantStateChangeReason.UserNotFound; break;
-                case MultipartyChatInvitationResultStatus.Timeout: reason = MultipartyChatParticipantStateChangeReason.TimedOut; break;
+                case MultipartyChatInvitationResultStatus.TimedOut: reason = MultipartyChatParticipantStateChangeReason.TimedOut; break;
                 case MultipartyChatInvitationResultStatus.Disconnected: reason = MultipartyChatParticipantStateChangeReason.Disconnected; break;
                 default: reason = MultipartyChatParticipantStateChangeReason.InvitationFailed; break;
             }
@@ -685,7 +685,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.MultipartyChatParticipants
                 return;
             }
 
-            TryRemoveJoiningParticipant(userId, MultipartyChatInvitationResultStatus.Canceled);
+            TryRemoveJoiningParticipant(userId, MultipartyChatInvitationResultStatus.Failed);
         }
 
         private void OnMultipartyChatParticipantsChanged(object sender, MultipartyChatParticipantsChangedEventArgs multipartyChatParticipantsChangedEventArgs)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CaldaVex.Core.Collaboration.Operations;
 using CaldaVex.Core.Common.Runtime;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Model.MultipartyChatParticipants

@@ -10,6 +10,8 @@ using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.FrontEnd.UserServices.Model.MultipartyChatParticipants;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Multiparty;
+using SupportedChatModalities = CaldaVex.Core.Collaboration.Connectors.SupportedChatModalities;
+using MultipartyChatParticipantState = CaldaVex.Core.FrontEnd.UserServices.Model.MultipartyChatParticipants.MultipartyChatParticipantState;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Model.MultipartyChats
 {
@@ -574,7 +576,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.MultipartyChats
         {
 			switch (multipartyEndedReason)
 			{
-				case MultipartyChatEndedReason.MultipartyChatDisabled:
+				case MultipartyChatEndedReason.ModalityDisabled:
 					return MultipartyChatStateChangeReason.MultipartyDisabled;
 
 				case MultipartyChatEndedReason.InvitationAbandoned:
@@ -981,7 +983,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.MultipartyChats
 				// AlreadyJoining means a join is already in progress for this chat. The model
 				// stays in Joining so that the connector's joined or ended event can settle the
 				// state, instead of ending it here.
-				if (joinException.FailureReason == MultipartyChatJoinFailureReason.AlreadyJoining)
+				if (joinException.FailureReason == MultipartyChatJoinFailureReason.JoinInProgress)
 				{
 					Logger.Verbose(
 						"Failed to join multiparty with ID '{0}' as it is already joining. " +

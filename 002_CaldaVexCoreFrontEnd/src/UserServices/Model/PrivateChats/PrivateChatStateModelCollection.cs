@@ -13,6 +13,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.PrivateChats
     using CaldaVex.Core.FrontEnd.UserServices.Model.Messages;
     using CaldaVex.Core.FrontEnd.UserServices.Model.Users;
     using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Conversation;
+    using ChatType = CaldaVex.Core.Collaboration.Model.ChatType;
 
     /// <summary>
     /// Keeps one private chat state model per private conversation. State models are never created
@@ -345,7 +346,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.PrivateChats
             switch (changeReason)
             {
                 // Handle only idle state changes that are relevant to the lifecycle of the private chat model.
-                case IncomingChatStateChangeReason.EndedByInitiator:
+                case IncomingChatStateChangeReason.CanceledRemotely:
 
                     if (!this.HasModel(chatId))
                     {
@@ -413,7 +414,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.PrivateChats
 
                 // An accepted request always ends Established, creating the conversation and state
                 // model when neither existed; a new chat carries no request ID.
-                case IncomingChatStateChangeReason.Accepted:
+                case IncomingChatStateChangeReason.AcceptedLocally:
 
                     IPrivateChatStateModel acceptedChatStateModel;
 

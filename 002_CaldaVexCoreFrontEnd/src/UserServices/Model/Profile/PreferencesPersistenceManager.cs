@@ -7,6 +7,8 @@ using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Collaboration.Model.Preferences;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
+using CaldaVex.Core.Common;
+using CaldaVex.Core.Common.Concurrency.Tap;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
 {
@@ -50,7 +52,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
             List<IContactPreference> contactPreferencesList = contactPreferences.ToList();
             ExecutePreferencesOperation(
                 string.Format(CultureInfo.InvariantCulture, "add '{0}' contacts", contactPreferencesList.Count),
-                (connector, contactPreferences1) => connector.AddContactsAsync(contactPreferences1),
+                (connector, contactPreferences1) => connector.AddContactsAsync(contactPreferences1, new SynchronousProgress<QueryProgressNotification<string, IContactPreference>>(progress => { })),
                 contactPreferencesList);
         }
 
@@ -60,7 +62,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
             List<string> contactIdsList = contactIds.ToList();
             ExecutePreferencesOperation(
                 string.Format(CultureInfo.InvariantCulture, "remove '{0}' contacts", contactIdsList.Count),
-                (connector, ids) => connector.RemoveContactsAsync(ids),
+                (connector, ids) => connector.RemoveContactsAsync(ids, new SynchronousProgress<QueryProgressNotification<string, IContactPreference>>(progress => { })),
                 contactIdsList);
         }
 
@@ -216,10 +218,10 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
             }
             catch (PreferencesSaveException e)
             {
-                // Both Conflict and ContactsExpected count as conflicts and stop all later saves.
+                // Both Conflict and MaybeConflict count as conflicts and stop all later saves.
                 // Any other failure reason is only logged, and the next request is still sent.
                 if (e.FailureReason == PreferencesOperationFailureReason.Conflict
-                    || e.FailureReason == PreferencesOperationFailureReason.ContactsExpected)
+                    || e.FailureReason == PreferencesOperationFailureReason.MaybeConflict)
                 {
                     Logger.Error(
                         "Failed to {0} as the preferences are now conflicted. See the exception for details. "

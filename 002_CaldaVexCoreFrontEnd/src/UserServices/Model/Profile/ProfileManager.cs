@@ -4,20 +4,20 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using CaldaVex.Core.Collaboration.Connectors;
-using CaldaVex.Core.Collaboration.Filtering;
 using CaldaVex.Core.Collaboration.Model.Messages;
 using CaldaVex.Core.Collaboration.Model.Preferences;
 using CaldaVex.Core.Common.Concurrency;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;
-using CaldaVex.Core.FrontEnd.UserServices.Model.Conversations;
 using CaldaVex.Core.FrontEnd.UserServices.Model.Groups;
 using CaldaVex.Core.FrontEnd.UserServices.Model.UnreadCounts;
 using CaldaVex.Core.FrontEnd.UserServices.Model.Favorites;
 using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
 using CaldaVex.Core.FrontEnd.UserServices.Model.Contacts;
 using CaldaVex.Core.FrontEnd.UserServices.Model.Users;
+using ContactAddedEventArgs = CaldaVex.Core.FrontEnd.UserServices.Model.Contacts.ContactAddedEventArgs;
+using ContactRemovedEventArgs = CaldaVex.Core.FrontEnd.UserServices.Model.Contacts.ContactRemovedEventArgs;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
 {
@@ -352,11 +352,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
                     return;
                 }
 
-                var isGroupMessagingSupported = this.sessionStateModel.SupportedModalities.HasFlag(SupportedModalities.Group);
-                var isContactMessagingSupported = this.sessionStateModel.SupportedModalities.HasFlag(SupportedModalities.Contact);
+                var isGroupMessagingSupported = this.sessionStateModel.SupportedModalities.HasFlag(SupportedModalities.GroupChat);
+                var isContactMessagingSupported = this.sessionStateModel.SupportedModalities.HasFlag(SupportedModalities.InstantMessaging);
                 // This reads the Contact flag, the same flag as isContactMessagingSupported, so
                 // open conversations are initialised only when contact messaging is supported.
-                var isLocalHistoryAccessSupported = this.sessionStateModel.SupportedModalities.HasFlag(SupportedModalities.Contact);
+                var isLocalHistoryAccessSupported = this.sessionStateModel.SupportedModalities.HasFlag(SupportedModalities.InstantMessaging);
 
                 Logger.Verbose(
                     "Handling completion of initialization of favourites model for session '{0}' by continuing initializing {1} and notification preferences as the supported modalities are '{2}'.",

@@ -32,7 +32,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
 				case Collaboration.Model.Users.PhoneType.Mobile:
 					convertedPhoneType = PhoneType.Mobile;
 					break;
-				case Collaboration.Model.Users.PhoneType.Ip:
+				case Collaboration.Model.Users.PhoneType.IP:
 					convertedPhoneType = PhoneType.Ip;
 					break;
 				default:
@@ -51,11 +51,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
 			{
 				case Collaboration.Model.Users.PresenceActivity.OffWork:
 					return PresenceActivity.OffWork;
-				case Collaboration.Model.Users.PresenceActivity.InConference:
+				case Collaboration.Model.Users.PresenceActivity.InAConference:
 					return PresenceActivity.InAConference;
 				case Collaboration.Model.Users.PresenceActivity.OnThePhone:
 					return PresenceActivity.OnThePhone;
-				case Collaboration.Model.Users.PresenceActivity.InMeeting:
+				case Collaboration.Model.Users.PresenceActivity.InAMeeting:
 					return PresenceActivity.InAMeeting;
 				case Collaboration.Model.Users.PresenceActivity.OutOfOffice:
 					return PresenceActivity.OutOfOffice;

@@ -6,7 +6,6 @@ using CaldaVex.Core.Collaboration.Model.Presence;
 using CaldaVex.Core.Collaboration.Model.Users;
 using CaldaVex.Core.Common;
 using CaldaVex.Core.Common.Concurrency.Tap;
-using CaldaVex.Core.Common.Diagnostics;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Scheduling.Tasks;
@@ -160,7 +159,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
             try
             {
                 await this.connector
-                    .SubscribeUsersAsync(nonSubscribedUserIds, SubscriptionMode.Normal);
+                    .SubscribeUsersAsync(nonSubscribedUserIds, SubscriptionMode.Transient);
 
                 Logger.Verbose("Handling completion of subscription to '{0}' users by taking no action.", nonSubscribedUserIds.Count);
             }
@@ -211,8 +210,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
             var getUserMetadataException = exception as GetUserMetadataException;
             return exception is TimeoutException ||
                    (getUserMetadataException != null &&
-                    (getUserMetadataException.FailureReason == GetUserMetadataFailureReason.InvalidResponse ||
-                     getUserMetadataException.FailureReason == GetUserMetadataFailureReason.Unexpected));
+                    (getUserMetadataException.FailureReason == GetUserMetadataFailureReason.TimedOut ||
+                     getUserMetadataException.FailureReason == GetUserMetadataFailureReason.Unknown));
         }
 
         /// <summary>

@@ -10,6 +10,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using DeviceType = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Users.DeviceType;
+    using PhoneNumber = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Users.PhoneNumber;
+    using PhysicalAddress = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Users.PhysicalAddress;
+    using PresenceActivity = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Users.PresenceActivity;
+    using PresenceState = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Users.PresenceState;
 
     /// <summary>
     /// Model of one user's profile, kept current from metadata that the connector pushes for this

@@ -1,6 +1,4 @@
 using CaldaVex.Core.Collaboration.Connectors;
-using CaldaVex.Core.Collaboration.Connectors.EventArguments;
-using CaldaVex.Core.Collaboration.Model.EventArguments;
 using CaldaVex.Core.Common.Concurrency;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;

@@ -5,7 +5,7 @@ using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;
 
-namespace CaldaVex.Core.FrontEnd.UserServices.Model.Utilities
+namespace CaldaVex.Core.FrontEnd.UserServices.Model
 {
     /// <summary>
     /// Base for models stored by string ID. IDs ignore case, so "A1" and "a1" are the same model.

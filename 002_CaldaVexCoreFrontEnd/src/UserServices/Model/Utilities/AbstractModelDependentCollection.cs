@@ -1,8 +1,7 @@
-using CaldaVex.Core.Common.Exceptions;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 
-namespace CaldaVex.Core.FrontEnd.UserServices.Model.Utilities
+namespace CaldaVex.Core.FrontEnd.UserServices.Model
 {
     /// <summary>
     /// Mirrors another collection. A local model is created or removed whenever a model with the

@@ -1,6 +1,6 @@
 using System;
 
-namespace CaldaVex.Core.FrontEnd.UserServices.Model.Utilities
+namespace CaldaVex.Core.FrontEnd.UserServices.Model
 {
     [Serializable]
     internal sealed class CapabilityLookupException : UserServicesException

@@ -1,6 +1,6 @@
 using System;
 
-namespace CaldaVex.Core.FrontEnd.UserServices.Model.Utilities
+namespace CaldaVex.Core.FrontEnd.UserServices.Model
 {
     /// <summary>
     /// Thrown when a model lookup finds no model, for example by GetModel for an unknown ID.

@@ -1,4 +1,4 @@
-namespace CaldaVex.Core.FrontEnd.UserServices.Model.Utilities
+namespace CaldaVex.Core.FrontEnd.UserServices.Model
 {
     internal sealed class MessageIdManager : IMessageIdManager
     {

@@ -1,7 +1,7 @@
 using System;
 using CaldaVex.Core.Common.Runtime;
 
-namespace CaldaVex.Core.FrontEnd.UserServices.Model.Utilities
+namespace CaldaVex.Core.FrontEnd.UserServices.Model
 {
     internal sealed class ModelChangedEventArgs : EventArgs
     {

@@ -3,10 +3,9 @@ using System.Linq;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts;
-using CaldaVex.Core.FrontEnd.Compatibility.Model.Conversations;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Events;
 
-namespace CaldaVex.Core.FrontEnd.UserServices.Model.Utilities
+namespace CaldaVex.Core.FrontEnd.UserServices.Model
 {
     /// <summary>
     /// Only group member mode events change the model here; the other Update overloads do nothing.

@@ -2,7 +2,7 @@ using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.FrontEnd.UserServices.Connection;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
 
-namespace CaldaVex.Core.FrontEnd.UserServices.Model.Utilities
+namespace CaldaVex.Core.FrontEnd.UserServices.Model
 {
     internal sealed class PushResponseBundle
     {

@@ -19,7 +19,7 @@ using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Search;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
 using CaldaVex.Core.FrontEnd.UserServices.Session;
-using CaldaVex.Core.FrontEnd.UserServices.Model.Utilities;
+using ChatType = CaldaVex.Core.Collaboration.Model.ChatType;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Policies
 {
@@ -309,7 +309,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Policies
 
             // Only user-to-user chats are opened here. A group or any other chat type returns with
             // no log and no change to the model.
-            if (this.chatTypeResolver.GetChatType(chatId) != ChatType.UserToUser)
+            if (this.chatTypeResolver.GetChatType(chatId) != ChatType.Private)
             {
                 return;
             }

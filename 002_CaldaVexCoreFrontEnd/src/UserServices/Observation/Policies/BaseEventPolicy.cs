@@ -97,7 +97,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Policies
         public virtual void Handle(MessageReceivedEvent messageReceivedEvent)
         {
             // The sender is subscribed only for private chats, and before the model update.
-            if (messageReceivedEvent.ChatType == ConversationType.PrivateChat)
+            if (messageReceivedEvent.ChatType == Compatibility.Model.ChatType.Private)
             {
                 UserInfoManager.Subscribe(messageReceivedEvent.FromId.ToEnumerable());
             }
@@ -118,7 +118,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Policies
         {
             ModelUpdater.Update(storyReceivedEvent, true);
             // Unlike messages, the model is updated first and the sender is subscribed afterwards.
-            if (storyReceivedEvent.ChatType == ConversationType.PrivateChat)
+            if (storyReceivedEvent.ChatType == Compatibility.Model.ChatType.Private)
             {
                 UserInfoManager.Subscribe(storyReceivedEvent.FromId.ToEnumerable());
             }

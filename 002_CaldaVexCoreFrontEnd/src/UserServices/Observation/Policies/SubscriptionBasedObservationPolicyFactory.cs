@@ -1,6 +1,5 @@
 #region Using Directives
 
-using CaldaVex.Core.Common.Encryption;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Scheduling.Tasks;
 using CaldaVex.Core.Common.Utilities;

@@ -1,7 +1,6 @@
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
-using CaldaVex.Core.FrontEnd.UserServices.Model.Conversations;
 using CaldaVex.Core.FrontEnd.UserServices.Model.Groups;
 using CaldaVex.Core.FrontEnd.UserServices.Model.MultipartyChatParticipants;
 using CaldaVex.Core.FrontEnd.UserServices.Model.MultipartyChats;
@@ -91,7 +90,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Policies
                 // A group is removed only when a Left update was sent, the model still exists and
                 // its current state is internal, so a group rejoined since the update was queued
                 // is kept.
-                if (joinedStateUpdates.Any(joinedStateUpdate => joinedStateUpdate.JoinedState == JoinedState.Left && this.sessionModel.Groups.HasModel(groupId) && this.sessionModel.Groups.GetModel(groupId).State.IsInternalGroupState()))
+                if (joinedStateUpdates.Any(joinedStateUpdate => joinedStateUpdate.JoinedState == JoinedState.Idle && this.sessionModel.Groups.HasModel(groupId) && this.sessionModel.Groups.GetModel(groupId).State.IsInternalGroupState()))
                 {
                     // The conversation messages, then the participants, then the group model are
                     // removed, so no per-group state is left behind for a group that has been

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using CaldaVex.Core.Common.Runtime;
-using CaldaVex.Core.FrontEnd.UserServices.Delta.Core;
 using CaldaVex.Core.FrontEnd.UserServices.Delta.Observation;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
 using CaldaVex.Core.FrontEnd.UserServices.Model.MultipartyChats;

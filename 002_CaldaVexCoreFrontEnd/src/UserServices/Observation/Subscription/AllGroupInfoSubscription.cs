@@ -89,7 +89,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Subscription
         protected override bool IsConversationApplicable(string conversationId)
         {
             AssertionHelper.NotNullOrEmpty(conversationId, "conversationId");
-            return this.chatTypeResolver.GetChatType(conversationId) == ChatType.GroupConversation;
+            return this.chatTypeResolver.GetChatType(conversationId) == ChatType.Group;
         }
         #endregion
     }

@@ -89,7 +89,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Subscription
         protected override bool IsConversationApplicable(string conversationId)
         {
             AssertionHelper.NotNullOrEmpty(conversationId, "conversationId");
-            return this.chatTypeResolver.GetChatType(conversationId) == ChatType.PrivateConversation;
+            return this.chatTypeResolver.GetChatType(conversationId) == ChatType.Private;
         }
         #endregion
     }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CaldaVex.Core.Common.Runtime;
-using CaldaVex.Core.FrontEnd.UserServices.Delta.Core;
 using CaldaVex.Core.FrontEnd.UserServices.Delta.Observation;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;

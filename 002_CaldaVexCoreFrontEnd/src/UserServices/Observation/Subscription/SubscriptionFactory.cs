@@ -38,7 +38,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Subscription
 		/// Selection is lazy. Each subscription object is created, and any invalid identifier
 		/// throws, only when the result is enumerated. Enumerating twice creates new instances.
 		/// </summary>
-		public IEnumerable<CaldaVex.Core.FrontEnd.UserServices.Observation.Subscription.ISubscription> GetSubscriptions(IEnumerable<SubscriptionIdentifier> subscriptionIdentifiers)
+		public IEnumerable<ISubscription> GetSubscriptions(IEnumerable<SubscriptionIdentifier> subscriptionIdentifiers)
 		{
 			AssertionHelper.NotNull(subscriptionIdentifiers, "subscriptionIdentifiers");
 
@@ -57,7 +57,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Subscription
             }
         }
 
-        private CaldaVex.Core.FrontEnd.UserServices.Observation.Subscription.ISubscription GetSubscription(SubscriptionIdentifier identifier)
+        private ISubscription GetSubscription(SubscriptionIdentifier identifier)
 		{
 			AssertionHelper.NotNull(identifier, "identifier");
             string metadata = identifier.MetaData;

@@ -23,7 +23,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Subscription
 			this.subscriptionDefinitionInflator = subscriptionDefinitionInflator;
 		}
 
-		public IEnumerable<CaldaVex.Core.FrontEnd.UserServices.Observation.Subscription.ISubscription> GetSubscriptions(ISubscriptionDefinition subscriptionDefinition)
+		public IEnumerable<ISubscription> GetSubscriptions(ISubscriptionDefinition subscriptionDefinition)
 		{
 			AssertionHelper.NotNull(subscriptionDefinition, "subscriptionDefinition");
 

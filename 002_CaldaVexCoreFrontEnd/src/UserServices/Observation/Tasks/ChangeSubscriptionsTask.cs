@@ -6,7 +6,7 @@ using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Screens;
 using System.Linq;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
 
-namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Tasks
+namespace CaldaVex.Core.FrontEnd.UserServices.Observation
 {
     /// <summary>
     /// Applies one subscription update for a session, starts a synchronization with the given id

@@ -89,7 +89,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Preferences.V191 {
                         break;
 
                     case PreferencesOperationFailureReason.InvalidData:
-                    case PreferencesOperationFailureReason.InvalidIdentifiers:
+                    case PreferencesOperationFailureReason.InvalidArguments:
                         reason = WritePreferencesFailureReason.InvalidData;
                         break;
 

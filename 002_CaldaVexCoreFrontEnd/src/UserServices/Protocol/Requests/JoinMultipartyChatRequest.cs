@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using CaldaVex.Core.Common.Runtime;
-using CaldaVex.Core.FrontEnd.UserServices.Protocol.Constants;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests
 {

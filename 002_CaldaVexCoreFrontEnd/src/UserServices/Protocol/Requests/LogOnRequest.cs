@@ -13,7 +13,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests
     /// <summary>
     /// Initialises a new instance of the <see cref="LogOnRequest"/> type.
     /// </summary>
-    public LogOnRequest(int incomingRequestId, IDeviceId deviceId, IDevicePushToken devicePushToken, string authenticationToken, PresenceState presenceState,
+    public LogOnRequest(int incomingRequestId, IDeviceId deviceId, Model.Device.IDevicePushToken devicePushToken, string authenticationToken, PresenceState presenceState,
       UserConfigurableModalities disabledModalities, long synchronizationId, ClientConfigurableModalities clientUnsupportedModalities)
       : base(incomingRequestId)
     {
@@ -33,7 +33,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests
 
     public IDeviceId DeviceId { get; }
 
-    public IDevicePushToken DevicePushToken { get; }
+    public Model.Device.IDevicePushToken DevicePushToken { get; }
 
     public string AuthenticationToken { get; }
 

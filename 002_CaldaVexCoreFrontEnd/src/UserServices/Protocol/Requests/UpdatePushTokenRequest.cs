@@ -11,7 +11,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests
     /// <summary>
     /// Replaces the push token of the current device; a null token is accepted.
     /// </summary>
-    public UpdatePushTokenRequest(int incomingRequestId, IDevicePushToken devicePushToken)
+    public UpdatePushTokenRequest(int incomingRequestId, Model.Device.IDevicePushToken devicePushToken)
       : base(incomingRequestId)
     {
       this.DevicePushToken = devicePushToken;
@@ -20,6 +20,6 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests
     /// <summary>
     /// Gets the push token.
     /// </summary>
-    public IDevicePushToken DevicePushToken { get; }
+    public Model.Device.IDevicePushToken DevicePushToken { get; }
   }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using CaldaVex.Core.FrontEnd.UserServices.Protocol.Constants;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Modality;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Preferences;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.SessionConfiguration;

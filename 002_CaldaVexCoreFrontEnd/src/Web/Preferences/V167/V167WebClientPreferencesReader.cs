@@ -96,8 +96,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V167 {
             } catch (PreferencesLoadException e) {
                 // Only Forbidden keeps its meaning; every other store failure code collapses to
                 // Unknown.
-                var failureReason = e.FailureReason == PreferencesOperationFailureReason.Forbidden
-                    ? ReadPreferencesFailureReason.Forbidden
+                var failureReason = e.FailureReason == PreferencesOperationFailureReason.RequestFailure
+                    ? ReadPreferencesFailureReason.Unknown
                     : ReadPreferencesFailureReason.Unknown;
                 throw new DataReadException<ReadPreferencesFailureReason>($"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error. See the inner exception for details.", e, failureReason);
             } catch (TimeoutException e) {

@@ -84,7 +84,7 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V171
                         failureReason = WritePreferencesFailureReason.Conflict;
                         break;
                     case PreferencesOperationFailureReason.InvalidData:
-                    case PreferencesOperationFailureReason.Rejected:
+                    case PreferencesOperationFailureReason.RequestFailure:
                         failureReason = WritePreferencesFailureReason.InvalidData;
                         break;
                     default:

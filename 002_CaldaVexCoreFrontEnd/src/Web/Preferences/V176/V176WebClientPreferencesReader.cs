@@ -137,8 +137,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V176
                     "The value for the preferences with the expected key '" + PreferenceKey + "' could not be " +
                     "loaded as the environment encountered an error. See the inner exception for details.",
                     ex,
-                    (ex.FailureReason == PreferencesOperationFailureReason.Timeout)
-                        ? ReadPreferencesFailureReason.ServiceTimedOut
+                    (ex.FailureReason == PreferencesOperationFailureReason.ConnectionFailure)
+                        ? ReadPreferencesFailureReason.Unknown
                         : ReadPreferencesFailureReason.Unknown);
             }
             catch (TimeoutException ex)

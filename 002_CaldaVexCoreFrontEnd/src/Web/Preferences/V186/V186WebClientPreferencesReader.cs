@@ -139,8 +139,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V186
                 throw new DataReadException<ReadPreferencesFailureReason>(
                     $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error. See the inner exception for details.",
                     failure,
-                    failure.FailureReason == PreferencesOperationFailureReason.Timeout
-                        ? ReadPreferencesFailureReason.Timeout
+                    failure.FailureReason == PreferencesOperationFailureReason.ConnectionFailure
+                        ? ReadPreferencesFailureReason.Unknown
                         : ReadPreferencesFailureReason.Unknown);
             }
             catch (TimeoutException exception)

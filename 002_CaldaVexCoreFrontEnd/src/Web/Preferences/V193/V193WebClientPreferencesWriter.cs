@@ -89,10 +89,10 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V193
                 // becomes Conflict; InvalidData and DataTooLarge both become InvalidData; anything
                 // else becomes Unknown.
                 var failureReason = ex.FailureReason ==
-                                    PreferencesOperationFailureReason.OperationConflictsWithState
+                                    PreferencesOperationFailureReason.Conflict
                     ? WritePreferencesFailureReason.Conflict
                     : (ex.FailureReason == PreferencesOperationFailureReason.InvalidData ||
-                       ex.FailureReason == PreferencesOperationFailureReason.DataTooLarge
+                       ex.FailureReason == PreferencesOperationFailureReason.InvalidArguments
                         ? WritePreferencesFailureReason.InvalidData
                         : WritePreferencesFailureReason.Unknown);
                 throw new DataWriteException<WritePreferencesFailureReason>($"Could not write preferences for " +

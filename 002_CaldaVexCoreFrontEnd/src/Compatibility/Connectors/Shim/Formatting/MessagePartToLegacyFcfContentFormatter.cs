@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Collaboration.Formatting;
-using CaldaVex.Core.Collaboration.Model.FileSharing;
 using CaldaVex.Core.Collaboration.Model.Messages;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;

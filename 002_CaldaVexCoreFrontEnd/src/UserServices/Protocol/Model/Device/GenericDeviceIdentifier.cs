@@ -7,7 +7,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Device {
   /// <summary>
   /// Identifiers compare exactly, case-sensitively, unlike push tokens, which ignore case.
   /// </summary>
-  public sealed class GenericDeviceIdentifier : IMobileDeviceIdentifier, IEquatable<Device.IDeviceIdentifier> {
+  public sealed class GenericDeviceIdentifier : IMobileDeviceIdentifier, IEquatable<IDeviceIdentifier> {
 
     /* Constructor */
     public GenericDeviceIdentifier(String deviceId) {
@@ -19,12 +19,12 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Device {
     public String DeviceId { get; }
 
     /* Equals Method */
-    public Boolean Equals(Device.IDeviceIdentifier other) => (other as GenericDeviceIdentifier)?.DeviceId.Equals(DeviceId, StringComparison.Ordinal) == true;
+    public Boolean Equals(IDeviceIdentifier other) => (other as GenericDeviceIdentifier)?.DeviceId.Equals(DeviceId, StringComparison.Ordinal) == true;
 
     /// <summary>
     /// A non-generic object becomes null and compares as not equal.
     /// </summary>
-    public override Boolean Equals(Object obj) => Equals((Device.IDeviceIdentifier)(obj as GenericDeviceIdentifier));
+    public override Boolean Equals(Object obj) => Equals((IDeviceIdentifier)(obj as GenericDeviceIdentifier));
 
     /* Accept Method */
     public T Accept<T>(IMobileDeviceIdentifierVisitor<T> mobileDeviceIdentifierVisitor) {

@@ -7,7 +7,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Device {
   /// <summary>
   /// Equality ignores case, and GetHashCode uses the same comparer so equal tokens hash alike.
   /// </summary>
-  public sealed class GenericDevicePushToken : IDevicePushToken, IEquatable<Device.IDevicePushToken> {
+  public sealed class GenericDevicePushToken : IDevicePushToken, UserServices.IDevicePushToken {
 
     /* Constructor */
     public GenericDevicePushToken(String deviceId) {
@@ -19,9 +19,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Device {
     public String DeviceId { get; }
 
     /* Equals Method */
-    public Boolean Equals(Device.IDevicePushToken other) => (other as GenericDevicePushToken)?.DeviceId.Equals(DeviceId, StringComparison.OrdinalIgnoreCase) == true;
+    public Boolean Equals(UserServices.IDevicePushToken other) => (other as GenericDevicePushToken)?.DeviceId.Equals(DeviceId, StringComparison.OrdinalIgnoreCase) == true;
 
-    public override Boolean Equals(Object obj) => Equals((Device.IDevicePushToken)(obj as GenericDevicePushToken));
+    public override Boolean Equals(Object obj) => Equals((UserServices.IDevicePushToken)(obj as GenericDevicePushToken));
 
     /* Accept Method */
     public T Accept<T>(IMobileDevicePushTokenVisitor<T> mobileDevicePushTokenVisitor) => 

@@ -1,0 +1,21 @@
+namespace CaldaVex.Core.Host
+{
+    using System;
+
+    /// <summary>
+    ///     Thrown when a start step refuses to start the back end.
+    /// </summary>
+    [Serializable]
+    internal sealed class HostStartException : Exception
+    {
+        public HostStartException(string message)
+            : base(message)
+        {
+        }
+
+        public HostStartException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+    }
+}

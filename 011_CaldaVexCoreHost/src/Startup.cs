@@ -1,0 +1,166 @@
+namespace CaldaVex.Core.Host
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Threading.Tasks;
+
+    using CaldaVex.Core.Collaboration.Connectors;
+    using CaldaVex.Core.Common.Logging;
+    using CaldaVex.Core.Common.Runtime;
+    using CaldaVex.Core.Common.Utilities;
+    using CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling;
+    using CaldaVex.Core.FrontEnd.UserServices;
+    using CaldaVex.Core.FrontEnd.UserServices.Connection;
+    using CaldaVex.Core.FrontEnd.UserServices.Session;
+    using CaldaVex.Core.Host.Configuration;
+    using CaldaVex.Core.Host.Data.Configuration;
+    using CaldaVex.Core.Host.Data.Licensing;
+    using CaldaVex.Core.Host.Licensing;
+
+    /// <summary>
+    ///     Starts the back end in the order its parts imply (configuration, licence, UCMA platform, connectors,
+    ///     modules, lobby) and stops what it started in the reverse order. A step whose parts are not in this build
+    ///     yet lives in its own file (a partial method of this class) and is reported as waiting.
+    /// </summary>
+    internal sealed partial class Startup : IDisposable
+    {
+        private readonly Stack<KeyValuePair<string, IDisposable>> started = new Stack<KeyValuePair<string, IDisposable>>();
+
+        private readonly Dictionary<ModuleIdentifier, IGlobalLicenseEnforcementPolicy> licensePolicies = new Dictionary<ModuleIdentifier, IGlobalLicenseEnforcementPolicy>();
+
+        private HostConfiguration configuration;
+
+        private IModuleConfigurationDependencyPolicy modulePolicy;
+
+        private HostLicense license;
+
+        private IThrottlingLegacyConnectorFactory connectorFactory;
+
+        private SupportedModalities supportedModalities;
+
+        /// <summary>
+        ///     Starts the back end from the given configuration.
+        /// </summary>
+        /// <exception cref="HostStartException">A step refused to start; the message says why.</exception>
+        public async Task StartAsync(HostConfiguration hostConfiguration)
+        {
+            AssertionHelper.NotNull(hostConfiguration, nameof(hostConfiguration));
+            configuration = hostConfiguration;
+
+            Logger.Info("Step 1: validating the configuration '{0}'.", configuration);
+            modulePolicy = new ModuleConfigurationDependencyPolicyProvider().GetFeatureConfigurationDependencyPolicy(configuration.Modules);
+            var errors = HostConfigurationValidator.Validate(configuration, modulePolicy);
+            if (errors.Any())
+            {
+                throw new HostStartException("The configuration is not valid: " + string.Join(" ", errors.Select(e => e.ErrorMessage)));
+            }
+
+            Logger.Info("Step 2: validating the licence token for modules '{0}'.", string.Join(", ", configuration.Modules));
+            supportedModalities = GetSupportedModalities(configuration.General.AdminConfigurableModalities);
+            license = await HostLicense.ValidateAsync(configuration.General.LicenseToken);
+            foreach (var module in configuration.Modules)
+            {
+                var rules = new ModuleConfigurationDependencyPolicyProvider().GetFeatureConfigurationDependencyPolicy(new[] { module }).LicensesValidationRules;
+                licensePolicies[module] = new GlobalLicenseEnforcementPolicy(license, new LicenseDataValidatorFactory().CreateLicenseDataValidator(rules), TimestampProvider.Instance);
+            }
+
+            Func<Task> step = null;
+            StartPlatform(ref step);
+            await RunStepAsync("Step 3: starting the UCMA platform", step);
+            step = null;
+            BuildConnectorCoupler(ref step);
+            await RunStepAsync("Step 4: building the connector coupler", step);
+            step = null;
+            BuildServices(ref step);
+            await RunStepAsync("Step 4: building the repository translator and the token handlers", step);
+            step = null;
+            OpenLobby(ref step);
+            await RunStepAsync("Step 5: building the modules and opening the lobby", step);
+            Logger.Info("The back end has started.");
+        }
+
+        /// <summary>
+        ///     Stops what was started, the last started first: lobby, sessions, connectors, platform.
+        /// </summary>
+        public void Dispose()
+        {
+            while (started.Count > 0)
+            {
+                var part = started.Pop();
+                Logger.Info("Stopping {0}.", part.Key);
+                try
+                {
+                    part.Value.Dispose();
+                }
+                catch (Exception ex)
+                {
+                    Logger.Error("Could not stop {0} cleanly.", ex, part.Key);
+                }
+            }
+        }
+
+        private static async Task RunStepAsync(string description, Func<Task> step)
+        {
+            if (step == null)
+            {
+                Logger.Warn("{0}: waits, its parts are not in this build yet.", description);
+                return;
+            }
+
+            Logger.Info("{0}.", description);
+            await step();
+        }
+
+        private static SupportedModalities GetSupportedModalities(AdminConfigurableModalities modalities)
+        {
+            var supported = SupportedModalities.None;
+            if (modalities.HasFlag(AdminConfigurableModalities.InstantMessaging))
+            {
+                supported |= SupportedModalities.InstantMessaging | SupportedModalities.Multiparty;
+            }
+
+            if (modalities.HasFlag(AdminConfigurableModalities.GroupChat))
+            {
+                supported |= SupportedModalities.GroupChat;
+            }
+
+            if (modalities.HasFlag(AdminConfigurableModalities.Audio))
+            {
+                supported |= SupportedModalities.PrivateAudio;
+            }
+
+            if (modalities.HasFlag(AdminConfigurableModalities.PrivateFileTransfer))
+            {
+                supported |= SupportedModalities.PrivateFileTransfer;
+            }
+
+            return supported;
+        }
+
+        /// <summary>
+        ///     Remembers a started part, which <see cref="Dispose" /> stops in reverse order.
+        /// </summary>
+        private void Started(string description, IDisposable part)
+        {
+            started.Push(new KeyValuePair<string, IDisposable>(description, part));
+        }
+
+        partial void StartPlatform(ref Func<Task> step);
+
+        partial void BuildConnectorCoupler(ref Func<Task> step);
+
+        partial void BuildServices(ref Func<Task> step);
+
+        partial void OpenLobby(ref Func<Task> step);
+
+        partial void CreateMobileSessionFactory(ref IUserServicesSessionFactory sessionFactory);
+
+        partial void CreateWebSessionFactory(ref IUserServicesSessionFactory sessionFactory);
+
+        /// <summary>
+        ///     Adds the connection listeners of the given module (the transport's).
+        /// </summary>
+        partial void CreateConnectionListeners(ModuleIdentifier module, List<IPersistentConnectionListener> listeners);
+    }
+}

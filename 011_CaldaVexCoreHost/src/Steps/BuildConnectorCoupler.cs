@@ -1,0 +1,111 @@
+namespace CaldaVex.Core.Host
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Threading.Tasks;
+
+    using CaldaVex.Core.Collaboration.Connectors;
+    using CaldaVex.Core.Collaboration.Connectors.GroupAlias;
+    using CaldaVex.Core.Collaboration.EventSourcing;
+    using CaldaVex.Core.Collaboration.Connectors.Throttling;
+    using CaldaVex.Core.Common.Concurrency.Tap;
+    using CaldaVex.Core.Common.Logging;
+    using CaldaVex.Core.Common.Monitoring;
+    using CaldaVex.Core.Common.Runtime;
+    using CaldaVex.Core.Common.Scheduling;
+    using CaldaVex.Core.Common.Utilities;
+    using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
+    using CaldaVex.Core.Host.Data.Aliases;
+    using CaldaVex.Core.Host.Data.Database;
+    using CaldaVex.Core.Host.GroupAliases;
+    using CaldaVex.Core.Infrastructure.Exchange;
+    using CaldaVex.Core.Ucma;
+    using CaldaVex.Core.Ucma.FileTransfer;
+    using CaldaVex.Core.Ucma.Preferences.Database;
+    using LegacyPresenceState = CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts.PresenceState;
+
+    /// <summary>
+    ///     Step 4: builds the connector coupler, which creates the UCMA connectors with the endpoint settings the
+    ///     configuration names, decorates them with the content length and file transfer throttles, and couples
+    ///     them with the legacy connector contract.
+    /// </summary>
+    internal sealed partial class Startup
+    {
+        partial void BuildConnectorCoupler(ref Func<Task> step)
+        {
+            step = () =>
+            {
+                var ucma = configuration.Ucma;
+                IGroupChatServerAddressSettings groupChatSettings = ucma.IsGroupChatAutoProvisioningEnabled
+                    ? (IGroupChatServerAddressSettings)new AutoProvisionedGroupChatServerAddressSettings(ucma.UseMultipleGroupChatPools)
+                    : new GroupChatServerAddressSettings((ucma.UseMultipleGroupChatPools ? ucma.GroupChatPoolAddresses : new[] { ucma.LookupServerAddress }).Select(a => new Uri(a)).ToList());
+                BaseEndpointConnectionSettings endpointSettings = ucma.IsAutoProvisioningEnabled
+                    ? (BaseEndpointConnectionSettings)new AutoProvisionedGroupChatEnabledEndpointConnectionSettings(groupChatSettings, activeDirectorySearcher)
+                    : new GroupChatEnabledEndpointConnectionSettings(ucma.ServerName, ucma.ServerPort, groupChatSettings, activeDirectorySearcher);
+                endpointSettings.FileTransferRepository = new FileTransferRepository(new FileUtilities(), ucma.PrivateFileTransferCacheDirectory);
+                endpointSettings.LocalPreferencesRepository = new LocalPreferencesRepository(new FileUtilities(), new GuidUniqueIdProvider(), ucma.LocalPreferencesRepositoryDirectory);
+                if (!string.IsNullOrEmpty(ucma.ExchangeWebServicesUrl))
+                {
+                    endpointSettings.ExchangeServicesUrlProvider = new StaticExchangeServicesUrlProvider(ucma.ExchangeWebServicesUrl);
+                }
+
+                var schedulerService = new SchedulerService(Enumerable.Empty<ITimerWheel>(), new ThreadPoolNativeImmediateScheduler(new StaticNativeExecutionContextPolicy(new EmptyExecutionContext())));
+                var general = configuration.General;
+                var decorators = new List<Func<IShimmableConnector, IShimmableConnector>>
+                {
+                    connector => new ContentLengthThrottlingConnector(connector),
+                    connector => new ConcurrentFileTransferThrottlingConnector(connector, new MaxLimitAsyncOperationBuffer(general.MaximumConcurrentUploads), new ConcurrentFileTransferThrottlingConnectorAsyncOperationFactory())
+                };
+                var groupAliasConnectorFactory = CreateGroupAliasConnectorFactory();
+                if (groupAliasConnectorFactory != null)
+                {
+                    Started("the group alias connector factory", groupAliasConnectorFactory);
+                    decorators.Add(groupAliasConnectorFactory.CreateConnector);
+                }
+
+                connectorFactory = new ConnectorCouplerFactory(
+                    (applicationType, modalities, preferences, deviceType) => ucmaConnectorFactory.Create(applicationType, endpointSettings, modalities, preferences, deviceType, new EmptyExecutionContext(), schedulerService),
+                    decorators,
+                    ucmaConnectorFactory.Capabilities,
+                    new LegacyStaticConnectorCapabilities(Enum.GetValues(typeof(LegacyPresenceState)).Cast<LegacyPresenceState>().ToList(), !supportedModalities.HasFlag(SupportedModalities.InstantMessaging)),
+                    ucmaConnectorFactory.IdentityConnector,
+                    TimestampProvider.Instance,
+                    StopwatchFactory.Instance,
+                    new EmptyExecutionContext());
+                Logger.Info("Built connector coupler '{0}' with endpoint settings '{1}'.", connectorFactory, endpointSettings);
+                return Task.CompletedTask;
+            };
+        }
+
+        /// <summary>
+        ///     Creates the group alias decorator over the group alias database when group aliases are enabled and the
+        ///     database can be reached; otherwise returns <c>null</c>.
+        /// </summary>
+        private IGroupAliasConnectorFactory CreateGroupAliasConnectorFactory()
+        {
+            if (!configuration.GroupAliases.AreGroupAliasesEnabled)
+            {
+                return null;
+            }
+
+            AliasDbContextFactory.DisableDatabaseInitialization();
+            var dbContextFactory = new AliasDbContextFactory(configuration.GroupAliases.DatabaseConnectionString);
+            try
+            {
+                using (var context = dbContextFactory.Create())
+                {
+                    context.OpenConnection();
+                }
+            }
+            catch (DatabaseOperationException ex)
+            {
+                Logger.Warn("Group aliases stay off as the group alias database cannot be reached ({0}).", ex.FailureReason);
+                return null;
+            }
+
+            var aggregateFactory = new GroupAliasAggregateFactory(new GroupAliasEventsStore(dbContextFactory), new EventBus<BaseGroupAliasEventData>(), TimeSpan.FromSeconds(5));
+            return new GroupAliasConnectorFactory(ucmaConnectorFactory.Capabilities.AliasMaxLength, new GroupAliasServices(aggregateFactory), new GuidUniqueIdProvider());
+        }
+    }
+}

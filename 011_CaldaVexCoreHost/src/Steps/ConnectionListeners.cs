@@ -1,0 +1,24 @@
+namespace CaldaVex.Core.Host
+{
+    using System.Collections.Generic;
+
+    using CaldaVex.Core.Common.Configuration;
+    using CaldaVex.Core.Common.Utilities;
+    using CaldaVex.Core.FrontEnd.UserServices.Connection;
+    using CaldaVex.Core.Host.Data.Configuration;
+    using CaldaVex.Core.Host.Transport;
+
+    /// <summary>
+    ///     Step 5, the lobby's connection listeners: the transport's WebSocket listener of each client module.
+    /// </summary>
+    internal sealed partial class Startup
+    {
+        partial void CreateConnectionListeners(ModuleIdentifier module, List<IPersistentConnectionListener> listeners)
+        {
+            var listenerFactory = new WebSocketConnectionListenerFactory(new CertificateUtilities(), TimestampProvider.Instance);
+            listeners.Add(module == ModuleIdentifier.MobileChat
+                ? listenerFactory.CreateMobileListener(configuration.Mobile)
+                : listenerFactory.CreateWebListener(configuration.Web));
+        }
+    }
+}

@@ -1,0 +1,160 @@
+namespace CaldaVex.Core.Host
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Threading.Tasks;
+
+    using CaldaVex.Core.Collaboration.Connectors;
+    using CaldaVex.Core.Common.Concurrency.Tap;
+    using CaldaVex.Core.Common.Logging;
+    using CaldaVex.Core.Common.Monitoring;
+    using CaldaVex.Core.Common.Runtime;
+    using CaldaVex.Core.Common.Scheduling;
+    using CaldaVex.Core.Common.Scheduling.Tasks;
+    using CaldaVex.Core.Common.Utilities;
+    using CaldaVex.Core.FrontEnd.Mobile;
+    using CaldaVex.Core.FrontEnd.Mobile.Device;
+    using CaldaVex.Core.FrontEnd.Mobile.Session;
+    using CaldaVex.Core.FrontEnd.Session;
+    using CaldaVex.Core.FrontEnd.UserServices;
+    using CaldaVex.Core.FrontEnd.UserServices.Concierge;
+    using CaldaVex.Core.FrontEnd.UserServices.Connection;
+    using CaldaVex.Core.FrontEnd.UserServices.Connection.Validation;
+    using CaldaVex.Core.FrontEnd.UserServices.FileTransfer;
+    using CaldaVex.Core.FrontEnd.UserServices.Model;
+    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.SessionConfiguration;
+    using CaldaVex.Core.FrontEnd.UserServices.Session;
+    using CaldaVex.Core.FrontEnd.Web;
+    using CaldaVex.Core.Host.Data.Configuration;
+    using CaldaVex.Core.Host.Data.Configuration.Mobile;
+
+    /// <summary>
+    ///     Step 5: builds, for each enabled client module (mobilechat, privateapi), its pool manager, sessions
+    ///     manager, concierges and front desk, pairs the front desk with the module's connection listeners in the
+    ///     lobby, and opens the lobby.
+    /// </summary>
+    internal sealed partial class Startup
+    {
+        partial void OpenLobby(ref Func<Task> step)
+        {
+            step = () =>
+            {
+                var pairs = new List<KeyValuePair<IPersistentConnectionListener, IFrontDeskConcierge>>();
+                foreach (var module in configuration.Modules)
+                {
+                    if (module == ModuleIdentifier.FoundationApi)
+                    {
+                        Logger.Warn("Module '{0}' is not started by this host: it has no service host here.", module);
+                        continue;
+                    }
+
+                    IUserServicesSessionFactory sessionFactory = null;
+                    if (connectorFactory == null)
+                    {
+                        Logger.Warn("Module '{0}' waits: the connector coupler is not in this build yet.", module);
+                        continue;
+                    }
+
+                    if (module == ModuleIdentifier.MobileChat)
+                    {
+                        CreateMobileSessionFactory(ref sessionFactory);
+                    }
+                    else
+                    {
+                        CreateWebSessionFactory(ref sessionFactory);
+                    }
+
+                    if (sessionFactory == null)
+                    {
+                        Logger.Warn("Module '{0}' waits: its session factory is not in this build yet.", module);
+                        continue;
+                    }
+
+                    var frontDesk = new FrontDeskConcierge(CreateConcierges(module, CreateSessionsManager(module, sessionFactory)));
+                    var listeners = new List<IPersistentConnectionListener>();
+                    CreateConnectionListeners(module, listeners);
+                    if (listeners.Count == 0)
+                    {
+                        Logger.Warn("Module '{0}' has no connection listener in this build.", module);
+                    }
+
+                    pairs.AddRange(listeners.Select(listener => new KeyValuePair<IPersistentConnectionListener, IFrontDeskConcierge>(listener, frontDesk)));
+                }
+
+                var lobby = new Lobby(pairs);
+                Started("the lobby", lobby);
+                lobby.Open();
+                Logger.Info("Opened the lobby with '{0}' connection listeners.", pairs.Count);
+                return Task.CompletedTask;
+            };
+        }
+
+        private IUserServicesSessionsManager CreateSessionsManager(ModuleIdentifier module, IUserServicesSessionFactory sessionFactory)
+        {
+            var isMobile = module == ModuleIdentifier.MobileChat;
+            var description = isMobile ? "Mobile" : "Web";
+            var poolManager = new LocalPoolManager();
+            poolManager.Initialize();
+            Started(description + " pool manager", poolManager);
+
+            var cache = new UserServicesSessionsCache(new InMemoryCounter(description + " sessions"));
+            var expirationEnabled = isMobile ? configuration.Mobile.SessionExpirationEnabled : true;
+            var expirationTimeout = isMobile ? configuration.Mobile.SessionExpirationTimeoutInterval : configuration.Web.SessionTimeout;
+            ISessionExpirationStrategy<IUserServicesSession> expiration = expirationEnabled
+                ? new SessionExpirationStrategy<IUserServicesSession, IUserServicesSessionsCache>(cache, new ScheduledTaskRunner(new SchedulerService(Enumerable.Empty<ITimerWheel>(), new ThreadPoolNativeImmediateScheduler(new StaticNativeExecutionContextPolicy(new EmptyExecutionContext())))),
+                    TimeSpan.FromMinutes(1), new InactivityTimeoutSessionExpirationPolicy<IUserServicesSession>(expirationTimeout, TimestampProvider.Instance), new DetectExpiredSessionsTaskFactory<IUserServicesSession>(), description)
+                : (ISessionExpirationStrategy<IUserServicesSession>)new DisabledSessionExpirationStrategy<IUserServicesSession>();
+
+            var baseUrl = isMobile
+                ? string.Format("http{0}://{1}:{2}/", new EffectiveMobileModuleConfigurationResolver().IsSessionServiceSecured(configuration.Mobile) ? "s" : string.Empty,
+                    new EffectiveMobileModuleConfigurationResolver().GetPublicHostname(configuration.Mobile, Environment.MachineName), new EffectiveMobileModuleConfigurationResolver().GetSessionServicePort(configuration.Mobile))
+                : string.Format("http{0}://{1}:{2}{3}", configuration.Web.DisableHttps ? string.Empty : "s", configuration.Ucma.LocalServerHostname, configuration.Web.Port, configuration.Web.WebServiceBasePath);
+            var fileTransferUrl = isMobile && !string.IsNullOrEmpty(configuration.Mobile.SessionServiceProxyBaseUrl) ? configuration.Mobile.SessionServiceProxyBaseUrl : baseUrl;
+            var fileDownloadUrl = isMobile && !string.IsNullOrEmpty(configuration.Mobile.ExternalFileDownloadServiceProxyBaseUrl) ? configuration.Mobile.ExternalFileDownloadServiceProxyBaseUrl : fileTransferUrl;
+            var modulePolicy = new ModuleConfigurationDependencyPolicyProvider().GetFeatureConfigurationDependencyPolicy(new[] { module });
+
+            var sessionsManager = new UserServicesSessionsManager(cache, sessionFactory, poolManager, new GuidUniqueIdProvider(), new GuidUniqueIdProvider(), new DefaultAsyncOperationBuffer(), expiration,
+                license.CreateSessionLicenseEnforcementPolicy(module, poolManager), new UserServicesSessionsManagerAsyncOperationFactory(), description, fileTransferUrl, fileDownloadUrl,
+                modulePolicy.IsAudioCallingSupported && supportedModalities.HasFlag(SupportedModalities.PrivateAudio), false, supportedModalities.HasFlag(SupportedModalities.PrivateFileTransfer));
+            Started(description + " sessions", sessionsManager);
+            Logger.Info("Built sessions manager '{0}' with file transfer URL '{1}'.", sessionsManager, fileTransferUrl);
+            return sessionsManager;
+        }
+
+        private IEnumerable<ISecondLineConcierge> CreateConcierges(ModuleIdentifier module, IUserServicesSessionsManager sessionsManager)
+        {
+            var strategies = new List<KeyValuePair<ILogOnConciergeStrategy, IPushTokenPolicy>>();
+            if (module == ModuleIdentifier.PrivateApi)
+            {
+                strategies.Add(new KeyValuePair<ILogOnConciergeStrategy, IPushTokenPolicy>(new WebDeviceLogOnConciergeStrategy(), new GenericPushTokenPolicy()));
+            }
+            else
+            {
+                var platforms = configuration.Mobile.SupportedPlatforms;
+                if (platforms.HasFlag(MobilePlatforms.Apple))
+                {
+                    strategies.Add(new KeyValuePair<ILogOnConciergeStrategy, IPushTokenPolicy>(new AppleDeviceLogOnConciergeStrategy(), new ApplePushTokenPolicy()));
+                }
+
+                if (platforms.HasFlag(MobilePlatforms.Android))
+                {
+                    strategies.Add(new KeyValuePair<ILogOnConciergeStrategy, IPushTokenPolicy>(new AndroidDeviceLogOnConciergeStrategy(), new AndroidPushTokenPolicy()));
+                }
+
+                if (platforms.HasFlag(MobilePlatforms.Generic))
+                {
+                    strategies.Add(new KeyValuePair<ILogOnConciergeStrategy, IPushTokenPolicy>(new GenericDeviceLogOnConciergeStrategy(), new GenericPushTokenPolicy()));
+                }
+            }
+
+            var tokenHandler = module == ModuleIdentifier.PrivateApi
+                ? CreateLogOnTokenHandler("web", configuration.Web.AuthenticationTokenSigningCertificateThumbprint)
+                : CreateLogOnTokenHandler("mobile", configuration.Mobile.AuthenticationTokenSigningCertificateThumbprint);
+            var concierges = strategies.Select(s => (ISecondLineConcierge)new LogOnConcierge(sessionsManager, null, s.Key, s.Value, StopwatchFactory.Instance, licensePolicies[module], tokenHandler,
+                new ConciergeClientRequestValidatorFactory().CreateLogOnRequestValidator(supportedModalities))).ToList();
+            concierges.Add(new ResumeSessionConcierge(sessionsManager, new SessionClientRequestValidatorFactory().CreateClientRequestValidator(supportedModalities)));
+            return concierges;
+        }
+    }
+}

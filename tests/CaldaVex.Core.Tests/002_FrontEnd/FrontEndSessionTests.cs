@@ -1,0 +1,135 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using CaldaVex.Core.Collaboration.Connectors;
+using CaldaVex.Core.FrontEnd.Session;
+using CaldaVex.Core.FrontEnd.UserServices.Concierge;
+using CaldaVex.Core.FrontEnd.UserServices.Connection.Validation;
+using CaldaVex.Core.FrontEnd.UserServices.Observation;
+using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Screens;
+using CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests;
+using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
+using Xunit;
+
+namespace CaldaVex.Core.Tests.FrontEnd
+{
+    public class RequestValidationTests
+    {
+        private static ClientRequestValidator CreateValidator(SupportedModalities modalities) =>
+            new SessionClientRequestValidatorFactory().CreateClientRequestValidator(modalities);
+
+        [Fact]
+        public void JoinGroupWithoutGroupIdIsRejected()
+        {
+            var errors = CreateValidator(SupportedModalities.InstantMessaging | SupportedModalities.GroupChat)
+                .Validate(new JoinGroupRequest(1, "", "Room")).ToList();
+
+            Assert.Contains(errors, e => e.ErrorCode == ClientRequestValidationErrorCode.ConversationIdNotSpecified);
+        }
+
+        [Fact]
+        public void GroupRequestIsRejectedWhenGroupChatIsNotSupported()
+        {
+            var errors = CreateValidator(SupportedModalities.InstantMessaging)
+                .Validate(new JoinGroupRequest(1, "sip:room@example.test", "Room")).ToList();
+
+            Assert.Contains(errors, e => e.ErrorCode == ClientRequestValidationErrorCode.GroupChatNotSupported);
+        }
+
+        [Fact]
+        public void WellFormedJoinGroupPasses()
+        {
+            var errors = CreateValidator(SupportedModalities.InstantMessaging | SupportedModalities.GroupChat)
+                .Validate(new JoinGroupRequest(1, "sip:room@example.test", "Room"));
+
+            Assert.Empty(errors);
+        }
+    }
+
+    public class SessionExpiryTests
+    {
+        [Fact]
+        public void OnlySessionsIdleLongerThanTheTimeoutExpire()
+        {
+            var clock = new FixedClock();
+            var policy = new InactivityTimeoutSessionExpirationPolicy<IdleSession>(TimeSpan.FromMinutes(30), clock);
+            var idle = new IdleSession("idle", clock.Now.AddMinutes(-31));
+            var active = new IdleSession("active", clock.Now.AddMinutes(-29));
+
+            var expired = policy.GetExpiredSessions(new[] { idle, active });
+
+            Assert.Equal(new[] { "idle" }, expired.Select(s => s.SessionId));
+        }
+    }
+
+    public class SessionResumptionTests
+    {
+        private static ResumeSessionConcierge CreateConcierge(KnownSessionsManager manager) =>
+            new ResumeSessionConcierge(manager, new SessionClientRequestValidatorFactory().CreateClientRequestValidator(SupportedModalities.InstantMessaging));
+
+        private static ResumeSessionRequest Resume(string sessionId) =>
+            new ResumeSessionRequest(1, sessionId, false, new SubscriptionUpdate(new ISubscriptionDefinition[0], new ISubscriptionDefinition[0], false), 7);
+
+        private static RecordingConnection OpenConnection()
+        {
+            var connection = new RecordingConnection();
+            connection.Open();
+            return connection;
+        }
+
+        [Fact]
+        public async Task KnownSessionIsReactivatedOnTheNewConnection()
+        {
+            var manager = new KnownSessionsManager("session-1");
+            var connection = OpenConnection();
+
+            var resumed = await CreateConcierge(manager).HandleRequestAsync(connection, Resume("session-1"));
+
+            Assert.True(resumed);
+            Assert.Equal(new[] { "session-1" }, manager.Reactivated);
+            Assert.Empty(connection.Sent);
+        }
+
+        [Fact]
+        public async Task UnknownSessionGetsAnInvalidSessionResponse()
+        {
+            var connection = OpenConnection();
+
+            var resumed = await CreateConcierge(new KnownSessionsManager("session-1")).HandleRequestAsync(connection, Resume("expired"));
+
+            Assert.False(resumed);
+            Assert.IsType<InvalidSessionResponse>(Assert.Single(connection.Sent));
+        }
+
+        [Fact]
+        public async Task ResumeWithoutSessionIdIsRejected()
+        {
+            var manager = new KnownSessionsManager("session-1");
+
+            await Assert.ThrowsAsync<ArgumentException>(() => CreateConcierge(manager).HandleRequestAsync(OpenConnection(), Resume("")));
+            Assert.Empty(manager.Reactivated);
+        }
+    }
+
+    public class ResponseDeliveryTests
+    {
+        [Fact]
+        public async Task ResponsesGoOverThePersistentConnectionUntilItIsLost()
+        {
+            var monitor = new PersistentConnectionMonitor();
+            var manager = new PersistentResponseManager(monitor);
+            var connection = new RecordingConnection();
+            connection.Open();
+            var disconnected = false;
+            monitor.Disconnected += (s, e) => disconnected = true;
+            Assert.True(monitor.SetConnection(connection));
+
+            Assert.True(await manager.SendPersistentResponseAsync(new SessionResumedResponse()));
+            connection.Drop();
+
+            Assert.IsType<SessionResumedResponse>(Assert.Single(connection.Sent));
+            Assert.True(disconnected);
+            Assert.False(await manager.SendPersistentResponseAsync(new SessionResumedResponse()));
+        }
+    }
+}
