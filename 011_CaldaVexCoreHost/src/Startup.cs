@@ -6,8 +6,10 @@ namespace CaldaVex.Core.Host
     using System.Threading.Tasks;
 
     using CaldaVex.Core.Collaboration.Connectors;
+    using CaldaVex.Core.Common.Configuration;
     using CaldaVex.Core.Common.Logging;
     using CaldaVex.Core.Common.Runtime;
+    using CaldaVex.Core.Common.Scheduling;
     using CaldaVex.Core.Common.Utilities;
     using CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling;
     using CaldaVex.Core.FrontEnd.UserServices;
@@ -39,6 +41,8 @@ namespace CaldaVex.Core.Host
 
         private SupportedModalities supportedModalities;
 
+        private ISchedulerService schedulerService;
+
         /// <summary>
         ///     Starts the back end from the given configuration.
         /// </summary>
@@ -64,6 +68,11 @@ namespace CaldaVex.Core.Host
                 var rules = new ModuleConfigurationDependencyPolicyProvider().GetFeatureConfigurationDependencyPolicy(new[] { module }).LicensesValidationRules;
                 licensePolicies[module] = new GlobalLicenseEnforcementPolicy(license, new LicenseDataValidatorFactory().CreateLicenseDataValidator(rules), TimestampProvider.Instance);
             }
+
+            // The scheduler every part shares; parts that find it through the service locator find it there.
+            schedulerService = new SchedulerService(Enumerable.Empty<ITimerWheel>(), new ThreadPoolNativeImmediateScheduler(new StaticNativeExecutionContextPolicy(new EmptyExecutionContext())));
+            ServiceLocator.Instance = new SimpleServiceLocator();
+            ServiceLocator.Instance.RegisterObjectForType(schedulerService);
 
             Func<Task> step = null;
             StartPlatform(ref step);

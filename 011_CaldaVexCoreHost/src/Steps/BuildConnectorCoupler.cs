@@ -13,7 +13,6 @@ namespace CaldaVex.Core.Host
     using CaldaVex.Core.Common.Logging;
     using CaldaVex.Core.Common.Monitoring;
     using CaldaVex.Core.Common.Runtime;
-    using CaldaVex.Core.Common.Scheduling;
     using CaldaVex.Core.Common.Utilities;
     using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
     using CaldaVex.Core.Host.Data.Aliases;
@@ -50,7 +49,6 @@ namespace CaldaVex.Core.Host
                     endpointSettings.ExchangeServicesUrlProvider = new StaticExchangeServicesUrlProvider(ucma.ExchangeWebServicesUrl);
                 }
 
-                var schedulerService = new SchedulerService(Enumerable.Empty<ITimerWheel>(), new ThreadPoolNativeImmediateScheduler(new StaticNativeExecutionContextPolicy(new EmptyExecutionContext())));
                 var general = configuration.General;
                 var decorators = new List<Func<IShimmableConnector, IShimmableConnector>>
                 {

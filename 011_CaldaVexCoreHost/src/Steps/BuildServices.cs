@@ -51,9 +51,7 @@ namespace CaldaVex.Core.Host
         /// </summary>
         private static ITokenHandler CreateLogOnTokenHandler(string audience, string certificateThumbprint)
         {
-            var certificateUtilities = new CertificateUtilities();
-            var certificate = certificateUtilities.GetCertificate(X509FindType.FindByThumbprint, certificateThumbprint, StoreName.My, StoreLocation.LocalMachine)
-                              ?? certificateUtilities.GetCertificate(X509FindType.FindByThumbprint, certificateThumbprint, StoreName.My, StoreLocation.CurrentUser);
+            var certificate = FindCertificate(certificateThumbprint, StoreLocation.LocalMachine) ?? FindCertificate(certificateThumbprint, StoreLocation.CurrentUser);
             if (certificate == null)
             {
                 Logger.Warn("The token signing certificate '{0}' of '{1}' is not in a personal certificate store; no log-on token can be verified.", certificateThumbprint, audience);
@@ -61,6 +59,22 @@ namespace CaldaVex.Core.Host
             }
 
             return new JsonWebTokenHandler(TokenIssuer, audience, new X509SecurityKey(certificate.X509Certificate));
+        }
+
+        /// <summary>
+        ///     Finds a certificate by thumbprint in a personal store; a store that cannot be read holds none.
+        /// </summary>
+        private static ICertificate FindCertificate(string thumbprint, StoreLocation storeLocation)
+        {
+            try
+            {
+                return new CertificateUtilities().GetCertificate(X509FindType.FindByThumbprint, thumbprint, StoreName.My, storeLocation);
+            }
+            catch (CertificateRetrievalException ex)
+            {
+                Logger.Verbose("Could not search the personal certificate store at '{0}'.", ex, storeLocation);
+                return null;
+            }
         }
 
         /// <summary>

@@ -10,20 +10,14 @@ namespace CaldaVex.Core.Host
     using CaldaVex.Core.Common.Logging;
     using CaldaVex.Core.Common.Monitoring;
     using CaldaVex.Core.Common.Runtime;
-    using CaldaVex.Core.Common.Scheduling;
     using CaldaVex.Core.Common.Scheduling.Tasks;
     using CaldaVex.Core.Common.Utilities;
-    using CaldaVex.Core.FrontEnd.Mobile;
     using CaldaVex.Core.FrontEnd.Mobile.Device;
-    using CaldaVex.Core.FrontEnd.Mobile.Session;
     using CaldaVex.Core.FrontEnd.Session;
     using CaldaVex.Core.FrontEnd.UserServices;
     using CaldaVex.Core.FrontEnd.UserServices.Concierge;
     using CaldaVex.Core.FrontEnd.UserServices.Connection;
     using CaldaVex.Core.FrontEnd.UserServices.Connection.Validation;
-    using CaldaVex.Core.FrontEnd.UserServices.FileTransfer;
-    using CaldaVex.Core.FrontEnd.UserServices.Model;
-    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.SessionConfiguration;
     using CaldaVex.Core.FrontEnd.UserServices.Session;
     using CaldaVex.Core.FrontEnd.Web;
     using CaldaVex.Core.Host.Data.Configuration;
@@ -102,7 +96,7 @@ namespace CaldaVex.Core.Host
             var expirationEnabled = isMobile ? configuration.Mobile.SessionExpirationEnabled : true;
             var expirationTimeout = isMobile ? configuration.Mobile.SessionExpirationTimeoutInterval : configuration.Web.SessionTimeout;
             ISessionExpirationStrategy<IUserServicesSession> expiration = expirationEnabled
-                ? new SessionExpirationStrategy<IUserServicesSession, IUserServicesSessionsCache>(cache, new ScheduledTaskRunner(new SchedulerService(Enumerable.Empty<ITimerWheel>(), new ThreadPoolNativeImmediateScheduler(new StaticNativeExecutionContextPolicy(new EmptyExecutionContext())))),
+                ? new SessionExpirationStrategy<IUserServicesSession, IUserServicesSessionsCache>(cache, new ScheduledTaskRunner(schedulerService),
                     TimeSpan.FromMinutes(1), new InactivityTimeoutSessionExpirationPolicy<IUserServicesSession>(expirationTimeout, TimestampProvider.Instance), new DetectExpiredSessionsTaskFactory<IUserServicesSession>(), description)
                 : (ISessionExpirationStrategy<IUserServicesSession>)new DisabledSessionExpirationStrategy<IUserServicesSession>();
 
