@@ -13,8 +13,6 @@ namespace CaldaVex.Core.Host
     using CaldaVex.Core.Common.Utilities;
     using CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling;
     using CaldaVex.Core.FrontEnd.UserServices;
-    using CaldaVex.Core.FrontEnd.UserServices.Connection;
-    using CaldaVex.Core.FrontEnd.UserServices.Session;
     using CaldaVex.Core.Host.Configuration;
     using CaldaVex.Core.Host.Data.Configuration;
     using CaldaVex.Core.Host.Data.Licensing;
@@ -22,8 +20,8 @@ namespace CaldaVex.Core.Host
 
     /// <summary>
     ///     Starts the back end in the order its parts imply (configuration, licence, UCMA platform, connectors,
-    ///     modules, lobby) and stops what it started in the reverse order. A step whose parts are not in this build
-    ///     yet lives in its own file (a partial method of this class) and is reported as waiting.
+    ///     modules, lobby) and stops what it started in the reverse order. Each step lives in its own file of this
+    ///     class.
     /// </summary>
     internal sealed partial class Startup : IDisposable
     {
@@ -74,18 +72,14 @@ namespace CaldaVex.Core.Host
             ServiceLocator.Instance = new SimpleServiceLocator();
             ServiceLocator.Instance.RegisterObjectForType(schedulerService);
 
-            Func<Task> step = null;
-            StartPlatform(ref step);
-            await RunStepAsync("Step 3: starting the UCMA platform", step);
-            step = null;
-            BuildConnectorCoupler(ref step);
-            await RunStepAsync("Step 4: building the connector coupler", step);
-            step = null;
-            BuildServices(ref step);
-            await RunStepAsync("Step 4: building the repository translator and the token handlers", step);
-            step = null;
-            OpenLobby(ref step);
-            await RunStepAsync("Step 5: building the modules and opening the lobby", step);
+            Logger.Info("Step 3: starting the UCMA platform.");
+            await StartPlatformAsync();
+            Logger.Info("Step 4: building the connector coupler.");
+            BuildConnectorCoupler();
+            Logger.Info("Step 4: building the repository translator and the token handlers.");
+            BuildServices();
+            Logger.Info("Step 5: building the modules and opening the lobby.");
+            OpenLobby();
             Logger.Info("The back end has started.");
         }
 
@@ -107,18 +101,6 @@ namespace CaldaVex.Core.Host
                     Logger.Error("Could not stop {0} cleanly.", ex, part.Key);
                 }
             }
-        }
-
-        private static async Task RunStepAsync(string description, Func<Task> step)
-        {
-            if (step == null)
-            {
-                Logger.Warn("{0}: waits, its parts are not in this build yet.", description);
-                return;
-            }
-
-            Logger.Info("{0}.", description);
-            await step();
         }
 
         private static SupportedModalities GetSupportedModalities(AdminConfigurableModalities modalities)
@@ -154,22 +136,5 @@ namespace CaldaVex.Core.Host
         {
             started.Push(new KeyValuePair<string, IDisposable>(description, part));
         }
-
-        partial void StartPlatform(ref Func<Task> step);
-
-        partial void BuildConnectorCoupler(ref Func<Task> step);
-
-        partial void BuildServices(ref Func<Task> step);
-
-        partial void OpenLobby(ref Func<Task> step);
-
-        partial void CreateMobileSessionFactory(ref IUserServicesSessionFactory sessionFactory);
-
-        partial void CreateWebSessionFactory(ref IUserServicesSessionFactory sessionFactory);
-
-        /// <summary>
-        ///     Adds the connection listeners of the given module (the transport's).
-        /// </summary>
-        partial void CreateConnectionListeners(ModuleIdentifier module, List<IPersistentConnectionListener> listeners);
     }
 }

@@ -331,9 +331,9 @@ namespace Microsoft.Rtc.Collaboration
                 (present ?? remote)?.SetMediaActive(call.DefaultMediaType, true);
                 LocalParticipant.SetMediaActive(call.DefaultMediaType, true);
                 previous = state;
-                state = ConversationState.Established;
+                state = previous == ConversationState.Conferenced ? previous : ConversationState.Established;
             }
-            if (previous != ConversationState.Established)
+            if (previous != state)
             {
                 Server.Events.Raise(this, StateChanged, new StateChangedEventArgs<ConversationState>(previous, ConversationState.Established));
             }
@@ -341,6 +341,14 @@ namespace Microsoft.Rtc.Collaboration
             {
                 Server.Events.Raise(this, RemoteParticipantAttendanceChanged, new ParticipantAttendanceChangedEventArgs(new[] { remote }, new ConversationParticipant[0], RemoteParticipants.Count));
             }
+        }
+
+        /// <summary>The conference session joined: the conversation is conferenced, as UCMA reports it.</summary>
+        internal void OnConferenced()
+        {
+            ConversationState previous;
+            lock (syncRoot) { previous = state; state = ConversationState.Conferenced; }
+            Server.Events.Raise(this, StateChanged, new StateChangedEventArgs<ConversationState>(previous, ConversationState.Conferenced));
         }
 
         /// <summary>A call ended: when no call is left, the remote participants leave and the conversation ends.</summary>
@@ -1005,7 +1013,8 @@ namespace Microsoft.Rtc.Collaboration
 
         internal override void OnFlowStateChanged(MediaFlowState previous, MediaFlowState next)
         {
-            Server.Events.Raise(this, StateChanged, new MediaFlowStateChangedEventArgs(previous, next));
+            // Handlers are read on delivery: those added by the flow configuration request, posted before, are called.
+            Server.Events.Post(() => StateChanged?.Invoke(this, new MediaFlowStateChangedEventArgs(previous, next)));
         }
     }
 

@@ -151,6 +151,7 @@ namespace Microsoft.Rtc.Collaboration
                 conversation.Server.JoinConference(conference, this);
                 Conference = conference;
                 SetState(ConferenceSessionState.Connected);
+                conversation.OnConferenced();
             }, userCallback, state);
         }
 

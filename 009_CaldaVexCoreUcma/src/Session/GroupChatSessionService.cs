@@ -372,7 +372,11 @@ namespace CaldaVex.Core.Ucma.Session
             {
                 // If terminated as this operation has been transpiring, terminate the endpoints again.
                 await this.TerminateEndpointsAsync();
+                return;
             }
+
+            this.defaultGroupChatEndpointPublisher.NotifyEndpointEstablished();
+            this.groupChatEndpointsPublisher.NotifyEndpointEstablished();
         }
 
         /// <summary>

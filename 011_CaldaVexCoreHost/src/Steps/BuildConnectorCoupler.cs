@@ -3,7 +3,6 @@ namespace CaldaVex.Core.Host
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using System.Threading.Tasks;
 
     using CaldaVex.Core.Collaboration.Connectors;
     using CaldaVex.Core.Collaboration.Connectors.GroupAlias;
@@ -31,49 +30,45 @@ namespace CaldaVex.Core.Host
     /// </summary>
     internal sealed partial class Startup
     {
-        partial void BuildConnectorCoupler(ref Func<Task> step)
+        private void BuildConnectorCoupler()
         {
-            step = () =>
+            var ucma = configuration.Ucma;
+            IGroupChatServerAddressSettings groupChatSettings = ucma.IsGroupChatAutoProvisioningEnabled
+                ? (IGroupChatServerAddressSettings)new AutoProvisionedGroupChatServerAddressSettings(ucma.UseMultipleGroupChatPools)
+                : new GroupChatServerAddressSettings((ucma.UseMultipleGroupChatPools ? ucma.GroupChatPoolAddresses : new[] { ucma.LookupServerAddress }).Select(a => new Uri(a)).ToList());
+            BaseEndpointConnectionSettings endpointSettings = ucma.IsAutoProvisioningEnabled
+                ? (BaseEndpointConnectionSettings)new AutoProvisionedGroupChatEnabledEndpointConnectionSettings(groupChatSettings, activeDirectorySearcher)
+                : new GroupChatEnabledEndpointConnectionSettings(ucma.ServerName, ucma.ServerPort, groupChatSettings, activeDirectorySearcher);
+            endpointSettings.FileTransferRepository = new FileTransferRepository(new FileUtilities(), ucma.PrivateFileTransferCacheDirectory);
+            endpointSettings.LocalPreferencesRepository = new LocalPreferencesRepository(new FileUtilities(), new GuidUniqueIdProvider(), ucma.LocalPreferencesRepositoryDirectory);
+            if (!string.IsNullOrEmpty(ucma.ExchangeWebServicesUrl))
             {
-                var ucma = configuration.Ucma;
-                IGroupChatServerAddressSettings groupChatSettings = ucma.IsGroupChatAutoProvisioningEnabled
-                    ? (IGroupChatServerAddressSettings)new AutoProvisionedGroupChatServerAddressSettings(ucma.UseMultipleGroupChatPools)
-                    : new GroupChatServerAddressSettings((ucma.UseMultipleGroupChatPools ? ucma.GroupChatPoolAddresses : new[] { ucma.LookupServerAddress }).Select(a => new Uri(a)).ToList());
-                BaseEndpointConnectionSettings endpointSettings = ucma.IsAutoProvisioningEnabled
-                    ? (BaseEndpointConnectionSettings)new AutoProvisionedGroupChatEnabledEndpointConnectionSettings(groupChatSettings, activeDirectorySearcher)
-                    : new GroupChatEnabledEndpointConnectionSettings(ucma.ServerName, ucma.ServerPort, groupChatSettings, activeDirectorySearcher);
-                endpointSettings.FileTransferRepository = new FileTransferRepository(new FileUtilities(), ucma.PrivateFileTransferCacheDirectory);
-                endpointSettings.LocalPreferencesRepository = new LocalPreferencesRepository(new FileUtilities(), new GuidUniqueIdProvider(), ucma.LocalPreferencesRepositoryDirectory);
-                if (!string.IsNullOrEmpty(ucma.ExchangeWebServicesUrl))
-                {
-                    endpointSettings.ExchangeServicesUrlProvider = new StaticExchangeServicesUrlProvider(ucma.ExchangeWebServicesUrl);
-                }
+                endpointSettings.ExchangeServicesUrlProvider = new StaticExchangeServicesUrlProvider(ucma.ExchangeWebServicesUrl);
+            }
 
-                var general = configuration.General;
-                var decorators = new List<Func<IShimmableConnector, IShimmableConnector>>
-                {
-                    connector => new ContentLengthThrottlingConnector(connector),
-                    connector => new ConcurrentFileTransferThrottlingConnector(connector, new MaxLimitAsyncOperationBuffer(general.MaximumConcurrentUploads), new ConcurrentFileTransferThrottlingConnectorAsyncOperationFactory())
-                };
-                var groupAliasConnectorFactory = CreateGroupAliasConnectorFactory();
-                if (groupAliasConnectorFactory != null)
-                {
-                    Started("the group alias connector factory", groupAliasConnectorFactory);
-                    decorators.Add(groupAliasConnectorFactory.CreateConnector);
-                }
-
-                connectorFactory = new ConnectorCouplerFactory(
-                    (applicationType, modalities, preferences, deviceType) => ucmaConnectorFactory.Create(applicationType, endpointSettings, modalities, preferences, deviceType, new EmptyExecutionContext(), schedulerService),
-                    decorators,
-                    ucmaConnectorFactory.Capabilities,
-                    new LegacyStaticConnectorCapabilities(Enum.GetValues(typeof(LegacyPresenceState)).Cast<LegacyPresenceState>().ToList(), !supportedModalities.HasFlag(SupportedModalities.InstantMessaging)),
-                    ucmaConnectorFactory.IdentityConnector,
-                    TimestampProvider.Instance,
-                    StopwatchFactory.Instance,
-                    new EmptyExecutionContext());
-                Logger.Info("Built connector coupler '{0}' with endpoint settings '{1}'.", connectorFactory, endpointSettings);
-                return Task.CompletedTask;
+            var general = configuration.General;
+            var decorators = new List<Func<IShimmableConnector, IShimmableConnector>>
+            {
+                connector => new ContentLengthThrottlingConnector(connector),
+                connector => new ConcurrentFileTransferThrottlingConnector(connector, new MaxLimitAsyncOperationBuffer(general.MaximumConcurrentUploads), new ConcurrentFileTransferThrottlingConnectorAsyncOperationFactory())
             };
+            var groupAliasConnectorFactory = CreateGroupAliasConnectorFactory();
+            if (groupAliasConnectorFactory != null)
+            {
+                Started("the group alias connector factory", groupAliasConnectorFactory);
+                decorators.Add(groupAliasConnectorFactory.CreateConnector);
+            }
+
+            connectorFactory = new ConnectorCouplerFactory(
+                (applicationType, modalities, preferences, deviceType) => ucmaConnectorFactory.Create(applicationType, endpointSettings, modalities, preferences, deviceType, new EmptyExecutionContext(), schedulerService),
+                decorators,
+                ucmaConnectorFactory.Capabilities,
+                new LegacyStaticConnectorCapabilities(Enum.GetValues(typeof(LegacyPresenceState)).Cast<LegacyPresenceState>().ToList(), !supportedModalities.HasFlag(SupportedModalities.InstantMessaging)),
+                ucmaConnectorFactory.IdentityConnector,
+                TimestampProvider.Instance,
+                StopwatchFactory.Instance,
+                new EmptyExecutionContext());
+            Logger.Info("Built connector coupler '{0}' with endpoint settings '{1}'.", connectorFactory, endpointSettings);
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ namespace CaldaVex.Core.Host
     using System;
     using System.Security.Cryptography;
     using System.Security.Cryptography.X509Certificates;
-    using System.Threading.Tasks;
 
     using CaldaVex.Core.Common.Configuration;
     using CaldaVex.Core.Common.Identity;
@@ -29,19 +28,15 @@ namespace CaldaVex.Core.Host
 
         private IUserPhotoDownloadTokenHandler userPhotoDownloadTokenHandler;
 
-        partial void BuildServices(ref Func<Task> step)
+        private void BuildServices()
         {
-            step = () =>
-            {
-                repositoryTranslator = new DataContractJsonRepositoryTranslator();
-                var downloadKey = CreateProcessKey();
-                fileDownloadTokenHandler = new FileDownloadTokenHandler(
-                    new JsonWebTokenProvider(TokenIssuer, "filedownload", downloadKey, DownloadTokenLifetime), new JsonWebTokenHandler(TokenIssuer, "filedownload", downloadKey));
-                userPhotoDownloadTokenHandler = new UserPhotoDownloadTokenHandler(
-                    new JsonWebTokenProvider(TokenIssuer, "userphotodownload", downloadKey, DownloadTokenLifetime), new JsonWebTokenHandler(TokenIssuer, "userphotodownload", downloadKey));
-                Logger.Info("Built repository translator '{0}' and file download token handler '{1}'.", repositoryTranslator, fileDownloadTokenHandler);
-                return Task.CompletedTask;
-            };
+            repositoryTranslator = new DataContractJsonRepositoryTranslator();
+            var downloadKey = CreateProcessKey();
+            fileDownloadTokenHandler = new FileDownloadTokenHandler(
+                new JsonWebTokenProvider(TokenIssuer, "filedownload", downloadKey, DownloadTokenLifetime), new JsonWebTokenHandler(TokenIssuer, "filedownload", downloadKey));
+            userPhotoDownloadTokenHandler = new UserPhotoDownloadTokenHandler(
+                new JsonWebTokenProvider(TokenIssuer, "userphotodownload", downloadKey, DownloadTokenLifetime), new JsonWebTokenHandler(TokenIssuer, "userphotodownload", downloadKey));
+            Logger.Info("Built repository translator '{0}' and file download token handler '{1}'.", repositoryTranslator, fileDownloadTokenHandler);
         }
 
         /// <summary>

@@ -1,7 +1,5 @@
 namespace CaldaVex.Core.Host
 {
-    using System.Collections.Generic;
-
     using CaldaVex.Core.Common.Configuration;
     using CaldaVex.Core.Common.Utilities;
     using CaldaVex.Core.FrontEnd.UserServices.Connection;
@@ -9,16 +7,16 @@ namespace CaldaVex.Core.Host
     using CaldaVex.Core.Host.Transport;
 
     /// <summary>
-    ///     Step 5, the lobby's connection listeners: the transport's WebSocket listener of each client module.
+    ///     Step 5, the lobby's connection listener: the transport's WebSocket listener of each client module.
     /// </summary>
     internal sealed partial class Startup
     {
-        partial void CreateConnectionListeners(ModuleIdentifier module, List<IPersistentConnectionListener> listeners)
+        private IPersistentConnectionListener CreateConnectionListener(ModuleIdentifier module)
         {
             var listenerFactory = new WebSocketConnectionListenerFactory(new CertificateUtilities(), TimestampProvider.Instance);
-            listeners.Add(module == ModuleIdentifier.MobileChat
+            return module == ModuleIdentifier.MobileChat
                 ? listenerFactory.CreateMobileListener(configuration.Mobile)
-                : listenerFactory.CreateWebListener(configuration.Web));
+                : listenerFactory.CreateWebListener(configuration.Web);
         }
     }
 }

@@ -17,9 +17,9 @@ namespace CaldaVex.Core.Host
     /// </summary>
     internal sealed partial class Startup
     {
-        partial void CreateMobileSessionFactory(ref IUserServicesSessionFactory sessionFactory)
+        private IUserServicesSessionFactory CreateMobileSessionFactory()
         {
-            sessionFactory = MobileSessionFactoryProvider.GetSessionFactory(connectorFactory, repositoryTranslator, new InMemoryCounter("Mobile incoming events"),
+            return MobileSessionFactoryProvider.GetSessionFactory(connectorFactory, repositoryTranslator, new InMemoryCounter("Mobile incoming events"),
                 new AsynchronousScheduledTaskQueuePolicy(true, (exception, task) => Logger.Error("Scheduled task '{0}' failed.", exception, task), new EmptyExecutionContext()),
                 TimestampProvider.Instance, fileDownloadTokenHandler, userPhotoDownloadTokenHandler, ClientDeviceType.Mobile, "Mobile", PushMessageMetadataGenerationMode.ChatName,
                 new ImageThumbnailFormatPolicy(), new SessionClientRequestValidatorFactory());

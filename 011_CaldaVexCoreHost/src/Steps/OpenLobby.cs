@@ -3,7 +3,6 @@ namespace CaldaVex.Core.Host
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using System.Threading.Tasks;
 
     using CaldaVex.Core.Collaboration.Connectors;
     using CaldaVex.Core.Common.Concurrency.Tap;
@@ -30,58 +29,26 @@ namespace CaldaVex.Core.Host
     /// </summary>
     internal sealed partial class Startup
     {
-        partial void OpenLobby(ref Func<Task> step)
+        private void OpenLobby()
         {
-            step = () =>
+            var pairs = new List<KeyValuePair<IPersistentConnectionListener, IFrontDeskConcierge>>();
+            foreach (var module in configuration.Modules)
             {
-                var pairs = new List<KeyValuePair<IPersistentConnectionListener, IFrontDeskConcierge>>();
-                foreach (var module in configuration.Modules)
+                if (module == ModuleIdentifier.FoundationApi)
                 {
-                    if (module == ModuleIdentifier.FoundationApi)
-                    {
-                        Logger.Warn("Module '{0}' is not started by this host: it has no service host here.", module);
-                        continue;
-                    }
-
-                    IUserServicesSessionFactory sessionFactory = null;
-                    if (connectorFactory == null)
-                    {
-                        Logger.Warn("Module '{0}' waits: the connector coupler is not in this build yet.", module);
-                        continue;
-                    }
-
-                    if (module == ModuleIdentifier.MobileChat)
-                    {
-                        CreateMobileSessionFactory(ref sessionFactory);
-                    }
-                    else
-                    {
-                        CreateWebSessionFactory(ref sessionFactory);
-                    }
-
-                    if (sessionFactory == null)
-                    {
-                        Logger.Warn("Module '{0}' waits: its session factory is not in this build yet.", module);
-                        continue;
-                    }
-
-                    var frontDesk = new FrontDeskConcierge(CreateConcierges(module, CreateSessionsManager(module, sessionFactory)));
-                    var listeners = new List<IPersistentConnectionListener>();
-                    CreateConnectionListeners(module, listeners);
-                    if (listeners.Count == 0)
-                    {
-                        Logger.Warn("Module '{0}' has no connection listener in this build.", module);
-                    }
-
-                    pairs.AddRange(listeners.Select(listener => new KeyValuePair<IPersistentConnectionListener, IFrontDeskConcierge>(listener, frontDesk)));
+                    Logger.Warn("Module '{0}' is not started by this host: it has no service host here.", module);
+                    continue;
                 }
 
-                var lobby = new Lobby(pairs);
-                Started("the lobby", lobby);
-                lobby.Open();
-                Logger.Info("Opened the lobby with '{0}' connection listeners.", pairs.Count);
-                return Task.CompletedTask;
-            };
+                var sessionFactory = module == ModuleIdentifier.MobileChat ? CreateMobileSessionFactory() : CreateWebSessionFactory();
+                var frontDesk = new FrontDeskConcierge(CreateConcierges(module, CreateSessionsManager(module, sessionFactory)));
+                pairs.Add(new KeyValuePair<IPersistentConnectionListener, IFrontDeskConcierge>(CreateConnectionListener(module), frontDesk));
+            }
+
+            var lobby = new Lobby(pairs);
+            Started("the lobby", lobby);
+            lobby.Open();
+            Logger.Info("Opened the lobby with '{0}' connection listeners.", pairs.Count);
         }
 
         private IUserServicesSessionsManager CreateSessionsManager(ModuleIdentifier module, IUserServicesSessionFactory sessionFactory)

@@ -34,59 +34,56 @@ namespace CaldaVex.Core.Host
 
         private IActiveDirectorySearcher activeDirectorySearcher;
 
-        partial void StartPlatform(ref Func<Task> step)
+        private async Task StartPlatformAsync()
         {
-            step = async () =>
+            var ucma = configuration.Ucma;
+            // Mono's LocatorFlags is an Int32 enum, the reference assemblies' an Int64 one: a constant of it is
+            // invalid code under Mono, a boxed value is not.
+            var noLocatorFlags = (LocatorFlags)Enum.ToObject(typeof(LocatorFlags), 0);
+            var ldapConnectionFactory = new LdapConnectionFactory();
+            var searcher = new LdapConnectionActiveDirectorySearcher(ldapConnectionFactory, new ScheduledTaskTimerFactory(), TimeSpan.FromMinutes(5),
+                OperationMonitor.EmptyOperationMonitor, OperationMonitor.EmptyOperationMonitor, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort,
+                ucma.ActiveDirectoryTimeout, noLocatorFlags, ucma.ActiveDirectoryNamingContext);
+            Started("the Active Directory searcher", searcher);
+            activeDirectorySearcher = searcher;
+            var identitySettings = new IdentityInitializationSettings(
+                new LdapAuthenticationManager(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
+                new ActiveDirectorySipAddressRetriever(searcher, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
+                new ActiveDirectoryTopologyProvider(),
+                new WindowsAccountSidProvider(new WindowsAccountFactory()))
             {
-                var ucma = configuration.Ucma;
-                // Mono's LocatorFlags is an Int32 enum, the reference assemblies' an Int64 one: a constant of it is
-                // invalid code under Mono, a boxed value is not.
-                var noLocatorFlags = (LocatorFlags)Enum.ToObject(typeof(LocatorFlags), 0);
-                var ldapConnectionFactory = new LdapConnectionFactory();
-                var searcher = new LdapConnectionActiveDirectorySearcher(ldapConnectionFactory, new ScheduledTaskTimerFactory(), TimeSpan.FromMinutes(5),
-                    OperationMonitor.EmptyOperationMonitor, OperationMonitor.EmptyOperationMonitor, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort,
-                    ucma.ActiveDirectoryTimeout, noLocatorFlags, ucma.ActiveDirectoryNamingContext);
-                Started("the Active Directory searcher", searcher);
-                activeDirectorySearcher = searcher;
-                var identitySettings = new IdentityInitializationSettings(
-                    new LdapAuthenticationManager(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
-                    new ActiveDirectorySipAddressRetriever(searcher, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
-                    new ActiveDirectoryTopologyProvider(),
-                    new WindowsAccountSidProvider(new WindowsAccountFactory()))
-                {
-                    DefaultDomainName = ucma.ActiveDirectoryDefaultDomain
-                };
-
-                AbstractPlatformInitializationSettings settings;
-                if (ucma.UseUntrustedConnection)
-                {
-                    var protocols = ucma.UntrustedConnectionAuthenticationProtocol == SipAuthenticationProtocols.Kerberos ? AuthenticationProtocols.Kerberos : AuthenticationProtocols.Ntlm;
-                    settings = new UntrustedClientPlatformInitializationSettings(supportedModalities, new EmptyExecutionContext(), ucma.IsUntrustedConnectionTransportSecurityDisabled, protocols, identitySettings);
-                }
-                else if (ucma.IsAutoProvisioningEnabled)
-                {
-                    settings = new ServerPlatformAutoProvisioningInitializationSettings(ucma.AutoProvisioningApplicationId, supportedModalities, new EmptyExecutionContext(), identitySettings);
-                }
-                else
-                {
-                    // A trusted application platform needs its GRUU, which no setting holds.
-                    throw new HostStartException("The trusted application platform needs a GRUU that the configuration does not hold; use auto-provisioning or an untrusted connection.");
-                }
-
-                settings.IsUcmaAssemblyVersionValidationDisabled = string.Equals(configuration["connector.ucma.platform.versionvalidation.disabled"], bool.TrueString, StringComparison.OrdinalIgnoreCase);
-                settings.IsSetUserPhotoEnabled = configuration.General.IsSetUserPhotoEnabled;
-                settings.ConversationHistoryMode = ucma.IsConversationHistoryLoadingEnabled ? ConversationHistoryMode.SavingAndLoading
-                    : ucma.IsConversationHistorySavingEnabled ? ConversationHistoryMode.Saving : ConversationHistoryMode.None;
-                settings.IdleStateTransitionDelay = ucma.IdleSessionTimeout;
-                settings.AwayStateTransitionDelay = ucma.AwaySessionTimeout;
-                settings.DeclineIncomingCallsWhileAway = ucma.DeclineIncomingConversationsWhileAway;
-
-                ucmaConnectorFactory = new UnwrappableUcmaConnectorFactory<LocalEndpoint, PersistentChatEndpoint>(
-                    new CollaborationPlatformFactory(), new ClaimsTransformationPipelineFactory(), new PerformanceCounterBundle(), TimestampProvider.Instance, new GuidUniqueIdProvider());
-                Started("the UCMA platform", ucmaConnectorFactory);
-                await ucmaConnectorFactory.InitializeAsync(settings, modulePolicy.ExpectedIdentityClaimTypes);
-                Logger.Info("Started the UCMA platform with settings '{0}'.", settings);
+                DefaultDomainName = ucma.ActiveDirectoryDefaultDomain
             };
+
+            AbstractPlatformInitializationSettings settings;
+            if (ucma.UseUntrustedConnection)
+            {
+                var protocols = ucma.UntrustedConnectionAuthenticationProtocol == SipAuthenticationProtocols.Kerberos ? AuthenticationProtocols.Kerberos : AuthenticationProtocols.Ntlm;
+                settings = new UntrustedClientPlatformInitializationSettings(supportedModalities, new EmptyExecutionContext(), ucma.IsUntrustedConnectionTransportSecurityDisabled, protocols, identitySettings);
+            }
+            else if (ucma.IsAutoProvisioningEnabled)
+            {
+                settings = new ServerPlatformAutoProvisioningInitializationSettings(ucma.AutoProvisioningApplicationId, supportedModalities, new EmptyExecutionContext(), identitySettings);
+            }
+            else
+            {
+                // A trusted application platform needs its GRUU, which no setting holds.
+                throw new HostStartException("The trusted application platform needs a GRUU that the configuration does not hold; use auto-provisioning or an untrusted connection.");
+            }
+
+            settings.IsUcmaAssemblyVersionValidationDisabled = string.Equals(configuration["connector.ucma.platform.versionvalidation.disabled"], bool.TrueString, StringComparison.OrdinalIgnoreCase);
+            settings.IsSetUserPhotoEnabled = configuration.General.IsSetUserPhotoEnabled;
+            settings.ConversationHistoryMode = ucma.IsConversationHistoryLoadingEnabled ? ConversationHistoryMode.SavingAndLoading
+                : ucma.IsConversationHistorySavingEnabled ? ConversationHistoryMode.Saving : ConversationHistoryMode.None;
+            settings.IdleStateTransitionDelay = ucma.IdleSessionTimeout;
+            settings.AwayStateTransitionDelay = ucma.AwaySessionTimeout;
+            settings.DeclineIncomingCallsWhileAway = ucma.DeclineIncomingConversationsWhileAway;
+
+            ucmaConnectorFactory = new UnwrappableUcmaConnectorFactory<LocalEndpoint, PersistentChatEndpoint>(
+                new CollaborationPlatformFactory(), new ClaimsTransformationPipelineFactory(), new PerformanceCounterBundle(), TimestampProvider.Instance, new GuidUniqueIdProvider());
+            Started("the UCMA platform", ucmaConnectorFactory);
+            await ucmaConnectorFactory.InitializeAsync(settings, modulePolicy.ExpectedIdentityClaimTypes);
+            Logger.Info("Started the UCMA platform with settings '{0}'.", settings);
         }
     }
 }

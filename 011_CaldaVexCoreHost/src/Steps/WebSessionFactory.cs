@@ -20,9 +20,9 @@ namespace CaldaVex.Core.Host
     /// </summary>
     internal sealed partial class Startup
     {
-        partial void CreateWebSessionFactory(ref IUserServicesSessionFactory sessionFactory)
+        private IUserServicesSessionFactory CreateWebSessionFactory()
         {
-            sessionFactory = WebSessionFactoryProvider.GetSessionFactory(connectorFactory, repositoryTranslator, new InMemoryCounter("Web incoming events"),
+            return WebSessionFactoryProvider.GetSessionFactory(connectorFactory, repositoryTranslator, new InMemoryCounter("Web incoming events"),
                 new AsynchronousScheduledTaskQueuePolicy(true, (exception, task) => Logger.Error("Scheduled task '{0}' failed.", exception, task), new EmptyExecutionContext()),
                 TimestampProvider.Instance, fileDownloadTokenHandler, userPhotoDownloadTokenHandler, ClientDeviceType.Web, "Web", new ImageThumbnailFormatPolicy(), new SessionClientRequestValidatorFactory(),
                 new ConfiguredIceServerConfigurationProvider(configuration.CallRouting.IceServers.Select(s => new IceServerConfiguration(s.ServerAddress, s.UserName, s.Password, true))));

@@ -22,6 +22,7 @@ namespace CaldaVex.Core.Tests.Ucma50
     /// <summary>
     /// The UCMA 5.0 adapter's wrappers on the in-process UCMA stand-in: two users signed in through one platform.
     /// </summary>
+    [Collection("UCMA stand-in")]
     public sealed class UcmaStandInTests
     {
         private const string Alice = "sip:alice@contoso.test";

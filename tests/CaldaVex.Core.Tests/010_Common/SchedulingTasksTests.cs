@@ -29,19 +29,31 @@ namespace CaldaVex.Core.Tests.Common
             return new SchedulerService(new ITimerWheel[0], new ThreadPoolNativeImmediateScheduler(new StaticNativeExecutionContextPolicy(new CaldaVex.Core.Common.Runtime.EmptyExecutionContext())));
         }
 
+        private static async Task WaitForRunsAsync(CountingTask task, int runs)
+        {
+            var stopwatch = System.Diagnostics.Stopwatch.StartNew();
+            while (task.Runs < runs && stopwatch.Elapsed < TimeSpan.FromSeconds(10))
+            {
+                await Task.Delay(5);
+            }
+        }
+
         [Fact]
         public async Task RunnerRunsTheTaskAtItsIntervalUntilDisposed()
         {
             var task = new CountingTask(int.MaxValue);
             var runner = new ScheduledTaskRunner(CreateSchedulerService());
 
+            var stopwatch = System.Diagnostics.Stopwatch.StartNew();
             runner.Start(TimeSpan.FromMilliseconds(20), task);
-            await Task.Delay(400);
+            await WaitForRunsAsync(task, 3);
+            var elapsedForThreeRuns = stopwatch.Elapsed;
             runner.Dispose();
             int runsAtDisposal = task.Runs;
             await Task.Delay(200);
 
-            Assert.InRange(runsAtDisposal, 3, 25);
+            Assert.InRange(runsAtDisposal, 3, int.MaxValue);
+            Assert.True(elapsedForThreeRuns >= TimeSpan.FromMilliseconds(40), "three runs took less than two intervals");
             Assert.InRange(task.Runs, runsAtDisposal, runsAtDisposal + 1);
         }
 
@@ -52,7 +64,8 @@ namespace CaldaVex.Core.Tests.Common
             var runner = new ScheduledTaskRunner(CreateSchedulerService());
 
             runner.Start(TimeSpan.FromMilliseconds(20), task);
-            await Task.Delay(400);
+            await WaitForRunsAsync(task, 2);
+            await Task.Delay(200);
 
             Assert.Equal(2, task.Runs);
         }
@@ -66,7 +79,8 @@ namespace CaldaVex.Core.Tests.Common
 
             timer.Schedule();
             timer.Schedule();
-            await Task.Delay(300);
+            await WaitForRunsAsync(task, 1);
+            await Task.Delay(200);
             Assert.Equal(1, task.Runs);
 
             timer.Schedule();

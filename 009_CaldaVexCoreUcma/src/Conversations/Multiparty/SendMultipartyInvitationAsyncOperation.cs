@@ -60,7 +60,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             string normalizedUserId;
             try
             {
-                normalizedUserId = ChatIdHelper.NormalizeAndValidate( this.userId, ChatType.Multiparty );
+                normalizedUserId = ChatIdHelper.NormalizeAndValidate( this.userId, ChatType.Private );
             }
             catch ( System.ArgumentException anException )
             {
@@ -202,7 +202,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             consumableEventArgs.Consumed = true;
             // Normalizes again here because the normalized value from DoProcess is local to that
             // method. The ID already passed validation there.
-            this.CompleteWithResult( new MultipartyChatInvitationResult( ChatIdHelper.NormalizeAndValidate( this.userId, ChatType.Multiparty ),
+            this.CompleteWithResult( new MultipartyChatInvitationResult( ChatIdHelper.NormalizeAndValidate( this.userId, ChatType.Private ),
                                                                          MultipartyChatInvitationResultStatus.Accepted ) );
         }
 

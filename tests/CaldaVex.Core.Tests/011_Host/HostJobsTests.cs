@@ -1,0 +1,373 @@
+namespace CaldaVex.Core.Tests.Host
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Collections.Specialized;
+    using System.Configuration;
+    using System.DirectoryServices.Protocols;
+    using System.IO;
+    using System.Linq;
+    using System.Security.Claims;
+    using System.Threading.Tasks;
+
+    using CaldaVex.Core.Collaboration.Connectors;
+    using CaldaVex.Core.Collaboration.Connectors.Throttling;
+    using CaldaVex.Core.Collaboration.Model.Messages;
+    using CaldaVex.Core.Collaboration.Model.Preferences;
+    using CaldaVex.Core.Collaboration.Model.Presence;
+    using CaldaVex.Core.Collaboration.Model.Users;
+    using CaldaVex.Core.Common;
+    using CaldaVex.Core.Common.ActiveDirectory;
+    using CaldaVex.Core.Common.Concurrency.Tap;
+    using CaldaVex.Core.Common.Identity;
+    using CaldaVex.Core.Common.Monitoring;
+    using CaldaVex.Core.Common.Runtime;
+    using CaldaVex.Core.Common.Scheduling;
+    using CaldaVex.Core.Common.Scheduling.Tasks;
+    using CaldaVex.Core.Common.Utilities;
+    using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
+    using CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts;
+    using CaldaVex.Core.FrontEnd.UserServices;
+    using CaldaVex.Core.Host;
+    using CaldaVex.Core.Host.Configuration;
+    using CaldaVex.Core.Host.Data.Configuration;
+    using CaldaVex.Core.Infrastructure.Exchange;
+    using CaldaVex.Core.Infrastructure.Ucma50.Collaboration;
+    using CaldaVex.Core.Ucma;
+    using CaldaVex.Core.Ucma.ActiveDirectory;
+    using CaldaVex.Core.Ucma.FileTransfer;
+    using CaldaVex.Core.Ucma.Identity;
+    using CaldaVex.Core.Ucma.Preferences.Database;
+    using CaldaVex.Core.Ucma.Runtime;
+    using Microsoft.Rtc.Collaboration;
+    using Microsoft.Rtc.Collaboration.PersistentChat;
+    using Microsoft.Rtc.StandIn;
+    using Xunit;
+    using LegacyPresenceState = CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts.PresenceState;
+    using ILegacyConnector = CaldaVex.Core.FrontEnd.Compatibility.Connectors.IConnector;
+    using PresenceState = CaldaVex.Core.Collaboration.Model.Users.PresenceState;
+    using ApplicationType = CaldaVex.Core.Collaboration.Connectors.ApplicationType;
+    using ComposingStateChangedEventArgs = CaldaVex.Core.Collaboration.Connectors.ComposingStateChangedEventArgs;
+
+    /// <summary>
+    ///     The jobs of the back end, behind the licence gate: two users' connectors made by the host's connector
+    ///     coupler over the UCMA connector factory, the UCMA 5.0 platform factory and the UCMA stand-in, with the
+    ///     shipped local configuration, driven through the connector calls the session model makes.
+    /// </summary>
+    [Collection("UCMA stand-in")]
+    public sealed class HostJobsTests : IAsyncLifetime
+    {
+        private const string Alice = "sip:alice@localhost";
+
+        private const string Bob = "sip:bob@localhost";
+
+        private const string Carol = "sip:carol@localhost";
+
+        private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
+
+        private readonly StandInServer server = StandInServer.Reset();
+
+        private readonly HostConfiguration configuration = ReadShippedConfiguration();
+
+        private readonly string directory = Path.Combine(Path.GetTempPath(), "cvx-host-jobs-" + Guid.NewGuid().ToString("N"));
+
+        private readonly List<IDisposable> started = new List<IDisposable>();
+
+        private ConnectorCouplerFactory coupler;
+
+        private CoupledConnector<ILegacyConnector, IShimmableConnector> alice;
+
+        private CoupledConnector<ILegacyConnector, IShimmableConnector> bob;
+
+        public async Task InitializeAsync()
+        {
+            server.PersistentChatPoolUri = configuration.Ucma.LookupServerAddress;
+            server.SeedUser(Alice, "Alice");
+            server.SeedUser(Bob, "Bob");
+            server.SeedUser(Carol, "Carol");
+            coupler = await BuildConnectorCouplerAsync();
+            alice = await LogOnAsync(Alice);
+            bob = await LogOnAsync(Bob);
+        }
+
+        public Task DisposeAsync()
+        {
+            foreach (var part in Enumerable.Reverse(started))
+            {
+                part.Dispose();
+            }
+
+            if (Directory.Exists(directory))
+            {
+                Directory.Delete(directory, true);
+            }
+
+            return Task.CompletedTask;
+        }
+
+        [Fact]
+        public async Task LogOnSignsTheUserInAndReturnsTheSipAddress()
+        {
+            var carol = CreateConnector();
+
+            var result = await WithinTimeout(carol.Connector.LogOnAsync(Identity(Carol), PresenceState.Available));
+
+            Assert.Equal(Carol, result.LocalUserId);
+        }
+
+        [Fact]
+        public async Task MessageSentByOneUserReachesTheOther()
+        {
+            var received = Next<MessageReceivedEventArgs>(h => bob.Connector.MessageReceived += h);
+            AcceptChatRequests(bob);
+            alice.Connector.OpenChat(Bob);
+
+            await WithinTimeout(alice.Connector.SendMessageAsync(Bob, Text("hello bob")));
+
+            var message = await WithinTimeout(received);
+            Assert.Equal(Alice, message.ChatId);
+            Assert.Equal("hello bob", ((PlainTextMessagePart)message.Message.Content.Body.Single()).Text);
+        }
+
+        [Fact]
+        public async Task ComposingStateReachesTheOtherUser()
+        {
+            var received = Next<MessageReceivedEventArgs>(h => bob.Connector.MessageReceived += h);
+            AcceptChatRequests(bob);
+            alice.Connector.OpenChat(Bob);
+            await WithinTimeout(alice.Connector.SendMessageAsync(Bob, Text("typing next")));
+            await WithinTimeout(received);
+            var composing = Next<ComposingStateChangedEventArgs>(h => bob.Connector.ComposingStateChanged += h);
+
+            alice.Connector.NotifyComposing(Bob);
+
+            var state = await WithinTimeout(composing);
+            Assert.Equal(Alice, state.UserId);
+            Assert.True(state.IsComposing);
+        }
+
+        [Fact]
+        public async Task PresenceSetByOneUserReachesTheOthersSubscription()
+        {
+            var busy = Next<UserMetadataReceivedEventArgs>(h => bob.Connector.UserMetadataReceived += h,
+                e => e.Update.UserId == Alice && e.Update.Metadata.OfType<PresenceStateMetadata>().Any(m => m.PresenceState == PresenceState.Busy));
+            await WithinTimeout(bob.Connector.SubscribeUsersAsync(new[] { Alice }, SubscriptionMode.Transient));
+
+            alice.LegacyConnector.SetPresence(new PresenceStateDescriptionPair(LegacyPresenceState.Busy, string.Empty));
+
+            await WithinTimeout(busy);
+        }
+
+        [Fact]
+        public async Task ContactsAreAddedAndRemoved()
+        {
+            await WithinTimeout(alice.Connector.AddContactsAsync(new[] { new ContactPreference(Bob, Enumerable.Empty<IContactMetadata>()) }, new SynchronousProgress<QueryProgressNotification<string, IContactPreference>>(p => { })));
+            Assert.Equal(new[] { Bob }, (await WithinTimeout(alice.Connector.LoadContactPreferencesAsync(true))).Select(c => c.Id));
+
+            await WithinTimeout(alice.Connector.RemoveContactsAsync(new[] { Bob }, new SynchronousProgress<QueryProgressNotification<string, IContactPreference>>(p => { })));
+
+            Assert.Empty(await WithinTimeout(alice.Connector.LoadContactPreferencesAsync(true)));
+        }
+
+        [Fact]
+        public async Task RoomMessageReachesTheOtherMember()
+        {
+            var room = server.SeedRoom("Release", "Release planning", new[] { Alice, Bob }).ToString();
+            await WithinTimeout(alice.Connector.JoinGroupAsync(room));
+            await WithinTimeout(bob.Connector.JoinGroupAsync(room));
+            var received = Next<MessageReceivedEventArgs>(h => bob.Connector.MessageReceived += h, e => e.ChatId == room);
+
+            await WithinTimeout(alice.Connector.SendMessageAsync(room, Text("build is green")));
+
+            Assert.Equal("build is green", ((PlainTextMessagePart)(await WithinTimeout(received)).Message.Content.Body.Single()).Text);
+        }
+
+        [Fact]
+        public async Task MultipartyChatRelaysAMessageToTheInvitedUser()
+        {
+            var invited = Next<MultipartyChatInvitationReceivedEventArgs>(h => bob.Connector.MultipartyChatInvitationReceived += h);
+            var chatId = alice.Connector.CreateMultipartyChatId();
+            await WithinTimeout(alice.Connector.CreateMultipartyChatAsync(chatId, new[] { Bob }, "team"));
+            var invitation = await WithinTimeout(invited);
+            var received = Next<MessageReceivedEventArgs>(h => bob.Connector.MessageReceived += h);
+            await WithinTimeout(bob.Connector.JoinMultipartyChatAsync(invitation.MultipartyChatId));
+
+            await WithinTimeout(alice.Connector.SendMessageAsync(chatId, Text("welcome")));
+
+            Assert.Equal("welcome", ((PlainTextMessagePart)(await WithinTimeout(received)).Message.Content.Body.Single()).Text);
+        }
+
+        [Fact]
+        public async Task PreferencesSavedAreLoadedAgain()
+        {
+            await WithinTimeout(alice.Connector.SaveCustomPreferencesAsync(new Dictionary<string, string> { { "mobile.preferences", "{\"v\":1}" } }));
+
+            var loaded = await WithinTimeout((await LogOnAsync(Alice)).Connector.LoadCustomPreferencesAsync(new[] { "mobile.preferences" }, true));
+
+            Assert.Equal("{\"v\":1}", loaded["mobile.preferences"]);
+        }
+
+        [Fact]
+        public async Task LogOffSignsTheUserOut()
+        {
+            bob.Connector.OpenChat(Alice);
+
+            await WithinTimeout(alice.Connector.LogOffAsync());
+
+            await Assert.ThrowsAsync<MessageSendException>(() => WithinTimeout(bob.Connector.SendMessageAsync(Alice, Text("still there?"))));
+        }
+
+        /// <summary>
+        ///     Reads the configuration shipped with the host for local runs (its exe.config), as the host reads it.
+        /// </summary>
+        private static HostConfiguration ReadShippedConfiguration()
+        {
+            var shipped = ConfigurationManager.OpenExeConfiguration(typeof(Startup).Assembly.Location);
+            var appSettings = new NameValueCollection();
+            foreach (KeyValueConfigurationElement setting in shipped.AppSettings.Settings)
+            {
+                appSettings.Add(setting.Key, setting.Value);
+            }
+
+            return HostConfiguration.Read(appSettings, shipped.ConnectionStrings.ConnectionStrings);
+        }
+
+        /// <summary>
+        ///     Starts the UCMA platform and builds the connector coupler as the host's steps 3 and 4 do.
+        /// </summary>
+        private async Task<ConnectorCouplerFactory> BuildConnectorCouplerAsync()
+        {
+            var ucma = configuration.Ucma;
+            var modalities = SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat;
+            var noLocatorFlags = (LocatorFlags)Enum.ToObject(typeof(LocatorFlags), 0);
+            var ldapConnectionFactory = new LdapConnectionFactory();
+            var searcher = new LdapConnectionActiveDirectorySearcher(ldapConnectionFactory, new ScheduledTaskTimerFactory(), TimeSpan.FromMinutes(5),
+                OperationMonitor.EmptyOperationMonitor, OperationMonitor.EmptyOperationMonitor, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort,
+                ucma.ActiveDirectoryTimeout, noLocatorFlags, ucma.ActiveDirectoryNamingContext);
+            started.Add(searcher);
+            var identitySettings = new IdentityInitializationSettings(
+                new LdapAuthenticationManager(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
+                new ActiveDirectorySipAddressRetriever(searcher, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
+                new ActiveDirectoryTopologyProvider(),
+                new WindowsAccountSidProvider(new WindowsAccountFactory()))
+            {
+                DefaultDomainName = ucma.ActiveDirectoryDefaultDomain
+            };
+            var settings = new UntrustedClientPlatformInitializationSettings(modalities, new EmptyExecutionContext(), ucma.IsUntrustedConnectionTransportSecurityDisabled, AuthenticationProtocols.Ntlm, identitySettings)
+            {
+                IsUcmaAssemblyVersionValidationDisabled = bool.Parse(configuration["connector.ucma.platform.versionvalidation.disabled"]),
+                IsSetUserPhotoEnabled = configuration.General.IsSetUserPhotoEnabled,
+                IdleStateTransitionDelay = ucma.IdleSessionTimeout,
+                AwayStateTransitionDelay = ucma.AwaySessionTimeout,
+                DeclineIncomingCallsWhileAway = ucma.DeclineIncomingConversationsWhileAway
+            };
+            var ucmaConnectorFactory = new UnwrappableUcmaConnectorFactory<LocalEndpoint, PersistentChatEndpoint>(
+                new CollaborationPlatformFactory(), new ClaimsTransformationPipelineFactory(), new PerformanceCounterBundle(), TimestampProvider.Instance, new GuidUniqueIdProvider());
+            started.Add(ucmaConnectorFactory);
+            await WithinTimeout(ucmaConnectorFactory.InitializeAsync(settings, new MobileModuleConfigurationDependencyPolicy().ExpectedIdentityClaimTypes));
+
+            var endpointSettings = new GroupChatEnabledEndpointConnectionSettings(ucma.ServerName, ucma.ServerPort,
+                new GroupChatServerAddressSettings(new[] { new Uri(ucma.LookupServerAddress) }.ToList()), searcher)
+            {
+                FileTransferRepository = new FileTransferRepository(new FileUtilities(), Path.Combine(directory, ucma.PrivateFileTransferCacheDirectory)),
+                LocalPreferencesRepository = new LocalPreferencesRepository(new FileUtilities(), new GuidUniqueIdProvider(), Path.Combine(directory, ucma.LocalPreferencesRepositoryDirectory)),
+                ExchangeServicesUrlProvider = new StaticExchangeServicesUrlProvider(ucma.ExchangeWebServicesUrl)
+            };
+            var scheduler = new SchedulerService(Enumerable.Empty<ITimerWheel>(), new ThreadPoolNativeImmediateScheduler(new StaticNativeExecutionContextPolicy(new EmptyExecutionContext())));
+            var general = configuration.General;
+            return new ConnectorCouplerFactory(
+                (applicationType, connectorModalities, preferences, deviceType) => ucmaConnectorFactory.Create(applicationType, endpointSettings, connectorModalities, preferences, deviceType, new EmptyExecutionContext(), scheduler),
+                new List<Func<IShimmableConnector, IShimmableConnector>>
+                {
+                    connector => new ContentLengthThrottlingConnector(connector),
+                    connector => new ConcurrentFileTransferThrottlingConnector(connector, new MaxLimitAsyncOperationBuffer(general.MaximumConcurrentUploads), new ConcurrentFileTransferThrottlingConnectorAsyncOperationFactory())
+                },
+                ucmaConnectorFactory.Capabilities,
+                new LegacyStaticConnectorCapabilities(Enum.GetValues(typeof(LegacyPresenceState)).Cast<LegacyPresenceState>().ToList(), false),
+                ucmaConnectorFactory.IdentityConnector,
+                TimestampProvider.Instance,
+                StopwatchFactory.Instance,
+                new EmptyExecutionContext());
+        }
+
+        /// <summary>
+        ///     Creates a connector as the mobile session factory does; its session already passed the licence gate
+        ///     of log-on.
+        /// </summary>
+        private CoupledConnector<ILegacyConnector, IShimmableConnector> CreateConnector()
+        {
+            var coupled = coupler.CreateCoupledConnector(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat,
+                SupportedPreferences.Contacts | SupportedPreferences.Groups, ClientDeviceType.Mobile, "Mobile",
+                root => new ConnectorCreationResult<IShimmableConnector, IShimmableConnector>(root, root), AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
+            started.Add(coupled.Connector);
+            return coupled;
+        }
+
+        private async Task<CoupledConnector<ILegacyConnector, IShimmableConnector>> LogOnAsync(string sipAddress)
+        {
+            var connector = CreateConnector();
+            await WithinTimeout(connector.Connector.LogOnAsync(Identity(sipAddress), PresenceState.Available));
+            return connector;
+        }
+
+        /// <summary>
+        ///     The identity a session hands its connector on an untrusted connection: SIP address, UPN and password.
+        /// </summary>
+        private static ClaimsIdentity Identity(string sipAddress)
+        {
+            return new ClaimsIdentity(new[]
+            {
+                new Claim(CaldaVex.Core.Ucma.Identity.ClaimTypes.SipAddress, sipAddress),
+                new Claim(System.IdentityModel.Claims.ClaimTypes.Upn, sipAddress.Substring(4)),
+                new Claim("http://schemas.zalvono.com/identity/claims/password", "secret")
+            }, "Test");
+        }
+
+        /// <summary>
+        ///     Accepts incoming chat requests as the private chat model does when its user accepts them.
+        /// </summary>
+        private static void AcceptChatRequests(CoupledConnector<ILegacyConnector, IShimmableConnector> user)
+        {
+            user.Connector.IncomingChatStateChanged += (sender, e) =>
+            {
+                if (e.NewChatState == IncomingChatState.Incoming)
+                {
+                    user.Connector.AcceptChatRequestAsync(e.Request);
+                }
+            };
+        }
+
+        private static IMessageContent Text(string text)
+        {
+            return new MessageContent(new[] { new PlainTextMessagePart(text) }, false);
+        }
+
+        /// <summary>
+        ///     The next event args raised (that match, when a condition is given) after subscribing.
+        /// </summary>
+        private static Task<T> Next<T>(Action<EventHandler<T>> subscribe, Func<T, bool> condition = null)
+        {
+            var next = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            subscribe((sender, e) =>
+            {
+                if (condition == null || condition(e))
+                {
+                    next.TrySetResult(e);
+                }
+            });
+            return next.Task;
+        }
+
+        private static async Task WithinTimeout(Task task)
+        {
+            Assert.Same(task, await Task.WhenAny(task, Task.Delay(Timeout)));
+            await task;
+        }
+
+        private static async Task<T> WithinTimeout<T>(Task<T> task)
+        {
+            await WithinTimeout((Task)task);
+            return await task;
+        }
+    }
+}
