@@ -45,7 +45,7 @@ namespace CaldaVex.Core.Tests.FrontEnd
 
     internal sealed class FixedClock : ITimestampProvider
     {
-        public DateTimeOffset Now { get; set; } = new DateTimeOffset(2026, 1, 1, 12, 0, 0, TimeSpan.Zero);
+        public DateTimeOffset Now { get; } = new DateTimeOffset(2026, 1, 1, 12, 0, 0, TimeSpan.Zero);
 
         public DateTime GetUtcTimestamp() => Now.UtcDateTime;
 
@@ -102,11 +102,11 @@ namespace CaldaVex.Core.Tests.FrontEnd
 
         public IUserServicesSession GetSessionByFileDownloadSessionId(string fileDownloadSessionId) => throw new NotSupportedException();
 
-        public bool HasSession(string sessionId) => sessionId == knownSessionId;
+        public bool HasSession(string sessionId) => throw new NotSupportedException();
 
-        public bool HasSession(IDeviceIdentifier deviceIdentifier) => false;
+        public bool HasSession(IDeviceIdentifier deviceIdentifier) => throw new NotSupportedException();
 
-        public bool HasSession(IDevicePushToken devicePushToken) => false;
+        public bool HasSession(IDevicePushToken devicePushToken) => throw new NotSupportedException();
 
         public void Dispose()
         {

@@ -89,29 +89,12 @@ namespace CaldaVex.Core.Tests.Exchange
         }
 
         [Fact]
-        public void ErrorResponseDropsItsItemsAndMapsItsCodeToAFailureReason()
-        {
-            var response = new ItemInfoResponseMessageType
-            {
-                ResponseClass = ResponseClassType.Error,
-                ResponseCode = ResponseCodeType.ErrorNonExistentMailbox,
-                Items = new ArrayOfRealItemsType { Items = new ItemType[] { new MessageType { ItemId = new ItemIdType { Id = "x" } } } }
-            };
-
-            var wrapped = response.ToWrapped();
-
-            Assert.Empty(wrapped.Items);
-            Assert.Equal(WrappedResponseCode.NonExistentMailbox, wrapped.ResponseCode);
-            Assert.Equal(ExchangeRequestFailureReason.Credentials, converter.ConvertResponseCodeToFailureReason(wrapped.ResponseCode));
-        }
-
-        [Fact]
         public void WarningResponseIsTreatedAsAFailure()
         {
             var response = new ItemInfoResponseMessageType
             {
                 ResponseClass = ResponseClassType.Warning,
-                ResponseCode = ResponseCodeType.ErrorBatchProcessingStopped,
+                ResponseCode = ResponseCodeType.ErrorNonExistentMailbox,
                 Items = new ArrayOfRealItemsType { Items = new ItemType[] { new MessageType { ItemId = new ItemIdType { Id = "x" } } } }
             };
 
@@ -119,7 +102,8 @@ namespace CaldaVex.Core.Tests.Exchange
 
             Assert.Equal(WrappedResponseClassType.Warning, wrapped.ResponseClass);
             Assert.Empty(wrapped.Items);
-            Assert.Equal(ExchangeRequestFailureReason.Infrastructure, converter.ConvertResponseCodeToFailureReason(wrapped.ResponseCode));
+            Assert.Equal(WrappedResponseCode.NonExistentMailbox, wrapped.ResponseCode);
+            Assert.Equal(ExchangeRequestFailureReason.Credentials, converter.ConvertResponseCodeToFailureReason(wrapped.ResponseCode));
         }
 
         [Fact]

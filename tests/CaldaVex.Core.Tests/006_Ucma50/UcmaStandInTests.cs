@@ -42,8 +42,8 @@ namespace CaldaVex.Core.Tests.Ucma50
             });
 
             IWrappedInstantMessagingCall call = alice.CreateConversation("lunch", null).CreateInstantMessagingCall();
-            await call.EstablishAsync(Bob, new WrappedToastMessage("hi"));
-            await call.Flow.SendMessageAsync(new ContentType("text/plain; charset=utf-8"), Encoding.UTF8.GetBytes("hello bob"));
+            await WithinTimeout(call.EstablishAsync(Bob, new WrappedToastMessage("hi")));
+            await WithinTimeout(call.Flow.SendMessageAsync(new ContentType("text/plain; charset=utf-8"), Encoding.UTF8.GetBytes("hello bob")));
 
             Assert.Equal("hello bob", (await WithinTimeout(received.Task)).TextBody);
         }
@@ -54,7 +54,7 @@ namespace CaldaVex.Core.Tests.Ucma50
             var (_, alice, _) = await SignInAsync();
             IWrappedInstantMessagingCall call = alice.CreateConversation("lunch", null).CreateInstantMessagingCall();
 
-            var failure = await Assert.ThrowsAsync<WrappedFailureResponseException>(() => call.EstablishAsync("sip:carol@contoso.test", new WrappedToastMessage("hi")));
+            var failure = await Assert.ThrowsAsync<WrappedFailureResponseException>(() => WithinTimeout(call.EstablishAsync("sip:carol@contoso.test", new WrappedToastMessage("hi"))));
 
             Assert.Equal(WrappedSipErrorCode.TemporarilyUnavailable, failure.SipResponseData.ResponseCode);
         }
@@ -74,7 +74,7 @@ namespace CaldaVex.Core.Tests.Ucma50
             };
             view.StartSubscribingToPresentities(new[] { new WrappedRemotePresentitySubscriptionTarget(new WrappedRealTimeAddress(Bob)) });
 
-            await bob.PresenceServices.UpdatePresenceStateAsync(WrappedPresenceStateType.UserState, 6500, null);
+            await WithinTimeout(bob.PresenceServices.UpdatePresenceStateAsync(WrappedPresenceStateType.UserState, 6500, null));
 
             Assert.True(await WithinTimeout(busy.Task));
         }
@@ -94,15 +94,15 @@ namespace CaldaVex.Core.Tests.Ucma50
                 await call.EstablishAsync();
             };
             IWrappedConversation conversation = alice.CreateConversation("team", null);
-            await conversation.ConferenceSession.JoinAsync(null);
+            await WithinTimeout(conversation.ConferenceSession.JoinAsync(null));
             IWrappedInstantMessagingCall aliceCall = conversation.CreateInstantMessagingCall();
-            await aliceCall.EstablishAsync();
+            await WithinTimeout(aliceCall.EstablishAsync());
             var bobJoined = new TaskCompletionSource<bool>();
             conversation.RemoteParticipantAttendanceChanged += (s, e) => bobJoined.TrySetResult(true);
 
-            await conversation.CreateConferenceInvitation().DeliverAsync(Bob, "join us");
+            await WithinTimeout(conversation.CreateConferenceInvitation().DeliverAsync(Bob, "join us"));
             await WithinTimeout(bobJoined.Task);
-            await aliceCall.Flow.SendMessageAsync(new ContentType("text/plain; charset=utf-8"), Encoding.UTF8.GetBytes("welcome"));
+            await WithinTimeout(aliceCall.Flow.SendMessageAsync(new ContentType("text/plain; charset=utf-8"), Encoding.UTF8.GetBytes("welcome")));
 
             Assert.Equal("welcome", await WithinTimeout(received.Task));
         }
@@ -119,7 +119,7 @@ namespace CaldaVex.Core.Tests.Ucma50
 
             IWrappedFormattedOutboundChatMessage message = platform.FormattedOutboundChatMessageFactory.CreateFormattedOutboundChatMessage(false, null);
             message.AppendPlainText("build is green");
-            await aliceSession.SendMessageAsync(message);
+            await WithinTimeout(aliceSession.SendMessageAsync(message));
 
             Assert.Equal("build is green", (await WithinTimeout(received.Task)).MessageContent);
         }
@@ -133,26 +133,32 @@ namespace CaldaVex.Core.Tests.Ucma50
                 IsUcmaAssemblyVersionValidationDisabled = true
             };
             var platform = new CollaborationPlatformFactory().CreatePlatform(settings);
-            await platform.StartupAsync();
+            await WithinTimeout(platform.StartupAsync());
             var alice = platform.CreateUserEndpoint(null, new TrustedEndpointCredentialsSettings(new Uri(Alice)), null, new EmptyExecutionContext());
             var bob = platform.CreateUserEndpoint(null, new TrustedEndpointCredentialsSettings(new Uri(Bob)), null, new EmptyExecutionContext());
-            await alice.EstablishAsync();
-            await bob.EstablishAsync();
+            await WithinTimeout(alice.EstablishAsync());
+            await WithinTimeout(bob.EstablishAsync());
             return (platform, alice, bob);
         }
 
         private async Task<IWrappedChatRoomSession> JoinAsync(UserEndpoint user, Uri room)
         {
             GroupChatEndpoint groupChat = user.CreateGroupChatEndpoint(new Uri(server.PersistentChatPoolUri));
-            await groupChat.EstablishAsync();
+            await WithinTimeout(groupChat.EstablishAsync());
             IWrappedChatRoomSession session = groupChat.CreateChatRoomSession();
-            await session.JoinAsync(room);
+            await WithinTimeout(session.JoinAsync(room));
             return session;
+        }
+
+        private static async Task WithinTimeout(Task task)
+        {
+            Assert.Same(task, await Task.WhenAny(task, Task.Delay(TimeSpan.FromSeconds(10))));
+            await task;
         }
 
         private static async Task<T> WithinTimeout<T>(Task<T> task)
         {
-            Assert.Same(task, await Task.WhenAny(task, Task.Delay(TimeSpan.FromSeconds(10))));
+            await WithinTimeout((Task)task);
             return await task;
         }
     }

@@ -52,10 +52,10 @@ namespace CaldaVex.Core.Tests.Ucma
         }
 
         [Fact]
-        public async Task FirstNotificationInitializesAndLaterOnesRaiseTheDifference()
+        public void FirstNotificationInitializesAndLaterOnesRaiseTheDifference()
         {
             observer.Notify(Invitation(7, 3), Invitation(8, 1, "state"), Invitation(9, 1, containerId: 2));
-            await cache.InitializationTask;
+            Assert.True(cache.InitializationTask.IsCompleted);
             Assert.Equal(new long[] { 7 }, cache.Values.Keys.ToArray());
 
             PresenceCategoryCacheContentsChangedEventArgs<IGroupInvitationSetting> change = null;
@@ -68,10 +68,10 @@ namespace CaldaVex.Core.Tests.Ucma
         }
 
         [Fact]
-        public async Task SingleEmptyInstanceClearsTheCache()
+        public void SingleEmptyInstanceClearsTheCache()
         {
             observer.Notify(Invitation(7, 3));
-            await cache.InitializationTask;
+            Assert.True(cache.InitializationTask.IsCompleted);
             PresenceCategoryCacheContentsChangedEventArgs<IGroupInvitationSetting> change = null;
             cache.CacheChanged += (sender, args) => change = args;
 
@@ -88,7 +88,7 @@ namespace CaldaVex.Core.Tests.Ucma
             await Assert.ThrowsAsync<InvalidOperationException>(() => cache.AddOrUpdateCategoryInstancesAsync(new[] { setting }));
 
             observer.Notify();
-            await cache.InitializationTask;
+            Assert.True(cache.InitializationTask.IsCompleted);
             await cache.AddOrUpdateCategoryInstancesAsync(new[] { setting });
             await cache.RemoveCategoryInstancesAsync(new[] { setting });
 

@@ -94,9 +94,8 @@ namespace CaldaVex.Core.Tests.Ucma
         public Task EstablishAsync() => Task.CompletedTask;
         public Task TerminateAsync() => Task.CompletedTask;
         public Task<WrappedProvisioningData> GetProvisioningDataAsync() => throw new NotSupportedException();
-        public Action<WrappedCallReceivedEventArgs<IWrappedInstantMessagingCall>> InstantMessagingCallHandler;
-        public void RegisterForIncomingCall(Action<WrappedCallReceivedEventArgs<IWrappedInstantMessagingCall>> incomingCallDelegate) => InstantMessagingCallHandler = incomingCallDelegate;
-        public void UnregisterForIncomingCall(Action<WrappedCallReceivedEventArgs<IWrappedInstantMessagingCall>> incomingCallDelegate) => InstantMessagingCallHandler = null;
+        public void RegisterForIncomingCall(Action<WrappedCallReceivedEventArgs<IWrappedInstantMessagingCall>> incomingCallDelegate) { }
+        public void UnregisterForIncomingCall(Action<WrappedCallReceivedEventArgs<IWrappedInstantMessagingCall>> incomingCallDelegate) { }
         public void RegisterForIncomingCall(Action<WrappedCallReceivedEventArgs<IWrappedFileTransferCall>> fileTransferCallDelegate) { }
         public void UnregisterForIncomingCall(Action<WrappedCallReceivedEventArgs<IWrappedFileTransferCall>> fileTransferCallDelegate) { }
         public void RegisterForIncomingCall(Action<WrappedCallReceivedEventArgs<IWrappedAudioCall>> audioCallDelegate) { }

@@ -94,7 +94,7 @@ namespace CaldaVex.Core.Tests.Transport
             Task<IPersistentConnection> disconnected = OpenConnectionsAsync();
             await ConnectAsync();
 
-            await this.client.CloseAsync(WebSocketCloseStatus.NormalClosure, "bye", CancellationToken.None);
+            await WithinTimeout(this.client.CloseAsync(WebSocketCloseStatus.NormalClosure, "bye", CancellationToken.None));
 
             Assert.Equal(WebSocketCloseStatus.NormalClosure, this.client.CloseStatus);
             Assert.False((await WithinTimeout(disconnected)).IsConnected);
@@ -128,12 +128,12 @@ namespace CaldaVex.Core.Tests.Transport
 
         private Task ConnectAsync()
         {
-            return this.client.ConnectAsync(new Uri("ws://" + this.listener.LocalEndPoint + "/"), CancellationToken.None);
+            return WithinTimeout(this.client.ConnectAsync(new Uri("ws://" + this.listener.LocalEndPoint + "/"), CancellationToken.None));
         }
 
         private Task SendAsync(string text)
         {
-            return this.client.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(text)), WebSocketMessageType.Text, true, CancellationToken.None);
+            return WithinTimeout(this.client.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(text)), WebSocketMessageType.Text, true, CancellationToken.None));
         }
 
         private async Task<string> ReceiveAsync()
@@ -157,9 +157,15 @@ namespace CaldaVex.Core.Tests.Transport
             return request;
         }
 
-        private static async Task<T> WithinTimeout<T>(Task<T> task)
+        private static async Task WithinTimeout(Task task)
         {
             Assert.Same(task, await Task.WhenAny(task, Task.Delay(Timeout)));
+            await task;
+        }
+
+        private static async Task<T> WithinTimeout<T>(Task<T> task)
+        {
+            await WithinTimeout((Task)task);
             return await task;
         }
 
