@@ -12,10 +12,5 @@ namespace CaldaVex.Core.Host
             : base(message)
         {
         }
-
-        public HostStartException(string message, Exception innerException)
-            : base(message, innerException)
-        {
-        }
     }
 }

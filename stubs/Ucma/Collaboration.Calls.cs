@@ -78,12 +78,9 @@ namespace Microsoft.Rtc.Collaboration
     /// <summary>What the peer sent back when a call was established or accepted.</summary>
     public class CallMessageData
     {
-        internal CallMessageData(string remoteUri)
+        internal CallMessageData()
         {
-            RemoteUri = remoteUri;
         }
-
-        public string RemoteUri { get; }
     }
 
     /// <summary>A MIME body, possibly multipart: then its body is made of the parts added to it.</summary>
@@ -148,7 +145,7 @@ namespace Microsoft.Rtc.Collaboration
         {
             Uri = uri;
             DisplayName = displayName;
-            endpoints.Add(new ParticipantEndpoint(this, uri));
+            endpoints.Add(new ParticipantEndpoint(this));
         }
 
         public string Uri { get; }
@@ -175,14 +172,12 @@ namespace Microsoft.Rtc.Collaboration
 
     public class ParticipantEndpoint
     {
-        internal ParticipantEndpoint(ConversationParticipant participant, string endpointUri)
+        internal ParticipantEndpoint(ConversationParticipant participant)
         {
             Participant = participant;
-            EndpointUri = endpointUri;
         }
 
         public ConversationParticipant Participant { get; }
-        public string EndpointUri { get; }
 
         public IEnumerable<string> GetActiveMediaTypes() => Participant.GetActiveMediaTypes();
     }
@@ -682,8 +677,8 @@ namespace Microsoft.Rtc.Collaboration
             // Both sides complete once the events above were raised, so the flows are known before the caller goes on.
             Server.Events.Post(() => Task.Run(() =>
             {
-                accepted.SetResult(new CallMessageData(caller.Conversation.Endpoint.OwnerUri));
-                caller.establishCompletion.TrySetResult(new CallMessageData(Conversation.Endpoint.OwnerUri));
+                accepted.SetResult(new CallMessageData());
+                caller.establishCompletion.TrySetResult(new CallMessageData());
             }));
             return accepted.Task;
         }
@@ -1052,7 +1047,7 @@ namespace Microsoft.Rtc.Collaboration
             return Apm.Run(() =>
             {
                 Conversation.ConferenceSession.JoinInstantMessaging(this);
-                return new CallMessageData(Conversation.ConferenceSession.ConferenceUri);
+                return new CallMessageData();
             }, userCallback, state);
         }
 

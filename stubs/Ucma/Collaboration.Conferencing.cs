@@ -147,7 +147,7 @@ namespace Microsoft.Rtc.Collaboration
                     }
                 }
                 SetState(ConferenceSessionState.Connecting);
-                StandInServer.ConferenceRecord conference = PendingConference ?? conversation.Server.CreateConference(conversation, options ?? new ConferenceJoinOptions());
+                StandInServer.ConferenceRecord conference = PendingConference ?? conversation.Server.CreateConference(conversation);
                 conversation.Server.JoinConference(conference, this);
                 Conference = conference;
                 SetState(ConferenceSessionState.Connected);
@@ -159,13 +159,8 @@ namespace Microsoft.Rtc.Collaboration
 
         public IAsyncResult BeginModifyConferenceConfiguration(ConferenceAccessLevel accessLevel, LobbyBypass lobbyBypass, AutomaticLeaderAssignment automaticLeaderAssignment, AsyncCallback userCallback, object state)
         {
-            return Apm.Run(() =>
-            {
-                StandInServer.ConferenceRecord conference = AssertJoined();
-                conference.AccessLevel = accessLevel;
-                conference.LobbyBypass = lobbyBypass;
-                conference.AutomaticLeaderAssignment = automaticLeaderAssignment;
-            }, userCallback, state);
+            // The stand-in's conferences admit whoever is invited, whatever their configuration.
+            return Apm.Run(() => AssertJoined(), userCallback, state);
         }
 
         public void EndModifyConferenceConfiguration(IAsyncResult result) => Apm.End(result);

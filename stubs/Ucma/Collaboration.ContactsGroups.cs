@@ -34,17 +34,15 @@ namespace Microsoft.Rtc.Collaboration.ContactsGroups
 
     public class Group
     {
-        internal Group(int groupId, string name, string groupData, int deltaNumber)
+        internal Group(int groupId, string name, int deltaNumber)
         {
             GroupId = groupId;
             Name = name;
-            GroupData = groupData;
             DeltaNumber = deltaNumber;
         }
 
         public int GroupId { get; }
         public string Name { get; }
-        public string GroupData { get; }
         public int DeltaNumber { get; }
     }
 
@@ -82,7 +80,6 @@ namespace Microsoft.Rtc.Collaboration.ContactsGroups
     public class ContactGroupServices
     {
         private readonly LocalEndpoint endpoint;
-        private EventHandler<ContactStoreMigrationStatusChangedEventArgs> migrationHandlers;
 
         internal ContactGroupServices(LocalEndpoint endpoint)
         {
@@ -95,9 +92,14 @@ namespace Microsoft.Rtc.Collaboration.ContactsGroups
 
         public ContactStoreMigrationStatus GetContactStoreMigrationStatus() => ContactStoreMigrationStatus.Disabled;
 
-        public void AddContactStoreMigrationHandler(EventHandler<ContactStoreMigrationStatusChangedEventArgs> handler) => migrationHandlers += handler;
+        // The stand-in's contact store never migrates (its status stays Disabled), so no handler is ever called.
+        public void AddContactStoreMigrationHandler(EventHandler<ContactStoreMigrationStatusChangedEventArgs> handler)
+        {
+        }
 
-        public void RemoveContactStoreMigrationHandler(EventHandler<ContactStoreMigrationStatusChangedEventArgs> handler) => migrationHandlers -= handler;
+        public void RemoveContactStoreMigrationHandler(EventHandler<ContactStoreMigrationStatusChangedEventArgs> handler)
+        {
+        }
 
         public IAsyncResult BeginSubscribe(AsyncCallback userCallback, object state)
         {
@@ -143,7 +145,7 @@ namespace Microsoft.Rtc.Collaboration.ContactsGroups
                     throw new ArgumentException("The group needs a name.", nameof(groupName));
                 }
                 endpoint.AssertEstablished();
-                endpoint.Server.AddGroup(endpoint.OwnerUri, groupName, groupData);
+                endpoint.Server.AddGroup(endpoint.OwnerUri, groupName);
             }, userCallback, state);
         }
 

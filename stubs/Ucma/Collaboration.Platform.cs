@@ -31,52 +31,31 @@ namespace Microsoft.Rtc.Collaboration
 
     public enum LocalEndpointStateTransitionReason { None, TooManyActiveEndpoints, OwnerDisabledOrRemoved, RegistrationRefreshSucceeded, RegistrationRefreshFailed, ServerDiscoveryFailed }
 
+    /// <summary>The platform settings; the stand-in server needs none of the values their constructors take.</summary>
     public abstract class PlatformSettingsBase
     {
-        protected PlatformSettingsBase(string applicationUserAgent)
-        {
-            ApplicationUserAgent = applicationUserAgent;
-        }
-
-        public string ApplicationUserAgent { get; }
         public bool DefaultAudioVideoProviderEnabled { get; set; } = true;
     }
 
     public class ServerPlatformSettings : PlatformSettingsBase
     {
         public ServerPlatformSettings(string applicationUserAgent, string localhost, int port, string gruu, X509Certificate certificate)
-            : base(applicationUserAgent)
         {
-            Localhost = localhost;
-            Port = port;
-            Gruu = gruu;
-            Certificate = certificate;
         }
-
-        public string Localhost { get; }
-        public int Port { get; }
-        public string Gruu { get; }
-        public X509Certificate Certificate { get; }
     }
 
     public class ProvisionedApplicationPlatformSettings : PlatformSettingsBase
     {
-        public ProvisionedApplicationPlatformSettings(string applicationUserAgent, string applicationId) : base(applicationUserAgent)
+        public ProvisionedApplicationPlatformSettings(string applicationUserAgent, string applicationId)
         {
-            ApplicationId = applicationId;
         }
-
-        public string ApplicationId { get; }
     }
 
     public class ClientPlatformSettings : PlatformSettingsBase
     {
-        public ClientPlatformSettings(string applicationUserAgent, SipTransportType transport) : base(applicationUserAgent)
+        public ClientPlatformSettings(string applicationUserAgent, SipTransportType transport)
         {
-            Transport = transport;
         }
-
-        public SipTransportType Transport { get; }
     }
 
     /// <summary>Instant messaging options of a platform.</summary>
@@ -136,7 +115,11 @@ namespace Microsoft.Rtc.Collaboration
 
         private CollaborationPlatform(PlatformSettingsBase settings)
         {
-            Settings = settings ?? throw new ArgumentNullException(nameof(settings));
+            if (settings == null)
+            {
+                throw new ArgumentNullException(nameof(settings));
+            }
+
             Server = StandInServer.Current;
         }
 
@@ -146,8 +129,6 @@ namespace Microsoft.Rtc.Collaboration
 
         /// <summary>True between the end of startup and the start of shutdown.</summary>
         public bool IsStarted { get; private set; }
-
-        internal PlatformSettingsBase Settings { get; }
         internal StandInServer Server { get; }
 
         public IAsyncResult BeginStartup(AsyncCallback userCallback, object state)
@@ -396,7 +377,7 @@ namespace Microsoft.Rtc.Collaboration
             return Apm.Run(() =>
             {
                 AssertEstablished();
-                return Server.GetProvisioningData(this);
+                return Server.GetProvisioningData();
             }, userCallback, state);
         }
 

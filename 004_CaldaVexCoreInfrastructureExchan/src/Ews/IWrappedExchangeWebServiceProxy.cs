@@ -48,11 +48,6 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Ews
         Task<ExchangeResponse<IEnumerable<WrappedFindFolderResponseMessage>>> FindFoldersAsync(WrappedFolderResponseShape folderResponseShape, WrappedFolderQueryTraversal traversalType, IEnumerable<IWrappedFolderId> parentFolderIds, WrappedRestriction restriction, string operationId);
 
         /// <summary>
-        /// Deletes the given folders.
-        /// </summary>
-        Task<ExchangeResponse<IEnumerable<WrappedDeleteFolderResponseMessage>>> DeleteFoldersAsync(IEnumerable<IWrappedFolderId> folderIds, string operationId);
-
-        /// <summary>
         /// Gets the instant messaging contact list of the mailbox.
         /// </summary>
         Task<ExchangeResponse<WrappedGetImItemListResponseMessage>> GetImItemListAsync(string operationId);

@@ -67,9 +67,10 @@ namespace CaldaVex.Core.Host
                     TimeSpan.FromMinutes(1), new InactivityTimeoutSessionExpirationPolicy<IUserServicesSession>(expirationTimeout, TimestampProvider.Instance), new DetectExpiredSessionsTaskFactory<IUserServicesSession>(), description)
                 : (ISessionExpirationStrategy<IUserServicesSession>)new DisabledSessionExpirationStrategy<IUserServicesSession>();
 
+            var mobileResolver = new EffectiveMobileModuleConfigurationResolver();
             var baseUrl = isMobile
-                ? string.Format("http{0}://{1}:{2}/", new EffectiveMobileModuleConfigurationResolver().IsSessionServiceSecured(configuration.Mobile) ? "s" : string.Empty,
-                    new EffectiveMobileModuleConfigurationResolver().GetPublicHostname(configuration.Mobile, Environment.MachineName), new EffectiveMobileModuleConfigurationResolver().GetSessionServicePort(configuration.Mobile))
+                ? string.Format("http{0}://{1}:{2}/", mobileResolver.IsSessionServiceSecured(configuration.Mobile) ? "s" : string.Empty,
+                    mobileResolver.GetPublicHostname(configuration.Mobile, Environment.MachineName), mobileResolver.GetSessionServicePort(configuration.Mobile))
                 : string.Format("http{0}://{1}:{2}{3}", configuration.Web.DisableHttps ? string.Empty : "s", configuration.Ucma.LocalServerHostname, configuration.Web.Port, configuration.Web.WebServiceBasePath);
             var fileTransferUrl = isMobile && !string.IsNullOrEmpty(configuration.Mobile.SessionServiceProxyBaseUrl) ? configuration.Mobile.SessionServiceProxyBaseUrl : baseUrl;
             var fileDownloadUrl = isMobile && !string.IsNullOrEmpty(configuration.Mobile.ExternalFileDownloadServiceProxyBaseUrl) ? configuration.Mobile.ExternalFileDownloadServiceProxyBaseUrl : fileTransferUrl;

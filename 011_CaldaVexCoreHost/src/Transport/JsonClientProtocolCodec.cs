@@ -73,11 +73,7 @@ namespace CaldaVex.Core.Host.Transport
                 {
                     throw new SerializationException("The frame does not hold a JSON object.");
                 }
-                return (IClientRequest)ReadValue(root, typeof(IClientRequest), 0);
-            }
-            catch (SerializationException)
-            {
-                throw;
+                return (IClientRequest)ReadValue(root, typeof(IClientRequest));
             }
             catch (Exception e) when (e is FormatException || e is OverflowException ||
                                       e is ArgumentException || e is InvalidCastException ||
@@ -274,13 +270,8 @@ namespace CaldaVex.Core.Host.Transport
         /// <summary>
         /// Reads a parsed JSON value as a value of the given type.
         /// </summary>
-        private static object ReadValue(XElement element, Type type, int depth)
+        private static object ReadValue(XElement element, Type type)
         {
-            if (depth > MaximumDepth)
-            {
-                throw new SerializationException("The frame nests deeper than " + MaximumDepth + " levels.");
-            }
-
             string kind = KindOf(element);
             if (kind == "null")
             {
@@ -289,14 +280,14 @@ namespace CaldaVex.Core.Host.Transport
             type = Nullable.GetUnderlyingType(type) ?? type;
             if (kind == "array")
             {
-                return ReadList(element, type, depth);
+                return ReadList(element, type);
             }
             if (kind == "object")
             {
                 Type[] dictionaryArguments = DictionaryArgumentsOf(type);
                 return dictionaryArguments != null
-                    ? ReadDictionary(element, dictionaryArguments[0], dictionaryArguments[1], depth)
-                    : ReadObject(element, type, depth);
+                    ? ReadDictionary(element, dictionaryArguments[0], dictionaryArguments[1])
+                    : ReadObject(element, type);
             }
             return ReadScalar(element.Value, type);
         }
@@ -305,7 +296,7 @@ namespace CaldaVex.Core.Host.Transport
         /// Reads a JSON object as the type it names (or the declared type) through the public constructor whose
         /// parameters it names best; a parameter it does not name gets its type's default.
         /// </summary>
-        private static object ReadObject(XElement element, Type declaredType, int depth)
+        private static object ReadObject(XElement element, Type declaredType)
         {
             Dictionary<string, XElement> members = element.Elements()
                 .ToDictionary(NameOf, StringComparer.OrdinalIgnoreCase);
@@ -331,7 +322,7 @@ namespace CaldaVex.Core.Host.Transport
             ParameterInfo[] parameters = constructor.GetParameters();
             object[] arguments = parameters
                 .Select(p => members.TryGetValue(p.Name, out XElement value)
-                    ? ReadValue(value, p.ParameterType, depth + 1)
+                    ? ReadValue(value, p.ParameterType)
                     : (p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null))
                 .ToArray();
             object instance = constructor.Invoke(arguments);
@@ -342,7 +333,7 @@ namespace CaldaVex.Core.Host.Transport
                             members.ContainsKey(p.Name) &&
                             !parameters.Any(parameter => String.Equals(parameter.Name, p.Name, StringComparison.OrdinalIgnoreCase))))
             {
-                property.SetValue(instance, ReadValue(members[property.Name], property.PropertyType, depth + 1));
+                property.SetValue(instance, ReadValue(members[property.Name], property.PropertyType));
             }
             return instance;
         }
@@ -350,7 +341,7 @@ namespace CaldaVex.Core.Host.Transport
         /// <summary>
         /// Reads a JSON array as an array or as a list of the sequence's element type.
         /// </summary>
-        private static object ReadList(XElement element, Type type, int depth)
+        private static object ReadList(XElement element, Type type)
         {
             Type itemType = type.IsArray
                 ? type.GetElementType()
@@ -363,7 +354,7 @@ namespace CaldaVex.Core.Host.Transport
             var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
             foreach (XElement item in element.Elements())
             {
-                list.Add(ReadValue(item, itemType, depth + 1));
+                list.Add(ReadValue(item, itemType));
             }
             if (!type.IsArray)
             {
@@ -377,12 +368,12 @@ namespace CaldaVex.Core.Host.Transport
         /// <summary>
         /// Reads a JSON object as a dictionary by its member names.
         /// </summary>
-        private static object ReadDictionary(XElement element, Type keyType, Type valueType, int depth)
+        private static object ReadDictionary(XElement element, Type keyType, Type valueType)
         {
             var dictionary = (IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(keyType, valueType));
             foreach (XElement item in element.Elements())
             {
-                dictionary.Add(ReadScalar(NameOf(item), keyType), ReadValue(item, valueType, depth + 1));
+                dictionary.Add(ReadScalar(NameOf(item), keyType), ReadValue(item, valueType));
             }
             return dictionary;
         }
@@ -482,7 +473,7 @@ namespace CaldaVex.Core.Host.Transport
         /// </summary>
         private static string KindOf(XElement element)
         {
-            return (string)element.Attribute("type") ?? "string";
+            return (string)element.Attribute("type");
         }
 
         /// <summary>
@@ -490,7 +481,7 @@ namespace CaldaVex.Core.Host.Transport
         /// </summary>
         private static string NameOf(XElement element)
         {
-            return (string)element.Attribute("item") ?? element.Name.LocalName;
+            return (string)element.Attribute("item");
         }
 
         #endregion Reading

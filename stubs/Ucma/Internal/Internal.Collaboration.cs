@@ -40,22 +40,11 @@ namespace Microsoft.Rtc.Internal.Collaboration
         public string UserName { get; }
     }
 
-    /// <summary>The file offered by a file transfer call.</summary>
+    /// <summary>The file offered by a file transfer call; the stand-in routes the call without reading the file's details.</summary>
     public class FileTransferCallEstablishOptions : CallEstablishOptions
     {
         public FileTransferCallEstablishOptions(string fileName, long fileSize, string fileTransferId, LocalEndpoint endpoint, int requestId)
         {
-            FileName = fileName;
-            FileSize = fileSize;
-            FileTransferId = fileTransferId;
-            Endpoint = endpoint;
-            RequestId = requestId;
         }
-
-        public string FileName { get; }
-        public long FileSize { get; }
-        public string FileTransferId { get; }
-        public LocalEndpoint Endpoint { get; }
-        public int RequestId { get; }
     }
 }

@@ -134,18 +134,15 @@ namespace Microsoft.Rtc.Internal.Media
     {
         public uint PeerReceiveCapabilitySupportFlags { get; set; }
         public uint PeerSendCapabilitySupportFlags { get; set; }
-        public uint SendSsrcStart { get; private set; }
-        public uint SendSsrcEnd { get; private set; }
-        public uint ReceiveSsrcStart { get; private set; }
-        public uint ReceiveSsrcEnd { get; private set; }
         public MediaCollection<RtpCodec> SendCodecs { get; } = new MediaCollection<RtpCodec>();
         public MediaCollection<RtpCodec> ReceiveCodecs { get; } = new MediaCollection<RtpCodec>();
         public bool EnableFEC { get; set; }
         public int SendFECPayloadType { get; set; }
 
-        public void SetSendSSRCRange(uint start, uint end) { SendSsrcStart = start; SendSsrcEnd = end; }
+        // Media stays inert in the stand-in: no stream is sent, so the ranges are not kept.
+        public void SetSendSSRCRange(uint start, uint end) { }
 
-        public void SetReceiveSSRCRange(uint start, uint end) { ReceiveSsrcStart = start; ReceiveSsrcEnd = end; }
+        public void SetReceiveSSRCRange(uint start, uint end) { }
     }
 
     public class RtpAudioConfigurationContext : RtpConfigurationContext
@@ -493,11 +490,9 @@ namespace Microsoft.Rtc.Internal.Collaboration.Media
     {
         public MediaTransportInfo(MediaTransportAddress defaultAddress, List<MediaTransportCandidate> transportCandidates)
         {
-            DefaultAddress = defaultAddress;
             TransportCandidates = transportCandidates;
         }
 
-        public MediaTransportAddress DefaultAddress { get; }
         public List<MediaTransportCandidate> TransportCandidates { get; }
         public string IceV19Password { get; set; }
         public string IceV19Username { get; set; }

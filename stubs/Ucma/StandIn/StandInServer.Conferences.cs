@@ -12,7 +12,7 @@ namespace Microsoft.Rtc.StandIn
     {
         private int lastConferenceId;
 
-        internal ConferenceRecord CreateConference(Conversation organizer, ConferenceJoinOptions options)
+        internal ConferenceRecord CreateConference(Conversation organizer)
         {
             int id;
             lock (syncRoot)
@@ -22,9 +22,7 @@ namespace Microsoft.Rtc.StandIn
             return new ConferenceRecord(this)
             {
                 Uri = Normalize(organizer.Endpoint.OwnerUri) + ";gruu;opaque=app:conf:focus:id:" + id.ToString("X8"),
-                Subject = organizer.Subject,
-                AccessLevel = options.AdHocConferenceAccessLevel,
-                AutomaticLeaderAssignment = options.AdHocConferenceAutomaticLeaderAssignment
+                Subject = organizer.Subject
             };
         }
 
@@ -122,9 +120,6 @@ namespace Microsoft.Rtc.StandIn
             public StandInServer Server { get; }
             public string Uri;
             public string Subject;
-            public ConferenceAccessLevel AccessLevel;
-            public LobbyBypass LobbyBypass;
-            public AutomaticLeaderAssignment AutomaticLeaderAssignment;
             public bool Ended;
             public readonly List<ConferenceSession> Sessions = new List<ConferenceSession>();
             public readonly List<InstantMessagingCall> ImCalls = new List<InstantMessagingCall>();

@@ -67,7 +67,7 @@ namespace Microsoft.Rtc.StandIn
             NotifyContactChange(key, delta, new[] { new NotificationItem<Contact>(contact, PublishOperation.Delete) }, new NotificationItem<Group>[0]);
         }
 
-        internal void AddGroup(string ownerUri, string groupName, string groupData)
+        internal void AddGroup(string ownerUri, string groupName)
         {
             string key = Normalize(ownerUri);
             Group group;
@@ -80,7 +80,7 @@ namespace Microsoft.Rtc.StandIn
                     throw new PublishSubscribeException("A group named " + groupName + " exists already.", new SipResponseData(409, "Conflict"));
                 }
                 delta = ++list.DeltaNumber;
-                group = new Group(list.Groups.Count == 0 ? 1 : list.Groups.Keys.Max() + 1, groupName, groupData, delta);
+                group = new Group(list.Groups.Count == 0 ? 1 : list.Groups.Keys.Max() + 1, groupName, delta);
                 list.Groups[group.GroupId] = group;
             }
             NotifyContactChange(key, delta, new NotificationItem<Contact>[0], new[] { new NotificationItem<Group>(group, PublishOperation.Add) });
@@ -103,7 +103,7 @@ namespace Microsoft.Rtc.StandIn
             {
                 contactLists[key] = list = new ContactList();
                 // Every list starts with the default group, as on a real pool.
-                list.Groups[1] = new Group(1, "~", null, 0);
+                list.Groups[1] = new Group(1, "~", 0);
             }
             return list;
         }

@@ -126,7 +126,7 @@ namespace Microsoft.Rtc.StandIn
             }
         }
 
-        internal ProvisioningData GetProvisioningData(LocalEndpoint endpoint)
+        internal ProvisioningData GetProvisioningData()
         {
             string pool = PersistentChatPoolUri;
             return new ProvisioningData(new PersistentChatConfiguration(pool != null, pool, pool == null ? new string[0] : new[] { pool }));

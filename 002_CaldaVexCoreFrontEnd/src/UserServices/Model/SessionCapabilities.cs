@@ -108,8 +108,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model
         return true;
       }
 
-      // Exact equality with SupportedForGroup gives "group". Any other remaining value gives
-      // "private", which includes SupportedForPrivate and any extra flags combined with group.
+      // Exact equality with Group gives "group". Any other remaining value gives
+      // "private", which includes Private and any extra flags combined with group.
       return chatCapabilitySupport == ChatCapabilitySupport.Group ? "group" : "private";
     }
 

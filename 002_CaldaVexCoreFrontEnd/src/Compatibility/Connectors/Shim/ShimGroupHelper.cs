@@ -505,7 +505,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 else if (innerException is GroupSearchException groupSearchException)
                 {
                     Logger.Error("Could not retrieve group search results for user '{0}'. See the exception for details. Sending group list error event.", exception, this.shimConnectorState.LoggedOnUserId);
-                    // Only ServerBusy gets its own code; every other search failure reason is
+                    // Only ServiceBusy gets its own code; every other search failure reason is
                     // reported as ServerError.
                     ErrorCode code = groupSearchException.FailureReason == SearchFailureReason.ServiceBusy ? ErrorCode.SearchServerBusy : ErrorCode.ServerError;
                     EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.RequestGroupListFailed, code)));
@@ -609,7 +609,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 else if (innerException is Collaboration.Connectors.HistorySearchException historySearchException)
                 {
                     Logger.Error("Could not retrieve group search results for user '{0}' because an error occurred during the history search operation. See the exception for details.", exception, this.shimConnectorState.LoggedOnUserId);
-                    // Only ServerBusy is told apart; any other history search failure reason is
+                    // Only ServiceBusy is told apart; any other history search failure reason is
                     // sent as Unspecified.
                     ErrorCode code = historySearchException.FailureReason == SearchFailureReason.ServiceBusy ? ErrorCode.SearchServerBusy : ErrorCode.Unspecified;
                     EventUtilities.SafeRaise(this, ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.SearchHistoryFailed, code) { Destination = searchId }));

@@ -691,8 +691,8 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             else if (contactMatchCriteria != null)
             {
                 // With no contact ids, the own-messages settings become the two front-end flags.
-                // IncludeOwnMessages=false with Exclude gives (true, true).
-                // IncludeOwnMessages=true with Normal gives (true, false). Any other pairing gives
+                // IncludeOwnMessages=false with Blacklist gives (true, true).
+                // IncludeOwnMessages=true with Whitelist gives (true, false). Any other pairing gives
                 // (false, false).
                 nodeContactMatchCriteria = new CaldaVex.Core.FrontEnd.Compatibility.Model.Filter.ContactMatchCriteria(!contactMatchCriteria.IncludeOwnMessages && contactMatchCriteria.MatchMode == MatchMode.Blacklist || contactMatchCriteria.IncludeOwnMessages && contactMatchCriteria.MatchMode == MatchMode.Whitelist, contactMatchCriteria.MatchMode == MatchMode.Blacklist && !contactMatchCriteria.IncludeOwnMessages);
             }
@@ -727,7 +727,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
         }
 
         /// <summary>
-        /// Only a load failure with reason CorruptPreferences is replaced by the default value, so
+        /// Only a load failure with reason InvalidData is replaced by the default value, so
         /// one damaged section does not fail the whole load. Any other failure is rethrown and
         /// reaches the catch blocks of LoadPreferences.
         /// </summary>
@@ -1008,8 +1008,8 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                     filterNode.ChatMatchCriteria.MarkAsRead);
 
                 // The reverse mapping: IncludeOwnMessages is the inverse of Negative. MatchMode is
-                // Normal when names are listed, or when Me is set without Negative. Otherwise it
-                // is Exclude. Names default to an empty list rather than null.
+                // Whitelist when names are listed, or when Me is set without Negative. Otherwise it
+                // is Blacklist. Names default to an empty list rather than null.
                 var contactMatchCriteria = new ContactMatchCriteria(!filterNode.ContactMatchCriteria.Negative, filterNode.ContactMatchCriteria.Names ?? Array.Empty<string>(), filterNode.ContactMatchCriteria.Names != null && filterNode.ContactMatchCriteria.Names.Any() || filterNode.ContactMatchCriteria.Me && !filterNode.ContactMatchCriteria.Negative ? MatchMode.Whitelist : MatchMode.Blacklist);
 
                 // Positive parts are joined with single spaces. Each conjunctive part adds its own

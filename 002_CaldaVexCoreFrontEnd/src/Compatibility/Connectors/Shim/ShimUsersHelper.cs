@@ -104,8 +104,8 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 
 					if (AutoSubscribeUsers)
 					{
-						// Contacts added here are subscribed with ExpireWhenDisposed, unlike the
-						// public SubscribeUser, which uses Persistent.
+						// Contacts added here are subscribed with Transient, unlike the
+						// public SubscribeUser, which uses NewContact.
 						SubscribeUser(contactId.ToEnumerable(), SubscriptionMode.Transient);
 					}
 				}
@@ -136,7 +136,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 			}
 			catch (PreferencesSaveException ex)
 			{
-                // StaleVersion and Cancelled mean another endpoint changed preferences at the same
+                // Conflict and MaybeConflict mean another endpoint changed preferences at the same
                 // time. The add is dropped quietly with no error event, so the front end gets
                 // neither a success nor a failure for this contact.
                 if (ex.FailureReason == PreferencesOperationFailureReason.Conflict || ex.FailureReason == PreferencesOperationFailureReason.MaybeConflict)
@@ -585,8 +585,8 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 		/// <param name="userIds">The IDs of the users to subscribe to.</param>
 		public void SubscribeUser(IEnumerable<string> userIds)
 		{
-			// Public subscriptions are Persistent, while auto-subscriptions for added contacts use
-			// ExpireWhenDisposed.
+			// Public subscriptions are NewContact, while auto-subscriptions for added contacts use
+			// Transient.
 			SubscribeUser(userIds, SubscriptionMode.NewContact);
 		}
 
@@ -764,7 +764,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 				new ChatEventEventArgs<ChatEvent>(new ContactAddedEvent(userId, displayName, string.Empty)));
 
 			// Contacts added from any source, including other endpoints, are auto-subscribed when
-			// the flag is set, using the same ExpireWhenDisposed mode as AddContact.
+			// the flag is set, using the same Transient mode as AddContact.
 			if (AutoSubscribeUsers)
 			{
 				try

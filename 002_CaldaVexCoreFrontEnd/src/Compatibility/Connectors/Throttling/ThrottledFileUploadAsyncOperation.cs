@@ -53,25 +53,20 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling
 
         protected async override void DoProcess()
         {
-            var policyOperation = SafeExecutePolicyFunction(() => this.fileUploadPolicy.TryBeginOperation());
-            if (policyOperation == null)
+            this.throttlePolicyOperation = SafeExecutePolicyFunction(() => this.fileUploadPolicy.TryBeginOperation());
+            if (this.throttlePolicyOperation == null)
             {
                 // The method returns without completing the promise. Completion is left to
                 // whatever disposed the policy or cancels the operation.
                 Logger.Debug("DoProcess aborting - RequestOperation failed, policy disposed"); return;
             }
 
-            if (policyOperation.IsRejected)
+            if (this.throttlePolicyOperation.IsRejected)
             {
                 Logger.Info("Operation to upload file batch '{0}' to chat '{1}' on connector '{2}' has been throttled due to violation of '{3}'.", this.batchRequest.BatchId, this.batchRequest.ChatId, this.connector, this.fileUploadPolicy);
-                // A rejected operation is still ended, so whatever the policy recorded for the
-                // attempt is released. It is not kept, so OnComplete does not end it twice.
-                policyOperation.EndOperation();
                 this.CompleteWithResult(new ThrottledFileUploadResult(true));
                 return;
             }
-
-            this.throttlePolicyOperation = policyOperation;
 
             // The batch is sent only after a slot is held, which keeps concurrent uploads within
             // the policy's limits. Upload failures are reported by the connector's own events, so

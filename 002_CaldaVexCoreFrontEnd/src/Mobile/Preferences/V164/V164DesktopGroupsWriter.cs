@@ -67,7 +67,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V164
             }
             catch (PreferencesSaveException ex)
             {
-                // ChangeConflict maps to Conflict, malformed or invalid data to InvalidData, and
+                // Conflict maps to Conflict, malformed or invalid data to InvalidData, and
                 // anything else stays Unknown.
                 var failureReason = WritePreferencesFailureReason.Unknown;
                 switch (ex.FailureReason)

@@ -134,9 +134,8 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V2
 			catch (PreferencesLoadException loadException)
 			{
 				const string reason = "The value for the preferences with the expected key 'mobile2' could not be loaded as the environment encountered an error. See the inner exception for details.";
-				// Only unauthorized access keeps a specific failure reason; every other load error
-				// is reported as Unknown.
-				var translatedFailureReason = loadException.FailureReason == PreferencesOperationFailureReason.RequestFailure ? ReadPreferencesFailureReason.Unknown : ReadPreferencesFailureReason.Unknown;
+				// Every environment failure code becomes Unknown.
+				var translatedFailureReason = ReadPreferencesFailureReason.Unknown;
 				throw new DataReadException<ReadPreferencesFailureReason>(reason, loadException, translatedFailureReason);
 			}
 			catch (TimeoutException timeoutException)

@@ -122,9 +122,8 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V31
             catch (PreferencesLoadException e)
             {
                 String exceptionMessage = String.Format("The value for the preferences with the expected key '{0}' could not be loaded as the environment encountered an error. See the inner exception for details.", customPreferencesKey);
-                // Only KeyNotFound gets its own reason, NonexistingPreferences, and every other
-                // environment code becomes Unknown.
-                ReadPreferencesFailureReason failureReason = (e.FailureReason == PreferencesOperationFailureReason.LocalRepositoryFailure) ? ReadPreferencesFailureReason.Unknown : ReadPreferencesFailureReason.Unknown;
+                // Every environment failure code becomes Unknown.
+                ReadPreferencesFailureReason failureReason = ReadPreferencesFailureReason.Unknown;
                 throw new DataReadException<ReadPreferencesFailureReason>(exceptionMessage, e, failureReason);
             }
             catch (TimeoutException e)

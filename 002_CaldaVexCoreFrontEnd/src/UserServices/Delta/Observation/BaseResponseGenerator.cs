@@ -1,3 +1,4 @@
+using System.Linq;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
 using CaldaVex.Core.FrontEnd.UserServices.Preferences;
@@ -80,6 +81,15 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Observation
                 Compatibility.Model.ChatType.Private => ChatType.Private,
                 _ => ChatType.Private,
             };
+        }
+
+        /// <summary>
+        /// Gets the sum of the unread counts of every conversation of the session.
+        /// </summary>
+        protected int GetGlobalUnreadCount()
+        {
+            var unreadCounts = SessionModel.ConversationUnreadCounts;
+            return unreadCounts.ModelIds.Sum(id => unreadCounts.GetModel(id).UnreadCount);
         }
     }
 }

@@ -631,12 +631,6 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Observation
             return result;
         }
 
-        private int GetGlobalUnreadCount()
-        {
-            var unreadCounts = SessionModel.ConversationUnreadCounts;
-            return unreadCounts.ModelIds.Sum(id => unreadCounts.GetModel(id).UnreadCount);
-        }
-
         private Message ConvertMessage(ConversationMessageItem item)
         {
             var message = item.Message;

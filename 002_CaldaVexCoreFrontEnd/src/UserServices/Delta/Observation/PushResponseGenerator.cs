@@ -3,6 +3,7 @@ using System.Linq;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Utilities;
+using CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
 using CaldaVex.Core.FrontEnd.UserServices.Preferences;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Conversation;
@@ -124,31 +125,12 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Observation
                 }
             }
 
-            var chatType = ConvertChatType(this.chatTypeResolver.GetChatType(chatId));
+            var chatType = ConvertChatType(this.chatTypeResolver.GetChatType(chatId).ToLegacyChatType());
             var options = NotificationPreferencesPolicy.GetUnreadCountUpdatePushNotificationOptions(chatId, update);
             Logger.Verbose("Pushing unread count '{0}' of chat '{1}'.", update.UnreadCount, chatId);
             return new PushResponseBundle(new UnreadCountPushResponse(GetGlobalUnreadCount(), update, chatId, chatType, metadata), options.Options).ToEnumerable();
         }
 
         private static IEnumerable<PushResponseBundle> None() => Enumerable.Empty<PushResponseBundle>();
-
-        private static ChatType ConvertChatType(Collaboration.Model.ChatType chatType)
-        {
-            switch (chatType)
-            {
-                case Collaboration.Model.ChatType.Group:
-                    return ChatType.Group;
-                case Collaboration.Model.ChatType.Multiparty:
-                    return ChatType.Multiparty;
-                default:
-                    return ChatType.Private;
-            }
-        }
-
-        private int GetGlobalUnreadCount()
-        {
-            var unreadCounts = SessionModel.ConversationUnreadCounts;
-            return unreadCounts.ModelIds.Sum(id => unreadCounts.GetModel(id).UnreadCount);
-        }
     }
 }

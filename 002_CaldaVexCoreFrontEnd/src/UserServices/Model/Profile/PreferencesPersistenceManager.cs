@@ -7,8 +7,6 @@ using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Collaboration.Model.Preferences;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
-using CaldaVex.Core.Common;
-using CaldaVex.Core.Common.Concurrency.Tap;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
 {
@@ -52,7 +50,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
             List<IContactPreference> contactPreferencesList = contactPreferences.ToList();
             ExecutePreferencesOperation(
                 string.Format(CultureInfo.InvariantCulture, "add '{0}' contacts", contactPreferencesList.Count),
-                (connector, contactPreferences1) => connector.AddContactsAsync(contactPreferences1, new SynchronousProgress<QueryProgressNotification<string, IContactPreference>>(progress => { })),
+                (connector, contactPreferences1) => connector.AddContactsAsync(contactPreferences1, null),
                 contactPreferencesList);
         }
 
@@ -62,7 +60,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
             List<string> contactIdsList = contactIds.ToList();
             ExecutePreferencesOperation(
                 string.Format(CultureInfo.InvariantCulture, "remove '{0}' contacts", contactIdsList.Count),
-                (connector, ids) => connector.RemoveContactsAsync(ids, new SynchronousProgress<QueryProgressNotification<string, IContactPreference>>(progress => { })),
+                (connector, ids) => connector.RemoveContactsAsync(ids, null),
                 contactIdsList);
         }
 

@@ -45,8 +45,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
 
 		public static PresenceActivity ToPresenceActivity(this Collaboration.Model.Users.PresenceActivity presenceActivity)
 		{
-			// Two names differ between the enums: InConference maps to InAConference and InMeeting
-			// maps to InAMeeting. Values outside the listed cases throw ArgumentException.
+			// Values outside the listed cases throw ArgumentException.
 			switch (presenceActivity)
 			{
 				case Collaboration.Model.Users.PresenceActivity.OffWork:

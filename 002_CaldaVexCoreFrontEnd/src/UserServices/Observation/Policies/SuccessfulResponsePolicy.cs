@@ -87,7 +87,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Policies
             foreach (var groupId in groupsUpdatesResponse.GroupUpdates.Keys)
             {
                 var joinedStateUpdates = groupsUpdatesResponse.GroupUpdates[groupId].OfType<JoinedStateUpdate>();
-                // A group is removed only when a Left update was sent, the model still exists and
+                // A group is removed only when an Idle (left) update was sent, the model still exists and
                 // its current state is internal, so a group rejoined since the update was queued
                 // is kept.
                 if (joinedStateUpdates.Any(joinedStateUpdate => joinedStateUpdate.JoinedState == JoinedState.Idle && this.sessionModel.Groups.HasModel(groupId) && this.sessionModel.Groups.GetModel(groupId).State.IsInternalGroupState()))

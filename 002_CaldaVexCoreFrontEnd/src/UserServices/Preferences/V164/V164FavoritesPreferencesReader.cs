@@ -12,7 +12,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Preferences.V164 {
         /// <summary>
         /// Describes this reader's ability to read V164 favorites preferences from a <see cref="IReadableCustomPreferencesEnvironment" />.
         /// </summary>
-        private static readonly IReadOperationDescription ReadOperationDescription = new ReadOperationDescription("Read Favorites Preferences v16.4");
+        private static readonly IReadOperationDescription ReadOperationDescription = new ReadOperationDescription(OperationName);
 
         /// <summary>
         /// The operation that is being performed.
@@ -135,10 +135,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Preferences.V164 {
                 throw exception;
             } catch(PreferencesLoadException ex) {
                 var message = "The value for the preferences with the expected key '" + this.preferenceKey + "' could not be loaded as the environment encountered an error. See the inner exception for details.";
-                // Only AccessDenied is kept as a distinct reason. Every other environment failure
-                // code becomes Unknown.
-                var reason = ex.FailureReason == PreferencesOperationFailureReason.RequestFailure ? ReadPreferencesFailureReason.Unknown : ReadPreferencesFailureReason.Unknown;
-                var exception = new DataReadException<ReadPreferencesFailureReason>(message, ex, reason);
+                // Every environment failure code becomes Unknown.
+                var exception = new DataReadException<ReadPreferencesFailureReason>(message, ex, ReadPreferencesFailureReason.Unknown);
                 throw exception;
             } catch(TimeoutException e) {
                 var message = "The value for the preferences with the expected key '" + this.preferenceKey + "' could not be loaded as the operation to load preferences timed out.";

@@ -81,7 +81,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Preferences.V164 {
             } catch(PreferencesSaveException ex) {
                 var message = "Could not write preferences for key '" + this.preferencesKey + "' as the environment failed to save preferences. See the inner exception for details.";
                 WritePreferencesFailureReason reason;
-                // Conflict is kept as Conflict. InvalidData and InvalidIdentifiers both become
+                // Conflict is kept as Conflict. InvalidData and InvalidArguments both become
                 // InvalidData. Every other code becomes Unknown.
                 switch(ex.FailureReason) {
                     case PreferencesOperationFailureReason.Conflict:

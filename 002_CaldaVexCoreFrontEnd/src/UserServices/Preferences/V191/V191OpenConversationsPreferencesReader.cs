@@ -135,9 +135,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Preferences.V191 {
                 throw exception;
             } catch(PreferencesLoadException ex) {
                 var message = "The value for the preferences with the expected key '" + this.preferenceKey + "' could not be loaded as the environment encountered an error. See the inner exception for details.";
-                // Only AccessDenied is kept as a distinct reason. Every other environment failure
-                // code becomes Unknown.
-                var reason = ex.FailureReason == PreferencesOperationFailureReason.RequestFailure ? ReadPreferencesFailureReason.Unknown : ReadPreferencesFailureReason.Unknown;
+                // Every environment failure code becomes Unknown.
+                var reason = ReadPreferencesFailureReason.Unknown;
                 var exception = new DataReadException<ReadPreferencesFailureReason>(message, ex, reason);
                 throw exception;
             } catch(TimeoutException e) {

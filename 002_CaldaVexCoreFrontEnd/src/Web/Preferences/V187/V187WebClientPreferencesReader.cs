@@ -122,9 +122,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V187
             catch (PreferencesLoadException e)
             {
                 string message = "The value for the preferences with the expected key 'mlweb.preferences.v187' could not be loaded as the environment encountered an error. See the inner exception for details.";
-                // Only NoPreferencesSaved maps to NoPreferencesFound, so callers can tell missing
-                // preferences apart from other failures. Every other code becomes Unknown.
-                ReadPreferencesFailureReason readFailureReason = e.FailureReason == PreferencesOperationFailureReason.LocalRepositoryFailure ? ReadPreferencesFailureReason.Unknown : ReadPreferencesFailureReason.Unknown;
+                // Every environment failure code becomes Unknown.
+                ReadPreferencesFailureReason readFailureReason = ReadPreferencesFailureReason.Unknown;
                 throw new DataReadException<ReadPreferencesFailureReason>(message, e, readFailureReason);
             }
             catch (TimeoutException e)

@@ -149,9 +149,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V191
             catch (PreferencesLoadException exception)
             {
                 var message = string.Format("The value for the preferences with the expected key '{0}' could not be loaded as the environment encountered an error. See the inner exception for details.", PreferenceKey);
-                // Only a Disallowed failure from the store keeps its meaning; every other store
-                // failure, like the other exceptions here, is reported as Unknown.
-                var reason = exception.FailureReason == PreferencesOperationFailureReason.RequestFailure ? ReadPreferencesFailureReason.Unknown : ReadPreferencesFailureReason.Unknown;
+                // Every store failure, like the other exceptions here, is reported as Unknown.
+                var reason = ReadPreferencesFailureReason.Unknown;
                 
                 throw new DataReadException<ReadPreferencesFailureReason>(message, exception, reason);
             }

@@ -85,8 +85,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V193
             }
             catch (PreferencesSaveException ex)
             {
-                // Environment failure codes are mapped as follows: OperationConflictsWithState
-                // becomes Conflict; InvalidData and DataTooLarge both become InvalidData; anything
+                // Environment failure codes are mapped as follows: Conflict
+                // becomes Conflict; InvalidData and InvalidArguments both become InvalidData; anything
                 // else becomes Unknown.
                 var failureReason = ex.FailureReason ==
                                     PreferencesOperationFailureReason.Conflict
