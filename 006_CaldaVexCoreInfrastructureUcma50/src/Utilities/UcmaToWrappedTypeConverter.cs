@@ -118,8 +118,8 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
         /// <param name="instantMessagingFormat">Type to convert.</param>
         public static WrappedInstantMessagingFormat ToWrapped(this InstantMessagingFormat instantMessagingFormat)
         {
-            // Start from None and OR in each recognised flag. An input that sets none of the flags
-            // below comes back as None.
+            // Start from no flag (0) and OR in each recognised flag. An input that sets none of the
+            // flags below comes back as 0.
             WrappedInstantMessagingFormat wrappedInstantMessagingFormat = default(WrappedInstantMessagingFormat);
 
             // All is tested first and returned alone, so an input that holds every bit of All maps

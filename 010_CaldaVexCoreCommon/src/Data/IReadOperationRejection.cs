@@ -6,11 +6,6 @@ namespace CaldaVex.Core.Common.Data
     public interface IReadOperationRejection
     {
         /// <summary>
-        /// Gets the operation that was rejected.
-        /// </summary>
-        IReadOperationDescription OperationDescription { get; }
-
-        /// <summary>
         /// Gets the reason why the operation was rejected.
         /// </summary>
         string Reason { get; }

@@ -18,8 +18,10 @@ namespace CaldaVex.Core.Common.Data
             Reason = reason;
         }
 
-        /// <inheritdoc/>
-        public IReadOperationDescription OperationDescription { get; }
+        /// <summary>
+        /// Gets the operation that was rejected.
+        /// </summary>
+        protected IReadOperationDescription OperationDescription { get; }
 
         /// <inheritdoc/>
         public string Reason { get; }

@@ -46,13 +46,7 @@ namespace CaldaVex.Core.Common.Utilities
         /// <param name="eventArgsFactory">Builds the event arguments.</param>
         public static void SafeRaise<T>(this object sender, ref EventHandler<T> eventHandler, Func<T> eventArgsFactory)
         {
-            AssertionHelper.NotNull(eventArgsFactory, nameof(eventArgsFactory));
-
-            EventHandler<T> handler = System.Threading.Volatile.Read(ref eventHandler);
-            if (handler != null)
-            {
-                SafeRaise(sender, handler, eventArgsFactory());
-            }
+            SafeRaise(sender, System.Threading.Volatile.Read(ref eventHandler), eventArgsFactory);
         }
 
         /// <summary>

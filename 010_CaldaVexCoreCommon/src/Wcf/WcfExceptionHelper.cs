@@ -51,7 +51,8 @@ namespace CaldaVex.Core.Common.Wcf
                     return true;
 
                 case MessageSecurityException securityException:
-                    failureReason = GetStatusCode(securityException) == HttpStatusCode.Unauthorized || GetStatusCode(securityException) == null ? WcfRequestFailureReason.Unauthorized : GetFailureReason(GetStatusCode(securityException).Value);
+                    HttpStatusCode? securityStatusCode = GetStatusCode(securityException);
+                    failureReason = securityStatusCode.HasValue ? GetFailureReason(securityStatusCode.Value) : WcfRequestFailureReason.Unauthorized;
                     return true;
 
                 case CommunicationObjectFaultedException _:
@@ -61,7 +62,7 @@ namespace CaldaVex.Core.Common.Wcf
                     failureReason = WcfRequestFailureReason.CreatedIncorrectly;
                     return true;
 
-                case CommunicationException communicationException when communicationException.InnerException is QuotaExceededException || communicationException is QuotaExceededException:
+                case CommunicationException communicationException when communicationException.InnerException is QuotaExceededException:
                     failureReason = WcfRequestFailureReason.MessageSizeExceeded;
                     return true;
 

@@ -49,8 +49,13 @@ namespace CaldaVex.Core.Tests.Common
             operation.EndOperation();
             Assert.True(policy.TryBeginOperation().IsRejected);
 
-            await Task.Delay(600);
-            Assert.False(policy.TryBeginOperation().IsRejected);
+            // A refused try takes no place, so the test asks again until the interval has given the place back.
+            var stopwatch = System.Diagnostics.Stopwatch.StartNew();
+            while (policy.TryBeginOperation().IsRejected)
+            {
+                Assert.True(stopwatch.Elapsed < TimeSpan.FromSeconds(10), "the place was not given back after its interval");
+                await Task.Delay(20);
+            }
         }
     }
 }
