@@ -113,7 +113,7 @@ namespace CaldaVex.Core.Host
             var tokenHandler = module == ModuleIdentifier.PrivateApi
                 ? CreateLogOnTokenHandler("web", configuration.Web.AuthenticationTokenSigningCertificateThumbprint)
                 : CreateLogOnTokenHandler("mobile", configuration.Mobile.AuthenticationTokenSigningCertificateThumbprint);
-            var concierges = strategies.Select(s => (ISecondLineConcierge)new LogOnConcierge(sessionsManager, null, s.Key, s.Value, StopwatchFactory.Instance, licensePolicies[module], tokenHandler,
+            var concierges = strategies.Select(s => (ISecondLineConcierge)new LogOnConcierge(sessionsManager, GetPushConnectionFactory(), s.Key, s.Value, StopwatchFactory.Instance, licensePolicies[module], tokenHandler,
                 new ConciergeClientRequestValidatorFactory().CreateLogOnRequestValidator(supportedModalities))).ToList();
             concierges.Add(new ResumeSessionConcierge(sessionsManager, new SessionClientRequestValidatorFactory().CreateClientRequestValidator(supportedModalities)));
             return concierges;
