@@ -6,6 +6,7 @@ namespace CaldaVex.Core.Host
     using CaldaVex.Core.Common.Api.Push;
     using CaldaVex.Core.Common.Logging;
     using CaldaVex.Core.FrontEnd.UserServices.Connection;
+    using CaldaVex.Core.Host.Data.Configuration.Mobile;
 
     /// <summary>
     ///     Step 5, the push connections that the log-on concierges hand to the sessions they create: the Apple Push
@@ -18,12 +19,14 @@ namespace CaldaVex.Core.Host
 
         private IPushConnectionFactory GetPushConnectionFactory()
         {
-            if (pushConnectionFactory != null)
-            {
-                return pushConnectionFactory;
-            }
+            return pushConnectionFactory ?? (pushConnectionFactory = CreatePushConnectionFactory(configuration.Mobile));
+        }
 
-            var mobile = configuration.Mobile;
+        /// <summary>
+        ///     Creates the push connection factory of the given mobile configuration.
+        /// </summary>
+        internal static IPushConnectionFactory CreatePushConnectionFactory(IReadOnlyMobileModuleConfiguration mobile)
+        {
             ApplePushNotificationClient appleClient = null;
             if (!mobile.IsApnsDisabled)
             {
@@ -41,12 +44,11 @@ namespace CaldaVex.Core.Host
             if (!string.IsNullOrWhiteSpace(mobile.FcmPushServiceUrl))
             {
                 androidClient = new FirebaseCloudMessagingClient(new Uri(mobile.FcmPushServiceUrl));
-                Started("the FCM client", androidClient);
             }
 
-            pushConnectionFactory = new PushConnectionFactory(appleClient, androidClient);
-            Logger.Info("Built push connection factory '{0}'.", pushConnectionFactory);
-            return pushConnectionFactory;
+            var factory = new PushConnectionFactory(appleClient, androidClient);
+            Logger.Info("Built push connection factory '{0}'.", factory);
+            return factory;
         }
     }
 }

@@ -14,9 +14,9 @@ namespace CaldaVex.Core.Common.Api.Push
     /// <summary>
     /// Sends data messages to Firebase Cloud Messaging through its HTTP interface: a JSON POST naming the device's
     /// registration ID in <c>to</c> and the message in <c>data</c>. The service answers each registration ID with a
-    /// message ID or an error.
+    /// message ID or an error. Its HTTP client lives as long as the process.
     /// </summary>
-    public sealed class FirebaseCloudMessagingClient : IDisposable
+    public sealed class FirebaseCloudMessagingClient
     {
         private readonly Uri url;
         private readonly HttpClient client = new HttpClient();
@@ -63,12 +63,6 @@ namespace CaldaVex.Core.Common.Api.Push
                 Logger.Verbose("Firebase Cloud Messaging at '{0}' took message '{1}' for device '{2}'.", this.url, result["message_id"], registrationId);
                 return null;
             }
-        }
-
-        /// <inheritdoc />
-        public void Dispose()
-        {
-            this.client.Dispose();
         }
 
         /// <inheritdoc />
