@@ -47,7 +47,8 @@ namespace CaldaVex.Core.ManagementTool.Runtime
     internal partial class App : Application, ISingleInstanceApp
     {
         /// <summary>
-        /// Provides the relative path to the ManagementTool log.
+        /// Provides the path to the ManagementTool log, relative to the tool's folder: the file that Config\log.config beside
+        /// the tool names for the shared Logger.
         /// </summary>
         private const string ManagementLogPath = @"logs\ManagementTool.log";
 
@@ -294,7 +295,7 @@ namespace CaldaVex.Core.ManagementTool.Runtime
                                                                                        ucmaConfigurationPolicy, 
                                                                                        new GroupAliasesConfigurationPolicy());
 
-                var aboutViewModel = new AboutViewModel(ManagementLogPath, this.localConfiguration.HostServiceInstallationDirectoryPath, this.localConfiguration.ProductName, 
+                var aboutViewModel = new AboutViewModel(System.IO.Path.Combine(EnvironmentInfo.BaseDirectoryPath, ManagementLogPath), this.localConfiguration.HostServiceInstallationDirectoryPath, this.localConfiguration.ProductName, 
                                                         messageDisplayService, fileUtilities, processManager, fileExplorerManager);
 
                 Logger.Verbose("Completing initialization of application dependencies by initializing application view model.");
