@@ -18,9 +18,8 @@ namespace CaldaVex.Core.Tests.ManagementTool
 {
     public class ConfigurationValidationTests
     {
-        private static GeneralValidationErrorCode[] ValidateGeneralSettings(ReadOnlyConfiguration configuration)
+        internal static object[] Validate(ReadOnlyConfiguration configuration, params ModuleIdentifier[] modules)
         {
-            var modules = new[] { ModuleIdentifier.PrivateApi };
             var conversationHistoryPolicy = new UcmaConfigurationConversationHistoryPolicy();
             var packageFactory = new ConfigurationValidatorPackageFactory(
                 new LicenseDataValidatorFactory(),
@@ -35,10 +34,12 @@ namespace CaldaVex.Core.Tests.ManagementTool
                 new UcmaConfigurationPolicy(conversationHistoryPolicy, new UcmaConfigurationExchangeConnectivityPolicy(conversationHistoryPolicy)),
                 new GroupAliasesConfigurationPolicy());
 
-            return packageFactory.CreateConfigurationValidatorPackage(configuration).ConfigurationValidator.Validate(configuration)
-                .OfType<ValidationError<GeneralValidationErrorCode>>()
-                .Select(error => error.ErrorCode)
-                .ToArray();
+            return packageFactory.CreateConfigurationValidatorPackage(configuration).ConfigurationValidator.Validate(configuration).ToArray();
+        }
+
+        private static GeneralValidationErrorCode[] ValidateGeneralSettings(ReadOnlyConfiguration configuration)
+        {
+            return Validate(configuration, ModuleIdentifier.PrivateApi).OfType<ValidationError<GeneralValidationErrorCode>>().Select(error => error.ErrorCode).ToArray();
         }
 
         [Fact]
