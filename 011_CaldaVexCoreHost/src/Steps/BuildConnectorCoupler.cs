@@ -15,6 +15,8 @@ namespace CaldaVex.Core.Host
     using CaldaVex.Core.Common.Utilities;
     using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
     using CaldaVex.Core.Host.Data.Aliases;
+    using CaldaVex.Core.Host.Data.Configuration.General;
+    using CaldaVex.Core.Host.Data.Configuration.GroupAliases;
     using CaldaVex.Core.Host.Data.Database;
     using CaldaVex.Core.Host.GroupAliases;
     using CaldaVex.Core.Infrastructure.Exchange;
@@ -72,12 +74,13 @@ namespace CaldaVex.Core.Host
         }
 
         /// <summary>
-        ///     Creates the group alias decorator over the group alias database when group aliases are enabled and the
-        ///     database can be reached; otherwise returns <c>null</c>.
+        ///     Creates the group alias decorator over the group alias database when group aliases are effectively
+        ///     enabled (the module supports them, group chat is on, and they are turned on) and the database can be
+        ///     reached; otherwise returns <c>null</c>.
         /// </summary>
         private IGroupAliasConnectorFactory CreateGroupAliasConnectorFactory()
         {
-            if (!configuration.GroupAliases.AreGroupAliasesEnabled)
+            if (!new GroupAliasesConfigurationPolicy().IsGroupAliasesEffectivelyEnabled(configuration.GroupAliases, configuration.General, new GeneralConfigurationPolicy(), modulePolicy))
             {
                 return null;
             }

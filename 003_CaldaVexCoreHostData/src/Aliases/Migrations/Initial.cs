@@ -17,12 +17,12 @@ namespace CaldaVex.Core.Host.Data.Aliases.Migrations
 						GlobalEventId = c.Long(nullable: false, identity: true),
 						AggregateId = c.String(maxLength: 256),
 						EventId = c.Long(nullable: false),
-						Date = c.DateTimeOffset(nullable: false, precision: 7),
-						EventType = c.String(),
-						SerializedEvent = c.String(),
-						UserId = c.String(),
-						DeviceId = c.String(),
-						ExtensionData = c.String(),
+						Timestamp = c.DateTimeOffset(nullable: false, precision: 7),
+						EventPayload = c.String(),
+						RequestId = c.String(),
+						Context = c.String(),
+						Version = c.String(),
+						UserAgent = c.String(),
 					})
 				.PrimaryKey(t => t.GlobalEventId)
 				.Index(t => new { t.AggregateId, t.EventId }, unique: true);
