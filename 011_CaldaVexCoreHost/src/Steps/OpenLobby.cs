@@ -55,8 +55,7 @@ namespace CaldaVex.Core.Host
         {
             var isMobile = module == ModuleIdentifier.MobileChat;
             var description = isMobile ? "Mobile" : "Web";
-            var poolManager = new LocalPoolManager();
-            poolManager.Initialize();
+            var poolManager = CreatePoolManager(isMobile);
             Started(description + " pool manager", poolManager);
 
             var cache = new UserServicesSessionsCache(new InMemoryCounter(description + " sessions"));
