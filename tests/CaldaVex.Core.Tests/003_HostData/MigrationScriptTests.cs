@@ -5,8 +5,6 @@ namespace CaldaVex.Core.Tests.HostData
     using System.Data.Entity.Migrations;
     using System.Data.Entity.Migrations.Infrastructure;
     using System.Linq;
-    using System.Net;
-    using System.Net.Sockets;
 
     using CaldaVex.Core.Host.Data.Aliases.Migrations;
     using CaldaVex.Core.Host.Data.Database.EventSourcing;
@@ -16,7 +14,7 @@ namespace CaldaVex.Core.Tests.HostData
     /// <summary>
     ///     The management tool's script job for both databases: each migration's model resource loads, matches the
     ///     model of the code (a mismatch stops the script), and the script creates every column the entities map.
-    ///     Scripting from the empty database needs no server; the connection string names a closed loopback port.
+    ///     Scripting from the empty database needs no server (none runs on this machine).
     /// </summary>
     public sealed class MigrationScriptTests
     {
@@ -26,21 +24,12 @@ namespace CaldaVex.Core.Tests.HostData
         public void InstallScriptCreatesTheColumnsTheEntitiesMap(string configurationType, string table, Type[] entities)
         {
             var configuration = (DbMigrationsConfiguration)Activator.CreateInstance(typeof(Initial).Assembly.GetType(configurationType), true);
-            configuration.TargetDatabase = new DbConnectionInfo(string.Format("Data Source=localhost,{0};Initial Catalog=Pool;Integrated Security=True;Connect Timeout=1", GetClosedPort()), "System.Data.SqlClient");
+            configuration.TargetDatabase = new DbConnectionInfo("Data Source=localhost;Initial Catalog=Model;Integrated Security=True;Connect Timeout=1", "System.Data.SqlClient");
 
             var script = new MigratorScriptingDecorator(new DbMigrator(configuration)).ScriptUpdate("0", null);
 
             Assert.Contains("CREATE TABLE [dbo].[" + table + "]", script);
             Assert.All(entities.SelectMany(e => e.GetProperties()), p => Assert.Contains("[" + p.Name + "] [", script));
-        }
-
-        private static int GetClosedPort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }
