@@ -214,7 +214,12 @@ namespace CaldaVex.Core.Host.Pooling
                 var wasActive = IsActive;
                 var duplicates = await SynchronizeAsync(wasActive);
                 SetActive(heartbeatTimer != null);
-                RaiseLocalDuplicates(duplicates);
+
+                // After a lost database the local sessions are gone already; only an active server has duplicates to end.
+                if (wasActive)
+                {
+                    RaiseLocalDuplicates(duplicates);
+                }
             }
             catch (DatabaseOperationException ex)
             {
