@@ -44,7 +44,7 @@ namespace CaldaVex.Core.Host
         ///     with the token signing certificate (found by thumbprint in the machine's or the user's personal store).
         ///     Without that certificate no log-on token can be verified.
         /// </summary>
-        private static ITokenHandler CreateLogOnTokenHandler(string audience, string certificateThumbprint)
+        internal static ITokenHandler CreateLogOnTokenHandler(string audience, string certificateThumbprint)
         {
             var certificate = FindCertificate(certificateThumbprint, StoreLocation.LocalMachine) ?? FindCertificate(certificateThumbprint, StoreLocation.CurrentUser);
             if (certificate == null)

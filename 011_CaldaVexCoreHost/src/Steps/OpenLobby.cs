@@ -43,6 +43,10 @@ namespace CaldaVex.Core.Host
                 var sessionFactory = module == ModuleIdentifier.MobileChat ? CreateMobileSessionFactory() : CreateWebSessionFactory();
                 var frontDesk = new FrontDeskConcierge(CreateConcierges(module, CreateSessionsManager(module, sessionFactory)));
                 pairs.Add(new KeyValuePair<IPersistentConnectionListener, IFrontDeskConcierge>(CreateConnectionListener(module), frontDesk));
+                if (module == ModuleIdentifier.MobileChat)
+                {
+                    StartMobileServices();
+                }
             }
 
             var lobby = new Lobby(pairs);
