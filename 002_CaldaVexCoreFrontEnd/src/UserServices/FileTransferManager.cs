@@ -14,7 +14,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices
     /// <summary>
     /// Transfers the files and photos of one session through its connector. File and photo IDs
     /// arrive serialized, as the client got them; an ID the connector cannot read, and a failed
-    /// transfer, are reported with the failure reasons of the file transfer service.
+    /// transfer, a throttled one and one the connector does not support or cannot make in its state, are reported
+    /// with the failure reasons of the file transfer service.
     /// </summary>
     internal sealed class FileTransferManager : IFileTransferManager
     {
@@ -66,6 +67,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices
                     : FileDownloadInitializationFailureReason.Infrastructure;
                 throw new FileDownloadInitializationException("Could not initialize download of file '" + fileId + "' in chat '" + chatId + "'.", e, reason);
             }
+            catch (Exception e) when (e is OperationThrottledException || e is NotSupportedException || e is InvalidOperationException)
+            {
+                throw new FileDownloadInitializationException("Could not initialize download of file '" + fileId + "' in chat '" + chatId + "'.", e, GetFailureReason(e, FileDownloadInitializationFailureReason.Throttled,
+                    FileDownloadInitializationFailureReason.InvalidToken, FileDownloadInitializationFailureReason.Infrastructure));
+            }
         }
 
         /// <summary>
@@ -108,6 +114,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices
                     : FileUploadFailureReason.Infrastructure;
                 throw new FileUploadException("Could not upload file '" + fileName + "' to chat '" + chatId + "'.", e, reason);
             }
+            catch (Exception e) when (e is OperationThrottledException || e is NotSupportedException || e is InvalidOperationException)
+            {
+                throw new FileUploadException("Could not upload file '" + fileName + "' to chat '" + chatId + "'.", e, GetFailureReason(e, FileUploadFailureReason.Throttled,
+                    FileUploadFailureReason.InvalidFileNameOrChatId, FileUploadFailureReason.Infrastructure));
+            }
         }
 
         /// <summary>
@@ -121,6 +132,15 @@ namespace CaldaVex.Core.FrontEnd.UserServices
             AssertionHelper.NotNull(content, nameof(content));
 
             return this.connector.SetUserPhotoAsync(content, cancellationToken);
+        }
+
+        /// <summary>
+        /// Gets the failure reason of a transfer the connector refused: throttled, not supported for the chat (or the
+        /// file), or not possible in the connector's state.
+        /// </summary>
+        private static TReason GetFailureReason<TReason>(Exception exception, TReason throttled, TReason notSupported, TReason invalidOperation)
+        {
+            return exception is OperationThrottledException ? throttled : exception is NotSupportedException ? notSupported : invalidOperation;
         }
     }
 }

@@ -8,6 +8,7 @@ namespace CaldaVex.Core.Host
 
     using CaldaVex.Core.Common.Identity;
     using CaldaVex.Core.Common.Logging;
+    using CaldaVex.Core.FrontEnd.UserServices.Session;
     using CaldaVex.Core.Host.Data.Configuration;
     using CaldaVex.Core.Host.Data.Configuration.Mobile;
     using CaldaVex.Core.Host.Modules.Mobile.Services;
@@ -24,15 +25,17 @@ namespace CaldaVex.Core.Host
         private static readonly TimeSpan LogOnTokenLifetime = TimeSpan.FromHours(1);
 
         /// <summary>
-        ///     Starts the mobile module's web services: the identification service.
+        ///     Starts the mobile module's web services: the identification service and the file transfer service.
         /// </summary>
-        private void StartMobileServices()
+        private void StartMobileServices(IUserServicesSessionsManager sessionsManager)
         {
             var identificationService = OpenIdentificationService(configuration.Mobile);
             if (identificationService != null)
             {
                 Started("the mobile identification service", identificationService);
             }
+
+            Started("the mobile file transfer service", OpenFileTransferService(configuration.Mobile, CreateFileTransferService(sessionsManager)));
         }
 
         /// <summary>

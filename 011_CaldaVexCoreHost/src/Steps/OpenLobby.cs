@@ -41,11 +41,12 @@ namespace CaldaVex.Core.Host
                 }
 
                 var sessionFactory = module == ModuleIdentifier.MobileChat ? CreateMobileSessionFactory() : CreateWebSessionFactory();
-                var frontDesk = new FrontDeskConcierge(CreateConcierges(module, CreateSessionsManager(module, sessionFactory)));
-                pairs.Add(new KeyValuePair<IPersistentConnectionListener, IFrontDeskConcierge>(CreateConnectionListener(module), frontDesk));
+                var sessionsManager = CreateSessionsManager(module, sessionFactory);
+                var frontDesk = new FrontDeskConcierge(CreateConcierges(module, sessionsManager));
+                pairs.Add(new KeyValuePair<IPersistentConnectionListener, IFrontDeskConcierge>(CreateConnectionListener(module, sessionsManager), frontDesk));
                 if (module == ModuleIdentifier.MobileChat)
                 {
-                    StartMobileServices();
+                    StartMobileServices(sessionsManager);
                 }
             }
 
@@ -75,8 +76,9 @@ namespace CaldaVex.Core.Host
                 ? string.Format("http{0}://{1}:{2}/", mobileResolver.IsSessionServiceSecured(configuration.Mobile) ? "s" : string.Empty,
                     mobileResolver.GetPublicHostname(configuration.Mobile, Environment.MachineName), mobileResolver.GetSessionServicePort(configuration.Mobile))
                 : string.Format("http{0}://{1}:{2}{3}", configuration.Web.DisableHttps ? string.Empty : "s", configuration.Ucma.LocalServerHostname, configuration.Web.Port, configuration.Web.WebServiceBasePath);
-            var fileTransferUrl = isMobile && !string.IsNullOrEmpty(configuration.Mobile.SessionServiceProxyBaseUrl) ? configuration.Mobile.SessionServiceProxyBaseUrl : baseUrl;
-            var fileDownloadUrl = isMobile && !string.IsNullOrEmpty(configuration.Mobile.ExternalFileDownloadServiceProxyBaseUrl) ? configuration.Mobile.ExternalFileDownloadServiceProxyBaseUrl : fileTransferUrl;
+            // The links append "/Download..." to these URLs.
+            var fileTransferUrl = (isMobile && !string.IsNullOrEmpty(configuration.Mobile.SessionServiceProxyBaseUrl) ? configuration.Mobile.SessionServiceProxyBaseUrl : baseUrl).TrimEnd('/');
+            var fileDownloadUrl = (isMobile && !string.IsNullOrEmpty(configuration.Mobile.ExternalFileDownloadServiceProxyBaseUrl) ? configuration.Mobile.ExternalFileDownloadServiceProxyBaseUrl : fileTransferUrl).TrimEnd('/');
             var modulePolicy = new ModuleConfigurationDependencyPolicyProvider().GetFeatureConfigurationDependencyPolicy(new[] { module });
 
             var sessionsManager = new UserServicesSessionsManager(cache, sessionFactory, poolManager, new GuidUniqueIdProvider(), new GuidUniqueIdProvider(), new DefaultAsyncOperationBuffer(), expiration,

@@ -94,18 +94,30 @@ namespace CaldaVex.Core.Host.Transport
         /// </exception>
         public string EncodeResponse(IPersistentResponse response)
         {
+            return Encode(response);
+        }
+
+        /// <summary>
+        /// Encodes an object (a response, or a result the file transfer service answers) as JSON text.
+        /// </summary>
+        /// <param name="value">The object.</param>
+        /// <returns>The JSON text.</returns>
+        /// <exception cref="SerializationException">The object nests too deep or one of its members cannot be read.
+        /// </exception>
+        public string Encode(object value)
+        {
             // Assertions
-            AssertionHelper.NotNull(response, "response");
+            AssertionHelper.NotNull(value, "value");
 
             var builder = new StringBuilder();
             try
             {
-                WriteValue(builder, response, 0);
+                WriteValue(builder, value, 0);
             }
             catch (TargetInvocationException e)
             {
                 throw new SerializationException(
-                    "The response '" + response.GetType().Name + "' could not be read: " + e.InnerException?.Message,
+                    "The response '" + value.GetType().Name + "' could not be read: " + e.InnerException?.Message,
                     e.InnerException);
             }
             return builder.ToString();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Security;
@@ -60,6 +61,12 @@ namespace CaldaVex.Core.Host.Transport
         private readonly ICounter outboundResponsesCounter;
 
         /// <summary>
+        /// Answers a request that is no WebSocket upgrade (request line, headers, the stream past them), or
+        /// <see langword="null"/> to answer it "400 Bad Request".
+        /// </summary>
+        private readonly Func<string, IDictionary<string, string>, Stream, Task> plainRequestHandler;
+
+        /// <summary>
         /// Whether the listener has been disposed of.
         /// </summary>
         private volatile bool isDisposed;
@@ -78,6 +85,8 @@ namespace CaldaVex.Core.Host.Transport
         /// </param>
         /// <param name="inboundRequestsCounter">Counter for the number of inbound requests.</param>
         /// <param name="outboundResponsesCounter">Counter for the number of outbound responses.</param>
+        /// <param name="plainRequestHandler">Answers a request that is no WebSocket upgrade (request line, headers, the
+        /// stream past them), or <see langword="null"/> to answer it "400 Bad Request".</param>
         public WebSocketConnectionListener(
             string description,
             IPEndPoint endPoint,
@@ -86,7 +95,8 @@ namespace CaldaVex.Core.Host.Transport
             ITimestampProvider timestampProvider,
             ICounter activePersistentConnectionsCounter,
             ICounter inboundRequestsCounter,
-            ICounter outboundResponsesCounter
+            ICounter outboundResponsesCounter,
+            Func<string, IDictionary<string, string>, Stream, Task> plainRequestHandler = null
             )
         {
             // Assertions
@@ -107,6 +117,7 @@ namespace CaldaVex.Core.Host.Transport
             this.activePersistentConnectionsCounter = activePersistentConnectionsCounter;
             this.inboundRequestsCounter = inboundRequestsCounter;
             this.outboundResponsesCounter = outboundResponsesCounter;
+            this.plainRequestHandler = plainRequestHandler;
         }
 
         /// <inheritdoc />
@@ -184,7 +195,8 @@ namespace CaldaVex.Core.Host.Transport
             try
             {
                 client.NoDelay = true;
-                Task<Stream> handshake = HandshakeAsync(client);
+                Task answer = null;
+                Task<Stream> handshake = HandshakeAsync(client, plainAnswer => answer = plainAnswer);
                 if (await Task.WhenAny(handshake, Task.Delay(HandshakeTimeout)) != handshake)
                 {
                     throw new TimeoutException("The client did not complete its handshake in time.");
@@ -192,6 +204,8 @@ namespace CaldaVex.Core.Host.Transport
                 Stream stream = await handshake;
                 if (stream == null)
                 {
+                    // A plain request is answered past the handshake's time limit: a file may take longer.
+                    await (answer ?? Task.CompletedTask);
                     client.Close();
                     return;
                 }
@@ -216,11 +230,12 @@ namespace CaldaVex.Core.Host.Transport
         }
 
         /// <summary>
-        /// Does the TLS handshake (when secured) and the WebSocket opening handshake.
+        /// Does the TLS handshake (when secured) and the WebSocket opening handshake; a plain request's answer is started
+        /// and handed to <paramref name="answerStarted"/>.
         /// </summary>
         /// <returns>The stream past the handshakes, or <see langword="null"/> when the client is no WebSocket client.
         /// </returns>
-        private async Task<Stream> HandshakeAsync(TcpClient client)
+        private async Task<Stream> HandshakeAsync(TcpClient client, Action<Task> answerStarted)
         {
             Stream stream = client.GetStream();
             if (this.certificate != null)
@@ -229,7 +244,13 @@ namespace CaldaVex.Core.Host.Transport
                 await sslStream.AuthenticateAsServerAsync(this.certificate, false, SslProtocols.Tls12, false);
                 stream = sslStream;
             }
-            return await WebSocketProtocol.AcceptHandshakeAsync(stream) ? stream : null;
+            Func<string, IDictionary<string, string>, Task> answer = this.plainRequestHandler == null ? null
+                : (Func<string, IDictionary<string, string>, Task>)((requestLine, headers) =>
+                {
+                    answerStarted(this.plainRequestHandler(requestLine, headers, stream));
+                    return Task.CompletedTask;
+                });
+            return await WebSocketProtocol.AcceptHandshakeAsync(stream, answer) ? stream : null;
         }
     }
 }

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Net;
+using System.Threading.Tasks;
 using System.Security.Cryptography.X509Certificates;
 using CaldaVex.Core.Common.Configuration;
 using CaldaVex.Core.Common.Logging;
@@ -74,15 +77,18 @@ namespace CaldaVex.Core.Host.Transport
         /// Creates the web module's listener.
         /// </summary>
         /// <param name="configuration">The web module's configuration.</param>
+        /// <param name="plainRequestHandler">Answers the requests on the port that are no WebSocket upgrade (request
+        /// line, headers, the stream past them), or <see langword="null"/> to answer them "400 Bad Request".</param>
         /// <returns>The listener, not started.</returns>
         /// <exception cref="CertificateRetrievalException">The web service's certificate is not installed.</exception>
-        public IPersistentConnectionListener CreateWebListener(IReadOnlyWebModuleConfiguration configuration)
+        public IPersistentConnectionListener CreateWebListener(IReadOnlyWebModuleConfiguration configuration,
+            Func<string, IDictionary<string, string>, Stream, Task> plainRequestHandler = null)
         {
             // Assertions
             AssertionHelper.NotNull(configuration, "configuration");
 
             return Create("web", configuration.Port, configuration.DisableHttps,
-                configuration.HttpsCertificateThumbprint, "web.service.certificatethumbprint");
+                configuration.HttpsCertificateThumbprint, "web.service.certificatethumbprint", plainRequestHandler);
         }
 
         /// <inheritdoc />
@@ -95,7 +101,8 @@ namespace CaldaVex.Core.Host.Transport
         /// Creates a listener on every address of this machine.
         /// </summary>
         private IPersistentConnectionListener Create(string description, int port, bool isSecurityDisabled,
-            string certificateThumbprint, string certificateThumbprintKey)
+            string certificateThumbprint, string certificateThumbprintKey,
+            Func<string, IDictionary<string, string>, Stream, Task> plainRequestHandler = null)
         {
             X509Certificate2 certificate = null;
             if (!isSecurityDisabled)
@@ -117,7 +124,7 @@ namespace CaldaVex.Core.Host.Transport
             return new WebSocketConnectionListener(description, new IPEndPoint(IPAddress.Any, port), certificate,
                 this.codec, this.timestampProvider, new InMemoryCounter(description + " active persistent connections"),
                 new InMemoryCounter(description + " inbound requests"),
-                new InMemoryCounter(description + " outbound responses"));
+                new InMemoryCounter(description + " outbound responses"), plainRequestHandler);
         }
     }
 }

@@ -67,12 +67,15 @@ namespace CaldaVex.Core.Host.Transport
         }
 
         /// <summary>
-        /// Reads a client's opening handshake and answers it: "101 Switching Protocols" to a WebSocket upgrade request,
-        /// "400 Bad Request" to anything else.
+        /// Reads a client's opening handshake and answers it: "101 Switching Protocols" to a WebSocket upgrade request;
+        /// anything else goes to the plain request handler, or is answered "400 Bad Request" without one.
         /// </summary>
         /// <param name="stream">The connection's stream.</param>
+        /// <param name="plainRequestHandler">Answers a request that is no WebSocket upgrade (its request line and
+        /// headers; the stream is past them), or <see langword="null"/>.</param>
         /// <returns><see langword="true"/> when the connection now speaks the WebSocket protocol.</returns>
-        public static async Task<bool> AcceptHandshakeAsync(Stream stream)
+        public static async Task<bool> AcceptHandshakeAsync(Stream stream,
+            Func<string, IDictionary<string, string>, Task> plainRequestHandler = null)
         {
             string request = await ReadHandshakeAsync(stream);
             if (request == null)
@@ -96,6 +99,11 @@ namespace CaldaVex.Core.Host.Transport
                 upgrade.IndexOf("websocket", StringComparison.OrdinalIgnoreCase) < 0 ||
                 !headers.TryGetValue("Sec-WebSocket-Key", out string key) || key.Length == 0)
             {
+                if (plainRequestHandler != null)
+                {
+                    await plainRequestHandler(lines[0], headers);
+                    return false;
+                }
                 await WriteAsciiAsync(stream,
                     "HTTP/1.1 400 Bad Request\r\nConnection: close\r\nContent-Length: 0\r\n\r\n");
                 return false;

@@ -1,0 +1,54 @@
+namespace CaldaVex.Core.Host
+{
+    using System;
+    using System.Security.Cryptography.X509Certificates;
+    using System.ServiceModel;
+    using System.ServiceModel.Web;
+
+    using CaldaVex.Core.Common.Logging;
+    using CaldaVex.Core.FrontEnd.UserServices.FileTransfer;
+    using CaldaVex.Core.FrontEnd.UserServices.Session;
+    using CaldaVex.Core.Host.Data.Configuration.Mobile;
+    using CaldaVex.Core.Host.Modules.Mobile.Services;
+
+    /// <summary>
+    ///     Step 5: the file transfer service of a client module, which serves the file, thumbnail and photo links its
+    ///     sessions hand out and takes uploads; the mobile module opens it on the session service's port.
+    /// </summary>
+    internal sealed partial class Startup
+    {
+        private FileTransferWebService CreateFileTransferService(IUserServicesSessionsManager sessionsManager)
+        {
+            return new FileTransferWebService(sessionsManager, fileDownloadTokenHandler, userPhotoDownloadTokenHandler, new ImageThumbnailFormatPolicy());
+        }
+
+        /// <summary>
+        ///     Opens the mobile file transfer service at the root of the effective session service port (the
+        ///     identification service's unless mobile.sessionservice.overrideconfiguration), over TLS with the effective
+        ///     session service certificate when the session service is secured.
+        /// </summary>
+        internal static ServiceHost OpenFileTransferService(IReadOnlyMobileModuleConfiguration mobile, FileTransferWebService service)
+        {
+            var resolver = new EffectiveMobileModuleConfigurationResolver();
+            var secured = resolver.IsSessionServiceSecured(mobile);
+            var address = new Uri(string.Format("http{0}://{1}:{2}/", secured ? "s" : string.Empty,
+                resolver.GetPublicHostname(mobile, Environment.MachineName), resolver.GetSessionServicePort(mobile)));
+
+            var host = new WebServiceHost(service, address);
+            host.AddServiceEndpoint(typeof(FileTransferWebService), new WebHttpBinding(secured ? WebHttpSecurityMode.Transport : WebHttpSecurityMode.None)
+            {
+                Name = "mobileFileTransferServiceBindingConfig",
+                TransferMode = TransferMode.Streamed,
+                MaxReceivedMessageSize = long.MaxValue
+            }, string.Empty);
+            if (secured)
+            {
+                host.Credentials.ServiceCertificate.SetCertificate(StoreLocation.LocalMachine, StoreName.My, X509FindType.FindByThumbprint, resolver.GetSessionServiceCertificateThumbprint(mobile));
+            }
+
+            host.Open();
+            Logger.Info("Opened the mobile file transfer service at '{0}'.", address);
+            return host;
+        }
+    }
+}
