@@ -73,17 +73,12 @@ namespace CaldaVex.Core.Host
         }
 
         /// <summary>
-        ///     Creates a random signing key that lives as long as this process.
+        ///     Creates a random RSA signing key (the token provider signs with RSA-SHA256) that lives as long as this
+        ///     process.
         /// </summary>
         private static SecurityKey CreateProcessKey()
         {
-            var key = new byte[32];
-            using (var random = RandomNumberGenerator.Create())
-            {
-                random.GetBytes(key);
-            }
-
-            return new SymmetricSecurityKey(key);
+            return new RsaSecurityKey(new RSACryptoServiceProvider(2048));
         }
     }
 }
