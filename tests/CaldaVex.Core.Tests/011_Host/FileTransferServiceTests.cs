@@ -13,6 +13,7 @@ namespace CaldaVex.Core.Tests.Host
     using System.Threading.Tasks;
 
     using CaldaVex.Core.Common.Concurrency.Tap;
+    using CaldaVex.Core.Common.Configuration;
     using CaldaVex.Core.Common.Identity;
     using CaldaVex.Core.Common.Monitoring;
     using CaldaVex.Core.Common.Utilities;
@@ -24,13 +25,15 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Host;
     using CaldaVex.Core.Host.Configuration;
     using CaldaVex.Core.Host.Modules.Mobile.Services;
+    using CaldaVex.Core.Host.Transport;
     using CaldaVex.Core.Tests.FrontEnd;
     using Microsoft.IdentityModel.Tokens;
     using Xunit;
 
     /// <summary>
     ///     The mobile file transfer service the host opens on the session service port, called over HTTP on a free
-    ///     loopback port: the requests it refuses, each answered with its error response.
+    ///     loopback port, and through the web module's WebSocket listener: the requests it refuses, each answered with
+    ///     its error response.
     /// </summary>
     public sealed class FileTransferServiceTests : IDisposable
     {
@@ -38,6 +41,9 @@ namespace CaldaVex.Core.Tests.Host
 
         internal static readonly IFileDownloadTokenHandler FileDownloadTokens = new FileDownloadTokenHandler(
             new JsonWebTokenProvider("host", "filedownload", DownloadKey, TimeSpan.FromMinutes(5)), new JsonWebTokenHandler("host", "filedownload", DownloadKey));
+
+        private static readonly IUserPhotoDownloadTokenHandler PhotoTokens = new UserPhotoDownloadTokenHandler(
+            new JsonWebTokenProvider("host", "userphotodownload", DownloadKey, TimeSpan.FromMinutes(5)), new JsonWebTokenHandler("host", "userphotodownload", DownloadKey));
 
         private readonly UserServicesSessionsManager sessionsManager = new UserServicesSessionsManager(new UserServicesSessionsCache(new InMemoryCounter("Mobile sessions")),
             AutoDouble.Create<IUserServicesSessionFactory>(new List<string>()), new LocalPoolManager(), new GuidUniqueIdProvider(), new GuidUniqueIdProvider(), new DefaultAsyncOperationBuffer(),
@@ -76,6 +82,23 @@ namespace CaldaVex.Core.Tests.Host
             }
         }
 
+        [Fact]
+        public async Task WebListenerHandsAPlainRequestBelowTheBasePathToTheFileTransferService()
+        {
+            var web = HostConfiguration.Read(new NameValueCollection { { "web.service.port", "0" }, { "web.service.security.disabled", "True" } }, new ConnectionStringSettingsCollection()).Web;
+            var fileTransferService = new FileTransferWebService(sessionsManager, FileDownloadTokens, PhotoTokens, new ImageThumbnailFormatPolicy());
+            using (var listener = (WebSocketConnectionListener)new WebSocketConnectionListenerFactory(new CertificateUtilities(), TimestampProvider.Instance)
+                .CreateWebListener(web, (requestLine, headers, stream) => fileTransferService.AnswerAsync("/chat/", requestLine, headers, stream)))
+            using (var client = new HttpClient())
+            {
+                listener.Start();
+                var response = await client.GetAsync(string.Format("http://localhost:{0}/chat/DownloadFileAttachment?filetoken=forged&filedownloadsessionid=unknown", listener.LocalEndPoint.Port));
+
+                Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+                Assert.Contains("\"Description\":\"InvalidDownloadUrl\"", await response.Content.ReadAsStringAsync());
+            }
+        }
+
         public void Dispose()
         {
             service.Close();
@@ -98,10 +121,8 @@ namespace CaldaVex.Core.Tests.Host
                 { "mobile.identificationservice.port", port.ToString() },
                 { "mobile.identificationservice.security.disabled", "True" }
             }, new ConnectionStringSettingsCollection());
-            var photoTokens = new UserPhotoDownloadTokenHandler(new JsonWebTokenProvider("host", "userphotodownload", DownloadKey, TimeSpan.FromMinutes(5)),
-                new JsonWebTokenHandler("host", "userphotodownload", DownloadKey));
             url = string.Format("http://localhost:{0}/", port);
-            return Startup.OpenFileTransferService(configuration.Mobile, new FileTransferWebService(sessions, FileDownloadTokens, photoTokens, new ImageThumbnailFormatPolicy()));
+            return Startup.OpenFileTransferService(configuration.Mobile, new FileTransferWebService(sessions, FileDownloadTokens, PhotoTokens, new ImageThumbnailFormatPolicy()));
         }
     }
 }
