@@ -32,17 +32,10 @@ namespace CaldaVex.Core.Common.ActiveDirectory
             {
                 return await Task.Run(() =>
                 {
-                    using (LdapConnection connection = new LdapConnectionFactory().CreateLdapConnection(serverName, serverPort, RootDseTimeout, LocatorFlags.None))
-                    {
-                        connection.Bind();
+                    // Mono's LocatorFlags is an Int32 enum, the reference assemblies' an Int64 one: a boxed value fits both.
+                    ActiveDirectorySearchEntry rootDse = new LdapConnectionFactory().ReadRootDse(serverName, serverPort, (LocatorFlags)Enum.ToObject(typeof(LocatorFlags), 0), RootDseTimeout, null, DefaultNamingContextAttributeName);
 
-                        SearchRequest request = new SearchRequest(string.Empty, "(objectClass=*)", SearchScope.Base, DefaultNamingContextAttributeName);
-                        SearchResponse response = (SearchResponse)connection.SendRequest(request, RootDseTimeout);
-                        SearchResultEntry rootDse = response.Entries.Cast<SearchResultEntry>().FirstOrDefault();
-                        DirectoryAttribute attribute = rootDse?.Attributes[DefaultNamingContextAttributeName];
-
-                        return attribute == null || attribute.Count == 0 ? null : attribute[0].ToString();
-                    }
+                    return rootDse.Properties.TryGetValue(DefaultNamingContextAttributeName, out ActiveDirectorySearchProperty property) ? property.ValuesAsStrings.FirstOrDefault() : null;
                 }).ConfigureAwait(false);
             }
             catch (Exception exception) when (LdapExceptionTranslator.IsTranslatable(exception))

@@ -1,4 +1,4 @@
-using System.DirectoryServices.Protocols;
+using System.DirectoryServices;
 
 namespace CaldaVex.Core.Common.ActiveDirectory
 {
@@ -8,10 +8,9 @@ namespace CaldaVex.Core.Common.ActiveDirectory
     public interface IActiveDirectorySearchLimitCriteria
     {
         /// <summary>
-        /// Applies the limit to the given LDAP search request.
+        /// Applies the limit to the given directory searcher.
         /// </summary>
-        /// <param name="searchRequest">The request to limit.</param>
-        /// <param name="pagingCookie">The paging cookie of the previous page, or null for the first page.</param>
-        void ApplyTo(SearchRequest searchRequest, byte[] pagingCookie);
+        /// <param name="directorySearcher">The searcher to limit.</param>
+        void ApplyTo(DirectorySearcher directorySearcher);
     }
 }

@@ -14,9 +14,6 @@ namespace CaldaVex.Core.Common.ActiveDirectory
     /// </summary>
     public sealed class LdapAuthenticationManager : IAuthenticationManager
     {
-        // The error code (winldap.h) of a bind refused for the credentials.
-        private const int LdapInvalidCredentials = 0x31;
-
         private readonly DisposalFlag disposalFlag = new DisposalFlag(nameof(LdapAuthenticationManager));
         private readonly LdapConnectionFactory ldapConnectionFactory;
         private readonly string serverName;
@@ -89,16 +86,14 @@ namespace CaldaVex.Core.Common.ActiveDirectory
             {
                 try
                 {
-                    using (LdapConnection connection = this.ldapConnectionFactory.CreateLdapConnection(this.serverName, this.serverPort, this.timeout, this.locatorFlags))
-                    {
-                        connection.Bind(credential);
-                    }
+                    // Reading the root DSE binds with the credentials.
+                    this.ldapConnectionFactory.ReadRootDse(this.serverName, this.serverPort, this.locatorFlags, this.timeout, credential, "defaultNamingContext");
 
                     Logger.Verbose("Validated the credentials of '{0}' through '{1}'.", userName, this);
 
                     return true;
                 }
-                catch (LdapException exception) when (exception.ErrorCode == LdapInvalidCredentials)
+                catch (Exception exception) when (LdapExceptionTranslator.IsInvalidCredentials(exception))
                 {
                     Logger.Verbose("Refused the credentials of '{0}' through '{1}'.", userName, this);
 

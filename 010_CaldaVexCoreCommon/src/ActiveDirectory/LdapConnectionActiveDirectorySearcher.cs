@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.DirectoryServices;
 using System.DirectoryServices.Protocols;
 using System.Linq;
-using System.Text;
 using System.Threading.Tasks;
 using CaldaVex.Core.Common.Concurrency;
 using CaldaVex.Core.Common.Logging;
@@ -15,7 +15,8 @@ namespace CaldaVex.Core.Common.ActiveDirectory
     /// <summary>
     /// Searches Active Directory through one bound LDAP connection. The connection is closed once no search has used it
     /// for the connection idle time (so that a connection the server has dropped meanwhile is not kept) and bound anew
-    /// by the next search; a connection that fails a search is closed at once.
+    /// by the next search; a connection that fails a search is closed at once. A paged search reads every page, so
+    /// its response holds all results and no search context.
     /// </summary>
     public sealed class LdapConnectionActiveDirectorySearcher : ILdapConnectionActiveDirectorySearcher
     {
@@ -31,7 +32,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
         private readonly LocatorFlags locatorFlags;
         private readonly string namingContext;
         private readonly TimeSpan connectionIdleTime;
-        private LdapConnection connection;
+        private DirectoryEntry connection;
         private int activeRequests;
         private DateTime lastUsedUtc;
 
@@ -85,7 +86,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
             AssertionHelper.NotNullOrEmpty(searchFilter, nameof(searchFilter));
             AssertionHelper.NotNull(propertyNames, nameof(propertyNames));
 
-            return SearchAsync(searchFilter, propertyNames.ToList(), null, null);
+            return SearchAsync(searchFilter, propertyNames.ToList(), null);
         }
 
         /// <inheritdoc />
@@ -95,7 +96,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
             AssertionHelper.NotNull(propertyNames, nameof(propertyNames));
             AssertionHelper.NotNull(limitCriteria, nameof(limitCriteria));
 
-            return SearchAsync(searchFilter, propertyNames.ToList(), limitCriteria, null);
+            return SearchAsync(searchFilter, propertyNames.ToList(), limitCriteria);
         }
 
         /// <inheritdoc />
@@ -103,7 +104,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
         {
             AssertionHelper.NotNull(searchContext, nameof(searchContext));
 
-            return SearchAsync(searchContext.SearchFilter, searchContext.PropertyNames, searchContext.LimitCriteria, searchContext.PagingCookie);
+            return SearchAsync(searchContext.SearchFilter, searchContext.PropertyNames, searchContext.LimitCriteria);
         }
 
         /// <inheritdoc />
@@ -112,7 +113,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
             AssertionHelper.NotNullOrEmpty(searchFilter, nameof(searchFilter));
             AssertionHelper.NotNullOrEmpty(propertyName, nameof(propertyName));
 
-            ActiveDirectorySearchResponse response = await SearchAsync(searchFilter, new[] { propertyName }, null, null).ConfigureAwait(false);
+            ActiveDirectorySearchResponse response = await SearchAsync(searchFilter, new[] { propertyName }, null).ConfigureAwait(false);
             ActiveDirectorySearchEntry entry = response.Results.FirstOrDefault();
 
             if (entry == null)
@@ -140,85 +141,49 @@ namespace CaldaVex.Core.Common.ActiveDirectory
             return string.Format("[LDAP Connection Active Directory Searcher: Server='{0}', Port='{1}', Naming Context='{2}', Locator Flags='{3}']", this.serverName, this.serverPort, this.namingContext, this.locatorFlags);
         }
 
-        private Task<ActiveDirectorySearchResponse> SearchAsync(string searchFilter, IReadOnlyList<string> propertyNames, IActiveDirectorySearchLimitCriteria limitCriteria, byte[] pagingCookie)
+        private Task<ActiveDirectorySearchResponse> SearchAsync(string searchFilter, IReadOnlyList<string> propertyNames, IActiveDirectorySearchLimitCriteria limitCriteria)
         {
             this.disposalFlag.AssertNotDisposed("Cannot search with a disposed Active Directory searcher.");
 
             return this.searchOperationMonitor.ExecuteAsync(async state =>
             {
-                // With no attribute names LDAP returns all attributes; "1.1" asks for none (RFC 4511).
-                string[] attributes = propertyNames.Count == 0 ? new[] { "1.1" } : propertyNames.ToArray();
-                SearchRequest request;
+                DirectoryEntry searchRoot = await GetConnectionAsync().ConfigureAwait(false);
+
+                Logger.Verbose("Performing LDAP search with filter '{0}', attributes '{1}' and limit '{2}' through searcher '{3}'.", searchFilter, string.Join(", ", propertyNames), limitCriteria, this);
+
+                List<ActiveDirectorySearchEntry> entries;
 
                 try
                 {
-                    request = new SearchRequest(this.namingContext, searchFilter, SearchScope.Subtree, attributes);
-                    limitCriteria?.ApplyTo(request, pagingCookie);
+                    entries = await Task.Run(() => this.ldapConnectionFactory.Search(searchRoot, searchFilter, System.DirectoryServices.SearchScope.Subtree, propertyNames, limitCriteria, this.timeout)).ConfigureAwait(false);
+                }
+                catch (ArgumentException exception)
+                {
+                    // ADSI refuses a malformed filter before it sends the request.
+                    throw new ActiveDirectoryException(string.Format("The LDAP search filter '{0}' of searcher '{1}' is not valid.", searchFilter, this), exception, ActiveDirectoryFailureReason.InvalidSearchFilter);
                 }
                 catch (Exception exception) when (LdapExceptionTranslator.IsTranslatable(exception))
                 {
-                    throw LdapExceptionTranslator.Translate(string.Format("Could not make the LDAP search request with filter '{0}' for searcher '{1}'.", searchFilter, this), exception);
-                }
+                    ActiveDirectoryException translated = LdapExceptionTranslator.Translate(string.Format("The LDAP search with filter '{0}' through searcher '{1}' failed.", searchFilter, this), exception);
 
-                LdapConnection ldapConnection = await GetConnectionAsync().ConfigureAwait(false);
-
-                Logger.Verbose("Performing LDAP search with filter '{0}', attributes '{1}' and limit '{2}' through searcher '{3}'.", searchFilter, string.Join(", ", attributes), limitCriteria, this);
-
-                SearchResponse response;
-
-                try
-                {
-                    response = await Task.Run(() => (SearchResponse)ldapConnection.SendRequest(request, this.timeout)).ConfigureAwait(false);
-                }
-                catch (DirectoryOperationException exception) when (exception.Response is SearchResponse partialResponse && exception.Response.ResultCode == ResultCode.SizeLimitExceeded)
-                {
-                    // A size limit ends the search early; the entries found up to the limit are the result.
-                    response = partialResponse;
-                }
-                catch (Exception exception) when (LdapExceptionTranslator.IsTranslatable(exception))
-                {
-                    if (exception is LdapException)
+                    if (translated.FailureReason != ActiveDirectoryFailureReason.InvalidSearchFilter && translated.FailureReason != ActiveDirectoryFailureReason.NoSearchResultsFound)
                     {
                         // The connection may have been dropped by the server; the next search binds a new one.
                         CloseConnection();
                     }
 
-                    throw LdapExceptionTranslator.Translate(string.Format("The LDAP search with filter '{0}' through searcher '{1}' failed.", searchFilter, this), exception);
+                    throw translated;
                 }
                 finally
                 {
                     ReleaseConnection();
                 }
 
-                List<ActiveDirectorySearchEntry> entries = response.Entries.Cast<SearchResultEntry>().Select(CreateSearchEntry).ToList();
-                byte[] nextCookie = response.Controls.OfType<PageResultResponseControl>().Select(control => control.Cookie).FirstOrDefault();
-                ActiveDirectorySearchContext nextContext = limitCriteria != null && nextCookie != null && nextCookie.Length > 0 ? new ActiveDirectorySearchContext(searchFilter, propertyNames, limitCriteria, nextCookie) : null;
-
-                return new ActiveDirectorySearchResponse(entries, nextContext);
+                return new ActiveDirectorySearchResponse(entries, null);
             }, searchFilter);
         }
 
-        private static ActiveDirectorySearchEntry CreateSearchEntry(SearchResultEntry entry)
-        {
-            List<ActiveDirectorySearchProperty> properties = new List<ActiveDirectorySearchProperty>();
-
-            foreach (string attributeName in entry.Attributes.AttributeNames)
-            {
-                DirectoryAttribute attribute = entry.Attributes[attributeName];
-                List<byte[]> rawValues = new List<byte[]>();
-
-                for (int i = 0; i < attribute.Count; i++)
-                {
-                    rawValues.Add(attribute[i] is byte[] bytes ? bytes : Encoding.UTF8.GetBytes(attribute[i].ToString()));
-                }
-
-                properties.Add(new ActiveDirectorySearchProperty(attribute.Name ?? attributeName, rawValues, rawValues.Select(value => Encoding.UTF8.GetString(value)).ToList()));
-            }
-
-            return new ActiveDirectorySearchEntry(entry.DistinguishedName, properties);
-        }
-
-        private Task<LdapConnection> GetConnectionAsync()
+        private Task<DirectoryEntry> GetConnectionAsync()
         {
             lock (this.syncRoot)
             {
@@ -231,11 +196,11 @@ namespace CaldaVex.Core.Common.ActiveDirectory
 
             return this.bindOperationMonitor.ExecuteAsync(async state =>
             {
-                LdapConnection newConnection;
+                DirectoryEntry newConnection;
 
                 try
                 {
-                    newConnection = this.ldapConnectionFactory.CreateLdapConnection(this.serverName, this.serverPort, this.timeout, this.locatorFlags);
+                    newConnection = this.ldapConnectionFactory.CreateLdapConnection(this.serverName, this.serverPort, this.locatorFlags, this.namingContext);
                 }
                 catch (Exception exception) when (LdapExceptionTranslator.IsTranslatable(exception))
                 {
@@ -244,7 +209,8 @@ namespace CaldaVex.Core.Common.ActiveDirectory
 
                 try
                 {
-                    await Task.Run(() => newConnection.Bind()).ConfigureAwait(false);
+                    // Reading an attribute of the naming context connects and binds.
+                    await Task.Run(() => newConnection.RefreshCache(new[] { "distinguishedName" })).ConfigureAwait(false);
                 }
                 catch (Exception exception) when (LdapExceptionTranslator.IsTranslatable(exception))
                 {
@@ -301,7 +267,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
         /// </summary>
         private void CloseIdleConnection()
         {
-            LdapConnection idleConnection = null;
+            DirectoryEntry idleConnection = null;
 
             lock (this.syncRoot)
             {
@@ -329,7 +295,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
 
         private void CloseConnection()
         {
-            LdapConnection oldConnection;
+            DirectoryEntry oldConnection;
 
             lock (this.syncRoot)
             {

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using System.DirectoryServices.Protocols;
+using System.Runtime.InteropServices;
 
 namespace CaldaVex.Core.Common.ActiveDirectory
 {
@@ -9,7 +9,10 @@ namespace CaldaVex.Core.Common.ActiveDirectory
     /// </summary>
     internal static class LdapExceptionTranslator
     {
-        // Error codes of the LDAP client library (winldap.h) that LdapException.ErrorCode carries.
+        // LDAP result codes (RFC 4511) and error codes of the LDAP client libraries (winldap.h, Mono's).
+        private const int LdapProtocolError = 0x02;
+        private const int LdapTimeLimitExceeded = 0x03;
+        private const int LdapNoSuchObject = 0x20;
         private const int LdapInvalidCredentials = 0x31;
         private const int LdapBusy = 0x33;
         private const int LdapUnavailable = 0x34;
@@ -19,25 +22,97 @@ namespace CaldaVex.Core.Common.ActiveDirectory
         private const int LdapFilterError = 0x57;
         private const int LdapParameterError = 0x59;
         private const int LdapConnectError = 0x5b;
-        private const int LdapProtocolError = 0x02;
+
+        // The Win32 error codes ADSI reports the LDAP errors with (HRESULT 0x8007xxxx).
+        private const int Win32LogonFailure = 1326;
+        private const int Win32DsProtocolError = 8225;
+        private const int Win32DsTimeLimitExceeded = 8226;
+        private const int Win32DsBusy = 8206;
+        private const int Win32DsUnavailable = 8207;
+        private const int Win32DsNoSuchObject = 8240;
+        private const int Win32DsServerDown = 8250;
+        private const int Win32DsLocalError = 8251;
+        private const int Win32DsFilterUnknown = 8254;
+        private const int Win32DsParameterError = 8255;
+        private const int Win32Timeout = 1460;
+
+        /// <summary>
+        /// The exception Mono's System.DirectoryServices passes on from its LDAP client library.
+        /// </summary>
+        private const string MonoLdapExceptionTypeName = "Novell.Directory.Ldap.LdapException";
 
         /// <summary>
         /// Determines whether the given exception is one that an LDAP request throws, which
         /// <see cref="Translate"/> turns into an <see cref="ActiveDirectoryException"/>.
         /// </summary>
         /// <param name="exception">The exception.</param>
-        /// <returns><c>true</c> for LDAP, Win32 and platform failures; otherwise, <c>false</c>.</returns>
+        /// <returns><c>true</c> for LDAP, COM, Win32 and platform failures; otherwise, <c>false</c>.</returns>
         public static bool IsTranslatable(Exception exception)
         {
-            // Where the LDAP client library is missing (Mono on Linux), the request methods throw
-            // NotImplementedException, PlatformNotSupportedException or DllNotFoundException.
-            return exception is DirectoryException
+            return exception is COMException
+                || IsMonoLdapException(exception)
                 || exception is Win32Exception
                 || exception is TimeoutException
                 || exception is NotImplementedException
                 || exception is PlatformNotSupportedException
                 || exception is DllNotFoundException
                 || exception is EntryPointNotFoundException;
+        }
+
+        /// <summary>
+        /// Gets the LDAP result code an exception of an LDAP request reports.
+        /// </summary>
+        /// <param name="exception">The exception.</param>
+        /// <returns>The result code, or null when the exception reports none.</returns>
+        public static int? GetResultCode(Exception exception)
+        {
+            if (IsMonoLdapException(exception))
+            {
+                return (int)exception.GetType().GetProperty("ResultCode").GetValue(exception);
+            }
+
+            if (!(exception is COMException) || (exception.HResult & 0xffff0000) != 0x80070000)
+            {
+                return null;
+            }
+
+            switch (exception.HResult & 0xffff)
+            {
+                case Win32LogonFailure:
+                    return LdapInvalidCredentials;
+                case Win32DsProtocolError:
+                    return LdapProtocolError;
+                case Win32DsTimeLimitExceeded:
+                    return LdapTimeLimitExceeded;
+                case Win32DsBusy:
+                    return LdapBusy;
+                case Win32DsUnavailable:
+                    return LdapUnavailable;
+                case Win32DsNoSuchObject:
+                    return LdapNoSuchObject;
+                case Win32DsServerDown:
+                    return LdapServerDown;
+                case Win32DsLocalError:
+                    return LdapLocalError;
+                case Win32DsFilterUnknown:
+                    return LdapFilterError;
+                case Win32DsParameterError:
+                    return LdapParameterError;
+                case Win32Timeout:
+                    return LdapTimeout;
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// Determines whether the given exception is a bind refused for the credentials.
+        /// </summary>
+        /// <param name="exception">The exception.</param>
+        /// <returns><c>true</c> if the server refused the credentials; otherwise, <c>false</c>.</returns>
+        public static bool IsInvalidCredentials(Exception exception)
+        {
+            return GetResultCode(exception) == LdapInvalidCredentials;
         }
 
         /// <summary>
@@ -51,56 +126,50 @@ namespace CaldaVex.Core.Common.ActiveDirectory
             return new ActiveDirectoryException(message, exception, GetFailureReason(exception));
         }
 
+        private static bool IsMonoLdapException(Exception exception)
+        {
+            for (Type type = exception.GetType(); type != null; type = type.BaseType)
+            {
+                if (type.FullName == MonoLdapExceptionTypeName)
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
         private static ActiveDirectoryFailureReason GetFailureReason(Exception exception)
         {
-            switch (exception)
+            if (exception is TimeoutException)
             {
-                case LdapException ldapException:
-                    switch (ldapException.ErrorCode)
-                    {
-                        case LdapInvalidCredentials:
-                            return ActiveDirectoryFailureReason.InvalidAccountCredentials;
-                        case LdapBusy:
-                            return ActiveDirectoryFailureReason.ServerBusy;
-                        case LdapUnavailable:
-                        case LdapServerDown:
-                            return ActiveDirectoryFailureReason.ServerNotOperational;
-                        case LdapTimeout:
-                            return ActiveDirectoryFailureReason.TimeOut;
-                        case LdapFilterError:
-                            return ActiveDirectoryFailureReason.InvalidSearchFilter;
-                        case LdapParameterError:
-                            return ActiveDirectoryFailureReason.InvalidSearchParameters;
-                        case LdapConnectError:
-                            return ActiveDirectoryFailureReason.NotEstablished;
-                        case LdapProtocolError:
-                            return ActiveDirectoryFailureReason.LdapProtocolError;
-                        case LdapLocalError:
-                            return ActiveDirectoryFailureReason.InternalError;
-                        default:
-                            return ActiveDirectoryFailureReason.ServerCommunicationError;
-                    }
+                return ActiveDirectoryFailureReason.TimeOut;
+            }
 
-                case DirectoryOperationException operationException when operationException.Response != null:
-                    switch (operationException.Response.ResultCode)
-                    {
-                        case ResultCode.ProtocolError:
-                            return ActiveDirectoryFailureReason.LdapProtocolError;
-                        case ResultCode.Busy:
-                            return ActiveDirectoryFailureReason.ServerBusy;
-                        case ResultCode.Unavailable:
-                            return ActiveDirectoryFailureReason.ServerNotOperational;
-                        case ResultCode.TimeLimitExceeded:
-                            return ActiveDirectoryFailureReason.TimeOut;
-                        case ResultCode.NoSuchObject:
-                            return ActiveDirectoryFailureReason.NoSearchResultsFound;
-                        default:
-                            return ActiveDirectoryFailureReason.InvalidQuery;
-                    }
-
-                case TimeoutException _:
+            switch (GetResultCode(exception))
+            {
+                case LdapInvalidCredentials:
+                    return ActiveDirectoryFailureReason.InvalidAccountCredentials;
+                case LdapBusy:
+                    return ActiveDirectoryFailureReason.ServerBusy;
+                case LdapUnavailable:
+                case LdapServerDown:
+                    return ActiveDirectoryFailureReason.ServerNotOperational;
+                case LdapTimeout:
+                case LdapTimeLimitExceeded:
                     return ActiveDirectoryFailureReason.TimeOut;
-
+                case LdapFilterError:
+                    return ActiveDirectoryFailureReason.InvalidSearchFilter;
+                case LdapParameterError:
+                    return ActiveDirectoryFailureReason.InvalidSearchParameters;
+                case LdapConnectError:
+                    return ActiveDirectoryFailureReason.NotEstablished;
+                case LdapProtocolError:
+                    return ActiveDirectoryFailureReason.LdapProtocolError;
+                case LdapLocalError:
+                    return ActiveDirectoryFailureReason.InternalError;
+                case LdapNoSuchObject:
+                    return ActiveDirectoryFailureReason.NoSearchResultsFound;
                 default:
                     return ActiveDirectoryFailureReason.ServerCommunicationError;
             }

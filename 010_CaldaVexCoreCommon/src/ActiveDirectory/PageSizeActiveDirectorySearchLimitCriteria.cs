@@ -1,11 +1,11 @@
-using System.DirectoryServices.Protocols;
+using System.DirectoryServices;
 using CaldaVex.Core.Common.Runtime;
 
 namespace CaldaVex.Core.Common.ActiveDirectory
 {
     /// <summary>
-    /// Returns the results of a search in pages of a fixed size; the response carries a search context to fetch the
-    /// next page with while more results exist.
+    /// Has the server return the results of a search in pages of a fixed size; the searcher reads every page, so that
+    /// the response holds all results (servers cap the results of a search that is not paged).
     /// </summary>
     public sealed class PageSizeActiveDirectorySearchLimitCriteria : IActiveDirectorySearchLimitCriteria
     {
@@ -26,12 +26,11 @@ namespace CaldaVex.Core.Common.ActiveDirectory
         public int PageSize { get; }
 
         /// <inheritdoc />
-        public void ApplyTo(SearchRequest searchRequest, byte[] pagingCookie)
+        public void ApplyTo(DirectorySearcher directorySearcher)
         {
-            AssertionHelper.NotNull(searchRequest, nameof(searchRequest));
+            AssertionHelper.NotNull(directorySearcher, nameof(directorySearcher));
 
-            PageResultRequestControl pageControl = pagingCookie == null ? new PageResultRequestControl(PageSize) : new PageResultRequestControl(pagingCookie) { PageSize = PageSize };
-            searchRequest.Controls.Add(pageControl);
+            directorySearcher.PageSize = PageSize;
         }
 
         public override string ToString()

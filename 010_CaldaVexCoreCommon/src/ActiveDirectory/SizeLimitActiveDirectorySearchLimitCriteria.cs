@@ -1,4 +1,4 @@
-using System.DirectoryServices.Protocols;
+using System.DirectoryServices;
 using CaldaVex.Core.Common.Runtime;
 
 namespace CaldaVex.Core.Common.ActiveDirectory
@@ -25,11 +25,11 @@ namespace CaldaVex.Core.Common.ActiveDirectory
         public int SizeLimit { get; }
 
         /// <inheritdoc />
-        public void ApplyTo(SearchRequest searchRequest, byte[] pagingCookie)
+        public void ApplyTo(DirectorySearcher directorySearcher)
         {
-            AssertionHelper.NotNull(searchRequest, nameof(searchRequest));
+            AssertionHelper.NotNull(directorySearcher, nameof(directorySearcher));
 
-            searchRequest.SizeLimit = SizeLimit;
+            directorySearcher.SizeLimit = SizeLimit;
         }
 
         public override string ToString()

@@ -1,46 +1,126 @@
 using System;
+using System.Collections.Generic;
 using System.DirectoryServices.Protocols;
-using System.Net;
-using System.Net.Sockets;
+using System.IO;
+using System.Linq;
+using System.Security.Claims;
+using System.Threading;
 using System.Threading.Tasks;
+using CaldaVex.Core.Collaboration.Model.Users;
 using CaldaVex.Core.Common.ActiveDirectory;
+using CaldaVex.Core.Common.Concurrency.Tap;
+using CaldaVex.Core.Common.Identity;
 using CaldaVex.Core.Common.Monitoring;
 using CaldaVex.Core.Common.Scheduling.Tasks;
-using CaldaVex.Core.Host.Data.Configuration.Ucma;
-using CaldaVex.Core.Host.Data.Licensing;
+using ActiveDirectoryConstants = CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants;
+using CaldaVex.Core.Ucma;
+using CaldaVex.Core.Ucma.ActiveDirectory;
+using CaldaVex.Core.Ucma.Contacts;
+using CaldaVex.Core.Ucma.Identity;
+using CaldaVex.Stubs.Ldap;
 using Xunit;
 
 namespace CaldaVex.Core.Tests.Common
 {
-    public sealed class ActiveDirectorySearcherTests
+    /// <summary>
+    /// The directory jobs through the LDAP classes as the host's platform step builds them, against the directory
+    /// stand-in (stubs/Ldap) on a free loopback port.
+    /// </summary>
+    public sealed class ActiveDirectorySearcherTests : IDisposable
     {
-        [Fact]
-        public async Task EnabledUsersCountFailsAsADiscoveryErrorWhenTheDirectoryCannotBeReached()
+        private static readonly string[] CredentialClaimTypes = { "http://schemas.zalvono.com/identity/claims/username", "http://schemas.zalvono.com/identity/claims/password" };
+
+        private readonly DirectoryServer directory = new DirectoryServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "directory.ldif"), 0);
+
+        private readonly LdapConnectionFactory ldapConnectionFactory = new LdapConnectionFactory();
+
+        // LocatorFlags is a 64-bit enum in the reference assemblies and a 32-bit one in Mono's, so a constant
+        // compiled here would not fit Mono's; the value is made at run time instead.
+        private readonly LocatorFlags anyServer = (LocatorFlags)Enum.ToObject(typeof(LocatorFlags), 0);
+
+        private readonly LdapConnectionActiveDirectorySearcher searcher;
+
+        public ActiveDirectorySearcherTests()
         {
-            var searcherFactory = new LdapConnectionActiveDirectorySearcherFactory(new LdapConnectionFactory(), new ScheduledTaskTimerFactory(), TimeSpan.FromMinutes(10), OperationMonitor.EmptyOperationMonitor, OperationMonitor.EmptyOperationMonitor);
-
-            // LocatorFlags is a 64-bit enum in the reference assemblies and a 32-bit one in Mono's, so a constant
-            // compiled here would not fit Mono's; the value is made at run time instead.
-            var anyServer = (LocatorFlags)Enum.Parse(typeof(LocatorFlags), "None");
-
-            using (var searcher = searcherFactory.CreateActiveDirectorySearcher("localhost", GetClosedPort(), TimeSpan.FromSeconds(5), anyServer, "DC=example,DC=test"))
-            {
-                var provider = new UcmaEnabledUsersProviderFactory(new ActiveDirectorySearchFilterTemplateTransformer()).CreateEnabledUsersProvider(searcher, ActiveDirectoryConstants.DefaultSearchFilterTemplate);
-
-                var exception = await Assert.ThrowsAsync<EnabledUsersDiscoveryException>(() => provider.CountEnabledUsersAsync());
-
-                Assert.IsType<ActiveDirectoryException>(exception.InnerException);
-            }
+            searcher = new LdapConnectionActiveDirectorySearcher(ldapConnectionFactory, new ScheduledTaskTimerFactory(), TimeSpan.FromMinutes(5),
+                OperationMonitor.EmptyOperationMonitor, OperationMonitor.EmptyOperationMonitor, "localhost", directory.Port, TimeSpan.FromSeconds(10), anyServer, "DC=localhost");
         }
 
-        private static int GetClosedPort()
+        public void Dispose()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            searcher.Dispose();
+            directory.Dispose();
+        }
 
-            return port;
+        [Theory]
+        [InlineData("LOCALHOST\\bob", "Bob-Pa55", "sip:bob@localhost")]
+        [InlineData("alice@localhost", "Alice-Pa55", "sip:alice@localhost")]
+        public async Task LogOnResolvesUserNameAndPasswordToTheSipAddress(string userName, string password, string sipAddress)
+        {
+            var identity = await CreateLogOnPipeline().TransformClaimsAsync(Credentials(userName, password));
+
+            Assert.Equal(sipAddress, identity.FindFirst(CaldaVex.Core.Ucma.Identity.ClaimTypes.SipAddress).Value);
+        }
+
+        [Fact]
+        public async Task LogOnWithAWrongPasswordIsRefused()
+        {
+            var exception = await Assert.ThrowsAsync<ClaimsTransformationException>(() => CreateLogOnPipeline().TransformClaimsAsync(Credentials("alice@localhost", "Bob-Pa55")));
+
+            Assert.Equal(ClaimsTransformationFailureReason.InvalidCredentials, exception.FailureReason);
+        }
+
+        [Fact]
+        public async Task UserSearchFindsAUserByPartOfTheName()
+        {
+            var activeDirectoryUserSearcher = new ActiveDirectoryUserSearcher(new ActiveDirectoryUserSearchAsyncOperationFactory(new LdapSearchFilterFormatter(), searcher), new MaxLimitAsyncOperationBuffer());
+            var manager = new UserSearchManager(new MaxLimitAsyncOperationBuffer(), new SearchUsersAsyncOperationFactory(new UserSearchCriteriaProvider(), new IUserSearcher[] { activeDirectoryUserSearcher }));
+
+            var result = await manager.SearchUsersAsync("clar", null, CancellationToken.None);
+
+            var user = result.Values.Values.Single();
+            Assert.Equal("sip:carol@localhost", user.Id);
+            Assert.Equal("Carol Clark", user.Metadata.OfType<DisplayNameMetadata>().Single().DisplayName);
+            Assert.Equal("carol@localhost", user.Metadata.OfType<EmailAddressMetadata>().Single().EmailAddress);
+        }
+
+        private static ClaimsIdentity Credentials(string userName, string password)
+        {
+            return new ClaimsIdentity(new[] { new Claim(CredentialClaimTypes[0], userName), new Claim(CredentialClaimTypes[1], password) });
+        }
+
+        /// <summary>
+        /// The log-on claims transformations as the UCMA connector factory builds them from the host's identity settings.
+        /// </summary>
+        private CompositeClaimsTransformation CreateLogOnPipeline()
+        {
+            var settings = new IdentityInitializationSettings(
+                new LdapAuthenticationManager(ldapConnectionFactory, "localhost", directory.Port, TimeSpan.FromSeconds(10), anyServer),
+                new ActiveDirectorySipAddressRetriever(searcher, ActiveDirectoryConstants.DefaultSearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, ActiveDirectoryConstants.SipAddressPropertyName),
+                new ActiveDirectoryTopologyProvider(ldapConnectionFactory, "localhost", directory.Port, TimeSpan.FromSeconds(10), anyServer),
+                new DirectorySidProvider(searcher))
+            {
+                DefaultDomainName = "LOCALHOST"
+            };
+
+            return new CompositeClaimsTransformation(new ClaimsTransformationPipelineFactory().CreateClaimsTransformationPipeline(CredentialClaimTypes, AuthenticationMode.Local, settings));
+        }
+
+        /// <summary>
+        /// Resolves an account's SID from its directory entry, as Windows' account lookup (which Mono lacks) does.
+        /// </summary>
+        private sealed class DirectorySidProvider : ISidProvider
+        {
+            private readonly IActiveDirectorySearcher searcher;
+
+            public DirectorySidProvider(IActiveDirectorySearcher searcher)
+            {
+                this.searcher = searcher;
+            }
+
+            public Task<string> GetSidAsync(string userPrincipalName) => searcher.GetStringPropertyAsync("(userPrincipalName=" + userPrincipalName + ")", "objectSid");
+
+            public Task<string> GetSidAsync(string domainName, string accountName) => searcher.GetStringPropertyAsync("(sAMAccountName=" + accountName + ")", "objectSid");
         }
     }
 }

@@ -248,7 +248,7 @@ namespace CaldaVex.Core.Tests.Host
             var identitySettings = new IdentityInitializationSettings(
                 new LdapAuthenticationManager(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
                 new ActiveDirectorySipAddressRetriever(searcher, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
-                new ActiveDirectoryTopologyProvider(),
+                new ActiveDirectoryTopologyProvider(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
                 new WindowsAccountSidProvider(new WindowsAccountFactory()))
             {
                 DefaultDomainName = ucma.ActiveDirectoryDefaultDomain
