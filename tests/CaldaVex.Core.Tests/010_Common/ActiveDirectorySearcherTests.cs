@@ -12,6 +12,7 @@ using CaldaVex.Core.Common.Concurrency.Tap;
 using CaldaVex.Core.Common.Identity;
 using CaldaVex.Core.Common.Monitoring;
 using CaldaVex.Core.Common.Scheduling.Tasks;
+using CaldaVex.Core.Host.Data.Configuration.Ucma;
 using ActiveDirectoryConstants = CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants;
 using CaldaVex.Core.Ucma;
 using CaldaVex.Core.Ucma.ActiveDirectory;
@@ -82,6 +83,14 @@ namespace CaldaVex.Core.Tests.Common
             Assert.Equal("sip:carol@localhost", user.Id);
             Assert.Equal("Carol Clark", user.Metadata.OfType<DisplayNameMetadata>().Single().DisplayName);
             Assert.Equal("carol@localhost", user.Metadata.OfType<EmailAddressMetadata>().Single().EmailAddress);
+        }
+
+        [Fact]
+        public async Task EnabledUsersCountCountsTheSipEnabledUsers()
+        {
+            var provider = new UcmaEnabledUsersProviderFactory(new ActiveDirectorySearchFilterTemplateTransformer()).CreateEnabledUsersProvider(searcher, ActiveDirectoryConstants.DefaultSearchFilterTemplate);
+
+            Assert.Equal(3, await provider.CountEnabledUsersAsync());
         }
 
         private static ClaimsIdentity Credentials(string userName, string password)
