@@ -4,7 +4,6 @@ using System.DirectoryServices;
 using System.DirectoryServices.Protocols;
 using System.Linq;
 using CaldaVex.Core.Common.Logging;
-using CaldaVex.Core.Common.Network;
 using CaldaVex.Core.Common.Runtime;
 
 namespace CaldaVex.Core.Common.ActiveDirectory
@@ -51,12 +50,6 @@ namespace CaldaVex.Core.Common.ActiveDirectory
         public ActiveDirectoryTopologyProvider(LdapConnectionFactory ldapConnectionFactory, string serverName, int serverPort, TimeSpan timeout, LocatorFlags locatorFlags)
         {
             AssertionHelper.NotNull(ldapConnectionFactory, nameof(ldapConnectionFactory));
-
-            if (serverName != null)
-            {
-                AssertionHelper.NotNullOrEmpty(serverName, nameof(serverName));
-                NetworkAssertionHelper.ValidPort(serverPort, nameof(serverPort));
-            }
 
             this.ldapConnectionFactory = ldapConnectionFactory;
             this.serverName = serverName;

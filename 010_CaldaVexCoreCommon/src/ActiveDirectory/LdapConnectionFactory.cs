@@ -40,7 +40,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
         /// </summary>
         /// <param name="serverName">The host name of the server, a domain or forest name that the locator resolves to a server, or null for a server of the domain of this machine.</param>
         /// <param name="serverPort">The LDAP port of the server; ignored when no server is named.</param>
-        /// <param name="locatorFlags">The kind of server the locator must find (e.g. a global catalog).</param>
+        /// <param name="locatorFlags">The kind of server the locator must find (e.g. a global catalog); it is logged, the port chooses a global catalog.</param>
         /// <param name="distinguishedName">The distinguished name of the entry; empty for the root of a global catalog.</param>
         /// <param name="credential">The credentials to bind with, or null for those of the current process.</param>
         /// <returns>The connection; the caller disposes it.</returns>

@@ -47,7 +47,7 @@ namespace CaldaVex.Core.Tests.Ucma
             return new ActiveDirectorySearchEntry("CN=" + nameValuePairs[1], properties);
         }
 
-        private static UserSearchManager CreateManager(FakeDirectory directory)
+        internal static UserSearchManager CreateManager(IActiveDirectorySearcher directory)
         {
             IUserSearcher activeDirectoryUserSearcher = new ActiveDirectoryUserSearcher(
                 new ActiveDirectoryUserSearchAsyncOperationFactory(new LdapSearchFilterFormatter(), directory),

@@ -8,15 +8,14 @@ using System.Threading;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Model.Users;
 using CaldaVex.Core.Common.ActiveDirectory;
-using CaldaVex.Core.Common.Concurrency.Tap;
 using CaldaVex.Core.Common.Identity;
 using CaldaVex.Core.Common.Monitoring;
 using CaldaVex.Core.Common.Scheduling.Tasks;
 using CaldaVex.Core.Host.Data.Configuration.Ucma;
 using ActiveDirectoryConstants = CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants;
 using CaldaVex.Core.Ucma;
+using CaldaVex.Core.Tests.Ucma;
 using CaldaVex.Core.Ucma.ActiveDirectory;
-using CaldaVex.Core.Ucma.Contacts;
 using CaldaVex.Core.Ucma.Identity;
 using CaldaVex.Stubs.Ldap;
 using Xunit;
@@ -74,10 +73,7 @@ namespace CaldaVex.Core.Tests.Common
         [Fact]
         public async Task UserSearchFindsAUserByPartOfTheName()
         {
-            var activeDirectoryUserSearcher = new ActiveDirectoryUserSearcher(new ActiveDirectoryUserSearchAsyncOperationFactory(new LdapSearchFilterFormatter(), searcher), new MaxLimitAsyncOperationBuffer());
-            var manager = new UserSearchManager(new MaxLimitAsyncOperationBuffer(), new SearchUsersAsyncOperationFactory(new UserSearchCriteriaProvider(), new IUserSearcher[] { activeDirectoryUserSearcher }));
-
-            var result = await manager.SearchUsersAsync("clar", null, CancellationToken.None);
+            var result = await UserSearchTests.CreateManager(searcher).SearchUsersAsync("clar", null, CancellationToken.None);
 
             var user = result.Values.Values.Single();
             Assert.Equal("sip:carol@localhost", user.Id);
