@@ -11,13 +11,16 @@ namespace CaldaVex.Core.Host
     using CaldaVex.Core.Common.Concurrency.Tap;
     using CaldaVex.Core.Common.Logging;
     using CaldaVex.Core.Common.Monitoring;
+    using CaldaVex.Core.Common.Network.Http;
     using CaldaVex.Core.Common.Runtime;
     using CaldaVex.Core.Common.Utilities;
     using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
     using CaldaVex.Core.Host.Data.Aliases;
+    using CaldaVex.Core.Host.Data.Configuration.Ucma;
     using CaldaVex.Core.Host.Data.Database;
     using CaldaVex.Core.Host.GroupAliases;
     using CaldaVex.Core.Infrastructure.Exchange;
+    using CaldaVex.Core.Infrastructure.Exchange.Autodiscovery;
     using CaldaVex.Core.Ucma;
     using CaldaVex.Core.Ucma.FileTransfer;
     using CaldaVex.Core.Ucma.Preferences.Database;
@@ -41,10 +44,7 @@ namespace CaldaVex.Core.Host
                 : new GroupChatEnabledEndpointConnectionSettings(ucma.ServerName, ucma.ServerPort, groupChatSettings, activeDirectorySearcher);
             endpointSettings.FileTransferRepository = new FileTransferRepository(new FileUtilities(), ucma.PrivateFileTransferCacheDirectory);
             endpointSettings.LocalPreferencesRepository = new LocalPreferencesRepository(new FileUtilities(), new GuidUniqueIdProvider(), ucma.LocalPreferencesRepositoryDirectory);
-            if (!string.IsNullOrEmpty(ucma.ExchangeWebServicesUrl))
-            {
-                endpointSettings.ExchangeServicesUrlProvider = new StaticExchangeServicesUrlProvider(ucma.ExchangeWebServicesUrl);
-            }
+            endpointSettings.ExchangeServicesUrlProvider = CreateExchangeServicesUrlProvider(ucma);
 
             var general = configuration.General;
             var decorators = new List<Func<IShimmableConnector, IShimmableConnector>>
@@ -69,6 +69,27 @@ namespace CaldaVex.Core.Host
                 StopwatchFactory.Instance,
                 new EmptyExecutionContext());
             Logger.Info("Built connector coupler '{0}' with endpoint settings '{1}'.", connectorFactory, endpointSettings);
+        }
+
+        /// <summary>
+        ///     Creates the Exchange services URL provider the configuration names: autodiscovery over the default
+        ///     Autodiscover URLs of each user's domain or over the listed ones when it is enabled, else the static
+        ///     EWS URL; <c>null</c> when neither is set.
+        /// </summary>
+        internal static IExchangeServicesUrlProvider CreateExchangeServicesUrlProvider(IReadOnlyUcmaAdaptorConfiguration ucma)
+        {
+            if (!ucma.IsExchangeWebServicesAutodiscoveryEnabled)
+            {
+                return string.IsNullOrEmpty(ucma.ExchangeWebServicesUrl) ? null : new StaticExchangeServicesUrlProvider(ucma.ExchangeWebServicesUrl);
+            }
+
+            var autodiscoverUrlProvider = ucma.UseDefaultExchangeAutodiscoverUrls
+                ? (IAutodiscoverUrlProvider)new DynamicAutodiscoverUrlProvider()
+                : new StaticAutodiscoverUrlProvider(ucma.ExchangeAutodiscoverUrls.ToList());
+            var autodiscoverService = new AutodiscoverService(new HttpClient(true, true), new AutodiscoverRequestSerializer(), new AutodiscoverResponseSerializer(),
+                new AutodiscoverResponseDataConverter(), new InMemoryCounter("Failed Exchange autodiscovery requests"));
+            return new AutodiscoverExchangeServicesUrlProvider(autodiscoverUrlProvider, autodiscoverService, new InMemoryCounter("Exchange autodiscovery requests"),
+                new InMemoryCounter("Exchange autodiscovery email address redirects"), new InMemoryCounter("Exchange autodiscovery URL redirects"), OperationMonitor.EmptyOperationMonitor);
         }
 
         /// <summary>
