@@ -1,7 +1,7 @@
 // Stand-in for the WPF Toolkit's AutoCompleteBox assembly (System.Windows.Controls.Input.Toolkit), which no
 // package registry here serves. It keeps only what compiled code of the management tool uses: the
 // AutoCompleteFilterPredicate<T> delegate that its view model hands to the box as the item filter. The box
-// itself (AutoCompleteBox, PopulatingEventArgs) is used only by a view that needs the XAML compiler.
+// itself is in AutoCompleteBox.cs.
 namespace System.Windows.Controls
 {
     /// <summary>

@@ -1,5 +1,3 @@
-using CaldaVex.Core.ManagementTool.ViewModels.AddIns;
-
 namespace CaldaVex.Core.ManagementTool.Views {
     /// <summary>
     /// Interaction logic for AddInsConfigurationView.xaml

@@ -1,7 +1,5 @@
 using System.Windows.Controls;
 
-using CaldaVex.Core.ManagementTool.ViewModels.Processing;
-
 namespace CaldaVex.Core.ManagementTool.Views
 {
     /// <summary>

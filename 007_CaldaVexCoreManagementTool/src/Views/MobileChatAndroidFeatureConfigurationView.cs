@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using CaldaVex.Core.ManagementTool.Controls;
 
 namespace CaldaVex.Core.ManagementTool.Views {
 

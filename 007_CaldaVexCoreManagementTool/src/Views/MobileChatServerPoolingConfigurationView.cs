@@ -1,4 +1,3 @@
-using CaldaVex.Core.ManagementTool.Controls;
 using CaldaVex.Core.ManagementTool.ViewModels.Mobile;
 using System.Windows;
 using System.Windows.Controls;
