@@ -6,6 +6,7 @@ using System.Collections;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Threading;
 
 namespace System.Windows.Controls
 {
@@ -101,12 +102,16 @@ namespace System.Windows.Controls
 
         private void OnTextBoxTextChanged(object sender, TextChangedEventArgs eventArgs)
         {
-            // Only what the user types asks for suggestions; a bound value or a chosen item does not.
+            // Only what the user types asks for suggestions; a bound value or a chosen item does not. The event is raised
+            // once the typed text has reached the bindings.
             if (choosing || !textBox.IsKeyboardFocusWithin) return;
 
-            var populatingEventArgs = new PopulatingEventArgs();
-            Populating?.Invoke(this, populatingEventArgs);
-            if (!populatingEventArgs.Cancel) PopulateComplete();
+            Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
+            {
+                var populatingEventArgs = new PopulatingEventArgs();
+                Populating?.Invoke(this, populatingEventArgs);
+                if (!populatingEventArgs.Cancel) PopulateComplete();
+            }));
         }
 
         private void OnTextBoxPreviewKeyDown(object sender, KeyEventArgs eventArgs)

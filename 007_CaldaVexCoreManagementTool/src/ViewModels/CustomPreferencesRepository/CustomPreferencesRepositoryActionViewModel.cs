@@ -27,7 +27,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.CustomPreferencesRepository
         public CustomPreferencesRepositoryActionViewModel(
             ICustomPreferencesRepositoryWorkflowManager workflowManager,
             IMessageDisplayService messageDisplayService)
-            : base(workflowManager, TextResources.CustomPreferencesRepositoryValidText)
+            : base(workflowManager, TextResources.CustomPreferencesRepositoryAssignRightsDescription)
         {
             // The message service is not null-checked here, unlike the workflow manager checked in
             // the base constructor.
