@@ -50,7 +50,7 @@ namespace CaldaVex.Core.Host
                 new LdapAuthenticationManager(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
                 new ActiveDirectorySipAddressRetriever(searcher, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
                 new ActiveDirectoryTopologyProvider(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
-                new WindowsAccountSidProvider(new WindowsAccountFactory()))
+                new ActiveDirectorySidProvider(searcher))
             {
                 DefaultDomainName = ucma.ActiveDirectoryDefaultDomain
             };

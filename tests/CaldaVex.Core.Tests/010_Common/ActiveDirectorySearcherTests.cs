@@ -103,29 +103,12 @@ namespace CaldaVex.Core.Tests.Common
                 new LdapAuthenticationManager(ldapConnectionFactory, "localhost", directory.Port, TimeSpan.FromSeconds(10), anyServer),
                 new ActiveDirectorySipAddressRetriever(searcher, ActiveDirectoryConstants.DefaultSearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, ActiveDirectoryConstants.SipAddressPropertyName),
                 new ActiveDirectoryTopologyProvider(ldapConnectionFactory, "localhost", directory.Port, TimeSpan.FromSeconds(10), anyServer),
-                new DirectorySidProvider(searcher))
+                new ActiveDirectorySidProvider(searcher))
             {
                 DefaultDomainName = "LOCALHOST"
             };
 
             return new CompositeClaimsTransformation(new ClaimsTransformationPipelineFactory().CreateClaimsTransformationPipeline(CredentialClaimTypes, AuthenticationMode.Local, settings));
-        }
-
-        /// <summary>
-        /// Resolves an account's SID from its directory entry, as Windows' account lookup (which Mono lacks) does.
-        /// </summary>
-        private sealed class DirectorySidProvider : ISidProvider
-        {
-            private readonly IActiveDirectorySearcher searcher;
-
-            public DirectorySidProvider(IActiveDirectorySearcher searcher)
-            {
-                this.searcher = searcher;
-            }
-
-            public Task<string> GetSidAsync(string userPrincipalName) => searcher.GetStringPropertyAsync("(userPrincipalName=" + userPrincipalName + ")", "objectSid");
-
-            public Task<string> GetSidAsync(string domainName, string accountName) => searcher.GetStringPropertyAsync("(sAMAccountName=" + accountName + ")", "objectSid");
         }
     }
 }
