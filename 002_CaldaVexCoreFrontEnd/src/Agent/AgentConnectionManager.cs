@@ -133,7 +133,7 @@ namespace CaldaVex.Core.FrontEnd.Agent
             agentStateProvider.State=AgentState.Activating;
 
             var identity=new ClaimsIdentity(
-                    EnumerableUtilities.ToEnumerable(new Claim("http://schemas.vendor.example/identity/claims/agentid",agentStateProvider.LogOnName)),
+                    EnumerableUtilities.ToEnumerable(new Claim(Collaboration.Connectors.ClaimTypes.AgentId,agentStateProvider.LogOnName)),
                     "CaldaVex");
 
             Connector.LogOn(

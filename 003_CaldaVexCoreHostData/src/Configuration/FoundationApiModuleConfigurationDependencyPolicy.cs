@@ -19,7 +19,7 @@ namespace CaldaVex.Core.Host.Data.Configuration
 
         /// <inheritdoc />
         public IEnumerable<String> ExpectedIdentityClaimTypes => EnumerableUtilities.ToEnumerable(
-            "http://schemas.chatvendor.example/identity/claims/agentid");
+            "http://schemas.zalvono.com/identity/claims/agentid");
 
         /// <inheritdoc />
         public Boolean AddInsEnabled => false;

@@ -18,8 +18,8 @@ namespace CaldaVex.Core.Host.Data.Configuration
 
         /// <inheritdoc />
         public IEnumerable<String> ExpectedIdentityClaimTypes => EnumerableUtilities.CreateEnumerable(
-            "http://schemas.chatvendor.example/identity/claims/username",
-            "http://schemas.chatvendor.example/identity/claims/password");
+            "http://schemas.zalvono.com/identity/claims/username",
+            "http://schemas.zalvono.com/identity/claims/password");
 
         /// <inheritdoc />
         public Boolean AddInsEnabled => true;

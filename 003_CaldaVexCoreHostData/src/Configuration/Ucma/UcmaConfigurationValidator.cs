@@ -50,8 +50,8 @@ namespace CaldaVex.Core.Host.Data.Configuration.Ucma
         private static bool GetIsActiveDirectoryAuthenticationRequired(IModuleConfigurationDependencyPolicy moduleConfigurationDependencyPolicy)
         {
             // The LDAP search filter is dependent on the types of identity claims that will be provided when submitting a request.
-            return moduleConfigurationDependencyPolicy.ExpectedIdentityClaimTypes.Contains("http://schemas.chatvendor.example/identity/claims/username")
-                || moduleConfigurationDependencyPolicy.ExpectedIdentityClaimTypes.Contains("http://schemas.chatvendor.example/identity/claims/userid");
+            return moduleConfigurationDependencyPolicy.ExpectedIdentityClaimTypes.Contains("http://schemas.zalvono.com/identity/claims/username")
+                || moduleConfigurationDependencyPolicy.ExpectedIdentityClaimTypes.Contains("http://schemas.zalvono.com/identity/claims/userid");
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using System.Threading;
 namespace CaldaVex.Core.Common.Concurrency.Apm
 {
     /// <summary>
-    /// An <see cref="AbstractAsyncResult"/> with a result, which completes by itself when its timeout passes after
+    /// An <see cref="AbstractAsyncResult"/> with a result, which completes by itself when its timeout (if any) passes after
     /// processing started: the result is then whatever <see cref="OnTimeout"/> returns and <see cref="TimedOut"/> is set.
     /// The End method is <see cref="AsyncResultHelper.EndOperationReturnResultAndDispose{T}"/>.
     /// </summary>
@@ -19,7 +19,9 @@ namespace CaldaVex.Core.Common.Concurrency.Apm
         /// <summary>
         /// Constructs a new <see cref="AbstractTimeoutableAsyncResultWithResult{T}"/>.
         /// </summary>
-        /// <param name="processTimeout">The time the operation may take once processing has started.</param>
+        /// <param name="processTimeout">
+        /// The time the operation may take once processing has started; <see cref="TimeSpan.Zero"/> (or less) for no timeout.
+        /// </param>
         /// <param name="callback">Called once the operation has completed; may be null.</param>
         /// <param name="state">The state of the Begin method.</param>
         protected AbstractTimeoutableAsyncResultWithResult(TimeSpan processTimeout, AsyncCallback callback, object state)
@@ -89,7 +91,10 @@ namespace CaldaVex.Core.Common.Concurrency.Apm
 
         private protected override void OnStarting()
         {
-            timeoutTimer = new Timer(OnTimeoutElapsed, null, processTimeout, Timeout.InfiniteTimeSpan);
+            if (processTimeout > TimeSpan.Zero)
+            {
+                timeoutTimer = new Timer(OnTimeoutElapsed, null, processTimeout, Timeout.InfiniteTimeSpan);
+            }
         }
 
         private protected override void OnCompleting()

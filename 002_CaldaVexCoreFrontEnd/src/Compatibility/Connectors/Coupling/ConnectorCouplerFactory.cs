@@ -3,9 +3,12 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Security.Claims;
+    using System.Threading.Tasks;
 
     using CaldaVex.Core.Collaboration.Connectors;
     using CaldaVex.Core.Common.Concurrency.Tap;
+    using CaldaVex.Core.Common.Identity;
     using CaldaVex.Core.Common.Logging;
     using CaldaVex.Core.Common.Monitoring;
     using CaldaVex.Core.Common.Runtime;
@@ -15,11 +18,13 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors
     using CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling;
     using CaldaVex.Core.FrontEnd.Compatibility.Model.Tree;
     using CaldaVex.Core.FrontEnd.UserServices;
+    using PresenceState = CaldaVex.Core.Collaboration.Model.Users.PresenceState;
 
     /// <summary>
     ///     Couples the connectors of the collaboration back end with the legacy connector contract: it creates a
-    ///     shimmable connector, wraps it in the configured decorators and the caller's transformation, and puts the
-    ///     next generation shim connector (optionally throttled) in front of it.
+    ///     shimmable connector that resolves log-on identities with the identity connector, wraps it in the configured
+    ///     decorators and the caller's transformation (if any), and puts the next generation shim connector
+    ///     (optionally throttled) in front of it.
     /// </summary>
     public sealed class ConnectorCouplerFactory : IThrottlingLegacyConnectorFactory
     {
@@ -121,12 +126,12 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors
             Func<IConnector, TLegacyConnector> wrapLegacyConnector)
             where TLegacyConnector : IConnector
         {
-            AssertionHelper.NotNull(transformationFunc, nameof(transformationFunc));
             AssertionHelper.NotNull(globalLicenseEnforcementPolicy, nameof(globalLicenseEnforcementPolicy));
 
             Logger.Verbose("Creating coupled connector for application '{0}' of type '{1}' with modalities '{2}' for device type '{3}'.", applicationName, applicationType, supportedModalities, clientDeviceType);
-            var connector = this.decorators.Aggregate(this.createConnector(applicationType, supportedModalities, supportedPreferences, clientDeviceType), (inner, decorate) => decorate(inner));
-            var transformed = transformationFunc(connector);
+            var root = new IdentityResolvingConnector(this.createConnector(applicationType, supportedModalities, supportedPreferences, clientDeviceType), this.identityConnector);
+            var connector = this.decorators.Aggregate<Func<IShimmableConnector, IShimmableConnector>, IShimmableConnector>(root, (inner, decorate) => decorate(inner));
+            var transformed = transformationFunc != null ? transformationFunc(connector) : new ConnectorCreationResult<IShimmableConnector, TTransformationData>(connector, default(TTransformationData));
             var shimmable = transformed.Connector;
             var formatterFactory = new LegacyFcfMessageToMessageContentFormatterFactory(shimmable);
             IConnector legacy = new NextGenerationShimConnector(
@@ -145,6 +150,39 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors
                 this.stopwatchFactory);
             var coupled = new CoupledConnector<TLegacyConnector, IShimmableConnector>(wrapLegacyConnector(legacy), shimmable);
             return new ConnectorCreationResult<CoupledConnector<TLegacyConnector, IShimmableConnector>, TTransformationData>(coupled, transformed.TransformationData);
+        }
+
+        /// <summary>
+        ///     Logs on with the identity that the identity connector resolves from the one it is given (e.g. a user name
+        ///     and password turned into a SIP address), as the next generation shim connector does for legacy log-ons.
+        /// </summary>
+        private sealed class IdentityResolvingConnector : Collaboration.Connectors.AbstractDecoratorConnector
+        {
+            private readonly IIdentityConnector identityConnector;
+
+            public IdentityResolvingConnector(IShimmableConnector connector, IIdentityConnector identityConnector)
+                : base(connector, "Identity Resolving Connector")
+            {
+                this.identityConnector = identityConnector;
+            }
+
+            public override async Task<LogOnResult> LogOnAsync(ClaimsIdentity claimsIdentity, PresenceState? presenceState)
+            {
+                ClaimsIdentity resolvedIdentity;
+                try
+                {
+                    resolvedIdentity = await this.identityConnector.ResolveClaimsIdentityAsync(claimsIdentity);
+                }
+                catch (ClaimsTransformationException exception)
+                {
+                    // A session's log-on ends on a failed authentication; a failed claims transformation is one.
+                    throw new AuthenticationException("Cannot log on as the claims identity could not be resolved. See the inner exception for details.", exception,
+                        exception.FailureReason == ClaimsTransformationFailureReason.CredentialsInvalid ? AuthenticationFailureReason.InvalidCredentials : AuthenticationFailureReason.Unknown);
+                }
+
+                Logger.Verbose("Logging on with identity '{0}' resolved by identity connector '{1}'.", resolvedIdentity.ToFriendlyString(), this.identityConnector);
+                return await base.LogOnAsync(resolvedIdentity, presenceState);
+            }
         }
     }
 }

@@ -152,8 +152,8 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             {
                 UnregisterConnectorEventHandlers();
 
-                // Presence is only reset for a client application that completed log on.
-                if (applicationType == ApplicationType.User && isConnected)
+                // Presence is only reset for an agent application that completed log on.
+                if (applicationType == ApplicationType.Agent && isConnected)
                 {
                     await usersHelper.ResetPresenceAsync();
                 }
@@ -252,9 +252,9 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 {
                     var transformedIdentity = await identityConnector.ResolveClaimsIdentityAsync(claimsIdentity);
                     // A starting presence is only passed to the connector when this is not a
-                    // client application and presence is a supported modality. In every other case
+                    // agent application and instant messaging is a supported modality. In every other case
                     // null is passed and the connector's own default applies.
-                    var nextGenPresenceState = applicationType != ApplicationType.User && supportedModalities.HasFlag(SupportedModalities.InstantMessaging)
+                    var nextGenPresenceState = applicationType != ApplicationType.Agent && supportedModalities.HasFlag(SupportedModalities.InstantMessaging)
                         ? LegacyToNextGenTypeConverter.ToNextGenPresenceState(presenceState)
                         : (NextGenPresenceState?)null;
 
@@ -293,11 +293,12 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                     }
 
                     // Maximum lengths are formatted with the invariant culture so the capability
-                    // strings do not depend on the server's locale. Without the messaging modality
-                    // they are null and the connector is not asked for them.
+                    // strings do not depend on the server's locale. Without the instant messaging
+                    // modality (for stories, group chat) they are null and the connector is not
+                    // asked for them.
                     var capabilitiesDictionary = capabilitiesProvider.GetCapabilities(supportedModalities, newConnector.UserIdPrefix, newConnector.GroupIdPrefix,
                         supportedModalities.HasFlag(SupportedModalities.InstantMessaging) ? newConnector.GetMaxMessageLength(NextGenChatType.Private).MaxFormattedLength.ToString(CultureInfo.InvariantCulture) : null,
-                        supportedModalities.HasFlag(SupportedModalities.InstantMessaging) ? newConnector.GetMaxStoryLength(NextGenChatType.Private).MaxFormattedLength.ToString(CultureInfo.InvariantCulture) : null);
+                        supportedModalities.HasFlag(SupportedModalities.GroupChat) ? newConnector.GetMaxStoryLength(NextGenChatType.Group).MaxFormattedLength.ToString(CultureInfo.InvariantCulture) : null);
 
                     var presenceStates = capabilitiesProvider.PresenceStates;
                     // The user counts as external if any ExternalStateMetadata entry says so.
@@ -475,9 +476,9 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 try
                 {
                     var logOffSaveTask = preferencesHelper.SavePreferencesAsync(dock, invitations, customPreferences);
-                    // Only client applications reset presence on log off. Other application types
+                    // Only agent applications reset presence on log off. Other application types
                     // use an already completed task so that WhenAll still waits on the save.
-                    var logOffPresenceTask = applicationType == ApplicationType.User
+                    var logOffPresenceTask = applicationType == ApplicationType.Agent
                         ? usersHelper.ResetPresenceAsync()
                         : Task.CompletedTask;
                     await Task.WhenAll(logOffSaveTask, logOffPresenceTask);
@@ -677,12 +678,12 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             }, batchRequest);
         }
         /// <summary>
-        /// Without the messaging modality this returns 0. The unformatted length is used here,
+        /// Without the group chat modality this returns 0. The unformatted length is used here,
         /// while capabilities report the formatted one.
         /// </summary>
         public int GetStoryMaxLength()
         {
-            return newConnector.SupportedModalities.HasFlag(SupportedModalities.InstantMessaging) ? newConnector.GetMaxStoryLength(NextGenChatType.Private).MaxUnformattedLength : 0;
+            return newConnector.SupportedModalities.HasFlag(SupportedModalities.GroupChat) ? newConnector.GetMaxStoryLength(NextGenChatType.Group).MaxUnformattedLength : 0;
         }
         /// <summary>
         /// Without the messaging modality the limit is taken from the Group chat type instead of
