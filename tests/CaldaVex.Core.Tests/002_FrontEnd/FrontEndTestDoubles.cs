@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Security.Claims;
 using System.Threading.Tasks;
@@ -24,7 +25,7 @@ namespace CaldaVex.Core.Tests.FrontEnd
         {
         }
 
-        public List<IPersistentResponse> Sent { get; } = new List<IPersistentResponse>();
+        public ConcurrentQueue<IPersistentResponse> Sent { get; } = new ConcurrentQueue<IPersistentResponse>();
 
         public void Drop() => HandleUnexpectedDisconnection();
 
@@ -34,7 +35,7 @@ namespace CaldaVex.Core.Tests.FrontEnd
 
         protected override Task DoSendAsync(IPersistentResponse response)
         {
-            Sent.Add(response);
+            Sent.Enqueue(response);
             return Task.CompletedTask;
         }
 

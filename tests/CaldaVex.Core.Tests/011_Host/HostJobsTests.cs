@@ -19,6 +19,7 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Common;
     using CaldaVex.Core.Common.ActiveDirectory;
     using CaldaVex.Core.Common.Concurrency.Tap;
+    using CaldaVex.Core.Common.Configuration;
     using CaldaVex.Core.Common.Identity;
     using CaldaVex.Core.Common.Monitoring;
     using CaldaVex.Core.Common.Runtime;
@@ -31,6 +32,7 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Host;
     using CaldaVex.Core.Host.Configuration;
     using CaldaVex.Core.Host.Data.Configuration;
+    using CaldaVex.Core.Host.Transport;
     using CaldaVex.Core.Infrastructure.Exchange;
     using CaldaVex.Core.Infrastructure.Ucma50.Collaboration;
     using CaldaVex.Core.Ucma;
@@ -42,10 +44,22 @@ namespace CaldaVex.Core.Tests.Host
     using Microsoft.Rtc.Collaboration;
     using Microsoft.Rtc.Collaboration.PersistentChat;
     using Microsoft.Rtc.StandIn;
+    using CaldaVex.Core.FrontEnd.Mobile;
+    using CaldaVex.Core.FrontEnd.Mobile.Session;
+    using CaldaVex.Core.FrontEnd.Session;
+    using CaldaVex.Core.FrontEnd.UserServices.Connection.Validation;
+    using CaldaVex.Core.FrontEnd.UserServices.FileTransfer;
+    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Device;
+    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
+    using CaldaVex.Core.FrontEnd.UserServices.Session;
+    using CaldaVex.Core.Tests.FrontEnd;
+    using Microsoft.IdentityModel.Tokens;
     using Xunit;
     using LegacyPresenceState = CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts.PresenceState;
     using ILegacyConnector = CaldaVex.Core.FrontEnd.Compatibility.Connectors.IConnector;
     using PresenceState = CaldaVex.Core.Collaboration.Model.Users.PresenceState;
+    using ProtocolModalities = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Modality.SupportedModalities;
+    using ProtocolPresenceState = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Users.PresenceState;
     using ApplicationType = CaldaVex.Core.Collaboration.Connectors.ApplicationType;
     using ComposingStateChangedEventArgs = CaldaVex.Core.Collaboration.Connectors.ComposingStateChangedEventArgs;
 
@@ -63,6 +77,8 @@ namespace CaldaVex.Core.Tests.Host
 
         private const string Carol = "sip:carol@localhost";
 
+        private const string Dave = "sip:dave@localhost";
+
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
 
         private readonly StandInServer server = StandInServer.Reset();
@@ -72,6 +88,8 @@ namespace CaldaVex.Core.Tests.Host
         private readonly string directory = Path.Combine(Path.GetTempPath(), "cvx-host-jobs-" + Guid.NewGuid().ToString("N"));
 
         private readonly List<IDisposable> started = new List<IDisposable>();
+
+        private readonly DirectoryDouble activeDirectory = new DirectoryDouble();
 
         private ConnectorCouplerFactory coupler;
 
@@ -85,6 +103,12 @@ namespace CaldaVex.Core.Tests.Host
             server.SeedUser(Alice, "Alice");
             server.SeedUser(Bob, "Bob");
             server.SeedUser(Carol, "Carol");
+            server.SeedUser(Dave, "Dave");
+            foreach (var user in new[] { Alice, Bob, Carol, Dave })
+            {
+                activeDirectory.Add(user);
+            }
+
             coupler = await BuildConnectorCouplerAsync();
             alice = await LogOnAsync(Alice);
             bob = await LogOnAsync(Bob);
@@ -106,13 +130,13 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         [Fact]
-        public async Task LogOnSignsTheUserInAndReturnsTheSipAddress()
+        public async Task MobileLogOnWithUserNameAndPasswordOpensASessionOnTheServer()
         {
-            var carol = CreateConnector();
+            var connection = await LogOnThroughSessionAsync(CreateMobileSessionsManager(), "dave@localhost");
 
-            var result = await WithinTimeout(carol.Connector.LogOnAsync(Identity(Carol), PresenceState.Available));
-
-            Assert.Equal(Carol, result.LocalUserId);
+            var response = await Eventually(() => connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
+            Assert.Equal(Dave, response.LoggedInUserId);
+            Assert.Contains("\"LoggedInUserId\":\"sip:dave@localhost\"", new JsonClientProtocolCodec().EncodeResponse(response));
         }
 
         [Fact]
@@ -247,9 +271,9 @@ namespace CaldaVex.Core.Tests.Host
             started.Add(searcher);
             var identitySettings = new IdentityInitializationSettings(
                 new LdapAuthenticationManager(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
-                new ActiveDirectorySipAddressRetriever(searcher, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
-                new ActiveDirectoryTopologyProvider(),
-                new WindowsAccountSidProvider(new WindowsAccountFactory()))
+                new ActiveDirectorySipAddressRetriever(activeDirectory, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
+                activeDirectory,
+                activeDirectory)
             {
                 DefaultDomainName = ucma.ActiveDirectoryDefaultDomain
             };
@@ -274,6 +298,8 @@ namespace CaldaVex.Core.Tests.Host
                 ExchangeServicesUrlProvider = new StaticExchangeServicesUrlProvider(ucma.ExchangeWebServicesUrl)
             };
             var scheduler = new SchedulerService(Enumerable.Empty<ITimerWheel>(), new ThreadPoolNativeImmediateScheduler(new StaticNativeExecutionContextPolicy(new EmptyExecutionContext())));
+            ServiceLocator.Instance = new SimpleServiceLocator();
+            ServiceLocator.Instance.RegisterObjectForType<ISchedulerService>(scheduler);
             var general = configuration.General;
             return new ConnectorCouplerFactory(
                 (applicationType, connectorModalities, preferences, deviceType) => ucmaConnectorFactory.Create(applicationType, endpointSettings, connectorModalities, preferences, deviceType, new EmptyExecutionContext(), scheduler),
@@ -301,6 +327,46 @@ namespace CaldaVex.Core.Tests.Host
                 root => new ConnectorCreationResult<IShimmableConnector, IShimmableConnector>(root, root), AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
             started.Add(coupled.Connector);
             return coupled;
+        }
+
+        /// <summary>
+        ///     Builds the mobile module's sessions manager as the host's step 5 does, with the session licence policy of
+        ///     a licence without a device limit.
+        /// </summary>
+        private UserServicesSessionsManager CreateMobileSessionsManager()
+        {
+            var key = new SymmetricSecurityKey(new byte[32]);
+            var sessionFactory = MobileSessionFactoryProvider.GetSessionFactory(coupler, new DataContractJsonRepositoryTranslator(), new InMemoryCounter("Mobile incoming events"),
+                new AsynchronousScheduledTaskQueuePolicy(true, (exception, task) => { }, new EmptyExecutionContext()), TimestampProvider.Instance,
+                new FileDownloadTokenHandler(new JsonWebTokenProvider("host", "filedownload", key, Timeout), new JsonWebTokenHandler("host", "filedownload", key)),
+                new UserPhotoDownloadTokenHandler(new JsonWebTokenProvider("host", "userphotodownload", key, Timeout), new JsonWebTokenHandler("host", "userphotodownload", key)),
+                ClientDeviceType.Mobile, "Mobile", PushMessageMetadataGenerationMode.ChatName, new ImageThumbnailFormatPolicy(), new SessionClientRequestValidatorFactory());
+            var poolManager = new LocalPoolManager();
+            poolManager.Initialize();
+            started.Add(poolManager);
+            var sessionsManager = new UserServicesSessionsManager(new UserServicesSessionsCache(new InMemoryCounter("Mobile sessions")), sessionFactory, poolManager, new GuidUniqueIdProvider(), new GuidUniqueIdProvider(),
+                new DefaultAsyncOperationBuffer(), new DisabledSessionExpirationStrategy<IUserServicesSession>(), new UnlimitedSessionLicenseEnforcementPolicy(), new UserServicesSessionsManagerAsyncOperationFactory(),
+                "Mobile", "http://localhost/", "http://localhost/", false, false, false);
+            started.Add(sessionsManager);
+            return sessionsManager;
+        }
+
+        /// <summary>
+        ///     Logs a mobile client on as the log-on concierge does once the licence step is passed: the sessions manager
+        ///     creates a session for the claims of the client's log-on token (user name and password).
+        /// </summary>
+        private static async Task<RecordingConnection> LogOnThroughSessionAsync(UserServicesSessionsManager sessionsManager, string userName)
+        {
+            var connection = new RecordingConnection();
+            connection.Open();
+            var identity = new ClaimsIdentity(new[]
+            {
+                new Claim("http://schemas.zalvono.com/identity/claims/username", userName),
+                new Claim("http://schemas.zalvono.com/identity/claims/password", "secret")
+            }, "Token");
+            await WithinTimeout(sessionsManager.CreateSessionAsync(identity, new LogOnRequestData(ProtocolPresenceState.Available, ProtocolModalities.InstantMessaging | ProtocolModalities.GroupChat, 1),
+                new GenericDeviceIdentifier(userName), null, null, connection, null));
+            return connection;
         }
 
         private async Task<CoupledConnector<ILegacyConnector, IShimmableConnector>> LogOnAsync(string sipAddress)
@@ -356,6 +422,21 @@ namespace CaldaVex.Core.Tests.Host
                 }
             });
             return next.Task;
+        }
+
+        /// <summary>
+        ///     The first value that is not null, waiting for it as long as the timeout allows.
+        /// </summary>
+        private static async Task<T> Eventually<T>(Func<T> value)
+            where T : class
+        {
+            var waited = TimeSpan.Zero;
+            for (; value() == null && waited < Timeout; waited += TimeSpan.FromMilliseconds(50))
+            {
+                await Task.Delay(50);
+            }
+
+            return Assert.IsType<T>(value());
         }
 
         private static async Task WithinTimeout(Task task)

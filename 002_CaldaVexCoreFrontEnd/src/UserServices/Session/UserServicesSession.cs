@@ -266,6 +266,15 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Session
             {
                 NotifyDisconnected();
             }
+
+            // A first log-on is answered with the session initialization responses, the log-on success first.
+            if (stateChangedEventArgs.NewState == UserServicesSessionState.LoggedOn)
+            {
+                foreach (var response in persistentResponseGenerator.FlushSessionInitializationResponses(true))
+                {
+                    persistentResponseManager.SendPersistentResponse(response);
+                }
+            }
         }
     }
 }
