@@ -3,12 +3,14 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Security.Claims;
 using System.Threading.Tasks;
+using CaldaVex.Core.Common.Concurrency;
 using CaldaVex.Core.Common.Monitoring;
 using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.FrontEnd.Session;
 using CaldaVex.Core.FrontEnd.UserServices;
 using CaldaVex.Core.FrontEnd.UserServices.Connection;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Screens;
+using CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
 using CaldaVex.Core.FrontEnd.UserServices.Session;
 
@@ -28,6 +30,8 @@ namespace CaldaVex.Core.Tests.FrontEnd
         public ConcurrentQueue<IPersistentResponse> Sent { get; } = new ConcurrentQueue<IPersistentResponse>();
 
         public void Drop() => HandleUnexpectedDisconnection();
+
+        public void Receive(IClientRequest request) => NotifyRequestReceived(request, new AsyncCompletionHandle());
 
         protected override void DoOpen()
         {

@@ -50,6 +50,16 @@ namespace CaldaVex.Core.Tests.Common
         }
 
         [Fact]
+        public void ZeroTimeoutMeansNone()
+        {
+            var asyncResult = new SilentAsyncResult(TimeSpan.Zero, null);
+
+            asyncResult.Process();
+
+            Assert.False(SpinWait.SpinUntil(() => asyncResult.IsCompleted, TimeSpan.FromMilliseconds(200)));
+        }
+
+        [Fact]
         public void EndRethrowsTheExceptionOfTheFirstCompletion()
         {
             var asyncResult = new FailingAsyncResult();

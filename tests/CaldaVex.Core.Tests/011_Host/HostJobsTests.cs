@@ -1,6 +1,7 @@
 namespace CaldaVex.Core.Tests.Host
 {
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.Collections.Specialized;
     using System.Configuration;
@@ -28,6 +29,7 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Common.Utilities;
     using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
     using CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts;
+    using CaldaVex.Core.FrontEnd.Compatibility.Model.Events;
     using CaldaVex.Core.FrontEnd.UserServices;
     using CaldaVex.Core.Host;
     using CaldaVex.Core.Host.Configuration;
@@ -50,6 +52,7 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.FrontEnd.UserServices.Connection.Validation;
     using CaldaVex.Core.FrontEnd.UserServices.FileTransfer;
     using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Device;
+    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests;
     using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
     using CaldaVex.Core.FrontEnd.UserServices.Session;
     using CaldaVex.Core.Tests.FrontEnd;
@@ -66,7 +69,9 @@ namespace CaldaVex.Core.Tests.Host
     /// <summary>
     ///     The jobs of the back end, behind the licence gate: two users' connectors made by the host's connector
     ///     coupler over the UCMA connector factory, the UCMA 5.0 platform factory and the UCMA stand-in, with the
-    ///     shipped local configuration, driven through the connector calls the session model makes.
+    ///     shipped local configuration, logged on with the claims of the mobile module's log-on token and driven
+    ///     through the connector calls the session model makes; mobile sessions made by the host's sessions manager
+    ///     where the session path serves a job.
     /// </summary>
     [Collection("UCMA stand-in")]
     public sealed class HostJobsTests : IAsyncLifetime
@@ -96,6 +101,8 @@ namespace CaldaVex.Core.Tests.Host
         private CoupledConnector<ILegacyConnector, IShimmableConnector> alice;
 
         private CoupledConnector<ILegacyConnector, IShimmableConnector> bob;
+
+        private UserServicesSessionsManager sessionsManager;
 
         public async Task InitializeAsync()
         {
@@ -132,11 +139,23 @@ namespace CaldaVex.Core.Tests.Host
         [Fact]
         public async Task MobileLogOnWithUserNameAndPasswordOpensASessionOnTheServer()
         {
-            var connection = await LogOnThroughSessionAsync(CreateMobileSessionsManager(), "dave@localhost");
+            var connection = await LogOnThroughSessionAsync("dave@localhost");
 
-            var response = await Eventually(() => connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
+            var response = connection.Sent.OfType<LogOnSuccessResponse>().Single();
             Assert.Equal(Dave, response.LoggedInUserId);
             Assert.Contains("\"LoggedInUserId\":\"sip:dave@localhost\"", new JsonClientProtocolCodec().EncodeResponse(response));
+        }
+
+        [Fact]
+        public async Task LegacyLogOnThroughTheShimSucceeds()
+        {
+            var carol = CreateConnector();
+            var events = new ConcurrentQueue<ChatEvent>();
+            carol.LegacyConnector.ChatEventAdded += (sender, e) => events.Enqueue(e.ChatEvent);
+
+            carol.LegacyConnector.LogOn(Identity("carol@localhost"), LegacyPresenceState.Available, false, null);
+
+            Assert.Equal(Carol, (await Eventually(() => events.OfType<LogOnSuccessEvent>().FirstOrDefault())).LoggedInUserId);
         }
 
         [Fact]
@@ -171,13 +190,14 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         [Fact]
-        public async Task PresenceSetByOneUserReachesTheOthersSubscription()
+        public async Task PresenceSetInASessionReachesTheOthersSubscription()
         {
+            var dave = await LogOnThroughSessionAsync("dave@localhost");
             var busy = Next<UserMetadataReceivedEventArgs>(h => bob.Connector.UserMetadataReceived += h,
-                e => e.Update.UserId == Alice && e.Update.Metadata.OfType<PresenceStateMetadata>().Any(m => m.PresenceState == PresenceState.Busy));
-            await WithinTimeout(bob.Connector.SubscribeUsersAsync(new[] { Alice }, SubscriptionMode.Transient));
+                e => e.Update.UserId == Dave && e.Update.Metadata.OfType<PresenceStateMetadata>().Any(m => m.PresenceState == PresenceState.Busy));
+            await WithinTimeout(bob.Connector.SubscribeUsersAsync(new[] { Dave }, SubscriptionMode.Transient));
 
-            alice.LegacyConnector.SetPresence(new PresenceStateDescriptionPair(LegacyPresenceState.Busy, string.Empty));
+            dave.Receive(new SetPresenceRequest(2, ProtocolPresenceState.Busy));
 
             await WithinTimeout(busy);
         }
@@ -317,14 +337,13 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         /// <summary>
-        ///     Creates a connector as the mobile session factory does; its session already passed the licence gate
-        ///     of log-on.
+        ///     Creates a mobile user's connector through the host's coupler, without a transformation (as the agent
+        ///     connection manager asks for its connectors); its session already passed the licence gate of log-on.
         /// </summary>
         private CoupledConnector<ILegacyConnector, IShimmableConnector> CreateConnector()
         {
-            var coupled = coupler.CreateCoupledConnector(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat,
-                SupportedPreferences.Contacts | SupportedPreferences.Groups, ClientDeviceType.Mobile, "Mobile",
-                root => new ConnectorCreationResult<IShimmableConnector, IShimmableConnector>(root, root), AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
+            var coupled = coupler.CreateCoupledConnector<object>(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat,
+                SupportedPreferences.Contacts | SupportedPreferences.Groups, ClientDeviceType.Mobile, "Mobile", null, AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
             started.Add(coupled.Connector);
             return coupled;
         }
@@ -353,40 +372,38 @@ namespace CaldaVex.Core.Tests.Host
 
         /// <summary>
         ///     Logs a mobile client on as the log-on concierge does once the licence step is passed: the sessions manager
-        ///     creates a session for the claims of the client's log-on token (user name and password).
+        ///     creates a session for the claims of the client's log-on token (user name and password), which answers
+        ///     with the log-on success.
         /// </summary>
-        private static async Task<RecordingConnection> LogOnThroughSessionAsync(UserServicesSessionsManager sessionsManager, string userName)
+        private async Task<RecordingConnection> LogOnThroughSessionAsync(string userName)
         {
+            sessionsManager = sessionsManager ?? CreateMobileSessionsManager();
             var connection = new RecordingConnection();
             connection.Open();
-            var identity = new ClaimsIdentity(new[]
-            {
-                new Claim("http://schemas.zalvono.com/identity/claims/username", userName),
-                new Claim("http://schemas.zalvono.com/identity/claims/password", "secret")
-            }, "Token");
-            await WithinTimeout(sessionsManager.CreateSessionAsync(identity, new LogOnRequestData(ProtocolPresenceState.Available, ProtocolModalities.InstantMessaging | ProtocolModalities.GroupChat, 1),
+            await WithinTimeout(sessionsManager.CreateSessionAsync(Identity(userName), new LogOnRequestData(ProtocolPresenceState.Available, ProtocolModalities.InstantMessaging | ProtocolModalities.GroupChat, 1),
                 new GenericDeviceIdentifier(userName), null, null, connection, null));
+            await Eventually(() => connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
             return connection;
         }
 
         private async Task<CoupledConnector<ILegacyConnector, IShimmableConnector>> LogOnAsync(string sipAddress)
         {
             var connector = CreateConnector();
-            await WithinTimeout(connector.Connector.LogOnAsync(Identity(sipAddress), PresenceState.Available));
+            await WithinTimeout(connector.Connector.LogOnAsync(Identity(sipAddress.Substring(4)), PresenceState.Available));
             return connector;
         }
 
         /// <summary>
-        ///     The identity a session hands its connector on an untrusted connection: SIP address, UPN and password.
+        ///     The identity of a mobile client's log-on token, which a session hands its connector: the claims the
+        ///     mobile module expects, user name and password.
         /// </summary>
-        private static ClaimsIdentity Identity(string sipAddress)
+        private static ClaimsIdentity Identity(string userName)
         {
             return new ClaimsIdentity(new[]
             {
-                new Claim(CaldaVex.Core.Ucma.Identity.ClaimTypes.SipAddress, sipAddress),
-                new Claim(System.IdentityModel.Claims.ClaimTypes.Upn, sipAddress.Substring(4)),
+                new Claim("http://schemas.zalvono.com/identity/claims/username", userName),
                 new Claim("http://schemas.zalvono.com/identity/claims/password", "secret")
-            }, "Test");
+            }, "Token");
         }
 
         /// <summary>
