@@ -26,7 +26,11 @@ namespace CaldaVex.Core.Tests.Host
 
         public bool IsUpnDomainMemberOfLocalForest(string upnDomainName) => true;
 
-        public Task<string> GetSidAsync(string userPrincipalName) => Task.FromResult(users[userPrincipalName].Key);
+        public Task<string> GetSidAsync(string userPrincipalName)
+        {
+            return users.ContainsKey(userPrincipalName) ? Task.FromResult(users[userPrincipalName].Key)
+                : throw new WindowsAccountResolutionException("No account '" + userPrincipalName + "'.", WindowsAccountResolutionFailureReason.AccountDoesNotExist);
+        }
 
         public Task<string> GetSidAsync(string domainName, string accountName) => GetSidAsync(accountName + "@" + domainName);
 

@@ -9,6 +9,7 @@ namespace CaldaVex.Core.Tests.Host
     using System.IO;
     using System.Linq;
     using System.Security.Claims;
+    using System.Threading;
     using System.Threading.Tasks;
 
     using CaldaVex.Core.Collaboration.Connectors;
@@ -139,11 +140,20 @@ namespace CaldaVex.Core.Tests.Host
         [Fact]
         public async Task MobileLogOnWithUserNameAndPasswordOpensASessionOnTheServer()
         {
-            var connection = await LogOnThroughSessionAsync("dave@localhost");
+            var dave = await OpenSessionAsync("dave@localhost");
 
-            var response = connection.Sent.OfType<LogOnSuccessResponse>().Single();
+            var response = await Eventually(() => dave.Connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
             Assert.Equal(Dave, response.LoggedInUserId);
             Assert.Contains("\"LoggedInUserId\":\"sip:dave@localhost\"", new JsonClientProtocolCodec().EncodeResponse(response));
+        }
+
+        [Fact]
+        public async Task SessionOfAUserTheDirectoryDoesNotKnowEndsWithoutLoggingOn()
+        {
+            var eve = await OpenSessionAsync("eve@localhost");
+
+            Assert.True(SpinWait.SpinUntil(() => !sessionsManager.HasSession(eve.SessionId), Timeout));
+            Assert.Empty(eve.Connection.Sent.OfType<LogOnSuccessResponse>());
         }
 
         [Fact]
@@ -192,7 +202,8 @@ namespace CaldaVex.Core.Tests.Host
         [Fact]
         public async Task PresenceSetInASessionReachesTheOthersSubscription()
         {
-            var dave = await LogOnThroughSessionAsync("dave@localhost");
+            var dave = (await OpenSessionAsync("dave@localhost")).Connection;
+            await Eventually(() => dave.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
             var busy = Next<UserMetadataReceivedEventArgs>(h => bob.Connector.UserMetadataReceived += h,
                 e => e.Update.UserId == Dave && e.Update.Metadata.OfType<PresenceStateMetadata>().Any(m => m.PresenceState == PresenceState.Busy));
             await WithinTimeout(bob.Connector.SubscribeUsersAsync(new[] { Dave }, SubscriptionMode.Transient));
@@ -372,18 +383,16 @@ namespace CaldaVex.Core.Tests.Host
 
         /// <summary>
         ///     Logs a mobile client on as the log-on concierge does once the licence step is passed: the sessions manager
-        ///     creates a session for the claims of the client's log-on token (user name and password), which answers
-        ///     with the log-on success.
+        ///     creates a session for the claims of the client's log-on token (user name and password), which then logs on.
         /// </summary>
-        private async Task<RecordingConnection> LogOnThroughSessionAsync(string userName)
+        private async Task<(string SessionId, RecordingConnection Connection)> OpenSessionAsync(string userName)
         {
             sessionsManager = sessionsManager ?? CreateMobileSessionsManager();
             var connection = new RecordingConnection();
             connection.Open();
-            await WithinTimeout(sessionsManager.CreateSessionAsync(Identity(userName), new LogOnRequestData(ProtocolPresenceState.Available, ProtocolModalities.InstantMessaging | ProtocolModalities.GroupChat, 1),
+            var sessionId = await WithinTimeout(sessionsManager.CreateSessionAsync(Identity(userName), new LogOnRequestData(ProtocolPresenceState.Available, ProtocolModalities.InstantMessaging | ProtocolModalities.GroupChat, 1),
                 new GenericDeviceIdentifier(userName), null, null, connection, null));
-            await Eventually(() => connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
-            return connection;
+            return (sessionId, connection);
         }
 
         private async Task<CoupledConnector<ILegacyConnector, IShimmableConnector>> LogOnAsync(string sipAddress)

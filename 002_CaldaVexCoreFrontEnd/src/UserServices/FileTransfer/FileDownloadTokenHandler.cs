@@ -13,9 +13,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.FileTransfer
 	/// </summary>
 	public sealed class FileDownloadTokenHandler : IFileDownloadTokenHandler
 	{
-		private const string ChatIdClaimType = "http://schemas.zalvono.com/identity/claims/chatid";
+		private const string ChatIdClaimType = ClaimTypes.ChatId;
 
-		private const string FileIdClaimType = "http://schemas.zalvono.com/identity/claims/fileid";
+		private const string FileIdClaimType = ClaimTypes.FileId;
 
 		private readonly ITokenProvider tokenProvider;
 

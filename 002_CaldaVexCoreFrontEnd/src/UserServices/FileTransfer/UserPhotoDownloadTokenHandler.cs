@@ -17,7 +17,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.FileTransfer
 		/// Claim type under which the photo ID is stored in the token. Creation and validation must
 		/// use the same value.
 		/// </summary>
-		private const string UserPhotoIdClaimType = "http://schemas.zalvono.com/identity/claims/userphotoid";
+		private const string UserPhotoIdClaimType = ClaimTypes.UserPhotoId;
 
 		private readonly ITokenProvider tokenProvider;
 
