@@ -59,6 +59,8 @@ namespace Microsoft.Rtc.Collaboration
 
     public class CallEstablishOptions
     {
+        /// <summary>The MIME parts the invitation carries besides the offer.</summary>
+        internal Collection<MimePartContentDescription> CustomMimeParts { get; set; }
     }
 
     public class CallDeclineOptions
@@ -487,7 +489,7 @@ namespace Microsoft.Rtc.Collaboration
     /// A call of a conversation. The side that establishes it is routed by the server to every registered endpoint of
     /// the destination; the first that accepts becomes its peer.
     /// </summary>
-    public abstract class Call
+    public abstract partial class Call
     {
         private readonly object syncRoot = new object();
         private readonly TaskCompletionSource<CallMessageData> establishCompletion = new TaskCompletionSource<CallMessageData>();
@@ -522,7 +524,7 @@ namespace Microsoft.Rtc.Collaboration
 
         public IAsyncResult BeginEstablish(string destinationUri, CallEstablishOptions options, AsyncCallback userCallback, object state)
         {
-            return Apm.From(StartEstablish(destinationUri, null, null), userCallback, state);
+            return Apm.From(StartEstablish(destinationUri, null, options?.CustomMimeParts), userCallback, state);
         }
 
         public CallMessageData EndEstablish(IAsyncResult result) => Apm.End<CallMessageData>(result);
@@ -665,11 +667,17 @@ namespace Microsoft.Rtc.Collaboration
             }
             RaiseState(CallState.Incoming, CallState.Establishing, CallStateTransitionReason.Accepted);
             var accepted = new TaskCompletionSource<CallMessageData>();
-            if (!caller.TryConnect(this))
+            Exception refusal = !caller.TryConnect(this) ? FailureResponseException.For(481, "Call Leg Does Not Exist")
+                : !caller.TryNegotiateMedia(this) ? FailureResponseException.For(488, "Not Acceptable Here") : null;
+            if (refusal != null)
             {
+                if (caller.Peer == this)
+                {
+                    caller.FailEstablish(refusal);
+                }
                 SetState(CallState.Terminated, CallStateTransitionReason.Canceled);
                 Conversation.OnCallTerminated(this);
-                accepted.SetException(FailureResponseException.For(481, "Call Leg Does Not Exist"));
+                accepted.SetException(refusal);
                 return accepted.Task;
             }
             Connect(caller, CallStateTransitionReason.Established);
@@ -783,6 +791,7 @@ namespace Microsoft.Rtc.Collaboration
             }
             RaiseState(previous, CallState.Terminating, reason);
             OnTerminated();
+            TerminateMedia();
             SetState(CallState.Terminated, reason);
             if (previous == CallState.Establishing && remote == null)
             {

@@ -1,7 +1,8 @@
 // Stand-in for Microsoft UCMA 5.0's extension points for calls and media (namespaces
 // Microsoft.Rtc.Collaboration.ComponentModel and Microsoft.Rtc.Collaboration.AudioVideo): call and media provider
-// factories, media providers, offer/answer contexts, SDP containers and the audio/video call. Media is not negotiated
-// by the stand-in (RTP/SDP stay inert): calls whose kind comes from a registered CallFactory are routed like any other.
+// factories, media providers, offer/answer contexts, SDP containers and the audio/video call. Calls whose kind comes
+// from a registered CallFactory are routed like any other; the media providers of a registered MediaProviderFactory
+// negotiate through the stand-in server (Collaboration.Calls.Media.cs); audio media stays with its bound provider.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -151,7 +152,7 @@ namespace Microsoft.Rtc.Collaboration.ComponentModel
         public MediaRelayToken GetMediaRelayToken() => new MediaRelayToken(new List<MediaRelay>(), "standin", "standin", 480);
     }
 
-    /// <summary>A provider of media for calls: produces SDP offers and answers. The stand-in never calls it itself.</summary>
+    /// <summary>A provider of media for calls: produces SDP offers and answers, which the stand-in server exchanges between the two calls.</summary>
     public abstract class MediaProvider
     {
         public abstract IEnumerable<string> SupportedMediaTypes { get; }
@@ -174,11 +175,25 @@ namespace Microsoft.Rtc.Collaboration.ComponentModel
 
         protected abstract void EndTerminateMedia(IAsyncResult result);
 
-        /// <summary>Asks for a new offer/answer round on the dialog; the stand-in has no media, so the dialog stays as it is.</summary>
+        /// <summary>Runs a new offer/answer round on the dialog: this side offers, the peer call's provider answers.</summary>
         protected IAsyncResult BeginSdpRenegotiation(CallDialogContext callDialogContext, AsyncCallback userCallback, object state)
-            => Apm.Run(() => callDialogContext, userCallback, state);
+        {
+            if (callDialogContext == null)
+            {
+                throw new ArgumentNullException(nameof(callDialogContext));
+            }
+            return Apm.Run(() => callDialogContext.Call.NegotiateMedia(callDialogContext.Call.Peer), userCallback, state);
+        }
 
         protected void EndSdpRenegotiation(IAsyncResult result) => Apm.End(result);
+
+        internal SdpOffer GetOffer(OfferAnswerContext context) => EndGetOffer(BeginGetOffer(context, new Collection<SdpContentDescription>(), null, null));
+
+        internal SdpAnswer GetAnswer(OfferAnswerContext context, SdpOffer offer) => EndGetAnswer(BeginGetAnswer(context, offer, null, null));
+
+        internal void TakeAnswer(OfferAnswerContext context, SdpOffer offer, SdpAnswer answer) => SetAnswer(context, offer, answer);
+
+        internal void TerminateMedia(CallDialogContext callDialogContext) => EndTerminateMedia(BeginTerminateMedia(callDialogContext, true, null, null));
 
         /// <summary>Hands a new flow to the call of the dialog.</summary>
         protected void RaiseFlowConfigurationRequestedHandler(OfferAnswerContext context, FlowConfigurationRequestedEventArgs args)
@@ -238,6 +253,8 @@ namespace Microsoft.Rtc.Collaboration.AudioVideo
 
         public MediaProvider MediaProvider { get; private set; }
 
+        internal override bool NegotiatesMedia => false;
+
         public IAsyncResult BeginEstablish(string destinationUri, AsyncCallback userCallback, object state) => BeginEstablish(destinationUri, null, userCallback, state);
 
         /// <summary>Joins the audio of the conversation's conference.</summary>
@@ -275,7 +292,7 @@ namespace Microsoft.Rtc.Collaboration.AudioVideo
             {
                 throw new InvalidOperationException("The media stack has not been initialized.");
             }
-            return new ConferenceHolder(new RtpConference());
+            return new ConferenceHolder(new RtpConference(Call.NegotiatingCall));
         }
 
         /// <summary>Holds the RTP conference made for a media session.</summary>

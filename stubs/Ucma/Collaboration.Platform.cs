@@ -191,19 +191,17 @@ namespace Microsoft.Rtc.Collaboration
         }
 
         /// <summary>The registered call factory that makes calls of <paramref name="mediaType"/>, or null.</summary>
-        internal CallFactory FindCallFactory(string mediaType)
+        internal CallFactory FindCallFactory(string mediaType) => FindExtension<CallFactory>(factory => factory.MediaTypes.Contains(mediaType));
+
+        /// <summary>The registered factory of media providers for <paramref name="mediaType"/>, or null.</summary>
+        internal MediaProviderFactory FindMediaProviderFactory(string mediaType) => FindExtension<MediaProviderFactory>(factory => factory.MediaTypes.Contains(mediaType));
+
+        private T FindExtension<T>(Func<T, bool> serves) where T : class
         {
             lock (syncRoot)
             {
-                foreach (object extension in extensions)
-                {
-                    if (extension is CallFactory factory && factory.MediaTypes.Contains(mediaType))
-                    {
-                        return factory;
-                    }
-                }
+                return extensions.OfType<T>().FirstOrDefault(serves);
             }
-            return null;
         }
 
         internal void AddEndpoint(LocalEndpoint endpoint)

@@ -690,10 +690,12 @@ namespace CaldaVex.Core.Ucma.FileTransfer
             else
             {
                 // On the receiver, a status report made while Cancelling acknowledges the sender's
-                // revoke, so the call ends as CancelledRemotely.
+                // revoke, so the call ends as CancelledRemotely. Otherwise it acknowledges the
+                // offered file, and the state stays for the download (Idle is never reached): the
+                // receiver succeeds when the sender reports success.
                 nextStateTransition = this.FileTransferState == FileTransferCallState.Cancelling
                     ? FileTransferCallState.CancelledRemotely
-                    : FileTransferCallState.Success;
+                    : FileTransferCallState.Idle;
             }
 
             this.GetNextFileTransferNotificationId();

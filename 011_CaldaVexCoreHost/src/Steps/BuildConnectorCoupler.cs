@@ -39,7 +39,7 @@ namespace CaldaVex.Core.Host
             BaseEndpointConnectionSettings endpointSettings = ucma.IsAutoProvisioningEnabled
                 ? (BaseEndpointConnectionSettings)new AutoProvisionedGroupChatEnabledEndpointConnectionSettings(groupChatSettings, activeDirectorySearcher)
                 : new GroupChatEnabledEndpointConnectionSettings(ucma.ServerName, ucma.ServerPort, groupChatSettings, activeDirectorySearcher);
-            endpointSettings.FileTransferRepository = new FileTransferRepository(new FileUtilities(), ucma.PrivateFileTransferCacheDirectory);
+            endpointSettings.FileTransferRepository = StartFileTransferRepository(ucma.PrivateFileTransferCacheDirectory);
             endpointSettings.LocalPreferencesRepository = new LocalPreferencesRepository(new FileUtilities(), new GuidUniqueIdProvider(), ucma.LocalPreferencesRepositoryDirectory);
             if (!string.IsNullOrEmpty(ucma.ExchangeWebServicesUrl))
             {
@@ -69,6 +69,24 @@ namespace CaldaVex.Core.Host
                 StopwatchFactory.Instance,
                 new EmptyExecutionContext());
             Logger.Info("Built connector coupler '{0}' with endpoint settings '{1}'.", connectorFactory, endpointSettings);
+        }
+
+        /// <summary>
+        ///     Creates the private file transfer cache in its directory (which the management tool makes when it saves
+        ///     the configuration, and a local run makes here) and starts it empty when private file transfer is on.
+        /// </summary>
+        private FileTransferRepository StartFileTransferRepository(string directory)
+        {
+            var fileUtilities = new FileUtilities();
+            var repository = new FileTransferRepository(fileUtilities, directory);
+            if (supportedModalities.HasFlag(SupportedModalities.PrivateFileTransfer))
+            {
+                fileUtilities.CreateDirectory(directory);
+                repository.Initialize();
+                Started("the private file transfer repository", repository);
+            }
+
+            return repository;
         }
 
         /// <summary>

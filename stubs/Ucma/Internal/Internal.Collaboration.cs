@@ -1,7 +1,11 @@
 // Stand-in for the internal collaboration types of Microsoft UCMA 5.0 that the UCMA 5.0 adapter (part 006) reaches
-// (namespace Microsoft.Rtc.Internal.Collaboration): media relay tokens and file transfer call options.
+// (namespace Microsoft.Rtc.Internal.Collaboration): media relay tokens and file transfer call options (the file offered in the invitation).
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Net.Mime;
+using System.Text;
+using System.Xml.Linq;
 using Microsoft.Rtc.Collaboration;
 
 namespace Microsoft.Rtc.Internal.Collaboration
@@ -40,11 +44,24 @@ namespace Microsoft.Rtc.Internal.Collaboration
         public string UserName { get; }
     }
 
-    /// <summary>The file offered by a file transfer call; the stand-in routes the call without reading the file's details.</summary>
+    /// <summary>The file offered by a file transfer call: its invitation carries the file as a publishFile request.</summary>
     public class FileTransferCallEstablishOptions : CallEstablishOptions
     {
+        private static readonly XNamespace FileTransferNamespace = "http://schemas.microsoft.com/rtc/2009/05/filetransfer";
+
         public FileTransferCallEstablishOptions(string fileName, long fileSize, string fileTransferId, LocalEndpoint endpoint, int requestId)
         {
+            var request = new XElement(FileTransferNamespace + "request", new XAttribute("requestId", requestId),
+                new XElement(FileTransferNamespace + "publishFile",
+                    new XElement(FileTransferNamespace + "fileInfo",
+                        new XElement(FileTransferNamespace + "id", fileTransferId),
+                        new XElement(FileTransferNamespace + "name", fileName),
+                        new XElement(FileTransferNamespace + "size", fileSize))));
+            byte[] body = Encoding.UTF8.GetBytes(request.ToString(SaveOptions.DisableFormatting));
+            CustomMimeParts = new Collection<MimePartContentDescription>
+            {
+                new MimePartContentDescription(new ContentType("application/ms-filetransfer+xml"), body) { ContentTransferEncoding = "8bit" }
+            };
         }
     }
 }

@@ -1,11 +1,13 @@
 // Stand-in for the internal RTP/SDP/ICE media stack of Microsoft UCMA 5.0 (namespaces Microsoft.Rtc.Internal.Media,
 // Microsoft.Rtc.Internal.Collaboration.Media and neighbours) that part 006's peer-to-peer file transfer and audio relay
-// are written against. Compile-level only: the stand-in server negotiates no media, so these carry values and the RTP
-// streams start and stop without sending anything.
+// are written against. The RTP data channel's sender and receiver carry bytes in process: what a call's sender sends
+// fills the buffers of the peer call's receiver (RtpConference pairs them). The rest carries values: no SDP, ICE or
+// network transport is run.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Net;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace Microsoft.Rtc.Internal.Media
@@ -188,17 +190,52 @@ namespace Microsoft.Rtc.Internal.Media
         }
     }
 
-    /// <summary>Queues buffers to send; without media, each buffer completes as soon as it is queued.</summary>
+    /// <summary>The buffers a sender or receiver is done with, in order; its event is set while there is one.</summary>
+    internal sealed class CompletedBuffers
+    {
+        private readonly Queue<RtpMediaBuffer> buffers = new Queue<RtpMediaBuffer>();
+
+        public ManualResetEvent Event { get; } = new ManualResetEvent(false);
+
+        public int Count => buffers.Count;
+
+        public void Enqueue(RtpMediaBuffer buffer)
+        {
+            lock (buffers)
+            {
+                buffers.Enqueue(buffer);
+                Event.Set();
+            }
+        }
+
+        public RtpMediaBuffer Dequeue()
+        {
+            lock (buffers)
+            {
+                RtpMediaBuffer buffer = buffers.Count > 0 ? buffers.Dequeue() : null;
+                if (buffers.Count == 0)
+                {
+                    Event.Reset();
+                }
+                return buffer;
+            }
+        }
+    }
+
+    /// <summary>Sends the buffers queued to the receiver of the peer call's session; a buffer completes once it is handed over.</summary>
     public class RtpMediaSender
     {
-        private readonly Queue<RtpMediaBuffer> completed = new Queue<RtpMediaBuffer>();
-        private readonly AutoResetEvent bufferCompleted = new AutoResetEvent(false);
+        private readonly RtpConference conference;
+        private readonly CompletedBuffers completed = new CompletedBuffers();
 
-        public RtpMediaSender(RtpConference conference, RtpMediaType mediaType) { }
+        public RtpMediaSender(RtpConference conference, RtpMediaType mediaType)
+        {
+            this.conference = conference;
+        }
 
         public int BufferThreshold { get; set; }
         public RtpMediaBufferThresholdMode BufferThresholdMode { get; set; }
-        public WaitHandle BufferCompletedEvent => bufferCompleted;
+        public WaitHandle BufferCompletedEvent => completed.Event;
         public RtpMediaBuffer CurrentPendingBuffer => null;
         public int NumberOfPendingBuffers => 0;
 
@@ -206,38 +243,107 @@ namespace Microsoft.Rtc.Internal.Media
 
         public void EnqueueBuffer(RtpMediaBuffer buffer)
         {
-            lock (completed) { completed.Enqueue(buffer); }
-            bufferCompleted.Set();
+            byte[] data = new byte[buffer.UsedLength];
+            Marshal.Copy(buffer.Buffer, data, 0, data.Length);
+            conference.Send(data);
+            completed.Enqueue(buffer);
         }
 
-        public RtpMediaBuffer DequeueCompletedBuffer()
-        {
-            lock (completed) { return completed.Count > 0 ? completed.Dequeue() : null; }
-        }
+        public RtpMediaBuffer DequeueCompletedBuffer() => completed.Dequeue();
     }
 
-    /// <summary>Takes buffers to fill with received media; without media none is filled.</summary>
+    /// <summary>Fills the buffers it is given with the bytes the peer's sender sent, in order.</summary>
     public class RtpMediaReceiver
     {
         private readonly Queue<RtpMediaBuffer> pending = new Queue<RtpMediaBuffer>();
+        private readonly Queue<byte[]> received = new Queue<byte[]>();
+        private readonly CompletedBuffers completed = new CompletedBuffers();
+        private int receivedOffset;
+        private int receivedBytes;
+        private bool activated;
+        private bool closed;
 
-        public RtpMediaReceiver(RtpConference conference, RtpMediaType mediaType) { }
+        public RtpMediaReceiver(RtpConference conference, RtpMediaType mediaType)
+        {
+            conference.Receiver = this;
+        }
 
         public int BufferThreshold { get; set; }
         public RtpMediaBufferThresholdMode BufferThresholdMode { get; set; }
-        public WaitHandle BufferCompletedEvent { get; } = new ManualResetEvent(false);
+        public WaitHandle BufferCompletedEvent => completed.Event;
         public WaitHandle BufferThresholdEvent { get; } = new ManualResetEvent(false);
-        public bool IsActive { get; private set; }
-        public int NumberOfPendingBytes => 0;
 
-        public void Activate() => IsActive = true;
+        /// <summary>Active from activation until the channel closed and every byte received was handed out.</summary>
+        public bool IsActive
+        {
+            get { lock (pending) { return activated && (!closed || receivedBytes > 0 || completed.Count > 0); } }
+        }
+
+        public int NumberOfPendingBytes
+        {
+            get { lock (pending) { return receivedBytes; } }
+        }
+
+        public void Activate()
+        {
+            lock (pending) { activated = true; }
+        }
 
         public void EnqueueBuffer(RtpMediaBuffer buffer)
         {
-            lock (pending) { pending.Enqueue(buffer); }
+            lock (pending)
+            {
+                pending.Enqueue(buffer);
+                Fill();
+            }
         }
 
-        public RtpMediaBuffer DequeueCompletedBuffer() => null;
+        public RtpMediaBuffer DequeueCompletedBuffer() => completed.Dequeue();
+
+        internal void Receive(byte[] data)
+        {
+            lock (pending)
+            {
+                received.Enqueue(data);
+                receivedBytes += data.Length;
+                Fill();
+            }
+        }
+
+        /// <summary>The channel closed: a reader waiting for a buffer wakes up and finds the receiver inactive once drained.</summary>
+        internal void Close()
+        {
+            lock (pending)
+            {
+                closed = true;
+                completed.Event.Set();
+            }
+        }
+
+        private void Fill()
+        {
+            while (pending.Count > 0 && receivedBytes > 0)
+            {
+                RtpMediaBuffer buffer = pending.Dequeue();
+                int used = 0;
+                while (used < buffer.AllocatedLength && receivedBytes > 0)
+                {
+                    byte[] head = received.Peek();
+                    int count = Math.Min(buffer.AllocatedLength - used, head.Length - receivedOffset);
+                    Marshal.Copy(head, receivedOffset, buffer.Buffer + used, count);
+                    used += count;
+                    receivedOffset += count;
+                    receivedBytes -= count;
+                    if (receivedOffset == head.Length)
+                    {
+                        received.Dequeue();
+                        receivedOffset = 0;
+                    }
+                }
+                buffer.UsedLength = used;
+                completed.Enqueue(buffer);
+            }
+        }
     }
 
     public class RtpStream
@@ -251,8 +357,23 @@ namespace Microsoft.Rtc.Internal.Media
         public void Stop() => State = RtpStreamState.Stopped;
     }
 
+    /// <summary>The media session of one call: what its senders send reaches the receiver of the peer call's session.</summary>
     public class RtpConference
     {
+        private readonly Microsoft.Rtc.Collaboration.Call call;
+
+        internal RtpConference(Microsoft.Rtc.Collaboration.Call call)
+        {
+            this.call = call;
+            if (call != null)
+            {
+                call.MediaConference = this;
+            }
+        }
+
+        internal RtpMediaReceiver Receiver { get; set; }
+
+        internal void Send(byte[] data) => call?.Peer?.MediaConference?.Receiver?.Receive(data);
     }
 
     public class RtpEndpointInfo
@@ -318,6 +439,7 @@ namespace Microsoft.Rtc.Internal.Media
         {
             ReceiveStream.Stop();
             SendStream.Stop();
+            ReceiveStream.MediaReceiver?.Close();
         }
     }
 

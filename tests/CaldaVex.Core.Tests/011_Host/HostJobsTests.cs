@@ -12,6 +12,7 @@ namespace CaldaVex.Core.Tests.Host
 
     using CaldaVex.Core.Collaboration.Connectors;
     using CaldaVex.Core.Collaboration.Connectors.Throttling;
+    using CaldaVex.Core.Collaboration.Model;
     using CaldaVex.Core.Collaboration.Model.Messages;
     using CaldaVex.Core.Collaboration.Model.Preferences;
     using CaldaVex.Core.Collaboration.Model.Presence;
@@ -198,6 +199,24 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         [Fact]
+        public async Task PrivateFileSentByOneUserIsReceivedWholeByTheOther()
+        {
+            var content = Enumerable.Range(0, 5000).Select(i => (byte)(i * 7)).ToArray();
+            var greeted = Next<MessageReceivedEventArgs>(h => bob.Connector.MessageReceived += h);
+            AcceptChatRequests(bob);
+            alice.Connector.OpenChat(Bob);
+            await WithinTimeout(alice.Connector.SendMessageAsync(Bob, Text("a file follows")));
+            await WithinTimeout(greeted);
+            var linked = Next<MessageReceivedEventArgs>(h => bob.Connector.MessageReceived += h, e => e.Message.Content.Body.OfType<DownloadLinkMessagePart>().Any());
+
+            var uploaded = await WithinTimeout(alice.Connector.UploadFileAsync("notes.bin", Bob, new MemoryStream(content)));
+            await WithinTimeout(alice.Connector.SendMessageAsync(Bob, new MessageContent(new[] { new UploadedFileMessagePart(uploaded.FileId, "notes.bin", content.Length) }, false)));
+
+            var link = (await WithinTimeout(linked)).Message.Content.Body.OfType<DownloadLinkMessagePart>().Single();
+            Assert.Equal(content, await ReadContentAsync(await WithinTimeout(bob.Connector.DownloadFileAsync(link.FileId, Alice))));
+        }
+
+        [Fact]
         public async Task PreferencesSavedAreLoadedAgain()
         {
             await WithinTimeout(alice.Connector.SaveCustomPreferencesAsync(new Dictionary<string, string> { { "mobile.preferences", "{\"v\":1}" } }));
@@ -238,7 +257,7 @@ namespace CaldaVex.Core.Tests.Host
         private async Task<ConnectorCouplerFactory> BuildConnectorCouplerAsync()
         {
             var ucma = configuration.Ucma;
-            var modalities = SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat;
+            var modalities = SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat | SupportedModalities.PrivateFileTransfer;
             var noLocatorFlags = (LocatorFlags)Enum.ToObject(typeof(LocatorFlags), 0);
             var ldapConnectionFactory = new LdapConnectionFactory();
             var searcher = new LdapConnectionActiveDirectorySearcher(ldapConnectionFactory, new ScheduledTaskTimerFactory(), TimeSpan.FromMinutes(5),
@@ -266,10 +285,13 @@ namespace CaldaVex.Core.Tests.Host
             started.Add(ucmaConnectorFactory);
             await WithinTimeout(ucmaConnectorFactory.InitializeAsync(settings, new MobileModuleConfigurationDependencyPolicy().ExpectedIdentityClaimTypes));
 
+            var fileTransferRepository = new FileTransferRepository(new FileUtilities(), Directory.CreateDirectory(Path.Combine(directory, ucma.PrivateFileTransferCacheDirectory)).FullName);
+            fileTransferRepository.Initialize();
+            started.Add(fileTransferRepository);
             var endpointSettings = new GroupChatEnabledEndpointConnectionSettings(ucma.ServerName, ucma.ServerPort,
                 new GroupChatServerAddressSettings(new[] { new Uri(ucma.LookupServerAddress) }.ToList()), searcher)
             {
-                FileTransferRepository = new FileTransferRepository(new FileUtilities(), Path.Combine(directory, ucma.PrivateFileTransferCacheDirectory)),
+                FileTransferRepository = fileTransferRepository,
                 LocalPreferencesRepository = new LocalPreferencesRepository(new FileUtilities(), new GuidUniqueIdProvider(), Path.Combine(directory, ucma.LocalPreferencesRepositoryDirectory)),
                 ExchangeServicesUrlProvider = new StaticExchangeServicesUrlProvider(ucma.ExchangeWebServicesUrl)
             };
@@ -296,7 +318,7 @@ namespace CaldaVex.Core.Tests.Host
         /// </summary>
         private CoupledConnector<ILegacyConnector, IShimmableConnector> CreateConnector()
         {
-            var coupled = coupler.CreateCoupledConnector(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat,
+            var coupled = coupler.CreateCoupledConnector(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat | SupportedModalities.PrivateFileTransfer,
                 SupportedPreferences.Contacts | SupportedPreferences.Groups, ClientDeviceType.Mobile, "Mobile",
                 root => new ConnectorCreationResult<IShimmableConnector, IShimmableConnector>(root, root), AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
             started.Add(coupled.Connector);
@@ -335,6 +357,13 @@ namespace CaldaVex.Core.Tests.Host
                     user.Connector.AcceptChatRequestAsync(e.Request);
                 }
             };
+        }
+
+        private static async Task<byte[]> ReadContentAsync(FileTransferResponse response)
+        {
+            var content = new MemoryStream();
+            await response.Metadata.OfType<FileContentMetadata>().Single().FileContent.CopyToAsync(content);
+            return content.ToArray();
         }
 
         private static IMessageContent Text(string text)

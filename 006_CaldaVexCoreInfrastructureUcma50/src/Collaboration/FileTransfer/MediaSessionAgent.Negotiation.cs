@@ -506,6 +506,13 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
             }
 
             Notify(new MediaSessionCallbackArgs(this, MediaSessionNotificationType.NegotiationComplete, reason));
+
+            // The offerer's first answer binds new channels: as the controlling side it then offers again, with the
+            // connectivity checks done, and the owner learns through that round that the media is ready.
+            if (reason == MediaSessionNotificationReason.SetAnswerSucceeded && mediaToInstantiate.Count > 0)
+            {
+                Notify(new MediaSessionCallbackArgs(this, MediaSessionNotificationType.RenegotiationRequired, MediaSessionNotificationReason.ConnectivityChecksCompleted));
+            }
         }
 
         private MediaDialogContext GetOrCreateDialogContext(object dialogId)

@@ -1,0 +1,106 @@
+// Stand-in for the media half of Microsoft UCMA 5.0's calls (namespace Microsoft.Rtc.Collaboration): a call whose media
+// type has a media provider factory registered with the platform (file transfer's "data") gets a provider of its own,
+// and the stand-in server runs the SDP offer and answer between the providers of a call and its peer. The providers
+// hand their calls the flows and bind the RTP channels that carry the bytes from one side to the other.
+using System;
+using System.Collections.ObjectModel;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Rtc.Collaboration.ComponentModel;
+using Microsoft.Rtc.Internal.Media;
+
+namespace Microsoft.Rtc.Collaboration
+{
+    public abstract partial class Call
+    {
+        private static readonly AsyncLocal<Call> Negotiating = new AsyncLocal<Call>();
+        private CallDialogContext dialogContext;
+        private MediaProvider mediaProvider;
+
+        /// <summary>The call whose provider is taking part in an offer or answer on this flow of execution, or null.</summary>
+        internal static Call NegotiatingCall => Negotiating.Value;
+
+        /// <summary>The media session (RTP conference) the provider of this call made, once media is bound.</summary>
+        internal RtpConference MediaConference { get; set; }
+
+        internal CallDialogContext DialogContext
+        {
+            get { lock (syncRoot) { return dialogContext ?? (dialogContext = new CallDialogContext(this)); } }
+        }
+
+        /// <summary>
+        /// Connects the media of this (calling) call and its <paramref name="answerer"/>: each gets a provider from its
+        /// platform and one offer/answer round runs. True when the media was negotiated or the calls have no provider.
+        /// </summary>
+        internal bool TryNegotiateMedia(Call answerer)
+        {
+            if (!BindMediaProvider() | !answerer.BindMediaProvider())
+            {
+                return mediaProvider == null && answerer.mediaProvider == null;
+            }
+            try
+            {
+                NegotiateMedia(answerer);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>One round of offer and answer: this call's provider offers, the answerer's answers, this one takes the answer.</summary>
+        internal void NegotiateMedia(Call answerer)
+        {
+            if (mediaProvider == null || answerer?.mediaProvider == null || answerer.Peer != this)
+            {
+                throw new InvalidOperationException("The call has no media session with a peer to negotiate.");
+            }
+            var offerContext = new OfferAnswerContext(DialogContext, SdpOfferAnswerReason.Outgoing, false, true);
+            var answerContext = new OfferAnswerContext(answerer.DialogContext, SdpOfferAnswerReason.IncomingOffer, false, true);
+            SdpOffer offer = Within(this, () => mediaProvider.GetOffer(offerContext));
+            SdpAnswer answer = Within(answerer, () => answerer.mediaProvider.GetAnswer(answerContext, offer));
+            Within(this, () => mediaProvider.TakeAnswer(offerContext, offer, answer));
+        }
+
+        /// <summary>False for calls whose media stays with a provider the application binds (audio): the stand-in leaves it alone.</summary>
+        internal virtual bool NegotiatesMedia => true;
+
+        private bool BindMediaProvider()
+        {
+            if (!NegotiatesMedia)
+            {
+                return false;
+            }
+            MediaProviderFactory factory = Conversation.Endpoint.Platform.FindMediaProviderFactory(DefaultMediaType);
+            mediaProvider = factory?.Create(SupportedMediaTypes, new FactoryContext(Conversation)) as MediaProvider;
+            return mediaProvider != null;
+        }
+
+        /// <summary>Has the provider end the media of the call, in the background.</summary>
+        private void TerminateMedia()
+        {
+            MediaProvider provider = mediaProvider;
+            if (provider != null)
+            {
+                Task.Run(() => provider.TerminateMedia(DialogContext));
+            }
+        }
+
+        private static T Within<T>(Call call, Func<T> negotiation)
+        {
+            Call previous = Negotiating.Value;
+            Negotiating.Value = call;
+            try
+            {
+                return negotiation();
+            }
+            finally
+            {
+                Negotiating.Value = previous;
+            }
+        }
+
+        private static void Within(Call call, Action negotiation) => Within<object>(call, () => { negotiation(); return null; });
+    }
+}
