@@ -1,6 +1,6 @@
 // Stand-in, in process, for the persistent chat pool of the Skype for Business server that Microsoft UCMA 5.0's
 // persistent chat SDK connects to: rooms (ma-chan://domain/guid), members and managers, the messages of each room,
-// preference bundles per user and file tokens.
+// preference bundles per user and file tokens (for the file store, StandInServer.FileStore.cs).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -18,8 +18,8 @@ namespace Microsoft.Rtc.StandIn
         private long lastMessageId;
         private int lastInvitationId;
 
-        /// <summary>Where file tokens send room files (the pool's file store web service); the stand-in hosts none.</summary>
-        public Uri PersistentChatFileStoreUri { get; set; } = new Uri("https://localhost/PersistentChat/MGCWebService.asmx");
+        /// <summary>Where file tokens send room files: the pool's file store web service, which the stand-in serves there (HTTP, loopback).</summary>
+        public Uri PersistentChatFileStoreUri { get; set; } = new Uri("http://localhost:10480/PersistentChat/MGCWebService.asmx");
 
         internal PersistentChatServerConfiguration PersistentChatConfiguration { get; } = new PersistentChatServerConfiguration("Persistent Chat (stand-in)", 8000, 80000);
 
@@ -290,7 +290,7 @@ namespace Microsoft.Rtc.StandIn
             }
         }
 
-        /// <summary>A token for the room's file store; the store itself is not hosted by the stand-in.</summary>
+        /// <summary>A token for the room's files in the file store.</summary>
         internal GetFileTokenReply GetFileToken(PersistentChatEndpoint endpoint, GetFileTokenCommand command)
         {
             RoomRecord room = FindRoom(command.ChatRoomUri);
@@ -298,7 +298,7 @@ namespace Microsoft.Rtc.StandIn
             {
                 throw new CommandFailedException("Files may not be posted to " + room.Name + ".", PersistentChatErrorCode.ErrorPermission);
             }
-            return new GetFileTokenReply(Guid.NewGuid().ToString("N"), PersistentChatFileStoreUri);
+            return IssueFileToken(new Guid(room.Uri.AbsolutePath.Trim('/')), command.Type);
         }
 
         private RoomRecord FindRoom(Uri chatRoomUri)

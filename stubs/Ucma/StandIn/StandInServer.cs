@@ -52,6 +52,7 @@ namespace Microsoft.Rtc.StandIn
         {
             lock (CurrentLock)
             {
+                current.Dispose();
                 current = new StandInServer();
                 return current;
             }

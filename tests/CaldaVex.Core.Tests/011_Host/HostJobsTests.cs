@@ -7,6 +7,8 @@ namespace CaldaVex.Core.Tests.Host
     using System.DirectoryServices.Protocols;
     using System.IO;
     using System.Linq;
+    using System.Net;
+    using System.Net.Sockets;
     using System.Security.Claims;
     using System.Threading.Tasks;
 
@@ -181,6 +183,23 @@ namespace CaldaVex.Core.Tests.Host
             await WithinTimeout(alice.Connector.SendMessageAsync(room, Text("build is green")));
 
             Assert.Equal("build is green", ((PlainTextMessagePart)(await WithinTimeout(received)).Message.Content.Body.Single()).Text);
+        }
+
+        [Fact]
+        public async Task RoomFileUploadedByOneMemberIsDownloadedWholeByAnother()
+        {
+            var content = Enumerable.Range(0, 150000).Select(i => (byte)(i * 7)).ToArray();
+            var port = new TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            server.PersistentChatFileStoreUri = new Uri("http://localhost:" + ((IPEndPoint)port.LocalEndpoint).Port + "/PersistentChat/MGCWebService.asmx");
+            port.Stop();
+            var room = server.SeedRoom("Release", "Release planning", new[] { Alice, Bob }).ToString();
+            await WithinTimeout(alice.Connector.JoinGroupAsync(room));
+            await WithinTimeout(bob.Connector.JoinGroupAsync(room));
+
+            var uploaded = await WithinTimeout(alice.Connector.UploadFileAsync("plan.bin", room, new MemoryStream(content)));
+
+            Assert.Equal(content, await ReadContentAsync(await WithinTimeout(bob.Connector.DownloadFileAsync(uploaded.FileId, room))));
         }
 
         [Fact]

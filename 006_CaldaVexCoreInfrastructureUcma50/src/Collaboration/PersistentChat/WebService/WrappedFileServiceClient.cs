@@ -65,28 +65,28 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.PersistentChat.WebSe
             return response.Body.AppendChunkResult;
         }
 
+        /// <summary>
+        /// This and the three operations below run the service's synchronous operations on the thread pool: Mono's
+        /// WCF cannot read the replies of its task-based ones.
+        /// </summary>
         public async Task<long> GetFileSizeAsync(string token, Guid channelId, string repositoryFileName)
         {
-            var response = await WcfExceptionHelper.ExecuteAndWrapExceptionsAsync(() => this.soapService.GetFileSizeAsync(token, channelId, repositoryFileName));
-
-            return response.Body.GetFileSizeResult;
+            return await WcfExceptionHelper.ExecuteAndWrapExceptionsAsync(() => Task.Run(() => this.soapService.GetFileSize(token, channelId, repositoryFileName)));
         }
 
         public async Task<int> GetMaxFileSizeInKbAsync()
         {
-            return await WcfExceptionHelper.ExecuteAndWrapExceptionsAsync(() => this.soapService.GetMaxFileSizeInKBAsync());
+            return await WcfExceptionHelper.ExecuteAndWrapExceptionsAsync(() => Task.Run(() => this.soapService.GetMaxFileSizeInKB()));
         }
 
         public async Task<int> GetMaxRequestContentInKbAsync()
         {
-            return await WcfExceptionHelper.ExecuteAndWrapExceptionsAsync(() => this.soapService.GetMaxRequestContentInKBAsync());
+            return await WcfExceptionHelper.ExecuteAndWrapExceptionsAsync(() => Task.Run(() => this.soapService.GetMaxRequestContentInKB()));
         }
 
         public async Task<string> RequestUniqueFilenameWithExtensionAsync(string pathName)
         {
-            var response = await WcfExceptionHelper.ExecuteAndWrapExceptionsAsync(() => this.soapService.RequestUniqueFilenameWithExtensionAsync(pathName));
-
-            return response.Body.RequestUniqueFilenameWithExtensionResult;
+            return await WcfExceptionHelper.ExecuteAndWrapExceptionsAsync(() => Task.Run(() => this.soapService.RequestUniqueFilenameWithExtension(pathName)));
         }
 
         public Task CancelTransferAsync(string token)
@@ -137,17 +137,14 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.PersistentChat.WebSe
                 Realm = string.Empty
             };
 
-            var messageSecurity = new BasicHttpMessageSecurity
-            {
-                ClientCredentialType = BasicHttpMessageCredentialType.UserName
-            };
-
+            // The message security the binding makes is set, not replaced: Mono's BasicHttpMessageSecurity has no
+            // public constructor.
             var security = new BasicHttpSecurity
             {
                 Mode = isSecure ? SecurityMode.Transport : SecurityMode.None,
-                Message = messageSecurity,
                 Transport = transportSecurity
             };
+            security.Message.ClientCredentialType = BasicHttpMessageCredentialType.UserName;
 
             // ReceiveTimeout is ten minutes while the other timeouts are one minute each, with
             // streamed transfer mode.
