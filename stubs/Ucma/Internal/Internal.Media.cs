@@ -190,10 +190,11 @@ namespace Microsoft.Rtc.Internal.Media
         }
     }
 
-    /// <summary>The buffers a sender or receiver is done with, in order; its event is set while there is one.</summary>
+    /// <summary>The buffers a sender or receiver is done with, in order; its event is set while there is one, and once closed.</summary>
     internal sealed class CompletedBuffers
     {
         private readonly Queue<RtpMediaBuffer> buffers = new Queue<RtpMediaBuffer>();
+        private bool closed;
 
         public ManualResetEvent Event { get; } = new ManualResetEvent(false);
 
@@ -213,11 +214,20 @@ namespace Microsoft.Rtc.Internal.Media
             lock (buffers)
             {
                 RtpMediaBuffer buffer = buffers.Count > 0 ? buffers.Dequeue() : null;
-                if (buffers.Count == 0)
+                if (buffers.Count == 0 && !closed)
                 {
                     Event.Reset();
                 }
                 return buffer;
+            }
+        }
+
+        public void Close()
+        {
+            lock (buffers)
+            {
+                closed = true;
+                Event.Set();
             }
         }
     }
@@ -262,6 +272,7 @@ namespace Microsoft.Rtc.Internal.Media
         private int receivedBytes;
         private bool activated;
         private bool closed;
+        private bool drained;
 
         public RtpMediaReceiver(RtpConference conference, RtpMediaType mediaType)
         {
@@ -273,10 +284,10 @@ namespace Microsoft.Rtc.Internal.Media
         public WaitHandle BufferCompletedEvent => completed.Event;
         public WaitHandle BufferThresholdEvent { get; } = new ManualResetEvent(false);
 
-        /// <summary>Active from activation until the channel closed and every byte received was handed out.</summary>
+        /// <summary>Active from activation until the reader, once the channel closed, comes back for more after the last byte.</summary>
         public bool IsActive
         {
-            get { lock (pending) { return activated && (!closed || receivedBytes > 0 || completed.Count > 0); } }
+            get { lock (pending) { return activated && !drained; } }
         }
 
         public int NumberOfPendingBytes
@@ -298,7 +309,15 @@ namespace Microsoft.Rtc.Internal.Media
             }
         }
 
-        public RtpMediaBuffer DequeueCompletedBuffer() => completed.Dequeue();
+        public RtpMediaBuffer DequeueCompletedBuffer()
+        {
+            lock (pending)
+            {
+                RtpMediaBuffer buffer = completed.Dequeue();
+                drained |= buffer == null && closed && receivedBytes == 0;
+                return buffer;
+            }
+        }
 
         internal void Receive(byte[] data)
         {
@@ -310,13 +329,13 @@ namespace Microsoft.Rtc.Internal.Media
             }
         }
 
-        /// <summary>The channel closed: a reader waiting for a buffer wakes up and finds the receiver inactive once drained.</summary>
+        /// <summary>The channel closed: what was received is still handed out, and a waiting reader wakes up.</summary>
         internal void Close()
         {
             lock (pending)
             {
                 closed = true;
-                completed.Event.Set();
+                completed.Close();
             }
         }
 
