@@ -47,13 +47,15 @@ namespace Microsoft.Rtc.StandIn
             lock (syncRoot)
             {
                 fileTokens[token] = Tuple.Create(room, type);
-                if (fileStoreListener == null || !fileStoreListener.Prefixes.Contains(new Uri(storeUri, ".").AbsoluteUri))
+                string prefix = new Uri(storeUri, ".").AbsoluteUri;
+                if (fileStoreListener == null || !fileStoreListener.Prefixes.Contains(prefix))
                 {
                     fileStoreListener?.Close();
-                    fileStoreListener = new HttpListener();
-                    fileStoreListener.Prefixes.Add(new Uri(storeUri, ".").AbsoluteUri);
-                    fileStoreListener.Start();
-                    Task.Run(() => ServeFileStoreAsync(fileStoreListener));
+                    var listener = new HttpListener();
+                    listener.Prefixes.Add(prefix);
+                    listener.Start();
+                    fileStoreListener = listener;
+                    Task.Run(() => ServeFileStoreAsync(listener));
                 }
             }
             return new GetFileTokenReply(token, storeUri);
