@@ -14,8 +14,11 @@ using Microsoft.Rtc.Chat.Endpoint.Messaging.ChatServices;
 
 namespace Microsoft.Rtc.StandIn
 {
-    public sealed partial class StandInServer : IDisposable
+    public sealed partial class StandInServer
     {
+        /// <summary>The file store's largest file, and the largest piece of a file one request carries, in KB.</summary>
+        private const int MaxFileSizeInKB = 10240, MaxRequestContentInKB = 64;
+
         private static readonly XNamespace ServiceNamespace = "http://www.microsoft.com";
         private static readonly XNamespace Soap12Namespace = "http://www.w3.org/2003/05/soap-envelope";
 
@@ -23,14 +26,8 @@ namespace Microsoft.Rtc.StandIn
         private readonly Dictionary<string, MemoryStream> storedFiles = new Dictionary<string, MemoryStream>(StringComparer.Ordinal);
         private HttpListener fileStoreListener;
 
-        /// <summary>The file store's largest file, in KB.</summary>
-        public int MaxFileSizeInKB { get; set; } = 10240;
-
-        /// <summary>The largest piece of a file one request carries, in KB.</summary>
-        public int MaxRequestContentInKB { get; set; } = 64;
-
         /// <summary>Stops serving the file store.</summary>
-        public void Dispose()
+        private void StopFileStore()
         {
             lock (syncRoot)
             {

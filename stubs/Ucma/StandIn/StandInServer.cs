@@ -52,7 +52,7 @@ namespace Microsoft.Rtc.StandIn
         {
             lock (CurrentLock)
             {
-                current.Dispose();
+                current.StopFileStore();
                 current = new StandInServer();
                 return current;
             }
