@@ -44,7 +44,7 @@ namespace CaldaVex.Core.Host
             BaseEndpointConnectionSettings endpointSettings = ucma.IsAutoProvisioningEnabled
                 ? (BaseEndpointConnectionSettings)new AutoProvisionedGroupChatEnabledEndpointConnectionSettings(groupChatSettings, activeDirectorySearcher)
                 : new GroupChatEnabledEndpointConnectionSettings(ucma.ServerName, ucma.ServerPort, groupChatSettings, activeDirectorySearcher);
-            endpointSettings.FileTransferRepository = new FileTransferRepository(new FileUtilities(), ucma.PrivateFileTransferCacheDirectory);
+            endpointSettings.FileTransferRepository = StartFileTransferRepository(ucma.PrivateFileTransferCacheDirectory);
             endpointSettings.LocalPreferencesRepository = new LocalPreferencesRepository(new FileUtilities(), new GuidUniqueIdProvider(), ucma.LocalPreferencesRepositoryDirectory);
             endpointSettings.ExchangeServicesUrlProvider = CreateExchangeServicesUrlProvider(ucma);
 
@@ -92,6 +92,24 @@ namespace CaldaVex.Core.Host
                 new AutodiscoverResponseDataConverter(), new InMemoryCounter("Failed Exchange autodiscovery requests"));
             return new AutodiscoverExchangeServicesUrlProvider(autodiscoverUrlProvider, autodiscoverService, new InMemoryCounter("Exchange autodiscovery requests"),
                 new InMemoryCounter("Exchange autodiscovery email address redirects"), new InMemoryCounter("Exchange autodiscovery URL redirects"), OperationMonitor.EmptyOperationMonitor);
+        }
+
+        /// <summary>
+        ///     Creates the private file transfer cache in its directory (which the management tool makes when it saves
+        ///     the configuration, and a local run makes here) and starts it empty when private file transfer is on.
+        /// </summary>
+        private FileTransferRepository StartFileTransferRepository(string directory)
+        {
+            var fileUtilities = new FileUtilities();
+            var repository = new FileTransferRepository(fileUtilities, directory);
+            if (supportedModalities.HasFlag(SupportedModalities.PrivateFileTransfer))
+            {
+                fileUtilities.CreateDirectory(directory);
+                repository.Initialize();
+                Started("the private file transfer repository", repository);
+            }
+
+            return repository;
         }
 
         /// <summary>
