@@ -10,6 +10,7 @@ namespace CaldaVex.Core.Host.Configuration
     using CaldaVex.Core.Common.Runtime;
     using CaldaVex.Core.Host.Data.Configuration;
     using CaldaVex.Core.Host.Data.Configuration.AddIns;
+    using CaldaVex.Core.Host.Data.Configuration.FoundationApi;
     using CaldaVex.Core.Host.Data.Configuration.General;
     using CaldaVex.Core.Host.Data.Configuration.GroupAliases;
     using CaldaVex.Core.Host.Data.Configuration.Media;
@@ -53,6 +54,8 @@ namespace CaldaVex.Core.Host.Configuration
         public CallRoutingConfiguration CallRouting { get; private set; }
 
         public GroupAliasesConfiguration GroupAliases { get; private set; }
+
+        public FoundationApiModuleConfiguration FoundationApi { get; private set; }
 
         /// <summary>
         ///     Gets the value of an appSettings key that has no section of its own (for example a local-run switch),
@@ -192,6 +195,15 @@ namespace CaldaVex.Core.Host.Configuration
             {
                 AreGroupAliasesEnabled = c.Bool("connector.groupaliases.enabled"),
                 DatabaseConnectionString = connectionStrings["GroupAliasesConnectionString"]?.ConnectionString ?? string.Empty
+            };
+            c.FoundationApi = new FoundationApiModuleConfiguration
+            {
+                SuperUser = c.String("foundationapi.superuser"),
+                AuthenticationMethod = c.Enum<FoundationApiAuthenticationMethod>("foundationapi.service.authenticationmode"),
+                Port = c.Int("foundationapi.service.port"),
+                SecurityDisabled = c.Bool("foundationapi.service.security.disabled"),
+                EncryptionKey = c.String("foundationapi.authentication.encryptionkey"),
+                SearchChannelsTimeout = c.Seconds("foundationapi.service.searchchannels.timeoutseconds")
             };
             return c;
         }

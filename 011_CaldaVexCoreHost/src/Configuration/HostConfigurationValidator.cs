@@ -7,6 +7,7 @@ namespace CaldaVex.Core.Host.Configuration
     using CaldaVex.Core.Common.Runtime.Validation;
     using CaldaVex.Core.Host.Data.Configuration;
     using CaldaVex.Core.Host.Data.Configuration.AddIns;
+    using CaldaVex.Core.Host.Data.Configuration.FoundationApi;
     using CaldaVex.Core.Host.Data.Configuration.General;
     using CaldaVex.Core.Host.Data.Configuration.GroupAliases;
     using CaldaVex.Core.Host.Data.Configuration.Media;
@@ -47,6 +48,11 @@ namespace CaldaVex.Core.Host.Configuration
             if (configuration.Modules.Contains(ModuleIdentifier.MobileChat))
             {
                 errors = errors.Concat(new MobileModuleConfigurationValidator().Validate(configuration.Mobile));
+            }
+
+            if (configuration.Modules.Contains(ModuleIdentifier.FoundationApi))
+            {
+                errors = errors.Concat(new FoundationApiModuleConfigurationValidator().Validate(configuration.FoundationApi));
             }
 
             return errors.ToList();

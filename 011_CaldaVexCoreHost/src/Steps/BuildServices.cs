@@ -75,7 +75,7 @@ namespace CaldaVex.Core.Host
         /// <summary>
         ///     Creates a random signing key that lives as long as this process.
         /// </summary>
-        private static SecurityKey CreateProcessKey()
+        internal static SecurityKey CreateProcessKey()
         {
             var key = new byte[32];
             using (var random = RandomNumberGenerator.Create())

@@ -36,7 +36,7 @@ namespace CaldaVex.Core.Host
             {
                 if (module == ModuleIdentifier.FoundationApi)
                 {
-                    Logger.Warn("Module '{0}' is not started by this host: it has no service host here.", module);
+                    StartFoundationApi();
                     continue;
                 }
 

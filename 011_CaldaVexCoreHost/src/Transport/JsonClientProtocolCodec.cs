@@ -57,6 +57,18 @@ namespace CaldaVex.Core.Host.Transport
         /// </exception>
         public IClientRequest DecodeRequest(string text)
         {
+            return Decode<IClientRequest>(text);
+        }
+
+        /// <summary>
+        /// Decodes a JSON object to a value of the given type, as a request is decoded.
+        /// </summary>
+        /// <param name="text">The JSON text.</param>
+        /// <returns>The value.</returns>
+        /// <exception cref="SerializationException">The text is no JSON object, or it does not describe a value of the
+        /// type.</exception>
+        public T Decode<T>(string text)
+        {
             // Assertions
             AssertionHelper.NotNull(text, "text");
 
@@ -73,7 +85,7 @@ namespace CaldaVex.Core.Host.Transport
                 {
                     throw new SerializationException("The frame does not hold a JSON object.");
                 }
-                return (IClientRequest)ReadValue(root, typeof(IClientRequest));
+                return (T)ReadValue(root, typeof(T));
             }
             catch (Exception e) when (e is FormatException || e is OverflowException ||
                                       e is ArgumentException || e is InvalidCastException ||
@@ -93,6 +105,18 @@ namespace CaldaVex.Core.Host.Transport
         /// <exception cref="SerializationException">The response nests too deep or one of its members cannot be read.
         /// </exception>
         public string EncodeResponse(IPersistentResponse response)
+        {
+            return Encode(response);
+        }
+
+        /// <summary>
+        /// Encodes a value as JSON, as a response is encoded.
+        /// </summary>
+        /// <param name="response">The value.</param>
+        /// <returns>The JSON text.</returns>
+        /// <exception cref="SerializationException">The value nests too deep or one of its members cannot be read.
+        /// </exception>
+        public string Encode(object response)
         {
             // Assertions
             AssertionHelper.NotNull(response, "response");
