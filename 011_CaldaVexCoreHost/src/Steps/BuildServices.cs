@@ -73,17 +73,12 @@ namespace CaldaVex.Core.Host
         }
 
         /// <summary>
-        ///     Creates a random signing key that lives as long as this process.
+        ///     Creates a random signing key that lives as long as this process: an RSA key, as the token provider signs
+        ///     with RSA-SHA256.
         /// </summary>
         internal static SecurityKey CreateProcessKey()
         {
-            var key = new byte[32];
-            using (var random = RandomNumberGenerator.Create())
-            {
-                random.GetBytes(key);
-            }
-
-            return new SymmetricSecurityKey(key);
+            return new RsaSecurityKey(RSA.Create(2048));
         }
     }
 }

@@ -5,6 +5,7 @@ namespace CaldaVex.Core.Host
 
     using CaldaVex.Core.Collaboration.Connectors;
     using CaldaVex.Core.Common.Logging;
+    using CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling;
     using CaldaVex.Core.FrontEnd.UserServices;
     using CaldaVex.Core.Host.Data.Configuration;
     using CaldaVex.Core.Host.Modules.FoundationApi;
@@ -16,6 +17,11 @@ namespace CaldaVex.Core.Host
     /// </summary>
     internal sealed partial class Startup
     {
+        /// <summary>
+        ///     Gets the connector coupler of step 4, which the modules' sessions and agents share.
+        /// </summary>
+        internal IThrottlingLegacyConnectorFactory ConnectorFactory => connectorFactory;
+
         private void StartFoundationApi()
         {
             try

@@ -555,8 +555,8 @@ namespace CaldaVex.Core.Host.Transport
                     builder.Append(number.ToString(null, CultureInfo.InvariantCulture));
                     return;
                 case IDictionary dictionary:
-                    WriteMembers(builder, dictionary.Cast<DictionaryEntry>().Select(entry =>
-                        new KeyValuePair<string, object>(Convert.ToString(entry.Key, CultureInfo.InvariantCulture), entry.Value)), depth);
+                    WriteMembers(builder, dictionary.Keys.Cast<object>().Select(key =>
+                        new KeyValuePair<string, object>(Convert.ToString(key, CultureInfo.InvariantCulture), dictionary[key])), depth);
                     return;
                 case IEnumerable sequence:
                     builder.Append('[');

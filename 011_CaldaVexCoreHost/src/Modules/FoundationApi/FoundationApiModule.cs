@@ -6,7 +6,6 @@ namespace CaldaVex.Core.Host.Modules.FoundationApi
     using System.Linq;
     using System.ServiceModel;
     using System.ServiceModel.Web;
-    using System.Text;
 
     using CaldaVex.Core.Collaboration.Connectors;
     using CaldaVex.Core.Common.Identity;
@@ -23,7 +22,6 @@ namespace CaldaVex.Core.Host.Modules.FoundationApi
     using CaldaVex.Core.Host.Modules.FoundationApi.Services.Authentication;
     using CaldaVex.Core.Host.Modules.FoundationApi.Services.Collaboration;
     using CaldaVex.Core.Host.Modules.FoundationApi.Services.Provisioning;
-    using Microsoft.IdentityModel.Tokens;
 
     /// <summary>
     ///     The Foundation API module: the provisioning manager over the XML files of the host's <c>Config</c> folder, the
@@ -71,7 +69,7 @@ namespace CaldaVex.Core.Host.Modules.FoundationApi
             provisioningManager.SetSuperUser(configuration.SuperUser);
             Provisioning = provisioningManager;
             Agents = new AgentManager(new AgentFactory(connectorFactory, EventBufferTimeout, schedulerService, true, supportedModalities, new ChannelService(Environment.MachineName)));
-            var key = string.IsNullOrEmpty(configuration.EncryptionKey) ? Startup.CreateProcessKey() : new SymmetricSecurityKey(Encoding.UTF8.GetBytes(configuration.EncryptionKey));
+            var key = Startup.CreateProcessKey();
             TokenProvider = new JsonWebTokenProvider(TokenIssuer, TokenAudience, key, TokenLifetime);
             TokenHandler = new JsonWebTokenHandler(TokenIssuer, TokenAudience, key);
         }

@@ -16,7 +16,7 @@ namespace CaldaVex.Core.Host.Modules.FoundationApi.Services.Authentication
         ///     as otherwise.
         /// </summary>
         [OperationContract]
-        [WebInvoke(Method = "POST", UriTemplate = "token?user={userName}&agent={agentId}")]
+        [WebGet(UriTemplate = "token?user={userName}&agent={agentId}")]
         Stream CreateToken(string userName, string agentId);
     }
 }

@@ -1,0 +1,205 @@
+namespace CaldaVex.Core.Tests.Host
+{
+    using System;
+    using System.Collections.Specialized;
+    using System.Configuration;
+    using System.IO;
+    using System.Linq;
+    using System.Net;
+    using System.Net.Http;
+    using System.Net.Sockets;
+    using System.Security.Claims;
+    using System.Text;
+    using System.Threading.Tasks;
+
+    using CaldaVex.Core.Collaboration.Connectors;
+    using CaldaVex.Core.Collaboration.Model.Messages;
+    using CaldaVex.Core.Collaboration.Connectors.Throttling;
+    using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
+    using CaldaVex.Core.FrontEnd.UserServices;
+    using CaldaVex.Core.Host;
+    using CaldaVex.Core.Host.Configuration;
+    using CaldaVex.Core.Host.Modules.FoundationApi;
+    using Microsoft.Rtc.StandIn;
+    using Xunit;
+    using ApplicationType = CaldaVex.Core.Collaboration.Connectors.ApplicationType;
+    using PresenceState = CaldaVex.Core.Collaboration.Model.Users.PresenceState;
+
+    /// <summary>
+    ///     The Foundation API module, behind its licence gate: the host started with the module on the shipped local
+    ///     configuration switched to an auto-provisioned (trusted) platform on the UCMA stand-in; the module built as the
+    ///     host builds it once the licence step is passed, over the management tool's template files; its services
+    ///     called over HTTP.
+    /// </summary>
+    [Collection("UCMA stand-in")]
+    public sealed class FoundationApiTests : IAsyncLifetime
+    {
+        private const string Alice = "sip:alice@localhost";
+
+        private const string Bot = "sip:bot@localhost";
+
+        private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
+
+        private readonly StandInServer server = StandInServer.Reset();
+
+        private readonly string directory = Path.Combine(Path.GetTempPath(), "cvx-foundationapi-" + Guid.NewGuid().ToString("N"));
+
+        private readonly HttpClient http = new HttpClient { Timeout = Timeout };
+
+        private readonly Startup startup = new Startup();
+
+        private FoundationApiModule module;
+
+        private string baseUrl;
+
+        public async Task InitializeAsync()
+        {
+            server.PersistentChatPoolUri = "sip:persistentchat@localhost";
+            server.SeedUser(Alice, "Alice");
+            server.SeedUser(Bot, "Bot");
+            var port = GetFreePort();
+            baseUrl = "http://localhost:" + port + "/";
+            await startup.StartAsync(ReadConfiguration(port));
+            await Assert.ThrowsAsync<HttpRequestException>(() => http.GetAsync(baseUrl + "authentication/token?user=admin"));
+
+            foreach (var name in new[] { "Agents.xml", "Users.xml", "Throttles.xml" })
+            {
+                Directory.CreateDirectory(directory);
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates", name), Path.Combine(directory, name));
+            }
+
+            module = startup.CreateFoundationApiModule(directory);
+            module.Start();
+        }
+
+        public Task DisposeAsync()
+        {
+            module?.Dispose();
+            startup.Dispose();
+            http.Dispose();
+            Directory.Delete(directory, true);
+            return Task.CompletedTask;
+        }
+
+        [Fact]
+        public async Task AgentProvisionedThroughTheServicePostsToAChannelThatTheUserReceives()
+        {
+            var alice = ((ConnectorCouplerFactory)startup.ConnectorFactory).CreateCoupledConnector(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.GroupChat, SupportedPreferences.None,
+                ClientDeviceType.Mobile, "Mobile", root => new ConnectorCreationResult<IShimmableConnector, IShimmableConnector>(root, root), AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
+            await WithinTimeout(alice.Connector.LogOnAsync(new ClaimsIdentity(new[] { new Claim(CaldaVex.Core.Ucma.Identity.ClaimTypes.SipAddress, Alice) }, "Test"), PresenceState.Available));
+            var received = new TaskCompletionSource<MessageReceivedEventArgs>();
+            alice.Connector.MessageReceived += (sender, e) => received.TrySetResult(e);
+            alice.Connector.IncomingChatStateChanged += (sender, e) =>
+            {
+                if (e.NewChatState == IncomingChatState.Incoming)
+                {
+                    alice.Connector.AcceptChatRequestAsync(e.Request);
+                }
+            };
+            var admin = await TokenAsync(null);
+
+            var added = await CallAsync(HttpMethod.Post, "provisioning/agents", admin, AgentJson);
+            Assert.True(added.StatusCode == HttpStatusCode.OK, admin + " " + await added.Content.ReadAsStringAsync());
+            var bot = await TokenAsync("bot");
+            var sent = await Eventually(() => CallAsync(HttpMethod.Post, "collaboration/messages", bot, "{\"channelId\":\"contact:alice@localhost\",\"text\":\"build is green\"}"));
+
+            Assert.Equal(HttpStatusCode.OK, sent.StatusCode);
+            var message = await WithinTimeout(received.Task);
+            Assert.Equal(Bot, message.ChatId);
+            Assert.Equal("build is green", ((PlainTextMessagePart)message.Message.Content.Body.Single()).Text);
+            Assert.Contains("<Id>bot</Id>", File.ReadAllText(Path.Combine(directory, "Agents.xml")));
+        }
+
+        [Fact]
+        public async Task ProvisioningAnswersTheProvisioningManagersRefusals()
+        {
+            var admin = await TokenAsync(null);
+            await CallAsync(HttpMethod.Post, "provisioning/throttles", admin, "{\"id\":\"messages\",\"throttleType\":\"MessagesPerMinute\",\"threshold\":10,\"agents\":[]}");
+
+            Assert.Equal(HttpStatusCode.Conflict, (await CallAsync(HttpMethod.Post, "provisioning/throttles", admin, "{\"id\":\"messages\",\"throttleType\":\"MessagesPerMinute\",\"threshold\":5,\"agents\":[]}")).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, (await CallAsync(HttpMethod.Get, "provisioning/agents/nobody", admin, null)).StatusCode);
+            var changed = await CallAsync(HttpMethod.Put, "provisioning/throttles", admin, "{\"id\":\"messages\",\"throttleType\":\"ConcurrentTransfers\",\"threshold\":10,\"agents\":[]}");
+            Assert.Equal(HttpStatusCode.Conflict, changed.StatusCode);
+            Assert.Contains("DifferentThrottleTypeException", await changed.Content.ReadAsStringAsync());
+            await CallAsync(HttpMethod.Post, "provisioning/users", admin, "{\"id\":\"carol\",\"username\":\"carol\"}");
+            Assert.Equal(HttpStatusCode.Forbidden, (await CallAsync(HttpMethod.Get, "provisioning/agents", await TokenAsync(null, "carol"), null)).StatusCode);
+        }
+
+        private const string AgentJson = "{\"id\":\"bot\",\"logOnName\":\"sip:bot@localhost\",\"channels\":[\"contact:alice@localhost\"],\"metaData\":{},\"provisioningMode\":\"System\",\"users\":[]}";
+
+        /// <summary>
+        ///     The shipped local configuration with the module on, its platform auto-provisioned and its service on the
+        ///     given port without TLS.
+        /// </summary>
+        private static HostConfiguration ReadConfiguration(int port)
+        {
+            var shipped = ConfigurationManager.OpenExeConfiguration(typeof(Startup).Assembly.Location);
+            var appSettings = new NameValueCollection();
+            foreach (KeyValueConfigurationElement setting in shipped.AppSettings.Settings)
+            {
+                appSettings[setting.Key] = setting.Value;
+            }
+
+            appSettings["global.service.modules"] = "foundationapi";
+            appSettings["connector.ucma.platform.useuntrustedconnection"] = "False";
+            appSettings["connector.ucma.autoprovisioning.enabled"] = "True";
+            appSettings["connector.ucma.autoprovisioning.applicationid"] = "urn:application:caldavex";
+            appSettings["foundationapi.superuser"] = "admin";
+            appSettings["foundationapi.service.port"] = port.ToString();
+            appSettings["foundationapi.service.security.disabled"] = "True";
+            appSettings["foundationapi.service.authenticationmode"] = "Manual";
+            appSettings["foundationapi.service.searchchannels.timeoutseconds"] = "30";
+            return HostConfiguration.Read(appSettings, shipped.ConnectionStrings.ConnectionStrings);
+        }
+
+        private async Task<string> TokenAsync(string agentId, string user = "admin")
+        {
+            var response = await http.GetAsync(baseUrl + "authentication/token?user=" + user + (agentId == null ? string.Empty : "&agent=" + agentId));
+            var body = await response.Content.ReadAsStringAsync();
+            return body.Split('"')[3];
+        }
+
+        private Task<HttpResponseMessage> CallAsync(HttpMethod method, string path, string token, string json)
+        {
+            var request = new HttpRequestMessage(method, baseUrl + path);
+            request.Headers.TryAddWithoutValidation("Authorization", "Bearer " + token);
+            if (json != null)
+            {
+                request.Content = new StringContent(json, Encoding.UTF8, "application/json");
+            }
+
+            return http.SendAsync(request);
+        }
+
+        /// <summary>
+        ///     Repeats a call until it succeeds (the agent logs on in the background after it is provisioned).
+        /// </summary>
+        private static async Task<HttpResponseMessage> Eventually(Func<Task<HttpResponseMessage>> call)
+        {
+            var until = DateTime.UtcNow + Timeout;
+            var response = await call();
+            while (!response.IsSuccessStatusCode && DateTime.UtcNow < until)
+            {
+                await Task.Delay(200);
+                response = await call();
+            }
+
+            return response;
+        }
+
+        private static int GetFreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static async Task<T> WithinTimeout<T>(Task<T> task)
+        {
+            Assert.Same(task, await Task.WhenAny(task, Task.Delay(Timeout)));
+            return await task;
+        }
+    }
+}
