@@ -1,6 +1,7 @@
 namespace CaldaVex.Core.Tests.Host
 {
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.Collections.Specialized;
     using System.Configuration;
@@ -19,6 +20,7 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Common;
     using CaldaVex.Core.Common.ActiveDirectory;
     using CaldaVex.Core.Common.Concurrency.Tap;
+    using CaldaVex.Core.Common.Configuration;
     using CaldaVex.Core.Common.Identity;
     using CaldaVex.Core.Common.Monitoring;
     using CaldaVex.Core.Common.Runtime;
@@ -27,10 +29,12 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Common.Utilities;
     using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
     using CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts;
+    using CaldaVex.Core.FrontEnd.Compatibility.Model.Events;
     using CaldaVex.Core.FrontEnd.UserServices;
     using CaldaVex.Core.Host;
     using CaldaVex.Core.Host.Configuration;
     using CaldaVex.Core.Host.Data.Configuration;
+    using CaldaVex.Core.Host.Transport;
     using CaldaVex.Core.Infrastructure.Exchange;
     using CaldaVex.Core.Infrastructure.Ucma50.Collaboration;
     using CaldaVex.Core.Ucma;
@@ -42,17 +46,32 @@ namespace CaldaVex.Core.Tests.Host
     using Microsoft.Rtc.Collaboration;
     using Microsoft.Rtc.Collaboration.PersistentChat;
     using Microsoft.Rtc.StandIn;
+    using CaldaVex.Core.FrontEnd.Mobile;
+    using CaldaVex.Core.FrontEnd.Mobile.Session;
+    using CaldaVex.Core.FrontEnd.Session;
+    using CaldaVex.Core.FrontEnd.UserServices.Connection.Validation;
+    using CaldaVex.Core.FrontEnd.UserServices.FileTransfer;
+    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Device;
+    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests;
+    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
+    using CaldaVex.Core.FrontEnd.UserServices.Session;
+    using CaldaVex.Core.Tests.FrontEnd;
+    using Microsoft.IdentityModel.Tokens;
     using Xunit;
     using LegacyPresenceState = CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts.PresenceState;
     using ILegacyConnector = CaldaVex.Core.FrontEnd.Compatibility.Connectors.IConnector;
     using PresenceState = CaldaVex.Core.Collaboration.Model.Users.PresenceState;
+    using ProtocolModalities = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Modality.SupportedModalities;
+    using ProtocolPresenceState = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Users.PresenceState;
     using ApplicationType = CaldaVex.Core.Collaboration.Connectors.ApplicationType;
     using ComposingStateChangedEventArgs = CaldaVex.Core.Collaboration.Connectors.ComposingStateChangedEventArgs;
 
     /// <summary>
     ///     The jobs of the back end, behind the licence gate: two users' connectors made by the host's connector
     ///     coupler over the UCMA connector factory, the UCMA 5.0 platform factory and the UCMA stand-in, with the
-    ///     shipped local configuration, driven through the connector calls the session model makes.
+    ///     shipped local configuration, logged on with the claims of the mobile module's log-on token and driven
+    ///     through the connector calls the session model makes; mobile sessions made by the host's sessions manager
+    ///     where the session path serves a job.
     /// </summary>
     [Collection("UCMA stand-in")]
     public sealed class HostJobsTests : IAsyncLifetime
@@ -62,6 +81,8 @@ namespace CaldaVex.Core.Tests.Host
         private const string Bob = "sip:bob@localhost";
 
         private const string Carol = "sip:carol@localhost";
+
+        private const string Dave = "sip:dave@localhost";
 
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
 
@@ -73,11 +94,15 @@ namespace CaldaVex.Core.Tests.Host
 
         private readonly List<IDisposable> started = new List<IDisposable>();
 
+        private readonly DirectoryDouble activeDirectory = new DirectoryDouble();
+
         private ConnectorCouplerFactory coupler;
 
         private CoupledConnector<ILegacyConnector, IShimmableConnector> alice;
 
         private CoupledConnector<ILegacyConnector, IShimmableConnector> bob;
+
+        private UserServicesSessionsManager sessionsManager;
 
         public async Task InitializeAsync()
         {
@@ -85,6 +110,12 @@ namespace CaldaVex.Core.Tests.Host
             server.SeedUser(Alice, "Alice");
             server.SeedUser(Bob, "Bob");
             server.SeedUser(Carol, "Carol");
+            server.SeedUser(Dave, "Dave");
+            foreach (var user in new[] { Alice, Bob, Carol, Dave })
+            {
+                activeDirectory.Add(user);
+            }
+
             coupler = await BuildConnectorCouplerAsync();
             alice = await LogOnAsync(Alice);
             bob = await LogOnAsync(Bob);
@@ -106,13 +137,25 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         [Fact]
-        public async Task LogOnSignsTheUserInAndReturnsTheSipAddress()
+        public async Task MobileLogOnWithUserNameAndPasswordOpensASessionOnTheServer()
+        {
+            var connection = await LogOnThroughSessionAsync("dave@localhost");
+
+            var response = connection.Sent.OfType<LogOnSuccessResponse>().Single();
+            Assert.Equal(Dave, response.LoggedInUserId);
+            Assert.Contains("\"LoggedInUserId\":\"sip:dave@localhost\"", new JsonClientProtocolCodec().EncodeResponse(response));
+        }
+
+        [Fact]
+        public async Task LegacyLogOnThroughTheShimSucceeds()
         {
             var carol = CreateConnector();
+            var events = new ConcurrentQueue<ChatEvent>();
+            carol.LegacyConnector.ChatEventAdded += (sender, e) => events.Enqueue(e.ChatEvent);
 
-            var result = await WithinTimeout(carol.Connector.LogOnAsync(Identity(Carol), PresenceState.Available));
+            carol.LegacyConnector.LogOn(Identity("carol@localhost"), LegacyPresenceState.Available, false, null);
 
-            Assert.Equal(Carol, result.LocalUserId);
+            Assert.Equal(Carol, (await Eventually(() => events.OfType<LogOnSuccessEvent>().FirstOrDefault())).LoggedInUserId);
         }
 
         [Fact]
@@ -147,13 +190,14 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         [Fact]
-        public async Task PresenceSetByOneUserReachesTheOthersSubscription()
+        public async Task PresenceSetInASessionReachesTheOthersSubscription()
         {
+            var dave = await LogOnThroughSessionAsync("dave@localhost");
             var busy = Next<UserMetadataReceivedEventArgs>(h => bob.Connector.UserMetadataReceived += h,
-                e => e.Update.UserId == Alice && e.Update.Metadata.OfType<PresenceStateMetadata>().Any(m => m.PresenceState == PresenceState.Busy));
-            await WithinTimeout(bob.Connector.SubscribeUsersAsync(new[] { Alice }, SubscriptionMode.Transient));
+                e => e.Update.UserId == Dave && e.Update.Metadata.OfType<PresenceStateMetadata>().Any(m => m.PresenceState == PresenceState.Busy));
+            await WithinTimeout(bob.Connector.SubscribeUsersAsync(new[] { Dave }, SubscriptionMode.Transient));
 
-            alice.LegacyConnector.SetPresence(new PresenceStateDescriptionPair(LegacyPresenceState.Busy, string.Empty));
+            dave.Receive(new SetPresenceRequest(2, ProtocolPresenceState.Busy));
 
             await WithinTimeout(busy);
         }
@@ -247,9 +291,9 @@ namespace CaldaVex.Core.Tests.Host
             started.Add(searcher);
             var identitySettings = new IdentityInitializationSettings(
                 new LdapAuthenticationManager(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
-                new ActiveDirectorySipAddressRetriever(searcher, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
-                new ActiveDirectoryTopologyProvider(),
-                new WindowsAccountSidProvider(new WindowsAccountFactory()))
+                new ActiveDirectorySipAddressRetriever(activeDirectory, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
+                activeDirectory,
+                activeDirectory)
             {
                 DefaultDomainName = ucma.ActiveDirectoryDefaultDomain
             };
@@ -274,6 +318,8 @@ namespace CaldaVex.Core.Tests.Host
                 ExchangeServicesUrlProvider = new StaticExchangeServicesUrlProvider(ucma.ExchangeWebServicesUrl)
             };
             var scheduler = new SchedulerService(Enumerable.Empty<ITimerWheel>(), new ThreadPoolNativeImmediateScheduler(new StaticNativeExecutionContextPolicy(new EmptyExecutionContext())));
+            ServiceLocator.Instance = new SimpleServiceLocator();
+            ServiceLocator.Instance.RegisterObjectForType<ISchedulerService>(scheduler);
             var general = configuration.General;
             return new ConnectorCouplerFactory(
                 (applicationType, connectorModalities, preferences, deviceType) => ucmaConnectorFactory.Create(applicationType, endpointSettings, connectorModalities, preferences, deviceType, new EmptyExecutionContext(), scheduler),
@@ -291,36 +337,73 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         /// <summary>
-        ///     Creates a connector as the mobile session factory does; its session already passed the licence gate
-        ///     of log-on.
+        ///     Creates a mobile user's connector through the host's coupler, without a transformation (as the agent
+        ///     connection manager asks for its connectors); its session already passed the licence gate of log-on.
         /// </summary>
         private CoupledConnector<ILegacyConnector, IShimmableConnector> CreateConnector()
         {
-            var coupled = coupler.CreateCoupledConnector(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat,
-                SupportedPreferences.Contacts | SupportedPreferences.Groups, ClientDeviceType.Mobile, "Mobile",
-                root => new ConnectorCreationResult<IShimmableConnector, IShimmableConnector>(root, root), AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
+            var coupled = coupler.CreateCoupledConnector<object>(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat,
+                SupportedPreferences.Contacts | SupportedPreferences.Groups, ClientDeviceType.Mobile, "Mobile", null, AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
             started.Add(coupled.Connector);
             return coupled;
+        }
+
+        /// <summary>
+        ///     Builds the mobile module's sessions manager as the host's step 5 does, with the session licence policy of
+        ///     a licence without a device limit.
+        /// </summary>
+        private UserServicesSessionsManager CreateMobileSessionsManager()
+        {
+            var key = new SymmetricSecurityKey(new byte[32]);
+            var sessionFactory = MobileSessionFactoryProvider.GetSessionFactory(coupler, new DataContractJsonRepositoryTranslator(), new InMemoryCounter("Mobile incoming events"),
+                new AsynchronousScheduledTaskQueuePolicy(true, (exception, task) => { }, new EmptyExecutionContext()), TimestampProvider.Instance,
+                new FileDownloadTokenHandler(new JsonWebTokenProvider("host", "filedownload", key, Timeout), new JsonWebTokenHandler("host", "filedownload", key)),
+                new UserPhotoDownloadTokenHandler(new JsonWebTokenProvider("host", "userphotodownload", key, Timeout), new JsonWebTokenHandler("host", "userphotodownload", key)),
+                ClientDeviceType.Mobile, "Mobile", PushMessageMetadataGenerationMode.ChatName, new ImageThumbnailFormatPolicy(), new SessionClientRequestValidatorFactory());
+            var poolManager = new LocalPoolManager();
+            poolManager.Initialize();
+            started.Add(poolManager);
+            var sessionsManager = new UserServicesSessionsManager(new UserServicesSessionsCache(new InMemoryCounter("Mobile sessions")), sessionFactory, poolManager, new GuidUniqueIdProvider(), new GuidUniqueIdProvider(),
+                new DefaultAsyncOperationBuffer(), new DisabledSessionExpirationStrategy<IUserServicesSession>(), new UnlimitedSessionLicenseEnforcementPolicy(), new UserServicesSessionsManagerAsyncOperationFactory(),
+                "Mobile", "http://localhost/", "http://localhost/", false, false, false);
+            started.Add(sessionsManager);
+            return sessionsManager;
+        }
+
+        /// <summary>
+        ///     Logs a mobile client on as the log-on concierge does once the licence step is passed: the sessions manager
+        ///     creates a session for the claims of the client's log-on token (user name and password), which answers
+        ///     with the log-on success.
+        /// </summary>
+        private async Task<RecordingConnection> LogOnThroughSessionAsync(string userName)
+        {
+            sessionsManager = sessionsManager ?? CreateMobileSessionsManager();
+            var connection = new RecordingConnection();
+            connection.Open();
+            await WithinTimeout(sessionsManager.CreateSessionAsync(Identity(userName), new LogOnRequestData(ProtocolPresenceState.Available, ProtocolModalities.InstantMessaging | ProtocolModalities.GroupChat, 1),
+                new GenericDeviceIdentifier(userName), null, null, connection, null));
+            await Eventually(() => connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
+            return connection;
         }
 
         private async Task<CoupledConnector<ILegacyConnector, IShimmableConnector>> LogOnAsync(string sipAddress)
         {
             var connector = CreateConnector();
-            await WithinTimeout(connector.Connector.LogOnAsync(Identity(sipAddress), PresenceState.Available));
+            await WithinTimeout(connector.Connector.LogOnAsync(Identity(sipAddress.Substring(4)), PresenceState.Available));
             return connector;
         }
 
         /// <summary>
-        ///     The identity a session hands its connector on an untrusted connection: SIP address, UPN and password.
+        ///     The identity of a mobile client's log-on token, which a session hands its connector: the claims the
+        ///     mobile module expects, user name and password.
         /// </summary>
-        private static ClaimsIdentity Identity(string sipAddress)
+        private static ClaimsIdentity Identity(string userName)
         {
             return new ClaimsIdentity(new[]
             {
-                new Claim(CaldaVex.Core.Ucma.Identity.ClaimTypes.SipAddress, sipAddress),
-                new Claim(System.IdentityModel.Claims.ClaimTypes.Upn, sipAddress.Substring(4)),
+                new Claim("http://schemas.zalvono.com/identity/claims/username", userName),
                 new Claim("http://schemas.zalvono.com/identity/claims/password", "secret")
-            }, "Test");
+            }, "Token");
         }
 
         /// <summary>
@@ -356,6 +439,21 @@ namespace CaldaVex.Core.Tests.Host
                 }
             });
             return next.Task;
+        }
+
+        /// <summary>
+        ///     The first value that is not null, waiting for it as long as the timeout allows.
+        /// </summary>
+        private static async Task<T> Eventually<T>(Func<T> value)
+            where T : class
+        {
+            var waited = TimeSpan.Zero;
+            for (; value() == null && waited < Timeout; waited += TimeSpan.FromMilliseconds(50))
+            {
+                await Task.Delay(50);
+            }
+
+            return Assert.IsType<T>(value());
         }
 
         private static async Task WithinTimeout(Task task)
