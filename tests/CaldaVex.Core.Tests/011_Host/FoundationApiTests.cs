@@ -98,8 +98,7 @@ namespace CaldaVex.Core.Tests.Host
             };
             var admin = await TokenAsync(null);
 
-            var added = await CallAsync(HttpMethod.Post, "provisioning/agents", admin, AgentJson);
-            Assert.True(added.StatusCode == HttpStatusCode.OK, admin + " " + await added.Content.ReadAsStringAsync());
+            Assert.Equal(HttpStatusCode.OK, (await CallAsync(HttpMethod.Post, "provisioning/agents", admin, AgentJson)).StatusCode);
             var bot = await TokenAsync("bot");
             var sent = await Eventually(() => CallAsync(HttpMethod.Post, "collaboration/messages", bot, "{\"channelId\":\"contact:alice@localhost\",\"text\":\"build is green\"}"));
 
@@ -144,11 +143,7 @@ namespace CaldaVex.Core.Tests.Host
             appSettings["connector.ucma.platform.useuntrustedconnection"] = "False";
             appSettings["connector.ucma.autoprovisioning.enabled"] = "True";
             appSettings["connector.ucma.autoprovisioning.applicationid"] = "urn:application:caldavex";
-            appSettings["foundationapi.superuser"] = "admin";
             appSettings["foundationapi.service.port"] = port.ToString();
-            appSettings["foundationapi.service.security.disabled"] = "True";
-            appSettings["foundationapi.service.authenticationmode"] = "Manual";
-            appSettings["foundationapi.service.searchchannels.timeoutseconds"] = "30";
             return HostConfiguration.Read(appSettings, shipped.ConnectionStrings.ConnectionStrings);
         }
 
