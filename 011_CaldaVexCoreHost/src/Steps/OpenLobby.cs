@@ -43,6 +43,10 @@ namespace CaldaVex.Core.Host
                 var sessionFactory = module == ModuleIdentifier.MobileChat ? CreateMobileSessionFactory() : CreateWebSessionFactory();
                 var frontDesk = new FrontDeskConcierge(CreateConcierges(module, CreateSessionsManager(module, sessionFactory)));
                 pairs.Add(new KeyValuePair<IPersistentConnectionListener, IFrontDeskConcierge>(CreateConnectionListener(module), frontDesk));
+                if (module == ModuleIdentifier.MobileChat)
+                {
+                    StartMobileServices();
+                }
             }
 
             var lobby = new Lobby(pairs);
@@ -55,8 +59,7 @@ namespace CaldaVex.Core.Host
         {
             var isMobile = module == ModuleIdentifier.MobileChat;
             var description = isMobile ? "Mobile" : "Web";
-            var poolManager = new LocalPoolManager();
-            poolManager.Initialize();
+            var poolManager = CreatePoolManager(isMobile);
             Started(description + " pool manager", poolManager);
 
             var cache = new UserServicesSessionsCache(new InMemoryCounter(description + " sessions"));
