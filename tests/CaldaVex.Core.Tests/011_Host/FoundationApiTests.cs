@@ -14,7 +14,6 @@ namespace CaldaVex.Core.Tests.Host
 
     using CaldaVex.Core.Collaboration.Connectors;
     using CaldaVex.Core.Collaboration.Model.Messages;
-    using CaldaVex.Core.Collaboration.Connectors.Throttling;
     using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
     using CaldaVex.Core.FrontEnd.UserServices;
     using CaldaVex.Core.Host;
@@ -84,8 +83,8 @@ namespace CaldaVex.Core.Tests.Host
         [Fact]
         public async Task AgentProvisionedThroughTheServicePostsToAChannelThatTheUserReceives()
         {
-            var alice = ((ConnectorCouplerFactory)startup.ConnectorFactory).CreateCoupledConnector(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.GroupChat, SupportedPreferences.None,
-                ClientDeviceType.Mobile, "Mobile", root => new ConnectorCreationResult<IShimmableConnector, IShimmableConnector>(root, root), AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
+            var alice = ((ConnectorCouplerFactory)startup.ConnectorFactory).CreateCoupledConnector<object>(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.GroupChat,
+                SupportedPreferences.None, ClientDeviceType.Mobile, "Mobile", null, AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
             await WithinTimeout(alice.Connector.LogOnAsync(new ClaimsIdentity(new[] { new Claim(CaldaVex.Core.Ucma.Identity.ClaimTypes.SipAddress, Alice) }, "Test"), PresenceState.Available));
             var received = new TaskCompletionSource<MessageReceivedEventArgs>();
             alice.Connector.MessageReceived += (sender, e) => received.TrySetResult(e);

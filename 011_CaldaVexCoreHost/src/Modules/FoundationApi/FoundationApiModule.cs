@@ -96,7 +96,7 @@ namespace CaldaVex.Core.Host.Modules.FoundationApi
 
             var scheme = configuration.SecurityDisabled ? "http" : "https";
             var security = configuration.SecurityDisabled ? WebHttpSecurityMode.None : WebHttpSecurityMode.Transport;
-            var authenticationBinding = new WebHttpBinding(security) { ContentTypeMapper = new AbstractFoundationService.RawContentTypeMapper() };
+            var authenticationBinding = new WebHttpBinding(security) { Name = "foundationAuthenticationAndTokenServiceBindingConfig", ContentTypeMapper = new AbstractFoundationService.RawContentTypeMapper() };
             if (configuration.AuthenticationMethod != FoundationApiAuthenticationMethod.Manual)
             {
                 authenticationBinding.Security.Mode = configuration.SecurityDisabled ? WebHttpSecurityMode.TransportCredentialOnly : WebHttpSecurityMode.Transport;
@@ -105,8 +105,10 @@ namespace CaldaVex.Core.Host.Modules.FoundationApi
             }
 
             Open(new AuthenticationService(this), typeof(IAuthenticationService), authenticationBinding, scheme + "://localhost:{0}/authentication/");
-            Open(new ProvisioningFoundationService(this), typeof(IProvisioningFoundationService), new WebHttpBinding(security) { ContentTypeMapper = authenticationBinding.ContentTypeMapper }, scheme + "://localhost:{0}/provisioning/");
-            Open(new CollaborationFoundationService(this), typeof(ICollaborationFoundationService), new WebHttpBinding(security) { ContentTypeMapper = authenticationBinding.ContentTypeMapper }, scheme + "://localhost:{0}/collaboration/");
+            Open(new ProvisioningFoundationService(this), typeof(IProvisioningFoundationService), new WebHttpBinding(security) { Name = "foundationProvisioningServiceBindingConfig", ContentTypeMapper = authenticationBinding.ContentTypeMapper },
+                scheme + "://localhost:{0}/provisioning/");
+            Open(new CollaborationFoundationService(this), typeof(ICollaborationFoundationService), new WebHttpBinding(security) { Name = "foundationCollaborationServiceBindingConfig", ContentTypeMapper = authenticationBinding.ContentTypeMapper },
+                scheme + "://localhost:{0}/collaboration/");
             Logger.Info("Started the Foundation API with '{0}' agents on port '{1}'.", Provisioning.GetAllAgents().Count(), configuration.Port);
         }
 
