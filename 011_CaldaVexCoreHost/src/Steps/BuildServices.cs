@@ -73,12 +73,12 @@ namespace CaldaVex.Core.Host
         }
 
         /// <summary>
-        ///     Creates a random RSA signing key (the token provider signs with RSA-SHA256) that lives as long as this
-        ///     process.
+        ///     Creates a random signing key that lives as long as this process: an RSA key, as the token provider signs
+        ///     with RSA-SHA256.
         /// </summary>
-        private static SecurityKey CreateProcessKey()
+        internal static SecurityKey CreateProcessKey()
         {
-            return new RsaSecurityKey(new RSACryptoServiceProvider(2048));
+            return new RsaSecurityKey(RSA.Create(2048));
         }
     }
 }

@@ -49,8 +49,8 @@ namespace CaldaVex.Core.Host
             var identitySettings = new IdentityInitializationSettings(
                 new LdapAuthenticationManager(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
                 new ActiveDirectorySipAddressRetriever(searcher, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
-                new ActiveDirectoryTopologyProvider(),
-                new WindowsAccountSidProvider(new WindowsAccountFactory()))
+                new ActiveDirectoryTopologyProvider(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
+                new ActiveDirectorySidProvider(searcher))
             {
                 DefaultDomainName = ucma.ActiveDirectoryDefaultDomain
             };

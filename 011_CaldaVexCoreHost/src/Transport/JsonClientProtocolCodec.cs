@@ -57,6 +57,18 @@ namespace CaldaVex.Core.Host.Transport
         /// </exception>
         public IClientRequest DecodeRequest(string text)
         {
+            return Decode<IClientRequest>(text);
+        }
+
+        /// <summary>
+        /// Decodes a JSON object to a value of the given type, as a request is decoded.
+        /// </summary>
+        /// <param name="text">The JSON text.</param>
+        /// <returns>The value.</returns>
+        /// <exception cref="SerializationException">The text is no JSON object, or it does not describe a value of the
+        /// type.</exception>
+        public T Decode<T>(string text)
+        {
             // Assertions
             AssertionHelper.NotNull(text, "text");
 
@@ -73,7 +85,7 @@ namespace CaldaVex.Core.Host.Transport
                 {
                     throw new SerializationException("The frame does not hold a JSON object.");
                 }
-                return (IClientRequest)ReadValue(root, typeof(IClientRequest));
+                return (T)ReadValue(root, typeof(T));
             }
             catch (Exception e) when (e is FormatException || e is OverflowException ||
                                       e is ArgumentException || e is InvalidCastException ||
@@ -98,26 +110,26 @@ namespace CaldaVex.Core.Host.Transport
         }
 
         /// <summary>
-        /// Encodes an object (a response, or a result the file transfer service answers) as JSON text.
+        /// Encodes a value as JSON, as a response is encoded.
         /// </summary>
-        /// <param name="value">The object.</param>
+        /// <param name="response">The value.</param>
         /// <returns>The JSON text.</returns>
-        /// <exception cref="SerializationException">The object nests too deep or one of its members cannot be read.
+        /// <exception cref="SerializationException">The value nests too deep or one of its members cannot be read.
         /// </exception>
-        public string Encode(object value)
+        public string Encode(object response)
         {
             // Assertions
-            AssertionHelper.NotNull(value, "value");
+            AssertionHelper.NotNull(response, "response");
 
             var builder = new StringBuilder();
             try
             {
-                WriteValue(builder, value, 0);
+                WriteValue(builder, response, 0);
             }
             catch (TargetInvocationException e)
             {
                 throw new SerializationException(
-                    "The response '" + value.GetType().Name + "' could not be read: " + e.InnerException?.Message,
+                    "The response '" + response.GetType().Name + "' could not be read: " + e.InnerException?.Message,
                     e.InnerException);
             }
             return builder.ToString();
@@ -543,8 +555,8 @@ namespace CaldaVex.Core.Host.Transport
                     builder.Append(number.ToString(null, CultureInfo.InvariantCulture));
                     return;
                 case IDictionary dictionary:
-                    WriteMembers(builder, dictionary.Cast<DictionaryEntry>().Select(entry =>
-                        new KeyValuePair<string, object>(Convert.ToString(entry.Key, CultureInfo.InvariantCulture), entry.Value)), depth);
+                    WriteMembers(builder, dictionary.Keys.Cast<object>().Select(key =>
+                        new KeyValuePair<string, object>(Convert.ToString(key, CultureInfo.InvariantCulture), dictionary[key])), depth);
                     return;
                 case IEnumerable sequence:
                     builder.Append('[');

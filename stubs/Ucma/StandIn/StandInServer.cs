@@ -52,6 +52,7 @@ namespace Microsoft.Rtc.StandIn
         {
             lock (CurrentLock)
             {
+                current.StopFileStore();
                 current = new StandInServer();
                 return current;
             }

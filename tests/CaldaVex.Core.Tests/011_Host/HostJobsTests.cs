@@ -1,17 +1,22 @@
 namespace CaldaVex.Core.Tests.Host
 {
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.Collections.Specialized;
     using System.Configuration;
     using System.DirectoryServices.Protocols;
     using System.IO;
     using System.Linq;
+    using System.Net;
+    using System.Net.Sockets;
     using System.Security.Claims;
+    using System.Threading;
     using System.Threading.Tasks;
 
     using CaldaVex.Core.Collaboration.Connectors;
     using CaldaVex.Core.Collaboration.Connectors.Throttling;
+    using CaldaVex.Core.Collaboration.Model;
     using CaldaVex.Core.Collaboration.Model.Messages;
     using CaldaVex.Core.Collaboration.Model.Preferences;
     using CaldaVex.Core.Collaboration.Model.Presence;
@@ -19,6 +24,7 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Common;
     using CaldaVex.Core.Common.ActiveDirectory;
     using CaldaVex.Core.Common.Concurrency.Tap;
+    using CaldaVex.Core.Common.Configuration;
     using CaldaVex.Core.Common.Identity;
     using CaldaVex.Core.Common.Monitoring;
     using CaldaVex.Core.Common.Runtime;
@@ -27,18 +33,31 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Common.Utilities;
     using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
     using CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts;
+    using CaldaVex.Core.FrontEnd.Compatibility.Model.Events;
+    using CaldaVex.Core.FrontEnd.Mobile;
+    using CaldaVex.Core.FrontEnd.Mobile.Session;
+    using CaldaVex.Core.FrontEnd.Session;
     using CaldaVex.Core.FrontEnd.UserServices;
+    using CaldaVex.Core.FrontEnd.UserServices.Connection.Validation;
+    using CaldaVex.Core.FrontEnd.UserServices.FileTransfer;
+    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Device;
+    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests;
+    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
+    using CaldaVex.Core.FrontEnd.UserServices.Session;
     using CaldaVex.Core.Host;
     using CaldaVex.Core.Host.Configuration;
     using CaldaVex.Core.Host.Data.Configuration;
+    using CaldaVex.Core.Host.Transport;
     using CaldaVex.Core.Infrastructure.Exchange;
     using CaldaVex.Core.Infrastructure.Ucma50.Collaboration;
+    using CaldaVex.Core.Tests.FrontEnd;
     using CaldaVex.Core.Ucma;
     using CaldaVex.Core.Ucma.ActiveDirectory;
     using CaldaVex.Core.Ucma.FileTransfer;
     using CaldaVex.Core.Ucma.Identity;
     using CaldaVex.Core.Ucma.Preferences.Database;
     using CaldaVex.Core.Ucma.Runtime;
+    using Microsoft.IdentityModel.Tokens;
     using Microsoft.Rtc.Collaboration;
     using Microsoft.Rtc.Collaboration.PersistentChat;
     using Microsoft.Rtc.StandIn;
@@ -46,13 +65,17 @@ namespace CaldaVex.Core.Tests.Host
     using LegacyPresenceState = CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts.PresenceState;
     using ILegacyConnector = CaldaVex.Core.FrontEnd.Compatibility.Connectors.IConnector;
     using PresenceState = CaldaVex.Core.Collaboration.Model.Users.PresenceState;
+    using ProtocolModalities = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Modality.SupportedModalities;
+    using ProtocolPresenceState = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Users.PresenceState;
     using ApplicationType = CaldaVex.Core.Collaboration.Connectors.ApplicationType;
     using ComposingStateChangedEventArgs = CaldaVex.Core.Collaboration.Connectors.ComposingStateChangedEventArgs;
 
     /// <summary>
     ///     The jobs of the back end, behind the licence gate: two users' connectors made by the host's connector
     ///     coupler over the UCMA connector factory, the UCMA 5.0 platform factory and the UCMA stand-in, with the
-    ///     shipped local configuration, driven through the connector calls the session model makes.
+    ///     shipped local configuration, logged on with the claims of the mobile module's log-on token and driven
+    ///     through the connector calls the session model makes; mobile sessions made by the host's sessions manager
+    ///     where the session path serves a job.
     /// </summary>
     [Collection("UCMA stand-in")]
     public sealed class HostJobsTests : IAsyncLifetime
@@ -62,6 +85,8 @@ namespace CaldaVex.Core.Tests.Host
         private const string Bob = "sip:bob@localhost";
 
         private const string Carol = "sip:carol@localhost";
+
+        private const string Dave = "sip:dave@localhost";
 
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
 
@@ -73,11 +98,15 @@ namespace CaldaVex.Core.Tests.Host
 
         private readonly List<IDisposable> started = new List<IDisposable>();
 
+        private readonly DirectoryDouble activeDirectory = new DirectoryDouble();
+
         private ConnectorCouplerFactory coupler;
 
         private CoupledConnector<ILegacyConnector, IShimmableConnector> alice;
 
         private CoupledConnector<ILegacyConnector, IShimmableConnector> bob;
+
+        private UserServicesSessionsManager sessionsManager;
 
         public async Task InitializeAsync()
         {
@@ -85,6 +114,12 @@ namespace CaldaVex.Core.Tests.Host
             server.SeedUser(Alice, "Alice");
             server.SeedUser(Bob, "Bob");
             server.SeedUser(Carol, "Carol");
+            server.SeedUser(Dave, "Dave");
+            foreach (var user in new[] { Alice, Bob, Carol, Dave })
+            {
+                activeDirectory.Add(user);
+            }
+
             coupler = await BuildConnectorCouplerAsync();
             alice = await LogOnAsync(Alice);
             bob = await LogOnAsync(Bob);
@@ -106,13 +141,34 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         [Fact]
-        public async Task LogOnSignsTheUserInAndReturnsTheSipAddress()
+        public async Task MobileLogOnWithUserNameAndPasswordOpensASessionOnTheServer()
+        {
+            var dave = await OpenSessionAsync("dave@localhost");
+
+            var response = await Eventually(() => dave.Connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
+            Assert.Equal(Dave, response.LoggedInUserId);
+            Assert.Contains("\"LoggedInUserId\":\"sip:dave@localhost\"", new JsonClientProtocolCodec().EncodeResponse(response));
+        }
+
+        [Fact]
+        public async Task SessionOfAUserTheDirectoryDoesNotKnowEndsWithoutLoggingOn()
+        {
+            var eve = await OpenSessionAsync("eve@localhost");
+
+            Assert.True(SpinWait.SpinUntil(() => !sessionsManager.HasSession(eve.SessionId), Timeout));
+            Assert.Empty(eve.Connection.Sent.OfType<LogOnSuccessResponse>());
+        }
+
+        [Fact]
+        public async Task LegacyLogOnThroughTheShimSucceeds()
         {
             var carol = CreateConnector();
+            var events = new ConcurrentQueue<ChatEvent>();
+            carol.LegacyConnector.ChatEventAdded += (sender, e) => events.Enqueue(e.ChatEvent);
 
-            var result = await WithinTimeout(carol.Connector.LogOnAsync(Identity(Carol), PresenceState.Available));
+            carol.LegacyConnector.LogOn(Identity("carol@localhost"), LegacyPresenceState.Available, false, null);
 
-            Assert.Equal(Carol, result.LocalUserId);
+            Assert.Equal(Carol, (await Eventually(() => events.OfType<LogOnSuccessEvent>().FirstOrDefault())).LoggedInUserId);
         }
 
         [Fact]
@@ -147,13 +203,15 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         [Fact]
-        public async Task PresenceSetByOneUserReachesTheOthersSubscription()
+        public async Task PresenceSetInASessionReachesTheOthersSubscription()
         {
+            var dave = (await OpenSessionAsync("dave@localhost")).Connection;
+            await Eventually(() => dave.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
             var busy = Next<UserMetadataReceivedEventArgs>(h => bob.Connector.UserMetadataReceived += h,
-                e => e.Update.UserId == Alice && e.Update.Metadata.OfType<PresenceStateMetadata>().Any(m => m.PresenceState == PresenceState.Busy));
-            await WithinTimeout(bob.Connector.SubscribeUsersAsync(new[] { Alice }, SubscriptionMode.Transient));
+                e => e.Update.UserId == Dave && e.Update.Metadata.OfType<PresenceStateMetadata>().Any(m => m.PresenceState == PresenceState.Busy));
+            await WithinTimeout(bob.Connector.SubscribeUsersAsync(new[] { Dave }, SubscriptionMode.Transient));
 
-            alice.LegacyConnector.SetPresence(new PresenceStateDescriptionPair(LegacyPresenceState.Busy, string.Empty));
+            dave.Receive(new SetPresenceRequest(2, ProtocolPresenceState.Busy));
 
             await WithinTimeout(busy);
         }
@@ -183,6 +241,23 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         [Fact]
+        public async Task RoomFileUploadedByOneMemberIsDownloadedWholeByAnother()
+        {
+            var content = Enumerable.Range(0, 150000).Select(i => (byte)(i * 7)).ToArray();
+            var port = new TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            server.PersistentChatFileStoreUri = new Uri("http://localhost:" + ((IPEndPoint)port.LocalEndpoint).Port + "/PersistentChat/MGCWebService.asmx");
+            port.Stop();
+            var room = server.SeedRoom("Release", "Release planning", new[] { Alice, Bob }).ToString();
+            await WithinTimeout(alice.Connector.JoinGroupAsync(room));
+            await WithinTimeout(bob.Connector.JoinGroupAsync(room));
+
+            var uploaded = await WithinTimeout(alice.Connector.UploadFileAsync("plan.bin", room, new MemoryStream(content)));
+
+            Assert.Equal(content, await ReadContentAsync(await WithinTimeout(bob.Connector.DownloadFileAsync(uploaded.FileId, room))));
+        }
+
+        [Fact]
         public async Task MultipartyChatRelaysAMessageToTheInvitedUser()
         {
             var invited = Next<MultipartyChatInvitationReceivedEventArgs>(h => bob.Connector.MultipartyChatInvitationReceived += h);
@@ -195,6 +270,24 @@ namespace CaldaVex.Core.Tests.Host
             await WithinTimeout(alice.Connector.SendMessageAsync(chatId, Text("welcome")));
 
             Assert.Equal("welcome", ((PlainTextMessagePart)(await WithinTimeout(received)).Message.Content.Body.Single()).Text);
+        }
+
+        [Fact]
+        public async Task PrivateFileSentByOneUserIsReceivedWholeByTheOther()
+        {
+            var content = Enumerable.Range(0, 5000).Select(i => (byte)(i * 7)).ToArray();
+            var greeted = Next<MessageReceivedEventArgs>(h => bob.Connector.MessageReceived += h);
+            AcceptChatRequests(bob);
+            alice.Connector.OpenChat(Bob);
+            await WithinTimeout(alice.Connector.SendMessageAsync(Bob, Text("a file follows")));
+            await WithinTimeout(greeted);
+            var linked = Next<MessageReceivedEventArgs>(h => bob.Connector.MessageReceived += h, e => e.Message.Content.Body.OfType<DownloadLinkMessagePart>().Any());
+
+            var uploaded = await WithinTimeout(alice.Connector.UploadFileAsync("notes.bin", Bob, new MemoryStream(content)));
+            await WithinTimeout(alice.Connector.SendMessageAsync(Bob, new MessageContent(new[] { new UploadedFileMessagePart(uploaded.FileId, "notes.bin", content.Length) }, false)));
+
+            var link = (await WithinTimeout(linked)).Message.Content.Body.OfType<DownloadLinkMessagePart>().Single();
+            Assert.Equal(content, await ReadContentAsync(await WithinTimeout(bob.Connector.DownloadFileAsync(link.FileId, Alice))));
         }
 
         [Fact]
@@ -238,7 +331,7 @@ namespace CaldaVex.Core.Tests.Host
         private async Task<ConnectorCouplerFactory> BuildConnectorCouplerAsync()
         {
             var ucma = configuration.Ucma;
-            var modalities = SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat;
+            var modalities = SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat | SupportedModalities.PrivateFileTransfer;
             var noLocatorFlags = (LocatorFlags)Enum.ToObject(typeof(LocatorFlags), 0);
             var ldapConnectionFactory = new LdapConnectionFactory();
             var searcher = new LdapConnectionActiveDirectorySearcher(ldapConnectionFactory, new ScheduledTaskTimerFactory(), TimeSpan.FromMinutes(5),
@@ -247,9 +340,9 @@ namespace CaldaVex.Core.Tests.Host
             started.Add(searcher);
             var identitySettings = new IdentityInitializationSettings(
                 new LdapAuthenticationManager(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
-                new ActiveDirectorySipAddressRetriever(searcher, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
-                new ActiveDirectoryTopologyProvider(),
-                new WindowsAccountSidProvider(new WindowsAccountFactory()))
+                new ActiveDirectorySipAddressRetriever(activeDirectory, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
+                activeDirectory,
+                activeDirectory)
             {
                 DefaultDomainName = ucma.ActiveDirectoryDefaultDomain
             };
@@ -266,14 +359,19 @@ namespace CaldaVex.Core.Tests.Host
             started.Add(ucmaConnectorFactory);
             await WithinTimeout(ucmaConnectorFactory.InitializeAsync(settings, new MobileModuleConfigurationDependencyPolicy().ExpectedIdentityClaimTypes));
 
+            var fileTransferRepository = new FileTransferRepository(new FileUtilities(), Directory.CreateDirectory(Path.Combine(directory, ucma.PrivateFileTransferCacheDirectory)).FullName);
+            fileTransferRepository.Initialize();
+            started.Add(fileTransferRepository);
             var endpointSettings = new GroupChatEnabledEndpointConnectionSettings(ucma.ServerName, ucma.ServerPort,
                 new GroupChatServerAddressSettings(new[] { new Uri(ucma.LookupServerAddress) }.ToList()), searcher)
             {
-                FileTransferRepository = new FileTransferRepository(new FileUtilities(), Path.Combine(directory, ucma.PrivateFileTransferCacheDirectory)),
+                FileTransferRepository = fileTransferRepository,
                 LocalPreferencesRepository = new LocalPreferencesRepository(new FileUtilities(), new GuidUniqueIdProvider(), Path.Combine(directory, ucma.LocalPreferencesRepositoryDirectory)),
                 ExchangeServicesUrlProvider = new StaticExchangeServicesUrlProvider(ucma.ExchangeWebServicesUrl)
             };
             var scheduler = new SchedulerService(Enumerable.Empty<ITimerWheel>(), new ThreadPoolNativeImmediateScheduler(new StaticNativeExecutionContextPolicy(new EmptyExecutionContext())));
+            ServiceLocator.Instance = new SimpleServiceLocator();
+            ServiceLocator.Instance.RegisterObjectForType<ISchedulerService>(scheduler);
             var general = configuration.General;
             return new ConnectorCouplerFactory(
                 (applicationType, connectorModalities, preferences, deviceType) => ucmaConnectorFactory.Create(applicationType, endpointSettings, connectorModalities, preferences, deviceType, new EmptyExecutionContext(), scheduler),
@@ -291,36 +389,71 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         /// <summary>
-        ///     Creates a connector as the mobile session factory does; its session already passed the licence gate
-        ///     of log-on.
+        ///     Creates a mobile user's connector through the host's coupler, without a transformation (as the agent
+        ///     connection manager asks for its connectors); its session already passed the licence gate of log-on.
         /// </summary>
         private CoupledConnector<ILegacyConnector, IShimmableConnector> CreateConnector()
         {
-            var coupled = coupler.CreateCoupledConnector(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat,
-                SupportedPreferences.Contacts | SupportedPreferences.Groups, ClientDeviceType.Mobile, "Mobile",
-                root => new ConnectorCreationResult<IShimmableConnector, IShimmableConnector>(root, root), AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
+            var coupled = coupler.CreateCoupledConnector<object>(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat | SupportedModalities.PrivateFileTransfer,
+                SupportedPreferences.Contacts | SupportedPreferences.Groups, ClientDeviceType.Mobile, "Mobile", null, AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
             started.Add(coupled.Connector);
             return coupled;
+        }
+
+        /// <summary>
+        ///     Builds the mobile module's sessions manager as the host's step 5 does, with the session licence policy of
+        ///     a licence without a device limit.
+        /// </summary>
+        private UserServicesSessionsManager CreateMobileSessionsManager()
+        {
+            var key = new SymmetricSecurityKey(new byte[32]);
+            var sessionFactory = MobileSessionFactoryProvider.GetSessionFactory(coupler, new DataContractJsonRepositoryTranslator(), new InMemoryCounter("Mobile incoming events"),
+                new AsynchronousScheduledTaskQueuePolicy(true, (exception, task) => { }, new EmptyExecutionContext()), TimestampProvider.Instance,
+                new FileDownloadTokenHandler(new JsonWebTokenProvider("host", "filedownload", key, Timeout), new JsonWebTokenHandler("host", "filedownload", key)),
+                new UserPhotoDownloadTokenHandler(new JsonWebTokenProvider("host", "userphotodownload", key, Timeout), new JsonWebTokenHandler("host", "userphotodownload", key)),
+                ClientDeviceType.Mobile, "Mobile", PushMessageMetadataGenerationMode.ChatName, new ImageThumbnailFormatPolicy(), new SessionClientRequestValidatorFactory());
+            var poolManager = new LocalPoolManager();
+            poolManager.Initialize();
+            started.Add(poolManager);
+            var sessionsManager = new UserServicesSessionsManager(new UserServicesSessionsCache(new InMemoryCounter("Mobile sessions")), sessionFactory, poolManager, new GuidUniqueIdProvider(), new GuidUniqueIdProvider(),
+                new DefaultAsyncOperationBuffer(), new DisabledSessionExpirationStrategy<IUserServicesSession>(), new UnlimitedSessionLicenseEnforcementPolicy(), new UserServicesSessionsManagerAsyncOperationFactory(),
+                "Mobile", "http://localhost/", "http://localhost/", false, false, false);
+            started.Add(sessionsManager);
+            return sessionsManager;
+        }
+
+        /// <summary>
+        ///     Logs a mobile client on as the log-on concierge does once the licence step is passed: the sessions manager
+        ///     creates a session for the claims of the client's log-on token (user name and password), which then logs on.
+        /// </summary>
+        private async Task<(string SessionId, RecordingConnection Connection)> OpenSessionAsync(string userName)
+        {
+            sessionsManager = sessionsManager ?? CreateMobileSessionsManager();
+            var connection = new RecordingConnection();
+            connection.Open();
+            var sessionId = await WithinTimeout(sessionsManager.CreateSessionAsync(Identity(userName), new LogOnRequestData(ProtocolPresenceState.Available, ProtocolModalities.InstantMessaging | ProtocolModalities.GroupChat, 1),
+                new GenericDeviceIdentifier(userName), null, null, connection, null));
+            return (sessionId, connection);
         }
 
         private async Task<CoupledConnector<ILegacyConnector, IShimmableConnector>> LogOnAsync(string sipAddress)
         {
             var connector = CreateConnector();
-            await WithinTimeout(connector.Connector.LogOnAsync(Identity(sipAddress), PresenceState.Available));
+            await WithinTimeout(connector.Connector.LogOnAsync(Identity(sipAddress.Substring(4)), PresenceState.Available));
             return connector;
         }
 
         /// <summary>
-        ///     The identity a session hands its connector on an untrusted connection: SIP address, UPN and password.
+        ///     The identity of a mobile client's log-on token, which a session hands its connector: the claims the
+        ///     mobile module expects, user name and password.
         /// </summary>
-        private static ClaimsIdentity Identity(string sipAddress)
+        private static ClaimsIdentity Identity(string userName)
         {
             return new ClaimsIdentity(new[]
             {
-                new Claim(CaldaVex.Core.Ucma.Identity.ClaimTypes.SipAddress, sipAddress),
-                new Claim(System.IdentityModel.Claims.ClaimTypes.Upn, sipAddress.Substring(4)),
+                new Claim("http://schemas.zalvono.com/identity/claims/username", userName),
                 new Claim("http://schemas.zalvono.com/identity/claims/password", "secret")
-            }, "Test");
+            }, "Token");
         }
 
         /// <summary>
@@ -335,6 +468,13 @@ namespace CaldaVex.Core.Tests.Host
                     user.Connector.AcceptChatRequestAsync(e.Request);
                 }
             };
+        }
+
+        private static async Task<byte[]> ReadContentAsync(FileTransferResponse response)
+        {
+            var content = new MemoryStream();
+            await response.Metadata.OfType<FileContentMetadata>().Single().FileContent.CopyToAsync(content);
+            return content.ToArray();
         }
 
         private static IMessageContent Text(string text)
@@ -356,6 +496,21 @@ namespace CaldaVex.Core.Tests.Host
                 }
             });
             return next.Task;
+        }
+
+        /// <summary>
+        ///     The first value that is not null, waiting for it as long as the timeout allows.
+        /// </summary>
+        private static async Task<T> Eventually<T>(Func<T> value)
+            where T : class
+        {
+            var waited = TimeSpan.Zero;
+            for (; value() == null && waited < Timeout; waited += TimeSpan.FromMilliseconds(50))
+            {
+                await Task.Delay(50);
+            }
+
+            return Assert.IsType<T>(value());
         }
 
         private static async Task WithinTimeout(Task task)
