@@ -42,7 +42,7 @@ namespace CaldaVex.Core.Tests.Host
         internal static readonly IFileDownloadTokenHandler FileDownloadTokens = new FileDownloadTokenHandler(
             new JsonWebTokenProvider("host", "filedownload", DownloadKey, TimeSpan.FromMinutes(5)), new JsonWebTokenHandler("host", "filedownload", DownloadKey));
 
-        private static readonly IUserPhotoDownloadTokenHandler PhotoTokens = new UserPhotoDownloadTokenHandler(
+        internal static readonly IUserPhotoDownloadTokenHandler PhotoTokens = new UserPhotoDownloadTokenHandler(
             new JsonWebTokenProvider("host", "userphotodownload", DownloadKey, TimeSpan.FromMinutes(5)), new JsonWebTokenHandler("host", "userphotodownload", DownloadKey));
 
         private readonly UserServicesSessionsManager sessionsManager = new UserServicesSessionsManager(new UserServicesSessionsCache(new InMemoryCounter("Mobile sessions")),

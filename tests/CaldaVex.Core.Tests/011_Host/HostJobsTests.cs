@@ -9,8 +9,11 @@ namespace CaldaVex.Core.Tests.Host
     using System.IO;
     using System.Linq;
     using System.Net;
+    using System.Net.Http;
+    using System.Net.Http.Headers;
     using System.Net.Sockets;
     using System.Security.Claims;
+    using System.Text.RegularExpressions;
     using System.Threading;
     using System.Threading.Tasks;
 
@@ -244,10 +247,7 @@ namespace CaldaVex.Core.Tests.Host
         public async Task RoomFileUploadedByOneMemberIsDownloadedWholeByAnother()
         {
             var content = Enumerable.Range(0, 150000).Select(i => (byte)(i * 7)).ToArray();
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            server.PersistentChatFileStoreUri = new Uri("http://localhost:" + ((IPEndPoint)port.LocalEndpoint).Port + "/PersistentChat/MGCWebService.asmx");
-            port.Stop();
+            ServeFileStoreOnAFreePort();
             var room = server.SeedRoom("Release", "Release planning", new[] { Alice, Bob }).ToString();
             await WithinTimeout(alice.Connector.JoinGroupAsync(room));
             await WithinTimeout(bob.Connector.JoinGroupAsync(room));
@@ -255,6 +255,30 @@ namespace CaldaVex.Core.Tests.Host
             var uploaded = await WithinTimeout(alice.Connector.UploadFileAsync("plan.bin", room, new MemoryStream(content)));
 
             Assert.Equal(content, await ReadContentAsync(await WithinTimeout(bob.Connector.DownloadFileAsync(uploaded.FileId, room))));
+        }
+
+        [Fact]
+        public async Task FileUploadedToARoomThroughTheFileTransferServiceIsDownloadedThroughIt()
+        {
+            ServeFileStoreOnAFreePort();
+            var room = server.SeedRoom("Release", "Release planning", new[] { Dave }).ToString();
+            var dave = await OpenSessionAsync("dave@localhost");
+            await Eventually(() => dave.Connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
+            var service = FileTransferServiceTests.OpenFileTransferService(sessionsManager, out var url);
+            started.Add(service);
+            using (var client = new HttpClient())
+            {
+                var content = new StringContent("release plan");
+                content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+                var uploaded = await client.PostAsync(url + "UploadFile?SessionId=" + dave.SessionId + "&ChatId=" + Uri.EscapeDataString(room) + "&FileName=plan.txt", content);
+                var fileId = Regex.Match(await uploaded.Content.ReadAsStringAsync(), "\"FileId\":\"([^\"]+)\"").Groups[1].Value;
+
+                var token = FileTransferServiceTests.FileDownloadTokens.CreateFileDownloadToken(room, fileId);
+                var downloaded = await client.GetAsync(url + "DownloadFileAttachment?filetoken=" + token + "&filedownloadsessionid=" + sessionsManager.GetSession(dave.SessionId).FileDownloadSessionId);
+
+                Assert.Equal("release plan", await downloaded.Content.ReadAsStringAsync());
+                Assert.Equal("\"plan.txt\"", downloaded.Content.Headers.ContentDisposition.FileName);
+            }
         }
 
         [Fact]
@@ -401,17 +425,25 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         /// <summary>
+        ///     Points the stand-in's persistent chat file store at a free loopback port.
+        /// </summary>
+        private void ServeFileStoreOnAFreePort()
+        {
+            var port = new TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            server.PersistentChatFileStoreUri = new Uri("http://localhost:" + ((IPEndPoint)port.LocalEndpoint).Port + "/PersistentChat/MGCWebService.asmx");
+            port.Stop();
+        }
+
+        /// <summary>
         ///     Builds the mobile module's sessions manager as the host's step 5 does, with the session licence policy of
         ///     a licence without a device limit.
         /// </summary>
         private UserServicesSessionsManager CreateMobileSessionsManager()
         {
-            var key = new SymmetricSecurityKey(new byte[32]);
             var sessionFactory = MobileSessionFactoryProvider.GetSessionFactory(coupler, new DataContractJsonRepositoryTranslator(), new InMemoryCounter("Mobile incoming events"),
                 new AsynchronousScheduledTaskQueuePolicy(true, (exception, task) => { }, new EmptyExecutionContext()), TimestampProvider.Instance,
-                new FileDownloadTokenHandler(new JsonWebTokenProvider("host", "filedownload", key, Timeout), new JsonWebTokenHandler("host", "filedownload", key)),
-                new UserPhotoDownloadTokenHandler(new JsonWebTokenProvider("host", "userphotodownload", key, Timeout), new JsonWebTokenHandler("host", "userphotodownload", key)),
-                ClientDeviceType.Mobile, "Mobile", PushMessageMetadataGenerationMode.ChatName, new ImageThumbnailFormatPolicy(), new SessionClientRequestValidatorFactory());
+                FileTransferServiceTests.FileDownloadTokens, FileTransferServiceTests.PhotoTokens, ClientDeviceType.Mobile, "Mobile", PushMessageMetadataGenerationMode.ChatName, new ImageThumbnailFormatPolicy(), new SessionClientRequestValidatorFactory());
             var poolManager = new LocalPoolManager();
             poolManager.Initialize();
             started.Add(poolManager);
