@@ -7,7 +7,6 @@ namespace CaldaVex.Core.Tests.Host
     using System.Net;
     using System.Net.Http;
     using System.Net.Http.Headers;
-    using System.Net.Sockets;
     using System.Security.Cryptography;
     using System.ServiceModel;
     using System.Threading.Tasks;
@@ -111,10 +110,7 @@ namespace CaldaVex.Core.Tests.Host
         /// </summary>
         internal static ServiceHost OpenFileTransferService(IUserServicesSessionsManager sessions, out string url)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = FoundationApiTests.GetFreePort();
             var configuration = HostConfiguration.Read(new NameValueCollection
             {
                 { "mobile.hostname", "localhost" },

@@ -181,7 +181,7 @@ namespace CaldaVex.Core.Tests.Host
             return response;
         }
 
-        private static int GetFreePort()
+        internal static int GetFreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -429,10 +429,7 @@ namespace CaldaVex.Core.Tests.Host
         /// </summary>
         private void ServeFileStoreOnAFreePort()
         {
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            server.PersistentChatFileStoreUri = new Uri("http://localhost:" + ((IPEndPoint)port.LocalEndpoint).Port + "/PersistentChat/MGCWebService.asmx");
-            port.Stop();
+            server.PersistentChatFileStoreUri = new Uri("http://localhost:" + FoundationApiTests.GetFreePort() + "/PersistentChat/MGCWebService.asmx");
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ using CaldaVex.Core.Collaboration.Connectors.Throttling;
 using CaldaVex.Core.Collaboration.Model;
 using CaldaVex.Core.Common.Logging;
 using CaldaVex.Core.Common.Runtime;
+using CaldaVex.Core.Common.StreamHandling;
 using CaldaVex.Core.FrontEnd.UserServices.FileTransfer;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Faults;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
@@ -210,7 +211,7 @@ namespace CaldaVex.Core.Host.Modules.Mobile.Services
                 : new FileTransferReply(HttpStatusCode.NotFound, BinaryContentType, Stream.Null, 0, null, null);
             using (reply.Content)
             {
-                var head = new StringBuilder().AppendFormat("HTTP/1.1 {0} {1}\r\nConnection: close\r\nContent-Type: {2}\r\n", (int)reply.StatusCode, reply.StatusCode, reply.ContentType);
+                var head = new StringBuilder().AppendFormat("HTTP/1.1 {0} {1}\r\nConnection: close\r\nContent-Type: {2}\r\n", (int)reply.StatusCode, HttpWorkerRequest.GetStatusDescription((int)reply.StatusCode), reply.ContentType);
                 head.Append(reply.ContentLength == null ? string.Empty : "Content-Length: " + reply.ContentLength + "\r\n");
                 head.Append(reply.ContentDisposition == null ? string.Empty : "Content-Disposition: " + reply.ContentDisposition + "\r\n");
                 byte[] headBytes = Encoding.ASCII.GetBytes(head.Append("\r\n").ToString());
@@ -236,6 +237,7 @@ namespace CaldaVex.Core.Host.Modules.Mobile.Services
             FileTransferReply reply = HandleAsync(operation, context.IncomingRequest.UriTemplateMatch.QueryParameters, content).GetAwaiter().GetResult();
             var response = context.OutgoingResponse;
             response.StatusCode = reply.StatusCode;
+            response.StatusDescription = HttpWorkerRequest.GetStatusDescription((int)reply.StatusCode);
             response.ContentType = reply.ContentType;
             if (reply.ContentLength != null)
             {
@@ -505,57 +507,28 @@ namespace CaldaVex.Core.Host.Modules.Mobile.Services
         /// The content of a reply as WCF sends it: tells the reply's transfer once the content has been read to its end
         /// or closed.
         /// </summary>
-        private sealed class CompletionNotifyingStream : Stream
+        private sealed class CompletionNotifyingStream : ForwardingStream
         {
             private readonly FileTransferReply reply;
 
             public CompletionNotifyingStream(FileTransferReply reply)
+                : base(reply.Content)
             {
                 this.reply = reply;
             }
 
-            public override bool CanRead => true;
-
-            public override bool CanSeek => false;
-
-            public override bool CanWrite => false;
-
-            public override long Length => throw new NotSupportedException();
-
-            public override long Position
+            protected override void OnRead(int count)
             {
-                get => throw new NotSupportedException();
-                set => throw new NotSupportedException();
-            }
-
-            public override int Read(byte[] buffer, int offset, int count)
-            {
-                int read = this.reply.Content.Read(buffer, offset, count);
-                if (read == 0)
+                if (count == 0)
                 {
                     this.reply.NotifyOfCompletion();
                 }
-                return read;
             }
-
-            public override void Flush()
-            {
-            }
-
-            public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
-
-            public override void SetLength(long value) => throw new NotSupportedException();
-
-            public override void Write(byte[] buffer, int offset, int count) => throw new NotSupportedException();
 
             protected override void Dispose(bool disposing)
             {
-                if (disposing)
-                {
-                    this.reply.Content.Dispose();
-                    this.reply.NotifyOfCompletion();
-                }
                 base.Dispose(disposing);
+                this.reply.NotifyOfCompletion();
             }
         }
     }
