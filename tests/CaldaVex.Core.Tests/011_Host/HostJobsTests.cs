@@ -262,22 +262,30 @@ namespace CaldaVex.Core.Tests.Host
         {
             ServeFileStoreOnAFreePort();
             var room = server.SeedRoom("Release", "Release planning", new[] { Dave }).ToString();
-            var dave = await OpenSessionAsync("dave@localhost");
-            await Eventually(() => dave.Connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
-            var service = FileTransferServiceTests.OpenFileTransferService(sessionsManager, out var url);
-            started.Add(service);
+            var (sessionId, url) = await OpenSessionBehindFileTransferServiceAsync();
             using (var client = new HttpClient())
             {
-                var content = new StringContent("release plan");
-                content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
-                var uploaded = await client.PostAsync(url + "UploadFile?SessionId=" + dave.SessionId + "&ChatId=" + Uri.EscapeDataString(room) + "&FileName=plan.txt", content);
+                var uploaded = await UploadAsync(client, url + "UploadFile?SessionId=" + sessionId + "&ChatId=" + Uri.EscapeDataString(room) + "&FileName=plan.txt", "release plan");
                 var fileId = Regex.Match(await uploaded.Content.ReadAsStringAsync(), "\"FileId\":\"([^\"]+)\"").Groups[1].Value;
 
                 var token = FileTransferServiceTests.FileDownloadTokens.CreateFileDownloadToken(room, fileId);
-                var downloaded = await client.GetAsync(url + "DownloadFileAttachment?filetoken=" + token + "&filedownloadsessionid=" + sessionsManager.GetSession(dave.SessionId).FileDownloadSessionId);
+                var downloaded = await client.GetAsync(url + "DownloadFileAttachment?filetoken=" + token + "&filedownloadsessionid=" + sessionsManager.GetSession(sessionId).FileDownloadSessionId);
 
                 Assert.Equal("release plan", await downloaded.Content.ReadAsStringAsync());
                 Assert.Equal("\"plan.txt\"", downloaded.Content.Headers.ContentDisposition.FileName);
+            }
+        }
+
+        [Fact]
+        public async Task UploadToAChatThatTakesNoFilesIsRefusedAsAnUnknownRecipient()
+        {
+            var (sessionId, url) = await OpenSessionBehindFileTransferServiceAsync();
+            using (var client = new HttpClient())
+            {
+                var uploaded = await UploadAsync(client, url + "UploadFile?sessionid=" + sessionId + "&chatid=ucma-multiparty:team&filename=plan.txt", "release plan");
+
+                Assert.Equal(HttpStatusCode.BadRequest, uploaded.StatusCode);
+                Assert.Contains("\"Description\":\"RecipientNotFound\"", await uploaded.Content.ReadAsStringAsync());
             }
         }
 
@@ -422,6 +430,24 @@ namespace CaldaVex.Core.Tests.Host
                 SupportedPreferences.Contacts | SupportedPreferences.Groups, ClientDeviceType.Mobile, "Mobile", null, AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
             started.Add(coupled.Connector);
             return coupled;
+        }
+
+        /// <summary>
+        ///     Opens a mobile session for Dave and the mobile file transfer service of the sessions on a free port.
+        /// </summary>
+        private async Task<(string SessionId, string Url)> OpenSessionBehindFileTransferServiceAsync()
+        {
+            var dave = await OpenSessionAsync("dave@localhost");
+            await Eventually(() => dave.Connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
+            started.Add(FileTransferServiceTests.OpenFileTransferService(sessionsManager, out var url));
+            return (dave.SessionId, url);
+        }
+
+        private static Task<HttpResponseMessage> UploadAsync(HttpClient client, string url, string text)
+        {
+            var content = new StringContent(text);
+            content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+            return client.PostAsync(url, content);
         }
 
         /// <summary>
