@@ -38,8 +38,9 @@ namespace CaldaVex.Core.Tests.Host
             Run("openssl", "genrsa -out token.pem 2048");
             Run("openssl", "rsa -in token.pem -outform PVK -pvk-none -out token.pvk");
             Run("makecert", "-r -n \"CN=CaldaVex test token signing\" -sv token.pvk -p12 token.pfx secret token.cer");
-            Run("certmgr", "-add -c -p secret My token.pfx");
+            // The key first: a store read between the two would keep the certificate without its key.
             Run("certmgr", "-importKey -c -p secret My token.pfx");
+            Run("certmgr", "-add -c -p secret My token.pfx");
             certificate = new X509Certificate2(Path.Combine(directory, "token.pfx"), "secret");
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -62,10 +63,10 @@ namespace CaldaVex.Core.Tests.Host
         {
             var response = await PostAsync("{\"userName\":\"alice@localhost\",\"password\":\"secret word\"}");
             var token = (await response.Content.ReadAsStringAsync()).Trim('"');
+            Assert.True(response.StatusCode == HttpStatusCode.OK, response.StatusCode + ": " + token);
 
             var identity = Startup.CreateLogOnTokenHandler("mobile", certificate.Thumbprint).ValidateToken(token).ClaimsIdentity;
             var claimTypes = new MobileModuleConfigurationDependencyPolicy().ExpectedIdentityClaimTypes.ToArray();
-            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Equal(claimTypes, identity.Claims.Select(c => c.Type).Where(claimTypes.Contains));
             Assert.Equal(new[] { "alice@localhost", "secret word" }, claimTypes.Select(t => identity.FindFirst(t).Value));
         }
