@@ -51,6 +51,7 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Infrastructure.Exchange;
     using CaldaVex.Core.Infrastructure.Ucma50.Collaboration;
     using CaldaVex.Core.Tests.FrontEnd;
+    using CaldaVex.Stubs.Ldap;
     using CaldaVex.Core.Ucma;
     using CaldaVex.Core.Ucma.ActiveDirectory;
     using CaldaVex.Core.Ucma.FileTransfer;
@@ -73,7 +74,8 @@ namespace CaldaVex.Core.Tests.Host
     /// <summary>
     ///     The jobs of the back end, behind the licence gate: two users' connectors made by the host's connector
     ///     coupler over the UCMA connector factory, the UCMA 5.0 platform factory and the UCMA stand-in, with the
-    ///     shipped local configuration, logged on with the claims of the mobile module's log-on token and driven
+    ///     shipped local configuration (its Active Directory the directory stand-in on a free port), logged on with
+    ///     the claims of the mobile module's log-on token and driven
     ///     through the connector calls the session model makes; mobile sessions made by the host's sessions manager
     ///     where the session path serves a job.
     /// </summary>
@@ -86,19 +88,17 @@ namespace CaldaVex.Core.Tests.Host
 
         private const string Carol = "sip:carol@localhost";
 
-        private const string Dave = "sip:dave@localhost";
-
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
 
         private readonly StandInServer server = StandInServer.Reset();
 
-        private readonly HostConfiguration configuration = ReadShippedConfiguration();
+        private readonly DirectoryServer activeDirectory = new DirectoryServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "directory.ldif"), 0);
+
+        private readonly HostConfiguration configuration;
 
         private readonly string directory = Path.Combine(Path.GetTempPath(), "cvx-host-jobs-" + Guid.NewGuid().ToString("N"));
 
         private readonly List<IDisposable> started = new List<IDisposable>();
-
-        private readonly DirectoryDouble activeDirectory = new DirectoryDouble();
 
         private ConnectorCouplerFactory coupler;
 
@@ -108,17 +108,18 @@ namespace CaldaVex.Core.Tests.Host
 
         private UserServicesSessionsManager sessionsManager;
 
+        public HostJobsTests()
+        {
+            started.Add(activeDirectory);
+            configuration = ReadShippedConfiguration(activeDirectory.Port);
+        }
+
         public async Task InitializeAsync()
         {
             server.PersistentChatPoolUri = configuration.Ucma.LookupServerAddress;
             server.SeedUser(Alice, "Alice");
             server.SeedUser(Bob, "Bob");
             server.SeedUser(Carol, "Carol");
-            server.SeedUser(Dave, "Dave");
-            foreach (var user in new[] { Alice, Bob, Carol, Dave })
-            {
-                activeDirectory.Add(user);
-            }
 
             coupler = await BuildConnectorCouplerAsync();
             alice = await LogOnAsync(Alice);
@@ -143,11 +144,11 @@ namespace CaldaVex.Core.Tests.Host
         [Fact]
         public async Task MobileLogOnWithUserNameAndPasswordOpensASessionOnTheServer()
         {
-            var dave = await OpenSessionAsync("dave@localhost");
+            var carol = await OpenSessionAsync("carol@localhost");
 
-            var response = await Eventually(() => dave.Connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
-            Assert.Equal(Dave, response.LoggedInUserId);
-            Assert.Contains("\"LoggedInUserId\":\"sip:dave@localhost\"", new JsonClientProtocolCodec().EncodeResponse(response));
+            var response = await Eventually(() => carol.Connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
+            Assert.Equal(Carol, response.LoggedInUserId);
+            Assert.Contains("\"LoggedInUserId\":\"sip:carol@localhost\"", new JsonClientProtocolCodec().EncodeResponse(response));
         }
 
         [Fact]
@@ -205,13 +206,13 @@ namespace CaldaVex.Core.Tests.Host
         [Fact]
         public async Task PresenceSetInASessionReachesTheOthersSubscription()
         {
-            var dave = (await OpenSessionAsync("dave@localhost")).Connection;
-            await Eventually(() => dave.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
+            var carol = (await OpenSessionAsync("carol@localhost")).Connection;
+            await Eventually(() => carol.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
             var busy = Next<UserMetadataReceivedEventArgs>(h => bob.Connector.UserMetadataReceived += h,
-                e => e.Update.UserId == Dave && e.Update.Metadata.OfType<PresenceStateMetadata>().Any(m => m.PresenceState == PresenceState.Busy));
-            await WithinTimeout(bob.Connector.SubscribeUsersAsync(new[] { Dave }, SubscriptionMode.Transient));
+                e => e.Update.UserId == Carol && e.Update.Metadata.OfType<PresenceStateMetadata>().Any(m => m.PresenceState == PresenceState.Busy));
+            await WithinTimeout(bob.Connector.SubscribeUsersAsync(new[] { Carol }, SubscriptionMode.Transient));
 
-            dave.Receive(new SetPresenceRequest(2, ProtocolPresenceState.Busy));
+            carol.Receive(new SetPresenceRequest(2, ProtocolPresenceState.Busy));
 
             await WithinTimeout(busy);
         }
@@ -311,9 +312,10 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         /// <summary>
-        ///     Reads the configuration shipped with the host for local runs (its exe.config), as the host reads it.
+        ///     Reads the configuration shipped with the host for local runs (its exe.config), as the host reads it, with
+        ///     the directory stand-in's port.
         /// </summary>
-        private static HostConfiguration ReadShippedConfiguration()
+        private static HostConfiguration ReadShippedConfiguration(int activeDirectoryPort)
         {
             var shipped = ConfigurationManager.OpenExeConfiguration(typeof(Startup).Assembly.Location);
             var appSettings = new NameValueCollection();
@@ -321,6 +323,8 @@ namespace CaldaVex.Core.Tests.Host
             {
                 appSettings.Add(setting.Key, setting.Value);
             }
+
+            appSettings["connector.ucma.activedirectory.port"] = activeDirectoryPort.ToString();
 
             return HostConfiguration.Read(appSettings, shipped.ConnectionStrings.ConnectionStrings);
         }
@@ -340,9 +344,9 @@ namespace CaldaVex.Core.Tests.Host
             started.Add(searcher);
             var identitySettings = new IdentityInitializationSettings(
                 new LdapAuthenticationManager(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
-                new ActiveDirectorySipAddressRetriever(activeDirectory, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
-                activeDirectory,
-                activeDirectory)
+                new ActiveDirectorySipAddressRetriever(searcher, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
+                new ActiveDirectoryTopologyProvider(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
+                new ActiveDirectorySidProvider(searcher))
             {
                 DefaultDomainName = ucma.ActiveDirectoryDefaultDomain
             };
@@ -445,14 +449,15 @@ namespace CaldaVex.Core.Tests.Host
 
         /// <summary>
         ///     The identity of a mobile client's log-on token, which a session hands its connector: the claims the
-        ///     mobile module expects, user name and password.
+        ///     mobile module expects, user name and password (the directory stand-in's password of the user, e.g.
+        ///     Alice-Pa55).
         /// </summary>
         private static ClaimsIdentity Identity(string userName)
         {
             return new ClaimsIdentity(new[]
             {
                 new Claim("http://schemas.zalvono.com/identity/claims/username", userName),
-                new Claim("http://schemas.zalvono.com/identity/claims/password", "secret")
+                new Claim("http://schemas.zalvono.com/identity/claims/password", char.ToUpperInvariant(userName[0]) + userName.Substring(1, userName.IndexOf('@') - 1) + "-Pa55")
             }, "Token");
         }
 
