@@ -152,6 +152,22 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         [Fact]
+        public async Task MessageSentThroughASessionReachesTheOtherUser()
+        {
+            var carol = (await OpenSessionAsync("carol@localhost")).Connection;
+            await Eventually(() => carol.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
+            var received = Next<MessageReceivedEventArgs>(h => bob.Connector.MessageReceived += h);
+            AcceptChatRequests(bob);
+
+            carol.Receive(new OpenPrivateChatRequest(2, Bob));
+            carol.Receive(new SendMessageRequest(3, Bob, Text("hello bob")));
+
+            var message = await WithinTimeout(received);
+            Assert.Equal(Carol, message.ChatId);
+            Assert.Equal("hello bob", ((PlainTextMessagePart)message.Message.Content.Body.Single()).Text);
+        }
+
+        [Fact]
         public async Task SessionOfAUserTheDirectoryDoesNotKnowEndsWithoutLoggingOn()
         {
             var eve = await OpenSessionAsync("eve@localhost");

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Scheduling.Tasks;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
@@ -10,9 +12,10 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Policies
 {
     /// <summary>
     /// The delta change policy of an active session: each change is flushed at once through the
-    /// subscriptions into persistent responses, which are sent over the persistent connection and
-    /// followed by any pending synchronization responses. Nothing is flushed while observation is
-    /// not ready for responses; the changes then stay in the delta for a later flush.
+    /// subscriptions into persistent responses, which are queued with any pending synchronization
+    /// responses and sent over the persistent connection once the session's current work is done.
+    /// Nothing is flushed while observation is not ready for responses; the changes then stay in the
+    /// delta for a later flush.
     /// </summary>
     internal sealed class ActiveDeltaChangePolicy : BaseDeltaChangePolicy
     {
@@ -224,7 +227,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Policies
         }
 
         /// <summary>
-        /// Flushes the responses of one change and sends them, then the synchronization responses.
+        /// Flushes the responses of one change, then the synchronization responses, and queues them.
         /// The flush function runs only when observation is ready for responses.
         /// </summary>
         private void FlushAndSendResponses(Func<IEnumerable<IPersistentResponse>> flushFunc)
@@ -234,12 +237,18 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Policies
                 return;
             }
 
-            foreach (var persistentResponse in flushFunc())
-            {
-                responseManager.SendPersistentResponse(persistentResponse);
-            }
+            SendQueuedResponses(flushFunc().Concat(synchronizationManager.FlushSynchronizationResponses()).ToList());
+        }
 
-            foreach (var persistentResponse in synchronizationManager.FlushSynchronizationResponses())
+        /// <summary>
+        /// Sends the responses after the work on the session's context that made the change, so that
+        /// the successful response policy judges a sent response by the state that work leaves: a
+        /// private chat added idle and then opened is not removed when its idle state is sent.
+        /// </summary>
+        private async void SendQueuedResponses(IEnumerable<IPersistentResponse> responses)
+        {
+            await Task.Yield();
+            foreach (var persistentResponse in responses)
             {
                 responseManager.SendPersistentResponse(persistentResponse);
             }
