@@ -47,6 +47,14 @@ namespace CaldaVex.Core.Host
             endpointSettings.FileTransferRepository = StartFileTransferRepository(ucma.PrivateFileTransferCacheDirectory);
             endpointSettings.LocalPreferencesRepository = new LocalPreferencesRepository(new FileUtilities(), new GuidUniqueIdProvider(), ucma.LocalPreferencesRepositoryDirectory);
             endpointSettings.ExchangeServicesUrlProvider = CreateExchangeServicesUrlProvider(ucma);
+            // A connector whose modalities leave group chat out (a client that disables it) takes settings without
+            // group chat, as the UCMA connector factory requires, sharing the repositories and the Exchange URL provider.
+            BaseEndpointConnectionSettings nonGroupChatEndpointSettings = ucma.IsAutoProvisioningEnabled
+                ? (BaseEndpointConnectionSettings)new AutoProvisionedEndpointConnectionSettings(activeDirectorySearcher)
+                : new EndpointConnectionSettings(ucma.ServerName, ucma.ServerPort, activeDirectorySearcher);
+            nonGroupChatEndpointSettings.FileTransferRepository = endpointSettings.FileTransferRepository;
+            nonGroupChatEndpointSettings.LocalPreferencesRepository = endpointSettings.LocalPreferencesRepository;
+            nonGroupChatEndpointSettings.ExchangeServicesUrlProvider = endpointSettings.ExchangeServicesUrlProvider;
 
             var general = configuration.General;
             var decorators = new List<Func<IShimmableConnector, IShimmableConnector>>
@@ -62,7 +70,7 @@ namespace CaldaVex.Core.Host
             }
 
             connectorFactory = new ConnectorCouplerFactory(
-                (applicationType, modalities, preferences, deviceType) => ucmaConnectorFactory.Create(applicationType, endpointSettings, modalities, preferences, deviceType, new EmptyExecutionContext(), schedulerService),
+                (applicationType, modalities, preferences, deviceType) => ucmaConnectorFactory.Create(applicationType, modalities.HasFlag(SupportedModalities.GroupChat) ? endpointSettings : nonGroupChatEndpointSettings, modalities, preferences, deviceType, new EmptyExecutionContext(), schedulerService),
                 decorators,
                 ucmaConnectorFactory.Capabilities,
                 new LegacyStaticConnectorCapabilities(Enum.GetValues(typeof(LegacyPresenceState)).Cast<LegacyPresenceState>().ToList(), !supportedModalities.HasFlag(SupportedModalities.InstantMessaging)),
