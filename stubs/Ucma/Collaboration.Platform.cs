@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Microsoft.Rtc.Collaboration.ComponentModel;
@@ -281,6 +282,7 @@ namespace Microsoft.Rtc.Collaboration
 
         public string OwnerUri { get; }
         public string OwnerDisplayName { get; set; }
+        public NetworkCredential Credential { get; set; }
     }
 
     /// <summary>Settings of a trusted application endpoint.</summary>
@@ -351,6 +353,7 @@ namespace Microsoft.Rtc.Collaboration
                 {
                     throw new InvalidOperationException("The platform has not been started.");
                 }
+                Server.Authenticate(OwnerUri, (this as UserEndpoint)?.Credential);
                 SetState(LocalEndpointState.Idle, LocalEndpointState.Establishing, LocalEndpointStateTransitionReason.None);
                 (InnerEndpoint as SipEndpoint)?.SetRegistrationState(RegistrationState.Registering, RegistrationTransitionReason.None);
                 // The owner's own presence is subscribed to along with the registration.
@@ -529,6 +532,7 @@ namespace Microsoft.Rtc.Collaboration
         public UserEndpoint(CollaborationPlatform platform, UserEndpointSettings settings)
             : base(platform, settings?.OwnerUri, settings?.OwnerDisplayName, new SipEndpoint())
         {
+            Credential = settings?.Credential;
             PresenceServices = new UserEndpointPresenceServices(this);
             ContactGroupServices = new ContactGroupServices(this);
             ConferenceServices = new ConferenceServices(this);
@@ -536,6 +540,7 @@ namespace Microsoft.Rtc.Collaboration
 
         public new SipEndpoint InnerEndpoint => (SipEndpoint)base.InnerEndpoint;
         public new UserEndpointPresenceServices PresenceServices { get; }
+        internal NetworkCredential Credential { get; }
         public ContactGroupServices ContactGroupServices { get; }
         public ConferenceServices ConferenceServices { get; }
 

@@ -58,14 +58,18 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
         }
 
         /// <summary>
-        /// Creates a user endpoint for the SIP address of the credentials; it registers once established.
+        /// Creates a user endpoint for the SIP address of the credentials, signing in with the network credential of
+        /// untrusted credentials; it registers once established.
         /// </summary>
         public IUnwrappableLocalEndpoint<LocalEndpoint, IUnwrappableGroupChatEndpoint<PersistentChatEndpoint>> CreateUserEndpoint(IEndpointConnectionSettings connectionSettings, IEndpointCredentialsSettings endpointCredentialsSettings, IInitialPresenceAutoPublicationSettings initialPresenceAutoPublicationSettings, CaldaVex.Core.Common.Runtime.IExecutionContext executionContext)
         {
             AssertionHelper.NotNull(endpointCredentialsSettings, "endpointCredentialsSettings");
             AssertionHelper.NotNull(executionContext, "executionContext");
 
-            UserEndpoint userEndpoint = ExceptionWrappingHelper.ExecuteAndWrapExceptions(() => new UserEndpoint(CollaborationPlatform, new UserEndpointSettings(endpointCredentialsSettings.SipAddress.OriginalString)));
+            UserEndpoint userEndpoint = ExceptionWrappingHelper.ExecuteAndWrapExceptions(() => new UserEndpoint(CollaborationPlatform, new UserEndpointSettings(endpointCredentialsSettings.SipAddress.OriginalString)
+            {
+                Credential = (endpointCredentialsSettings as UntrustedEndpointCredentialsSettings)?.NetworkCredential
+            }));
             return new WrappedUserEndpoint(userEndpoint, executionContext);
         }
 

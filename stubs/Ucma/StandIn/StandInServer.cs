@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Net;
 using Microsoft.Rtc.Collaboration;
 using Microsoft.Rtc.Signaling;
 
@@ -13,16 +14,18 @@ namespace Microsoft.Rtc.StandIn
     /// <summary>A user known to the directory of the stand-in server.</summary>
     public sealed class StandInUser
     {
-        internal StandInUser(string uri, string displayName, string email)
+        internal StandInUser(string uri, string displayName, string email, string password = null)
         {
             Uri = uri;
             DisplayName = displayName;
             Email = email;
+            Password = password;
         }
 
         public string Uri { get; }
         public string DisplayName { get; }
         public string Email { get; }
+        internal string Password { get; }
     }
 
     public sealed partial class StandInServer
@@ -68,9 +71,10 @@ namespace Microsoft.Rtc.StandIn
             return "sip:" + new SipUriParser(uri.StartsWith("sip:", StringComparison.OrdinalIgnoreCase) || uri.StartsWith("sips:", StringComparison.OrdinalIgnoreCase) || uri.StartsWith("tel:", StringComparison.OrdinalIgnoreCase) ? uri : "sip:" + uri).UserAtHost.ToLowerInvariant();
         }
 
-        public StandInUser SeedUser(string uri, string displayName, string email = null)
+        /// <summary>Adds a user to the directory; one seeded with a password signs in with credentials only with it.</summary>
+        public StandInUser SeedUser(string uri, string displayName, string email = null, string password = null)
         {
-            var user = new StandInUser(Normalize(uri), displayName, email);
+            var user = new StandInUser(Normalize(uri), displayName, email, password);
             lock (syncRoot)
             {
                 directory[user.Uri] = user;
@@ -83,6 +87,21 @@ namespace Microsoft.Rtc.StandIn
             lock (syncRoot)
             {
                 return directory.TryGetValue(Normalize(uri), out StandInUser user) ? user.DisplayName : null;
+            }
+        }
+
+        /// <summary>
+        /// Checks the credential a user endpoint signs in with (an untrusted sign-in) against the password its user was
+        /// seeded with, as the server checks it against the directory.
+        /// </summary>
+        internal void Authenticate(string uri, NetworkCredential credential)
+        {
+            lock (syncRoot)
+            {
+                if (credential != null && directory.TryGetValue(Normalize(uri), out StandInUser user) && user.Password != null && user.Password != credential.Password)
+                {
+                    throw new AuthenticationException("The credentials given for '" + uri + "' are not valid.", AuthenticationFailureReason.InvalidCredentials);
+                }
             }
         }
 

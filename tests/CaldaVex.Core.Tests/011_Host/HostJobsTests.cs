@@ -117,9 +117,9 @@ namespace CaldaVex.Core.Tests.Host
         public async Task InitializeAsync()
         {
             server.PersistentChatPoolUri = configuration.Ucma.LookupServerAddress;
-            server.SeedUser(Alice, "Alice");
-            server.SeedUser(Bob, "Bob");
-            server.SeedUser(Carol, "Carol");
+            server.SeedUser(Alice, "Alice", password: "Alice-Pa55");
+            server.SeedUser(Bob, "Bob", password: "Bob-Pa55");
+            server.SeedUser(Carol, "Carol", password: "Carol-Pa55");
 
             coupler = await BuildConnectorCouplerAsync();
             alice = await LogOnAsync(Alice);
@@ -167,13 +167,15 @@ namespace CaldaVex.Core.Tests.Host
             Assert.Equal("hello bob", ((PlainTextMessagePart)message.Message.Content.Body.Single()).Text);
         }
 
-        [Fact]
-        public async Task SessionOfAUserTheDirectoryDoesNotKnowEndsWithoutLoggingOn()
+        [Theory]
+        [InlineData("eve@localhost", "Eve-Pa55")]
+        [InlineData("carol@localhost", "Alice-Pa55")]
+        public async Task SessionOfAnUnknownUserOrWithAWrongPasswordEndsWithoutLoggingOn(string userName, string password)
         {
-            var eve = await OpenSessionAsync("eve@localhost");
+            var session = await OpenSessionAsync(userName, password);
 
-            Assert.True(SpinWait.SpinUntil(() => !sessionsManager.HasSession(eve.SessionId), Timeout));
-            Assert.Empty(eve.Connection.Sent.OfType<LogOnSuccessResponse>());
+            Assert.True(SpinWait.SpinUntil(() => !sessionsManager.HasSession(session.SessionId), Timeout));
+            Assert.Empty(session.Connection.Sent.OfType<LogOnSuccessResponse>());
         }
 
         [Fact]
@@ -446,12 +448,12 @@ namespace CaldaVex.Core.Tests.Host
         ///     Logs a mobile client on as the log-on concierge does once the licence step is passed: the sessions manager
         ///     creates a session for the claims of the client's log-on token (user name and password), which then logs on.
         /// </summary>
-        private async Task<(string SessionId, RecordingConnection Connection)> OpenSessionAsync(string userName)
+        private async Task<(string SessionId, RecordingConnection Connection)> OpenSessionAsync(string userName, string password = null)
         {
             sessionsManager = sessionsManager ?? CreateMobileSessionsManager();
             var connection = new RecordingConnection();
             connection.Open();
-            var sessionId = await WithinTimeout(sessionsManager.CreateSessionAsync(Identity(userName), new LogOnRequestData(ProtocolPresenceState.Available, ProtocolModalities.InstantMessaging | ProtocolModalities.GroupChat, 1),
+            var sessionId = await WithinTimeout(sessionsManager.CreateSessionAsync(Identity(userName, password), new LogOnRequestData(ProtocolPresenceState.Available, ProtocolModalities.InstantMessaging | ProtocolModalities.GroupChat, 1),
                 new GenericDeviceIdentifier(userName), null, null, connection, null));
             return (sessionId, connection);
         }
@@ -465,15 +467,15 @@ namespace CaldaVex.Core.Tests.Host
 
         /// <summary>
         ///     The identity of a mobile client's log-on token, which a session hands its connector: the claims the
-        ///     mobile module expects, user name and password (the directory stand-in's password of the user, e.g.
-        ///     Alice-Pa55).
+        ///     mobile module expects, user name and password (by default the directory stand-in's password of the
+        ///     user, e.g. Alice-Pa55).
         /// </summary>
-        private static ClaimsIdentity Identity(string userName)
+        private static ClaimsIdentity Identity(string userName, string password = null)
         {
             return new ClaimsIdentity(new[]
             {
                 new Claim("http://schemas.zalvono.com/identity/claims/username", userName),
-                new Claim("http://schemas.zalvono.com/identity/claims/password", char.ToUpperInvariant(userName[0]) + userName.Substring(1, userName.IndexOf('@') - 1) + "-Pa55")
+                new Claim("http://schemas.zalvono.com/identity/claims/password", password ?? char.ToUpperInvariant(userName[0]) + userName.Substring(1, userName.IndexOf('@') - 1) + "-Pa55")
             }, "Token");
         }
 
