@@ -280,7 +280,7 @@ namespace CaldaVex.Core.Tests.Host
         public async Task FileUploadedToARoomThroughTheFileTransferServiceIsDownloadedThroughIt()
         {
             ServeFileStoreOnAFreePort();
-            var room = server.SeedRoom("Release", "Release planning", new[] { Dave }).ToString();
+            var room = server.SeedRoom("Release", "Release planning", new[] { Carol }).ToString();
             var (sessionId, url) = await OpenSessionBehindFileTransferServiceAsync();
             using (var client = new HttpClient())
             {
@@ -455,14 +455,14 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         /// <summary>
-        ///     Opens a mobile session for Dave and the mobile file transfer service of the sessions on a free port.
+        ///     Opens a mobile session for Carol and the mobile file transfer service of the sessions on a free port.
         /// </summary>
         private async Task<(string SessionId, string Url)> OpenSessionBehindFileTransferServiceAsync()
         {
-            var dave = await OpenSessionAsync("dave@localhost");
-            await Eventually(() => dave.Connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
+            var carol = await OpenSessionAsync("carol@localhost");
+            await Eventually(() => carol.Connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
             started.Add(FileTransferServiceTests.OpenFileTransferService(sessionsManager, out var url));
-            return (dave.SessionId, url);
+            return (carol.SessionId, url);
         }
 
         private static Task<HttpResponseMessage> UploadAsync(HttpClient client, string url, string text)
