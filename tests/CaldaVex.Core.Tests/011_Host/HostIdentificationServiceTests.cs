@@ -38,10 +38,13 @@ namespace CaldaVex.Core.Tests.Host
             Run("openssl", "genrsa -out token.pem 2048");
             Run("openssl", "rsa -in token.pem -outform PVK -pvk-none -out token.pvk");
             Run("makecert", "-r -n \"CN=CaldaVex test token signing\" -sv token.pvk -p12 token.pfx secret token.cer");
-            // The key first: a store read between the two would keep the certificate without its key.
             Run("certmgr", "-importKey -c -p secret My token.pfx");
             Run("certmgr", "-add -c -p secret My token.pfx");
-            certificate = new X509Certificate2(Path.Combine(directory, "token.pfx"), "secret");
+            // The public part only: a private key loaded here (from the .pfx) is one Mono deletes from the key store when it
+            // is finalized.
+            Run("openssl", "pkcs12 -in token.pfx -passin pass:secret -nokeys -out token.crt");
+            Run("openssl", "x509 -in token.crt -outform DER -out token.der");
+            certificate = new X509Certificate2(Path.Combine(directory, "token.der"));
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
