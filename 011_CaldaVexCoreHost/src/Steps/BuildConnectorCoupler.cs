@@ -13,6 +13,7 @@ namespace CaldaVex.Core.Host
     using CaldaVex.Core.Common.Monitoring;
     using CaldaVex.Core.Common.Network.Http;
     using CaldaVex.Core.Common.Runtime;
+    using CaldaVex.Core.Common.Throttling;
     using CaldaVex.Core.Common.Utilities;
     using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
     using CaldaVex.Core.Host.Data.Aliases;
@@ -56,12 +57,7 @@ namespace CaldaVex.Core.Host
             nonGroupChatEndpointSettings.LocalPreferencesRepository = endpointSettings.LocalPreferencesRepository;
             nonGroupChatEndpointSettings.ExchangeServicesUrlProvider = endpointSettings.ExchangeServicesUrlProvider;
 
-            var general = configuration.General;
-            var decorators = new List<Func<IShimmableConnector, IShimmableConnector>>
-            {
-                connector => new ContentLengthThrottlingConnector(connector),
-                connector => new ConcurrentFileTransferThrottlingConnector(connector, new MaxLimitAsyncOperationBuffer(general.MaximumConcurrentUploads), new ConcurrentFileTransferThrottlingConnectorAsyncOperationFactory())
-            };
+            var decorators = CreateThrottlingDecorators(configuration.General);
             var groupAliasConnectorFactory = CreateGroupAliasConnectorFactory();
             if (groupAliasConnectorFactory != null)
             {
@@ -79,6 +75,26 @@ namespace CaldaVex.Core.Host
                 StopwatchFactory.Instance,
                 new EmptyExecutionContext());
             Logger.Info("Built connector coupler '{0}' with endpoint settings '{1}'.", connectorFactory, endpointSettings);
+        }
+
+        /// <summary>
+        ///     Creates the decorators that throttle each connector as the general configuration says: messages, stories
+        ///     and uploaded files past their maximum length, and file transfers past the concurrent downloads or uploads.
+        /// </summary>
+        internal static List<Func<IShimmableConnector, IShimmableConnector>> CreateThrottlingDecorators(IReadOnlyGeneralConfiguration general)
+        {
+            return new List<Func<IShimmableConnector, IShimmableConnector>>
+            {
+                connector => new ContentLengthThrottlingConnector(connector)
+                {
+                    MaximumMessageLength = general.MaximumMessageLength, MaximumStoryLength = general.MaximumStoryLength, MaximumFileSizeLengthKB = general.MaximumUploadFileSizeInKb
+                },
+                connector => new ConcurrentFileTransferThrottlingConnector(connector, new MaxLimitAsyncOperationBuffer(general.MaximumConcurrentDownloads), new ConcurrentFileTransferThrottlingConnectorAsyncOperationFactory())
+                {
+                    FileDownloadThrottlePolicy = new MaxConcurrentOperationsThrottlePolicy(new ConcurrentOperationsCounter()) { Enabled = true, MaxConcurrentOperations = general.MaximumConcurrentDownloads },
+                    FileUploadThrottlePolicy = new MaxConcurrentOperationsThrottlePolicy(new ConcurrentOperationsCounter()) { Enabled = true, MaxConcurrentOperations = general.MaximumConcurrentUploads }
+                }
+            };
         }
 
         /// <summary>

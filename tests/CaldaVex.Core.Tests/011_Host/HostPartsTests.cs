@@ -4,13 +4,18 @@ namespace CaldaVex.Core.Tests.Host
     using System.Collections.Generic;
     using System.Collections.Specialized;
     using System.Configuration;
+    using System.IO;
     using System.Linq;
     using System.Threading.Tasks;
 
+    using CaldaVex.Core.Collaboration.Connectors;
+    using CaldaVex.Core.Collaboration.Connectors.Throttling;
     using CaldaVex.Core.FrontEnd.UserServices;
+    using CaldaVex.Core.Host;
     using CaldaVex.Core.FrontEnd.Web;
     using CaldaVex.Core.Host.Configuration;
     using CaldaVex.Core.Host.Data.Configuration;
+    using CaldaVex.Core.Tests.FrontEnd;
     using Xunit;
 
     public sealed class HostPartsTests
@@ -31,6 +36,36 @@ namespace CaldaVex.Core.Tests.Host
             Assert.Equal(TimeSpan.FromSeconds(90), configuration.Ucma.IdleSessionTimeout);
             Assert.Equal(new[] { "turn:host", "stun:other" }, configuration.CallRouting.IceServers.Select(s => s.ServerAddress));
             Assert.Throws<ConfigurationErrorsException>(() => HostConfiguration.Read(new NameValueCollection { { "global.message.maxlength", "many" } }, new ConnectionStringSettingsCollection()));
+        }
+
+        [Fact]
+        public async Task CouplerDecoratorsRefuseAnUploadOverTheConfiguredMaximumSize()
+        {
+            var general = HostConfiguration.Read(new NameValueCollection
+            {
+                { "global.filetransfer.upload.maxsize.kb", "1" }, { "global.filetransfer.upload.maxconcurrent", "1" }, { "global.filetransfer.download.maxconcurrent", "1" }
+            }, new ConnectionStringSettingsCollection()).General;
+            // The UCMA connector reads the content as it uploads it and reports a failed read as a file transfer failure.
+            var ucmaConnector = AutoDouble.Create<IShimmableConnector>(new List<string>(), new Dictionary<string, Func<object[], object>>
+            {
+                ["UploadFileAsync"] = args =>
+                {
+                    try
+                    {
+                        ((Stream)args[2]).CopyTo(Stream.Null);
+                        return Task.FromResult<FileTransferResponse>(null);
+                    }
+                    catch (IOException e)
+                    {
+                        throw new FileTransferException("Cannot read the file.", e, FileTransferFailureReason.Unknown);
+                    }
+                }
+            });
+            var connector = Startup.CreateThrottlingDecorators(general).Aggregate(ucmaConnector, (c, decorate) => decorate(c));
+
+            await connector.UploadFileAsync("small.bin", "sip:bob@localhost", new MemoryStream(new byte[1000]));
+            var refused = await Assert.ThrowsAsync<OperationThrottledException>(() => connector.UploadFileAsync("large.bin", "sip:bob@localhost", new MemoryStream(new byte[1001])));
+            Assert.Equal(ThrottleReason.ContentTooLong, refused.FailureReason);
         }
 
         [Fact]
