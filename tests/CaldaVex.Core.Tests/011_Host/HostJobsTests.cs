@@ -44,6 +44,8 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.FrontEnd.UserServices.Connection.Validation;
     using CaldaVex.Core.FrontEnd.UserServices.FileTransfer;
     using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Device;
+    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Groups;
+    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Screens;
     using CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests;
     using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
     using CaldaVex.Core.FrontEnd.UserServices.Session;
@@ -168,6 +170,26 @@ namespace CaldaVex.Core.Tests.Host
             var message = await WithinTimeout(received);
             Assert.Equal(Carol, message.ChatId);
             Assert.Equal("hello bob", ((PlainTextMessagePart)message.Message.Content.Body.Single()).Text);
+        }
+
+        /// <summary>
+        ///     A mobile session is sent a room's updates through the subscription of the room's conversation screen,
+        ///     as for every room; no global subscription of a mobile session covers rooms.
+        /// </summary>
+        [Fact]
+        public async Task RoomJoinedThroughASessionIsAnsweredAndRelaysAMemberMessage()
+        {
+            var room = server.SeedRoom("Release", "Release planning", new[] { Alice, Carol }).ToString();
+            await WithinTimeout(alice.Connector.JoinGroupAsync(room));
+            var carol = (await OpenSessionAsync("carol@localhost")).Connection;
+            await Eventually(() => carol.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
+
+            carol.Receive(new ChangeSubscriptionRequest(2, new SubscriptionUpdate(new[] { new DeviceScreenIdentifier(DeviceScreenType.ChatRoomConversationScreen, room) }, new ISubscriptionDefinition[0], false), 1));
+            carol.Receive(new JoinGroupRequest(3, room, "Release"));
+
+            await Eventually(() => carol.Sent.OfType<GroupsUpdatesResponse>().SelectMany(r => r.GroupUpdates[room]).OfType<JoinedStateUpdate>().FirstOrDefault(u => u.JoinedState == JoinedState.Joined));
+            await WithinTimeout(alice.Connector.SendMessageAsync(room, Text("build is green")));
+            await Eventually(() => carol.Sent.OfType<MessagesResponse>().FirstOrDefault(r => r.ChatId == room && r.Messages.Any()));
         }
 
         [Theory]
