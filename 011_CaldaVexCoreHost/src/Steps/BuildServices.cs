@@ -46,7 +46,7 @@ namespace CaldaVex.Core.Host
         /// </summary>
         internal static ITokenHandler CreateLogOnTokenHandler(string audience, string certificateThumbprint)
         {
-            var certificate = FindCertificate(certificateThumbprint, StoreLocation.LocalMachine) ?? FindCertificate(certificateThumbprint, StoreLocation.CurrentUser);
+            var certificate = FindCertificate(certificateThumbprint);
             if (certificate == null)
             {
                 Logger.Warn("The token signing certificate '{0}' of '{1}' is not in a personal certificate store; no log-on token can be verified.", certificateThumbprint, audience);
@@ -54,6 +54,14 @@ namespace CaldaVex.Core.Host
             }
 
             return new JsonWebTokenHandler(TokenIssuer, audience, new X509SecurityKey(certificate.X509Certificate));
+        }
+
+        /// <summary>
+        ///     Finds a certificate by thumbprint in the local machine's personal store, else in the user's.
+        /// </summary>
+        private static ICertificate FindCertificate(string thumbprint)
+        {
+            return FindCertificate(thumbprint, StoreLocation.LocalMachine) ?? FindCertificate(thumbprint, StoreLocation.CurrentUser);
         }
 
         /// <summary>

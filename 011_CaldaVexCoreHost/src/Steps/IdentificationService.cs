@@ -47,7 +47,7 @@ namespace CaldaVex.Core.Host
         internal static ServiceHost OpenIdentificationService(IReadOnlyMobileModuleConfiguration mobile)
         {
             var thumbprint = mobile.AuthenticationTokenSigningCertificateThumbprint;
-            var certificate = FindCertificate(thumbprint, StoreLocation.LocalMachine) ?? FindCertificate(thumbprint, StoreLocation.CurrentUser);
+            var certificate = FindCertificate(thumbprint);
             if (certificate == null)
             {
                 Logger.Warn("The token signing certificate '{0}' is not in a personal certificate store; the mobile identification service is not started.", thumbprint);

@@ -1,7 +1,6 @@
 namespace CaldaVex.Core.Host
 {
     using System;
-    using System.Security.Cryptography.X509Certificates;
 
     using CaldaVex.Core.Common.Api.Push;
     using CaldaVex.Core.Common.Logging;
@@ -31,7 +30,7 @@ namespace CaldaVex.Core.Host
             if (!mobile.IsApnsDisabled)
             {
                 var thumbprint = mobile.ApnsCertificateThumbprint;
-                var certificate = string.IsNullOrWhiteSpace(thumbprint) ? null : FindCertificate(thumbprint, StoreLocation.LocalMachine) ?? FindCertificate(thumbprint, StoreLocation.CurrentUser);
+                var certificate = string.IsNullOrWhiteSpace(thumbprint) ? null : FindCertificate(thumbprint);
                 if (certificate == null)
                 {
                     Logger.Warn("The APNs client certificate '{0}' is not in a personal certificate store; the service will refuse the pushes to Apple devices.", thumbprint);
