@@ -66,7 +66,7 @@ namespace CaldaVex.Core.Tests.Common
             return seen;
         }
 
-        private static int GetFreePort()
+        internal static int GetFreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -6,7 +6,6 @@ namespace CaldaVex.Core.Tests.Host
     using System.Configuration;
     using System.IO;
     using System.Net;
-    using System.Net.Sockets;
     using System.Threading;
     using System.Threading.Tasks;
 
@@ -28,6 +27,7 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Ucma.UserPhotos;
     using CaldaVex.Core.Ucma.Wrappers.Collaboration;
     using CaldaVex.Stubs.Exchange;
+    using CaldaVex.Core.Tests.Common;
     using Xunit;
 
     /// <summary>
@@ -42,10 +42,7 @@ namespace CaldaVex.Core.Tests.Host
 
         public ExchangeTests()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = NetworkHttpClientTests.GetFreePort();
             exchange.Start($"http://localhost:{port}");
         }
 

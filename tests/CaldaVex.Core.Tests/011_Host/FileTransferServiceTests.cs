@@ -27,6 +27,7 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Host.Transport;
     using CaldaVex.Core.Tests.FrontEnd;
     using Microsoft.IdentityModel.Tokens;
+    using CaldaVex.Core.Tests.Common;
     using Xunit;
 
     /// <summary>
@@ -110,7 +111,7 @@ namespace CaldaVex.Core.Tests.Host
         /// </summary>
         internal static ServiceHost OpenFileTransferService(IUserServicesSessionsManager sessions, out string url)
         {
-            var port = FoundationApiTests.GetFreePort();
+            var port = NetworkHttpClientTests.GetFreePort();
             var configuration = HostConfiguration.Read(new NameValueCollection
             {
                 { "mobile.hostname", "localhost" },

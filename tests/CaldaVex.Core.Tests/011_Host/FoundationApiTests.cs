@@ -7,7 +7,6 @@ namespace CaldaVex.Core.Tests.Host
     using System.Linq;
     using System.Net;
     using System.Net.Http;
-    using System.Net.Sockets;
     using System.Security.Claims;
     using System.Text;
     using System.Threading.Tasks;
@@ -20,6 +19,7 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Host.Configuration;
     using CaldaVex.Core.Host.Modules.FoundationApi;
     using Microsoft.Rtc.StandIn;
+    using CaldaVex.Core.Tests.Common;
     using Xunit;
     using ApplicationType = CaldaVex.Core.Collaboration.Connectors.ApplicationType;
     using PresenceState = CaldaVex.Core.Collaboration.Model.Users.PresenceState;
@@ -56,7 +56,7 @@ namespace CaldaVex.Core.Tests.Host
             server.PersistentChatPoolUri = "sip:persistentchat@localhost";
             server.SeedUser(Alice, "Alice");
             server.SeedUser(Bot, "Bot");
-            var port = GetFreePort();
+            var port = NetworkHttpClientTests.GetFreePort();
             baseUrl = "http://localhost:" + port + "/";
             await startup.StartAsync(ReadConfiguration(port));
             await Assert.ThrowsAsync<HttpRequestException>(() => http.GetAsync(baseUrl + "authentication/token?user=admin"));
@@ -179,15 +179,6 @@ namespace CaldaVex.Core.Tests.Host
             }
 
             return response;
-        }
-
-        internal static int GetFreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         private static async Task<T> WithinTimeout<T>(Task<T> task)

@@ -8,7 +8,6 @@ namespace CaldaVex.Core.Tests.Host
     using System.Linq;
     using System.Net;
     using System.Net.Http;
-    using System.Net.Sockets;
     using System.Security.Cryptography.X509Certificates;
     using System.ServiceModel;
     using System.Text;
@@ -17,6 +16,7 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Host;
     using CaldaVex.Core.Host.Configuration;
     using CaldaVex.Core.Host.Data.Configuration;
+    using CaldaVex.Core.Tests.Common;
     using Xunit;
 
     /// <summary>
@@ -46,10 +46,7 @@ namespace CaldaVex.Core.Tests.Host
             Run("openssl", "x509 -in token.crt -outform DER -out token.der");
             certificate = new X509Certificate2(Path.Combine(directory, "token.der"));
 
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = NetworkHttpClientTests.GetFreePort();
             var configuration = HostConfiguration.Read(new NameValueCollection
             {
                 { "mobile.hostname", "localhost" },

@@ -11,7 +11,6 @@ namespace CaldaVex.Core.Tests.Host
     using System.Net;
     using System.Net.Http;
     using System.Net.Http.Headers;
-    using System.Net.Sockets;
     using System.Security.Claims;
     using System.Text.RegularExpressions;
     using System.Threading;
@@ -67,6 +66,7 @@ namespace CaldaVex.Core.Tests.Host
     using Microsoft.Rtc.Collaboration;
     using Microsoft.Rtc.Collaboration.PersistentChat;
     using Microsoft.Rtc.StandIn;
+    using CaldaVex.Core.Tests.Common;
     using Xunit;
     using LegacyPresenceState = CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts.PresenceState;
     using ILegacyConnector = CaldaVex.Core.FrontEnd.Compatibility.Connectors.IConnector;
@@ -499,7 +499,7 @@ namespace CaldaVex.Core.Tests.Host
         /// </summary>
         private void ServeFileStoreOnAFreePort()
         {
-            server.PersistentChatFileStoreUri = new Uri("http://localhost:" + FoundationApiTests.GetFreePort() + "/PersistentChat/MGCWebService.asmx");
+            server.PersistentChatFileStoreUri = new Uri("http://localhost:" + NetworkHttpClientTests.GetFreePort() + "/PersistentChat/MGCWebService.asmx");
         }
 
         /// <summary>

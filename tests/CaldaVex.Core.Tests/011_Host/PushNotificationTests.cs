@@ -5,7 +5,6 @@ namespace CaldaVex.Core.Tests.Host
     using System.Collections.Specialized;
     using System.Configuration;
     using System.Net;
-    using System.Net.Sockets;
     using System.Threading.Tasks;
 
     using CaldaVex.Core.FrontEnd.Mobile.Device;
@@ -19,6 +18,7 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.Host.Configuration;
     using CaldaVex.Core.Tests.FrontEnd;
     using CaldaVex.Stubs.Push;
+    using CaldaVex.Core.Tests.Common;
     using Xunit;
     using ProtocolAndroidDevicePushToken = CaldaVex.Core.FrontEnd.Mobile.Protocol.AndroidDevicePushToken;
 
@@ -36,10 +36,7 @@ namespace CaldaVex.Core.Tests.Host
 
         public PushNotificationTests()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var url = $"http://localhost:{((IPEndPoint)listener.LocalEndpoint).Port}/fcm/send";
-            listener.Stop();
+            var url = $"http://localhost:{NetworkHttpClientTests.GetFreePort()}/fcm/send";
             pushServices.StartFcm(url);
             pushServices.RegisterDevice(Device);
             var configuration = HostConfiguration.Read(new NameValueCollection { { "mobile.apns.disabled", "True" }, { "mobile.fcm.url", url } }, new ConnectionStringSettingsCollection());
