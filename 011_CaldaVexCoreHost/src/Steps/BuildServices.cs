@@ -18,7 +18,7 @@ namespace CaldaVex.Core.Host
     /// </summary>
     internal sealed partial class Startup
     {
-        private const string TokenIssuer = "CaldaVex.Core.Host";
+        internal const string TokenIssuer = "CaldaVex.Core.Host";
 
         private static readonly TimeSpan DownloadTokenLifetime = TimeSpan.FromHours(1);
 

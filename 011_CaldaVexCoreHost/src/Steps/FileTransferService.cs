@@ -23,6 +23,17 @@ namespace CaldaVex.Core.Host
         }
 
         /// <summary>
+        ///     Gets the URL of the effective mobile session service, where the file transfer service listens and the
+        ///     mobile sessions' links point.
+        /// </summary>
+        internal static string GetMobileSessionServiceUrl(IReadOnlyMobileModuleConfiguration mobile)
+        {
+            var resolver = new EffectiveMobileModuleConfigurationResolver();
+            return string.Format("http{0}://{1}:{2}/", resolver.IsSessionServiceSecured(mobile) ? "s" : string.Empty,
+                resolver.GetPublicHostname(mobile, Environment.MachineName), resolver.GetSessionServicePort(mobile));
+        }
+
+        /// <summary>
         ///     Opens the mobile file transfer service at the root of the effective session service port (the
         ///     identification service's unless mobile.sessionservice.overrideconfiguration), over TLS with the effective
         ///     session service certificate when the session service is secured.
@@ -31,8 +42,7 @@ namespace CaldaVex.Core.Host
         {
             var resolver = new EffectiveMobileModuleConfigurationResolver();
             var secured = resolver.IsSessionServiceSecured(mobile);
-            var address = new Uri(string.Format("http{0}://{1}:{2}/", secured ? "s" : string.Empty,
-                resolver.GetPublicHostname(mobile, Environment.MachineName), resolver.GetSessionServicePort(mobile)));
+            var address = new Uri(GetMobileSessionServiceUrl(mobile));
 
             var host = new WebServiceHost(service, address);
             host.AddServiceEndpoint(typeof(FileTransferWebService), new WebHttpBinding(secured ? WebHttpSecurityMode.Transport : WebHttpSecurityMode.None)

@@ -71,10 +71,8 @@ namespace CaldaVex.Core.Host
                     TimeSpan.FromMinutes(1), new InactivityTimeoutSessionExpirationPolicy<IUserServicesSession>(expirationTimeout, TimestampProvider.Instance), new DetectExpiredSessionsTaskFactory<IUserServicesSession>(), description)
                 : (ISessionExpirationStrategy<IUserServicesSession>)new DisabledSessionExpirationStrategy<IUserServicesSession>();
 
-            var mobileResolver = new EffectiveMobileModuleConfigurationResolver();
             var baseUrl = isMobile
-                ? string.Format("http{0}://{1}:{2}/", mobileResolver.IsSessionServiceSecured(configuration.Mobile) ? "s" : string.Empty,
-                    mobileResolver.GetPublicHostname(configuration.Mobile, Environment.MachineName), mobileResolver.GetSessionServicePort(configuration.Mobile))
+                ? GetMobileSessionServiceUrl(configuration.Mobile)
                 : string.Format("http{0}://{1}:{2}{3}", configuration.Web.DisableHttps ? string.Empty : "s", configuration.Ucma.LocalServerHostname, configuration.Web.Port, configuration.Web.WebServiceBasePath);
             // The links append "/Download..." to these URLs.
             var fileTransferUrl = (isMobile && !string.IsNullOrEmpty(configuration.Mobile.SessionServiceProxyBaseUrl) ? configuration.Mobile.SessionServiceProxyBaseUrl : baseUrl).TrimEnd('/');
@@ -117,7 +115,7 @@ namespace CaldaVex.Core.Host
 
             var tokenHandler = module == ModuleIdentifier.PrivateApi
                 ? CreateLogOnTokenHandler("web", configuration.Web.AuthenticationTokenSigningCertificateThumbprint)
-                : CreateLogOnTokenHandler("mobile", configuration.Mobile.AuthenticationTokenSigningCertificateThumbprint);
+                : CreateLogOnTokenHandler(MobileLogOnTokenAudience, configuration.Mobile.AuthenticationTokenSigningCertificateThumbprint);
             var concierges = strategies.Select(s => (ISecondLineConcierge)new LogOnConcierge(sessionsManager, GetPushConnectionFactory(), s.Key, s.Value, StopwatchFactory.Instance, licensePolicies[module], tokenHandler,
                 new ConciergeClientRequestValidatorFactory().CreateLogOnRequestValidator(supportedModalities))).ToList();
             concierges.Add(new ResumeSessionConcierge(sessionsManager, new SessionClientRequestValidatorFactory().CreateClientRequestValidator(supportedModalities)));

@@ -37,8 +37,6 @@ namespace CaldaVex.Core.Host.Modules.FoundationApi
 
         private static readonly TimeSpan TokenLifetime = TimeSpan.FromHours(1);
 
-        private const string TokenIssuer = "CaldaVex.Core.Host";
-
         private const string TokenAudience = "foundationapi";
 
         private readonly IReadOnlyFoundationApiModuleConfiguration configuration;
@@ -70,8 +68,8 @@ namespace CaldaVex.Core.Host.Modules.FoundationApi
             Provisioning = provisioningManager;
             Agents = new AgentManager(new AgentFactory(connectorFactory, EventBufferTimeout, schedulerService, true, supportedModalities, new ChannelService(Environment.MachineName)));
             var key = Startup.CreateProcessKey();
-            TokenProvider = new JsonWebTokenProvider(TokenIssuer, TokenAudience, key, TokenLifetime);
-            TokenHandler = new JsonWebTokenHandler(TokenIssuer, TokenAudience, key);
+            TokenProvider = new JsonWebTokenProvider(Startup.TokenIssuer, TokenAudience, key, TokenLifetime);
+            TokenHandler = new JsonWebTokenHandler(Startup.TokenIssuer, TokenAudience, key);
         }
 
         public IProvisioningManager Provisioning { get; }
@@ -89,7 +87,8 @@ namespace CaldaVex.Core.Host.Modules.FoundationApi
         /// </summary>
         public void Start()
         {
-            foreach (var agentConfiguration in Provisioning.GetAllAgents().ToList())
+            var agents = Provisioning.GetAllAgents().ToList();
+            foreach (var agentConfiguration in agents)
             {
                 StartAgent(agentConfiguration);
             }
@@ -109,7 +108,7 @@ namespace CaldaVex.Core.Host.Modules.FoundationApi
                 scheme + "://localhost:{0}/provisioning/");
             Open(new CollaborationFoundationService(this), typeof(ICollaborationFoundationService), new WebHttpBinding(security) { Name = "foundationCollaborationServiceBindingConfig", ContentTypeMapper = authenticationBinding.ContentTypeMapper },
                 scheme + "://localhost:{0}/collaboration/");
-            Logger.Info("Started the Foundation API with '{0}' agents on port '{1}'.", Provisioning.GetAllAgents().Count(), configuration.Port);
+            Logger.Info("Started the Foundation API with '{0}' agents on port '{1}'.", agents.Count, configuration.Port);
         }
 
         /// <summary>
