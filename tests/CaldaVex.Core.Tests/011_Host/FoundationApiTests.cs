@@ -61,9 +61,9 @@ namespace CaldaVex.Core.Tests.Host
             await startup.StartAsync(ReadConfiguration(port));
             await Assert.ThrowsAsync<HttpRequestException>(() => http.GetAsync(baseUrl + "authentication/token?user=admin"));
 
+            Directory.CreateDirectory(directory);
             foreach (var name in new[] { "Agents.xml", "Users.xml", "Throttles.xml" })
             {
-                Directory.CreateDirectory(directory);
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates", name), Path.Combine(directory, name));
             }
 

@@ -448,14 +448,9 @@ namespace CaldaVex.Core.Tests.Host
             var scheduler = new SchedulerService(Enumerable.Empty<ITimerWheel>(), new ThreadPoolNativeImmediateScheduler(new StaticNativeExecutionContextPolicy(new EmptyExecutionContext())));
             ServiceLocator.Instance = new SimpleServiceLocator();
             ServiceLocator.Instance.RegisterObjectForType<ISchedulerService>(scheduler);
-            var general = configuration.General;
             return new ConnectorCouplerFactory(
                 (applicationType, connectorModalities, preferences, deviceType) => ucmaConnectorFactory.Create(applicationType, endpointSettings, connectorModalities, preferences, deviceType, new EmptyExecutionContext(), scheduler),
-                new List<Func<IShimmableConnector, IShimmableConnector>>
-                {
-                    connector => new ContentLengthThrottlingConnector(connector),
-                    connector => new ConcurrentFileTransferThrottlingConnector(connector, new MaxLimitAsyncOperationBuffer(general.MaximumConcurrentUploads), new ConcurrentFileTransferThrottlingConnectorAsyncOperationFactory())
-                },
+                Startup.CreateThrottlingDecorators(configuration.General),
                 ucmaConnectorFactory.Capabilities,
                 new LegacyStaticConnectorCapabilities(Enum.GetValues(typeof(LegacyPresenceState)).Cast<LegacyPresenceState>().ToList(), false),
                 ucmaConnectorFactory.IdentityConnector,
