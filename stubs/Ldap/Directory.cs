@@ -44,8 +44,6 @@ namespace CaldaVex.Stubs.Ldap
             this.entries = entries;
         }
 
-        public IReadOnlyList<LdapEntry> Entries => entries;
-
         /// <summary>Reads the entries of an LDIF file; each entry also gets its distinguishedName attribute.</summary>
         public static Directory Load(string path)
         {

@@ -22,22 +22,11 @@ namespace CaldaVex.Core.Common.ActiveDirectory
         private const string ConfigurationNamingContextAttributeName = "configurationNamingContext";
         private const string RootDomainNamingContextAttributeName = "rootDomainNamingContext";
 
-        private static readonly TimeSpan DefaultTimeout = TimeSpan.FromSeconds(30);
-
         private readonly LdapConnectionFactory ldapConnectionFactory;
         private readonly string serverName;
         private readonly int serverPort;
         private readonly TimeSpan timeout;
         private readonly LocatorFlags locatorFlags;
-
-        /// <summary>
-        /// Initializes a new instance of the <see cref="ActiveDirectoryTopologyProvider"/> class that asks a server of
-        /// the domain of this machine.
-        /// </summary>
-        public ActiveDirectoryTopologyProvider()
-            : this(new LdapConnectionFactory(), null, 0, DefaultTimeout, (LocatorFlags)Enum.ToObject(typeof(LocatorFlags), 0))
-        {
-        }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ActiveDirectoryTopologyProvider"/> class that asks the given server.

@@ -198,8 +198,6 @@ namespace Microsoft.Rtc.Internal.Media
 
         public ManualResetEvent Event { get; } = new ManualResetEvent(false);
 
-        public int Count => buffers.Count;
-
         public void Enqueue(RtpMediaBuffer buffer)
         {
             lock (buffers)
