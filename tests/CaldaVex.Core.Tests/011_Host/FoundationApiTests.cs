@@ -1,8 +1,7 @@
 namespace CaldaVex.Core.Tests.Host
 {
     using System;
-    using System.Collections.Specialized;
-    using System.Configuration;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using System.Net;
@@ -131,19 +130,14 @@ namespace CaldaVex.Core.Tests.Host
         /// </summary>
         private static HostConfiguration ReadConfiguration(int port)
         {
-            var shipped = ConfigurationManager.OpenExeConfiguration(typeof(Startup).Assembly.Location);
-            var appSettings = new NameValueCollection();
-            foreach (KeyValueConfigurationElement setting in shipped.AppSettings.Settings)
+            return HostJobsTests.ReadShippedConfiguration(new Dictionary<string, string>
             {
-                appSettings[setting.Key] = setting.Value;
-            }
-
-            appSettings["global.service.modules"] = "foundationapi";
-            appSettings["connector.ucma.platform.useuntrustedconnection"] = "False";
-            appSettings["connector.ucma.autoprovisioning.enabled"] = "True";
-            appSettings["connector.ucma.autoprovisioning.applicationid"] = "urn:application:caldavex";
-            appSettings["foundationapi.service.port"] = port.ToString();
-            return HostConfiguration.Read(appSettings, shipped.ConnectionStrings.ConnectionStrings);
+                { "global.service.modules", "foundationapi" },
+                { "connector.ucma.platform.useuntrustedconnection", "False" },
+                { "connector.ucma.autoprovisioning.enabled", "True" },
+                { "connector.ucma.autoprovisioning.applicationid", "urn:application:caldavex" },
+                { "foundationapi.service.port", port.ToString() }
+            });
         }
 
         private async Task<string> TokenAsync(string agentId, string user = "admin")

@@ -116,7 +116,7 @@ namespace CaldaVex.Core.Tests.Host
         public HostJobsTests()
         {
             started.Add(activeDirectory);
-            configuration = ReadShippedConfiguration(activeDirectory.Port);
+            configuration = ReadShippedConfiguration(new Dictionary<string, string> { { "connector.ucma.activedirectory.port", activeDirectory.Port.ToString() } });
         }
 
         public async Task InitializeAsync()
@@ -385,9 +385,9 @@ namespace CaldaVex.Core.Tests.Host
 
         /// <summary>
         ///     Reads the configuration shipped with the host for local runs (its exe.config), as the host reads it, with
-        ///     the directory stand-in's port.
+        ///     the given settings changed.
         /// </summary>
-        private static HostConfiguration ReadShippedConfiguration(int activeDirectoryPort)
+        internal static HostConfiguration ReadShippedConfiguration(IDictionary<string, string> changes)
         {
             var shipped = ConfigurationManager.OpenExeConfiguration(typeof(Startup).Assembly.Location);
             var appSettings = new NameValueCollection();
@@ -396,7 +396,10 @@ namespace CaldaVex.Core.Tests.Host
                 appSettings.Add(setting.Key, setting.Value);
             }
 
-            appSettings["connector.ucma.activedirectory.port"] = activeDirectoryPort.ToString();
+            foreach (var change in changes)
+            {
+                appSettings[change.Key] = change.Value;
+            }
 
             return HostConfiguration.Read(appSettings, shipped.ConnectionStrings.ConnectionStrings);
         }
