@@ -1,9 +1,7 @@
 namespace CaldaVex.Core.Host
 {
     using System;
-    using System.Security.Cryptography.X509Certificates;
     using System.ServiceModel;
-    using System.ServiceModel.Web;
 
     using CaldaVex.Core.Common.Logging;
     using CaldaVex.Core.FrontEnd.UserServices.FileTransfer;
@@ -44,19 +42,12 @@ namespace CaldaVex.Core.Host
             var secured = resolver.IsSessionServiceSecured(mobile);
             var address = new Uri(GetMobileSessionServiceUrl(mobile));
 
-            var host = new WebServiceHost(service, address);
-            host.AddServiceEndpoint(typeof(FileTransferWebService), new WebHttpBinding(secured ? WebHttpSecurityMode.Transport : WebHttpSecurityMode.None)
+            var host = OpenWebServiceHost(service, typeof(FileTransferWebService), address, new WebHttpBinding(secured ? WebHttpSecurityMode.Transport : WebHttpSecurityMode.None)
             {
                 Name = "mobileFileTransferServiceBindingConfig",
                 TransferMode = TransferMode.Streamed,
                 MaxReceivedMessageSize = long.MaxValue
-            }, string.Empty);
-            if (secured)
-            {
-                host.Credentials.ServiceCertificate.SetCertificate(StoreLocation.LocalMachine, StoreName.My, X509FindType.FindByThumbprint, resolver.GetSessionServiceCertificateThumbprint(mobile));
-            }
-
-            host.Open();
+            }, secured ? resolver.GetSessionServiceCertificateThumbprint(mobile) : null);
             Logger.Info("Opened the mobile file transfer service at '{0}'.", address);
             return host;
         }

@@ -60,16 +60,27 @@ namespace CaldaVex.Core.Host
             var address = new Uri(string.Format("http{0}://{1}:{2}/HostIdentificationService/", secured ? "s" : string.Empty,
                 new EffectiveMobileModuleConfigurationResolver().GetPublicHostname(mobile, Environment.MachineName), mobile.IdentificationServicePort));
 
-            var host = new WebServiceHost(new HostIdentificationService(tokenProvider, claimTypes[0], claimTypes[1]), address);
-            host.AddServiceEndpoint(typeof(HostIdentificationService),
-                new WebHttpBinding(secured ? WebHttpSecurityMode.Transport : WebHttpSecurityMode.None) { Name = "mobileHostIdentificationServiceBindingConfig" }, string.Empty);
-            if (secured)
+            var host = OpenWebServiceHost(new HostIdentificationService(tokenProvider, claimTypes[0], claimTypes[1]), typeof(HostIdentificationService), address,
+                new WebHttpBinding(secured ? WebHttpSecurityMode.Transport : WebHttpSecurityMode.None) { Name = "mobileHostIdentificationServiceBindingConfig" },
+                secured ? mobile.IdentificationServiceCertificateThumbprint : null);
+            Logger.Info("Opened the mobile identification service at '{0}'.", address);
+            return host;
+        }
+
+        /// <summary>
+        ///     Opens a web service at the given address with one endpoint of the given binding, over TLS with the
+        ///     certificate of the local machine's personal store that the thumbprint names, if one is given.
+        /// </summary>
+        private static ServiceHost OpenWebServiceHost(object service, Type contract, Uri address, WebHttpBinding binding, string certificateThumbprint)
+        {
+            var host = new WebServiceHost(service, address);
+            host.AddServiceEndpoint(contract, binding, string.Empty);
+            if (certificateThumbprint != null)
             {
-                host.Credentials.ServiceCertificate.SetCertificate(StoreLocation.LocalMachine, StoreName.My, X509FindType.FindByThumbprint, mobile.IdentificationServiceCertificateThumbprint);
+                host.Credentials.ServiceCertificate.SetCertificate(StoreLocation.LocalMachine, StoreName.My, X509FindType.FindByThumbprint, certificateThumbprint);
             }
 
             host.Open();
-            Logger.Info("Opened the mobile identification service at '{0}'.", address);
             return host;
         }
     }
