@@ -33,7 +33,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
                 return await Task.Run(() =>
                 {
                     // Mono's LocatorFlags is an Int32 enum, the reference assemblies' an Int64 one: a boxed value fits both.
-                    ActiveDirectorySearchEntry rootDse = new LdapConnectionFactory().ReadRootDse(serverName, serverPort, (LocatorFlags)Enum.ToObject(typeof(LocatorFlags), 0), RootDseTimeout, null, DefaultNamingContextAttributeName);
+                    ActiveDirectorySearchEntry rootDse = new LdapConnectionFactory().ReadRootDse(serverName, serverPort, LdapConnectionFactory.NoLocatorFlags, RootDseTimeout, null, DefaultNamingContextAttributeName);
 
                     return rootDse.Properties.TryGetValue(DefaultNamingContextAttributeName, out ActiveDirectorySearchProperty property) ? property.ValuesAsStrings.FirstOrDefault() : null;
                 }).ConfigureAwait(false);

@@ -21,6 +21,12 @@ namespace CaldaVex.Core.Common.ActiveDirectory
     public sealed class LdapConnectionFactory
     {
         /// <summary>
+        /// No locator flags: any server. Mono's LocatorFlags is an Int32 enum, the reference assemblies' an Int64 one, so
+        /// a constant of it is invalid code under Mono; a boxed value is not.
+        /// </summary>
+        public static readonly LocatorFlags NoLocatorFlags = (LocatorFlags)Enum.ToObject(typeof(LocatorFlags), 0);
+
+        /// <summary>
         /// The ports of LDAP over SSL and of the global catalog over SSL.
         /// </summary>
         private static readonly int[] SslPorts = { 636, 3269 };

@@ -37,9 +37,7 @@ namespace CaldaVex.Core.Host
         private async Task StartPlatformAsync()
         {
             var ucma = configuration.Ucma;
-            // Mono's LocatorFlags is an Int32 enum, the reference assemblies' an Int64 one: a constant of it is
-            // invalid code under Mono, a boxed value is not.
-            var noLocatorFlags = (LocatorFlags)Enum.ToObject(typeof(LocatorFlags), 0);
+            var noLocatorFlags = LdapConnectionFactory.NoLocatorFlags;
             var ldapConnectionFactory = new LdapConnectionFactory();
             var searcher = new LdapConnectionActiveDirectorySearcher(ldapConnectionFactory, new ScheduledTaskTimerFactory(), TimeSpan.FromMinutes(5),
                 OperationMonitor.EmptyOperationMonitor, OperationMonitor.EmptyOperationMonitor, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort,

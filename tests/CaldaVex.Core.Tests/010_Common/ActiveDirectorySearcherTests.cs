@@ -34,9 +34,7 @@ namespace CaldaVex.Core.Tests.Common
 
         private readonly LdapConnectionFactory ldapConnectionFactory = new LdapConnectionFactory();
 
-        // LocatorFlags is a 64-bit enum in the reference assemblies and a 32-bit one in Mono's, so a constant
-        // compiled here would not fit Mono's; the value is made at run time instead.
-        private readonly LocatorFlags anyServer = (LocatorFlags)Enum.ToObject(typeof(LocatorFlags), 0);
+        private readonly LocatorFlags anyServer = LdapConnectionFactory.NoLocatorFlags;
 
         private readonly LdapConnectionActiveDirectorySearcher searcher;
 

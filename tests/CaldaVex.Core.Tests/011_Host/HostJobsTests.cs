@@ -411,7 +411,7 @@ namespace CaldaVex.Core.Tests.Host
         {
             var ucma = configuration.Ucma;
             var modalities = SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat | SupportedModalities.PrivateFileTransfer;
-            var noLocatorFlags = (LocatorFlags)Enum.ToObject(typeof(LocatorFlags), 0);
+            var noLocatorFlags = LdapConnectionFactory.NoLocatorFlags;
             var ldapConnectionFactory = new LdapConnectionFactory();
             var searcher = new LdapConnectionActiveDirectorySearcher(ldapConnectionFactory, new ScheduledTaskTimerFactory(), TimeSpan.FromMinutes(5),
                 OperationMonitor.EmptyOperationMonitor, OperationMonitor.EmptyOperationMonitor, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort,
