@@ -45,7 +45,18 @@ namespace CaldaVex.Core.Host
         ///     Starts the back end from the given configuration.
         /// </summary>
         /// <exception cref="HostStartException">A step refused to start; the message says why.</exception>
-        public async Task StartAsync(HostConfiguration hostConfiguration)
+        public Task StartAsync(HostConfiguration hostConfiguration)
+        {
+            return StartAsync(hostConfiguration, () => HostLicense.ValidateAsync(hostConfiguration.General.LicenseToken));
+        }
+
+        /// <summary>
+        ///     Starts the back end from the given configuration with the licence that <paramref name="validateLicense" />
+        ///     gives in step 2: the host validates its licence token; a test hands in its own outcome, beginning behind
+        ///     the licence gate.
+        /// </summary>
+        /// <exception cref="HostStartException">A step refused to start; the message says why.</exception>
+        internal async Task StartAsync(HostConfiguration hostConfiguration, Func<Task<HostLicense>> validateLicense)
         {
             AssertionHelper.NotNull(hostConfiguration, nameof(hostConfiguration));
             configuration = hostConfiguration;
@@ -60,7 +71,7 @@ namespace CaldaVex.Core.Host
 
             Logger.Info("Step 2: validating the licence token for modules '{0}'.", string.Join(", ", configuration.Modules));
             supportedModalities = GetSupportedModalities(configuration.General.AdminConfigurableModalities);
-            license = await HostLicense.ValidateAsync(configuration.General.LicenseToken);
+            license = await validateLicense();
             foreach (var module in configuration.Modules)
             {
                 var rules = new ModuleConfigurationDependencyPolicyProvider().GetFeatureConfigurationDependencyPolicy(new[] { module }).LicensesValidationRules;

@@ -15,7 +15,7 @@ namespace CaldaVex.Core.Host.Licensing
     /// </summary>
     internal sealed class HostLicense
     {
-        private HostLicense(LicenseCollection licenses, string failureReason)
+        internal HostLicense(LicenseCollection licenses, string failureReason)
         {
             Licenses = licenses;
             FailureReason = failureReason;

@@ -3,12 +3,9 @@ namespace CaldaVex.Core.Tests.Host
     using System;
     using System.Collections.Specialized;
     using System.Configuration;
-    using System.Diagnostics;
-    using System.IO;
     using System.Linq;
     using System.Net;
     using System.Net.Http;
-    using System.Security.Cryptography.X509Certificates;
     using System.ServiceModel;
     using System.Text;
     using System.Threading.Tasks;
@@ -21,13 +18,11 @@ namespace CaldaVex.Core.Tests.Host
 
     /// <summary>
     ///     The mobile identification service the host opens, with a token signing certificate made and stored as the
-    ///     README says (openssl's 2048-bit key, Mono's makecert and certmgr), called over HTTP on a free loopback port.
+    ///     README says, called over HTTP on a free loopback port.
     /// </summary>
     public sealed class HostIdentificationServiceTests : IDisposable
     {
-        private readonly string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cvx-identification-" + Guid.NewGuid().ToString("N"))).FullName;
-
-        private readonly X509Certificate2 certificate;
+        private readonly TokenSigningCertificate certificate = new TokenSigningCertificate();
 
         private readonly ServiceHost service;
 
@@ -35,17 +30,6 @@ namespace CaldaVex.Core.Tests.Host
 
         public HostIdentificationServiceTests()
         {
-            Run("openssl", "genrsa -out token.pem 2048");
-            Run("openssl", "rsa -in token.pem -outform PVK -pvk-none -out token.pvk");
-            Run("makecert", "-r -n \"CN=CaldaVex test token signing\" -sv token.pvk -p12 token.pfx secret token.cer");
-            Run("certmgr", "-importKey -c -p secret My token.pfx");
-            Run("certmgr", "-add -c -p secret My token.pfx");
-            // The public part only: a private key loaded here (from the .pfx) is one Mono deletes from the key store when it
-            // is finalized.
-            Run("openssl", "pkcs12 -in token.pfx -passin pass:secret -nokeys -out token.crt");
-            Run("openssl", "x509 -in token.crt -outform DER -out token.der");
-            certificate = new X509Certificate2(Path.Combine(directory, "token.der"));
-
             var port = NetworkHttpClientTests.GetFreePort();
             var configuration = HostConfiguration.Read(new NameValueCollection
             {
@@ -83,11 +67,7 @@ namespace CaldaVex.Core.Tests.Host
         public void Dispose()
         {
             service?.Close();
-            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-            store.Open(OpenFlags.ReadWrite);
-            store.Remove(certificate);
-            store.Close();
-            Directory.Delete(directory, true);
+            certificate.Dispose();
         }
 
         private async Task<HttpResponseMessage> PostAsync(string json)
@@ -95,17 +75,6 @@ namespace CaldaVex.Core.Tests.Host
             using (var client = new HttpClient())
             {
                 return await client.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json"));
-            }
-        }
-
-        private void Run(string tool, string arguments)
-        {
-            var start = new ProcessStartInfo(tool, arguments) { WorkingDirectory = directory, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            using (var process = Process.Start(start))
-            {
-                var output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                Assert.True(process.ExitCode == 0, tool + " " + arguments + ": " + output);
             }
         }
     }

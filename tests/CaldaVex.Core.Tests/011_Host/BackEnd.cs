@@ -1,0 +1,237 @@
+namespace CaldaVex.Core.Tests.Host
+{
+    using System;
+    using System.Collections.Concurrent;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using System.Net.Http;
+    using System.Net.WebSockets;
+    using System.Text;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    using CaldaVex.Core.Host;
+    using CaldaVex.Core.Host.Configuration;
+    using CaldaVex.Core.Host.Data.Licensing;
+    using CaldaVex.Core.Host.Licensing;
+    using CaldaVex.Core.Tests.Common;
+    using CaldaVex.Stubs.Exchange;
+    using CaldaVex.Stubs.Ldap;
+    using Microsoft.Rtc.StandIn;
+    using Xunit;
+
+    /// <summary>
+    ///     The back end started as its program starts it, through <see cref="Startup" />'s own steps over the shipped
+    ///     configuration, beginning behind the licence gate: the test hands in the outcome of step 2, a licence of every
+    ///     module valid around now. Its outside servers are the stand-ins, the directory and Exchange on free loopback
+    ///     ports and the UCMA stand-in in process; its log-on tokens are signed by a certificate made as the README says;
+    ///     its clients talk to it as a mobile client does.
+    /// </summary>
+    internal sealed class BackEnd : IDisposable
+    {
+        internal static readonly TimeSpan Timeout = TimeSpan.FromSeconds(20);
+
+        private readonly Stack<IDisposable> started = new Stack<IDisposable>();
+
+        private readonly string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cvx-back-end-" + Guid.NewGuid().ToString("N"))).FullName;
+
+        private BackEnd()
+        {
+        }
+
+        /// <summary>
+        ///     Gets the UCMA stand-in the back end's platform connects to.
+        /// </summary>
+        public StandInServer Server { get; } = StandInServer.Reset();
+
+        public HostConfiguration Configuration { get; private set; }
+
+        /// <summary>
+        ///     Gets the URL of the mobile session service, where the identification and file transfer services listen.
+        /// </summary>
+        public string SessionServiceUrl { get; private set; }
+
+        /// <summary>
+        ///     Starts the back end over the shipped configuration with the given settings changed (after those that point
+        ///     it at the stand-ins, free ports and a folder of its own).
+        /// </summary>
+        public static async Task<BackEnd> StartAsync(IDictionary<string, string> changes = null)
+        {
+            var backEnd = new BackEnd();
+            try
+            {
+                await backEnd.StartHostAsync(changes ?? new Dictionary<string, string>());
+                return backEnd;
+            }
+            catch
+            {
+                backEnd.Dispose();
+                throw;
+            }
+        }
+
+        /// <summary>
+        ///     Logs a mobile client on as the README says: a log-on token from the identification service for the user's
+        ///     name and password, then a log-on request over the mobile WebSocket; returns the client once the back end
+        ///     has answered the log-on, successfully or not.
+        /// </summary>
+        public async Task<MobileClient> LogOnAsync(string userName, string password)
+        {
+            string token;
+            using (var http = new HttpClient())
+            {
+                var issued = await WithinTimeout(http.PostAsync(SessionServiceUrl + "HostIdentificationService/token",
+                    new StringContent("{\"userName\":\"" + userName + "\",\"password\":\"" + password + "\"}", Encoding.UTF8, "application/json")));
+                token = (await issued.Content.ReadAsStringAsync()).Trim('"');
+                Assert.True(issued.IsSuccessStatusCode, token);
+            }
+
+            var client = await MobileClient.ConnectAsync(new Uri("ws://localhost:" + Configuration.Mobile.SocketServerPort + "/"));
+            started.Push(client);
+            await client.SendAsync("LogOnRequest", "\"deviceId\":{\"$type\":\"AndroidPhoneDeviceId\",\"deviceId\":\"" + userName + "-phone\"},\"devicePushToken\":null," +
+                "\"authenticationToken\":\"" + token + "\",\"presenceState\":\"Available\",\"disabledModalities\":\"None\",\"synchronizationId\":1,\"clientUnsupportedModalities\":\"None\"");
+            await client.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\"") || frame.Contains("\"$type\":\"ErrorResponse\""));
+            return client;
+        }
+
+        public void Dispose()
+        {
+            while (started.Count > 0)
+            {
+                started.Pop().Dispose();
+            }
+
+            Directory.Delete(directory, true);
+        }
+
+        internal static async Task WithinTimeout(Task task)
+        {
+            Assert.Same(task, await Task.WhenAny(task, Task.Delay(Timeout)));
+            await task;
+        }
+
+        internal static async Task<T> WithinTimeout<T>(Task<T> task)
+        {
+            await WithinTimeout((Task)task);
+            return await task;
+        }
+
+        private async Task StartHostAsync(IDictionary<string, string> changes)
+        {
+            var activeDirectory = new DirectoryServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "directory.ldif"), 0);
+            started.Push(activeDirectory);
+            var exchange = new ExchangeStandIn(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mailboxes.txt"));
+            exchange.Start("http://localhost:" + NetworkHttpClientTests.GetFreePort());
+            started.Push(exchange);
+            var certificate = new TokenSigningCertificate();
+            started.Push(certificate);
+
+            var sessionServicePort = NetworkHttpClientTests.GetFreePort().ToString();
+            var settings = new Dictionary<string, string>
+            {
+                { "connector.ucma.activedirectory.port", activeDirectory.Port.ToString() },
+                { "connector.ucma.exchange.autodiscovery.urls", exchange.AutodiscoverUrl },
+                { "connector.ucma.exchange.ewsurl", exchange.EwsUrl },
+                { "connector.ucma.localpreferencesrepository", Path.Combine(directory, "Preferences") },
+                { "connector.ucma.privatefiletransfercache", Path.Combine(directory, "FileTransferCache") },
+                { "connector.ucma.custompreferencesrepository", Path.Combine(directory, "CustomPreferences") },
+                { "mobile.authentication.certificatethumbprint", certificate.Thumbprint },
+                { "mobile.identificationservice.port", sessionServicePort },
+                { "mobile.sessionservice.port", sessionServicePort },
+                { "mobile.socketserver.port", NetworkHttpClientTests.GetFreePort().ToString() },
+                { "web.service.port", NetworkHttpClientTests.GetFreePort().ToString() }
+            };
+            foreach (var change in changes)
+            {
+                settings[change.Key] = change.Value;
+            }
+
+            Configuration = HostJobsTests.ReadShippedConfiguration(settings);
+            SessionServiceUrl = Startup.GetMobileSessionServiceUrl(Configuration.Mobile);
+            var startup = new Startup();
+            started.Push(startup);
+            var licenses = new LicenseCollection(new ILicense[] { new MobileModuleLicense(), new WebModuleLicense(), new ApiModuleLicense(), new UnlimitedDeviceCapacityLicense(), new UnlimitedUserCapacityLicense() },
+                DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1), Enumerable.Empty<ILicenseMetadata>());
+            await WithinTimeout(startup.StartAsync(Configuration, () => Task.FromResult(new HostLicense(licenses, null))));
+        }
+    }
+
+    /// <summary>
+    ///     A mobile client's end of the WebSocket: it sends requests as JSON frames, numbering them, and keeps every
+    ///     frame the back end sends.
+    /// </summary>
+    internal sealed class MobileClient : IDisposable
+    {
+        private readonly ClientWebSocket socket = new ClientWebSocket();
+
+        private readonly BlockingCollection<string> frames = new BlockingCollection<string>();
+
+        private readonly List<string> received = new List<string>();
+
+        private int requestId;
+
+        private MobileClient()
+        {
+        }
+
+        public static async Task<MobileClient> ConnectAsync(Uri uri)
+        {
+            var client = new MobileClient();
+            await BackEnd.WithinTimeout(client.socket.ConnectAsync(uri, CancellationToken.None));
+            Task.Run(client.ReadAsync);
+            return client;
+        }
+
+        /// <summary>
+        ///     Sends a request of the given type with the given JSON members (after its type and request ID).
+        /// </summary>
+        public Task SendAsync(string type, string members)
+        {
+            var frame = "{\"$type\":\"" + type + "\",\"incomingRequestId\":" + Interlocked.Increment(ref requestId) + (members.Length > 0 ? "," + members : string.Empty) + "}";
+            return socket.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(frame)), WebSocketMessageType.Text, true, CancellationToken.None);
+        }
+
+        /// <summary>
+        ///     The first frame received that meets the condition, waiting for it as long as the timeout allows.
+        /// </summary>
+        public Task<string> ReceiveAsync(Func<string, bool> condition)
+        {
+            return Task.Run(() =>
+            {
+                var match = received.FirstOrDefault(condition);
+                var end = DateTime.UtcNow + BackEnd.Timeout;
+                while (match == null && frames.TryTake(out var frame, end - DateTime.UtcNow < TimeSpan.Zero ? TimeSpan.Zero : end - DateTime.UtcNow))
+                {
+                    received.Add(frame);
+                    match = condition(frame) ? frame : null;
+                }
+
+                Assert.True(match != null, "No frame met the condition; received: " + string.Join("\n", received));
+                return match;
+            });
+        }
+
+        public void Dispose()
+        {
+            socket.Dispose();
+        }
+
+        private async Task ReadAsync()
+        {
+            var buffer = new byte[256 * 1024];
+            while (socket.State == WebSocketState.Open)
+            {
+                var length = 0;
+                WebSocketReceiveResult result;
+                do
+                {
+                    result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer, length, buffer.Length - length), CancellationToken.None);
+                    length += result.Count;
+                }
+                while (!result.EndOfMessage);
+                frames.Add(Encoding.UTF8.GetString(buffer, 0, length));
+            }
+        }
+    }
+}
