@@ -387,11 +387,17 @@ namespace CaldaVex.Core.Tests.Host
         ///     Reads the configuration shipped with the host for local runs (its exe.config), as the host reads it, with
         ///     the given settings changed.
         /// </summary>
-        internal static HostConfiguration ReadShippedConfiguration(IDictionary<string, string> changes)
+        internal static HostConfiguration ReadShippedConfiguration(IDictionary<string, string> changes) => ReadConfiguration(typeof(Startup).Assembly.Location, changes);
+
+        /// <summary>
+        ///     Reads the configuration of the host exe at the given path (its exe.config), as the host reads it, with the
+        ///     given settings changed.
+        /// </summary>
+        internal static HostConfiguration ReadConfiguration(string hostExePath, IDictionary<string, string> changes)
         {
-            var shipped = ConfigurationManager.OpenExeConfiguration(typeof(Startup).Assembly.Location);
+            var exeConfiguration = ConfigurationManager.OpenExeConfiguration(hostExePath);
             var appSettings = new NameValueCollection();
-            foreach (KeyValueConfigurationElement setting in shipped.AppSettings.Settings)
+            foreach (KeyValueConfigurationElement setting in exeConfiguration.AppSettings.Settings)
             {
                 appSettings.Add(setting.Key, setting.Value);
             }
@@ -401,7 +407,7 @@ namespace CaldaVex.Core.Tests.Host
                 appSettings[change.Key] = change.Value;
             }
 
-            return HostConfiguration.Read(appSettings, shipped.ConnectionStrings.ConnectionStrings);
+            return HostConfiguration.Read(appSettings, exeConfiguration.ConnectionStrings.ConnectionStrings);
         }
 
         /// <summary>
