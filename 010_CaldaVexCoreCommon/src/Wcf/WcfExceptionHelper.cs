@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceModel.Security;
 using System.Threading.Tasks;
@@ -59,6 +60,9 @@ namespace CaldaVex.Core.Common.Wcf
                 case CommunicationObjectAbortedException _:
                 case ObjectDisposedException _:
                 case InvalidOperationException _:
+                // The channel could not write the request in its message format (e.g. a type its serializer does not
+                // know): the request was never sent.
+                case SerializationException _:
                     failureReason = WcfRequestFailureReason.CreatedIncorrectly;
                     return true;
 
