@@ -51,11 +51,6 @@ namespace CaldaVex.Core.Infrastructure.Exchange
         Response,
 
         /// <summary>
-        /// The user has no mailbox.
-        /// </summary>
-        NoMailbox,
-
-        /// <summary>
         /// The mailbox was not found.
         /// </summary>
         MailboxNotFound,
@@ -81,11 +76,6 @@ namespace CaldaVex.Core.Infrastructure.Exchange
         ItemNotFound,
 
         /// <summary>
-        /// The photo content is not in a valid format.
-        /// </summary>
-        InvalidPhotoContentFormat,
-
-        /// <summary>
         /// The file is not an image.
         /// </summary>
         FileNotAnImage,
@@ -105,19 +95,32 @@ namespace CaldaVex.Core.Infrastructure.Exchange
         /// </summary>
         BelowMinimumFileSize,
 
-        /// <summary>
-        /// The user photo is not an image.
-        /// </summary>
-        UserPhotoNotAnImage,
+        // The user photo client names the failures of setting a photo by the names below; the user photo transfer
+        // manager reads them by the names above: each is the same reason.
 
         /// <summary>
-        /// The user photo is too large.
+        /// The user has no mailbox (<see cref="MailboxNotFound"/>).
         /// </summary>
-        UserPhotoTooLarge,
+        NoMailbox = MailboxNotFound,
 
         /// <summary>
-        /// The user photo is too small.
+        /// The photo content is not in a valid format (<see cref="FileTypeNotSupported"/>).
         /// </summary>
-        UserPhotoTooSmall
+        InvalidPhotoContentFormat = FileTypeNotSupported,
+
+        /// <summary>
+        /// The user photo is not an image (<see cref="FileNotAnImage"/>).
+        /// </summary>
+        UserPhotoNotAnImage = FileNotAnImage,
+
+        /// <summary>
+        /// The user photo is too large (<see cref="FileSizeExceeded"/>).
+        /// </summary>
+        UserPhotoTooLarge = FileSizeExceeded,
+
+        /// <summary>
+        /// The user photo is too small (<see cref="BelowMinimumFileSize"/>).
+        /// </summary>
+        UserPhotoTooSmall = BelowMinimumFileSize
     }
 }
