@@ -65,6 +65,8 @@ namespace CaldaVex.Core.Tests.Host
         [InlineData("GET", "DownloadUserPhoto?token=forged&filedownloadsessionId=unknown", HttpStatusCode.BadRequest, "FileDownloadFailed", "InvalidDownloadUrl")]
         [InlineData("POST", "UploadFile?sessionid=unknown&chatid=sip:room@localhost&filename=a.txt", HttpStatusCode.NotFound, "FileUploadFailed", "InvalidSessionId")]
         [InlineData("POST", "UploadFile?sessionid=unknown&filename=a.txt", HttpStatusCode.BadRequest, "FileUploadFailed", "InvalidUploadQueryString")]
+        [InlineData("POST", "SetUserPhoto?sessionid=unknown", HttpStatusCode.NotFound, "FileUploadFailed", "InvalidSessionId")]
+        [InlineData("POST", "SetUserPhoto", HttpStatusCode.BadRequest, "FileUploadFailed", "InvalidUploadQueryString")]
         public async Task RefusedRequestIsAnsweredWithItsError(string method, string request, HttpStatusCode status, string error, string description)
         {
             request = request.Replace("{token}", FileDownloadTokens.CreateFileDownloadToken("sip:room@localhost", "file-1"));

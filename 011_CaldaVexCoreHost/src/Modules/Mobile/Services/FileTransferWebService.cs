@@ -9,6 +9,7 @@ using System.Net;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 using CaldaVex.Core.Collaboration.Connectors;
@@ -27,9 +28,10 @@ namespace CaldaVex.Core.Host.Modules.Mobile.Services
 {
     /// <summary>
     /// The file transfer service of a client module: serves the links a session hands its client (a chat's file, its
-    /// thumbnail, a user's photo) and takes the files a client uploads to a chat. Downloads name the session by its
-    /// file download session ID and carry a signed token; an upload names the session, the chat and the file in its
-    /// query string. A failure is answered with an <see cref="ErrorResponse"/> in the client protocol's JSON.
+    /// thumbnail, a user's photo) and takes the files a client uploads to a chat and the photo it sets for its user.
+    /// Downloads name the session by its file download session ID and carry a signed token; an upload names the
+    /// session, the chat and the file in its query string, a photo the session. A failure is answered with an
+    /// <see cref="ErrorResponse"/> in the client protocol's JSON.
     /// </summary>
     /// 
     /// <threadsafety static="true" instance="true"/>
@@ -148,6 +150,18 @@ namespace CaldaVex.Core.Host.Modules.Mobile.Services
         }
 
         /// <summary>
+        /// Sets the photo of a session's user to the request's body, an image (<c>POST SetUserPhoto?sessionid=..</c>); the
+        /// users who see the session's user then get a link to it.
+        /// </summary>
+        /// <param name="content">The photo's content.</param>
+        [OperationContract]
+        [WebInvoke(Method = "POST", UriTemplate = "SetUserPhoto")]
+        public Stream SetUserPhoto(Stream content)
+        {
+            return Answer(nameof(SetUserPhoto), content);
+        }
+
+        /// <summary>
         /// Answers a request to one of the service's operations.
         /// </summary>
         /// <param name="operation">The operation's name, the last segment of the request's path.</param>
@@ -173,6 +187,8 @@ namespace CaldaVex.Core.Host.Modules.Mobile.Services
                     return await DownloadUserPhotoAsync(get("token"), get("filedownloadsessionid"));
                 case "uploadfile":
                     return await UploadFileAsync(get("sessionid"), get("chatid"), get("filename"), content ?? Stream.Null);
+                case "setuserphoto":
+                    return await SetUserPhotoAsync(get("sessionid"), content ?? Stream.Null);
                 default:
                     return new FileTransferReply(HttpStatusCode.NotFound, BinaryContentType, Stream.Null, 0, null, null);
             }
@@ -400,6 +416,43 @@ namespace CaldaVex.Core.Host.Modules.Mobile.Services
         }
 
         /// <summary>
+        /// Sets the photo of a session's user and answers, without content, that it is set.
+        /// </summary>
+        private async Task<FileTransferReply> SetUserPhotoAsync(string sessionId, Stream content)
+        {
+            if (String.IsNullOrEmpty(sessionId))
+            {
+                return Fail(ErrorType.FileUploadFailed, ErrorCode.InvalidUploadQueryString, null);
+            }
+
+            IUserServicesSession session = this.sessionsManager.GetSession(sessionId);
+            if (session == null)
+            {
+                return Fail(ErrorType.FileUploadFailed, ErrorCode.InvalidSessionId, null);
+            }
+
+            try
+            {
+                await session.FileTransferManager.SetUserPhotoAsync(content, CancellationToken.None);
+            }
+            catch (UserPhotoUploadException e)
+            {
+                return Fail(ErrorType.FileUploadFailed, GetErrorCode(e.FailureReason), e);
+            }
+            catch (NotSupportedException e)
+            {
+                return Fail(ErrorType.FileUploadFailed, ErrorCode.UploadNotEnabled, e);
+            }
+            catch (Exception e) when (e is InvalidOperationException || e is OperationCanceledException)
+            {
+                return Fail(ErrorType.FileUploadFailed, ErrorCode.UploadServerError, e);
+            }
+
+            Logger.Verbose("Set the user photo of session '{0}'.", session);
+            return new FileTransferReply(HttpStatusCode.OK, BinaryContentType, Stream.Null, 0, null, null);
+        }
+
+        /// <summary>
         /// Gets the session of a download link; none when the link names none.
         /// </summary>
         private IUserServicesSession GetSessionByFileDownloadSessionId(string fileDownloadSessionId)
@@ -424,6 +477,7 @@ namespace CaldaVex.Core.Host.Modules.Mobile.Services
                     status = HttpStatusCode.Forbidden;
                     break;
                 case ErrorCode.FileTooLargeAsConfigured:
+                case ErrorCode.FileTooLargeUnderlying:
                     status = HttpStatusCode.RequestEntityTooLarge;
                     break;
                 case ErrorCode.TooManyDownloadRequests:
@@ -486,6 +540,30 @@ namespace CaldaVex.Core.Host.Modules.Mobile.Services
                     return ErrorCode.DownloadNotPermitted;
                 default:
                     return ErrorCode.DownloadServerError;
+            }
+        }
+
+        /// <summary>
+        /// Gets the error code of a user photo that could not be set.
+        /// </summary>
+        private static ErrorCode GetErrorCode(UserPhotoUploadFailureReason failureReason)
+        {
+            switch (failureReason)
+            {
+                case UserPhotoUploadFailureReason.InvalidFileFormat:
+                case UserPhotoUploadFailureReason.NotAnImage:
+                case UserPhotoUploadFailureReason.TooSmall:
+                    return ErrorCode.UploadNotSupported;
+                case UserPhotoUploadFailureReason.TooLarge:
+                    return ErrorCode.FileTooLargeUnderlying;
+                case UserPhotoUploadFailureReason.Unauthorized:
+                    return ErrorCode.UploadNotAuthenticated;
+                case UserPhotoUploadFailureReason.NoMailbox:
+                    return ErrorCode.UploadNotPermitted;
+                case UserPhotoUploadFailureReason.Throttled:
+                    return ErrorCode.TooManyUploadRequests;
+                default:
+                    return ErrorCode.UploadServerError;
             }
         }
 
