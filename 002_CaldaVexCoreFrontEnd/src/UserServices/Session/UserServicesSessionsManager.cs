@@ -528,12 +528,13 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Session
             // Audio and file transfer are granted only when InstantMessaging is present, and
             // multiparty audio only when private audio was granted. For example, a client offering
             // InstantMessaging | PrivateAudio | MultipartyAudio, with audio enabled and multiparty
-            // disabled, gets InstantMessaging | PrivateAudio, plus
+            // disabled, gets InstantMessaging | Multiparty | PrivateAudio, plus
             // PrivateFileTransfer if file transfer is enabled.
             SupportedModalities supportedModality = (SupportedModalities)0;
             if (supportedModalities.HasFlag(Protocol.Model.Modality.SupportedModalities.InstantMessaging))
             {
                 supportedModality |= SupportedModalities.InstantMessaging;
+                supportedModality |= SupportedModalities.Multiparty;
                 if (includePrivateAudio && supportedModalities.HasFlag(Protocol.Model.Modality.SupportedModalities.PrivateAudio))
                 {
                     supportedModality |= SupportedModalities.PrivateAudio;
