@@ -640,7 +640,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Observation
                 message.Timestamp.ToUnixTimeMilliseconds(),
                 message.SenderId,
                 message.Content,
-                message.Id == null ? null : this.connector.SerializeMessageId(message.Id),
+                message.Id == null || !this.connector.IsMessageIdSerializable(message.Id) ? null : this.connector.SerializeMessageId(message.Id),
                 senderAlias);
         }
 
