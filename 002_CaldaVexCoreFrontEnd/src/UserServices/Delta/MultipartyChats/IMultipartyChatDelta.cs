@@ -24,6 +24,14 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.MultipartyChats
         IEnumerable<AbstractMultipartyChatUpdate> FlushPersistentUpdates();
 
         /// <summary>
+        /// Flush the chat state update, if it is to be sent out to clients persistently; the other updates stay unflushed.
+        /// </summary>
+        /// <returns>
+        /// The state update of this conversation that needs to be sent using <see cref="FlushMechanism.Persistent"/>, if any.
+        /// </returns>
+        IEnumerable<AbstractMultipartyChatUpdate> FlushPersistentStateUpdates();
+
+        /// <summary>
         /// Flush any updates that are to be sent to clients web-sockets as pushes.
         /// </summary>
         /// <returns>

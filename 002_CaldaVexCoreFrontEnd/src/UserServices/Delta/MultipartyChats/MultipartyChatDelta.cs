@@ -75,6 +75,21 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.MultipartyChats
         /// <see cref="IMultipartyChatDelta.FlushPersistentUpdates"/>
         public IEnumerable<AbstractMultipartyChatUpdate> FlushPersistentUpdates()
         {
+            var multipartyChatPersistentUpdates = FlushPersistentStateUpdates();
+            if (unflushedUpdateTypes.Any())
+            {
+                Logger.Verbose("Flushing multiparty chat updates '{0}' for multiparty chat '{1}' with persistent flush mechanism", string.Join(",", unflushedUpdateTypes), multipartyChatModel.Id);
+                multipartyChatPersistentUpdates = multipartyChatPersistentUpdates.Concat(
+                    unflushedUpdateTypes.Select(updateType => multipartyDeltaUtilities.CreateSendableMultipartyUpdate(updateType, multipartyChatModel)).ToList());
+                unflushedUpdateTypes.Clear();
+            }
+
+            return multipartyChatPersistentUpdates;
+        }
+
+        /// <see cref="IMultipartyChatDelta.FlushPersistentStateUpdates"/>
+        public IEnumerable<AbstractMultipartyChatUpdate> FlushPersistentStateUpdates()
+        {
             var multipartyChatPersistentUpdates = DeltaUtilities.FlushDeltaProperty(
                 FlushMechanism.Persistent,
                 () =>
@@ -87,18 +102,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.MultipartyChats
                 },
                 chatStateFlushedMechanism,
                 flushMechanism => { chatStateFlushedMechanism = chatStateFlushedMechanism.SetAsFlushedViaPersistent(); },
-                "multiparty persistent updates of types '" + string.Join(",", unflushedUpdateTypes) + "'");
+                "multiparty persistent state update");
 
-            multipartyChatPersistentUpdates = multipartyChatPersistentUpdates ?? Enumerable.Empty<AbstractMultipartyChatUpdate>();
-            if (unflushedUpdateTypes.Any())
-            {
-                Logger.Verbose("Flushing multiparty chat updates '{0}' for multiparty chat '{1}' with persistent flush mechanism", string.Join(",", unflushedUpdateTypes), multipartyChatModel.Id);
-                multipartyChatPersistentUpdates = multipartyChatPersistentUpdates.Concat(
-                    unflushedUpdateTypes.Select(updateType => multipartyDeltaUtilities.CreateSendableMultipartyUpdate(updateType, multipartyChatModel)).ToList());
-                unflushedUpdateTypes.Clear();
-            }
-
-            return multipartyChatPersistentUpdates;
+            return multipartyChatPersistentUpdates ?? Enumerable.Empty<AbstractMultipartyChatUpdate>();
         }
 
         /// <see cref="IMultipartyChatDelta.FlushPushUpdates"/>

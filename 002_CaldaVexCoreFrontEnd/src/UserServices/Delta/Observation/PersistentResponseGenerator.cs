@@ -345,7 +345,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Observation
         /// <inheritdoc />
         public IEnumerable<IPersistentResponse> FlushMultipartyChatStateUpdateResponses()
         {
-            return FlushMultipartyChats(SessionDelta.MultipartyChats.ModelIds.ToList(), delta => delta.FlushPersistentUpdates().OfType<MultipartyChatStateUpdate>());
+            return FlushMultipartyChats(SessionDelta.MultipartyChats.ModelIds.ToList(), delta => delta.FlushPersistentStateUpdates());
         }
 
         /// <inheritdoc />
@@ -353,7 +353,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Observation
         {
             AssertionHelper.NotNull(multipartyChatId, "multipartyChatId");
 
-            return FlushMultipartyChats(multipartyChatId.ToEnumerable(), delta => delta.FlushPersistentUpdates().OfType<MultipartyChatStateUpdate>());
+            return FlushMultipartyChats(multipartyChatId.ToEnumerable(), delta => delta.FlushPersistentStateUpdates());
         }
 
         /// <inheritdoc />
