@@ -1,0 +1,86 @@
+namespace CaldaVex.Core.Tests.Host
+{
+    using System;
+    using System.Threading.Tasks;
+
+    using Xunit;
+
+    /// <summary>
+    ///     Private and multiparty chats between two mobile clients, alice and bob, of the back end started through the
+    ///     host's own steps behind the licence gate; each client has subscribed to the chat's conversation screen.
+    /// </summary>
+    [Collection("UCMA stand-in")]
+    public sealed class SessionChatTests : IAsyncLifetime
+    {
+        private BackEnd backEnd;
+
+        private MobileClient alice;
+
+        private MobileClient bob;
+
+        public async Task InitializeAsync()
+        {
+            backEnd = await BackEnd.StartAsync();
+            backEnd.Server.PersistentChatPoolUri = backEnd.Configuration.Ucma.LookupServerAddress;
+            backEnd.Server.SeedUser("sip:alice@localhost", "Alice", password: "Alice-Pa55");
+            backEnd.Server.SeedUser("sip:bob@localhost", "Bob", password: "Bob-Pa55");
+            alice = await LogOnAsync("alice@localhost", "Alice-Pa55");
+            bob = await LogOnAsync("bob@localhost", "Bob-Pa55");
+        }
+
+        public Task DisposeAsync()
+        {
+            backEnd?.Dispose();
+            return Task.CompletedTask;
+        }
+
+        [Fact]
+        public async Task BobAcceptsAlicesPrivateChatAndReadsHerMessageAndAliceReadsHisAnswer()
+        {
+            await SubscribeAsync(alice, "PrivateConversationScreen", "sip:bob@localhost");
+            await SubscribeAsync(bob, "PrivateConversationScreen", "sip:alice@localhost");
+
+            await alice.SendAsync("OpenPrivateChatRequest", "\"chatId\":\"sip:bob@localhost\"");
+            await alice.ReceiveAsync(frame => frame.Contains("PrivateChatStateUpdateResponse") && frame.Contains("Established"));
+            await alice.SendAsync("SendMessageRequest", "\"chatId\":\"sip:bob@localhost\"," + Content("hello bob"));
+            await bob.ReceiveAsync(frame => frame.Contains("Incoming") && frame.Contains("hello bob"));
+
+            await bob.SendAsync("AcceptChatRequest", "\"conversationId\":\"sip:alice@localhost\"");
+            await bob.ReceiveAsync(frame => IsMessages(frame, "hello bob"));
+            await bob.SendAsync("SendMessageRequest", "\"chatId\":\"sip:alice@localhost\"," + Content("hi alice"));
+            await alice.ReceiveAsync(frame => IsMessages(frame, "hi alice"));
+        }
+
+        [Fact]
+        public async Task BobJoinsAlicesMultipartyChatAndReadsItsMessage()
+        {
+            await SubscribeAsync(alice, "MultipartyConversationScreen", "client-multiparty:mp-1");
+            await alice.SendAsync("CreateMultipartyChatRequest", "\"multipartyChatId\":\"client-multiparty:mp-1\",\"subject\":\"plan\",\"userIds\":[\"sip:bob@localhost\"]");
+            var invitation = await bob.ReceiveAsync(frame => frame.Contains("MultipartyChatsUpdateResponse") && frame.Contains("Incoming"));
+            const string Updates = "\"MultipartyChatUpdates\":{\"";
+            var chatId = invitation.Substring(invitation.IndexOf(Updates, StringComparison.Ordinal) + Updates.Length).Split('"')[0];
+            await SubscribeAsync(bob, "MultipartyConversationScreen", chatId);
+            await bob.ReceiveAsync(frame => frame.Contains("MultipartyChatNameUpdate") && frame.Contains("plan"));
+
+            await bob.SendAsync("JoinMultipartyChatRequest", "\"multipartyChatId\":\"" + chatId + "\"");
+            await bob.ReceiveAsync(frame => frame.Contains("MultipartyChatsUpdateResponse") && frame.Contains("\"Joined\""));
+            await alice.SendAsync("SendMessageRequest", "\"chatId\":\"client-multiparty:mp-1\"," + Content("the plan"));
+            await bob.ReceiveAsync(frame => IsMessages(frame, "the plan"));
+        }
+
+        private static bool IsMessages(string frame, string text) => frame.Contains("\"$type\":\"MessagesResponse\"") && frame.Contains(text);
+
+        private static string Content(string text) =>
+            "\"content\":{\"$type\":\"MessageContent\",\"body\":[{\"$type\":\"PlainTextMessagePart\",\"text\":\"" + text + "\"}],\"isAlert\":false}";
+
+        private static Task SubscribeAsync(MobileClient client, string screenType, string chatId) =>
+            client.SendAsync("ChangeSubscriptionRequest", "\"subscriptionUpdate\":{\"$type\":\"SubscriptionUpdate\",\"added\":[{\"$type\":\"DeviceScreenIdentifier\",\"screenType\":\"" + screenType + "\",\"chatId\":\"" + chatId + "\"}],\"removed\":[],\"clear\":false},\"synchronizationId\":2");
+
+        private async Task<MobileClient> LogOnAsync(string userName, string password)
+        {
+            var client = await backEnd.LogOnAsync(userName, password);
+            await client.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\""));
+            return client;
+        }
+    }
+}
