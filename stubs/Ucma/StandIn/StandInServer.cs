@@ -1,6 +1,7 @@
 // Stand-in, in process, for the Skype for Business server (front end, registrar, presence, contact store and the
 // persistent chat pool) that Microsoft UCMA 5.0 endpoints talk to. One instance is the "network": every platform made
-// while it is StandInServer.Current sees the endpoints of the others. Tests reset it and seed users and rooms.
+// while it is StandInServer.Current sees the endpoints of the others. The first one knows the users and rooms of the
+// data beside the assembly (StandInServer.Data.cs), as a host run needs; tests reset it and seed users and rooms.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -33,7 +34,7 @@ namespace Microsoft.Rtc.StandIn
         internal const string UserAgent = "UCMA stand-in server";
 
         private static readonly object CurrentLock = new object();
-        private static StandInServer current = new StandInServer();
+        private static StandInServer current = Load(AppDomain.CurrentDomain.BaseDirectory);
 
         private readonly object syncRoot = new object();
         private readonly Dictionary<string, List<LocalEndpoint>> registry = new Dictionary<string, List<LocalEndpoint>>(StringComparer.Ordinal);
@@ -51,15 +52,10 @@ namespace Microsoft.Rtc.StandIn
         internal EventDispatcher Events { get; } = new EventDispatcher();
 
         /// <summary>Replaces the current server by an empty one and returns it.</summary>
-        public static StandInServer Reset()
-        {
-            lock (CurrentLock)
-            {
-                current.StopFileStore();
-                current = new StandInServer();
-                return current;
-            }
-        }
+        public static StandInServer Reset() => Replace(new StandInServer());
+
+        /// <summary>Replaces the current server by one that knows the users and rooms of the data in <paramref name="dataDirectory"/>, and returns it.</summary>
+        public static StandInServer Reset(string dataDirectory) => Replace(Load(dataDirectory));
 
         /// <summary>Lower-case "sip:user@host" without parameters, the key of every store.</summary>
         public static string Normalize(string uri)
@@ -184,6 +180,16 @@ namespace Microsoft.Rtc.StandIn
             foreach (Tuple<LocalEndpoint, Call, ConversationParticipant> offer in offers)
             {
                 offer.Item1.DeliverIncomingCall(offer.Item2, offer.Item3, toastMessage, customMimeParts);
+            }
+        }
+
+        private static StandInServer Replace(StandInServer next)
+        {
+            lock (CurrentLock)
+            {
+                current.StopFileStore();
+                current = next;
+                return current;
             }
         }
 

@@ -41,9 +41,10 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         /// <summary>
-        ///     Gets the UCMA stand-in the back end's platform connects to.
+        ///     Gets the UCMA stand-in the back end's platform connects to, knowing the users and rooms of its own data as in
+        ///     a host run.
         /// </summary>
-        public StandInServer Server { get; } = StandInServer.Reset();
+        public StandInServer Server { get; } = StandInServer.Reset(AppDomain.CurrentDomain.BaseDirectory);
 
         public HostConfiguration Configuration { get; private set; }
 
