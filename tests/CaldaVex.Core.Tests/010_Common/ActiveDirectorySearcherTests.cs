@@ -84,7 +84,7 @@ namespace CaldaVex.Core.Tests.Common
         {
             var provider = new UcmaEnabledUsersProviderFactory(new ActiveDirectorySearchFilterTemplateTransformer()).CreateEnabledUsersProvider(searcher, ActiveDirectoryConstants.DefaultSearchFilterTemplate);
 
-            Assert.Equal(3, await provider.CountEnabledUsersAsync());
+            Assert.Equal(4, await provider.CountEnabledUsersAsync());
         }
 
         private static ClaimsIdentity Credentials(string userName, string password)
