@@ -1,5 +1,6 @@
 // Stand-in, in process, for the presence store of the Skype for Business server that Microsoft UCMA 5.0 endpoints
-// publish to and subscribe at: categories per SIP URI, the aggregated state, and notifications to owner and watchers.
+// publish to and subscribe at: categories per SIP URI, the aggregated state (the user state when one is set, else the
+// most available machine state of the user's endpoints), and notifications to owner and watchers.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -41,8 +42,12 @@ namespace Microsoft.Rtc.StandIn
                                 record.UserState = published;
                             }
                             break;
-                        case PresenceState state:
+                        case PresenceState state when state.StateType == PresenceStateType.UserState:
                             record.UserState = state.ExpiryTime == 0 ? null : state;
+                            break;
+                        case PresenceState state:
+                            // A machine state is its endpoint's own, kept apart from the user state and the other endpoints'.
+                            if (state.ExpiryTime == 0) { record.MachineStates.Remove(publisher); } else { record.MachineStates[publisher] = state; }
                             break;
                         case Note note:
                             if (note.NoteType == NoteType.OutOfOffice) { record.OutOfOfficeNote = note; } else { record.PersonalNote = note; }
@@ -90,11 +95,13 @@ namespace Microsoft.Rtc.StandIn
                 bool online = registry.TryGetValue(key, out List<LocalEndpoint> endpoints) && endpoints.Count > 0;
                 RemoveExpiredCategories(record, online ? endpoints : new List<LocalEndpoint>());
                 PresenceState user = record.UserState;
-                int availability = user != null && (online || user.IsManual) ? user.AvailabilityValue : online ? 3500 : 18500;
+                PresenceState machine = record.MachineStates.Values.Where(m => m.AvailabilityValue > 0).OrderBy(m => m.AvailabilityValue).FirstOrDefault();
+                PresenceState aggregated = user != null && (online || user.IsManual) ? user : machine;
+                int availability = aggregated?.AvailabilityValue ?? (online ? 3500 : 18500);
                 directory.TryGetValue(key, out StandInUser person);
                 return new PresenceSnapshot
                 {
-                    Aggregate = new AggregateState(availability, user?.Activity, user?.DeviceType ?? DeviceType.Computer, user?.IsManual ?? false, user?.LastActive ?? DateTime.UtcNow),
+                    Aggregate = new AggregateState(availability, aggregated?.Activity, aggregated?.DeviceType ?? DeviceType.Computer, aggregated?.IsManual ?? false, aggregated?.LastActive ?? DateTime.UtcNow),
                     Categories = new ReadOnlyCollection<PresenceCategoryWithMetaData>(record.Categories.Values.ToList()),
                     ContactCard = new ContactCard(person?.DisplayName, person?.Email),
                     PersonalNote = record.PersonalNote,
@@ -173,10 +180,14 @@ namespace Microsoft.Rtc.StandIn
 
         /// <summary>
         /// Drops categories whose life is over: Endpoint ones once their publisher is gone, User ones once no endpoint of
-        /// the user is registered, Time ones once their seconds ran out.
+        /// the user is registered, Time ones once their seconds ran out; and the machine states of endpoints that are gone.
         /// </summary>
         private static void RemoveExpiredCategories(PresenceRecord record, List<LocalEndpoint> registered)
         {
+            foreach (LocalEndpoint gone in record.MachineStates.Keys.Where(e => !registered.Contains(e)).ToList())
+            {
+                record.MachineStates.Remove(gone);
+            }
             DateTime now = DateTime.UtcNow;
             foreach (PresenceCategoryWithMetaData category in record.Categories.Values.ToList())
             {
@@ -206,6 +217,7 @@ namespace Microsoft.Rtc.StandIn
             public readonly Dictionary<string, PresenceCategoryWithMetaData> Categories = new Dictionary<string, PresenceCategoryWithMetaData>(StringComparer.Ordinal);
             public readonly HashSet<string> AcknowledgedWatchers = new HashSet<string>(StringComparer.Ordinal);
             public readonly Dictionary<string, LocalEndpoint> Publishers = new Dictionary<string, LocalEndpoint>(StringComparer.Ordinal);
+            public readonly Dictionary<LocalEndpoint, PresenceState> MachineStates = new Dictionary<LocalEndpoint, PresenceState>();
             public PresenceState UserState;
             public Note PersonalNote;
             public Note OutOfOfficeNote;

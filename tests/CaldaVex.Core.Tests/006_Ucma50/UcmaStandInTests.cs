@@ -79,6 +79,23 @@ namespace CaldaVex.Core.Tests.Ucma50
             Assert.True(await WithinTimeout(busy.Task));
         }
 
+        /// <summary>
+        /// The server aggregates a user's presence from the user state when one is set, over any machine state its
+        /// endpoints publish (as 009 does at every log-on), and from the machine state only without one.
+        /// </summary>
+        [Fact]
+        public async Task AggregatedPresenceIsTheUserStateOverMachineStatesAndAMachineStateWithoutOne()
+        {
+            var (_, alice, bob) = await SignInAsync();
+            await WithinTimeout(bob.PresenceServices.UpdatePresenceStateAsync(WrappedPresenceStateType.EndpointState, 15500, null, WrappedDeviceType.Computer));
+            Assert.Equal(WrappedPresenceAvailability.Away, await QueryAvailabilityAsync(alice, Bob));
+
+            await WithinTimeout(bob.PresenceServices.UpdatePresenceStateAsync(WrappedPresenceStateType.UserState, 6500, null));
+            await WithinTimeout(bob.PresenceServices.UpdatePresenceStateAsync(WrappedPresenceStateType.EndpointState, 3500, null, WrappedDeviceType.Computer));
+
+            Assert.Equal(WrappedPresenceAvailability.Busy, await QueryAvailabilityAsync(alice, Bob));
+        }
+
         [Fact]
         public async Task ConferenceRelaysAMessageToTheInvitedMember()
         {
@@ -139,6 +156,12 @@ namespace CaldaVex.Core.Tests.Ucma50
             await WithinTimeout(alice.EstablishAsync());
             await WithinTimeout(bob.EstablishAsync());
             return (platform, alice, bob);
+        }
+
+        private static async Task<WrappedPresenceAvailability?> QueryAvailabilityAsync(UserEndpoint user, string target)
+        {
+            var notifications = await WithinTimeout(user.PresenceServices.PresenceQueryAsync(new[] { target }, new[] { "state" }, null));
+            return notifications.Single().AggregatedPresenceState?.Availability;
         }
 
         private async Task<IWrappedChatRoomSession> JoinAsync(UserEndpoint user, Uri room)
