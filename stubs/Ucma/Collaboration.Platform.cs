@@ -7,6 +7,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Rtc.Collaboration.ComponentModel;
 using Microsoft.Rtc.Collaboration.ContactsGroups;
@@ -347,6 +348,7 @@ namespace Microsoft.Rtc.Collaboration
 
         public IAsyncResult BeginEstablish(AsyncCallback userCallback, object state)
         {
+            SynchronizationContext caller = SynchronizationContext.Current;
             return Apm.Run(() =>
             {
                 if (!Platform.IsStarted)
@@ -356,15 +358,33 @@ namespace Microsoft.Rtc.Collaboration
                 Server.Authenticate(OwnerUri, (this as UserEndpoint)?.Credential);
                 SetState(LocalEndpointState.Idle, LocalEndpointState.Establishing, LocalEndpointStateTransitionReason.None);
                 (InnerEndpoint as SipEndpoint)?.SetRegistrationState(RegistrationState.Registering, RegistrationTransitionReason.None);
-                // The owner's own presence is subscribed to along with the registration.
-                LocalOwnerPresence.NotifySubscriptionState(CollaborationSubscriptionState.Idle, CollaborationSubscriptionState.Subscribing);
                 Server.Register(this);
-                LocalOwnerPresence.NotifySubscriptionState(CollaborationSubscriptionState.Subscribing, CollaborationSubscriptionState.Subscribed);
                 Platform.AddEndpoint(this);
                 (InnerEndpoint as SipEndpoint)?.SetRegistrationState(RegistrationState.Registered, RegistrationTransitionReason.None);
                 SetState(LocalEndpointState.Establishing, LocalEndpointState.Established, LocalEndpointStateTransitionReason.None);
                 return new SipResponseData(200, "OK", OwnerUri);
-            }, userCallback, state);
+            }, result =>
+            {
+                // The platform subscribes to the owner's own presence once the endpoint is established, after the caller
+                // has heard so (on the caller's synchronization context, if it has one, behind the continuation posted
+                // there), as a server's first notification comes a round trip later: it reaches the handlers that the
+                // caller attaches on establishment.
+                try
+                {
+                    userCallback?.Invoke(result);
+                }
+                finally
+                {
+                    if (caller != null)
+                    {
+                        caller.Post(_ => LocalOwnerPresence.Subscribe(), null);
+                    }
+                    else
+                    {
+                        LocalOwnerPresence.Subscribe();
+                    }
+                }
+            }, state);
         }
 
         public SipResponseData EndEstablish(IAsyncResult result) => Apm.End<SipResponseData>(result);
@@ -495,11 +515,7 @@ namespace Microsoft.Rtc.Collaboration
             }
             Server.Events.Raise(this, StateChanged, new LocalEndpointStateChangedEventArgs(previous, LocalEndpointState.Terminating, LocalEndpointStateTransitionReason.None));
             Server.Unregister(this);
-            if (previous == LocalEndpointState.Established)
-            {
-                LocalOwnerPresence.NotifySubscriptionState(CollaborationSubscriptionState.Subscribed, CollaborationSubscriptionState.Unsubscribing);
-                LocalOwnerPresence.NotifySubscriptionState(CollaborationSubscriptionState.Unsubscribing, CollaborationSubscriptionState.Terminated);
-            }
+            LocalOwnerPresence.Unsubscribe();
             Platform.RemoveEndpoint(this);
             if (previous == LocalEndpointState.Established)
             {

@@ -390,10 +390,15 @@ namespace Microsoft.Rtc.Collaboration.Presence
         public Collection<Subscriber> WatcherList { get; }
     }
 
-    /// <summary>The presence of the endpoint's owner: what it publishes and what the server tells it back.</summary>
+    /// <summary>
+    /// The presence of the endpoint's owner: what it publishes and what the server tells it back, through the
+    /// subscription to its own presence that the platform holds while the endpoint is established.
+    /// </summary>
     public class LocalOwnerPresence
     {
+        private readonly object syncRoot = new object();
         private readonly LocalEndpoint endpoint;
+        private bool subscribed;
 
         internal LocalOwnerPresence(LocalEndpoint endpoint)
         {
@@ -443,8 +448,51 @@ namespace Microsoft.Rtc.Collaboration.Presence
 
         public void EndAcknowledgeSubscriber(IAsyncResult result) => Apm.End(result);
 
+        /// <summary>
+        /// Starts the subscription to the owner's own presence, once the endpoint is established: its first notification
+        /// carries the presence as it stands, and the server's later ones follow it.
+        /// </summary>
+        internal void Subscribe()
+        {
+            lock (syncRoot)
+            {
+                if (subscribed || endpoint.State != LocalEndpointState.Established)
+                {
+                    return;
+                }
+                subscribed = true;
+                NotifySubscriptionState(CollaborationSubscriptionState.Idle, CollaborationSubscriptionState.Subscribing);
+                NotifySubscriptionState(CollaborationSubscriptionState.Subscribing, CollaborationSubscriptionState.Subscribed);
+                endpoint.Server.Events.Raise(this, PresenceNotificationReceived, new LocalPresentityNotificationEventArgs(endpoint.Server.GetSnapshot(endpoint.OwnerUri)));
+            }
+        }
+
+        /// <summary>Ends the subscription to the owner's own presence, when the endpoint terminates.</summary>
+        internal void Unsubscribe()
+        {
+            lock (syncRoot)
+            {
+                if (!subscribed)
+                {
+                    return;
+                }
+                subscribed = false;
+                NotifySubscriptionState(CollaborationSubscriptionState.Subscribed, CollaborationSubscriptionState.Unsubscribing);
+                NotifySubscriptionState(CollaborationSubscriptionState.Unsubscribing, CollaborationSubscriptionState.Terminated);
+            }
+        }
+
+        /// <summary>Tells the owner its presence as the server now holds it; nothing before the subscription starts.</summary>
         internal void Notify(PresenceSnapshot snapshot)
-            => endpoint.Server.Events.Raise(this, PresenceNotificationReceived, new LocalPresentityNotificationEventArgs(snapshot));
+        {
+            lock (syncRoot)
+            {
+                if (subscribed)
+                {
+                    endpoint.Server.Events.Raise(this, PresenceNotificationReceived, new LocalPresentityNotificationEventArgs(snapshot));
+                }
+            }
+        }
 
         internal void NotifySubscriptionState(CollaborationSubscriptionState previous, CollaborationSubscriptionState next)
             => endpoint.Server.Events.Raise(this, SubscriptionStateChange, new PresenceSubscriptionStateChangedEventArgs(previous, next));
