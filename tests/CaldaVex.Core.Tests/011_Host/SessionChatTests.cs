@@ -21,9 +21,6 @@ namespace CaldaVex.Core.Tests.Host
         public async Task InitializeAsync()
         {
             backEnd = await BackEnd.StartAsync();
-            backEnd.Server.PersistentChatPoolUri = backEnd.Configuration.Ucma.LookupServerAddress;
-            backEnd.Server.SeedUser("sip:alice@localhost", "Alice", password: "Alice-Pa55");
-            backEnd.Server.SeedUser("sip:bob@localhost", "Bob", password: "Bob-Pa55");
             alice = await LogOnAsync("alice@localhost", "Alice-Pa55");
             bob = await LogOnAsync("bob@localhost", "Bob-Pa55");
         }

@@ -3,6 +3,7 @@ namespace CaldaVex.Core.Tests.Host
     using System;
     using System.Diagnostics;
     using System.IO;
+    using System.Linq;
     using System.Security.Cryptography.X509Certificates;
 
     using Xunit;
@@ -19,27 +20,58 @@ namespace CaldaVex.Core.Tests.Host
 
         public TokenSigningCertificate()
         {
-            Run("openssl", "genrsa -out token.pem 2048");
-            Run("openssl", "rsa -in token.pem -outform PVK -pvk-none -out token.pvk");
-            Run("makecert", "-r -n \"CN=CaldaVex test token signing\" -sv token.pvk -p12 token.pfx secret token.cer");
-            Run("certmgr", "-importKey -c -p secret My token.pfx");
-            Run("certmgr", "-add -c -p secret My token.pfx");
-            // The public part only: a private key loaded here (from the .pfx) is one Mono deletes from the key store when it
-            // is finalized.
-            Run("openssl", "pkcs12 -in token.pfx -passin pass:secret -nokeys -out token.crt");
-            Run("openssl", "x509 -in token.crt -outform DER -out token.der");
-            certificate = new X509Certificate2(Path.Combine(directory, "token.der"));
+            // Mono's store now and then holds a key that certmgr imported without a usable private key (about one in
+            // fifteen); such a certificate is removed and made again.
+            for (var attempt = 1; ; attempt++)
+            {
+                Run("openssl", "genrsa -out token.pem 2048");
+                Run("openssl", "rsa -in token.pem -outform PVK -pvk-none -out token.pvk");
+                Run("makecert", "-r -n \"CN=CaldaVex test token signing\" -sv token.pvk -p12 token.pfx secret token.cer");
+                Run("certmgr", "-importKey -c -p secret My token.pfx");
+                Run("certmgr", "-add -c -p secret My token.pfx");
+                // The public part only: a private key loaded here (from the .pfx) is one Mono deletes from the key store when
+                // it is finalized.
+                Run("openssl", "pkcs12 -in token.pfx -passin pass:secret -nokeys -out token.crt");
+                Run("openssl", "x509 -in token.crt -outform DER -out token.der");
+                certificate = new X509Certificate2(Path.Combine(directory, "token.der"));
+                if (HasPrivateKeyInStore() || attempt == 5)
+                {
+                    Assert.True(HasPrivateKeyInStore(), "The store holds no usable private key of the token signing certificate.");
+                    return;
+                }
+
+                RemoveFromStore();
+            }
         }
 
         public string Thumbprint => certificate.Thumbprint;
 
         public void Dispose()
         {
+            RemoveFromStore();
+            Directory.Delete(directory, true);
+        }
+
+        private bool HasPrivateKeyInStore()
+        {
+            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadOnly);
+            try
+            {
+                return store.Certificates.Find(X509FindType.FindByThumbprint, certificate.Thumbprint, false).Cast<X509Certificate2>().Any(stored => stored.HasPrivateKey);
+            }
+            finally
+            {
+                store.Close();
+            }
+        }
+
+        private void RemoveFromStore()
+        {
             var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
             store.Open(OpenFlags.ReadWrite);
             store.Remove(certificate);
             store.Close();
-            Directory.Delete(directory, true);
         }
 
         private void Run(string tool, string arguments)

@@ -29,9 +29,6 @@ namespace CaldaVex.Core.Tests.Host
             using (var backEnd = await BackEnd.StartAsync(new Dictionary<string, string> { { "global.setuserphoto.enabled", "True" } }))
             using (var http = new HttpClient())
             {
-                backEnd.Server.PersistentChatPoolUri = backEnd.Configuration.Ucma.LookupServerAddress;
-                backEnd.Server.SeedUser("sip:alice@localhost", "Alice", "alice@localhost", "Alice-Pa55");
-                backEnd.Server.SeedUser("sip:bob@localhost", "Bob", "bob@localhost", "Bob-Pa55");
                 var alice = await backEnd.LogOnAsync("alice@localhost", "Alice-Pa55");
                 var bob = await backEnd.LogOnAsync("bob@localhost", "Bob-Pa55");
                 var sessionId = Regex.Match(await alice.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\"")), "\"SessionId\":\"([^\"]+)\"").Groups[1].Value;
