@@ -11,6 +11,7 @@ namespace CaldaVex.Core.Tests.Host
     using System.Threading;
     using System.Threading.Tasks;
 
+    using CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling;
     using CaldaVex.Core.Host;
     using CaldaVex.Core.Host.Configuration;
     using CaldaVex.Core.Host.Data.Licensing;
@@ -34,6 +35,8 @@ namespace CaldaVex.Core.Tests.Host
 
         private readonly Stack<IDisposable> started = new Stack<IDisposable>();
 
+        private readonly Startup startup = new Startup();
+
         private readonly string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cvx-back-end-" + Guid.NewGuid().ToString("N"))).FullName;
 
         private BackEnd()
@@ -47,6 +50,11 @@ namespace CaldaVex.Core.Tests.Host
         public StandInServer Server { get; } = StandInServer.Reset(AppDomain.CurrentDomain.BaseDirectory);
 
         public HostConfiguration Configuration { get; private set; }
+
+        /// <summary>
+        ///     Gets the host's connector coupler (step 4), which makes the connectors of its sessions.
+        /// </summary>
+        public IThrottlingLegacyConnectorFactory ConnectorFactory => startup.ConnectorFactory;
 
         /// <summary>
         ///     Gets the URL of the mobile session service, where the identification and file transfer services listen.
@@ -73,11 +81,21 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         /// <summary>
-        ///     Logs a mobile client on as the README says: a log-on token from the identification service for the user's
-        ///     name and password, then a log-on request over the mobile WebSocket; returns the client once the back end
-        ///     has answered the log-on, successfully or not.
+        ///     Logs a mobile client on as the README says and returns it once the log-on has succeeded.
         /// </summary>
         public async Task<MobileClient> LogOnAsync(string userName, string password)
+        {
+            var client = await ConnectAsync(userName, password);
+            await client.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\""));
+            return client;
+        }
+
+        /// <summary>
+        ///     Connects a mobile client as the README says: a log-on token from the identification service for the user's
+        ///     name and password, then a log-on request over the mobile WebSocket; returns the client once the request is
+        ///     sent.
+        /// </summary>
+        public async Task<MobileClient> ConnectAsync(string userName, string password)
         {
             string token;
             using (var http = new HttpClient())
@@ -92,7 +110,6 @@ namespace CaldaVex.Core.Tests.Host
             started.Push(client);
             await client.SendAsync("LogOnRequest", "\"deviceId\":{\"$type\":\"AndroidPhoneDeviceId\",\"deviceId\":\"" + userName + "-phone\"},\"devicePushToken\":null," +
                 "\"authenticationToken\":\"" + token + "\",\"presenceState\":\"Available\",\"disabledModalities\":\"None\",\"synchronizationId\":1,\"clientUnsupportedModalities\":\"None\"");
-            await client.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\"") || frame.Contains("\"$type\":\"ErrorResponse\""));
             return client;
         }
 
@@ -150,7 +167,6 @@ namespace CaldaVex.Core.Tests.Host
 
             Configuration = HostJobsTests.ReadShippedConfiguration(settings);
             SessionServiceUrl = Startup.GetMobileSessionServiceUrl(Configuration.Mobile);
-            var startup = new Startup();
             started.Push(startup);
             var licenses = new LicenseCollection(new ILicense[] { new MobileModuleLicense(), new WebModuleLicense(), new ApiModuleLicense(), new UnlimitedDeviceCapacityLicense(), new UnlimitedUserCapacityLicense() },
                 DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1), Enumerable.Empty<ILicenseMetadata>());
@@ -171,6 +187,8 @@ namespace CaldaVex.Core.Tests.Host
         private readonly List<string> received = new List<string>();
 
         private int requestId;
+
+        private int synchronizationId = 1;
 
         private MobileClient()
         {
@@ -194,7 +212,18 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         /// <summary>
-        ///     The first frame received that meets the condition, waiting for it as long as the timeout allows.
+        ///     Subscribes to one of the client's screens (a chat's conversation, a user's info), as a client does before it
+        ///     shows it.
+        /// </summary>
+        public Task SubscribeAsync(string screenType, string chatId)
+        {
+            return SendAsync("ChangeSubscriptionRequest", "\"subscriptionUpdate\":{\"$type\":\"SubscriptionUpdate\",\"added\":[{\"$type\":\"DeviceScreenIdentifier\"," +
+                "\"screenType\":\"" + screenType + "\",\"chatId\":\"" + chatId + "\"}],\"removed\":[],\"clear\":false},\"synchronizationId\":" + Interlocked.Increment(ref synchronizationId));
+        }
+
+        /// <summary>
+        ///     The first frame received that meets the condition, waiting for it as long as the timeout allows and the
+        ///     connection is open.
         /// </summary>
         public Task<string> ReceiveAsync(Func<string, bool> condition)
         {
@@ -213,25 +242,43 @@ namespace CaldaVex.Core.Tests.Host
             });
         }
 
+        /// <summary>
+        ///     Gets whether the back end has closed the connection (or the socket is lost).
+        /// </summary>
+        public bool IsClosed => socket.State != WebSocketState.Open;
+
         public void Dispose()
         {
             socket.Dispose();
         }
 
+        /// <summary>
+        ///     Keeps the frames the back end sends until it closes the connection; no frame comes after that.
+        /// </summary>
         private async Task ReadAsync()
         {
             var buffer = new byte[256 * 1024];
-            while (socket.State == WebSocketState.Open)
+            try
             {
-                var length = 0;
-                WebSocketReceiveResult result;
-                do
+                while (socket.State == WebSocketState.Open)
                 {
-                    result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer, length, buffer.Length - length), CancellationToken.None);
-                    length += result.Count;
+                    var length = 0;
+                    WebSocketReceiveResult result;
+                    do
+                    {
+                        result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer, length, buffer.Length - length), CancellationToken.None);
+                        length += result.Count;
+                    }
+                    while (!result.EndOfMessage);
+                    if (result.MessageType == WebSocketMessageType.Text)
+                    {
+                        frames.Add(Encoding.UTF8.GetString(buffer, 0, length));
+                    }
                 }
-                while (!result.EndOfMessage);
-                frames.Add(Encoding.UTF8.GetString(buffer, 0, length));
+            }
+            finally
+            {
+                frames.CompleteAdding();
             }
         }
     }

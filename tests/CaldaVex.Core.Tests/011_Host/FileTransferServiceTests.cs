@@ -39,10 +39,10 @@ namespace CaldaVex.Core.Tests.Host
     {
         private static readonly SecurityKey DownloadKey = new RsaSecurityKey(new RSACryptoServiceProvider(2048));
 
-        internal static readonly IFileDownloadTokenHandler FileDownloadTokens = new FileDownloadTokenHandler(
+        private static readonly IFileDownloadTokenHandler FileDownloadTokens = new FileDownloadTokenHandler(
             new JsonWebTokenProvider("host", "filedownload", DownloadKey, TimeSpan.FromMinutes(5)), new JsonWebTokenHandler("host", "filedownload", DownloadKey));
 
-        internal static readonly IUserPhotoDownloadTokenHandler PhotoTokens = new UserPhotoDownloadTokenHandler(
+        private static readonly IUserPhotoDownloadTokenHandler PhotoTokens = new UserPhotoDownloadTokenHandler(
             new JsonWebTokenProvider("host", "userphotodownload", DownloadKey, TimeSpan.FromMinutes(5)), new JsonWebTokenHandler("host", "userphotodownload", DownloadKey));
 
         private readonly UserServicesSessionsManager sessionsManager = new UserServicesSessionsManager(new UserServicesSessionsCache(new InMemoryCounter("Mobile sessions")),
@@ -111,7 +111,7 @@ namespace CaldaVex.Core.Tests.Host
         ///     Opens the mobile file transfer service of the given sessions as the host does, on a free loopback port
         ///     without TLS.
         /// </summary>
-        internal static ServiceHost OpenFileTransferService(IUserServicesSessionsManager sessions, out string url)
+        private static ServiceHost OpenFileTransferService(IUserServicesSessionsManager sessions, out string url)
         {
             var port = NetworkHttpClientTests.GetFreePort();
             var configuration = HostConfiguration.Read(new NameValueCollection

@@ -5,7 +5,6 @@ namespace CaldaVex.Core.Tests.Host
     using System.Collections.Generic;
     using System.Collections.Specialized;
     using System.Configuration;
-    using System.DirectoryServices.Protocols;
     using System.IO;
     using System.Linq;
     using System.Net;
@@ -13,75 +12,34 @@ namespace CaldaVex.Core.Tests.Host
     using System.Net.Http.Headers;
     using System.Security.Claims;
     using System.Text.RegularExpressions;
-    using System.Threading;
     using System.Threading.Tasks;
 
     using CaldaVex.Core.Collaboration.Connectors;
-    using CaldaVex.Core.Collaboration.Connectors.Throttling;
     using CaldaVex.Core.Collaboration.Model;
     using CaldaVex.Core.Collaboration.Model.Messages;
     using CaldaVex.Core.Collaboration.Model.Preferences;
     using CaldaVex.Core.Collaboration.Model.Presence;
     using CaldaVex.Core.Collaboration.Model.Users;
     using CaldaVex.Core.Common;
-    using CaldaVex.Core.Common.ActiveDirectory;
     using CaldaVex.Core.Common.Concurrency.Tap;
-    using CaldaVex.Core.Common.Configuration;
-    using CaldaVex.Core.Common.Identity;
-    using CaldaVex.Core.Common.Monitoring;
-    using CaldaVex.Core.Common.Runtime;
-    using CaldaVex.Core.Common.Scheduling;
-    using CaldaVex.Core.Common.Scheduling.Tasks;
-    using CaldaVex.Core.Common.Utilities;
     using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
     using CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts;
     using CaldaVex.Core.FrontEnd.Compatibility.Model.Events;
-    using CaldaVex.Core.FrontEnd.Mobile;
-    using CaldaVex.Core.FrontEnd.Mobile.Session;
-    using CaldaVex.Core.FrontEnd.Session;
     using CaldaVex.Core.FrontEnd.UserServices;
-    using CaldaVex.Core.FrontEnd.UserServices.Connection.Validation;
-    using CaldaVex.Core.FrontEnd.UserServices.FileTransfer;
-    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Device;
-    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Groups;
-    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Screens;
-    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests;
-    using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
-    using CaldaVex.Core.FrontEnd.UserServices.Session;
     using CaldaVex.Core.Host;
     using CaldaVex.Core.Host.Configuration;
-    using CaldaVex.Core.Host.Data.Configuration;
-    using CaldaVex.Core.Host.Transport;
-    using CaldaVex.Core.Infrastructure.Exchange;
-    using CaldaVex.Core.Infrastructure.Ucma50.Collaboration;
-    using CaldaVex.Core.Tests.FrontEnd;
-    using CaldaVex.Stubs.Ldap;
-    using CaldaVex.Core.Ucma;
-    using CaldaVex.Core.Ucma.ActiveDirectory;
-    using CaldaVex.Core.Ucma.FileTransfer;
-    using CaldaVex.Core.Ucma.Identity;
-    using CaldaVex.Core.Ucma.Preferences.Database;
-    using CaldaVex.Core.Ucma.Runtime;
-    using Microsoft.IdentityModel.Tokens;
-    using Microsoft.Rtc.Collaboration;
-    using Microsoft.Rtc.Collaboration.PersistentChat;
-    using Microsoft.Rtc.StandIn;
     using CaldaVex.Core.Tests.Common;
     using Xunit;
     using LegacyPresenceState = CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts.PresenceState;
     using ILegacyConnector = CaldaVex.Core.FrontEnd.Compatibility.Connectors.IConnector;
     using PresenceState = CaldaVex.Core.Collaboration.Model.Users.PresenceState;
-    using ProtocolModalities = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Modality.SupportedModalities;
-    using ProtocolPresenceState = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Users.PresenceState;
     using ApplicationType = CaldaVex.Core.Collaboration.Connectors.ApplicationType;
     using ComposingStateChangedEventArgs = CaldaVex.Core.Collaboration.Connectors.ComposingStateChangedEventArgs;
 
     /// <summary>
-    ///     The jobs of the back end, behind the licence gate: two users' connectors made by the host's connector
-    ///     coupler over the UCMA connector factory, the UCMA 5.0 platform factory and the UCMA stand-in, with the
-    ///     shipped local configuration (its Active Directory the directory stand-in on a free port), logged on with
-    ///     the claims of the mobile module's log-on token and driven
-    ///     through the connector calls the session model makes; mobile sessions made by the host's sessions manager
+    ///     The jobs of the back end started through the host's own steps behind the licence gate (<see cref="BackEnd" />):
+    ///     users' connectors made by the host's connector coupler, logged on with the claims of the mobile module's log-on
+    ///     token and driven through the connector calls the session model makes; mobile clients over the host's WebSocket
     ///     where the session path serves a job.
     /// </summary>
     [Collection("UCMA stand-in")]
@@ -95,38 +53,17 @@ namespace CaldaVex.Core.Tests.Host
 
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
 
-        private readonly StandInServer server = StandInServer.Reset();
-
-        private readonly DirectoryServer activeDirectory = new DirectoryServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "directory.ldif"), 0);
-
-        private readonly HostConfiguration configuration;
-
-        private readonly string directory = Path.Combine(Path.GetTempPath(), "cvx-host-jobs-" + Guid.NewGuid().ToString("N"));
-
         private readonly List<IDisposable> started = new List<IDisposable>();
 
-        private ConnectorCouplerFactory coupler;
+        private BackEnd backEnd;
 
         private CoupledConnector<ILegacyConnector, IShimmableConnector> alice;
 
         private CoupledConnector<ILegacyConnector, IShimmableConnector> bob;
 
-        private UserServicesSessionsManager sessionsManager;
-
-        public HostJobsTests()
-        {
-            started.Add(activeDirectory);
-            configuration = ReadShippedConfiguration(new Dictionary<string, string> { { "connector.ucma.activedirectory.port", activeDirectory.Port.ToString() } });
-        }
-
         public async Task InitializeAsync()
         {
-            server.PersistentChatPoolUri = configuration.Ucma.LookupServerAddress;
-            server.SeedUser(Alice, "Alice", password: "Alice-Pa55");
-            server.SeedUser(Bob, "Bob", password: "Bob-Pa55");
-            server.SeedUser(Carol, "Carol", password: "Carol-Pa55");
-
-            coupler = await BuildConnectorCouplerAsync();
+            backEnd = await BackEnd.StartAsync();
             alice = await LogOnAsync(Alice);
             bob = await LogOnAsync(Bob);
         }
@@ -138,38 +75,8 @@ namespace CaldaVex.Core.Tests.Host
                 part.Dispose();
             }
 
-            if (Directory.Exists(directory))
-            {
-                Directory.Delete(directory, true);
-            }
-
+            backEnd?.Dispose();
             return Task.CompletedTask;
-        }
-
-        [Fact]
-        public async Task MobileLogOnWithUserNameAndPasswordOpensASessionOnTheServer()
-        {
-            var carol = await OpenSessionAsync("carol@localhost");
-
-            var response = await Eventually(() => carol.Connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
-            Assert.Equal(Carol, response.LoggedInUserId);
-            Assert.Contains("\"LoggedInUserId\":\"sip:carol@localhost\"", new JsonClientProtocolCodec().EncodeResponse(response));
-        }
-
-        [Fact]
-        public async Task MessageSentThroughASessionReachesTheOtherUser()
-        {
-            var carol = (await OpenSessionAsync("carol@localhost")).Connection;
-            await Eventually(() => carol.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
-            var received = Next<MessageReceivedEventArgs>(h => bob.Connector.MessageReceived += h);
-            AcceptChatRequests(bob);
-
-            carol.Receive(new OpenPrivateChatRequest(2, Bob));
-            carol.Receive(new SendMessageRequest(3, Bob, Text("hello bob")));
-
-            var message = await WithinTimeout(received);
-            Assert.Equal(Carol, message.ChatId);
-            Assert.Equal("hello bob", ((PlainTextMessagePart)message.Message.Content.Body.Single()).Text);
         }
 
         /// <summary>
@@ -179,17 +86,16 @@ namespace CaldaVex.Core.Tests.Host
         [Fact]
         public async Task RoomJoinedThroughASessionIsAnsweredAndRelaysAMemberMessage()
         {
-            var room = server.SeedRoom("Release", "Release planning", new[] { Alice, Carol }).ToString();
+            var room = backEnd.Server.SeedRoom("Release", "Release planning", new[] { Alice, Carol }).ToString();
             await WithinTimeout(alice.Connector.JoinGroupAsync(room));
-            var carol = (await OpenSessionAsync("carol@localhost")).Connection;
-            await Eventually(() => carol.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
+            var carol = await backEnd.LogOnAsync("carol@localhost", "Carol-Pa55");
 
-            carol.Receive(new ChangeSubscriptionRequest(2, new SubscriptionUpdate(new[] { new DeviceScreenIdentifier(DeviceScreenType.ChatRoomConversationScreen, room) }, new ISubscriptionDefinition[0], false), 1));
-            carol.Receive(new JoinGroupRequest(3, room, "Release"));
+            await carol.SubscribeAsync("ChatRoomConversationScreen", room);
+            await carol.SendAsync("JoinGroupRequest", "\"groupId\":\"" + room + "\",\"lastKnownGroupName\":\"Release\"");
 
-            await Eventually(() => carol.Sent.OfType<GroupsUpdatesResponse>().SelectMany(r => r.GroupUpdates[room]).OfType<JoinedStateUpdate>().FirstOrDefault(u => u.JoinedState == JoinedState.Joined));
+            await carol.ReceiveAsync(frame => frame.Contains("\"$type\":\"GroupsUpdatesResponse\"") && frame.Contains("\"JoinedState\":\"Joined\""));
             await WithinTimeout(alice.Connector.SendMessageAsync(room, Text("build is green")));
-            await Eventually(() => carol.Sent.OfType<MessagesResponse>().FirstOrDefault(r => r.ChatId == room && r.Messages.Any()));
+            await carol.ReceiveAsync(frame => frame.Contains("\"$type\":\"MessagesResponse\"") && frame.Contains("build is green"));
         }
 
         [Theory]
@@ -197,10 +103,10 @@ namespace CaldaVex.Core.Tests.Host
         [InlineData("carol@localhost", "Alice-Pa55")]
         public async Task SessionOfAnUnknownUserOrWithAWrongPasswordEndsWithoutLoggingOn(string userName, string password)
         {
-            var session = await OpenSessionAsync(userName, password);
+            var client = await backEnd.ConnectAsync(userName, password);
 
-            Assert.True(SpinWait.SpinUntil(() => !sessionsManager.HasSession(session.SessionId), Timeout));
-            Assert.Empty(session.Connection.Sent.OfType<LogOnSuccessResponse>());
+            await Assert.ThrowsAnyAsync<Exception>(() => client.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\"")));
+            Assert.True(client.IsClosed);
         }
 
         [Fact]
@@ -213,20 +119,6 @@ namespace CaldaVex.Core.Tests.Host
             carol.LegacyConnector.LogOn(Identity("carol@localhost"), LegacyPresenceState.Available, false, null);
 
             Assert.Equal(Carol, (await Eventually(() => events.OfType<LogOnSuccessEvent>().FirstOrDefault())).LoggedInUserId);
-        }
-
-        [Fact]
-        public async Task MessageSentByOneUserReachesTheOther()
-        {
-            var received = Next<MessageReceivedEventArgs>(h => bob.Connector.MessageReceived += h);
-            AcceptChatRequests(bob);
-            alice.Connector.OpenChat(Bob);
-
-            await WithinTimeout(alice.Connector.SendMessageAsync(Bob, Text("hello bob")));
-
-            var message = await WithinTimeout(received);
-            Assert.Equal(Alice, message.ChatId);
-            Assert.Equal("hello bob", ((PlainTextMessagePart)message.Message.Content.Body.Single()).Text);
         }
 
         [Fact]
@@ -249,13 +141,12 @@ namespace CaldaVex.Core.Tests.Host
         [Fact]
         public async Task PresenceSetInASessionReachesTheOthersSubscription()
         {
-            var carol = (await OpenSessionAsync("carol@localhost")).Connection;
-            await Eventually(() => carol.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
+            var carol = await backEnd.LogOnAsync("carol@localhost", "Carol-Pa55");
             var busy = Next<UserMetadataReceivedEventArgs>(h => bob.Connector.UserMetadataReceived += h,
                 e => e.Update.UserId == Carol && e.Update.Metadata.OfType<PresenceStateMetadata>().Any(m => m.PresenceState == PresenceState.Busy));
             await WithinTimeout(bob.Connector.SubscribeUsersAsync(new[] { Carol }, SubscriptionMode.Transient));
 
-            carol.Receive(new SetPresenceRequest(2, ProtocolPresenceState.Busy));
+            await carol.SendAsync("SetPresenceRequest", "\"state\":\"Busy\"");
 
             await WithinTimeout(busy);
         }
@@ -272,24 +163,11 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         [Fact]
-        public async Task RoomMessageReachesTheOtherMember()
-        {
-            var room = server.SeedRoom("Release", "Release planning", new[] { Alice, Bob }).ToString();
-            await WithinTimeout(alice.Connector.JoinGroupAsync(room));
-            await WithinTimeout(bob.Connector.JoinGroupAsync(room));
-            var received = Next<MessageReceivedEventArgs>(h => bob.Connector.MessageReceived += h, e => e.ChatId == room);
-
-            await WithinTimeout(alice.Connector.SendMessageAsync(room, Text("build is green")));
-
-            Assert.Equal("build is green", ((PlainTextMessagePart)(await WithinTimeout(received)).Message.Content.Body.Single()).Text);
-        }
-
-        [Fact]
         public async Task RoomFileUploadedByOneMemberIsDownloadedWholeByAnother()
         {
             var content = Enumerable.Range(0, 150000).Select(i => (byte)(i * 7)).ToArray();
             ServeFileStoreOnAFreePort();
-            var room = server.SeedRoom("Release", "Release planning", new[] { Alice, Bob }).ToString();
+            var room = backEnd.Server.SeedRoom("Release", "Release planning", new[] { Alice, Bob }).ToString();
             await WithinTimeout(alice.Connector.JoinGroupAsync(room));
             await WithinTimeout(bob.Connector.JoinGroupAsync(room));
 
@@ -298,19 +176,28 @@ namespace CaldaVex.Core.Tests.Host
             Assert.Equal(content, await ReadContentAsync(await WithinTimeout(bob.Connector.DownloadFileAsync(uploaded.FileId, room))));
         }
 
+        /// <summary>
+        ///     A file goes to a room as a client sends it: uploaded over HTTP to the host's file transfer service, then sent
+        ///     in a message; the room's members get a link to it, which downloads it through the same service.
+        /// </summary>
         [Fact]
         public async Task FileUploadedToARoomThroughTheFileTransferServiceIsDownloadedThroughIt()
         {
             ServeFileStoreOnAFreePort();
-            var room = server.SeedRoom("Release", "Release planning", new[] { Carol }).ToString();
-            var (sessionId, url) = await OpenSessionBehindFileTransferServiceAsync();
+            var room = backEnd.Server.SeedRoom("Release", "Release planning", new[] { Carol }).ToString();
+            var carol = await backEnd.LogOnAsync("carol@localhost", "Carol-Pa55");
+            await carol.SubscribeAsync("ChatRoomConversationScreen", room);
+            await carol.SendAsync("JoinGroupRequest", "\"groupId\":\"" + room + "\",\"lastKnownGroupName\":\"Release\"");
+            await carol.ReceiveAsync(frame => frame.Contains("\"JoinedState\":\"Joined\""));
             using (var client = new HttpClient())
             {
-                var uploaded = await UploadAsync(client, url + "UploadFile?SessionId=" + sessionId + "&ChatId=" + Uri.EscapeDataString(room) + "&FileName=plan.txt", "release plan");
+                var uploaded = await UploadAsync(client, "UploadFile?SessionId=" + await SessionIdAsync(carol) + "&ChatId=" + Uri.EscapeDataString(room) + "&FileName=plan.txt", "release plan");
                 var fileId = Regex.Match(await uploaded.Content.ReadAsStringAsync(), "\"FileId\":\"([^\"]+)\"").Groups[1].Value;
 
-                var token = FileTransferServiceTests.FileDownloadTokens.CreateFileDownloadToken(room, fileId);
-                var downloaded = await client.GetAsync(url + "DownloadFileAttachment?filetoken=" + token + "&filedownloadsessionid=" + sessionsManager.GetSession(sessionId).FileDownloadSessionId);
+                await carol.SendAsync("SendMessageRequest", "\"chatId\":\"" + room + "\",\"content\":{\"$type\":\"MessageContent\",\"body\":[{\"$type\":\"UploadedFileMessagePart\"," +
+                    "\"fileId\":\"" + fileId + "\",\"fileName\":\"plan.txt\",\"fileSize\":12}],\"isAlert\":false}");
+                var message = await carol.ReceiveAsync(frame => frame.Contains("\"$type\":\"MessagesResponse\"") && frame.Contains("DownloadFileAttachment"));
+                var downloaded = await client.GetAsync(Regex.Unescape(Regex.Match(message, "\"(http[^\"]*DownloadFileAttachment[^\"]*)\"").Groups[1].Value));
 
                 Assert.Equal("release plan", await downloaded.Content.ReadAsStringAsync());
                 Assert.Equal("\"plan.txt\"", downloaded.Content.Headers.ContentDisposition.FileName);
@@ -320,29 +207,14 @@ namespace CaldaVex.Core.Tests.Host
         [Fact]
         public async Task UploadToAChatThatTakesNoFilesIsRefusedAsAnUnknownRecipient()
         {
-            var (sessionId, url) = await OpenSessionBehindFileTransferServiceAsync();
+            var carol = await backEnd.LogOnAsync("carol@localhost", "Carol-Pa55");
             using (var client = new HttpClient())
             {
-                var uploaded = await UploadAsync(client, url + "UploadFile?sessionid=" + sessionId + "&chatid=ucma-multiparty:team&filename=plan.txt", "release plan");
+                var uploaded = await UploadAsync(client, "UploadFile?sessionid=" + await SessionIdAsync(carol) + "&chatid=ucma-multiparty:team&filename=plan.txt", "release plan");
 
                 Assert.Equal(HttpStatusCode.BadRequest, uploaded.StatusCode);
                 Assert.Contains("\"Description\":\"RecipientNotFound\"", await uploaded.Content.ReadAsStringAsync());
             }
-        }
-
-        [Fact]
-        public async Task MultipartyChatRelaysAMessageToTheInvitedUser()
-        {
-            var invited = Next<MultipartyChatInvitationReceivedEventArgs>(h => bob.Connector.MultipartyChatInvitationReceived += h);
-            var chatId = alice.Connector.CreateMultipartyChatId();
-            await WithinTimeout(alice.Connector.CreateMultipartyChatAsync(chatId, new[] { Bob }, "team"));
-            var invitation = await WithinTimeout(invited);
-            var received = Next<MessageReceivedEventArgs>(h => bob.Connector.MessageReceived += h);
-            await WithinTimeout(bob.Connector.JoinMultipartyChatAsync(invitation.MultipartyChatId));
-
-            await WithinTimeout(alice.Connector.SendMessageAsync(chatId, Text("welcome")));
-
-            Assert.Equal("welcome", ((PlainTextMessagePart)(await WithinTimeout(received)).Message.Content.Body.Single()).Text);
         }
 
         [Fact]
@@ -411,91 +283,30 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         /// <summary>
-        ///     Starts the UCMA platform and builds the connector coupler as the host's steps 3 and 4 do.
-        /// </summary>
-        private async Task<ConnectorCouplerFactory> BuildConnectorCouplerAsync()
-        {
-            var ucma = configuration.Ucma;
-            var modalities = SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat | SupportedModalities.PrivateFileTransfer;
-            var noLocatorFlags = LdapConnectionFactory.NoLocatorFlags;
-            var ldapConnectionFactory = new LdapConnectionFactory();
-            var searcher = new LdapConnectionActiveDirectorySearcher(ldapConnectionFactory, new ScheduledTaskTimerFactory(), TimeSpan.FromMinutes(5),
-                OperationMonitor.EmptyOperationMonitor, OperationMonitor.EmptyOperationMonitor, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort,
-                ucma.ActiveDirectoryTimeout, noLocatorFlags, ucma.ActiveDirectoryNamingContext);
-            started.Add(searcher);
-            var identitySettings = new IdentityInitializationSettings(
-                new LdapAuthenticationManager(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
-                new ActiveDirectorySipAddressRetriever(searcher, ucma.ActiveDirectorySearchFilterTemplate, OperationMonitor.EmptyOperationMonitor, CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants.SipAddressPropertyName),
-                new ActiveDirectoryTopologyProvider(ldapConnectionFactory, ucma.ActiveDirectoryServerName, ucma.ActiveDirectoryServerPort, ucma.ActiveDirectoryTimeout, noLocatorFlags),
-                new ActiveDirectorySidProvider(searcher))
-            {
-                DefaultDomainName = ucma.ActiveDirectoryDefaultDomain
-            };
-            var settings = new UntrustedClientPlatformInitializationSettings(modalities, new EmptyExecutionContext(), ucma.IsUntrustedConnectionTransportSecurityDisabled, AuthenticationProtocols.Ntlm, identitySettings)
-            {
-                IsUcmaAssemblyVersionValidationDisabled = bool.Parse(configuration["connector.ucma.platform.versionvalidation.disabled"]),
-                IsSetUserPhotoEnabled = configuration.General.IsSetUserPhotoEnabled,
-                IdleStateTransitionDelay = ucma.IdleSessionTimeout,
-                AwayStateTransitionDelay = ucma.AwaySessionTimeout,
-                DeclineIncomingCallsWhileAway = ucma.DeclineIncomingConversationsWhileAway
-            };
-            var ucmaConnectorFactory = new UnwrappableUcmaConnectorFactory<LocalEndpoint, PersistentChatEndpoint>(
-                new CollaborationPlatformFactory(), new ClaimsTransformationPipelineFactory(), new PerformanceCounterBundle(), TimestampProvider.Instance, new GuidUniqueIdProvider());
-            started.Add(ucmaConnectorFactory);
-            await WithinTimeout(ucmaConnectorFactory.InitializeAsync(settings, new MobileModuleConfigurationDependencyPolicy().ExpectedIdentityClaimTypes));
-
-            var fileTransferRepository = new FileTransferRepository(new FileUtilities(), Directory.CreateDirectory(Path.Combine(directory, ucma.PrivateFileTransferCacheDirectory)).FullName);
-            fileTransferRepository.Initialize();
-            started.Add(fileTransferRepository);
-            var endpointSettings = new GroupChatEnabledEndpointConnectionSettings(ucma.ServerName, ucma.ServerPort,
-                new GroupChatServerAddressSettings(new[] { new Uri(ucma.LookupServerAddress) }.ToList()), searcher)
-            {
-                FileTransferRepository = fileTransferRepository,
-                LocalPreferencesRepository = new LocalPreferencesRepository(new FileUtilities(), new GuidUniqueIdProvider(), Path.Combine(directory, ucma.LocalPreferencesRepositoryDirectory)),
-                ExchangeServicesUrlProvider = new StaticExchangeServicesUrlProvider(ucma.ExchangeWebServicesUrl)
-            };
-            var scheduler = new SchedulerService(Enumerable.Empty<ITimerWheel>(), new ThreadPoolNativeImmediateScheduler(new StaticNativeExecutionContextPolicy(new EmptyExecutionContext())));
-            ServiceLocator.Instance = new SimpleServiceLocator();
-            ServiceLocator.Instance.RegisterObjectForType<ISchedulerService>(scheduler);
-            return new ConnectorCouplerFactory(
-                (applicationType, connectorModalities, preferences, deviceType) => ucmaConnectorFactory.Create(applicationType, endpointSettings, connectorModalities, preferences, deviceType, new EmptyExecutionContext(), scheduler),
-                Startup.CreateThrottlingDecorators(configuration.General),
-                ucmaConnectorFactory.Capabilities,
-                new LegacyStaticConnectorCapabilities(Enum.GetValues(typeof(LegacyPresenceState)).Cast<LegacyPresenceState>().ToList(), false),
-                ucmaConnectorFactory.IdentityConnector,
-                TimestampProvider.Instance,
-                StopwatchFactory.Instance,
-                new EmptyExecutionContext());
-        }
-
-        /// <summary>
         ///     Creates a mobile user's connector through the host's coupler, without a transformation (as the agent
         ///     connection manager asks for its connectors); its session already passed the licence gate of log-on.
         /// </summary>
         private CoupledConnector<ILegacyConnector, IShimmableConnector> CreateConnector()
         {
-            var coupled = coupler.CreateCoupledConnector<object>(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat | SupportedModalities.PrivateFileTransfer,
+            var coupled = ((ConnectorCouplerFactory)backEnd.ConnectorFactory).CreateCoupledConnector<object>(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.Multiparty | SupportedModalities.GroupChat | SupportedModalities.PrivateFileTransfer,
                 SupportedPreferences.Contacts | SupportedPreferences.Groups, ClientDeviceType.Mobile, "Mobile", null, AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
             started.Add(coupled.Connector);
             return coupled;
         }
 
         /// <summary>
-        ///     Opens a mobile session for Carol and the mobile file transfer service of the sessions on a free port.
+        ///     Posts a text file to the host's mobile file transfer service.
         /// </summary>
-        private async Task<(string SessionId, string Url)> OpenSessionBehindFileTransferServiceAsync()
-        {
-            var carol = await OpenSessionAsync("carol@localhost");
-            await Eventually(() => carol.Connection.Sent.OfType<LogOnSuccessResponse>().FirstOrDefault());
-            started.Add(FileTransferServiceTests.OpenFileTransferService(sessionsManager, out var url));
-            return (carol.SessionId, url);
-        }
-
-        private static Task<HttpResponseMessage> UploadAsync(HttpClient client, string url, string text)
+        private Task<HttpResponseMessage> UploadAsync(HttpClient client, string request, string text)
         {
             var content = new StringContent(text);
             content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
-            return client.PostAsync(url, content);
+            return client.PostAsync(backEnd.SessionServiceUrl + request, content);
+        }
+
+        private static async Task<string> SessionIdAsync(MobileClient client)
+        {
+            return Regex.Match(await client.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\"")), "\"SessionId\":\"([^\"]+)\"").Groups[1].Value;
         }
 
         /// <summary>
@@ -503,40 +314,7 @@ namespace CaldaVex.Core.Tests.Host
         /// </summary>
         private void ServeFileStoreOnAFreePort()
         {
-            server.PersistentChatFileStoreUri = new Uri("http://localhost:" + NetworkHttpClientTests.GetFreePort() + "/PersistentChat/MGCWebService.asmx");
-        }
-
-        /// <summary>
-        ///     Builds the mobile module's sessions manager as the host's step 5 does, with the session licence policy of
-        ///     a licence without a device limit.
-        /// </summary>
-        private UserServicesSessionsManager CreateMobileSessionsManager()
-        {
-            var sessionFactory = MobileSessionFactoryProvider.GetSessionFactory(coupler, new DataContractJsonRepositoryTranslator(), new InMemoryCounter("Mobile incoming events"),
-                new AsynchronousScheduledTaskQueuePolicy(true, (exception, task) => { }, new EmptyExecutionContext()), TimestampProvider.Instance,
-                FileTransferServiceTests.FileDownloadTokens, FileTransferServiceTests.PhotoTokens, ClientDeviceType.Mobile, "Mobile", PushMessageMetadataGenerationMode.ChatName, new ImageThumbnailFormatPolicy(), new SessionClientRequestValidatorFactory());
-            var poolManager = new LocalPoolManager();
-            poolManager.Initialize();
-            started.Add(poolManager);
-            var sessionsManager = new UserServicesSessionsManager(new UserServicesSessionsCache(new InMemoryCounter("Mobile sessions")), sessionFactory, poolManager, new GuidUniqueIdProvider(), new GuidUniqueIdProvider(),
-                new DefaultAsyncOperationBuffer(), new DisabledSessionExpirationStrategy<IUserServicesSession>(), new UnlimitedSessionLicenseEnforcementPolicy(), new UserServicesSessionsManagerAsyncOperationFactory(),
-                "Mobile", "http://localhost/", "http://localhost/", false, false, false);
-            started.Add(sessionsManager);
-            return sessionsManager;
-        }
-
-        /// <summary>
-        ///     Logs a mobile client on as the log-on concierge does once the licence step is passed: the sessions manager
-        ///     creates a session for the claims of the client's log-on token (user name and password), which then logs on.
-        /// </summary>
-        private async Task<(string SessionId, RecordingConnection Connection)> OpenSessionAsync(string userName, string password = null)
-        {
-            sessionsManager = sessionsManager ?? CreateMobileSessionsManager();
-            var connection = new RecordingConnection();
-            connection.Open();
-            var sessionId = await WithinTimeout(sessionsManager.CreateSessionAsync(Identity(userName, password), new LogOnRequestData(ProtocolPresenceState.Available, ProtocolModalities.InstantMessaging | ProtocolModalities.GroupChat, 1),
-                new GenericDeviceIdentifier(userName), null, null, connection, null));
-            return (sessionId, connection);
+            backEnd.Server.PersistentChatFileStoreUri = new Uri("http://localhost:" + NetworkHttpClientTests.GetFreePort() + "/PersistentChat/MGCWebService.asmx");
         }
 
         private async Task<CoupledConnector<ILegacyConnector, IShimmableConnector>> LogOnAsync(string sipAddress)

@@ -21,8 +21,8 @@ namespace CaldaVex.Core.Tests.Host
         public async Task InitializeAsync()
         {
             backEnd = await BackEnd.StartAsync();
-            alice = await LogOnAsync("alice@localhost", "Alice-Pa55");
-            bob = await LogOnAsync("bob@localhost", "Bob-Pa55");
+            alice = await backEnd.LogOnAsync("alice@localhost", "Alice-Pa55");
+            bob = await backEnd.LogOnAsync("bob@localhost", "Bob-Pa55");
         }
 
         public Task DisposeAsync()
@@ -34,8 +34,8 @@ namespace CaldaVex.Core.Tests.Host
         [Fact]
         public async Task BobAcceptsAlicesPrivateChatAndReadsHerMessageAndAliceReadsHisAnswer()
         {
-            await SubscribeAsync(alice, "PrivateConversationScreen", "sip:bob@localhost");
-            await SubscribeAsync(bob, "PrivateConversationScreen", "sip:alice@localhost");
+            await alice.SubscribeAsync("PrivateConversationScreen", "sip:bob@localhost");
+            await bob.SubscribeAsync("PrivateConversationScreen", "sip:alice@localhost");
 
             await alice.SendAsync("OpenPrivateChatRequest", "\"chatId\":\"sip:bob@localhost\"");
             await alice.ReceiveAsync(frame => frame.Contains("PrivateChatStateUpdateResponse") && frame.Contains("Established"));
@@ -51,12 +51,12 @@ namespace CaldaVex.Core.Tests.Host
         [Fact]
         public async Task BobJoinsAlicesMultipartyChatAndReadsItsMessage()
         {
-            await SubscribeAsync(alice, "MultipartyConversationScreen", "client-multiparty:mp-1");
+            await alice.SubscribeAsync("MultipartyConversationScreen", "client-multiparty:mp-1");
             await alice.SendAsync("CreateMultipartyChatRequest", "\"multipartyChatId\":\"client-multiparty:mp-1\",\"subject\":\"plan\",\"userIds\":[\"sip:bob@localhost\"]");
             var invitation = await bob.ReceiveAsync(frame => frame.Contains("MultipartyChatsUpdateResponse") && frame.Contains("Incoming"));
             const string Updates = "\"MultipartyChatUpdates\":{\"";
             var chatId = invitation.Substring(invitation.IndexOf(Updates, StringComparison.Ordinal) + Updates.Length).Split('"')[0];
-            await SubscribeAsync(bob, "MultipartyConversationScreen", chatId);
+            await bob.SubscribeAsync("MultipartyConversationScreen", chatId);
             await bob.ReceiveAsync(frame => frame.Contains("MultipartyChatNameUpdate") && frame.Contains("plan"));
 
             await bob.SendAsync("JoinMultipartyChatRequest", "\"multipartyChatId\":\"" + chatId + "\"");
@@ -70,14 +70,5 @@ namespace CaldaVex.Core.Tests.Host
         private static string Content(string text) =>
             "\"content\":{\"$type\":\"MessageContent\",\"body\":[{\"$type\":\"PlainTextMessagePart\",\"text\":\"" + text + "\"}],\"isAlert\":false}";
 
-        private static Task SubscribeAsync(MobileClient client, string screenType, string chatId) =>
-            client.SendAsync("ChangeSubscriptionRequest", "\"subscriptionUpdate\":{\"$type\":\"SubscriptionUpdate\",\"added\":[{\"$type\":\"DeviceScreenIdentifier\",\"screenType\":\"" + screenType + "\",\"chatId\":\"" + chatId + "\"}],\"removed\":[],\"clear\":false},\"synchronizationId\":2");
-
-        private async Task<MobileClient> LogOnAsync(string userName, string password)
-        {
-            var client = await backEnd.LogOnAsync(userName, password);
-            await client.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\""));
-            return client;
-        }
     }
 }

@@ -18,13 +18,12 @@ namespace CaldaVex.Core.Tests.Host
             using (var backEnd = await BackEnd.StartAsync())
             {
                 var alice = await backEnd.LogOnAsync("alice@localhost", "Alice-Pa55");
-                await alice.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\"") && frame.Contains("\"LoggedInUserId\":\"sip:alice@localhost\""));
+                await alice.ReceiveAsync(frame => frame.Contains("\"LoggedInUserId\":\"sip:alice@localhost\""));
 
                 await alice.SendAsync("SearchForGroupsRequest", "\"name\":\"Team\"");
                 var directory = await alice.ReceiveAsync(frame => frame.Contains("\"$type\":\"GroupDirectoryResponse\"") && frame.Contains("ma-chan://localhost/"));
                 var room = Regex.Match(directory, "ma-chan://localhost/[0-9a-f-]+").Value;
-                await alice.SendAsync("ChangeSubscriptionRequest", "\"subscriptionUpdate\":{\"$type\":\"SubscriptionUpdate\",\"added\":[{\"$type\":\"DeviceScreenIdentifier\"," +
-                    "\"screenType\":\"ChatRoomConversationScreen\",\"chatId\":\"" + room + "\"}],\"removed\":[],\"clear\":false},\"synchronizationId\":2");
+                await alice.SubscribeAsync("ChatRoomConversationScreen", room);
                 await alice.SendAsync("JoinGroupRequest", "\"groupId\":\"" + room + "\",\"lastKnownGroupName\":\"Team\"");
 
                 await alice.ReceiveAsync(frame => frame.Contains(room) && frame.Contains("\"JoinedState\":\"Joined\""));

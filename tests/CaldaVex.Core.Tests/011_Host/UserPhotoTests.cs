@@ -32,8 +32,7 @@ namespace CaldaVex.Core.Tests.Host
                 var alice = await backEnd.LogOnAsync("alice@localhost", "Alice-Pa55");
                 var bob = await backEnd.LogOnAsync("bob@localhost", "Bob-Pa55");
                 var sessionId = Regex.Match(await alice.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\"")), "\"SessionId\":\"([^\"]+)\"").Groups[1].Value;
-                await bob.SendAsync("ChangeSubscriptionRequest", "\"subscriptionUpdate\":{\"$type\":\"SubscriptionUpdate\",\"added\":[{\"$type\":\"DeviceScreenIdentifier\"," +
-                    "\"screenType\":\"UserInfoScreen\",\"chatId\":\"sip:alice@localhost\"}],\"removed\":[],\"clear\":false},\"synchronizationId\":2");
+                await bob.SubscribeAsync("UserInfoScreen", "sip:alice@localhost");
 
                 await alice.ReceiveAsync(frame => frame.Contains("\"$type\":\"SetUserPhotoPermissionUpdate\"") && frame.Contains("\"CanSetUserPhoto\":true"));
                 var refused = await SetUserPhotoAsync(http, backEnd.SessionServiceUrl, sessionId, Encoding.UTF8.GetBytes("not a photo"));
