@@ -83,9 +83,9 @@ namespace CaldaVex.Core.Tests.Host
         /// <summary>
         ///     Logs a mobile client on as the README says and returns it once the log-on has succeeded.
         /// </summary>
-        public async Task<MobileClient> LogOnAsync(string userName, string password)
+        public async Task<MobileClient> LogOnAsync(string userName, string password, string androidPushToken = null)
         {
-            var client = await ConnectAsync(userName, password);
+            var client = await ConnectAsync(userName, password, androidPushToken);
             await client.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\""));
             return client;
         }
@@ -95,7 +95,7 @@ namespace CaldaVex.Core.Tests.Host
         ///     name and password, then a log-on request over the mobile WebSocket; returns the client once the request is
         ///     sent.
         /// </summary>
-        public async Task<MobileClient> ConnectAsync(string userName, string password)
+        public async Task<MobileClient> ConnectAsync(string userName, string password, string androidPushToken = null)
         {
             string token;
             using (var http = new HttpClient())
@@ -108,7 +108,8 @@ namespace CaldaVex.Core.Tests.Host
 
             var client = await MobileClient.ConnectAsync(new Uri("ws://localhost:" + Configuration.Mobile.SocketServerPort + "/"));
             started.Push(client);
-            await client.SendAsync("LogOnRequest", "\"deviceId\":{\"$type\":\"AndroidPhoneDeviceId\",\"deviceId\":\"" + userName + "-phone\"},\"devicePushToken\":null," +
+            await client.SendAsync("LogOnRequest", "\"deviceId\":{\"$type\":\"AndroidPhoneDeviceId\",\"deviceId\":\"" + userName + "-phone\"},\"devicePushToken\":" +
+                (androidPushToken == null ? "null" : "{\"$type\":\"AndroidDevicePushToken\",\"pushToken\":\"" + androidPushToken + "\"}") + "," +
                 "\"authenticationToken\":\"" + token + "\",\"presenceState\":\"Available\",\"disabledModalities\":\"None\",\"synchronizationId\":1,\"clientUnsupportedModalities\":\"None\"");
             return client;
         }
@@ -190,6 +191,8 @@ namespace CaldaVex.Core.Tests.Host
 
         private int synchronizationId = 1;
 
+        private Task reading;
+
         private MobileClient()
         {
         }
@@ -198,7 +201,7 @@ namespace CaldaVex.Core.Tests.Host
         {
             var client = new MobileClient();
             await BackEnd.WithinTimeout(client.socket.ConnectAsync(uri, CancellationToken.None));
-            Task.Run(client.ReadAsync);
+            client.reading = Task.Run(client.ReadAsync);
             return client;
         }
 
@@ -246,6 +249,15 @@ namespace CaldaVex.Core.Tests.Host
         ///     Gets whether the back end has closed the connection (or the socket is lost).
         /// </summary>
         public bool IsClosed => socket.State != WebSocketState.Open;
+
+        /// <summary>
+        ///     Closes the connection as a client going to the background does, once the back end has answered.
+        /// </summary>
+        public async Task CloseAsync()
+        {
+            await BackEnd.WithinTimeout(socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None));
+            await BackEnd.WithinTimeout(reading);
+        }
 
         public void Dispose()
         {

@@ -4,19 +4,15 @@ namespace CaldaVex.Core.Tests.Host
     using System.Collections.Generic;
     using System.Collections.Specialized;
     using System.Configuration;
-    using System.Net;
     using System.Threading.Tasks;
 
     using CaldaVex.Core.FrontEnd.Mobile.Device;
     using CaldaVex.Core.FrontEnd.UserServices.Connection;
-    using CaldaVex.Core.FrontEnd.UserServices.Delta.Observation;
     using CaldaVex.Core.FrontEnd.UserServices.Model;
-    using CaldaVex.Core.FrontEnd.UserServices.Observation;
     using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Conversation;
     using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
     using CaldaVex.Core.Host;
     using CaldaVex.Core.Host.Configuration;
-    using CaldaVex.Core.Tests.FrontEnd;
     using CaldaVex.Stubs.Push;
     using CaldaVex.Core.Tests.Common;
     using Xunit;
@@ -26,6 +22,7 @@ namespace CaldaVex.Core.Tests.Host
     ///     Pushes of a session whose persistent connection is down, through the push connections the host builds from
     ///     its mobile configuration, to the push services' stand-in on a free loopback port.
     /// </summary>
+    [Collection("UCMA stand-in")]
     public sealed class PushNotificationTests : IDisposable
     {
         private const string Device = "android-device-1";
@@ -34,9 +31,10 @@ namespace CaldaVex.Core.Tests.Host
 
         private readonly IPushConnectionFactory factory;
 
+        private readonly string url = $"http://localhost:{NetworkHttpClientTests.GetFreePort()}/fcm/send";
+
         public PushNotificationTests()
         {
-            var url = $"http://localhost:{NetworkHttpClientTests.GetFreePort()}/fcm/send";
             pushServices.StartFcm(url);
             pushServices.RegisterDevice(Device);
             var configuration = HostConfiguration.Read(new NameValueCollection { { "mobile.apns.disabled", "True" }, { "mobile.fcm.url", url } }, new ConnectionStringSettingsCollection());
@@ -45,35 +43,34 @@ namespace CaldaVex.Core.Tests.Host
 
         public void Dispose() => pushServices.Dispose();
 
+        /// <summary>
+        ///     Bob's app logs on with its Android push token and goes to the background, closing its connection; alice's
+        ///     chat then reaches his device.
+        /// </summary>
         [Fact]
-        public async Task BackgroundSessionsUnreadCountReachesTheAndroidDevice()
+        public async Task ChatOfASessionWithoutItsConnectionReachesItsAndroidDevice()
         {
             var delivered = new TaskCompletionSource<DeliveredNotification>();
             pushServices.Delivered += n => delivered.TrySetResult(n);
-            var log = new List<string>();
-            var generator = AutoDouble.Create<IPushResponseGenerator>(log, new Dictionary<string, Func<object[], object>>
+            using (var backEnd = await BackEnd.StartAsync(new Dictionary<string, string> { { "mobile.fcm.url", url } }))
             {
-                { "FlushGroupUnreadCountResponses", a => new[] { new PushResponseBundle(UnreadCount(), new AndroidPushNotificationOptions()) } }
-            });
-            var pushObserver = new PushObserver(generator, new PushResponseManager(ConnectionFor(Device)));
-            var observerManager = AutoDouble.Create<IObserverManager>(log, new Dictionary<string, Func<object[], object>>
-            {
-                { "get_PersistentObserver", a => null },
-                { "get_PushObserver", a => pushObserver }
-            });
+                var alice = await backEnd.LogOnAsync("alice@localhost", "Alice-Pa55");
+                await (await backEnd.LogOnAsync("bob@localhost", "Bob-Pa55", Device)).CloseAsync();
 
-            new SendUnreadCountsTask(AutoDouble.Create<ISubscriptionManager>(log), generator, observerManager).Run();
+                await alice.SendAsync("OpenPrivateChatRequest", "\"chatId\":\"sip:bob@localhost\"");
+                await alice.SendAsync("SendMessageRequest", "\"chatId\":\"sip:bob@localhost\",\"content\":{\"$type\":\"MessageContent\",\"body\":[{\"$type\":\"PlainTextMessagePart\",\"text\":\"hello bob\"}],\"isAlert\":false}");
 
-            var notification = await WithinTimeout(delivered.Task);
-            Assert.Equal(Device, notification.DeviceToken);
-            Assert.Contains("\"globalUnreadCount\":\"3\"", notification.Payload);
-            Assert.Contains("\"chatName\":\"Bob\"", notification.Payload);
+                var notification = await BackEnd.WithinTimeout(delivered.Task);
+                Assert.Equal(Device, notification.DeviceToken);
+                Assert.Contains("\"chatId\":\"sip:alice@localhost\"", notification.Payload);
+                Assert.Contains("\"chatName\":\"Alice Archer\"", notification.Payload);
+            }
         }
 
         [Fact]
         public async Task TokenTheServiceDoesNotKnowIsRefused()
         {
-            var exception = await Assert.ThrowsAsync<PushTransportException>(() => ConnectionFor("unknown-device").SendAsync(UnreadCount(), new AndroidPushNotificationOptions()));
+            var exception = await Assert.ThrowsAsync<PushTransportException>(() => ConnectionFor("unknown-device").SendAsync(new UnreadCountPushResponse(3, new UnreadCountUpdate(1, true, new string[0], new UnreadCountUpdateReason[0]), "sip:bob@localhost", ChatType.Private, new IUnreadMessageMetadata[0]), new AndroidPushNotificationOptions()));
 
             Assert.Contains("NotRegistered", exception.Message);
             Assert.Empty(pushServices.Notifications);
@@ -85,18 +82,6 @@ namespace CaldaVex.Core.Tests.Host
         private IPushConnection ConnectionFor(string registrationId)
         {
             return factory.CreatePushConnection(new AndroidPushTokenPolicy().GetPushToken(new ProtocolAndroidDevicePushToken(registrationId)));
-        }
-
-        private static UnreadCountPushResponse UnreadCount()
-        {
-            return new UnreadCountPushResponse(3, new UnreadCountUpdate(1, true, new string[0], new UnreadCountUpdateReason[0]), "sip:bob@localhost", ChatType.Private,
-                new IUnreadMessageMetadata[] { new ChatNameMessageMetadata("Bob") });
-        }
-
-        private static async Task<T> WithinTimeout<T>(Task<T> task)
-        {
-            Assert.Same(task, await Task.WhenAny(task, Task.Delay(TimeSpan.FromSeconds(10))));
-            return await task;
         }
     }
 }
