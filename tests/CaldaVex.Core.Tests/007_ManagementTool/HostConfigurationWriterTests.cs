@@ -98,7 +98,7 @@ namespace CaldaVex.Core.Tests.ManagementTool
                     File.WriteAllText(file.Key, file.Value);
                 }
 
-                var configuration = HostJobsTests.ReadConfiguration(Path.Combine(folder, "CaldaVex.Core.Host.exe"), new Dictionary<string, string>());
+                var configuration = BackEnd.ReadConfiguration(Path.Combine(folder, "CaldaVex.Core.Host.exe"), new Dictionary<string, string>());
                 Assert.Equal(new[] { ModuleIdentifier.PrivateApi }, configuration.Modules);
                 Assert.Equal(8123, configuration.General.InfoServicePort);
                 Assert.Equal("pool.example.test", configuration.Ucma.ServerName);

@@ -3,6 +3,8 @@ namespace CaldaVex.Core.Tests.Host
     using System;
     using System.Collections.Concurrent;
     using System.Collections.Generic;
+    using System.Collections.Specialized;
+    using System.Configuration;
     using System.IO;
     using System.Linq;
     using System.Net.Http;
@@ -124,6 +126,33 @@ namespace CaldaVex.Core.Tests.Host
             Directory.Delete(directory, true);
         }
 
+        /// <summary>
+        ///     Reads the configuration shipped with the host for local runs (its exe.config), as the host reads it, with
+        ///     the given settings changed.
+        /// </summary>
+        internal static HostConfiguration ReadShippedConfiguration(IDictionary<string, string> changes) => ReadConfiguration(typeof(Startup).Assembly.Location, changes);
+
+        /// <summary>
+        ///     Reads the configuration of the host exe at the given path (its exe.config), as the host reads it, with the
+        ///     given settings changed.
+        /// </summary>
+        internal static HostConfiguration ReadConfiguration(string hostExePath, IDictionary<string, string> changes)
+        {
+            var exeConfiguration = ConfigurationManager.OpenExeConfiguration(hostExePath);
+            var appSettings = new NameValueCollection();
+            foreach (KeyValueConfigurationElement setting in exeConfiguration.AppSettings.Settings)
+            {
+                appSettings.Add(setting.Key, setting.Value);
+            }
+
+            foreach (var change in changes)
+            {
+                appSettings[change.Key] = change.Value;
+            }
+
+            return HostConfiguration.Read(appSettings, exeConfiguration.ConnectionStrings.ConnectionStrings);
+        }
+
         internal static async Task WithinTimeout(Task task)
         {
             Assert.Same(task, await Task.WhenAny(task, Task.Delay(Timeout)));
@@ -166,7 +195,7 @@ namespace CaldaVex.Core.Tests.Host
                 settings[change.Key] = change.Value;
             }
 
-            Configuration = HostJobsTests.ReadShippedConfiguration(settings);
+            Configuration = ReadShippedConfiguration(settings);
             SessionServiceUrl = Startup.GetMobileSessionServiceUrl(Configuration.Mobile);
             started.Push(startup);
             var licenses = new LicenseCollection(new ILicense[] { new MobileModuleLicense(), new WebModuleLicense(), new ApiModuleLicense(), new UnlimitedDeviceCapacityLicense(), new UnlimitedUserCapacityLicense() },

@@ -130,7 +130,7 @@ namespace CaldaVex.Core.Tests.Host
         /// </summary>
         private static HostConfiguration ReadConfiguration(int port)
         {
-            return HostJobsTests.ReadShippedConfiguration(new Dictionary<string, string>
+            return BackEnd.ReadShippedConfiguration(new Dictionary<string, string>
             {
                 { "global.service.modules", "foundationapi" },
                 { "connector.ucma.platform.useuntrustedconnection", "False" },

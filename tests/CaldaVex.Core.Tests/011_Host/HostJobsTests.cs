@@ -3,8 +3,6 @@ namespace CaldaVex.Core.Tests.Host
     using System;
     using System.Collections.Concurrent;
     using System.Collections.Generic;
-    using System.Collections.Specialized;
-    using System.Configuration;
     using System.IO;
     using System.Linq;
     using System.Net;
@@ -27,9 +25,9 @@ namespace CaldaVex.Core.Tests.Host
     using CaldaVex.Core.FrontEnd.Compatibility.Model.Events;
     using CaldaVex.Core.FrontEnd.UserServices;
     using CaldaVex.Core.Host;
-    using CaldaVex.Core.Host.Configuration;
     using CaldaVex.Core.Tests.Common;
     using Xunit;
+    using static CaldaVex.Core.Tests.Host.BackEnd;
     using LegacyPresenceState = CaldaVex.Core.FrontEnd.Compatibility.Model.Contacts.PresenceState;
     using ILegacyConnector = CaldaVex.Core.FrontEnd.Compatibility.Connectors.IConnector;
     using PresenceState = CaldaVex.Core.Collaboration.Model.Users.PresenceState;
@@ -50,8 +48,6 @@ namespace CaldaVex.Core.Tests.Host
         private const string Bob = "sip:bob@localhost";
 
         private const string Carol = "sip:carol@localhost";
-
-        private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
 
         private readonly List<IDisposable> started = new List<IDisposable>();
 
@@ -256,33 +252,6 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         /// <summary>
-        ///     Reads the configuration shipped with the host for local runs (its exe.config), as the host reads it, with
-        ///     the given settings changed.
-        /// </summary>
-        internal static HostConfiguration ReadShippedConfiguration(IDictionary<string, string> changes) => ReadConfiguration(typeof(Startup).Assembly.Location, changes);
-
-        /// <summary>
-        ///     Reads the configuration of the host exe at the given path (its exe.config), as the host reads it, with the
-        ///     given settings changed.
-        /// </summary>
-        internal static HostConfiguration ReadConfiguration(string hostExePath, IDictionary<string, string> changes)
-        {
-            var exeConfiguration = ConfigurationManager.OpenExeConfiguration(hostExePath);
-            var appSettings = new NameValueCollection();
-            foreach (KeyValueConfigurationElement setting in exeConfiguration.AppSettings.Settings)
-            {
-                appSettings.Add(setting.Key, setting.Value);
-            }
-
-            foreach (var change in changes)
-            {
-                appSettings[change.Key] = change.Value;
-            }
-
-            return HostConfiguration.Read(appSettings, exeConfiguration.ConnectionStrings.ConnectionStrings);
-        }
-
-        /// <summary>
         ///     Creates a mobile user's connector through the host's coupler, without a transformation (as the agent
         ///     connection manager asks for its connectors); its session already passed the licence gate of log-on.
         /// </summary>
@@ -393,18 +362,6 @@ namespace CaldaVex.Core.Tests.Host
             }
 
             return Assert.IsType<T>(value());
-        }
-
-        private static async Task WithinTimeout(Task task)
-        {
-            Assert.Same(task, await Task.WhenAny(task, Task.Delay(Timeout)));
-            await task;
-        }
-
-        private static async Task<T> WithinTimeout<T>(Task<T> task)
-        {
-            await WithinTimeout((Task)task);
-            return await task;
         }
     }
 }
