@@ -42,15 +42,16 @@ namespace CaldaVex.Core.Host
         ///     Opens the mobile identification service on mobile.identificationservice.port, over TLS with the
         ///     certificate mobile.identificationservice.certificatethumbprint names unless its security is disabled.
         ///     Its tokens carry the mobile module's identity claims (user name, then password) and are signed with the
-        ///     token signing certificate; without that certificate the service is not opened and null is returned.
+        ///     token signing certificate; without that certificate and its private key the service is not opened and null is
+        ///     returned.
         /// </summary>
         internal static ServiceHost OpenIdentificationService(IReadOnlyMobileModuleConfiguration mobile)
         {
             var thumbprint = mobile.AuthenticationTokenSigningCertificateThumbprint;
             var certificate = FindCertificate(thumbprint);
-            if (certificate == null)
+            if (certificate == null || !certificate.X509Certificate.HasPrivateKey)
             {
-                Logger.Warn("The token signing certificate '{0}' is not in a personal certificate store; the mobile identification service is not started.", thumbprint);
+                Logger.Warn("The token signing certificate '{0}' is not in a personal certificate store with its private key; the mobile identification service is not started.", thumbprint);
                 return null;
             }
 
