@@ -6,7 +6,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
+
+// The UCMA stand-in knows the directory's users too, read by this reader.
+[assembly: InternalsVisibleTo("CaldaVex.Stubs.Ucma")]
 
 namespace CaldaVex.Stubs.Ldap
 {

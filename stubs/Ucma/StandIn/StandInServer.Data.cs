@@ -1,12 +1,13 @@
 // Stand-in, in process, for the data the Skype for Business server keeps: the users it takes from Active Directory
-// (here the directory stand-in's LDIF, stubs/Ldap/directory.ldif, read as it is) and the rooms of its persistent chat
-// pool (the pool's own data file, persistentchat.txt). The build ships both beside the assembly; the first
+// (here the directory stand-in's LDIF, stubs/Ldap/directory.ldif, read by the directory stand-in's reader) and the
+// rooms of its persistent chat pool (the pool's own data file, persistentchat.txt). The build ships both beside the assembly; the first
 // StandInServer.Current knows them, as a host run needs.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
+using CaldaVex.Stubs.Ldap;
+using Directory = CaldaVex.Stubs.Ldap.Directory;
 
 namespace Microsoft.Rtc.StandIn
 {
@@ -40,48 +41,14 @@ namespace Microsoft.Rtc.StandIn
         }
 
         /// <summary>
-        /// Seeds each entry of an LDIF file (RFC 2849: comments, folded lines, plain and base64 values) that has a SIP
-        /// address as a user, with its displayName, mail and userPassword (an attribute's first value).
+        /// Seeds each entry of the directory stand-in's LDIF file that has a SIP address as a user, with its displayName,
+        /// mail and userPassword (an attribute's first value).
         /// </summary>
         private void SeedDirectoryUsers(string ldifFile)
         {
-            var lines = new List<string>();
-            foreach (string line in File.ReadAllLines(ldifFile))
+            foreach (LdapEntry entry in Directory.Load(ldifFile).InScope(string.Empty, 2).Where(e => e.First(SipAddressAttribute) != null))
             {
-                if (line.StartsWith(" ", StringComparison.Ordinal) && lines.Count > 0)
-                {
-                    lines[lines.Count - 1] += line.Substring(1);
-                }
-                else if (!line.StartsWith("#", StringComparison.Ordinal))
-                {
-                    lines.Add(line);
-                }
-            }
-            lines.Add(string.Empty);
-
-            var entry = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            foreach (string line in lines)
-            {
-                if (line.Trim().Length > 0)
-                {
-                    int colon = line.IndexOf(':');
-                    bool isBase64 = colon + 1 < line.Length && line[colon + 1] == ':';
-                    string text = line.Substring(colon + (isBase64 ? 2 : 1)).Trim();
-                    string name = line.Substring(0, colon);
-                    if (!entry.ContainsKey(name))
-                    {
-                        entry[name] = isBase64 ? Encoding.UTF8.GetString(Convert.FromBase64String(text)) : text;
-                    }
-                    continue;
-                }
-                if (entry.TryGetValue(SipAddressAttribute, out string uri))
-                {
-                    entry.TryGetValue("displayName", out string displayName);
-                    entry.TryGetValue("mail", out string mail);
-                    entry.TryGetValue("userPassword", out string password);
-                    SeedUser(uri, displayName, mail, password);
-                }
-                entry.Clear();
+                SeedUser(entry.First(SipAddressAttribute), entry.First("displayName"), entry.First("mail"), entry.First(Directory.PasswordAttribute));
             }
         }
 
