@@ -10,6 +10,7 @@ namespace CaldaVex.Core.Tests.Host
     using System.Net.Http;
     using System.Net.WebSockets;
     using System.Text;
+    using System.Text.RegularExpressions;
     using System.Threading;
     using System.Threading.Tasks;
 
@@ -244,6 +245,15 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         /// <summary>
+        ///     Sends a plain text message to a chat.
+        /// </summary>
+        public Task SendMessageAsync(string chatId, string text)
+        {
+            return SendAsync("SendMessageRequest", "\"chatId\":\"" + chatId + "\",\"content\":{\"$type\":\"MessageContent\",\"body\":[{\"$type\":\"PlainTextMessagePart\"," +
+                "\"text\":\"" + text + "\"}],\"isAlert\":false}");
+        }
+
+        /// <summary>
         ///     Subscribes to one of the client's screens (a chat's conversation, a user's info), as a client does before it
         ///     shows it.
         /// </summary>
@@ -272,6 +282,14 @@ namespace CaldaVex.Core.Tests.Host
                 Assert.True(match != null, "No frame met the condition; received: " + string.Join("\n", received));
                 return match;
             });
+        }
+
+        /// <summary>
+        ///     The ID of the client's session, from the answer to its log-on.
+        /// </summary>
+        public async Task<string> SessionIdAsync()
+        {
+            return Regex.Match(await ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\"")), "\"SessionId\":\"([^\"]+)\"").Groups[1].Value;
         }
 
         /// <summary>

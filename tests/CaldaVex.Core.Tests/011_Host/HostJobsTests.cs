@@ -187,7 +187,7 @@ namespace CaldaVex.Core.Tests.Host
             await carol.ReceiveAsync(frame => frame.Contains("\"JoinedState\":\"Joined\""));
             using (var client = new HttpClient())
             {
-                var uploaded = await UploadAsync(client, "UploadFile?SessionId=" + await SessionIdAsync(carol) + "&ChatId=" + Uri.EscapeDataString(room) + "&FileName=plan.txt", "release plan");
+                var uploaded = await UploadAsync(client, "UploadFile?SessionId=" + await carol.SessionIdAsync() + "&ChatId=" + Uri.EscapeDataString(room) + "&FileName=plan.txt", "release plan");
                 var fileId = Regex.Match(await uploaded.Content.ReadAsStringAsync(), "\"FileId\":\"([^\"]+)\"").Groups[1].Value;
 
                 await carol.SendAsync("SendMessageRequest", "\"chatId\":\"" + room + "\",\"content\":{\"$type\":\"MessageContent\",\"body\":[{\"$type\":\"UploadedFileMessagePart\"," +
@@ -206,7 +206,7 @@ namespace CaldaVex.Core.Tests.Host
             var carol = await backEnd.LogOnAsync("carol@localhost", "Carol-Pa55");
             using (var client = new HttpClient())
             {
-                var uploaded = await UploadAsync(client, "UploadFile?sessionid=" + await SessionIdAsync(carol) + "&chatid=ucma-multiparty:team&filename=plan.txt", "release plan");
+                var uploaded = await UploadAsync(client, "UploadFile?sessionid=" + await carol.SessionIdAsync() + "&chatid=ucma-multiparty:team&filename=plan.txt", "release plan");
 
                 Assert.Equal(HttpStatusCode.BadRequest, uploaded.StatusCode);
                 Assert.Contains("\"Description\":\"RecipientNotFound\"", await uploaded.Content.ReadAsStringAsync());
@@ -271,11 +271,6 @@ namespace CaldaVex.Core.Tests.Host
             var content = new StringContent(text);
             content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
             return client.PostAsync(backEnd.SessionServiceUrl + request, content);
-        }
-
-        private static async Task<string> SessionIdAsync(MobileClient client)
-        {
-            return Regex.Match(await client.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\"")), "\"SessionId\":\"([^\"]+)\"").Groups[1].Value;
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace CaldaVex.Core.Tests.Host
                 await (await backEnd.LogOnAsync("bob@localhost", "Bob-Pa55", Device)).CloseAsync();
 
                 await alice.SendAsync("OpenPrivateChatRequest", "\"chatId\":\"sip:bob@localhost\"");
-                await alice.SendAsync("SendMessageRequest", "\"chatId\":\"sip:bob@localhost\",\"content\":{\"$type\":\"MessageContent\",\"body\":[{\"$type\":\"PlainTextMessagePart\",\"text\":\"hello bob\"}],\"isAlert\":false}");
+                await alice.SendMessageAsync("sip:bob@localhost", "hello bob");
 
                 var notification = await BackEnd.WithinTimeout(delivered.Task);
                 Assert.Equal(Device, notification.DeviceToken);

@@ -39,12 +39,12 @@ namespace CaldaVex.Core.Tests.Host
 
             await alice.SendAsync("OpenPrivateChatRequest", "\"chatId\":\"sip:bob@localhost\"");
             await alice.ReceiveAsync(frame => frame.Contains("PrivateChatStateUpdateResponse") && frame.Contains("Established"));
-            await alice.SendAsync("SendMessageRequest", "\"chatId\":\"sip:bob@localhost\"," + Content("hello bob"));
+            await alice.SendMessageAsync("sip:bob@localhost", "hello bob");
             await bob.ReceiveAsync(frame => frame.Contains("Incoming") && frame.Contains("hello bob"));
 
             await bob.SendAsync("AcceptChatRequest", "\"conversationId\":\"sip:alice@localhost\"");
             await bob.ReceiveAsync(frame => IsMessages(frame, "hello bob"));
-            await bob.SendAsync("SendMessageRequest", "\"chatId\":\"sip:alice@localhost\"," + Content("hi alice"));
+            await bob.SendMessageAsync("sip:alice@localhost", "hi alice");
             await alice.ReceiveAsync(frame => IsMessages(frame, "hi alice"));
         }
 
@@ -61,14 +61,10 @@ namespace CaldaVex.Core.Tests.Host
 
             await bob.SendAsync("JoinMultipartyChatRequest", "\"multipartyChatId\":\"" + chatId + "\"");
             await bob.ReceiveAsync(frame => frame.Contains("MultipartyChatsUpdateResponse") && frame.Contains("\"Joined\""));
-            await alice.SendAsync("SendMessageRequest", "\"chatId\":\"client-multiparty:mp-1\"," + Content("the plan"));
+            await alice.SendMessageAsync("client-multiparty:mp-1", "the plan");
             await bob.ReceiveAsync(frame => IsMessages(frame, "the plan"));
         }
 
         private static bool IsMessages(string frame, string text) => frame.Contains("\"$type\":\"MessagesResponse\"") && frame.Contains(text);
-
-        private static string Content(string text) =>
-            "\"content\":{\"$type\":\"MessageContent\",\"body\":[{\"$type\":\"PlainTextMessagePart\",\"text\":\"" + text + "\"}],\"isAlert\":false}";
-
     }
 }

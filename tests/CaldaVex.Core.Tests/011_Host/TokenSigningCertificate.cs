@@ -16,17 +16,20 @@ namespace CaldaVex.Core.Tests.Host
     {
         private readonly string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cvx-token-" + Guid.NewGuid().ToString("N"))).FullName;
 
+        private static readonly Random Serials = new Random();
+
         private readonly X509Certificate2 certificate;
 
         public TokenSigningCertificate()
         {
             // Mono's store now and then holds a key that certmgr imported without a usable private key (about one in
-            // fifteen); such a certificate is removed and made again.
+            // twenty); such a certificate is removed and made again.
             for (var attempt = 1; ; attempt++)
             {
                 Run("openssl", "genrsa -out token.pem 2048");
                 Run("openssl", "rsa -in token.pem -outform PVK -pvk-none -out token.pvk");
-                Run("makecert", "-r -n \"CN=CaldaVex test token signing\" -sv token.pvk -p12 token.pfx secret token.cer");
+                // A serial number of its own: makecert's random ones are now and then badly encoded, which openssl refuses.
+                Run("makecert", "-r -n \"CN=CaldaVex test token signing\" -# " + Serials.Next(1, int.MaxValue) + " -sv token.pvk -p12 token.pfx secret token.cer");
                 Run("certmgr", "-importKey -c -p secret My token.pfx");
                 Run("certmgr", "-add -c -p secret My token.pfx");
                 // The public part only: a private key loaded here (from the .pfx) is one Mono deletes from the key store when

@@ -31,7 +31,7 @@ namespace CaldaVex.Core.Tests.Host
             {
                 var alice = await backEnd.LogOnAsync("alice@localhost", "Alice-Pa55");
                 var bob = await backEnd.LogOnAsync("bob@localhost", "Bob-Pa55");
-                var sessionId = Regex.Match(await alice.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\"")), "\"SessionId\":\"([^\"]+)\"").Groups[1].Value;
+                var sessionId = await alice.SessionIdAsync();
                 await bob.SubscribeAsync("UserInfoScreen", "sip:alice@localhost");
 
                 await alice.ReceiveAsync(frame => frame.Contains("\"$type\":\"SetUserPhotoPermissionUpdate\"") && frame.Contains("\"CanSetUserPhoto\":true"));
