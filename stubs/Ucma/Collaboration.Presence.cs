@@ -7,6 +7,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Security;
 using System.Text;
+using System.Threading;
 using Microsoft.Rtc.Signaling;
 using Microsoft.Rtc.StandIn;
 
@@ -701,7 +702,20 @@ namespace Microsoft.Rtc.Collaboration.Presence
                 List<RemotePresentityNotification> notifications = targets.Select(t => new RemotePresentityNotification(t, Endpoint.Server.GetSnapshot(t))).ToList();
                 if (queryResultHandler != null)
                 {
-                    Endpoint.Server.Events.Raise(this, queryResultHandler, new RemotePresentitiesNotificationEventArgs(notifications));
+                    // The results are raised before the query completes, as the server's answer to the query carries them.
+                    var raised = new ManualResetEventSlim();
+                    Endpoint.Server.Events.Post(() =>
+                    {
+                        try
+                        {
+                            queryResultHandler(this, new RemotePresentitiesNotificationEventArgs(notifications));
+                        }
+                        finally
+                        {
+                            raised.Set();
+                        }
+                    });
+                    raised.Wait();
                 }
                 return notifications;
             }, userCallback, state);

@@ -53,7 +53,7 @@ namespace CaldaVex.Core.Tests.Host
         public async Task InitializeAsync()
         {
             server.PersistentChatPoolUri = "sip:persistentchat@localhost";
-            server.SeedUser(Alice, "Alice");
+            server.SeedUser(Alice, "Alice", "alice@localhost");
             server.SeedUser(Bot, "Bot");
             var port = NetworkHttpClientTests.GetFreePort();
             baseUrl = "http://localhost:" + port + "/";
@@ -80,27 +80,42 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         [Fact]
-        public async Task AgentProvisionedThroughTheServicePostsToAChannelThatTheUserReceives()
+        public async Task AgentProvisionedThroughTheServiceListsItsChannelsAndPostsToAChannelThatTheUserReceives()
         {
+            server.SeedUser("sip:bob@localhost", "Bob Baker", "bob@localhost");
+            var room = server.SeedRoom("Team", "The team", new[] { Bot }).Segments.Last();
             var alice = ((ConnectorCouplerFactory)startup.ConnectorFactory).CreateCoupledConnector<object>(ApplicationType.User, SupportedModalities.InstantMessaging | SupportedModalities.GroupChat,
                 SupportedPreferences.None, ClientDeviceType.Mobile, "Mobile", null, AlwaysCompliantGlobalLicenseEnforcementPolicy.Instance).Connector;
             await WithinTimeout(alice.Connector.LogOnAsync(new ClaimsIdentity(new[] { new Claim(CaldaVex.Core.Ucma.Identity.ClaimTypes.SipAddress, Alice) }, "Test"), PresenceState.Available));
             var received = new TaskCompletionSource<MessageReceivedEventArgs>();
+            var incoming = new TaskCompletionSource<IncomingChatStateChangedEventArgs>();
             alice.Connector.MessageReceived += (sender, e) => received.TrySetResult(e);
             alice.Connector.IncomingChatStateChanged += (sender, e) =>
             {
                 if (e.NewChatState == IncomingChatState.Incoming)
                 {
-                    alice.Connector.AcceptChatRequestAsync(e.Request);
+                    incoming.TrySetResult(e);
                 }
             };
             var admin = await TokenAsync(null);
 
-            Assert.Equal(HttpStatusCode.OK, (await CallAsync(HttpMethod.Post, "provisioning/agents", admin, AgentJson)).StatusCode);
+            var agent = "{\"id\":\"bot\",\"logOnName\":\"sip:bot@localhost\",\"channels\":[\"contact:alice@localhost\",\"contact:bob@localhost\",\"chat-room:" + room +
+                "\"],\"metaData\":{},\"provisioningMode\":\"System\",\"users\":[]}";
+            Assert.Equal(HttpStatusCode.OK, (await CallAsync(HttpMethod.Post, "provisioning/agents", admin, agent)).StatusCode);
             var bot = await TokenAsync("bot");
-            var sent = await Eventually(() => CallAsync(HttpMethod.Post, "collaboration/messages", bot, "{\"channelId\":\"contact:alice@localhost\",\"text\":\"build is green\"}"));
+            var sent = Eventually(() => CallAsync(HttpMethod.Post, "collaboration/messages", bot, "{\"channelId\":\"contact:alice@localhost\",\"text\":\"build is green\"}"));
 
-            Assert.Equal(HttpStatusCode.OK, sent.StatusCode);
+            // The post waits for alice to accept the agent's chat; the agent's other calls are answered meanwhile.
+            var request = (await WithinTimeout(incoming.Task)).Request;
+            var channels = await (await Eventually(() => CallAsync(HttpMethod.Get, "collaboration/channels", bot, null), body => body.Contains("chat-room:"))).Content.ReadAsStringAsync();
+            Assert.Contains("\"DisplayName\":\"Alice\",\"EmailAddress\":\"alice@localhost\",\"Id\":\"contact:alice@localhost\"", channels);
+            Assert.Contains("\"DisplayName\":\"Bob Baker\",\"EmailAddress\":\"bob@localhost\",\"Id\":\"contact:bob@localhost\"", channels);
+            Assert.Contains("\"DisplayName\":\"Team\",\"EmailAddress\":null,\"Id\":\"chat-room:" + room + "\"", channels);
+            Assert.Equal(HttpStatusCode.OK, (await CallAsync(HttpMethod.Get, "collaboration/events?since=0", bot, null)).StatusCode);
+            Assert.False(sent.IsCompleted);
+            await alice.Connector.AcceptChatRequestAsync(request);
+
+            Assert.Equal(HttpStatusCode.OK, (await WithinTimeout(sent)).StatusCode);
             var message = await WithinTimeout(received.Task);
             Assert.Equal(Bot, message.ChatId);
             Assert.Equal("build is green", ((PlainTextMessagePart)message.Message.Content.Body.Single()).Text);
@@ -121,8 +136,6 @@ namespace CaldaVex.Core.Tests.Host
             await CallAsync(HttpMethod.Post, "provisioning/users", admin, "{\"id\":\"carol\",\"username\":\"carol\"}");
             Assert.Equal(HttpStatusCode.Forbidden, (await CallAsync(HttpMethod.Get, "provisioning/agents", await TokenAsync(null, "carol"), null)).StatusCode);
         }
-
-        private const string AgentJson = "{\"id\":\"bot\",\"logOnName\":\"sip:bot@localhost\",\"channels\":[\"contact:alice@localhost\"],\"metaData\":{},\"provisioningMode\":\"System\",\"users\":[]}";
 
         /// <summary>
         ///     The shipped local configuration with the module on, its platform auto-provisioned and its service on the
@@ -160,13 +173,14 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         /// <summary>
-        ///     Repeats a call until it succeeds (the agent logs on in the background after it is provisioned).
+        ///     Repeats a call until it succeeds with a body that <paramref name="complete" /> takes, if given (the agent
+        ///     logs on and activates its channels in the background after it is provisioned).
         /// </summary>
-        private static async Task<HttpResponseMessage> Eventually(Func<Task<HttpResponseMessage>> call)
+        private static async Task<HttpResponseMessage> Eventually(Func<Task<HttpResponseMessage>> call, Func<string, bool> complete = null)
         {
             var until = DateTime.UtcNow + Timeout;
             var response = await call();
-            while (!response.IsSuccessStatusCode && DateTime.UtcNow < until)
+            while (!(response.IsSuccessStatusCode && (complete == null || complete(await response.Content.ReadAsStringAsync()))) && DateTime.UtcNow < until)
             {
                 await Task.Delay(200);
                 response = await call();

@@ -37,6 +37,13 @@ namespace CaldaVex.Core.Host.Modules.FoundationApi
 
         private static readonly TimeSpan TokenLifetime = TimeSpan.FromHours(1);
 
+        /// <summary>
+        ///     The collaboration service's receive timeout. Mono's HTTP channel listener hands out one channel at a time,
+        ///     each serving one request, and accepts a further one while it is busy only once this much time has passed;
+        ///     a short one lets the service answer other calls while one waits (for a chat to be accepted, say).
+        /// </summary>
+        private static readonly TimeSpan CollaborationReceiveTimeout = TimeSpan.FromSeconds(1);
+
         private const string TokenAudience = "foundationapi";
 
         private readonly IReadOnlyFoundationApiModuleConfiguration configuration;
@@ -106,7 +113,7 @@ namespace CaldaVex.Core.Host.Modules.FoundationApi
             Open(new AuthenticationService(this), typeof(IAuthenticationService), authenticationBinding, scheme + "://localhost:{0}/authentication/");
             Open(new ProvisioningFoundationService(this), typeof(IProvisioningFoundationService), new WebHttpBinding(security) { Name = "foundationProvisioningServiceBindingConfig", ContentTypeMapper = authenticationBinding.ContentTypeMapper },
                 scheme + "://localhost:{0}/provisioning/");
-            Open(new CollaborationFoundationService(this), typeof(ICollaborationFoundationService), new WebHttpBinding(security) { Name = "foundationCollaborationServiceBindingConfig", ContentTypeMapper = authenticationBinding.ContentTypeMapper },
+            Open(new CollaborationFoundationService(this), typeof(ICollaborationFoundationService), new WebHttpBinding(security) { Name = "foundationCollaborationServiceBindingConfig", ContentTypeMapper = authenticationBinding.ContentTypeMapper, ReceiveTimeout = CollaborationReceiveTimeout },
                 scheme + "://localhost:{0}/collaboration/");
             Logger.Info("Started the Foundation API with '{0}' agents on port '{1}'.", agents.Count, configuration.Port);
         }
