@@ -67,6 +67,38 @@ namespace CaldaVex.Core.Tests.Host
             }
         }
 
+        /// <summary>
+        ///     Alice's app, with her Android push token, has an established private chat with bob, whose unread count of
+        ///     it names the LiveStream filter that her messages match; her app goes to the background, and bob's message
+        ///     reaches her device as her unread count of the chat, as the default notification mode wants it.
+        /// </summary>
+        [Fact]
+        public async Task MessageInAnOpenChatOfASessionWithoutItsConnectionReachesItsDeviceAsItsUnreadCount()
+        {
+            var delivered = new TaskCompletionSource<DeliveredNotification>();
+            pushServices.Delivered += n => { if (n.Payload.Contains("UnreadCountPushResponse")) delivered.TrySetResult(n); };
+            using (var backEnd = await BackEnd.StartAsync(new Dictionary<string, string> { { "mobile.fcm.url", url } }))
+            {
+                var alice = await backEnd.LogOnAsync("alice@localhost", "Alice-Pa55", Device);
+                var bob = await backEnd.LogOnAsync("bob@localhost", "Bob-Pa55");
+                await alice.SendAsync("OpenPrivateChatRequest", "\"chatId\":\"sip:bob@localhost\"");
+                await alice.SendMessageAsync("sip:bob@localhost", "hello bob");
+                await bob.ReceiveAsync(frame => frame.Contains("Incoming") && frame.Contains("hello bob"));
+                await bob.SendAsync("AcceptChatRequest", "\"conversationId\":\"sip:alice@localhost\"");
+                await alice.SendMessageAsync("sip:bob@localhost", "are we set?");
+                var counts = await bob.ReceiveAsync(frame => frame.Contains("\"$type\":\"UnreadCountsResponse\"") && frame.Contains("sip:alice@localhost") && frame.Contains("filter:LiveStream"));
+                Assert.DoesNotContain("filter:MyMentions", counts);
+                await alice.CloseAsync();
+
+                await bob.SendMessageAsync("sip:alice@localhost", "are you there?");
+
+                var notification = await BackEnd.WithinTimeout(delivered.Task);
+                Assert.Equal(Device, notification.DeviceToken);
+                Assert.Contains("\"chatId\":\"sip:bob@localhost\"", notification.Payload);
+                Assert.Contains("\"unreadCount\":\"1\"", notification.Payload);
+            }
+        }
+
         [Fact]
         public async Task TokenTheServiceDoesNotKnowIsRefused()
         {

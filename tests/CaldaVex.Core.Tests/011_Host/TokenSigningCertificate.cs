@@ -28,8 +28,9 @@ namespace CaldaVex.Core.Tests.Host
             {
                 Run("openssl", "genrsa -out token.pem 2048");
                 Run("openssl", "rsa -in token.pem -outform PVK -pvk-none -out token.pvk");
-                // A serial number of its own: makecert's random ones are now and then badly encoded, which openssl refuses.
-                Run("makecert", "-r -n \"CN=CaldaVex test token signing\" -# " + Serials.Next(1, int.MaxValue) + " -sv token.pvk -p12 token.pfx secret token.cer");
+                // An odd serial number of its own: makecert writes a serial's bytes lowest first, and openssl refuses one whose
+                // lowest byte is zero, as makecert's random ones now and then are.
+                Run("makecert", "-r -n \"CN=CaldaVex test token signing\" -# " + (Serials.Next(1, int.MaxValue) | 1) + " -sv token.pvk -p12 token.pfx secret token.cer");
                 Run("certmgr", "-importKey -c -p secret My token.pfx");
                 Run("certmgr", "-add -c -p secret My token.pfx");
                 // The public part only: a private key loaded here (from the .pfx) is one Mono deletes from the key store when

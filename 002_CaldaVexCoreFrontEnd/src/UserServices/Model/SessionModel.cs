@@ -139,7 +139,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model
 
             // The models below follow the conversations and filters, so they are built last.
             this.filterMessages = new FilterMessagesModelCollection(filterSettingsModelCollection, conversationMessagesModelCollection, SessionModelConstants.MaxMessagesPerConversation);
-            this.conversationUnreadCounts = new ConversationUnreadCountModelCollection(conversationMessagesModelCollection, sessionStateModel);
+            this.conversationUnreadCounts = new ConversationUnreadCountModelCollection(conversationMessagesModelCollection, sessionStateModel, filterSettingsModelCollection);
             this.filterUnreadCounts = new FilterUnreadCountModelCollection(this.filterMessages, sessionStateModel);
             this.hashtags = new HashtagModelCollection(conversationMessagesModelCollection, new HashtagInspector());
             this.conversationMessageSummaries = new ConversationMessageSummaryModelCollection(conversationMessagesModelCollection, this.filterMessages, new ConversationMessageSummaryModelFactory(messageSnippetGenerator));

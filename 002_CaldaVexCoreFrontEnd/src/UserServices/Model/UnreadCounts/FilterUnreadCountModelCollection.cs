@@ -34,7 +34,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.UnreadCounts
             AssertionHelper.NotNull(modelId, nameof(modelId));
             AssertionHelper.NotNull(underlyingModel, nameof(underlyingModel));
 
-            return new UnreadCountModel<FilteredItem, FilterMessagesModelState>(underlyingModel, MessageSelector, this.sessionStateModel, modelId.ToEnumerable());
+            return new UnreadCountModel<FilteredItem, FilterMessagesModelState>(underlyingModel, MessageSelector, this.sessionStateModel, messages => modelId.ToEnumerable());
         }
 
         /// <inheritdoc />

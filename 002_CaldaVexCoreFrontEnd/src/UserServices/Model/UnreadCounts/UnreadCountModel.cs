@@ -24,7 +24,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.UnreadCounts
         private readonly IMessagesModel<TMessage, TState> messagesModel;
         private readonly IMessageSelector<TMessage> messageSelector;
         private readonly ISessionStateModel sessionStateModel;
-        private readonly IEnumerable<string> matchedFilterIds;
+        private readonly Func<IEnumerable<ConversationMessageItem>, IEnumerable<string>> getMatchedFilterIds;
         private readonly DisposalFlag disposalFlag = new DisposalFlag("Unread Count Model");
         private long lastReadMessageId = long.MinValue;
         private IMessageId initialLastReadMessageId;
@@ -35,18 +35,18 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.UnreadCounts
         /// <param name="messagesModel">The messages to count.</param>
         /// <param name="messageSelector">Gets the conversation message of an item.</param>
         /// <param name="sessionStateModel">The state of the session, which names the local user.</param>
-        /// <param name="matchedFilterIds">The filters new messages of this model match (the filter itself for a filter model).</param>
-        public UnreadCountModel(IMessagesModel<TMessage, TState> messagesModel, IMessageSelector<TMessage> messageSelector, ISessionStateModel sessionStateModel, IEnumerable<string> matchedFilterIds)
+        /// <param name="getMatchedFilterIds">Gets the IDs of the filters that new unread messages of this model match (the filter itself for a filter model).</param>
+        public UnreadCountModel(IMessagesModel<TMessage, TState> messagesModel, IMessageSelector<TMessage> messageSelector, ISessionStateModel sessionStateModel, Func<IEnumerable<ConversationMessageItem>, IEnumerable<string>> getMatchedFilterIds)
         {
             AssertionHelper.NotNull(messagesModel, nameof(messagesModel));
             AssertionHelper.NotNull(messageSelector, nameof(messageSelector));
             AssertionHelper.NotNull(sessionStateModel, nameof(sessionStateModel));
-            AssertionHelper.NotNull(matchedFilterIds, nameof(matchedFilterIds));
+            AssertionHelper.NotNull(getMatchedFilterIds, nameof(getMatchedFilterIds));
 
             this.messagesModel = messagesModel;
             this.messageSelector = messageSelector;
             this.sessionStateModel = sessionStateModel;
-            this.matchedFilterIds = matchedFilterIds.ToList();
+            this.getMatchedFilterIds = getMatchedFilterIds;
             this.UnreadCount = this.CountUnreadMessages();
             this.messagesModel.MessagesChanged += this.OnMessagesChanged;
         }
@@ -72,7 +72,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.UnreadCounts
             }
 
             this.lastReadMessageId = lastReadMessageId;
-            this.UpdateUnreadCount(UnreadCountChangeReason.MarkedAsRead, false);
+            this.UpdateUnreadCount(UnreadCountChangeReason.MarkedAsRead, false, Enumerable.Empty<string>());
         }
 
         /// <inheritdoc />
@@ -82,7 +82,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.UnreadCounts
             this.disposalFlag.AssertNotDisposed("Cannot set the last read message as the unread count model is disposed.");
 
             this.initialLastReadMessageId = lastReadMessageId;
-            this.UpdateUnreadCount(UnreadCountChangeReason.MarkedAsRead, false);
+            this.UpdateUnreadCount(UnreadCountChangeReason.MarkedAsRead, false, Enumerable.Empty<string>());
         }
 
         /// <inheritdoc />
@@ -128,7 +128,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.UnreadCounts
             return this.messagesModel.GetMessages().Select(this.messageSelector.GetMessage).Count(this.IsUnread);
         }
 
-        private void UpdateUnreadCount(UnreadCountChangeReason changeReason, bool isAlert)
+        private void UpdateUnreadCount(UnreadCountChangeReason changeReason, bool isAlert, IEnumerable<string> matchedFilterIds)
         {
             var unreadCount = this.CountUnreadMessages();
             if (unreadCount == this.UnreadCount)
@@ -138,15 +138,14 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.UnreadCounts
 
             this.UnreadCount = unreadCount;
             Logger.Verbose("Unread count of '{0}' changed to '{1}' with reason '{2}'.", this.Id, unreadCount, changeReason);
-            this.SafeRaise(ref this.UnreadCountChanged, new UnreadCountChangedEventArgs(this.Id, changeReason, isAlert, changeReason == UnreadCountChangeReason.NewMessage ? this.matchedFilterIds : Enumerable.Empty<string>()));
+            this.SafeRaise(ref this.UnreadCountChanged, new UnreadCountChangedEventArgs(this.Id, changeReason, isAlert, changeReason == UnreadCountChangeReason.NewMessage ? matchedFilterIds : Enumerable.Empty<string>()));
         }
 
         private void OnMessagesChanged(object sender, MessagesChangedEventArgs<TMessage> messagesChangedEventArgs)
         {
-            var isAlert = messagesChangedEventArgs.MessagesAdded
-                .Select(this.messageSelector.GetMessage)
-                .Any(item => this.IsUnread(item) && item.Message.Content != null && item.Message.Content.IsAlert);
-            this.UpdateUnreadCount(GetChangeReason(messagesChangedEventArgs.ChangeReason), isAlert);
+            var unreadMessages = messagesChangedEventArgs.MessagesAdded.Select(this.messageSelector.GetMessage).Where(this.IsUnread).ToList();
+            var isAlert = unreadMessages.Any(item => item.Message.Content != null && item.Message.Content.IsAlert);
+            this.UpdateUnreadCount(GetChangeReason(messagesChangedEventArgs.ChangeReason), isAlert, this.getMatchedFilterIds(unreadMessages));
         }
     }
 }
