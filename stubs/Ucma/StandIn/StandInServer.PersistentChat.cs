@@ -259,7 +259,10 @@ namespace Microsoft.Rtc.StandIn
             }
         }
 
-        /// <summary>Stores the bundle when its sequence id is the stored one (or it is new); returns the new sequence id.</summary>
+        /// <summary>
+        /// Stores the bundle when its sequence id is the stored one (or it is new); returns the new sequence id. An out-of-date
+        /// sequence id is refused with a message that begins with the server's sequence-ID conflict code, [124].
+        /// </summary>
         internal int SetPreferenceBundle(PersistentChatEndpoint endpoint, PersistentChatPreferenceBundle bundle)
         {
             lock (syncRoot)
@@ -268,7 +271,7 @@ namespace Microsoft.Rtc.StandIn
                 bundles.TryGetValue(key, out PersistentChatPreferenceBundle stored);
                 if (stored != null && stored.SequenceId != bundle.SequenceId)
                 {
-                    throw new CommandFailedException("The preference bundle " + bundle.Label + " was changed meanwhile.", PersistentChatErrorCode.LimitExceeded);
+                    throw new CommandFailedException("[124] The preference bundle " + bundle.Label + " was changed meanwhile.", PersistentChatErrorCode.LimitExceeded);
                 }
                 int next = (stored?.SequenceId ?? 0) + 1;
                 bundles[key] = new PersistentChatPreferenceBundle(bundle.Label, next, bundle.Data);

@@ -232,13 +232,16 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         [Fact]
-        public async Task PreferencesSavedAreLoadedAgain()
+        public async Task PreferencesSavedLastFromTwoSessionsAreLoadedAgain()
         {
+            var second = await LogOnAsync(Alice);
+            await WithinTimeout(second.Connector.LoadCustomPreferencesAsync(new[] { "mobile.preferences" }, true));
             await WithinTimeout(alice.Connector.SaveCustomPreferencesAsync(new Dictionary<string, string> { { "mobile.preferences", "{\"v\":1}" } }));
+            await WithinTimeout(second.Connector.SaveCustomPreferencesAsync(new Dictionary<string, string> { { "mobile.preferences", "{\"v\":2}" } }));
 
             var loaded = await WithinTimeout((await LogOnAsync(Alice)).Connector.LoadCustomPreferencesAsync(new[] { "mobile.preferences" }, true));
 
-            Assert.Equal("{\"v\":1}", loaded["mobile.preferences"]);
+            Assert.Equal("{\"v\":2}", loaded["mobile.preferences"]);
         }
 
         [Fact]
