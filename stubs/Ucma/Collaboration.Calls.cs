@@ -302,9 +302,9 @@ namespace Microsoft.Rtc.Collaboration
         internal void RaiseEscalateToConferenceRequested()
             => Server.Events.Raise(this, EscalateToConferenceRequested, new EscalateToConferenceRequestedEventArgs());
 
-        internal IEnumerable<Call> EstablishedCalls
+        internal IEnumerable<InstantMessagingCall> InstantMessagingCalls
         {
-            get { lock (syncRoot) { return calls.Where(c => c.State == CallState.Established).ToList(); } }
+            get { lock (syncRoot) { return calls.OfType<InstantMessagingCall>().ToList(); } }
         }
 
         internal void AddCall(Call call)
@@ -711,6 +711,24 @@ namespace Microsoft.Rtc.Collaboration
             return true;
         }
 
+        /// <summary>The call's dialog moves to a conference: the call leaves its peer, which it returns.</summary>
+        internal Call LeavePeer()
+        {
+            lock (syncRoot)
+            {
+                Call left = peer;
+                peer = null;
+                return left;
+            }
+        }
+
+        /// <summary>The peer moved the dialog to a conference: the call, left by it, is idle until escalated there too.</summary>
+        internal void AwaitEscalation()
+        {
+            LeavePeer();
+            SetState(CallState.Idle, CallStateTransitionReason.CallReplaced);
+        }
+
         /// <summary>Establishes the call with the conference's MCU instead of a peer.</summary>
         internal void ConnectToMcu()
         {
@@ -1065,11 +1083,8 @@ namespace Microsoft.Rtc.Collaboration
             return Apm.From(StartEstablish(destinationUri, toastMessage, null), userCallback, state);
         }
 
-        internal override MediaFlow CreateFlow()
-        {
-            Flow = new InstantMessagingFlow(this);
-            return Flow;
-        }
+        /// <summary>A call escalated to a conference keeps the flow it had with its peer: no new flow is made then.</summary>
+        internal override MediaFlow CreateFlow() => Flow == null ? Flow = new InstantMessagingFlow(this) : null;
 
         internal override Call CreateIncomingCall(Conversation calleeConversation)
             => calleeConversation.Endpoint.Platform.IsBuiltInExtensionRemoved("CallFactory", "message") ? null : new InstantMessagingCall(calleeConversation);

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Microsoft.Rtc.Collaboration.AudioVideo;
 using Microsoft.Rtc.Signaling;
 using Microsoft.Rtc.StandIn;
@@ -170,17 +171,32 @@ namespace Microsoft.Rtc.Collaboration
 
         public void EndTerminateConference(IAsyncResult result) => Apm.End(result);
 
-        /// <summary>Asks the peers of the conversation's calls to move into the conference this session joined.</summary>
+        /// <summary>
+        /// Moves the conversation's instant messaging calls, with their flows, into the conference this session joined.
+        /// An established call leaves its peer, whose call waits idle, its flow idle too, while the peer's conversation is
+        /// asked to follow; a call left so waiting is established with the MCU.
+        /// </summary>
         internal void Escalate()
         {
             StandInServer.ConferenceRecord conference = AssertJoined();
-            foreach (Call call in conversation.EstablishedCalls)
+            foreach (InstantMessagingCall call in conversation.InstantMessagingCalls.Where(c => c.Flow != null && !RelaysInstantMessaging(c)))
             {
-                Conversation peer = call.Peer?.Conversation;
-                if (peer != null && peer.ConferenceSession.Conference != conference)
+                if (call.State == CallState.Idle)
                 {
-                    peer.ConferenceSession.PendingConference = conference;
-                    peer.RaiseEscalateToConferenceRequested();
+                    JoinInstantMessaging(call);
+                }
+                else if (call.State == CallState.Established)
+                {
+                    var peerCall = call.LeavePeer() as InstantMessagingCall;
+                    conversation.Server.JoinConferenceInstantMessaging(conference, call);
+                    Conversation peer = peerCall?.Conversation;
+                    if (peer != null && peer.ConferenceSession.Conference != conference)
+                    {
+                        peerCall.AwaitEscalation();
+                        peerCall.Flow?.UpdateState(MediaFlowState.Idle);
+                        peer.ConferenceSession.PendingConference = conference;
+                        peer.RaiseEscalateToConferenceRequested();
+                    }
                 }
             }
         }
