@@ -1,7 +1,8 @@
 // Stand-in for the media half of Microsoft UCMA 5.0's calls (namespace Microsoft.Rtc.Collaboration): a call whose media
 // type has a media provider factory registered with the platform (file transfer's "data") gets a provider of its own,
-// and the stand-in server runs the SDP offer and answer between the providers of a call and its peer. The providers
-// hand their calls the flows and bind the RTP channels that carry the bytes from one side to the other.
+// unless the application bound one to it (an audio call's), and the stand-in server runs the SDP offer and answer between
+// the providers of a call and its peer. The providers hand their calls the flows and bind the RTP channels that carry the
+// bytes from one side to the other; an audio call's SDP passes through unchanged and its media stays inert.
 using System;
 using System.Collections.ObjectModel;
 using System.Threading;
@@ -29,8 +30,9 @@ namespace Microsoft.Rtc.Collaboration
         }
 
         /// <summary>
-        /// Connects the media of this (calling) call and its <paramref name="answerer"/>: each gets a provider from its
-        /// platform and one offer/answer round runs. True when the media was negotiated or the calls have no provider.
+        /// Connects the media of this (calling) call and its <paramref name="answerer"/>: each takes the provider bound to
+        /// it, else one from its platform, and one offer/answer round runs. True when the media was negotiated or the calls
+        /// have no provider.
         /// </summary>
         internal bool TryNegotiateMedia(Call answerer)
         {
@@ -40,7 +42,7 @@ namespace Microsoft.Rtc.Collaboration
             }
             try
             {
-                NegotiateMedia(answerer);
+                NegotiateMedia(answerer, false);
                 return true;
             }
             catch (Exception)
@@ -49,31 +51,45 @@ namespace Microsoft.Rtc.Collaboration
             }
         }
 
-        /// <summary>One round of offer and answer: this call's provider offers, the answerer's answers, this one takes the answer.</summary>
-        internal void NegotiateMedia(Call answerer)
+        /// <summary>
+        /// One round of offer and answer: this call's provider offers, the answerer's answers, this one takes the answer;
+        /// a <paramref name="renegotiation"/> of an established session offers and answers for a refer.
+        /// </summary>
+        internal void NegotiateMedia(Call answerer, bool renegotiation)
         {
             if (mediaProvider == null || answerer?.mediaProvider == null || answerer.Peer != this)
             {
                 throw new InvalidOperationException("The call has no media session with a peer to negotiate.");
             }
-            var offerContext = new OfferAnswerContext(DialogContext, SdpOfferAnswerReason.Outgoing, false, true);
-            var answerContext = new OfferAnswerContext(answerer.DialogContext, SdpOfferAnswerReason.IncomingOffer, false, true);
+            var offerContext = new OfferAnswerContext(DialogContext, renegotiation ? SdpOfferAnswerReason.OutgoingRefer : SdpOfferAnswerReason.Outgoing, false, true);
+            var answerContext = new OfferAnswerContext(answerer.DialogContext, renegotiation ? SdpOfferAnswerReason.IncomingRefer : SdpOfferAnswerReason.IncomingOffer, false, true);
             SdpOffer offer = Within(this, () => mediaProvider.GetOffer(offerContext));
             SdpAnswer answer = Within(answerer, () => answerer.mediaProvider.GetAnswer(answerContext, offer));
             Within(this, () => mediaProvider.TakeAnswer(offerContext, offer, answer));
         }
 
-        /// <summary>False for calls whose media stays with a provider the application binds (audio): the stand-in leaves it alone.</summary>
-        internal virtual bool NegotiatesMedia => true;
+        /// <summary>
+        /// One round of offer and answer with the audio/video MCU of the conversation's conference: this call's provider
+        /// offers, the MCU answers from the offer, and the provider takes the answer.
+        /// </summary>
+        internal void NegotiateMediaWithMcu(bool renegotiation)
+        {
+            if (!BindMediaProvider())
+            {
+                throw new InvalidOperationException("The call has no media provider to negotiate with the conference.");
+            }
+            var context = new OfferAnswerContext(DialogContext, renegotiation ? SdpOfferAnswerReason.OutgoingRefer : SdpOfferAnswerReason.Outgoing, false, true);
+            SdpOffer offer = mediaProvider.GetOffer(context);
+            mediaProvider.TakeAnswer(context, offer, Conversation.ConferenceSession.AudioVideoMcuSession.Answer(offer));
+        }
+
+        /// <summary>The provider the application bound to the call (an audio call's), or null.</summary>
+        internal virtual MediaProvider BoundMediaProvider => null;
 
         private bool BindMediaProvider()
         {
-            if (!NegotiatesMedia)
-            {
-                return false;
-            }
             MediaProviderFactory factory = Conversation.Endpoint.Platform.FindMediaProviderFactory(DefaultMediaType);
-            mediaProvider = factory?.Create(SupportedMediaTypes, new FactoryContext(Conversation)) as MediaProvider;
+            mediaProvider = BoundMediaProvider ?? factory?.Create(SupportedMediaTypes, new FactoryContext(Conversation)) as MediaProvider;
             return mediaProvider != null;
         }
 

@@ -358,7 +358,8 @@ namespace Microsoft.Rtc.Collaboration
                 anyLeft = calls.Any(c => c.State != CallState.Terminated);
                 if (!calls.Any(c => c.DefaultMediaType == call.DefaultMediaType))
                 {
-                    foreach (ConversationParticipant participant in remoteParticipants.Concat(new[] { LocalParticipant }))
+                    // In a conference the others' media is the MCU's to tell.
+                    foreach (ConversationParticipant participant in (ConferenceSession.IsJoined ? new List<ConversationParticipant>() : remoteParticipants).Concat(new[] { LocalParticipant }))
                     {
                         participant.SetMediaActive(call.DefaultMediaType, false);
                     }
@@ -400,6 +401,21 @@ namespace Microsoft.Rtc.Collaboration
             lock (syncRoot) { state = ConversationState.Terminated; }
             Endpoint.RemoveConversation(this);
             Server.Events.Raise(this, StateChanged, new StateChangedEventArgs<ConversationState>(ConversationState.Terminating, ConversationState.Terminated));
+        }
+
+        /// <summary>A remote participant's media changed, as the conference's MCU tells: its properties changed.</summary>
+        internal void OnParticipantMediaChanged(string uri, string mediaType, bool active)
+        {
+            ConversationParticipant participant;
+            lock (syncRoot)
+            {
+                participant = remoteParticipants.FirstOrDefault(p => string.Equals(p.Uri, uri, StringComparison.OrdinalIgnoreCase));
+            }
+            if (participant != null)
+            {
+                participant.SetMediaActive(mediaType, active);
+                Server.Events.Raise(this, ParticipantPropertiesChanged, new ParticipantPropertiesChangedEventArgs(participant));
+            }
         }
 
         internal void RaiseParticipantAttendance(IEnumerable<ConversationParticipant> added, IEnumerable<ConversationParticipant> removed)
@@ -666,19 +682,31 @@ namespace Microsoft.Rtc.Collaboration
                 state = CallState.Establishing;
             }
             RaiseState(CallState.Incoming, CallState.Establishing, CallStateTransitionReason.Accepted);
+            return ConnectAcceptedAsync(caller);
+        }
+
+        /// <summary>
+        /// Connects the accepted call and its caller once their media is negotiated, away from the accepting thread: an
+        /// answer may wait for the application (an audio call's comes from its client).
+        /// </summary>
+        private async Task<CallMessageData> ConnectAcceptedAsync(Call caller)
+        {
             var accepted = new TaskCompletionSource<CallMessageData>();
             Exception refusal = !caller.TryConnect(this) ? FailureResponseException.For(481, "Call Leg Does Not Exist")
-                : !caller.TryNegotiateMedia(this) ? FailureResponseException.For(488, "Not Acceptable Here") : null;
+                : !await Task.Run(() => caller.TryNegotiateMedia(this)) ? FailureResponseException.For(488, "Not Acceptable Here")
+                : State != CallState.Establishing ? new OperationFailureException("The call was terminated before it was established.", OperationFailureReason.Aborted) : null;
             if (refusal != null)
             {
                 if (caller.Peer == this)
                 {
                     caller.FailEstablish(refusal);
                 }
-                SetState(CallState.Terminated, CallStateTransitionReason.Canceled);
-                Conversation.OnCallTerminated(this);
-                accepted.SetException(refusal);
-                return accepted.Task;
+                if (State == CallState.Establishing)
+                {
+                    SetState(CallState.Terminated, CallStateTransitionReason.Canceled);
+                    Conversation.OnCallTerminated(this);
+                }
+                throw refusal;
             }
             Connect(caller, CallStateTransitionReason.Established);
             caller.Connect(this, CallStateTransitionReason.Established);
@@ -688,7 +716,7 @@ namespace Microsoft.Rtc.Collaboration
                 accepted.SetResult(new CallMessageData());
                 caller.establishCompletion.TrySetResult(new CallMessageData());
             }));
-            return accepted.Task;
+            return await accepted.Task;
         }
 
         private bool TryConnect(Call callee)
@@ -729,8 +757,8 @@ namespace Microsoft.Rtc.Collaboration
             SetState(CallState.Idle, CallStateTransitionReason.CallReplaced);
         }
 
-        /// <summary>Establishes the call with the conference's MCU instead of a peer.</summary>
-        internal void ConnectToMcu()
+        /// <summary>Establishes the call with the conference's MCU instead of a peer, once the media is negotiated with it.</summary>
+        internal void ConnectToMcu(Action negotiateMedia = null)
         {
             lock (syncRoot)
             {
@@ -741,6 +769,16 @@ namespace Microsoft.Rtc.Collaboration
                 state = CallState.Establishing;
             }
             RaiseState(CallState.Idle, CallState.Establishing, CallStateTransitionReason.Establishing);
+            try
+            {
+                negotiateMedia?.Invoke();
+            }
+            catch (Exception exception)
+            {
+                SetState(CallState.Terminated, CallStateTransitionReason.EstablishFailed);
+                Conversation.OnCallTerminated(this);
+                throw new OperationFailureException("The media could not be negotiated with the conference.", OperationFailureReason.MediaFailure, exception);
+            }
             MediaFlow flow = CreateFlow();
             if (flow != null)
             {
@@ -785,8 +823,11 @@ namespace Microsoft.Rtc.Collaboration
 
         private void FailEstablish(Exception exception)
         {
-            SetState(CallState.Terminated, CallStateTransitionReason.EstablishFailed);
-            Conversation.OnCallTerminated(this);
+            if (State == CallState.Establishing)
+            {
+                SetState(CallState.Terminated, CallStateTransitionReason.EstablishFailed);
+                Conversation.OnCallTerminated(this);
+            }
             Server.Events.Post(() => Task.Run(() => establishCompletion.TrySetException(exception)));
         }
 
@@ -811,7 +852,7 @@ namespace Microsoft.Rtc.Collaboration
             OnTerminated();
             TerminateMedia();
             SetState(CallState.Terminated, reason);
-            if (previous == CallState.Establishing && remote == null)
+            if (previous == CallState.Establishing)
             {
                 Server.Events.Post(() => Task.Run(() => establishCompletion.TrySetException(new OperationFailureException("The call was terminated before it was established.", OperationFailureReason.Aborted))));
             }

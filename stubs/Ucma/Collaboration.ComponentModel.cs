@@ -2,11 +2,15 @@
 // Microsoft.Rtc.Collaboration.ComponentModel and Microsoft.Rtc.Collaboration.AudioVideo): call and media provider
 // factories, media providers, offer/answer contexts, SDP containers and the audio/video call. Calls whose kind comes
 // from a registered CallFactory are routed like any other; the media providers of a registered MediaProviderFactory
-// negotiate through the stand-in server (Collaboration.Calls.Media.cs); audio media stays with its bound provider.
+// negotiate through the stand-in server (Collaboration.Calls.Media.cs), as does an audio call's bound provider; a
+// conference's audio/video MCU answers the offers of the audio calls that join it (signalling only: no audio flows).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Net;
+using System.Text;
+using System.Threading;
 using Microsoft.Rtc.Collaboration.ComponentModel;
 using Microsoft.Rtc.Internal.Collaboration;
 using Microsoft.Rtc.Internal.Media;
@@ -175,14 +179,26 @@ namespace Microsoft.Rtc.Collaboration.ComponentModel
 
         protected abstract void EndTerminateMedia(IAsyncResult result);
 
-        /// <summary>Runs a new offer/answer round on the dialog: this side offers, the peer call's provider answers.</summary>
+        /// <summary>
+        /// Runs a new offer/answer round on the dialog: this side offers, the peer call's provider answers (the
+        /// conference's audio/video MCU, for an audio call joined to it).
+        /// </summary>
         protected IAsyncResult BeginSdpRenegotiation(CallDialogContext callDialogContext, AsyncCallback userCallback, object state)
         {
             if (callDialogContext == null)
             {
                 throw new ArgumentNullException(nameof(callDialogContext));
             }
-            return Apm.Run(() => callDialogContext.Call.NegotiateMedia(callDialogContext.Call.Peer), userCallback, state);
+            Call call = callDialogContext.Call;
+            return Apm.Run(() =>
+            {
+                if (call.Peer == null && call is AudioVideo.AudioVideoCall)
+                {
+                    call.NegotiateMediaWithMcu(true);
+                    return;
+                }
+                call.NegotiateMedia(call.Peer, true);
+            }, userCallback, state);
         }
 
         protected void EndSdpRenegotiation(IAsyncResult result) => Apm.End(result);
@@ -229,8 +245,14 @@ namespace Microsoft.Rtc.Collaboration.AudioVideo
         public bool IsAudioMuted { get; internal set; }
     }
 
+    /// <summary>
+    /// The conference's audio/video MCU as a conference session sees it. A media server is not rebuilt: the stand-in only
+    /// answers the SDP offers of the calls that join it, and no audio flows.
+    /// </summary>
     public class AudioVideoMcuSession
     {
+        private int answerVersion;
+
         public event EventHandler<ParticipantEndpointPropertiesChangedEventArgs<AudioVideoMcuParticipantEndpointProperties>> ParticipantEndpointPropertiesChanged;
         public event EventHandler<PropertiesChangedEventArgs<AudioVideoMcuSessionProperties>> PropertiesChanged;
 
@@ -239,9 +261,40 @@ namespace Microsoft.Rtc.Collaboration.AudioVideo
             properties = null;
             return false;
         }
+
+        /// <summary>
+        /// The MCU's answer to a joining call's offer, made from it: each audio line accepted with the first of its codecs
+        /// at the loopback address, any other media line refused (port 0).
+        /// </summary>
+        internal SdpAnswer Answer(SdpOffer offer)
+        {
+            var answer = new StringBuilder("v=0\r\no=- " + GetHashCode() + " " + Interlocked.Increment(ref answerVersion) + " IN IP4 127.0.0.1\r\ns=-\r\nt=0 0\r\n");
+            string[] lines = Encoding.UTF8.GetString(offer.Offers[0].GetBody()).Split('\n').Select(line => line.TrimEnd('\r')).ToArray();
+            for (int index = 0; index < lines.Length; index++)
+            {
+                if (!lines[index].StartsWith("m=", StringComparison.Ordinal))
+                {
+                    continue;
+                }
+                string[] media = lines[index].Substring(2).Split(' ');
+                string[] attributes = lines.Skip(index + 1).TakeWhile(line => !line.StartsWith("m=", StringComparison.Ordinal)).ToArray();
+                if (media[0] != "audio" || media.Length < 4)
+                {
+                    answer.Append("m=" + media[0] + " 0 " + string.Join(" ", media.Skip(2)) + "\r\n");
+                    continue;
+                }
+                answer.Append("m=audio 9 " + media[2] + " " + media[3] + "\r\nc=IN IP4 127.0.0.1\r\n");
+                foreach (string attribute in attributes.Where(line => line.StartsWith("a=rtpmap:" + media[3] + " ", StringComparison.Ordinal) || line.StartsWith("a=mid:", StringComparison.Ordinal)))
+                {
+                    answer.Append(attribute + "\r\n");
+                }
+                answer.Append("a=sendrecv\r\n");
+            }
+            return new SdpAnswer(new SdpContentDescription(Encoding.UTF8.GetBytes(answer.ToString())));
+        }
     }
 
-    /// <summary>An audio/video call; routed like any call, its media stays with the bound provider.</summary>
+    /// <summary>An audio/video call; routed like any call, its SDP offer and answer run through the bound provider.</summary>
     public class AudioVideoCall : Call
     {
         public AudioVideoCall(Conversation conversation) : base(conversation)
@@ -253,13 +306,19 @@ namespace Microsoft.Rtc.Collaboration.AudioVideo
 
         public MediaProvider MediaProvider { get; private set; }
 
-        internal override bool NegotiatesMedia => false;
+        internal override MediaProvider BoundMediaProvider => MediaProvider;
 
         public IAsyncResult BeginEstablish(string destinationUri, AsyncCallback userCallback, object state) => BeginEstablish(destinationUri, null, userCallback, state);
 
-        /// <summary>Joins the audio of the conversation's conference.</summary>
+        /// <summary>Joins the audio of the conversation's conference: its audio/video MCU answers the call's offer.</summary>
         public IAsyncResult BeginEstablish(AsyncCallback userCallback, object state)
-            => Apm.Run<CallMessageData>(() => throw Conversation.ConferenceSession.RefuseAudio(), userCallback, state);
+        {
+            return Apm.Run(() =>
+            {
+                Conversation.ConferenceSession.JoinAudio(this);
+                return new CallMessageData();
+            }, userCallback, state);
+        }
 
         public void BindMediaProvider(MediaProvider mediaProvider)
         {
@@ -267,6 +326,8 @@ namespace Microsoft.Rtc.Collaboration.AudioVideo
         }
 
         internal override Call CreateIncomingCall(Conversation calleeConversation) => new AudioVideoCall(calleeConversation);
+
+        internal override void OnTerminated() => Conversation.ConferenceSession.LeaveAudio(this);
     }
 }
 

@@ -1,6 +1,6 @@
 // Stand-in for Microsoft UCMA 5.0's conferencing (namespace Microsoft.Rtc.Collaboration): ConferenceSession, the MCU
 // sessions, ConferenceInvitation and ConferenceServices, over ad hoc conferences that the in-process stand-in server
-// hosts (instant messaging only; the audio/video MCU stays inert).
+// hosts (instant messaging; the audio/video MCU answers the offers of audio calls, but no audio flows).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -208,8 +208,18 @@ namespace Microsoft.Rtc.Collaboration
             conversation.Server.JoinConferenceInstantMessaging(conference, call);
         }
 
-        /// <summary>The stand-in server relays no audio, so the audio/video MCU cannot be joined.</summary>
-        internal Exception RefuseAudio() => new OperationFailureException("The stand-in server hosts no audio/video MCU.", OperationFailureReason.MediaFailure);
+        /// <summary>
+        /// Joins the call to the conference's audio: the audio/video MCU answers the call's offer, the call is established,
+        /// and the conference's other members see the participant's audio.
+        /// </summary>
+        internal void JoinAudio(AudioVideoCall call)
+        {
+            StandInServer.ConferenceRecord conference = AssertJoined();
+            call.ConnectToMcu(() => call.NegotiateMediaWithMcu(false));
+            conversation.Server.JoinConferenceAudio(conference, call);
+        }
+
+        internal void LeaveAudio(AudioVideoCall call) => Conference?.Server.LeaveConferenceAudio(Conference, call);
 
         internal void LeaveInstantMessaging(InstantMessagingCall call) => Conference?.Server.LeaveConferenceInstantMessaging(Conference, call);
 

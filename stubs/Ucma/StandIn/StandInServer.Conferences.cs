@@ -1,10 +1,12 @@
 // Stand-in, in process, for the conferencing (focus and instant messaging MCU) of the Skype for Business server that
 // Microsoft UCMA 5.0 conversations escalate to: ad hoc conferences with their members and the MCU instant
-// messaging calls whose messages are relayed to every other member.
+// messaging calls whose messages are relayed to every other member, and the audio calls joined to its audio/video MCU,
+// whose participants' audio every other member sees.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Rtc.Collaboration;
+using Microsoft.Rtc.Collaboration.AudioVideo;
 
 namespace Microsoft.Rtc.StandIn
 {
@@ -53,14 +55,14 @@ namespace Microsoft.Rtc.StandIn
         internal void EndConference(ConferenceRecord conference)
         {
             List<ConferenceSession> sessions;
-            List<InstantMessagingCall> calls;
+            List<Call> calls;
             lock (syncRoot)
             {
                 conference.Ended = true;
                 sessions = conference.Sessions.ToList();
-                calls = conference.ImCalls.ToList();
+                calls = conference.ImCalls.Concat<Call>(conference.AvCalls).ToList();
             }
-            foreach (InstantMessagingCall call in calls)
+            foreach (Call call in calls)
             {
                 call.TerminateCore(CallStateTransitionReason.TerminatedRemotely, false);
             }
@@ -109,6 +111,33 @@ namespace Microsoft.Rtc.StandIn
             }
         }
 
+        /// <summary>A call joined the conference's audio: every other member sees its participant's audio.</summary>
+        internal void JoinConferenceAudio(ConferenceRecord conference, AudioVideoCall call) => ChangeConferenceAudio(conference, call, true);
+
+        /// <summary>A call left the conference's audio: every other member sees its participant without audio.</summary>
+        internal void LeaveConferenceAudio(ConferenceRecord conference, AudioVideoCall call) => ChangeConferenceAudio(conference, call, false);
+
+        private void ChangeConferenceAudio(ConferenceRecord conference, AudioVideoCall call, bool joined)
+        {
+            List<ConferenceSession> others;
+            lock (syncRoot)
+            {
+                if (joined ? conference.AvCalls.Contains(call) : !conference.AvCalls.Remove(call))
+                {
+                    return;
+                }
+                if (joined)
+                {
+                    conference.AvCalls.Add(call);
+                }
+                others = conference.Sessions.Where(s => s.Conversation != call.Conversation).ToList();
+            }
+            foreach (ConferenceSession other in others)
+            {
+                other.Conversation.OnParticipantMediaChanged(call.Conversation.LocalParticipant.Uri, call.DefaultMediaType, joined);
+            }
+        }
+
         /// <summary>An ad hoc conference.</summary>
         internal sealed class ConferenceRecord
         {
@@ -123,6 +152,7 @@ namespace Microsoft.Rtc.StandIn
             public bool Ended;
             public readonly List<ConferenceSession> Sessions = new List<ConferenceSession>();
             public readonly List<InstantMessagingCall> ImCalls = new List<InstantMessagingCall>();
+            public readonly List<AudioVideoCall> AvCalls = new List<AudioVideoCall>();
 
             public bool RelaysFor(Call call)
             {

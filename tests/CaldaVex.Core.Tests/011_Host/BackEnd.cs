@@ -40,6 +40,8 @@ namespace CaldaVex.Core.Tests.Host
 
         private readonly Startup startup = new Startup();
 
+        private TokenSigningCertificate certificate;
+
         private readonly string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cvx-back-end-" + Guid.NewGuid().ToString("N"))).FullName;
 
         private BackEnd()
@@ -109,11 +111,20 @@ namespace CaldaVex.Core.Tests.Host
                 Assert.True(issued.IsSuccessStatusCode, token);
             }
 
-            var client = await MobileClient.ConnectAsync(new Uri("ws://localhost:" + Configuration.Mobile.SocketServerPort + "/"));
-            started.Push(client);
-            await client.SendAsync("LogOnRequest", "\"deviceId\":{\"$type\":\"AndroidPhoneDeviceId\",\"deviceId\":\"" + userName + "-phone\"},\"devicePushToken\":" +
-                (androidPushToken == null ? "null" : "{\"$type\":\"AndroidDevicePushToken\",\"pushToken\":\"" + androidPushToken + "\"}") + "," +
-                "\"authenticationToken\":\"" + token + "\",\"presenceState\":\"Available\",\"disabledModalities\":\"None\",\"synchronizationId\":1,\"clientUnsupportedModalities\":\"None\"");
+            return await SendLogOnAsync(Configuration.Mobile.SocketServerPort, "{\"$type\":\"AndroidPhoneDeviceId\",\"deviceId\":\"" + userName + "-phone\"}",
+                androidPushToken == null ? "null" : "{\"$type\":\"AndroidDevicePushToken\",\"pushToken\":\"" + androidPushToken + "\"}", token);
+        }
+
+        /// <summary>
+        ///     Logs a web client on as a browser does, with a log-on token of the web audience that the token signing
+        ///     certificate signed for the user's name and password, over the web port's WebSocket; returns the client once
+        ///     the log-on has succeeded.
+        /// </summary>
+        public async Task<MobileClient> LogOnWebAsync(string userName, string password)
+        {
+            var client = await SendLogOnAsync(Configuration.Web.Port, "{\"$type\":\"WebDeviceId\",\"deviceId\":\"" + userName + "-browser\"}", "null",
+                certificate.CreateLogOnToken("web", userName, password));
+            await client.ReceiveAsync(frame => frame.Contains("\"$type\":\"LogOnSuccessResponse\""));
             return client;
         }
 
@@ -154,6 +165,15 @@ namespace CaldaVex.Core.Tests.Host
             return HostConfiguration.Read(appSettings, exeConfiguration.ConnectionStrings.ConnectionStrings);
         }
 
+        private async Task<MobileClient> SendLogOnAsync(int port, string deviceId, string devicePushToken, string token)
+        {
+            var client = await MobileClient.ConnectAsync(new Uri("ws://localhost:" + port + "/"));
+            started.Push(client);
+            await client.SendAsync("LogOnRequest", "\"deviceId\":" + deviceId + ",\"devicePushToken\":" + devicePushToken + "," +
+                "\"authenticationToken\":\"" + token + "\",\"presenceState\":\"Available\",\"disabledModalities\":\"None\",\"synchronizationId\":1,\"clientUnsupportedModalities\":\"None\"");
+            return client;
+        }
+
         internal static async Task WithinTimeout(Task task)
         {
             Assert.Same(task, await Task.WhenAny(task, Task.Delay(Timeout)));
@@ -173,7 +193,7 @@ namespace CaldaVex.Core.Tests.Host
             var exchange = new ExchangeStandIn(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mailboxes.txt"));
             exchange.Start("http://localhost:" + NetworkHttpClientTests.GetFreePort());
             started.Push(exchange);
-            var certificate = new TokenSigningCertificate();
+            certificate = new TokenSigningCertificate();
             started.Push(certificate);
 
             var sessionServicePort = NetworkHttpClientTests.GetFreePort().ToString();
@@ -186,6 +206,7 @@ namespace CaldaVex.Core.Tests.Host
                 { "connector.ucma.privatefiletransfercache", Path.Combine(directory, "FileTransferCache") },
                 { "connector.ucma.custompreferencesrepository", Path.Combine(directory, "CustomPreferences") },
                 { "mobile.authentication.certificatethumbprint", certificate.Thumbprint },
+                { "web.authentication.certificatethumbprint", certificate.Thumbprint },
                 { "mobile.identificationservice.port", sessionServicePort },
                 { "mobile.sessionservice.port", sessionServicePort },
                 { "mobile.socketserver.port", NetworkHttpClientTests.GetFreePort().ToString() },

@@ -89,7 +89,7 @@ namespace CaldaVex.Core.Tests.Host
         /// <summary>
         ///     The ID of the (first) multiparty chat that a <c>MultipartyChatsUpdateResponse</c> updates.
         /// </summary>
-        private static string MultipartyChatId(string frame)
+        internal static string MultipartyChatId(string frame)
         {
             const string Updates = "\"MultipartyChatUpdates\":{\"";
             return frame.Substring(frame.IndexOf(Updates, StringComparison.Ordinal) + Updates.Length).Split('"')[0];

@@ -4,8 +4,12 @@ namespace CaldaVex.Core.Tests.Host
     using System.Diagnostics;
     using System.IO;
     using System.Linq;
+    using System.Security.Claims;
     using System.Security.Cryptography.X509Certificates;
 
+    using CaldaVex.Core.Common.Identity;
+    using CaldaVex.Core.Host;
+    using Microsoft.IdentityModel.Tokens;
     using Xunit;
 
     /// <summary>
@@ -49,6 +53,28 @@ namespace CaldaVex.Core.Tests.Host
         }
 
         public string Thumbprint => certificate.Thumbprint;
+
+        /// <summary>
+        ///     A log-on token of the given audience naming the user's name and password, signed with the certificate's private
+        ///     key from the store, as the host signs its own.
+        /// </summary>
+        public string CreateLogOnToken(string audience, string userName, string password)
+        {
+            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadOnly);
+            try
+            {
+                var stored = store.Certificates.Find(X509FindType.FindByThumbprint, certificate.Thumbprint, false).Cast<X509Certificate2>().First(found => found.HasPrivateKey);
+                return new JsonWebTokenProvider(Startup.TokenIssuer, audience, new X509SecurityKey(stored), TimeSpan.FromHours(1)).CreateToken(new[]
+                {
+                    new Claim("http://schemas.zalvono.com/identity/claims/username", userName), new Claim("http://schemas.zalvono.com/identity/claims/password", password)
+                });
+            }
+            finally
+            {
+                store.Close();
+            }
+        }
 
         public void Dispose()
         {
