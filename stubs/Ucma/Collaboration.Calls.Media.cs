@@ -61,7 +61,7 @@ namespace Microsoft.Rtc.Collaboration
             {
                 throw new InvalidOperationException("The call has no media session with a peer to negotiate.");
             }
-            var offerContext = new OfferAnswerContext(DialogContext, renegotiation ? SdpOfferAnswerReason.OutgoingRefer : SdpOfferAnswerReason.Outgoing, false, true);
+            OfferAnswerContext offerContext = OfferContext(renegotiation);
             var answerContext = new OfferAnswerContext(answerer.DialogContext, renegotiation ? SdpOfferAnswerReason.IncomingRefer : SdpOfferAnswerReason.IncomingOffer, false, true);
             SdpOffer offer = Within(this, () => mediaProvider.GetOffer(offerContext));
             SdpAnswer answer = Within(answerer, () => answerer.mediaProvider.GetAnswer(answerContext, offer));
@@ -78,10 +78,14 @@ namespace Microsoft.Rtc.Collaboration
             {
                 throw new InvalidOperationException("The call has no media provider to negotiate with the conference.");
             }
-            var context = new OfferAnswerContext(DialogContext, renegotiation ? SdpOfferAnswerReason.OutgoingRefer : SdpOfferAnswerReason.Outgoing, false, true);
+            OfferAnswerContext context = OfferContext(renegotiation);
             SdpOffer offer = mediaProvider.GetOffer(context);
             mediaProvider.TakeAnswer(context, offer, Conversation.ConferenceSession.AudioVideoMcuSession.Answer(offer));
         }
+
+        /// <summary>The context of this call's offer: a first one, or one for a refer in a renegotiation.</summary>
+        private OfferAnswerContext OfferContext(bool renegotiation)
+            => new OfferAnswerContext(DialogContext, renegotiation ? SdpOfferAnswerReason.OutgoingRefer : SdpOfferAnswerReason.Outgoing, false, true);
 
         /// <summary>The provider the application bound to the call (an audio call's), or null.</summary>
         internal virtual MediaProvider BoundMediaProvider => null;

@@ -691,7 +691,6 @@ namespace Microsoft.Rtc.Collaboration
         /// </summary>
         private async Task<CallMessageData> ConnectAcceptedAsync(Call caller)
         {
-            var accepted = new TaskCompletionSource<CallMessageData>();
             Exception refusal = !caller.TryConnect(this) ? FailureResponseException.For(481, "Call Leg Does Not Exist")
                 : !await Task.Run(() => caller.TryNegotiateMedia(this)) ? FailureResponseException.For(488, "Not Acceptable Here")
                 : State != CallState.Establishing ? new OperationFailureException("The call was terminated before it was established.", OperationFailureReason.Aborted) : null;
@@ -711,6 +710,7 @@ namespace Microsoft.Rtc.Collaboration
             Connect(caller, CallStateTransitionReason.Established);
             caller.Connect(this, CallStateTransitionReason.Established);
             // Both sides complete once the events above were raised, so the flows are known before the caller goes on.
+            var accepted = new TaskCompletionSource<CallMessageData>();
             Server.Events.Post(() => Task.Run(() =>
             {
                 accepted.SetResult(new CallMessageData());

@@ -60,20 +60,10 @@ namespace CaldaVex.Core.Tests.Host
         /// </summary>
         public string CreateLogOnToken(string audience, string userName, string password)
         {
-            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-            store.Open(OpenFlags.ReadOnly);
-            try
+            return new JsonWebTokenProvider(Startup.TokenIssuer, audience, new X509SecurityKey(StoredWithPrivateKey()), TimeSpan.FromHours(1)).CreateToken(new[]
             {
-                var stored = store.Certificates.Find(X509FindType.FindByThumbprint, certificate.Thumbprint, false).Cast<X509Certificate2>().First(found => found.HasPrivateKey);
-                return new JsonWebTokenProvider(Startup.TokenIssuer, audience, new X509SecurityKey(stored), TimeSpan.FromHours(1)).CreateToken(new[]
-                {
-                    new Claim("http://schemas.zalvono.com/identity/claims/username", userName), new Claim("http://schemas.zalvono.com/identity/claims/password", password)
-                });
-            }
-            finally
-            {
-                store.Close();
-            }
+                new Claim("http://schemas.zalvono.com/identity/claims/username", userName), new Claim("http://schemas.zalvono.com/identity/claims/password", password)
+            });
         }
 
         public void Dispose()
@@ -82,13 +72,18 @@ namespace CaldaVex.Core.Tests.Host
             Directory.Delete(directory, true);
         }
 
-        private bool HasPrivateKeyInStore()
+        private bool HasPrivateKeyInStore() => StoredWithPrivateKey() != null;
+
+        /// <summary>
+        ///     The certificate as the user's personal store holds it with its private key, or null.
+        /// </summary>
+        private X509Certificate2 StoredWithPrivateKey()
         {
             var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
             store.Open(OpenFlags.ReadOnly);
             try
             {
-                return store.Certificates.Find(X509FindType.FindByThumbprint, certificate.Thumbprint, false).Cast<X509Certificate2>().Any(stored => stored.HasPrivateKey);
+                return store.Certificates.Find(X509FindType.FindByThumbprint, certificate.Thumbprint, false).Cast<X509Certificate2>().FirstOrDefault(stored => stored.HasPrivateKey);
             }
             finally
             {
