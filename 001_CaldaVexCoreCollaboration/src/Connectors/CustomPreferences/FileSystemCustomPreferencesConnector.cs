@@ -71,9 +71,9 @@ namespace CaldaVex.Core.Collaboration.Connectors.CustomPreferences
                 .CanTransition(FileSystemCustomPreferencesConnectorState.LoggedOff)
                 .CanTransition(FileSystemCustomPreferencesConnectorState.Disposed);
 
-            // LoggedOff may only move on to Disposed. No transition back to LoggedOn is declared
-            // here.
+            // LoggedOff may move back to LoggedOn, so an instance can be re-used, or on to Disposed.
             StateMachineFactory.When(FileSystemCustomPreferencesConnectorState.LoggedOff)
+                .CanTransition(FileSystemCustomPreferencesConnectorState.LoggedOn)
                 .CanTransition(FileSystemCustomPreferencesConnectorState.Disposed);
         }
 
