@@ -80,6 +80,12 @@ namespace CaldaVex.Core.Collaboration.Connectors.CustomPreferences.V174
             // and key always map to the same file for both reading and writing.
             var safeUserIdPath = GetSafeFileSystemPath(userId);
             var safePreferencesKeyPath = GetSafeFileSystemPath(preferencesKey);
+            // An encoded key ending in '/' would leave the file name empty, so that '/' becomes '_',
+            // which Base64 never produces. Every other path stays, so stored files keep their paths.
+            if (safePreferencesKeyPath.EndsWith("/", StringComparison.Ordinal))
+            {
+                safePreferencesKeyPath = safePreferencesKeyPath.Substring(0, safePreferencesKeyPath.Length - 1) + "_";
+            }
 
             // The layout is root, then V174, then the encoded user ID as a directory, then the
             // encoded key as the file name.
