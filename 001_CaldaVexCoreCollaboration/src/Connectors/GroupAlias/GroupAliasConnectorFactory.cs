@@ -50,8 +50,8 @@ namespace CaldaVex.Core.Collaboration.Connectors.GroupAlias
 		/// </summary>
 		public void Dispose()
 		{
-			// If TrySet returns true, Dispose returns at once without disposing the services.
-			if (disposalFlag.TrySet())
+			// If TrySet returns false, Dispose has already run and returns at once without disposing the services again.
+			if (!disposalFlag.TrySet())
 			{
 				return;
 			}
