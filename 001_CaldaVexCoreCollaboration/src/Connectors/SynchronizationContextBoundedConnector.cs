@@ -234,7 +234,12 @@ namespace CaldaVex.Core.Collaboration.Connectors
             this.disposalFlag.AssertNotDisposed("Cannot search chat history as this instance has been disposed.");
             // The returned task comes from the call made in the outbound context; its
             // continuations return there, as the class summary describes.
-            return this.perimeter.RunOutbound(c => c.SearchHistoryAsync(options, progressHandler, cancellationToken), this.connector);
+            return this.perimeter.RunOutbound(
+                c => c.SearchHistoryAsync(
+                    options,
+                    progressHandler != null ? this.perimeter.CreateInboundProgressHandler(progressHandler) : null,
+                    cancellationToken),
+                this.connector);
         }
 
         public Task<string> GetChatIdAsync(string chatName, ChatType chatType)
@@ -677,7 +682,12 @@ namespace CaldaVex.Core.Collaboration.Connectors
             IProgress<QueryProgressNotification<string, DirectoryGroup>> progressHandler,
             CancellationToken cancellationToken)
         {
-            return this.perimeter.RunOutbound(c => c.SearchGroupsAsync(criteria, progressHandler, cancellationToken), this.connector);
+            return this.perimeter.RunOutbound(
+                c => c.SearchGroupsAsync(
+                    criteria,
+                    progressHandler != null ? this.perimeter.CreateInboundProgressHandler(progressHandler) : null,
+                    cancellationToken),
+                this.connector);
         }
 
         #endregion
