@@ -13,12 +13,16 @@ namespace CaldaVex.Core.Collaboration.Connectors.Throttling {
 
 		private readonly FileTransferResponse fileTransferResponse;
 		private readonly IFileTransferCompletionNotifier fileTransferCompletionNotifier;
+		private readonly object completionLock = new object();
+		private bool processingStarted;
+		private bool transferCompleted;
 
 		public AwaitFileDownloadResponseCompletionAsyncOperation(FileTransferResponse fileTransferResponse, IFileTransferCompletionNotifier fileTransferCompletionNotifier) {
 			AssertionHelper.NotNull(fileTransferResponse, "fileTransferResponse");
 			AssertionHelper.NotNull(fileTransferCompletionNotifier, "fileTransferCompletionNotifier");
 			this.fileTransferResponse = fileTransferResponse;
 			this.fileTransferCompletionNotifier = fileTransferCompletionNotifier;
+			fileTransferCompletionNotifier.FileTransferCompleted += OnFileTransferCompleted;
 		}
 
 		/// <summary>
@@ -31,13 +35,25 @@ namespace CaldaVex.Core.Collaboration.Connectors.Throttling {
 
 		protected override void DoProcess() {
 			Logger.Verbose("Beginning processing of operation to await completion of file transfer response '{0}'.", fileTransferResponse);
-			// The subscription starts only when the buffer begins processing, so a completion
-			// raised before that point is not observed by this operation.
-			fileTransferCompletionNotifier.FileTransferCompleted += OnFileTransferCompleted;
+			// The subscription starts at construction, so a completion raised before the buffer
+			// begins processing is recorded and applied here.
+			lock (completionLock) {
+				processingStarted = true;
+				if (!transferCompleted) {
+					return;
+				}
+			}
+			CompleteWithResult(null);
 		}
 
 		private void OnFileTransferCompleted(object sender, EventArgs eventArgs) {
 			Logger.Verbose("Handling completion of file transfer response '{0}' by declaring this instance as completed.", fileTransferResponse);
+			lock (completionLock) {
+				transferCompleted = true;
+				if (!processingStarted) {
+					return;
+				}
+			}
 			CompleteWithResult(null);
 		}
 
