@@ -24,6 +24,16 @@ namespace CaldaVex.Core.Collaboration.Model.Groups
             return environmentMetadata != null && String.Equals(EnvironmentName, environmentMetadata.EnvironmentName, StringComparison.OrdinalIgnoreCase);
         }
 
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as IGroupMetadata);
+        }
+
+        public override int GetHashCode()
+        {
+            return EnvironmentName == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(EnvironmentName);
+        }
+
         public override string ToString()
         {
             return $"[Environment Metadata: Environment Name='{EnvironmentName}']";
