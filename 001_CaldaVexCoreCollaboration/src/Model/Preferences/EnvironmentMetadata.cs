@@ -21,6 +21,11 @@ namespace CaldaVex.Core.Collaboration.Model.Preferences
         public bool Equals(IGroupMetadata other) => other is EnvironmentMetadata environmentMetadata &&
             string.Equals(EnvironmentName, environmentMetadata.EnvironmentName, StringComparison.OrdinalIgnoreCase);
 
+        public override bool Equals(object obj) => Equals(obj as IGroupMetadata);
+
+        public override int GetHashCode() =>
+            EnvironmentName == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(EnvironmentName);
+
         public override string ToString() => $"[Environment Metadata: Envrionment Name='{EnvironmentName}']";
     }
 }
