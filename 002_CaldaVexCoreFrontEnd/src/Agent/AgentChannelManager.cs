@@ -50,10 +50,10 @@ namespace CaldaVex.Core.FrontEnd.Agent
         }
 
         /// <summary>
-        /// The indexer throws if a provisioned channel has no state entry, for example before
-        /// activation or after the states are cleared on deactivation.
+        /// A provisioned channel with no state entry, for example before activation or after the
+        /// states are cleared on deactivation, is not counted as active.
         /// </summary>
-        public IEnumerable<Uri> ActiveChannels => provisionedChannels.Where(pc => provisionedChannelStates[pc] == ChannelProvisionedState.Active).ToList();
+        public IEnumerable<Uri> ActiveChannels => provisionedChannels.Where(pc => provisionedChannelStates.ContainsKey(pc) && provisionedChannelStates[pc] == ChannelProvisionedState.Active).ToList();
 
         public IEnumerable<Uri> ProvisionedChannels => provisionedChannels.ToList();
 
