@@ -115,7 +115,10 @@ namespace CaldaVex.Core.FrontEnd.Agent
             }
 
             // Once the new policy has been set dispose of the old one.
-            oldThrottlePolicy?.Dispose();
+            if(!ReferenceEquals(oldThrottlePolicy,newThrottlePolicy))
+            {
+                oldThrottlePolicy?.Dispose();
+            }
         }
     }
 }
