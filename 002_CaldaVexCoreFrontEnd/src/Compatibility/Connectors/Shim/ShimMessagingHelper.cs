@@ -368,6 +368,10 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             {
                 Logger.Error("Failed to remove contact with ID '{0}' because the Instant Messaging Manager does not support this operation. See inner exception for details.", e, requestId);
             }
+            catch (InvalidOperationException e)
+            {
+                Logger.Error("Failed to decline chat request with ID '{0}' because of an invalid operation. See inner exception for details.", e, requestId);
+            }
         }
 
         /// <inheritdoc />
