@@ -123,6 +123,11 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 Logger.Error("Failed to load preferences for '{0}' because of an invalid operation. See the exception for details. Sending error event.", exception, shimConnectorState.LoggedOnUserId);
                 EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.LoadPreferencesFailed)));
             }
+            catch (TimeoutException exception)
+            {
+                Logger.Error("Failed to load preferences for '{0}' because the operation timed out. See the exception for details. Sending error event.", exception, shimConnectorState.LoggedOnUserId);
+                EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.LoadPreferencesFailed)));
+            }
         }
 
         /// <inheritdoc/>
@@ -713,6 +718,8 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             var userDefinedMetadata = metadata.OfType<FilterUserDefinedMetadata>().FirstOrDefault();
             var isDisabled = disabledMetadata != null && disabledMetadata.IsDisabled;
             var isUserDefined = userDefinedMetadata == null || userDefinedMetadata.IsUserDefined;
+            var expertModeMetadata = metadata.OfType<FilterExpertModeMetadata>().FirstOrDefault();
+            var markChatsAsReadMetadata = metadata.OfType<FilterMarkChatsAsReadMetadata>().FirstOrDefault();
 
             return new FilterNode
             {
@@ -720,6 +727,8 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                 Id = filterPreference.Id, 
                 Disabled = isDisabled, 
                 UserDefined = isUserDefined, 
+                ExpertMode = expertModeMetadata != null && expertModeMetadata.IsExpertMode, 
+                MarkChatsAsRead = markChatsAsReadMetadata != null && markChatsAsReadMetadata.MarkChatsAsRead, 
                 ChatMatchCriteria = nodeChatMatchCriteria, 
                 ContactMatchCriteria = nodeContactMatchCriteria, 
                 TextMatchCriteria = nodeTextMatchCriteria
@@ -1231,6 +1240,19 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 
             if (missingParentFolders.Any())
             {
+                // A pass that places no folder would repeat forever. A folder left whose parent is
+                // not among those left is then placed under the root, as groups, contacts and
+                // filters with a missing parent are, and the others are retried, since they may
+                // name it as their parent.
+                if (missingParentFolders.Count == folders.Count())
+                {
+                    var orphanFolder = missingParentFolders.FirstOrDefault(folder => missingParentFolders.All(other => other.Id != folder.ParentFolderId)) ?? missingParentFolders[0];
+                    var rootedFolder = new DynamicInternalNode(orphanFolder.Name, orphanFolder.Id, orphanFolder.Expanded, new List<Node>());
+                    folderIdDict["0"].Children.Add(rootedFolder);
+                    folderIdDict.Add(orphanFolder.Id.ToString(CultureInfo.InvariantCulture), rootedFolder);
+                    missingParentFolders.Remove(orphanFolder);
+                }
+
                 LoadFolders(missingParentFolders, folderIdDict);
             }
         }
