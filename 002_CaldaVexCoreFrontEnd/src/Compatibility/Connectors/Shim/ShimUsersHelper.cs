@@ -657,9 +657,11 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 			}
 			else if (searchFilter.Count == 2)
 			{
-				// With two entries and no email, both name parts are joined with a space. For
+				// With two entries and no email, the name parts present are joined with a space. For
 				// example, FirstName "Ann" and LastName "Lee" give "Ann Lee".
-				return searchFilter[UserField.FirstName] + " " + searchFilter[UserField.LastName];
+				searchFilter.TryGetValue(UserField.FirstName, out string firstName);
+				searchFilter.TryGetValue(UserField.LastName, out string lastName);
+				return string.Join(" ", new[] { firstName, lastName }.Where(name => name != null));
 			}
 			else
 			{
