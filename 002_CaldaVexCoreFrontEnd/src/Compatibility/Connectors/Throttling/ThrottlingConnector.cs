@@ -332,7 +332,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling
                     if (currentPolicy != null)
                     {
                         // A policy disposed during the call yields null here. The user then stays
-                        // reserved but is not passed on to the underlying connector.
+                        // reserved under a null value and is passed on holding no slot.
                         IThrottlePolicyOperation throttlePolicyOperation = SafeExecutePolicyFunction(() => currentPolicy.TryBeginOperation());
                         if (throttlePolicyOperation != null)
                         {
@@ -355,6 +355,10 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling
                                 subscribedUserEndOperations.AddOrUpdate(userId, throttlePolicyOperation, (key, action) => throttlePolicyOperation);
                                 userIdsToSubscribeTo.Add(userId);
                             }
+                        }
+                        else
+                        {
+                            userIdsToSubscribeTo.Add(userId);
                         }
                     }
                     else
@@ -419,8 +423,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling
 
             if (disposing)
             {
-                // Pending buffered uploads are cancelled before the policies they refer to are
-                // disposed.
+                // Pending buffered uploads are cancelled before the slots below are released.
                 asyncOperationBuffer.CancelAll(true);
 
                 // Each held slot is ended exactly once, and the dictionary is cleared after the
@@ -439,14 +442,8 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling
 
                 joinedGroupEndOperations.Clear();
 
-                // Policies are disposed here even though the class remarks leave their disposal to
-                // the caller. Any later use of them goes through SafeExecutePolicyFunction and
-                // logs ObjectDisposedException.
-                SafeDispose(targetedMessagePolicy);
-                SafeDispose(untargetedMessagePolicy);
-                SafeDispose(fileUploadPolicy);
-                SafeDispose(joinedGroupsPolicy);
-                SafeDispose(userPresenceSubscriptionsPolicy);
+                // Policies are not disposed here, as the class remarks leave their disposal to
+                // the caller.
             }
         }
 
@@ -576,9 +573,11 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling
                         if (throttlePolicyOperation != null)
                         {
                             // TryAdd keeps an entry that already exists. If the group was already
-                            // present, the new operation is not stored and its slot is never
-                            // ended.
-                            joinedGroupEndOperations.TryAdd(groupId, throttlePolicyOperation);
+                            // present, the new operation is not stored, so it is ended at once.
+                            if (!joinedGroupEndOperations.TryAdd(groupId, throttlePolicyOperation))
+                            {
+                                throttlePolicyOperation.EndOperation();
+                            }
                         }
                     }
                 }
@@ -603,7 +602,10 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling
                         IThrottlePolicyOperation throttlePolicyOperation = SafeExecutePolicyFunction(() => currentUserPresenceSubscriptionsPolicy.TryBeginOperation());
                         if (throttlePolicyOperation != null)
                         {
-                            subscribedUserEndOperations.TryAdd(userId, throttlePolicyOperation);
+                            if (!subscribedUserEndOperations.TryAdd(userId, throttlePolicyOperation))
+                            {
+                                throttlePolicyOperation.EndOperation();
+                            }
                         }
                     }
                 }
