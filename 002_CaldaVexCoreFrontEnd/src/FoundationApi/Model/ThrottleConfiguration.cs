@@ -128,15 +128,14 @@ namespace CaldaVex.Core.FrontEnd.FoundationApi.Model
 
         /// <summary>
         /// Id is left out of the hash, which is allowed, since equal objects still hash alike.
-        /// Agents is hashed in order, though Equals ignores order, so two equal throttles with the
-        /// same agents in a different order can hash differently.
+        /// Agents is hashed in sorted order, since Equals ignores order.
         /// </summary>
         public override int GetHashCode()
         {
             HashCodeBuilder hashCodeBuilder = new HashCodeBuilder();
             hashCodeBuilder.AddItems(Threshold, ThrottleType);
 
-            foreach (string agent in Agents)
+            foreach (string agent in Agents.OrderBy(agent => agent, StringComparer.Ordinal))
             {
                 hashCodeBuilder.AddItem(agent);
             }
