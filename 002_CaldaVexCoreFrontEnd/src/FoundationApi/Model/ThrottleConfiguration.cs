@@ -30,7 +30,8 @@ namespace CaldaVex.Core.FrontEnd.FoundationApi.Model
         }
 
         /// <summary>
-        /// Leaves Agents null, and Equals, GetHashCode and GetThrottlesForAgent would then throw.
+        /// Leaves Agents null, and Equals and GetHashCode would then throw; GetThrottlesForAgent
+        /// matches such a throttle to no agent.
         /// </summary>
         public ThrottleConfiguration(string id) : base(id)
         {

@@ -58,7 +58,7 @@ namespace CaldaVex.Core.FrontEnd.FoundationApi.Provisioning
             agentConfigurations = new ConcurrentDictionary<string, AgentConfiguration>();
 
             // Initialise the throttle configurations.
-            throttleConfigurations = new Dictionary<string, ThrottleConfiguration>();
+            throttleConfigurations = new ConcurrentDictionary<string, ThrottleConfiguration>();
 
             // On duplicate IDs or user names in the repository the first entry wins, so the two
             // lookups can then hold different objects for one user.
@@ -298,8 +298,8 @@ namespace CaldaVex.Core.FrontEnd.FoundationApi.Provisioning
                 throw new AlreadyExistsException("A throttle already exists with the specified ID '" + throttleConfiguration.Id + "'.");
             }
 
-            // Unlike the agent and user lookups, this is a plain Dictionary with no locking of its
-            // own.
+            // Like the agent and user lookups, this is a ConcurrentDictionary, safe for concurrent
+            // access.
             throttleConfigurations.Add(throttleConfiguration.Id, throttleConfiguration);
             throttleConfigurationRepository.PutConfiguration(throttleConfiguration);
         }
@@ -362,8 +362,8 @@ namespace CaldaVex.Core.FrontEnd.FoundationApi.Provisioning
 
         public IEnumerable<ThrottleConfiguration> GetThrottlesForAgent(string agentId)
         {
-            // Throws if any throttle has null Agents, as the single-ID constructor leaves it.
-            return throttleConfigurations.Select(tc => tc.Value).Where(tc => tc.Agents.Contains(agentId));
+            // Throttles with null Agents, as the single-ID constructor leaves it, match no agent.
+            return throttleConfigurations.Select(tc => tc.Value).Where(tc => tc.Agents != null && tc.Agents.Contains(agentId));
         }
     }
 }
