@@ -44,8 +44,8 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Device
         {
             AbstractAndroidDeviceIdentifier androidDeviceIdentifier = other as AbstractAndroidDeviceIdentifier;
 
-            // The comparison ignores case, but GetHashCode below is case-sensitive. IDs that
-            // differ only in case can therefore be equal yet hash differently.
+            // The comparison ignores case, and GetHashCode below ignores case too. IDs that
+            // differ only in case are therefore equal and hash alike.
             return androidDeviceIdentifier != null && this.DeviceId.Equals(androidDeviceIdentifier.DeviceId, StringComparison.OrdinalIgnoreCase);
         }
 
@@ -67,7 +67,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Device
         /// <returns>A hash code for the current object.</returns>
         public override int GetHashCode()
         {
-            return this.DeviceId.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(this.DeviceId);
         }
     }
 }
