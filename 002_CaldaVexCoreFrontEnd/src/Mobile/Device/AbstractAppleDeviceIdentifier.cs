@@ -41,9 +41,9 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Device {
     }
 
     public override Int32 GetHashCode() {
-      // This hash is case-sensitive while Equals is not, so two equal identifiers that differ only
-      // in case can hash apart in dictionaries.
-      return DeviceId.GetHashCode();
+      // This hash ignores case, as Equals does, so two equal identifiers that differ only
+      // in case hash alike in dictionaries.
+      return StringComparer.OrdinalIgnoreCase.GetHashCode(DeviceId);
     }
 
     public abstract T Accept<T>(IMobileDeviceIdentifierVisitor<T> mobileDeviceIdentifierVisitor);
