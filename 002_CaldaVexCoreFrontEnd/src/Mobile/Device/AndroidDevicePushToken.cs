@@ -48,7 +48,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Device
         {
             AndroidDevicePushToken androidDevicePushToken = other as AndroidDevicePushToken;
 
-            // The registration ID is compared ignoring case, while the hash below depends on case.
+            // The registration ID is compared ignoring case, as is the hash below.
             return androidDevicePushToken != null && string.Equals(this.RegistrationId, androidDevicePushToken.RegistrationId, StringComparison.OrdinalIgnoreCase);
         }
 
@@ -71,7 +71,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Device
         /// <returns>A hash code for the current object.</returns>
         public override int GetHashCode()
         {
-            return this.RegistrationId.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(this.RegistrationId);
         }
 
         /// <summary>
