@@ -29,8 +29,8 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Device {
 
     /// <inheritdoc />
     public Boolean Equals(IDevicePushToken other) {
-      // Tokens compare without regard to case, but GetHashCode below is case-sensitive, so equal
-      // tokens may hash apart.
+      // Tokens compare without regard to case, and GetHashCode below hashes without regard to
+      // case as well.
       return (other is AppleDevicePushToken &&
        String.Equals(PushToken, ((AppleDevicePushToken) other).PushToken, StringComparison.OrdinalIgnoreCase));
     }
@@ -40,7 +40,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Device {
     }
 
     public override Int32 GetHashCode() {
-      return PushToken.GetHashCode();
+      return StringComparer.OrdinalIgnoreCase.GetHashCode(PushToken);
     }
 
     /// <inheritdoc />
