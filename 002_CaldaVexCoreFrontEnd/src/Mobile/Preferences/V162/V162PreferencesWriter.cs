@@ -115,10 +115,12 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V162
 				return repositoryTranslator.Encode(packageDso);
 			}
 			catch (SerializationException exception) {
-				// A serialization failure is swallowed and an empty string is returned, which is
-				// then saved; the reader rejects an empty value as unreadable.
+				// A serialization failure is reported to the caller and nothing is saved.
 				Logger.Verbose($@"Encountered a serialization error while trying to serialize V16.2 chat preferences.", exception);
-				return string.Empty;
+				throw new DataWriteException<WritePreferencesFailureReason>(
+					$@"Could not write preferences for key '{PreferenceKey}' as the preferences could not be serialized. See the inner exception for details.",
+					exception,
+					WritePreferencesFailureReason.InvalidData);
 			}
 		}
 
