@@ -119,10 +119,10 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V164
             }
             catch (SerializationException ex)
             {
-                // A serialization error is logged and an empty string is returned, so WriteAsync
-                // still saves a value under the key instead of throwing.
+                // A serialization error is logged and rethrown as DataWriteException, so WriteAsync
+                // saves nothing under the key.
                 Logger.Verbose("Encountered a serialization error while trying to serialize V16.2 chat preferences.", ex);
-                return string.Empty;
+                throw new DataWriteException<WritePreferencesFailureReason>($"Could not write preferences for key '{PreferenceKey}' as the preferences could not be encoded. See the inner exception for details.", ex, WritePreferencesFailureReason.Unknown);
             }
         }
     }
