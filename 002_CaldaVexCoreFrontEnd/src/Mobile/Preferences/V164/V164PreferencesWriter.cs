@@ -89,8 +89,8 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V164
         }
 
         /// <summary>
-        /// Builds the repository DTO and encodes it. On a serialization error it logs and returns
-        /// an empty string, so the save goes ahead with an empty value.
+        /// Builds the repository DTO and encodes it. On a serialization error it logs and throws
+        /// a DataWriteException, so nothing is saved.
         /// </summary>
         private string EncodePreferences(V164PreferencesPackage package)
         {
@@ -111,7 +111,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V164
             catch (SerializationException exception)
             {
                 Logger.Verbose("Encountered a serialization error while trying to serialize V16.4 chat preferences.", exception);
-                return string.Empty;
+                throw new DataWriteException<WritePreferencesFailureReason>($"Could not write preferences for key '{PreferenceKey}' as the preferences could not be encoded. See the inner exception for details.", exception, WritePreferencesFailureReason.InvalidData);
             }
         }
     }
