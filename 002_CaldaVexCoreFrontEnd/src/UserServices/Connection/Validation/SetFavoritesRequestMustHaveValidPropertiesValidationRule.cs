@@ -30,9 +30,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Connection.Validation
                 yield break;
             }
 
-            // An empty map is rejected because the request would change nothing. A null map is not
-            // handled here and would make Any throw.
-            if (!request.ChatIdsToNewStatuses.Any())
+            // An empty map is rejected because the request would change nothing. A null map is
+            // rejected the same way.
+            if (request.ChatIdsToNewStatuses == null || !request.ChatIdsToNewStatuses.Any())
             {
                 yield return new ValidationError<ClientRequestValidationErrorCode>(ClientRequestValidationErrorCode.FavoritesNotSpecified, "SetFavouritesRequest's favorites not specified");
             }
