@@ -44,6 +44,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
         private readonly ISet<CallUpdateType> nonFlushedUpdateTypes;
 
         /// <summary>
+        /// Guards the pending update types and the related delta state.
+        /// </summary>
+        private readonly object syncRoot = new object();
+
+        /// <summary>
         /// The mechanisms that have been flushed so far. Takes the value of 
         /// <see cref="FlushMechanism.Push"/> if the last delta flush was successful.
         /// </summary>
@@ -110,29 +115,32 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
         /// <inheritdoc />
         public IEnumerable<AbstractCallUpdate> FlushPersistentUpdates()
         {
-            // The state getter and setter hand over control of mechanismsAlreadyFlushed, so the
-            // shared helper decides whether this flush happens at all.
-            var result = DeltaUtilities.FlushDeltaProperty(
-                FlushMechanism.Persistent,
-                () =>
-                {
-                    // ToList builds every update before the set is cleared; a lazy query would run
-                    // against the already empty set and yield nothing.
-                    var updates = nonFlushedUpdateTypes
-                        .Select(CreateSendableCallUpdate)
-                        .ToList();
-                    // Clearing inside the callback means only a flush the helper actually performs
-                    // drops the pending types.
-                    this.nonFlushedUpdateTypes.Clear();
-                    return updates;
-                },
-                this.mechanismsAlreadyFlushed,
-                (FlushMechanism newState) => { this.mechanismsAlreadyFlushed = newState; },
-                "Call persistent update types '" + string.Join(",", AllCallUpdateTypes) + "'"
-            );
-            // A null result, for example when nothing is pending, becomes an empty sequence so
-            // callers never have to check for null.
-            return result ?? Enumerable.Empty<AbstractCallUpdate>();
+            lock (this.syncRoot)
+            {
+                // The state getter and setter hand over control of mechanismsAlreadyFlushed, so the
+                // shared helper decides whether this flush happens at all.
+                var result = DeltaUtilities.FlushDeltaProperty(
+                    FlushMechanism.Persistent,
+                    () =>
+                    {
+                        // ToList builds every update before the set is cleared; a lazy query would run
+                        // against the already empty set and yield nothing.
+                        var updates = nonFlushedUpdateTypes
+                            .Select(CreateSendableCallUpdate)
+                            .ToList();
+                        // Clearing inside the callback means only a flush the helper actually performs
+                        // drops the pending types.
+                        this.nonFlushedUpdateTypes.Clear();
+                        return updates;
+                    },
+                    this.mechanismsAlreadyFlushed,
+                    (FlushMechanism newState) => { this.mechanismsAlreadyFlushed = newState; },
+                    "Call persistent update types '" + string.Join(",", AllCallUpdateTypes) + "'"
+                );
+                // A null result, for example when nothing is pending, becomes an empty sequence so
+                // callers never have to check for null.
+                return result ?? Enumerable.Empty<AbstractCallUpdate>();
+            }
         }
 
         /// <inheritdoc />
@@ -145,32 +153,35 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
             // ToList lets the sequence be enumerated more than once without re-running a lazy
             // source.
             var callStateUpdates = updates.OfType<CallStateUpdate>().ToList();
-            if (callStateUpdates.Any())
-            {
-                // Resetting to Push makes the next persistent flush send these types again.
-                this.mechanismsAlreadyFlushed = FlushMechanism.Push;
-                this.nonFlushedUpdateTypes.Add(CallUpdateType.CallStateUpdate);
-                // Only the first state update's reason is restored; any later ones in the same
-                // batch are ignored.
-                this.terminationReason = callStateUpdates.First().UpdateReason;
-            }
-
-            // The offer text is not restored, so the resend carries whatever lastReceivedSdpOffer
-            // holds now, which may be a newer offer.
             var offerUpdates = updates.OfType<CallOfferUpdate>().ToList();
-            if (offerUpdates.Any())
-            {
-                this.mechanismsAlreadyFlushed = FlushMechanism.Push;
-                this.nonFlushedUpdateTypes.Add(CallUpdateType.CallOfferUpdate);
-            }
-
-            // As with offers, the resend uses the current lastReceivedSdpAnswer rather than the
-            // reverted value.
             var answerUpdates = updates.OfType<CallAnswerUpdate>().ToList();
-            if (answerUpdates.Any())
+            lock (this.syncRoot)
             {
-                this.mechanismsAlreadyFlushed = FlushMechanism.Push;
-                this.nonFlushedUpdateTypes.Add(CallUpdateType.CallAnswerUpdate);
+                if (callStateUpdates.Any())
+                {
+                    // Resetting to Push makes the next persistent flush send these types again.
+                    this.mechanismsAlreadyFlushed = FlushMechanism.Push;
+                    this.nonFlushedUpdateTypes.Add(CallUpdateType.CallStateUpdate);
+                    // Only the first state update's reason is restored; any later ones in the same
+                    // batch are ignored.
+                    this.terminationReason = callStateUpdates.First().UpdateReason;
+                }
+
+                // The offer text is not restored, so the resend carries whatever lastReceivedSdpOffer
+                // holds now, which may be a newer offer.
+                if (offerUpdates.Any())
+                {
+                    this.mechanismsAlreadyFlushed = FlushMechanism.Push;
+                    this.nonFlushedUpdateTypes.Add(CallUpdateType.CallOfferUpdate);
+                }
+
+                // As with offers, the resend uses the current lastReceivedSdpAnswer rather than the
+                // reverted value.
+                if (answerUpdates.Any())
+                {
+                    this.mechanismsAlreadyFlushed = FlushMechanism.Push;
+                    this.nonFlushedUpdateTypes.Add(CallUpdateType.CallAnswerUpdate);
+                }
             }
             
             // Notify of delta change.
@@ -304,11 +315,15 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
 
             // These three assignments must come before the raise so that listeners see the pending
             // state.
-            this.mechanismsAlreadyFlushed = FlushMechanism.Push;
-            this.nonFlushedUpdateTypes.Add(CallUpdateType.CallStateUpdate);
-            // The "as" cast turns metadata of any other type into null, which results in no
-            // termination reason.
-            this.terminationReason = GetCallTerminationReason(eventArgs.Metadata as ModelCallTerminationReason?);
+            var reason = GetCallTerminationReason(eventArgs.Metadata as ModelCallTerminationReason?);
+            lock (this.syncRoot)
+            {
+                this.mechanismsAlreadyFlushed = FlushMechanism.Push;
+                this.nonFlushedUpdateTypes.Add(CallUpdateType.CallStateUpdate);
+                // The "as" cast turns metadata of any other type into null, which results in no
+                // termination reason.
+                this.terminationReason = reason;
+            }
             EventUtilities.SafeRaise(this, ref this.DeltaChanged, new DeltaChangedEventArgs(this.callModel.Id, null));
         }
 
@@ -321,9 +336,12 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
         {
             // Later offers overwrite earlier ones; the set keeps one entry per type, so only the
             // newest offer is sent.
-            this.mechanismsAlreadyFlushed = FlushMechanism.Push;
-            this.nonFlushedUpdateTypes.Add(CallUpdateType.CallOfferUpdate);
-            this.lastReceivedSdpOffer = eventArgs.Offer;
+            lock (this.syncRoot)
+            {
+                this.mechanismsAlreadyFlushed = FlushMechanism.Push;
+                this.nonFlushedUpdateTypes.Add(CallUpdateType.CallOfferUpdate);
+                this.lastReceivedSdpOffer = eventArgs.Offer;
+            }
             EventUtilities.SafeRaise(this, ref this.DeltaChanged, new DeltaChangedEventArgs(this.callModel.Id, null));
         }
 
@@ -335,9 +353,12 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
         private void HandleAnswerReceived(object sender, CallAnswerReceivedEventArgs eventArgs)
         {
             // As with offers, only the latest answer is kept and sent.
-            this.mechanismsAlreadyFlushed = FlushMechanism.Push;
-            this.nonFlushedUpdateTypes.Add(CallUpdateType.CallAnswerUpdate);
-            this.lastReceivedSdpAnswer = eventArgs.Answer;
+            lock (this.syncRoot)
+            {
+                this.mechanismsAlreadyFlushed = FlushMechanism.Push;
+                this.nonFlushedUpdateTypes.Add(CallUpdateType.CallAnswerUpdate);
+                this.lastReceivedSdpAnswer = eventArgs.Answer;
+            }
             EventUtilities.SafeRaise(this, ref this.DeltaChanged, new DeltaChangedEventArgs(this.callModel.Id, null));
         }
 
