@@ -95,7 +95,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Groups
                 //only populate delta if group properties are non-default
                 PopulateDeltaWithUpdateTypesForNonDefaultProperties();
 
-                // Unlike the other revert overload, this method raises no DeltaChanged event after
+                // Like the other revert overload, this method raises a DeltaChanged event after
                 // repopulating the set.
                 Logger.Verbose(
                     "Declaring delta in group '{0}' as changed as reverting of the full delta for group in state '{1}' generated non-flushed update types for all non-default properties of '{2}'.",
@@ -107,6 +107,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Groups
                     "Declaring delta in group '{0}' as changed as reverting of the full delta for group in state '{1}' generated non-flushed update types for joined state only of '{2}'.",
                     groupModel.Id, groupState, string.Join(", ", nonFlushedGroupUpdateTypes));
             }
+
+            //non-flushed update types have changed - raise the event
+            EventUtilities.SafeRaise(this, ref DeltaChanged, new DeltaChangedEventArgs<object>(groupModel.Id));
         }
 
         /// <summary>
