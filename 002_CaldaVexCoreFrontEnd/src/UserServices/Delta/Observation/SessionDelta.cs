@@ -341,6 +341,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Observation
             this.ClientPreferences.Dispose();
             this.NotificationPreferencesDelta.Dispose();
             this.ConversationComposingStates.Dispose();
+            this.ConversationMessageSummaries.Dispose();
             this.ContactsDelta.Dispose();
             this.Calls.Dispose();
             this.SessionConfigurationDelta.Dispose();
