@@ -57,7 +57,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.PrivateChats
 
                     // Only a persistent flush tells the model; a temporary flush leaves the model
                     // untouched so it can still be reverted.
-                    if (flushMechanism == FlushMechanism.Persistent)
+                    if (flushMechanism.HasFlag(FlushMechanism.Persistent))
                     {
                         privateChatStateModel.NotifyPersistentFlushHasOccurred();
                     }
