@@ -108,12 +108,14 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.SessionConfiguration
 
             Logger.Verbose("Declaring delta for session configuration as changed as reverting of the full delta for session configuration generated non-flushed update types for all non-default properties of '{0}'.", string.Join(", ", sessionConfigurationUpdateTypesToSet));
             
-            // Unlike the other revert and the model handlers, this path raises no DeltaChanged, so
-            // the owner is not notified of the re-marked types.
+            // Like the other revert, all types are recorded before DeltaChanged is raised, so
+            // the owner is notified of the re-marked types.
             foreach (SessionConfigurationUpdateType sessionConfigurationUpdateType in sessionConfigurationUpdateTypesToSet)
             {
                 nonFlushedSendableSessionConfigurationUpdateTypes.Add(sessionConfigurationUpdateType);
             }
+
+            EventUtilities.SafeRaise(this, ref DeltaChanged, EventArgs.Empty);
         }
 
         /// <see cref="ISessionConfigurationDelta.Revert(IEnumerable{ISessionConfigurationUpdate})"/>
