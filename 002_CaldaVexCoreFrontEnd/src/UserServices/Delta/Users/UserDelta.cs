@@ -98,11 +98,13 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Users
                 "Declaring delta in user '{0}' as changed as reverting of the full delta for user generated non-flushed update types for all non-default properties of '{1}'.",
                 this.userModel.Id, string.Join(", ", updateTypesForNonDefaultProperties));
 
-            // This path raises no DeltaChanged, unlike the partial revert.
+            // This path raises DeltaChanged, like the partial revert.
             foreach (UserUpdateType userUpdateType in updateTypesForNonDefaultProperties)
             {
                 nonFlushedSendableUserUpdateTypes.Add(userUpdateType);
             }
+
+            this.SafeRaise(ref DeltaChanged, new DeltaChangedEventArgs<object>(this.userModel.Id, null));
         }
 
         /// <inheritdoc />
