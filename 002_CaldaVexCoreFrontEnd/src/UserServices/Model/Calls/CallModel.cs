@@ -396,6 +396,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Calls
                 Logger.Error("Failed to renegotiate call with ID '{0}', connector call ID '{1}' and chat ID '{2}' as the call negotiation failed. See the exception for details.", ex, Id, connectorCallId, ChatId);
                 Terminate(CallTerminationReason.CallError);
             }
+            catch (OperationCanceledException ex)
+            {
+                Logger.Error("Failed to renegotiate call with ID '{0}', connector call ID '{1}' and chat ID '{2}' as the operation was canceled. See the exception for details.", ex, Id, connectorCallId, ChatId);
+                Terminate(CallTerminationReason.CallError);
+            }
             catch (TimeoutException ex)
             {
                 Logger.Error("Failed to renegotiate call with ID '{0}', connector call ID '{1}' and chat ID '{2}' as the operation timed out. See the exception for details.", ex, Id, connectorCallId, ChatId);
@@ -432,6 +437,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Calls
             catch (CallNegotiationException ex)
             {
                 Logger.Error("Failed to send answer for call with ID '{0}', connector call ID '{1}' and chat ID '{2}' as the call negotiation failed. See the exception for details.", ex, Id, connectorCallId, ChatId);
+                Terminate(CallTerminationReason.CallError);
+            }
+            catch (OperationCanceledException ex)
+            {
+                Logger.Error("Failed to send answer for call with ID '{0}', connector call ID '{1}' and chat ID '{2}' as the operation was canceled. See the exception for details.", ex, Id, connectorCallId, ChatId);
                 Terminate(CallTerminationReason.CallError);
             }
             catch (TimeoutException ex)
