@@ -386,15 +386,20 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Desktop
             eventContext.WaitFor(taskCompletionSource.Task);
 
             // This handler is async void, so an exception from here is not observed by the event
-            // raiser and the completion source would then never be set.
-            await InitializeAsync();
+            // raiser; the completion source is still set when initialization ends.
+            try
+            {
+                await InitializeAsync();
 
-            Logger.Verbose(
-                "Handling completion of initialization of desktop contacts for session '{0}' by declaring session state " +
-                "event context deferral complete.", sessionStateModel.SessionId);
-
-            // Releases the deferral only after the contacts have been loaded into the model.
-            taskCompletionSource.SetResult(null);
+                Logger.Verbose(
+                    "Handling completion of initialization of desktop contacts for session '{0}' by declaring session state " +
+                    "event context deferral complete.", sessionStateModel.SessionId);
+            }
+            finally
+            {
+                // Releases the deferral once initialization of the model has ended.
+                taskCompletionSource.SetResult(null);
+            }
         }
     }
 }

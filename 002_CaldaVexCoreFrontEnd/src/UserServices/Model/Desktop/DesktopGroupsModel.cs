@@ -214,23 +214,27 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Desktop
 			var completionSource = new System.Threading.Tasks.TaskCompletionSource<object>();
 			eventContext.WaitFor(completionSource.Task);
 
-			if (stateChangedEventArgs.NewState == UserServicesSessionState.ProfileLoading)
+			try
 			{
-				await InitializeAsync();
+				if (stateChangedEventArgs.NewState == UserServicesSessionState.ProfileLoading)
+				{
+					await InitializeAsync();
+				}
+				else
+				{
+					await preferencesPackageSaver.FlushAsync();
+				}
+
+				Logger.Verbose(
+					"Handling completion of {0} for session '{1}' by declaring session state event context deferral complete.",
+					stateChangedEventArgs.NewState == UserServicesSessionState.ProfileLoading ? "loading of desktop groups" : "flushing the preferences package",
+					sessionStateModel.SessionId);
 			}
-			else
+			finally
 			{
-				await preferencesPackageSaver.FlushAsync();
+				// Releases the deferral once loading or flushing has ended, even if it threw.
+				completionSource.SetResult(default(object));
 			}
-
-			Logger.Verbose(
-				"Handling completion of {0} for session '{1}' by declaring session state event context deferral complete.",
-				stateChangedEventArgs.NewState == UserServicesSessionState.ProfileLoading ? "loading of desktop groups" : "flushing the preferences package",
-				sessionStateModel.SessionId);
-
-			// If loading or flushing throws, this line is never reached and the deferred state
-			// change never completes.
-			completionSource.SetResult(default(object));
 		}
 
 		private async System.Threading.Tasks.Task InitializeAsync()
