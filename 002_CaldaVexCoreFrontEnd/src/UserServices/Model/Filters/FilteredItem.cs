@@ -53,11 +53,10 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Filters
         /// <see cref="object.GetHashCode()" />
         public override int GetHashCode()
         {
-            // The hash is built from the raw conversation ID, while equality ignores case; two
-            // items equal only by case may hash differently, so keep these rules in step when
-            // changing either one.
+            // The hash is built from the conversation ID ignoring case, as equality does, so keep
+            // these rules in step when changing either one.
             return new HashCodeBuilder()
-                .AddItems(ConversationId, ConversationMessageItem)
+                .AddItems(StringComparer.OrdinalIgnoreCase.GetHashCode(ConversationId), ConversationMessageItem)
                 .Result;
         }
 
