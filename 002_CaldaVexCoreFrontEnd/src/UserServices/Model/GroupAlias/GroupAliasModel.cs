@@ -732,7 +732,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.GroupAlias
             // Abort the handling of the failed alias publication if the previous alias publication has been
             // superceded by a later publication (subject to further analysis below as it's possible a
             // previous event created a discrepancy between the last ID and this one).
-            if (!IsLatestGroupAliasId(previousLocalUserGroupAliasId, lastUpdatedLocalUserGroupAliasId))
+            if ((previousLocalUserGroupAliasId == null && lastUpdatedLocalUserGroupAliasId != null) ||
+                !IsLatestGroupAliasId(previousLocalUserGroupAliasId, lastUpdatedLocalUserGroupAliasId))
             {
                 Logger.Verbose("Abandoning handling of failed alias publication in group '{0}' as the " +
                                "previous alias '{1}' with ID '{2}' does not represent the latest group " +
@@ -808,8 +809,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.GroupAlias
             GroupAliasesDiscoveryResult groupAliasDiscoveryResult;
             try
             {
-                // Only cancellation and timeout are turned into a disabled model. Any other fault
-                // escapes this async void method and leaves the state at Initializing.
+                // Any failure of discovery is turned into a disabled model.
                 groupAliasDiscoveryResult = await groupAliasDiscoveryResultTask;
             }
             catch (OperationCanceledException operationCanceledException)
@@ -831,6 +831,15 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.GroupAlias
                              "unpublished and the group participants will be initialied with no published " +
                              "aliases.",
                     timeoutException, groupParticipantsModel.GroupId);
+                HandleGroupAliasDiscoveryFailure();
+                return;
+            }
+            catch (Exception exception)
+            {
+                Logger.Error("Failed to discover group aliases for group '{0}'. See the exception for " +
+                             "details. The local group alias will be declared unpublished and the group " +
+                             "participants will be initialied with no published aliases.",
+                    exception, groupParticipantsModel.GroupId);
                 HandleGroupAliasDiscoveryFailure();
                 return;
             }
