@@ -49,6 +49,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Messages
             this.conversationMessagesModelCollection.ModelRemoved += ConversationMessagesModelRemoved;
 
             this.filterMessagesModelCollection.ModelAdded += FilterMessagesModelAdded;
+            this.filterMessagesModelCollection.ModelRemoved += ConversationMessagesModelRemoved;
         }
 
         #region Event handling
@@ -74,9 +75,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Messages
         /// </summary>
         private void ConversationMessagesModelRemoved(object sender, ModelChangedEventArgs eventArgs)
         {
-            // Only removal from the conversation collection is handled; filter models have no
-            // removal subscription here, so their summaries stay until this collection is cleaned
-            // up.
+            // Removal from both the conversation and the filter collection is handled here, since
+            // their summaries share one key space.
             AssertionHelper.NotNull(eventArgs.ModelId, "ModelId");
 
             // Removal is tolerant of unknown ids so that a removal without a matching add, or a
