@@ -267,8 +267,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Messages
                 // Check if the capacity would need to be reduced below the configured minimum.
                 if (value < this.minimumHistoryCapacity)
                 {
-                    this.historyMessages.Limit = this.minimumHistoryCapacity;
-                    return;
+                    value = this.minimumHistoryCapacity;
                 }
 
                 // Check if the capacity is being increased.
@@ -724,14 +723,22 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Messages
 
                     // Check if the conversation has been sufficiently populated with history or whether another iteration of the loop is required to get more.
                     messagesToLoad = this.Capacity - this.historyMessages.Count;
-                    // The loop only stops on an exact match of zero. If a page fills the list to
-                    // its limit the difference comes to zero, and any other result goes round
-                    // again.
+                    // The loop stops on an exact match of zero, when a page fills the list to its
+                    // limit, or below when a page adds no earlier message; any other result goes
+                    // round again.
                     if (messagesToLoad == 0)
                     {
                         //  Move the conversation messages model state to inidicate that a load has completed.
                         Logger.Verbose("Declaring load more history operation in conversation '{0}' as complete as target capacity of '{1}' messages has been reached by the addition of '{2}' history messages.", this.Id, this.Capacity, messages.Count);
 
+                        this.stateMachine.Transition(ConversationMessagesModelState.HistoryLoaded);
+                        return;
+                    }
+
+                    // If the page did not extend the history backwards, no further history is available.
+                    if (this.historyMessages[0].Message.Id.Equals(earliestMessageId))
+                    {
+                        this.Capacity = this.historyMessages.Count;
                         this.stateMachine.Transition(ConversationMessagesModelState.HistoryLoaded);
                         return;
                     }
