@@ -242,10 +242,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.MoveIm
 					currentMessageParts.Concat(formattedMessage).ToList(),
 					false);
 				var proposedStoryLength = this.connector.Connector.GetMessageLength(ChatType.Group, testContent);
-				// When the parts list is still empty, the current story holds no parts but is
-				// yielded anyway. So a single message longer than the limit first produces an
-				// empty story and then goes into its own story, which is also too long.
-				if (proposedStoryLength > maximumStoryLength)
+				// When the parts list is still empty, no story is yielded. So a single message
+				// longer than the limit goes into its own story, which is too long.
+				if (proposedStoryLength > maximumStoryLength && currentMessageParts.Count > 0)
 				{
 					Logger.Verbose(
 						"Creating a new outbound story of length {0} as the story length will be exceeded for moving conversation from '{1}' to group '{2}'.",
