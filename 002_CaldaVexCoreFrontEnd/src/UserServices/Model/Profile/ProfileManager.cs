@@ -199,9 +199,20 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
                 asynchronousableEventContext.WaitFor(tcs.Task);
 
                 // InitializeProfileAsync catches only ObjectDisposedException and
-                // InvalidOperationException. If any other exception escapes, the SetResult below
-                // is never reached and the deferred event context keeps waiting.
-                await InitializeProfileAsync();
+                // InvalidOperationException. Any other exception is logged here so that the
+                // SetResult below is still reached and the deferred event context is released.
+                try
+                {
+                    await InitializeProfileAsync();
+                }
+                catch (Exception exception)
+                {
+                    Logger.Error(
+                        "Failed to initialize profile in session '{0}'. See the exception for details.",
+                        exception,
+                        this.sessionStateModel.SessionId
+                    );
+                }
 
                 Logger.Verbose(
                     "Handling completion of profile initialization for session '{0}' by declaring session state event context deferral complete.",
@@ -227,10 +238,21 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
                 var tcs = new TaskCompletionSource<object>();
                 asynchronousableEventContext.WaitFor(tcs.Task);
 
-                // FlushProfileAsync has no catch of its own. If a save fails, the exception
-                // propagates, the SetResult below does not run, and the logoff deferral is never
+                // FlushProfileAsync has no catch of its own. If a save fails, the exception is
+                // logged here so that the SetResult below still runs and the logoff deferral is
                 // released.
-                await FlushProfileAsync();
+                try
+                {
+                    await FlushProfileAsync();
+                }
+                catch (Exception exception)
+                {
+                    Logger.Error(
+                        "Failed to flush profile in session '{0}'. See the exception for details.",
+                        exception,
+                        this.sessionStateModel.SessionId
+                    );
+                }
 
                 Logger.Verbose(
                     "Handling completion of profile flush for session '{0}' by declaring session state event context deferral complete.",
