@@ -461,6 +461,24 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model
                 // session still ends as Disconnected.
                 stateMachine.Transition(UserServicesSessionState.Disconnected, null, exception);
             }
+            catch (ConnectionException exception)
+            {
+                Logger.Error(
+                    "Failed to log off session '{0}'. See exception for details. The session will be declared disconnected",
+                    exception,
+                    SessionId);
+
+                stateMachine.Transition(UserServicesSessionState.Disconnected, null, exception);
+            }
+            catch (TimeoutException exception)
+            {
+                Logger.Error(
+                    "Failed to log off session '{0}'. See exception for details. The session will be declared disconnected",
+                    exception,
+                    SessionId);
+
+                stateMachine.Transition(UserServicesSessionState.Disconnected, null, exception);
+            }
         }
 
         private void SetActive(bool isActive)
