@@ -207,6 +207,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation
             highestRequestId = request.IncomingRequestId;
 
             // Then git with the nasty stuff.
+            try
+            {
             switch (request)
             {
                 // Most requests go straight to the current request policy, which decides how each
@@ -450,6 +452,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation
                     // highest request ID.
                     Logger.Error("Cannot process unrecognized request '{0}' from device with session '{1}'.", request, sessionModel.SessionId);
                     break;
+            }
+            }
+            catch (Exception ex)
+            {
+                Logger.Error("Failed to handle request '{0}' from device for session '{1}'. See the exception for details.", ex, request, sessionModel.SessionId);
             }
         }
         #endregion
