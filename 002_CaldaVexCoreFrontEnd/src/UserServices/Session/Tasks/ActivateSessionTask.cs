@@ -139,15 +139,20 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Session.Tasks
         }
 
         /// <summary>
-        /// Reads PersistentObserver again for each response, so a connection dropped during the
-        /// loop surfaces on the next send.
+        /// Reads PersistentObserver again for each response, and stops sending once a connection
+        /// dropped during the loop leaves it null.
         /// </summary>
         private void SendPersistentResponses(IEnumerable<IPersistentResponse> responses)
         {
             AssertionHelper.NotNull(responses, nameof(responses));
             foreach (var persistentResponse in responses)
             {
-                observerManager.PersistentObserver.PersistentResponseManager.SendPersistentResponse(persistentResponse);
+                var persistentObserver = observerManager.PersistentObserver;
+                if (persistentObserver == null)
+                {
+                    return;
+                }
+                persistentObserver.PersistentResponseManager.SendPersistentResponse(persistentResponse);
             }
         }
     }
