@@ -344,6 +344,11 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V191
                 var message = "Could not deserialize V191 web preferences as the repository data could not be translated. See the inner exception for details.";
                 throw new DataReadException<ReadPreferencesFailureReason>(message, exception, ReadPreferencesFailureReason.InvalidData);
             }
+            catch (ArgumentException exception)
+            {
+                var message = "Could not decode V191 web preferences as they contain a value with no known mapping. See the inner exception for details.";
+                throw new DataReadException<ReadPreferencesFailureReason>(message, exception, ReadPreferencesFailureReason.InvalidData);
+            }
         }
 
         /// <summary>
