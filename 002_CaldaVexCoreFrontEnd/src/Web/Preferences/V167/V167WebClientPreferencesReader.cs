@@ -107,8 +107,7 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V167 {
 
         /// <summary>
         /// The Decode methods throw ArgumentException for unknown enum values, and
-        /// DecodeV167Preferences does not catch it, so such data escapes as ArgumentException
-        /// rather than DataReadException.
+        /// DecodeV167Preferences reports such data as DataReadException with InvalidData.
         /// </summary>
         private static V167WebClientPreferencesPackage GetPreferencesPackage(V167WebClientPreferencesPackageDso repositoryDso) {
             AssertionHelper.NotNull(repositoryDso, nameof(repositoryDso));
@@ -164,6 +163,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V167 {
                 // A translator failure is reported as Unknown rather than InvalidData, since it
                 // does not show that the stored text itself is bad.
                 throw new DataReadException<ReadPreferencesFailureReason>("Could not deserialize V167 web preferences as the repository data could not be translated. See the inner exception for details.", e, ReadPreferencesFailureReason.Unknown);
+            } catch (ArgumentException e) {
+                throw new DataReadException<ReadPreferencesFailureReason>("Could not decode V167 web preferences as they contain a value with no known mapping. See the inner exception for details.", e, ReadPreferencesFailureReason.InvalidData);
             }
         }
 

@@ -175,8 +175,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V175
         }
 
         /// <summary>
-        /// An unknown stored layout value throws ArgumentException. That exception is not among
-        /// those caught in DecodeV175Preferences or ReadAsync, so it reaches the caller unwrapped.
+        /// An unknown stored layout value throws ArgumentException, which DecodeV175Preferences
+        /// reports to the caller as InvalidData.
         /// </summary>
         private static V175MessageLayoutType DecodeMessageLayoutType(V175MessageLayoutTypeDso messageLayoutTypeDso)
         {
@@ -219,8 +219,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V175
         }
 
         /// <summary>
-        /// Translator failures become DataReadException with InvalidData. Other exceptions,
-        /// including ArgumentException from the enum decoders, pass through unchanged.
+        /// Translator failures and ArgumentException from the enum decoders become
+        /// DataReadException with InvalidData.
         /// </summary>
         private V175WebClientPreferencesPackage DecodeV175Preferences(string encodedPreferencesString)
         {
@@ -248,6 +248,14 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V175
                 throw new DataReadException<ReadPreferencesFailureReason>(
                     "Could not deserialize V175 web preferences as the repository data could not be " +
                     "translated. See the inner exception for details.",
+                    ex,
+                    ReadPreferencesFailureReason.InvalidData);
+            }
+            catch (ArgumentException ex)
+            {
+                throw new DataReadException<ReadPreferencesFailureReason>(
+                    "Could not decode V175 web preferences as they contain a value with no known " +
+                    "mapping. See the inner exception for details.",
                     ex,
                     ReadPreferencesFailureReason.InvalidData);
             }

@@ -176,7 +176,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V176
         }
 
         /// <summary>
-        /// Unknown stored values throw ArgumentException. It is not wrapped as DataReadException.
+        /// Unknown stored values throw ArgumentException. DecodeV176Preferences wraps it as
+        /// DataReadException.
         /// </summary>
         private static V176MessageLayoutType DecodeMessageLayoutType(V176MessageLayoutTypeDso messageLayoutTypeDso)
         {
@@ -217,8 +218,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V176
             }
         }
         /// <summary>
-        /// Only SerializationException and RepositoryTranslationException become InvalidData.
-        /// Errors from the enum decoders pass through unchanged.
+        /// SerializationException, RepositoryTranslationException and ArgumentException from the
+        /// enum decoders become InvalidData.
         /// </summary>
         private V176WebClientPreferencesPackage DecodeV176Preferences(string encodedPreferencesString)
         {
@@ -245,6 +246,14 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V176
                 throw new DataReadException<ReadPreferencesFailureReason>(
                     "Could not deserialize V176 web preferences as the repository data could not be " +
                     "translated. See the inner exception for details.",
+                    ex,
+                    ReadPreferencesFailureReason.InvalidData);
+            }
+            catch (ArgumentException ex)
+            {
+                throw new DataReadException<ReadPreferencesFailureReason>(
+                    "Could not decode V176 web preferences as they contain a value with no known " +
+                    "mapping. See the inner exception for details.",
                     ex,
                     ReadPreferencesFailureReason.InvalidData);
             }

@@ -200,8 +200,7 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V178
             V178WebClientPreferencesPackageDso repositoryDso)
         {
             // Each enum is decoded through an explicit switch, so an unrecognised stored value
-            // throws ArgumentException. That exception is not caught by the SerializationException
-            // or RepositoryTranslationException handlers.
+            // throws ArgumentException, which DecodeV178Preferences reports as InvalidData.
             AssertionHelper.NotNull(repositoryDso, "repositoryDso");
 
             // Decode enums
@@ -323,6 +322,14 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V178
             {
                 throw new DataReadException<ReadPreferencesFailureReason>(
                     "Could not deserialize V178 web preferences as the repository data could not be translated." +
+                    " See the inner exception for details.",
+                    exception,
+                    ReadPreferencesFailureReason.InvalidData);
+            }
+            catch (ArgumentException exception)
+            {
+                throw new DataReadException<ReadPreferencesFailureReason>(
+                    "Could not decode V178 web preferences as they contain a value with no known mapping." +
                     " See the inner exception for details.",
                     exception,
                     ReadPreferencesFailureReason.InvalidData);

@@ -266,6 +266,12 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V184
                     exception,
                     failureReason: ReadPreferencesFailureReason.InvalidData);
             }
+            catch (ArgumentException exception)
+            {
+                throw new DataReadException<ReadPreferencesFailureReason>("Could not decode V184 web preferences as they contain a value with no known mapping. See the inner exception for details.",
+                    exception,
+                    failureReason: ReadPreferencesFailureReason.InvalidData);
+            }
         }
 
         /// <summary>

@@ -158,8 +158,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V186
 
         /// <summary>
         /// Converts each stored enum through its own decoder and copies booleans directly; any
-        /// unknown stored enum value throws ArgumentException, which the decode step does not turn
-        /// into InvalidData.
+        /// unknown stored enum value throws ArgumentException, which the decode step turns into
+        /// InvalidData.
         /// </summary>
         private static V186WebClientPreferencesPackage GetPreferencesPackage(V186WebClientPreferencesPackageDso repositoryDso)
         {
@@ -278,6 +278,13 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V186
             {
                 throw new DataReadException<ReadPreferencesFailureReason>(
                     "Could not deserialize V186 web preferences as the repository data could not be translated. See the inner exception for details.",
+                    exception,
+                    ReadPreferencesFailureReason.InvalidData);
+            }
+            catch (ArgumentException exception)
+            {
+                throw new DataReadException<ReadPreferencesFailureReason>(
+                    "Could not decode V186 web preferences as they contain a value with no known mapping. See the inner exception for details.",
                     exception,
                     ReadPreferencesFailureReason.InvalidData);
             }

@@ -262,8 +262,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V187
 
         /// <summary>
         /// Decodes the stored string into the DSO and builds the package. Both known translation
-        /// failures become DataReadException with InvalidData. The ArgumentException thrown for an
-        /// unknown enum value is not caught here.
+        /// failures and the ArgumentException thrown for an unknown enum value become
+        /// DataReadException with InvalidData.
         /// </summary>
         private V187WebClientPreferencesPackage DecodeV187Preferences(string encodedPreferencesString)
         {
@@ -294,6 +294,11 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V187
             catch (RepositoryTranslationException e)
             {
                 string message = "Could not deserialize V187 web preferences as the repository data could not be translated. See the inner exception for details.";
+                throw new DataReadException<ReadPreferencesFailureReason>(message, e, ReadPreferencesFailureReason.InvalidData);
+            }
+            catch (ArgumentException e)
+            {
+                string message = "Could not decode V187 web preferences as they contain a value with no known mapping. See the inner exception for details.";
                 throw new DataReadException<ReadPreferencesFailureReason>(message, e, ReadPreferencesFailureReason.InvalidData);
             }
         }

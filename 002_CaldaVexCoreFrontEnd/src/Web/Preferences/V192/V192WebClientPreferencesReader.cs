@@ -140,8 +140,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V192
 
         /// <summary>
         /// Copies each field across one to one, decoding the five enum fields; any enum value
-        /// without a matching case throws ArgumentException, which DecodeV192Preferences does not
-        /// catch, so it reaches the caller unwrapped.
+        /// without a matching case throws ArgumentException, which DecodeV192Preferences reports as
+        /// InvalidData.
         /// </summary>
         private static V192WebClientPreferencesPackage GetPreferencesPackage(V192WebClientPreferencesPackageDso repositoryDso)
         {
@@ -299,6 +299,12 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V192
             catch(RepositoryTranslationException ex)
             {
                 throw new DataReadException<ReadPreferencesFailureReason>($"Could not deserialize V192 web preferences as the repository data could not be translated. See the inner exception for details.",
+                                                                          ex,
+                                                                          ReadPreferencesFailureReason.InvalidData);
+            }
+            catch(ArgumentException ex)
+            {
+                throw new DataReadException<ReadPreferencesFailureReason>($"Could not decode V192 web preferences as they contain a value with no known mapping. See the inner exception for details.",
                                                                           ex,
                                                                           ReadPreferencesFailureReason.InvalidData);
             }

@@ -216,8 +216,8 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V193
             V193WebClientPreferencesPackageDso repositoryDso)
         {
             // Each enum field is decoded through a strict switch, so any stored value outside the
-            // known members throws ArgumentException. That exception is not caught in
-            // DecodeV193Preferences and reaches the ReadAsync caller unwrapped.
+            // known members throws ArgumentException. DecodeV193Preferences reports that exception
+            // to the ReadAsync caller as an InvalidData read failure.
             AssertionHelper.NotNull(repositoryDso, nameof(repositoryDso));
             var messageLayoutType = DecodeMessageLayoutType(repositoryDso.MessageLayoutType);
             var markingAsReadMode = DecodeMarkingAsReadMode(repositoryDso.MarkingAsReadMode);
@@ -442,9 +442,9 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V193
 
             try
             {
-                // Only SerializationException and RepositoryTranslationException are turned into
-                // InvalidData read failures. An ArgumentException from the enum decoding in
-                // GetPreferencesPackage passes through unchanged.
+                // SerializationException, RepositoryTranslationException and an ArgumentException
+                // from the enum decoding in GetPreferencesPackage are turned into InvalidData read
+                // failures.
                 var repositoryDso = repositoryTranslator
                     .Decode<V193WebClientPreferencesPackageDso>(encodedPreferencesString);
                 var package = GetPreferencesPackage(repositoryDso);
@@ -465,6 +465,12 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V193
             {
                 throw new DataReadException<ReadPreferencesFailureReason>(
                     $"Could not deserialize V193 web preferences as the repository data could not be translated. " +
+                    $"See the inner exception for details.", ex, ReadPreferencesFailureReason.InvalidData);
+            }
+            catch (ArgumentException ex)
+            {
+                throw new DataReadException<ReadPreferencesFailureReason>(
+                    $"Could not decode V193 web preferences as the repository data contains an unknown value. " +
                     $"See the inner exception for details.", ex, ReadPreferencesFailureReason.InvalidData);
             }
         }
