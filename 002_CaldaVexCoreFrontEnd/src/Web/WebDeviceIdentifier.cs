@@ -19,12 +19,13 @@ namespace CaldaVex.Core.FrontEnd.Web
         public string DeviceId { get; }
         
         /// <summary>
-        /// Equality is by reference only, so two identifiers with the same DeviceId are not equal
-        /// unless they are the same instance.
+        /// Equality is by DeviceId, so two web identifiers with the same DeviceId are equal
+        /// even when they are different instances.
         /// </summary>
         public bool Equals(IDeviceIdentifier other)
         {
-            return object.ReferenceEquals(this, other);
+            WebDeviceIdentifier web = other as WebDeviceIdentifier;
+            return web != null && string.Equals(DeviceId, web.DeviceId, StringComparison.Ordinal);
         }
 
         public override bool Equals(object obj)
@@ -40,8 +41,7 @@ namespace CaldaVex.Core.FrontEnd.Web
         }
 
         /// <summary>
-        /// The hash is taken from DeviceId, so equal instances always share a hash, but distinct
-        /// instances with the same id also collide.
+        /// The hash is taken from DeviceId, so equal instances always share a hash.
         /// </summary>
         public override int GetHashCode()
         {        
