@@ -46,6 +46,11 @@ namespace CaldaVex.Core.Host.Data.Configuration.Media
 
             var validationErrors = new List<ValidationError<CallRoutingValidationErrorCode>>();
 
+            if (data.IceServers == null)
+            {
+                return validationErrors;
+            }
+
             // Every server is checked and all errors are collected, so one bad entry does not hide
             // errors in the others.
             foreach (IceServerConfiguration iceServer in data.IceServers)
