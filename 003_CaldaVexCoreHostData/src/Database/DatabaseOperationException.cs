@@ -28,6 +28,16 @@ namespace CaldaVex.Core.Host.Data.Database
 		}
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="DatabaseOperationException"/> class with serialized data.
+		/// </summary>
+		/// <param name="info">The <see cref="SerializationInfo" /> that holds the serialized object data about the exception being thrown.</param>
+		/// <param name="context">The <see cref="StreamingContext" /> that contains contextual information about the source or destination.</param>
+		private DatabaseOperationException(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+			this.FailureReason = (DatabaseOperationFailureReason)info.GetValue("FailureReason", typeof(DatabaseOperationFailureReason));
+		}
+
+		/// <summary>
 		/// Gets the reason the database operation failed.
 		/// </summary>
 		public DatabaseOperationFailureReason FailureReason { get; }
@@ -49,8 +59,8 @@ namespace CaldaVex.Core.Host.Data.Database
 			base.GetObjectData(info, context);
 
 			AssertionHelper.NotNull(info, "info");
-			// The value is written under the same key as in Data, but no deserialization
-			// constructor reads it back, so the property is not restored when the exception is
+			// The value is written under the same key as in Data, and the deserialization
+			// constructor reads it back, so the property is restored when the exception is
 			// deserialized.
 			info.AddValue("FailureReason", this.FailureReason);
 		}
