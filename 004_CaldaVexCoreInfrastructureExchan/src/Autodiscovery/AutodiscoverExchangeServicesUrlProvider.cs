@@ -280,7 +280,14 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Autodiscovery
                         diagnosticsContext.AddAction($"Received user settings result '{successUserSettingsResult}' from Autodiscover service.");
                         Logger.Verbose("Handling receival of user settings result '{0}' from Autodiscover URL '{1}' as attempt '{2}' of '{3}' for email address '{4}' by extracting Exchange services URL.", successUserSettingsResult, redirectAutodiscoverUrl, redirectionAttempt, MaxRedirectionAttempts, emailAddress);
                         // handle successful autodiscovery response by extracting the exchange services url and returning successful autodiscover url result
-                        return new SuccessfulAutodiscoverUrlAutodiscoveryResult(ExtractExchangeServicesUrl(successUserSettingsResult));
+                        var exchangeServicesUrl = ExtractExchangeServicesUrl(successUserSettingsResult);
+                        if (exchangeServicesUrl == null)
+                        {
+                            // no Exchange services URL in the settings; move on to the next candidate Autodiscover URL
+                            diagnosticsContext.AddAction($"Received user settings result '{successUserSettingsResult}' without an Exchange services URL from Autodiscover URL '{redirectAutodiscoverUrl}'.");
+                            return new UrlRedirectsExceededAutodiscoverUrlAutodiscoveryResult();
+                        }
+                        return new SuccessfulAutodiscoverUrlAutodiscoveryResult(exchangeServicesUrl);
                     }
                     else if (userSettingsResult is EmailAddressRedirectUserSettingsResult emailAddressRedirectUserSettingsResult)
                     {
