@@ -227,7 +227,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Ews
                 case WrappedConstantValue constantValue:
                     return new FieldURIOrConstantType { Item = new ConstantValueType { Value = constantValue.Value }};
                 case WrappedUnindexedFieldUri wrappedUnindexedFieldUri:
-                    return new FieldURIOrConstantType { Item = wrappedUnindexedFieldUri.ToExchange()};
+                    return new FieldURIOrConstantType { Item = new PathToUnindexedFieldType { FieldURI = wrappedUnindexedFieldUri.ToExchange() }};
                 default:
                     throw new ArgumentException($"Cannot get field URI or constant for value of unknown type '{wrappedFieldUriOrConstant.Item}'.");
             }
