@@ -85,6 +85,17 @@ namespace CaldaVex.Core.Infrastructure.Exchange
         }
 
         /// <summary>
+        /// Initializes an instance of the ExchangeRequestException class from serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        private ExchangeRequestException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            FailureReason = (ExchangeRequestFailureReason)info.GetValue("FailureReason", typeof(ExchangeRequestFailureReason));
+        }
+
+        /// <summary>
         /// Gets the exception object data.
         /// </summary>
         /// <param name="info">The serialization info.</param>

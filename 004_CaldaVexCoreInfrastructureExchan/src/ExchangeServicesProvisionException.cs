@@ -45,6 +45,18 @@ namespace CaldaVex.Core.Infrastructure.Exchange
         }
 
         /// <summary>
+        /// Initializes an instance of the ExchangeServicesProvisionException class from serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        private ExchangeServicesProvisionException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            FailureReason = (ExchangeServicesProvisionFailureReason)info.GetValue("FailureReason", typeof(ExchangeServicesProvisionFailureReason));
+            DiagnosticsBundle = (IExchangeServicesDiagnosticsBundle)info.GetValue("DiagnosticsBundle", typeof(IExchangeServicesDiagnosticsBundle));
+        }
+
+        /// <summary>
         /// Gets the reason for the exception.
         /// </summary>
         public ExchangeServicesProvisionFailureReason FailureReason { get; }
