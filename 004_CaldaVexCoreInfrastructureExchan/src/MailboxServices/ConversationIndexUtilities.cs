@@ -189,7 +189,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.MailboxServices
             // the packed 32-bit value.
             var mostSignificantBytes = new byte[sizeof(long)];
             packedTime.Reverse().ToArray().CopyTo(mostSignificantBytes, 0);
-            packedTime[3] = (byte) (packedTime[3] & 0x7f); // Remove the first bit (set 0x80 to 0)
+            mostSignificantBytes[3] = (byte) (mostSignificantBytes[3] & 0x7f); // Remove the first bit (set 0x80 to 0)
 
             // Shift by the relevant amount based on the first bit.
             return BitConverter.ToInt64(mostSignificantBytes, 0) << ((packedTime[0] & 0x80) == 0 ? 18 : 23);
