@@ -833,7 +833,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.MailboxServices
 				Item = new WrappedConstantValue
 				{
 					// The format for the XML schema: http://msdn.microsoft.com/en-nz/library/ee332365.aspx
-					Value = date.ToString("s")
+					Value = date.UtcDateTime.ToString("s", CultureInfo.InvariantCulture)
 				}
 			};
 
