@@ -111,12 +111,12 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Runtime
             StateMachineFactory.When(ExchangeServicesCoordinatorState.InitialState)
                 .CanTransition(ExchangeServicesCoordinatorState.Initializing)
                 .CanTransition(ExchangeServicesCoordinatorState.Disposed);
-            // Initializing may move to itself, which is how a finished run re-enters the state.
+            // Initializing moves to Initialized when a run succeeds, or back to InitialState when it fails.
             StateMachineFactory.When(ExchangeServicesCoordinatorState.Initializing)
                 .CanTransition(ExchangeServicesCoordinatorState.InitialState)
-                .CanTransition(ExchangeServicesCoordinatorState.Initializing)
+                .CanTransition(ExchangeServicesCoordinatorState.Initialized)
                 .CanTransition(ExchangeServicesCoordinatorState.Disposed);
-            StateMachineFactory.When(ExchangeServicesCoordinatorState.Initializing)
+            StateMachineFactory.When(ExchangeServicesCoordinatorState.Initialized)
                 .CanTransition(ExchangeServicesCoordinatorState.Disposed);
         }
 
@@ -670,10 +670,10 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Runtime
             lock (this.stateLock)
             {
                 Logger.Info("Initialized exchange services for user with email address '{0}'.", emailAddress);
-                // Reaching Initializing again marks success. AssertInitialized admits operations
+                // Reaching Initialized marks success. AssertInitialized admits operations
                 // only in this state, and the task completes under the same lock, so callers see
                 // the state and the result together.
-                this.stateMachine.Transition(ExchangeServicesCoordinatorState.Initializing);
+                this.stateMachine.Transition(ExchangeServicesCoordinatorState.Initialized);
                 this.initializationTaskCompletionSource.SetResult(null);
             }
         }
@@ -751,9 +751,9 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Runtime
             AssertionHelper.NotNullOrEmpty(operationDescription, nameof(operationDescription));
 
             this.AssertNotDisposed(operationDescription);
-            // Operations are allowed only while the state is Initializing. That is the state
-            // entered on start and re-entered when a run succeeds.
-            if (this.stateMachine.State != ExchangeServicesCoordinatorState.Initializing)
+            // Operations are allowed only while the state is Initialized. That is the state
+            // entered when a run succeeds.
+            if (this.stateMachine.State != ExchangeServicesCoordinatorState.Initialized)
             {
                 throw new InvalidOperationException($"Cannot {operationDescription} as this instance is not initialized.");
             }
