@@ -129,7 +129,30 @@ namespace CaldaVex.Core.Infrastructure.Exchange.WebService
 
             // The client is null if Initialize never ran, so there is nothing to close in that
             // case.
-            ewsServiceClient?.Close();
+            if (ewsServiceClient == null)
+            {
+                return;
+            }
+
+            try
+            {
+                if (ewsServiceClient.State == CommunicationState.Faulted)
+                {
+                    ewsServiceClient.Abort();
+                }
+                else
+                {
+                    ewsServiceClient.Close();
+                }
+            }
+            catch (CommunicationException)
+            {
+                ewsServiceClient.Abort();
+            }
+            catch (TimeoutException)
+            {
+                ewsServiceClient.Abort();
+            }
         }
         /// <summary>
         /// Returns one converted message per response message.
