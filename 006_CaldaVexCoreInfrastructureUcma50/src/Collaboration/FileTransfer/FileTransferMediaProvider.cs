@@ -146,8 +146,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
             }
 
             // When there is no flow, a completed task is returned whose AsyncState is the caller's
-            // state, not an agent. EndTerminateMedia then throws ArgumentException unless that
-            // state happens to be a MediaSessionAgent.
+            // state, not an agent. EndTerminateMedia treats such a task as having nothing to terminate.
             return Task.FromResult((object)null).ToApm(userCallback, state);
         }
 
@@ -158,6 +157,12 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
         protected override void EndTerminateMedia(IAsyncResult result)
         {
             var mediaSessionAgent = result.AsyncState as MediaSessionAgent;
+            if (mediaSessionAgent == null && result is Task)
+            {
+                // No flow existed for the call, so there was no media to terminate.
+                return;
+            }
+
             if (mediaSessionAgent == null)
             {
                 throw new ArgumentException("Failed to terminate the media as the result state was not a media session agent.");
