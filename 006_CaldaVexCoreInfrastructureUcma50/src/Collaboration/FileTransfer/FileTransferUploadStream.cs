@@ -179,7 +179,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
             var task = tcs.Task;
 
             // Wait handle is one-shot and fires on signal or after a 30-second timeout. Either way
-            // it dequeues a completed buffer.
+            // it dequeues a completed buffer, if the sender has one.
             var registeredWaitHandle = ThreadPool.RegisterWaitForSingleObject(
                 sender.BufferCompletedEvent,
                 (o, s) => tcs.TrySetResult(sender.DequeueCompletedBuffer()), null,
@@ -194,7 +194,10 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
 #pragma warning restore CS4014
 
             var completedBuffer = await task;
-            this.availableBuffers.Enqueue(completedBuffer);
+            if (completedBuffer != null)
+            {
+                this.availableBuffers.Enqueue(completedBuffer);
+            }
         }
 
         public override bool CanRead 
