@@ -334,7 +334,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
                         return null;
                     }
 
-                    return m_rtpChannels[m_rootTag]; 
+                    return this.RtpChannel(m_rootTag); 
                 }
             }
 
