@@ -357,14 +357,25 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
             // SendReceive with a local Receive filter gives Receive.
             var flowStatus = IntersectMediaFlowStatus(mediaChannel.MediaFlowStatus, this.m_mediaChannelRtpMediaContexts[mediaChannel.ModalityName].LocalFilter);
 
-            if (rtpChannel.ReceiveStream.State == Microsoft.Rtc.Internal.Media.RtpStreamState.Stopped)
+            bool receiveActive = flowStatus == Microsoft.Rtc.Internal.Collaboration.Media.MediaFlowStatus.Receive || flowStatus == Microsoft.Rtc.Internal.Collaboration.Media.MediaFlowStatus.SendReceive;
+            bool sendActive = flowStatus == Microsoft.Rtc.Internal.Collaboration.Media.MediaFlowStatus.Send || flowStatus == Microsoft.Rtc.Internal.Collaboration.Media.MediaFlowStatus.SendReceive;
+
+            if (receiveActive && rtpChannel.ReceiveStream.State == Microsoft.Rtc.Internal.Media.RtpStreamState.Stopped)
             {
                 rtpChannel.ReceiveStream.Start();
             }
+            else if (!receiveActive && rtpChannel.ReceiveStream.State != Microsoft.Rtc.Internal.Media.RtpStreamState.Stopped)
+            {
+                rtpChannel.ReceiveStream.Stop();
+            }
 
-            if (rtpChannel.SendStream.State == Microsoft.Rtc.Internal.Media.RtpStreamState.Stopped)
+            if (sendActive && rtpChannel.SendStream.State == Microsoft.Rtc.Internal.Media.RtpStreamState.Stopped)
             {
                 rtpChannel.SendStream.Start();
+            }
+            else if (!sendActive && rtpChannel.SendStream.State != Microsoft.Rtc.Internal.Media.RtpStreamState.Stopped)
+            {
+                rtpChannel.SendStream.Stop();
             }
         }
 
