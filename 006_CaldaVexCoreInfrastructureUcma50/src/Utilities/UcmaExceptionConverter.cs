@@ -239,7 +239,8 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities
                 return commandFailedException.ToWrappedException();
             }
             var connectionFailureException = exception as ConnectionFailureException;
-            if (connectionFailureException != null)
+            if (connectionFailureException != null
+                && !(exception is TlsFailureException))
             {
                 return connectionFailureException.ToWrappedException();
             }
