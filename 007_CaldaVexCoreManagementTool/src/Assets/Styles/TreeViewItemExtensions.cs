@@ -25,7 +25,7 @@ namespace CaldaVex.Core.ManagementTool.Assets.Styles
       var parent = VisualTreeHelper.GetParent( item );
 
       // Walks up past non-item visual elements until an item or the TreeView is reached.
-      while ( !( parent is TreeViewItem || parent is TreeView ) )
+      while ( parent != null && !( parent is TreeViewItem || parent is TreeView ) )
       {
         parent = VisualTreeHelper.GetParent( parent );
       }
