@@ -205,11 +205,11 @@ namespace CaldaVex.Core.ManagementTool.Infrastructure.Operations
             // Update preferences repository folder and private file transfers cache ACLs
             if (newConfiguration.UcmaAdaptor.LocalPreferencesRepositoryDirectory != null)
             {
-                managementOperations.Enqueue(new GrantWritePermissionsOperation(fileUtilities, newConfiguration.UcmaAdaptor.LocalPreferencesRepositoryDirectory, serviceWindowsAccount));
+                managementOperations.Enqueue(new GrantWritePermissionsOperation(fileUtilities, fileUtilities.GetCombinedPath(hostServiceInstallationDirectoryPath, newConfiguration.UcmaAdaptor.LocalPreferencesRepositoryDirectory), serviceWindowsAccount));
             }
             if (newConfiguration.UcmaAdaptor.PrivateFileTransferCacheDirectory != null)
             {
-                managementOperations.Enqueue(new GrantWritePermissionsOperation(fileUtilities, newConfiguration.UcmaAdaptor.PrivateFileTransferCacheDirectory, serviceWindowsAccount));
+                managementOperations.Enqueue(new GrantWritePermissionsOperation(fileUtilities, fileUtilities.GetCombinedPath(hostServiceInstallationDirectoryPath, newConfiguration.UcmaAdaptor.PrivateFileTransferCacheDirectory), serviceWindowsAccount));
             }
 
             //
