@@ -48,7 +48,7 @@ namespace CaldaVex.Core.ManagementTool.Model
 				IsHttpProxyEnabled = this.IsHttpProxyEnabled,
 				UseSystemDefaultProxy = this.UseSystemDefaultProxy,
 				ProxyAddress = this.ProxyAddress,
-				ProxyBypassList = this.ProxyBypassList,
+				ProxyBypassList = this.ProxyBypassList == null ? null : new List<string>(this.ProxyBypassList),
 				IsSetUserPhotoEnabled = this.IsSetUserPhotoEnabled,
 				AdvancedConfiguration = this.AdvancedConfiguration,
 			};
