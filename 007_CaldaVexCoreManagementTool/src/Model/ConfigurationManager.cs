@@ -291,7 +291,7 @@ namespace CaldaVex.Core.ManagementTool.Model
 						Logger.Error($"Failed to generate full management operations for configuration update. See the exception for details.", ex);
 
 						// An invalid configuration will fall here.
-						managementOperations = new Queue<IManagementOperation>();
+						throw;
 					}
 				}
 
