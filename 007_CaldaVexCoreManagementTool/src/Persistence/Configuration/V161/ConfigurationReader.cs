@@ -290,9 +290,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V161
 				// example FormatException from int.Parse("abc"), OverflowException from
 				// int.Parse("99999999999"), or ArgumentException from an unknown enum name.
 				var typedValue = conversionFunc(stringValue);
-				// Both the raw text and the parsed value are logged at verbose level. Secrets such
-				// as the license token or the shared secret are included.
-				Logger.Verbose("Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.", settingsKey, stringValue, typedValue);
+				// Only the key is logged at verbose level, so secrets such as the license token or
+				// the shared secret stay out of the log.
+				Logger.Verbose("Loaded configuration key '{0}' from settings.", settingsKey);
 				return typedValue;
 			}
 			catch (Exception ex)

@@ -217,10 +217,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V163
 				// policy, is never parsed.
 				T parsedSettingValue = conversionFunc(rawValue);
 				Logger.Verbose(
-					@"Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.",
-					settingsKey,
-					rawValue,
-					parsedSettingValue);
+					@"Loaded configuration key '{0}' from settings.",
+					settingsKey);
 
 				return parsedSettingValue;
 			}

@@ -217,7 +217,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V167
                 // int.Parse("8,080") or bool.Parse("1") both end up as BadFormat naming the key
                 // and the raw text.
                 var result = conversionFunc(rawValue);
-                Logger.Verbose("Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.", settingsKey, rawValue, result);
+                Logger.Verbose("Loaded configuration key '{0}' from settings.", settingsKey);
                 return result;
             }
             catch (Exception e)

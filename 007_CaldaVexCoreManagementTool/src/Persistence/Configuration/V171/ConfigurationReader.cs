@@ -214,10 +214,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171
                 // default.
                 T parsedValue = conversionFunc.Invoke(stringValue);
                 Logger.Verbose(
-                    @"Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.",
-                    settingsKey,
-                    stringValue,
-                    parsedValue);
+                    @"Loaded configuration key '{0}' from settings.",
+                    settingsKey);
 
                 return parsedValue;
             }

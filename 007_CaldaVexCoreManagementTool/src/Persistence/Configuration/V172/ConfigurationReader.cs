@@ -258,9 +258,9 @@ internal sealed class ConfigurationReader : IReader<IConfigurationEnvironment, C
             // throw on "" and the read then fails with BadFormat. The string converters keep "" as
             // a value distinct from a missing key's null.
             var value = conversionFunc.Invoke(rawValue);
-            // Raw and parsed values are both logged at Verbose level. This includes values read as
-            // keys such as encryption keys, tokens and connection strings.
-            Logger.Verbose("Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.", settingsKey, rawValue, value);
+            // Only the key is logged at Verbose level, so values such as encryption keys, tokens
+            // and connection strings stay out of the log.
+            Logger.Verbose("Loaded configuration key '{0}' from settings.", settingsKey);
             return value;
         }
         catch (Exception ex)
@@ -1060,7 +1060,7 @@ internal sealed class ConfigurationReader : IReader<IConfigurationEnvironment, C
         #endregion // mobile.pooling.enabled
 
         #region mobile.pooling.connectionstring
-        // The connection string is taken verbatim and is logged at Verbose level once parsed.
+        // The connection string is taken verbatim.
         var mobilePoolingConnectionString = GetSettingsValue<string>(
             stagingConfigFileReader,
             "mobile.pooling.connectionstring",

@@ -230,10 +230,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
             {
                 var value = conversionFunc(settingValue);
                 Logger.Verbose(
-                    "Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.",
-                    settingsKey,
-                    settingValue,
-                    value);
+                    "Loaded configuration key '{0}' from settings.",
+                    settingsKey);
 
                 return value;
             }

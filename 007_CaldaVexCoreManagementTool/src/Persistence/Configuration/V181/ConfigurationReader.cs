@@ -255,7 +255,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
                 // confused with a missing key and never falls back to a default. For example,
                 // "abc" for an int key always throws, whatever the mode.
                 var value = conversionFunc(valueString);
-                Logger.Verbose("Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.", new object[] { settingsKey, valueString, value });
+                Logger.Verbose("Loaded configuration key '{0}' from settings.", new object[] { settingsKey });
                 return value;
             }
             catch (Exception ex)

@@ -247,9 +247,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V188
             try
             {
                 T convertedValue = conversionFunc(settingsValue);
-                // The raw value is logged as read. This also applies to keys such as the license
-                // token and the encryption key.
-                Logger.Verbose("Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.", settingsKey, settingsValue, convertedValue);
+                // Only the key is logged, so values such as the license token and the encryption
+                // key stay out of the log.
+                Logger.Verbose("Loaded configuration key '{0}' from settings.", settingsKey);
                 return convertedValue;
             }
             catch (Exception exception)

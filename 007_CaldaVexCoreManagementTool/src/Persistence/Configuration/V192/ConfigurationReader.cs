@@ -251,8 +251,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V192
 
                 // Verbose log
                 Logger.Verbose(
-                    "Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.", 
-                    settingsKey, settingsValue, value);
+                    "Loaded configuration key '{0}' from settings.", 
+                    settingsKey);
 
                 return value;
             }

@@ -341,7 +341,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V215
                 // out-of-range text. For example, "70000" fits an int, but "3000000000" overflows
                 // and fails as BadFormat.
                 var convertedValue = conversionFunc(value);
-                Logger.Verbose("Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.", settingsKey, value, convertedValue);
+                Logger.Verbose("Loaded configuration key '{0}' from settings.", settingsKey);
                 return convertedValue;
             }
             catch (Exception exception)

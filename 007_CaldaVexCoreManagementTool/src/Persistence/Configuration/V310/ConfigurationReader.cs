@@ -265,10 +265,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V310
                 // clamped.
                 var value = conversionFunc(versionString);
                 Logger.Verbose(
-                    "Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.", 
-                    settingsKey, 
-                    versionString,
-                    value
+                    "Loaded configuration key '{0}' from settings.", 
+                    settingsKey
                     );
                 return value;
             }
