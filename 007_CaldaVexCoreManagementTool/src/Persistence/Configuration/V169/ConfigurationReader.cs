@@ -237,9 +237,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V169
             try
             {
                 var typedValue = conversionFunc(stringValue);
-                // The raw text and the parsed value are both logged at verbose level, so secret
-                // settings such as passwords and keys also appear in verbose logs.
-                Logger.Verbose("Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.", settingsKey, stringValue, typedValue);
+                // Only the key name is logged at verbose level, so setting values such as
+                // passwords and keys do not appear in verbose logs.
+                Logger.Verbose("Loaded configuration key '{0}' from settings.", settingsKey);
                 return typedValue;
             }
             catch (Exception exception)
