@@ -10,17 +10,17 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V169
     using System.Threading.Tasks;
 
     /// <summary>
-    /// Service used to provide the functionality to read version 16.7 configuration from the different locations.
+    /// Service used to provide the functionality to read version 16.9 configuration from the different locations.
     /// </summary>
     internal sealed class ConfigurationReader : IReader<IConfigurationEnvironment, ConfigurationBundle>
     {
-        private const string OperationName = "Read configuration v16.7";
+        private const string OperationName = "Read configuration v16.9";
 
         /// <summary>
         /// This is the only version text that CanRead accepts and that appears in log messages and
         /// ToString.
         /// </summary>
-        private const string ConfigurationVersionText = "16.7";
+        private const string ConfigurationVersionText = "16.9";
 
         private static readonly IReadOperationDescription ReadOperationDescription = new ReadOperationDescription(OperationName);
 
@@ -185,7 +185,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V169
 
             var stagingConfigurationVersion = stagingConfigFileReader.GetVersion();
             var version3Dp = ConfigurationVersionText;
-            // The comparison is ordinal and exact, so "16.7" matches but "16.7.0" or " 16.7" do
+            // The comparison is ordinal and exact, so "16.9" matches but "16.9.0" or " 16.9" do
             // not. A null or empty version also fails, and is shown as "<empty>" in the message.
             if (!string.Equals(stagingConfigurationVersion, version3Dp, StringComparison.Ordinal))
             {

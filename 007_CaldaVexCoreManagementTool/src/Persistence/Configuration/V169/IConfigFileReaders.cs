@@ -2,7 +2,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V169
 {
 	internal static class ConfigurationConstants
 	{
-		public const string Version = "16.7";
+		public const string Version = "16.9";
 		/// <summary>
 		/// The staging file name is shared with the other versions.
 		/// </summary>
