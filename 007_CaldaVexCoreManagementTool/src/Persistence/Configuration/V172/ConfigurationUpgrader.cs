@@ -220,12 +220,12 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V172
         }
 
         /// <summary>
-        /// Unlike the general certificate mapping, this has no null check, so a null signing
-        /// certificate raises an exception that surfaces as an upgrade failure with the Unknown
-        /// reason.
+        /// Like the general certificate mapping, a null signing certificate stays null.
         /// </summary>
         private static V172Model.CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(CertificateSearchCriteria certificateSearchCriteria)
         {
+            if (certificateSearchCriteria == null) return null;
+
             return new V172Model.CertificateSearchCriteria(certificateSearchCriteria.FindValue, certificateSearchCriteria.FindType, certificateSearchCriteria.StoreLocation, certificateSearchCriteria.StoreName);
         }
 

@@ -268,8 +268,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
       var mechanisms = UpgradeAuthenticationMechanisms(previous.AuthenticationMechanisms);
       var windowsAuthenticationProtocol = UpgradeWindowsAuthenticationProtocol(previous.WindowsAuthenticationProtocol);
       var preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
-      // Unlike UpgradeCertificateSearchCriteria, this mapping has no null check. A null previous
-      // signing certificate throws here and is reported as Unknown.
+      // Like UpgradeCertificateSearchCriteria, a null previous signing certificate stays null.
       var webAuthenticationTokenSigningCertificate = UpgradeWebAuthenticationTokenSigningCertificate(previous.AuthenticationTokenSigningCertificate);
       var logOffRedirectUrl = previous.LogOffRedirectUrl;
       var authenticationFailureRedirectUrl = previous.AuthenticationFailureRedirectUrl;
@@ -295,10 +294,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
     }
 
     /// <summary>
-    /// Copies the four search fields into the V174 type. The argument must not be null.
+    /// Copies the four search fields into the V174 type. A missing certificate stays missing.
     /// </summary>
     private static CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(V173.Model.CertificateSearchCriteria certificateSearchCriteria)
     {
+      if (certificateSearchCriteria == null)
+        return null;
+
       return new CertificateSearchCriteria(certificateSearchCriteria.FindValue, certificateSearchCriteria.FindType,
         certificateSearchCriteria.StoreLocation, certificateSearchCriteria.StoreName);
     }

@@ -350,8 +350,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
             V181_Model.WindowsAuthenticationProtocol? windowsAuthenticationProtocol =
                 UpgradeWindowsAuthenticationProtocol(previous.WindowsAuthenticationProtocol);
             string preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
-            // Unlike the other certificates, this one goes through a mapper that does not accept
-            // null.
+            // Like the other certificates, a null signing certificate stays null.
             V181_Model.CertificateSearchCriteria webAuthenticationTokenSigningCertificate =
                 UpgradeWebAuthenticationTokenSigningCertificate(
                     previous.AuthenticationTokenSigningCertificate);
@@ -389,12 +388,16 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
         }
 
         /// <summary>
-        /// Copies the four search fields without a null check. A null argument therefore surfaces
-        /// from UpgradeAsync with the Unknown reason rather than being passed on as null.
+        /// Copies the four search fields. A null argument is passed on as null.
         /// </summary>
         private static V181_Model.CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(
             V177_Model.CertificateSearchCriteria certificateSearchCriteria)
         {
+            if (certificateSearchCriteria == null)
+            {
+                return null;
+            }
+
             return new V181_Model.CertificateSearchCriteria(
                 certificateSearchCriteria.FindValue,
                 certificateSearchCriteria.FindType,

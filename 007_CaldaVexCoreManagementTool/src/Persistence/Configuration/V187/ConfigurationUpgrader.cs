@@ -238,11 +238,16 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V187
 		}
 
 		/// <summary>
-		/// Copies the four search fields one-to-one. Unlike UpgradeCertificateSearchCriteria, this
-		/// helper requires a non-null argument.
+		/// Copies the four search fields one-to-one. Like UpgradeCertificateSearchCriteria, a null
+		/// argument stays null.
 		/// </summary>
 		private static V187Model.CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(V181Model.CertificateSearchCriteria certificateSearchCriteria)
 		{
+			if (certificateSearchCriteria == null)
+			{
+				return null;
+			}
+
 			return new V187Model.CertificateSearchCriteria(certificateSearchCriteria.FindValue, certificateSearchCriteria.FindType, certificateSearchCriteria.StoreLocation, certificateSearchCriteria.StoreName);
 		}
 

@@ -315,9 +315,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
             var authenticationMechanisms = UpgradeAuthenticationMechanisms(previous.AuthenticationMechanisms);
             var windowsAuthenticationProtocol = UpgradeWindowsAuthenticationProtocol(previous.WindowsAuthenticationProtocol);
             var preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
-            // Unlike UpgradeCertificateSearchCriteria, this path has no null check, so the
-            // previous web client section must carry a token signing certificate. Otherwise the
-            // upgrade fails with the Unknown reason.
+            // Like UpgradeCertificateSearchCriteria, a missing token signing certificate stays
+            // missing.
             var authenticationTokenSigningCertificate = UpgradeWebAuthenticationTokenSigningCertificate(previous.AuthenticationTokenSigningCertificate);
             var logOffRedirectUrl = previous.LogOffRedirectUrl;
             var authenticationFailureRedirectUrl = previous.AuthenticationFailureRedirectUrl;
@@ -371,10 +370,12 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
         }
 
         /// <summary>
-        /// Copies the four search fields one to one. The caller expects a non-null argument.
+        /// Copies the four search fields one to one. A missing certificate stays missing.
         /// </summary>
         private static V193.CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(PreviousVersion.Model.CertificateSearchCriteria certificateSearchCriteria)
         {
+            if (certificateSearchCriteria == null) return null;
+
             return new V193.CertificateSearchCriteria(
                 certificateSearchCriteria.FindValue,
                 certificateSearchCriteria.FindType,

@@ -348,9 +348,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
             var upgradedWindowsAuthenticationProtocol = UpgradeWindowsAuthenticationProtocol(windowsAuthenticationProtocol);
             var preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
             var authenticationTokenSigningCertificate = previous.AuthenticationTokenSigningCertificate;
-            // Unlike the other certificates, this one goes through a converter that has no null
-            // check. A missing signing certificate therefore fails, and the failure is reported as
-            // Unknown.
+            // Like the other certificates, a missing signing certificate stays missing.
             var upgradedAuthenticationTokenSigningCertificate = UpgradeWebAuthenticationTokenSigningCertificate(authenticationTokenSigningCertificate);
             var logOffRedirectUrl = previous.LogOffRedirectUrl;
             var authenticationFailureRedirectUrl = previous.AuthenticationFailureRedirectUrl;
@@ -396,11 +394,16 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
         }
         
         /// <summary>
-        /// Copies the four search fields with no null check, so the web client token signing
-        /// certificate must be present in V19.3.
+        /// Copies the four search fields. A missing web client token signing certificate stays
+        /// missing.
         /// </summary>
         private static CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(V193.Model.CertificateSearchCriteria certificateSearchCriteria)
         {
+            if (certificateSearchCriteria == null)
+            {
+                return null;
+            }
+
             return new CertificateSearchCriteria(certificateSearchCriteria.FindValue,
                                                  certificateSearchCriteria.FindType,
                                                  certificateSearchCriteria.StoreLocation, 
