@@ -252,11 +252,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V173
         }
 
         /// <summary>
-        /// Copies the four search fields into the V173 type. The argument is read without a null
-        /// check, so it must be non-null here.
+        /// Copies the four search fields into the V173 type. A missing certificate stays
+        /// missing.
         /// </summary>
         private static CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(V172.Model.CertificateSearchCriteria certificateSearchCriteria)
         {
+            if (certificateSearchCriteria == null) return null;
+
             return new CertificateSearchCriteria(certificateSearchCriteria.FindValue, certificateSearchCriteria.FindType, certificateSearchCriteria.StoreLocation, certificateSearchCriteria.StoreName);
         }
 
