@@ -248,7 +248,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
             {
                 var value = conversionFunc(rawValue);
 
-                Logger.Verbose("Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.", settingsKey, rawValue, value);
+                Logger.Verbose("Loaded configuration key '{0}' from settings.", settingsKey);
 
                 return value;
             }
