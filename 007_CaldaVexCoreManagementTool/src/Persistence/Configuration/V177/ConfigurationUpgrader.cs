@@ -278,6 +278,10 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         private static CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(
             V176.CertificateSearchCriteria certificateSearchCriteria)
         {
+            if (certificateSearchCriteria is null)
+            {
+                return null;
+            }
             return new CertificateSearchCriteria(certificateSearchCriteria.FindValue,
                 certificateSearchCriteria.FindType, certificateSearchCriteria.StoreLocation,
                 certificateSearchCriteria.StoreName);
