@@ -95,12 +95,14 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V188
             // Admin-configurable modalities accept GroupChat, InstantMessaging,
             // PrivateFileTransfer and Audio. Any other identifier throws.
             System.Collections.Generic.IEnumerable<Model.AdminConfigurableModalitiesIdentifier> supportedModalities = previous.SupportedModalities
-                .Select(UpgradeSupportedModalitiesIdentifier);
+                .Select(UpgradeSupportedModalitiesIdentifier)
+                .ToList();
             // Optional (user-configurable) modalities accept only GroupChat and InstantMessaging.
             // A stored PrivateFileTransfer or Audio entry in this list throws and fails the
             // upgrade, even though the same value is valid in the supported list.
             System.Collections.Generic.IEnumerable<Model.UserConfigurableModalitiesIdentifier> optionalModalities = previous.OptionalModalities
-                .Select(UpgradeUserConfigurableModalitiesIdentifier);
+                .Select(UpgradeUserConfigurableModalitiesIdentifier)
+                .ToList();
             int? maxConcurrentDownloads = previous.MaximumConcurrentDownloads;
             int? maxConcurrentUploads = previous.MaximumConcurrentUploads;
             int? maximumMessageLength = previous.MaximumMessageLength;
@@ -411,6 +413,11 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V188
         /// </summary>
         private static CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(Configuration.V187.Model.CertificateSearchCriteria certificateSearchCriteria)
         {
+            if (certificateSearchCriteria is null)
+            {
+                return null;
+            }
+
             return new CertificateSearchCriteria(certificateSearchCriteria.FindValue, certificateSearchCriteria.FindType, certificateSearchCriteria.StoreLocation, certificateSearchCriteria.StoreName);
         }
 
