@@ -257,11 +257,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V192
             Model.WindowsAuthenticationProtocol? windowsAuthenticationProtocol =
                 UpgradeWindowsAuthenticationProtocol(previous.WindowsAuthenticationProtocol);
             string preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
-            // This uses the variant without a null check, so a null signing certificate here
-            // throws NullReferenceException and is reported as Unknown. The other certificates in
-            // this section pass null through.
+            // A null signing certificate stays null, like the other certificates in this section.
             Model.CertificateSearchCriteria authenticationTokenSigningCertificate =
-                UpgradeWebAuthenticationTokenSigningCertificate(previous.AuthenticationTokenSigningCertificate);
+                UpgradeCertificateSearchCriteria(previous.AuthenticationTokenSigningCertificate);
             string logOffRedirectUrl = previous.LogOffRedirectUrl;
             string authenticationFailureRedirectUrl = previous.AuthenticationFailureRedirectUrl;
             bool? isAuthenticationMechanismSelectionEnabled = previous.IsAuthenticationMechanismSelectionEnabled;
