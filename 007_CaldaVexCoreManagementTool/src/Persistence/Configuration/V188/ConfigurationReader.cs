@@ -477,7 +477,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V188
                 httpProxyEnabled,
                 httpProxyUseSystemDefault,
                 httpProxyProxyAddress,
-                httpProxyBypassList.ToList(),
+                httpProxyBypassList?.ToList(),
                 enableSetUserPhoto
             );
 

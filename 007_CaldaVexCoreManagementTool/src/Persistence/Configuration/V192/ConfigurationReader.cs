@@ -396,7 +396,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V192
             var generalConfiguration = new GeneralConfiguration(loggingLevel, loggingFileLocation, svcInfoHttpPort,
                 maxConcurrentFileDownloads, maxConcurrentFileUploads, maximumUploadFileSize, adminConfigurableModalities,
                 userConfigurableModalities, composingStateEnabled, maximumMessageLength, maximumStoryLength,
-                licenseToken, proxyEnabled, proxyUseSystemDefault, proxyAddress, proxyBypassList.ToList(), setUserPhotoEnabled);
+                licenseToken, proxyEnabled, proxyUseSystemDefault, proxyAddress, proxyBypassList?.ToList(), setUserPhotoEnabled);
 
             return generalConfiguration;
         }

@@ -372,7 +372,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
                 proxyServerEnabled,
                 proxyServerUseSystemDefault,
                 proxyServerAddress,
-                proxyServerBypassList.ToList(),
+                proxyServerBypassList?.ToList(),
                 setUserPhotoEnabled,
                 advancedSettings
             );

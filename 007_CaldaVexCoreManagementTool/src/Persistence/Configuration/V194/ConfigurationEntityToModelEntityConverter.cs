@@ -68,7 +68,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
                               IsHttpProxyEnabled = PopulateDefaultAndConvertPropertyToModelValue(configuration, c => c.General.IsHttpProxyEnabled, ConvertToNotNullable, "http proxy enabled"),
                               UseSystemDefaultProxy = PopulateDefaultAndConvertPropertyToModelValue(configuration, c => c.General.UseSystemDefaultProxy, ConvertToNotNullable, "use system default proxy"),
                               ProxyAddress = PopulateDefaultAndConvertPropertyToModelValue(configuration, c => c.General.ProxyAddress, ConvertAsIdentity, "proxy address"),
-                              ProxyBypassList = PopulateDefaultAndConvertPropertyToModelValue(configuration, c => c.General.ProxyBypassList.ToList(), (vs, p) => vs.Select(v => ConvertAsIdentity(v, p)).ToList(), "proxy bypass list"),
+                              ProxyBypassList = PopulateDefaultAndConvertPropertyToModelValue(configuration, c => c.General.ProxyBypassList?.ToList(), (vs, p) => vs.Select(v => ConvertAsIdentity(v, p)).ToList(), "proxy bypass list"),
                               IsSetUserPhotoEnabled = PopulateDefaultAndConvertPropertyToModelValue(configuration, c => c.General.IsSetUserPhotoEnabled, ConvertToNotNullable, "set user photo enabled"),
                               AdvancedConfiguration = PopulateDefaultAndConvertPropertyToModelValue(configuration, c => c.General.AdvancedConfiguration, ConvertAsIdentity, "advanced configuration")
                           };
