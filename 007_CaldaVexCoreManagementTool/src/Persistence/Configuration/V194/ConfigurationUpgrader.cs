@@ -90,16 +90,15 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
             var logFileLocation = previous.LogFileLocation;
             var infoServicePort = previous.InfoServicePort;
             var isComposingStateEnabled = previous.IsComposingStateEnabled;
-            // Select is lazy, so UpgradeSupportedModalitiesIdentifier runs only when the new
-            // configuration or a later reader enumerates this sequence. An unknown identifier
-            // throws its ArgumentException at that point, not on this line.
+            // ToList runs UpgradeSupportedModalitiesIdentifier on every entry now, so an unknown
+            // identifier throws its ArgumentException on this line, inside the upgrade's try block.
             var adminConfigurableModalities =
-                previous.AdminConfigurableModalities.Select(UpgradeSupportedModalitiesIdentifier);
+                previous.AdminConfigurableModalities.Select(UpgradeSupportedModalitiesIdentifier).ToList();
             // Reads the V19.3 OptionalModalities list into the user configurable modalities of
             // V19.4. Only GroupChat and InstantMessaging map across, and any other value throws
-            // when the sequence is enumerated, because Select is lazy.
+            // here, because ToList converts every entry right away.
             var userConfigurableModalities =
-                previous.OptionalModalities.Select(UpgradeUserConfigurableModalitiesIdentifier);
+                previous.OptionalModalities.Select(UpgradeUserConfigurableModalitiesIdentifier).ToList();
             var maximumConcurrentDownloads = previous.MaximumConcurrentDownloads;
             var maximumConcurrentUploads = previous.MaximumConcurrentUploads;
             var maximumMessageLength = previous.MaximumMessageLength;
