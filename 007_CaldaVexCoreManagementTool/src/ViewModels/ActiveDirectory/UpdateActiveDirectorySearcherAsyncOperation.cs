@@ -96,11 +96,16 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.ActiveDirectory
 
 				Logger.Info("The group search manager Active Directory searcher has been set as '{0}' using resolved configuration '{1}'.", searcher, activeDirectoryConfiguration);
 
-				// If the operation was already completed elsewhere, the new searcher is disposed
-				// here, even though it has already been assigned to the state provider.
+				// If the operation was already completed elsewhere, the new searcher is unset from
+				// the state provider and disposed here.
 				if (!CompleteWithResult(null))
 				{
 					Logger.Verbose("Disposing the newly initialized Active Directory searcher '{0}' as the operation to update the searcher has already been completed.", searcher);
+
+					if (this.groupSearchManagerStateProvider.ActiveDirectorySearcher == searcher)
+					{
+						this.groupSearchManagerStateProvider.ActiveDirectorySearcher = null;
+					}
 
 					searcher.Dispose();
 				}
