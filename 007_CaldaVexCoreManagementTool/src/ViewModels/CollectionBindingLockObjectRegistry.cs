@@ -60,14 +60,17 @@ namespace CaldaVex.Core.ManagementTool.ViewModels
 			this.disposalFlag.AssertNotDisposed("Cannot retrieve lock object as this instance has been disposed.");
 
 			// Register the collection if it has not been registered yet.
-			if (!lockObjectsByObservableCollection.ContainsKey(observableCollection))
+			lock (lockObjectsByObservableCollection)
 			{
-				// A collection seen for the first time is registered lazily, so callers may lock
-				// before binding has happened.
-				RegisterCollection(observableCollection);
-			}
+				if (!lockObjectsByObservableCollection.ContainsKey(observableCollection))
+				{
+					// A collection seen for the first time is registered lazily, so callers may lock
+					// before binding has happened.
+					RegisterCollection(observableCollection);
+				}
 
-			return lockObjectsByObservableCollection[observableCollection];
+				return lockObjectsByObservableCollection[observableCollection];
+			}
 		}
 
 		/// <summary>
@@ -83,7 +86,10 @@ namespace CaldaVex.Core.ManagementTool.ViewModels
 			object lockObject = new object();
 			// Dictionary.Add throws on a duplicate, so a collection can be registered directly
 			// only once.
-			lockObjectsByObservableCollection.Add(observableCollection, lockObject);
+			lock (lockObjectsByObservableCollection)
+			{
+				lockObjectsByObservableCollection.Add(observableCollection, lockObject);
+			}
 		}
 
 		/// <summary>
@@ -119,11 +125,14 @@ namespace CaldaVex.Core.ManagementTool.ViewModels
 			// we might as well use the lock object associated with it for the
 			// contents. This means that WPF uses the 'new' lock object instead
 			// of the default per instance of 'sync root' when binding to it.
-			if (lockObjectsByObservableCollection.ContainsKey(enumerable))
+			lock (lockObjectsByObservableCollection)
 			{
-				// WPF then takes this same lock when it reads the collection, so code that changes
-				// it under GetLockObject can run off the UI thread.
-				BindingOperations.EnableCollectionSynchronization(enumerable, lockObjectsByObservableCollection[enumerable]);
+				if (lockObjectsByObservableCollection.ContainsKey(enumerable))
+				{
+					// WPF then takes this same lock when it reads the collection, so code that changes
+					// it under GetLockObject can run off the UI thread.
+					BindingOperations.EnableCollectionSynchronization(enumerable, lockObjectsByObservableCollection[enumerable]);
+				}
 			}
 		}
 
