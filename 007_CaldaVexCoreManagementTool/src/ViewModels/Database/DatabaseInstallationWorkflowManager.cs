@@ -639,7 +639,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Database
 			{
 				string overridenConnectionString;
 
-				if (installationParameters.OverrideCredentials)
+				if (installationParameters.OverrideCredentials && SelectedAuthenticationMethod == DatabaseAuthenticationMethod.Sql)
 				{
 					Logger.Verbose("Processing queued database update script creation operation by creating overridden connection string from parameters '{0}'.", installationParameters);
 
