@@ -176,9 +176,27 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.FoundationApi
     }
 
     /// <summary>
-    /// async void: an exception from the update is not caught here, unlike in Initialize.
+    /// async void: an exception from the update is handled here, as in Initialize.
     /// </summary>
-    public async void ReloadCertificates() => await certificates.UpdateAsync();
+    public async void ReloadCertificates()
+    {
+      try
+      {
+        await certificates.UpdateAsync();
+      }
+      catch (Exception exception)
+      {
+        if (ExceptionHelper.IsCriticalException(exception))
+        {
+          throw;
+        }
+
+        Logger.Error("Failed to update available certificates. See the exception for details.", exception);
+        displayService.ShowError(
+          title: "Error updating available certificates",
+          message: $"An error occurred when trying to update available certificates: '{exception}'.");
+      }
+    }
 
     public override async void Initialize()
     {
