@@ -293,6 +293,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
             RaisePropertyChanged(nameof(IsAudioCallingFieldVisible));
             RaisePropertyChanged(nameof(IsAudioCallingFieldEnabled));
             RaisePropertyChanged(nameof(IsSetUserPhotoEnabled));
+            RaisePropertyChanged(nameof(IsPrivateFileTransferFieldVisible));
             RaisePropertyChanged(nameof(IsPrivateFileTransferFieldEnabled));
             RaisePropertyChanged(nameof(IsPrivateFileTransferEnabled));
             RaisePropertyChanged(nameof(IsAudioCallingEnabled));
