@@ -258,6 +258,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
             if (string.IsNullOrWhiteSpace(proxyBypassUrl.Url))
             {
                 // The proxy bypass URL is empty. Remove it from the view model.
+                generalConfiguration.ProxyBypassList.Remove(proxyBypassUrl.OldUrl);
                 ProxyBypassList.Remove(proxyBypassUrl);
                 return;
             }
