@@ -399,17 +399,35 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Mobile
         #region Public Methods
 
         /// <summary>
-        /// async void: exceptions from UpdateAsync are not caught here and go straight to the
-        /// synchronization context.
+        /// async void: non-critical exceptions from UpdateAsync are logged and shown to the user;
+        /// critical ones go straight to the synchronization context.
         /// </summary>
         public async void ReloadSslCertificates()
         {
-            await sslCertificates.UpdateAsync();
+            try
+            {
+                await sslCertificates.UpdateAsync();
+            }
+            catch (Exception exception) when (!ExceptionHelper.IsCriticalException(exception))
+            {
+                Logger.Error("Failed to update available certificates. See the exception for details.", exception);
+                displayService.ShowError("Error updating available certificates",
+                                               $"An error occurred when trying to update available certificates: '{exception}'.");
+            }
         }
 
         public async void ReloadTokenCertificates()
         {
-            await tokenCertificates.UpdateAsync();
+            try
+            {
+                await tokenCertificates.UpdateAsync();
+            }
+            catch (Exception exception) when (!ExceptionHelper.IsCriticalException(exception))
+            {
+                Logger.Error("Failed to update available certificates. See the exception for details.", exception);
+                displayService.ShowError("Error updating available certificates",
+                                               $"An error occurred when trying to update available certificates: '{exception}'.");
+            }
         }
         #endregion
 
