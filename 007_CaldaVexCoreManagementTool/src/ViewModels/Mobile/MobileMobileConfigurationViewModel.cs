@@ -580,7 +580,19 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Mobile
         {
             // The selection is not re-matched after a reload here. Only Initialize looks up the
             // configured certificate again.
-            await certificates.UpdateAsync();
+            try
+            {
+                await certificates.UpdateAsync();
+            }
+            catch (Exception exception)
+            {
+                if (exception.IsCriticalException())
+                    throw;
+
+                Common.Logging.Logger.Error("Failed to update available certificates. See the exception for details.", exception);
+
+                this.displayService.ShowError("Error updating available certificates", string.Format("An error occurred when trying to update available certificates: '{0}'.", exception));
+            }
         }
 
         /// <summary>
