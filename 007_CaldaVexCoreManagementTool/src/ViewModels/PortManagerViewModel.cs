@@ -103,7 +103,10 @@ namespace CaldaVex.Core.ManagementTool.ViewModels
 		/// </summary>
 		private void Cancel()
 		{
-			CancelCallback(this);
+			if (CancelCallback != null)
+			{
+				CancelCallback(this);
+			}
 		}
 		#endregion
     }
