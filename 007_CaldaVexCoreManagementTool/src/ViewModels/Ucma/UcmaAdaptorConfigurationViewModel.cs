@@ -739,6 +739,8 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Ucma
 			RaisePropertyChanged("IsConversationHistorySavingEnabled");
 			RaisePropertyChanged("IsSecureConfigurationEnabled");
 			RaisePropertyChanged("PrivateFileTransferCacheDirectory");
+			RaisePropertyChanged("IsPrivateFileTransferCacheFieldVisible");
+			RaisePropertyChanged("IsPrivateFileTransferCacheFieldAvailable");
 			RaisePropertyChanged("IdleSessionTimeoutInSeconds");
 			RaisePropertyChanged("AwaySessionTimeoutInSeconds");
 			RaisePropertyChanged("IsDeclineIncomingConversationsWhileAwayEnabled");
