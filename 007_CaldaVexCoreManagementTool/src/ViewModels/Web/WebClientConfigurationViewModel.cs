@@ -192,12 +192,27 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Web
         }
 
         /// <summary>
-        /// async void: an exception from UpdateAsync here is not caught or shown, unlike in
+        /// async void: an exception from UpdateAsync here is logged and shown, as in
         /// Initialize.
         /// </summary>
         public async void ReloadCertificates()
         {
-            await certificates.UpdateAsync();
+            try
+            {
+                await certificates.UpdateAsync();
+            }
+            catch (Exception exception)
+            {
+                if (exception.IsCriticalException())
+                {
+                    throw;
+                }
+
+                Logger.Error("Failed to update available certificates. See the exception for details.", exception);
+
+                this.displayService.ShowError("Error updating available certificates",
+                    string.Format("An error occurred when trying to update available certificates: '{0}'.", exception));
+            }
         }
 
         public override async void Initialize()
