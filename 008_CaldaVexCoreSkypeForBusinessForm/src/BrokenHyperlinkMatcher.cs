@@ -32,11 +32,20 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting
                 return null;
             }
 
-            // When both patterns match, the URL match wins even if the file match occurs earlier
-            // in the input.
+            // When both patterns match, the one that occurs earlier in the input wins if it is a
+            // duplicated link; otherwise, and on a tie, the URL match wins.
             if (!urlMatch.Success)
             {
                 return CreateMatchResult(fileMatch, isFile: true);
+            }
+
+            if (fileMatch.Success && fileMatch.Index < urlMatch.Index)
+            {
+                var fileMatchResult = CreateMatchResult(fileMatch, isFile: true);
+                if (fileMatchResult != null)
+                {
+                    return fileMatchResult;
+                }
             }
 
             return CreateMatchResult(urlMatch, isFile: false);
