@@ -23,7 +23,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Html
             // the API in System.Xml.Linq without the use of a library like SGMLReader, which transforms the ill-formed
             // HTML into XHTML.
 
-            using (var messageReader = new SgmlReader { DocType = "HTML", InputStream = new StringReader(WebUtility.HtmlDecode(htmlDocument)), CaseFolding = CaseFolding.ToLower, WhitespaceHandling = WhitespaceHandling.Significant })
+            using (var messageReader = new SgmlReader { DocType = "HTML", InputStream = new StringReader(htmlDocument), CaseFolding = CaseFolding.ToLower, WhitespaceHandling = WhitespaceHandling.Significant })
             {
                 XDocument documentContents;
                 try
