@@ -51,9 +51,9 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.InstantMessaging
 			// with two RTF parts or two plain text parts fails.
 			var multipartMessages = new Dictionary<string, string>();
 			var messageStream = new MemoryStream(Encoding.UTF8.GetBytes(message));
-			// The returned task is not awaited. The dictionary is read below as soon as the call
-			// returns, so this relies on the processor finishing its callbacks before returning.
-			this.multipartMessageProcessor.ProcessMultipartStreamAsync(messageStream,
+			// The returned task is waited on, so all callbacks have finished before the dictionary
+			// is read below.
+			var processingTask = this.multipartMessageProcessor.ProcessMultipartStreamAsync(messageStream,
 				async (headers, stream) =>
 				{
 					var streamReader = new StreamReader(stream, Encoding.UTF8);
@@ -82,6 +82,16 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.InstantMessaging
 
 					return true;
 				});
+			try
+			{
+				processingTask.GetAwaiter().GetResult();
+			}
+			catch (StreamHandlingException ex)
+			{
+				// A body that is not a readable multipart stream is bad input, as when no part
+				// can be read.
+				throw new ArgumentException("Could not format multipart message as it is not a readable multipart message. See the inner exception for details.", ex);
+			}
 
 			string messageBody;
 			// RTF wins over plain text when both are present, because it keeps the formatting.
