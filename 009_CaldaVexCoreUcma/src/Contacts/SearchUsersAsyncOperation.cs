@@ -73,16 +73,24 @@ namespace CaldaVex.Core.Ucma.Contacts
                 this.searchTerm);
 
             // Query each user searcher by using its SearchUsersAsync method
-            await TaskHelper.WhenAllCompleteOrFirstException(
-                this.userSearchers
-                    .Select(userSearcher =>
-                        new TaskStatePair<IUserSearcher>(
-                            this.SafePerformSearchAsync(
-                                userSearcher,
-                                userSearchCriteria),
-                            userSearcher))
-                    .ToList(),
-                this.HandleSearchCompletion);
+            try
+            {
+                await TaskHelper.WhenAllCompleteOrFirstException(
+                    this.userSearchers
+                        .Select(userSearcher =>
+                            new TaskStatePair<IUserSearcher>(
+                                this.SafePerformSearchAsync(
+                                    userSearcher,
+                                    userSearchCriteria),
+                                userSearcher))
+                        .ToList(),
+                    this.HandleSearchCompletion);
+            }
+            catch (Exception e)
+            {
+                this.CompleteWithException(e);
+                return;
+            }
 
             // Searchers that were cancelled or failed have already been recorded as global errors,
             // so reaching here still means success for the remaining results.
