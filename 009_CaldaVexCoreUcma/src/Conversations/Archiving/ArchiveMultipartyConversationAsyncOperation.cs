@@ -183,8 +183,8 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
             var emailResolutionFailureResult
                 = this.localUserEmailResolver.Dependency
                 as FailedEmailAddressResolutionResult;
-            // This path completes with a null result, not an exception, so the catch block's
-            // Revert is not reached and the flushed messages stay out of the cache.
+            // This path completes with a null result, not an exception, after returning the
+            // flushed messages to the cache.
             if (emailResolutionFailureResult != null)
             {
                 Logger.Warn(
@@ -194,6 +194,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
                     this.stateProvider.ConversationId,
                     this.stateProvider.LocalUserId,
                     emailResolutionFailureResult);
+                this.stateProvider.Revert(messages, archivableMessages.MissedMessages);
                 this.CompleteWithResult(null);
                 return;
             }

@@ -78,14 +78,15 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
             #endregion
             #region Check Local Email
             // Waits for the local user's email resolution before touching Exchange. A failed
-            // resolution ends the operation without an exception and without reverting, so the
-            // flushed messages are not put back.
+            // resolution ends the operation without an exception, after returning the flushed
+            // messages to the cache.
             await this.localUserEmailResolver.Promise;
             FailedEmailAddressResolutionResult failureResult = this.localUserEmailResolver.Dependency as FailedEmailAddressResolutionResult;
             if (failureResult != null)
             {
                 Logger.Warn("Failed to archive private instant messaging conversation '{0}' for local user '{1}' as the local user email could not be resolved due to '{2}'.",
                     this.stateProvider.ConversationId, this.stateProvider.LocalUserId, failureResult);
+                this.stateProvider.Revert(messages, archivableMessages.MissedMessages);
                 CompleteWithResult(null);
                 return;
             }
