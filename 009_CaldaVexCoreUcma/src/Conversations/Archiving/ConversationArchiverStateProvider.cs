@@ -78,7 +78,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
             participantDisplayNamesById.AddOrUpdate(
                 remoteUserId,
                 remoteUserDisplayName,
-                (oldValue, newValue) => string.IsNullOrEmpty(newValue) ? oldValue : newValue);
+                (key, oldValue) => string.IsNullOrEmpty(remoteUserDisplayName) ? oldValue : remoteUserDisplayName);
         }
     }
 
