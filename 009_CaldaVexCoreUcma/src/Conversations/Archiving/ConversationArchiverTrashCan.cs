@@ -59,7 +59,14 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
 
             // The archiver is disposed only once its flush has finished; disposing earlier could
             // drop pending messages.
-            await flushingArchiveTask;
+            try
+            {
+                await flushingArchiveTask;
+            }
+            catch (Exception ex)
+            {
+                Logger.Verbose("Flushing private conversation archiver failed for user '{0}'. See the exception for details.", ex, remoteUserId);
+            }
             archiver.Dispose();
 
             lock (stateLock)
