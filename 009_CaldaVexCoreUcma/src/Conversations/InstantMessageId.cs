@@ -71,8 +71,8 @@ namespace CaldaVex.Core.Ucma.Conversations
                 return string.Equals(MessageId, idToCompare.MessageId, StringComparison.Ordinal);
             }
 
-            // If we don't have a sequence ID in the other item - typically comparing with self or the caching id tracker.
-            return idToCompare.SequenceId == 0
+            // If we don't have a sequence ID in either item - typically comparing with self or the caching id tracker.
+            return idToCompare.SequenceId == 0 || SequenceId == 0
                 ? Timestamp.Equals(idToCompare.Timestamp) && OrderingId == idToCompare.OrderingId
                 : Timestamp.Equals(idToCompare.Timestamp) && SequenceId == idToCompare.SequenceId;
         }
@@ -93,11 +93,9 @@ namespace CaldaVex.Core.Ucma.Conversations
                 return MessageId.ToLower(CultureInfo.InvariantCulture).GetHashCode();
             }
 
-            // The hash switches on this ID's own SequenceId, whereas Equals switches on the
-            // other's, so the choice of fields does not always line up.
-            return SequenceId == 0
-                ? new HashCodeBuilder().AddItems(Timestamp, OrderingId).Result
-                : new HashCodeBuilder().AddItems(SequenceId, Timestamp).Result;
+            // Equals always compares the timestamp, while the ordering or sequence ID it uses
+            // depends on both IDs, so only the timestamp goes into the hash.
+            return Timestamp.GetHashCode();
         }
 
         /// <inheritdoc />
