@@ -1610,8 +1610,10 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                 .FirstOrDefault(p => p.ActiveMediaTypes.Contains(WrappedMediaType.Audio));
 
             WrappedAudioVideoMcuParticipantEndpointProperties properties;
+            var audioVideoMcuSession = conversation.ConferenceSession.AudioVideoMcuSession;
             return participantEndpoint != null &&
-                   conversation.ConferenceSession.AudioVideoMcuSession.TryGetParticipantEndpointPropeties(participantEndpoint, out properties) &&
+                   audioVideoMcuSession != null &&
+                   audioVideoMcuSession.TryGetParticipantEndpointPropeties(participantEndpoint, out properties) &&
                    properties.IsAudioMuted;
         }
 
