@@ -842,7 +842,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
         /// <summary>
         /// Requests that compare at or before the given one, in arrival order. The query is lazy
         /// and reads live state, so callers must materialise it under the lock before changing
-        /// anything. An entry is null if its request has no pending conversation.
+        /// anything. Requests with no pending conversation are skipped.
         /// </summary>
         private IEnumerable<IConversation> UnsafeGetAllIncomingConversationsBefore(PrivateChatRequestId privateChatRequestId)
         {
@@ -852,7 +852,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
                     {
                         this.incomingInstantMessagingConversationsById.TryGetValue(r.RequestId, out IConversation conversation);
                         return conversation;
-                    });
+                    }).Where(c => c != null);
         }
 
         /// <summary>
