@@ -37,7 +37,8 @@ namespace CaldaVex.Core.Ucma.FileTransfer
 
     /// <summary>
     /// Waits for open access scopes to drain before the endpoint folder is deleted, so running
-    /// reads and writes are not cut off. A failed drain is logged and cleanup still goes ahead.
+    /// reads and writes are not cut off. A failed drain is logged and cleanup still goes ahead;
+    /// a failed cleanup is logged too.
     /// </summary>
     public async void Dispose()
     {
@@ -50,8 +51,15 @@ namespace CaldaVex.Core.Ucma.FileTransfer
         Logger.Error("Cannot await draining of file system access manager during file transfer cache provider disposal as an error occured.", exception);
       }
 
-      this.scopeBasedAccessManager.Dispose();
-      this.fileTransferRepository.RemoveEndpointFiles(this.endpointId);
+      try
+      {
+        this.scopeBasedAccessManager.Dispose();
+        this.fileTransferRepository.RemoveEndpointFiles(this.endpointId);
+      }
+      catch (Exception exception)
+      {
+        Logger.Error("Cannot remove the files of endpoint '{0}' during file transfer cache provider disposal as an error occured.", exception, this.endpointId);
+      }
     }
 
     /// <summary>
