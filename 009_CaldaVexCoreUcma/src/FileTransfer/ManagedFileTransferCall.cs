@@ -68,8 +68,8 @@ namespace CaldaVex.Core.Ucma.FileTransfer
 
         /// <summary>
         /// The transition table for the state machine. Every active state can reach Failure,
-        /// Cancelling and Disposed. Success, Failure and the two Cancelled states have no outgoing
-        /// transitions, so any transition attempted from them returns false.
+        /// Cancelling and Disposed. Success, Failure and the two Cancelled states can reach only
+        /// Disposed, so any other transition attempted from them returns false.
         /// </summary>
         static ManagedFileTransferCall()
         {
@@ -134,6 +134,18 @@ namespace CaldaVex.Core.Ucma.FileTransfer
             StateMachineFactory
                 .When(FileTransferCallState.Sent)
                 .CanTransition(FileTransferCallState.Success)
+                .CanTransition(FileTransferCallState.Disposed);
+            StateMachineFactory
+                .When(FileTransferCallState.Success)
+                .CanTransition(FileTransferCallState.Disposed);
+            StateMachineFactory
+                .When(FileTransferCallState.Failure)
+                .CanTransition(FileTransferCallState.Disposed);
+            StateMachineFactory
+                .When(FileTransferCallState.CancelledLocally)
+                .CanTransition(FileTransferCallState.Disposed);
+            StateMachineFactory
+                .When(FileTransferCallState.CancelledRemotely)
                 .CanTransition(FileTransferCallState.Disposed);
         }
 
@@ -1434,6 +1446,7 @@ namespace CaldaVex.Core.Ucma.FileTransfer
             // established internally before the file transfer.
             if (this.FileTransferState != FileTransferCallState.Established &&
                 this.FileTransferState != FileTransferCallState.Sending && 
+                this.FileTransferState != FileTransferCallState.Sent && 
                 this.FileTransferState != FileTransferCallState.StartDownload) 
             {
                 throw new InvalidOperationException(
