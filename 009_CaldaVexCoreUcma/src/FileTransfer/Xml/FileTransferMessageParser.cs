@@ -56,9 +56,17 @@ namespace CaldaVex.Core.Ucma.FileTransfer.Xml
             using (var stream = new MemoryStream(bytes))
             using (var reader = XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
             {
-                // XmlException from malformed input is not wrapped, so it reaches the caller
-                // instead of a SerializationException.
-                XDocument document = XDocument.Load(reader);
+                // XmlException from malformed input is wrapped in a SerializationException.
+                XDocument document;
+                try
+                {
+                    document = XDocument.Load(reader);
+                }
+                catch (XmlException ex)
+                {
+                    throw new SerializationException(
+                        "Unable to deserialize file transfer message as the XML was malformed.", ex);
+                }
 
                 // Request, response and notify are checked in that order, and the first match
                 // anywhere in the document wins, even when it is nested.
