@@ -104,7 +104,12 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
             catch (HistorySearchException ex)
             {
                 // A HistorySearchException is passed through as-is, so the failure reason chosen
-                // further down is kept. Any other exception type is not caught here.
+                // further down is kept. Any other exception type is caught below.
+                CompleteWithException(ex);
+            }
+            catch (Exception ex)
+            {
+                // Any other exception completes the operation rather than escaping the async void method
                 CompleteWithException(ex);
             }
         }
