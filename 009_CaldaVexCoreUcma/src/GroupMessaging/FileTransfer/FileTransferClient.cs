@@ -127,35 +127,43 @@ namespace CaldaVex.Core.Ucma.GroupMessaging.FileTransfer
                 // stream returned to the caller.
                 HttpStreamResponseData response = await this.httpClient.SendRequestAsync(request, cancellationToken);
 
-                switch (response.StatusCode)
+                try
                 {
-                    case HttpStatusCode.OK:
-                        Logger.Verbose("Completing the download of file '{0}' in group '{1}' by generating a XML web binary content stream with response '{2}'.", repositoryFileName, groupId, response);
+                    switch (response.StatusCode)
+                    {
+                        case HttpStatusCode.OK:
+                            Logger.Verbose("Completing the download of file '{0}' in group '{1}' by generating a XML web binary content stream with response '{2}'.", repositoryFileName, groupId, response);
 
-                        // The caller owns the returned stream, and the bytes it reads are added to
-                        // the download counter.
-                        var webBinaryStream = new XmlWebBinaryContentStream(response, count, FileTransferClient.DownloadChunkResultNodeName);
-                        return this.performanceCounterStreamFactory.CreatePerformanceCounterStream(webBinaryStream, this.counterBundle.BytesDownloadedCounter);
+                            // The caller owns the returned stream, and the bytes it reads are added to
+                            // the download counter.
+                            var webBinaryStream = new XmlWebBinaryContentStream(response, count, FileTransferClient.DownloadChunkResultNodeName);
+                            return this.performanceCounterStreamFactory.CreatePerformanceCounterStream(webBinaryStream, this.counterBundle.BytesDownloadedCounter);
 
-                    // Bad request and method-not-allowed mean the request itself was wrong, so
-                    // they are marked Protocol; forbidden, not-found and other statuses are marked
-                    // Communication.
-                    case HttpStatusCode.BadRequest:
-                        throw new FileTransferWebOperationException($"Failed to download chunk for file '{repositoryFileName}' in group '{groupId}' with token '{token}' as the request was not valid.", null, FileTransferWebOperationFailureReason.Protocol);
-                    case HttpStatusCode.Forbidden:
-                        throw new FileTransferWebOperationException($"Failed to download chunk for file '{repositoryFileName}' in group '{groupId}' with token '{token}' as the requested resource is forbidden.", null, FileTransferWebOperationFailureReason.Communication);
-                    case HttpStatusCode.MethodNotAllowed:
-                        throw new FileTransferWebOperationException($"Failed to download chunk for file '{repositoryFileName}' in group '{groupId}' with token '{token}' as the requested method is not allowed.", null, FileTransferWebOperationFailureReason.Protocol);
-                    case HttpStatusCode.NotFound:
-                        throw new FileTransferWebOperationException($"Failed to download chunk for file '{repositoryFileName}' in group '{groupId}' with token '{token}' as the requested resource could not be found.", null, FileTransferWebOperationFailureReason.Communication);
-                    // The server reports a missing file as a SOAP fault with status 500. The fault
-                    // body is read first so its text travels with the exception, and it is null if
-                    // it could not be read.
-                    case HttpStatusCode.InternalServerError:
-                        var soapDetail = await this.ReadSoapFaultMessageAsStringAsyc(response.Data);
-                        throw new FileTransferWebOperationSoapException($"Failed to download chunk for file '{repositoryFileName}' in group '{groupId}' with token '{token}' as the requested file could not be found.", null, FileTransferWebOperationFailureReason.NotFound, soapDetail);
-                    default:
-                        throw new FileTransferWebOperationException($"Failed to download chunk for file '{repositoryFileName}' in group '{groupId}' with token '{token}' as an error occurred whilst making the request.", null, FileTransferWebOperationFailureReason.Communication);
+                        // Bad request and method-not-allowed mean the request itself was wrong, so
+                        // they are marked Protocol; forbidden, not-found and other statuses are marked
+                        // Communication.
+                        case HttpStatusCode.BadRequest:
+                            throw new FileTransferWebOperationException($"Failed to download chunk for file '{repositoryFileName}' in group '{groupId}' with token '{token}' as the request was not valid.", null, FileTransferWebOperationFailureReason.Protocol);
+                        case HttpStatusCode.Forbidden:
+                            throw new FileTransferWebOperationException($"Failed to download chunk for file '{repositoryFileName}' in group '{groupId}' with token '{token}' as the requested resource is forbidden.", null, FileTransferWebOperationFailureReason.Communication);
+                        case HttpStatusCode.MethodNotAllowed:
+                            throw new FileTransferWebOperationException($"Failed to download chunk for file '{repositoryFileName}' in group '{groupId}' with token '{token}' as the requested method is not allowed.", null, FileTransferWebOperationFailureReason.Protocol);
+                        case HttpStatusCode.NotFound:
+                            throw new FileTransferWebOperationException($"Failed to download chunk for file '{repositoryFileName}' in group '{groupId}' with token '{token}' as the requested resource could not be found.", null, FileTransferWebOperationFailureReason.Communication);
+                        // The server reports a missing file as a SOAP fault with status 500. The fault
+                        // body is read first so its text travels with the exception, and it is null if
+                        // it could not be read.
+                        case HttpStatusCode.InternalServerError:
+                            var soapDetail = await this.ReadSoapFaultMessageAsStringAsyc(response.Data);
+                            throw new FileTransferWebOperationSoapException($"Failed to download chunk for file '{repositoryFileName}' in group '{groupId}' with token '{token}' as the requested file could not be found.", null, FileTransferWebOperationFailureReason.NotFound, soapDetail);
+                        default:
+                            throw new FileTransferWebOperationException($"Failed to download chunk for file '{repositoryFileName}' in group '{groupId}' with token '{token}' as an error occurred whilst making the request.", null, FileTransferWebOperationFailureReason.Communication);
+                    }
+                }
+                catch
+                {
+                    response.Dispose();
+                    throw;
                 }
             }
             catch (CaldaVex.Core.Common.Network.Http.HttpRequestException exception)
