@@ -35,7 +35,7 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 
         public void Dispose()
         {
-            if (!this.disposalFlag.TrySet())
+            if (this.disposalFlag.TrySet())
             {
                 this.operationBuffer.CancelAll(true);
             }
