@@ -43,9 +43,9 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
             AssertionHelper.NotNullOrEmpty(groupId, nameof(groupId));
             AssertionHelper.NotNullOrEmpty(poolAddress, nameof(poolAddress));
 
-            // TryAdd keeps the first address stored for a group. A later call with a different
-            // pool does not overwrite it.
-            cache.TryAdd(groupId, poolAddress);
+            // The latest address stored for a group replaces any earlier one. A later call with a
+            // different pool overwrites it.
+            cache[groupId] = poolAddress;
         }
     }
 }
