@@ -56,11 +56,13 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
                 throw new InvalidOperationException("Cannot convert group chat server to local time as server time offset helper has not been initialized yet.");
             }
 
-            // Unspecified and Local kinds are both run through ToUniversalTime, which treats
-            // Unspecified as local time, so the result can shift by the machine's UTC offset.
+            // Local kind is run through ToUniversalTime, while Unspecified is relabelled as UTC
+            // in the same way as the server time used to compute the offset.
             if (!groupChatServerTime.Kind.Equals(DateTimeKind.Utc))
             {
-                var newTime = groupChatServerTime.ToUniversalTime();
+                var newTime = groupChatServerTime.Kind.Equals(DateTimeKind.Local)
+                    ? groupChatServerTime.ToUniversalTime()
+                    : DateTime.SpecifyKind(groupChatServerTime, DateTimeKind.Utc);
                 Logger.Verbose("Calculating group chat server time from local time by first forcing date time kind '{0}' of '{1}' to UTC - '{2}'.", groupChatServerTime.Kind, groupChatServerTime, newTime);
                 groupChatServerTime = newTime;
             }
