@@ -125,6 +125,10 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
                 // Take the snapshot under the lock because TryAddFailedContact and
                 // TryAddAddedContact remove entries from the dictionary concurrently.
                 contactsCopy = this.contacts.Values.ToList();
+                if (this.contacts.Count == 0)
+                {
+                    this.TryComplete();
+                }
             }
 
             Logger.Verbose(
