@@ -87,7 +87,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
             {
                 // Matching ignores case, so an id differing from a stored URI only in case reuses
                 // the existing item instead of adding a duplicate.
-                var item = contactsLabel.Items.FirstOrDefault(i => i.Uri.Equals(contact.Id, StringComparison.OrdinalIgnoreCase));
+                var item = contactsLabel.Items.FirstOrDefault(i => i.Uri != null && i.Uri.Equals(contact.Id, StringComparison.OrdinalIgnoreCase));
                 if (item == null)
                 {
                     var displayNameMetadata = contact.Metadata.OfType<DisplayNameMetadata>().FirstOrDefault();
@@ -159,7 +159,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Contacts
             // metadata.
             foreach (var contactId in contactIds)
             {
-                var item = contactsLabel.Items.FirstOrDefault(i => i.Uri.Equals(contactId, StringComparison.OrdinalIgnoreCase));
+                var item = contactsLabel.Items.FirstOrDefault(i => i.Uri != null && i.Uri.Equals(contactId, StringComparison.OrdinalIgnoreCase));
 
                 var name = string.Empty;
                 if (item != null)
