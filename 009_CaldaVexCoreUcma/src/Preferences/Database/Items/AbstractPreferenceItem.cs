@@ -72,7 +72,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Database.Items
                     return Year1001DateString;
                 }
 
-                return ((DateTime)value).ToString(DateTimeToStringFormat);
+                return ((DateTime)value).ToString(DateTimeToStringFormat, CultureInfo.InvariantCulture);
             }
 
             // A null value throws here, so callers must pass a non-null object.
