@@ -261,8 +261,10 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
             AssertionHelper.NotNull(filterPreference, "filterPreference");
             AssertionHelper.NotNull(existingItem, "existingItem");
 
-            // The Uris lists are appended to, never cleared, so an item that already holds
-            // channels or users keeps them and gains duplicates.
+            // The Uris lists are appended to during initialization, so clear them first to drop
+            // channels and users that the item already holds.
+            existingItem.SpecifiedChannels.Uris.Clear();
+            existingItem.SpecifiedUsers.Uris.Clear();
             InitializeFilterPreferenceItem(filterPreference, existingItem);
         }
 
