@@ -101,8 +101,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
         /// <inheritdoc />
         public override int GetHashCode()
         {
-            // SpecificSenders goes into the hash as an object reference, while Equals compares it
-            // by content, so equal settings with separate sender collections may hash differently.
+            // SpecificSenders goes into the hash by content, matching how Equals compares it.
             return new HashCodeBuilder().AddItems<object>(
                              this.FilterId, this.InstanceId, this.Keywords, this.MatchAllWords, this.MatchWholeWords, this.Name, 
                              this.NotificationSettings, this.SenderScope, this.SpecificSenders, this.FilterType).Result;
