@@ -132,7 +132,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
             foreach (IFilterPreference filter in filters)
             {
                 // Only add each filter once.
-                if (generatedFilterLabel.Items.Any(fpi => fpi.Uri.Equals(filter.Id, StringComparison.OrdinalIgnoreCase)) || userFilterLabel.Items.Any(fpi => fpi.Uri.Equals(filter.Id, StringComparison.OrdinalIgnoreCase)))
+                if (generatedFilterLabel.Items.Any(fpi => string.Equals(fpi.Uri, filter.Id, StringComparison.OrdinalIgnoreCase)) || userFilterLabel.Items.Any(fpi => string.Equals(fpi.Uri, filter.Id, StringComparison.OrdinalIgnoreCase)))
                 {
                     ingoredFilters.Add(filter.Id);
                     continue;
@@ -198,8 +198,8 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
             // the removed count can be greater than the number of IDs.
             foreach (string filterId in filterIds)
             {
-                removed += generatedFilterLabel.Items.RemoveAll(fpi => fpi.Uri.Equals(filterId, StringComparison.OrdinalIgnoreCase));
-                removed += userFilterLabel.Items.RemoveAll(fpi => fpi.Uri.Equals(filterId, StringComparison.OrdinalIgnoreCase));
+                removed += generatedFilterLabel.Items.RemoveAll(fpi => string.Equals(fpi.Uri, filterId, StringComparison.OrdinalIgnoreCase));
+                removed += userFilterLabel.Items.RemoveAll(fpi => string.Equals(fpi.Uri, filterId, StringComparison.OrdinalIgnoreCase));
             }
 
             // If nothing was removed, do not bother saving the filter preferences labels back to preferences storage.
@@ -249,7 +249,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Filters
             foreach (IFilterPreference filter in filters)
             {
                 // When the same ID appears in both labels, only the generated item is updated.
-                IFilterPreferenceItem filterItem = filterItemsToCheckForUpdate.FirstOrDefault(fpi => fpi.Uri.Equals(filter.Id, StringComparison.OrdinalIgnoreCase));
+                IFilterPreferenceItem filterItem = filterItemsToCheckForUpdate.FirstOrDefault(fpi => string.Equals(fpi.Uri, filter.Id, StringComparison.OrdinalIgnoreCase));
 
                 if (filterItem == null)
                 {
