@@ -83,7 +83,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Groups {
             AssertionHelper.NotNull(value2, nameof(value2));
 
             // When both publish times are equal, value2 is returned.
-            if (value1.PublishTime.CompareTo(value2.PublishTime) >= 0) {
+            if (value1.PublishTime.CompareTo(value2.PublishTime) <= 0) {
                 return value2;
             }
 
