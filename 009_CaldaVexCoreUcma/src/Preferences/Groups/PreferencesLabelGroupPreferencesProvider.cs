@@ -85,7 +85,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Groups {
                 // The match is case-insensitive, so re-adding a group that was left rejoins the
                 // existing item instead of creating a duplicate. Last-read data on that item is
                 // kept.
-                IChatRoomPreferenceItem existingItem = label.Items.FirstOrDefault(preferenceItem => preferenceItem.Uri.Equals(groupPreference.Id, StringComparison.OrdinalIgnoreCase));
+                IChatRoomPreferenceItem existingItem = label.Items.FirstOrDefault(preferenceItem => string.Equals(preferenceItem.Uri, groupPreference.Id, StringComparison.OrdinalIgnoreCase));
                 if (existingItem != null) {
                     existingItem.Joined = true;
                     existingItem.Name = groupPreference.Name;
@@ -151,7 +151,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Groups {
             Logger.Verbose("Marking '{0}' groups as read by updating items in loaded chat room preferences label of length '{1}' items.", updates.Count(), label.Items.Count);
             var updatedPreferenceItems = 0;
             foreach (IMarkAsReadUpdate markAsReadUpdate in updates) {
-                IChatPreferenceItem updatedItem = label.Items.FirstOrDefault(preferenceItem => preferenceItem.Uri.Equals(markAsReadUpdate.Id, StringComparison.OrdinalIgnoreCase));
+                IChatPreferenceItem updatedItem = label.Items.FirstOrDefault(preferenceItem => string.Equals(preferenceItem.Uri, markAsReadUpdate.Id, StringComparison.OrdinalIgnoreCase));
                 // The whole call fails on the first group that isn't joined. Items changed by
                 // earlier updates have not been saved at that point.
                 if (updatedItem == null || updatedItem.Joined == false) {
