@@ -118,15 +118,14 @@ namespace CaldaVex.Core.Ucma.Preferences.Invitations
                             string.Join(", ", missingExistingInvitations.Select(i => i.ChatRoomSnapshot.ChatRoomUri)));
                         foreach (var missingExistingInvitation in missingExistingInvitations)
                         {
-                            // Each added item takes the browse cursor as its LastInviteId, not the
-                            // server invitation's own ID. So a later mark-as-read with any ID at
-                            // or above the cursor clears it. For example, with a cursor of 7,
-                            // marking at 7 clears these items.
+                            // Each added item takes the server invitation's own ID as its
+                            // LastInviteId. So a later mark-as-read clears it only with an ID at
+                            // or above that invitation's ID.
                             label.Items.Add(
                                 new InvitationPreferenceItem
                                 {
                                     IsNew = true,
-                                    LastInviteId = maximumLastReadId,
+                                    LastInviteId = missingExistingInvitation.InvitationId,
                                     Name = missingExistingInvitation.ChatRoomSnapshot.Name,
                                     ReceivedDate = missingExistingInvitation.PublishTime,
                                     Uri =
