@@ -504,19 +504,18 @@ namespace CaldaVex.Core.Ucma.Preferences
 					// The category was updated externally.
 					// Flag the presence category setting as having been updated to facilitate synchronization across consumers.
 					Logger.Verbose($"Handling update or addition of presence category setting '{addedOrUpdatedPresenceCategorySetting}' with corresponding key '{presenceCategorySettingKey}' as an update{(removedLocalDeprecated ? "as the previous value was removed" : string.Empty)}.");
-					// Dictionary.Add throws if the same key is added twice in one change. That can
-					// happen when two added or updated instances share a key and neither is
+					// When two added or updated instances share a key in one change and neither is
 					// consumed or conflicted, for example when the second replaces the first as
-					// preferred.
-					cachedUpdatedPresenceCategorySettings.Add(presenceCategorySettingKey, addedOrUpdatedPresenceCategorySetting);
+					// preferred, the later instance replaces the earlier entry.
+					cachedUpdatedPresenceCategorySettings[presenceCategorySettingKey] = addedOrUpdatedPresenceCategorySetting;
 				}
 				else
 				{
 					// The category was not present in the cache.
 					// Flag the presence category setting as having been added to facilitate synchronization across consumers.
 					Logger.Verbose($"Handling update or addition of presence category setting '{addedOrUpdatedPresenceCategorySetting}' with corresponding key '{presenceCategorySettingKey}' as an addition.");
-					// This uses the same Add as the updated set and has the same duplicate-key
-					// rule. Note that the added and updated dictionaries are separate, so one key
+					// Dictionary.Add throws on a duplicate key here. Note that the added and
+					// updated dictionaries are separate, so one key
 					// could appear in both if it is processed twice.
 					cachedAddedPresenceCategorySettings.Add(presenceCategorySettingKey, addedOrUpdatedPresenceCategorySetting);
 				}
