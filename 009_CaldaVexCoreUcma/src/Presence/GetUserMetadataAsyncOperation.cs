@@ -69,13 +69,15 @@ namespace CaldaVex.Core.Ucma.Presence
 			// the same ID may be added more than once, which the external fetch removes with
 			// Distinct.
 			List<string> externalUsers = new List<string>();
+			// Augmentation started from the progress callback; awaited before the operation completes.
+			List<Task> augmentationTasks = new List<Task>();
 
 			try
 			{
 				Logger.Verbose("Querying for '{0}' user presence states as first part of metadata fetch for '{1}' total users.", chatIds.Count(), this.userIds.Count());
 
 				// First we need to get the presence state
-				await this.userMetadataQueryStrategy.QueryUserMetadataAsync(chatIds, new SynchronousProgress<IEnumerable<UserMetadataQueryResult>>(async (queryResults) =>
+				await this.userMetadataQueryStrategy.QueryUserMetadataAsync(chatIds, new SynchronousProgress<IEnumerable<UserMetadataQueryResult>>((queryResults) =>
 				{
 					Logger.Verbose("Processing progress notification of '{0}' user query results.", queryResults.Count());
 					IDictionary<string, IUserMetadataUpdate> result = new Dictionary<string, IUserMetadataUpdate>();
@@ -140,18 +142,34 @@ namespace CaldaVex.Core.Ucma.Presence
 					{
 						Logger.Verbose("Augmenting and adding fetched user metadata results for '{0}' users.", augmentableMetadata.Count);
 
-						IDictionary<string, IUserMetadataUpdate> augmentableMetadataUpdatesByUserId = new Dictionary<string, IUserMetadataUpdate>();
-						foreach (KeyValuePair<string, IEnumerable<IUserMetadata>> kvp in augmentableMetadata)
+						Func<Task> augmentAndAddAsync = async () =>
 						{
-							string userId = kvp.Key;
-							// Awaited one user at a time inside the progress callback; results for
-							// augmented users are held back until every user in this notification
-							// has been augmented.
-							IEnumerable<IUserMetadata> augmentedMetadata = await this.userMetadataAugmenter.AugmentUserMetadataAsync(kvp.Value, userId);
-							augmentableMetadataUpdatesByUserId.Add(userId, new UserMetadataUpdate(userId, augmentedMetadata));
-						}
+							IDictionary<string, IUserMetadataUpdate> augmentableMetadataUpdatesByUserId = new Dictionary<string, IUserMetadataUpdate>();
+							IDictionary<string, Exception> augmentationErrors = new Dictionary<string, Exception>();
+							foreach (KeyValuePair<string, IEnumerable<IUserMetadata>> kvp in augmentableMetadata)
+							{
+								string userId = kvp.Key;
+								// Awaited one user at a time; results for
+								// augmented users are held back until every user in this notification
+								// has been augmented.
+								try
+								{
+									IEnumerable<IUserMetadata> augmentedMetadata = await this.userMetadataAugmenter.AugmentUserMetadataAsync(kvp.Value, userId);
+									augmentableMetadataUpdatesByUserId.Add(userId, new UserMetadataUpdate(userId, augmentedMetadata));
+								}
+								catch (Exception ex)
+								{
+									augmentationErrors.Add(userId, ex);
+								}
+							}
 
-						this.AddResults(augmentableMetadataUpdatesByUserId, MergeMetadataResults);
+							this.AddResults(augmentableMetadataUpdatesByUserId, MergeMetadataResults);
+							if (augmentationErrors.Count > 0)
+							{
+								this.AddErrors(augmentationErrors);
+							}
+						};
+						augmentationTasks.Add(augmentAndAddAsync());
 					}
 
 					Logger.Verbose("Adding fetched user metadata errors for '{0}' not found users.", notFoundUsers.Count);
@@ -160,6 +178,7 @@ namespace CaldaVex.Core.Ucma.Presence
 					// names both causes.
 					this.AddErrors(notFoundUsers.Select(userId => new KeyValuePair<string, Exception>(userId, new GetUserMetadataException("Cannot retrieve user metadata as either the query timed out or the user does not exist.", null, GetUserMetadataFailureReason.UserNonExistent))).ToList());
 				}));
+				await Task.WhenAll(augmentationTasks);
 			}
 			catch (GetUserMetadataException ex)
 			{
