@@ -235,11 +235,19 @@ namespace CaldaVex.Core.Ucma.Session
                 this.IceServersToken,
                 timeBetweenCheck);
             // The cancellation token lets Dispose cancel this pending refresh.
-            this.schedulerService.Schedule(
-                timeBetweenCheck,
-                _ => this.RefreshIceServersToken(),
-                null,
-                this.cancellationTokenSource.Token);
+            try
+            {
+                this.schedulerService.Schedule(
+                    timeBetweenCheck,
+                    _ => this.RefreshIceServersToken(),
+                    null,
+                    this.cancellationTokenSource.Token);
+            }
+            catch (ObjectDisposedException)
+            {
+                // Disposed while the token fetch was in flight; no further refresh is scheduled.
+                Logger.Verbose("Skipping scheduling of ICE servers token refresh as the refresher has been disposed.");
+            }
         }
     }
 }
