@@ -68,6 +68,7 @@ namespace CaldaVex.Core.Ucma.UserPhotos
                     // type.
                     if (response.ContentType == null)
                     {
+                        response.Dispose();
                         throw new UserPhotoDownloadException(
                             $"Unable to download user photo '{photoId}' as the HTTP response was invalid.",
                             UserPhotoDownloadFailureReason.InvalidResponse);
@@ -86,9 +87,10 @@ namespace CaldaVex.Core.Ucma.UserPhotos
 
                 // Every status outside 2xx ends here, including redirects and informational codes,
                 // which map to Unknown.
+                response.Dispose();
                 throw new UserPhotoDownloadException(
                     $"Unable to download user photo '{photoId}' as the HTTP request failed with status code '{statusCodeValue}'.",
-                    GetFailureReason(response.StatusCode));
+                    GetFailureReason((HttpStatusCode)statusCodeValue));
             }
             catch (ObjectDisposedException ode)
             {
