@@ -392,6 +392,10 @@ namespace CaldaVex.Core.Ucma.UserPhotos
             {
                 Logger.Error("Failed to determine set-user-photo support for local user '{0}' in Exchange. See the exception for details. The capability will be marked as disabled.", operationCanceledException);
             }
+            catch (Exception exception)
+            {
+                Logger.Error("Failed to determine set-user-photo support in Exchange due to an unexpected error. See the exception for details. The capability will be marked as disabled.", exception);
+            }
 
             // Reached on success and on every caught failure, so the permission is declared
             // exactly once on these paths.
