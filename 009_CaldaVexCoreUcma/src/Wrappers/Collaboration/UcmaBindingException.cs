@@ -1,5 +1,6 @@
 namespace CaldaVex.Core.Ucma.Wrappers.Collaboration {
   using System;
+  using System.Runtime.Serialization;
 
   [Serializable]
   public sealed class UcmaBindingException : Exception {
@@ -11,6 +12,8 @@ namespace CaldaVex.Core.Ucma.Wrappers.Collaboration {
     public UcmaBindingException(string message) : base(message) {}
 
     public UcmaBindingException(string message, Exception innerException) : base(message, innerException) {}
+
+    private UcmaBindingException(SerializationInfo info, StreamingContext context) : base(info, context) {}
 
     #endregion
   }

@@ -27,6 +27,14 @@ namespace CaldaVex.Core.Ucma.Wrappers.Collaboration {
       Data.Add("FailureReason", failureReason);
     }
 
+    private WrappedConferenceFailureException(SerializationInfo info, StreamingContext context)
+      : base(info, context) {
+      DisplayString = info.GetString("DisplayString");
+      GeneralReason = info.GetString("GeneralReason");
+      Reason = info.GetString("Reason");
+      FailureReason = (WrappedCommandFailureReason)info.GetValue("FailureReason", typeof(WrappedCommandFailureReason));
+    }
+
     #endregion
 
     #region Properties

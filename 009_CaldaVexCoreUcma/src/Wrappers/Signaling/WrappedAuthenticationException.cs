@@ -19,6 +19,11 @@ namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
       Data.Add("FailureReason", failureReason);
     }
 
+    private WrappedAuthenticationException(SerializationInfo info, StreamingContext context)
+      : base(info, context) {
+      FailureReason = (WrappedAuthenticationFailureReason)info.GetValue("FailureReason", typeof(WrappedAuthenticationFailureReason));
+    }
+
     #endregion
 
     #region Properties

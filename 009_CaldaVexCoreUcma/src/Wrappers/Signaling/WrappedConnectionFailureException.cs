@@ -1,5 +1,6 @@
 namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
   using System;
+  using System.Runtime.Serialization;
   using Common.Runtime;
 
   [Serializable]
@@ -10,6 +11,8 @@ namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
     /// Wraps a connection failure. It adds no state beyond the message and the inner exception.
     /// </summary>
     public WrappedConnectionFailureException(string message, Exception innerException) : base(message, innerException) {}
+
+    private WrappedConnectionFailureException(SerializationInfo info, StreamingContext context) : base(info, context) {}
 
     #endregion
   }

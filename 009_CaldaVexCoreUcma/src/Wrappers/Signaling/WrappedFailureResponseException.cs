@@ -24,6 +24,11 @@ namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
         Data.Add("SipResponseData", SipResponseData);
     }
 
+    protected WrappedFailureResponseException(SerializationInfo info, StreamingContext context) : base(info, context) {
+      DiagnosticInformation = (WrappedDiagnosticHeader)info.GetValue("DiagnosticInformation", typeof(WrappedDiagnosticHeader));
+      SipResponseData = (WrappedSipResponseData)info.GetValue("SipResponseData", typeof(WrappedSipResponseData));
+    }
+
     #endregion
 
     #region Properties

@@ -1,5 +1,6 @@
 namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
   using System;
+  using System.Runtime.Serialization;
 
   [Serializable]
   public class WrappedRealTimeException : Exception {
@@ -9,6 +10,8 @@ namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
     /// The common base for real-time failures, so callers can catch them all with one catch.
     /// </summary>
     public WrappedRealTimeException(string message, Exception innerException) : base(message, innerException) {}
+
+    protected WrappedRealTimeException(SerializationInfo info, StreamingContext context) : base(info, context) {}
 
     #endregion
   }

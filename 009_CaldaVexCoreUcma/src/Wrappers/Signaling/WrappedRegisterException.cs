@@ -17,6 +17,11 @@ namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
       Data.Add("DeregisterReason", deregisterReason);
     }
 
+    private WrappedRegisterException(SerializationInfo info, StreamingContext context)
+      : base(info, context) {
+      DeregisterReason = (WrappedRegistrationTransitionReason)info.GetValue("DeregisterReason", typeof(WrappedRegistrationTransitionReason));
+    }
+
     #endregion
 
     #region Properties

@@ -22,6 +22,13 @@ namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
       Data.Add("WarningAgent", warningAgent);
     }
 
+    private WrappedServerPolicyException(SerializationInfo info, StreamingContext context)
+      : base(info, context) {
+      WarningCode = info.GetInt32("WarningCode");
+      WarningAgent = info.GetString("WarningAgent");
+      Warning = info.GetString("Warning");
+    }
+
     #endregion
 
     #region Properties

@@ -1,5 +1,6 @@
 namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
   using System;
+  using System.Runtime.Serialization;
 
   [Serializable]
   public sealed class WrappedTlsException : WrappedSipException {
@@ -10,6 +11,8 @@ namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
     /// WrappedRealTimeException.
     /// </summary>
     public WrappedTlsException(string message, Exception innerException) : base(message, innerException) {}
+
+    private WrappedTlsException(SerializationInfo info, StreamingContext context) : base(info, context) {}
 
     #endregion
   }

@@ -31,6 +31,15 @@ namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
       Data.Add("RemoteCertificateExpirationDate", RemoteCertificateExpirationDate ?? "<unknown>");
     }
 
+    private WrappedTlsFailureException(SerializationInfo info, StreamingContext context)
+      : base(info, context) {
+      ErrorCode = info.GetInt32("ErrorCode");
+      FailureReason = (WrappedTlsFailureReason)info.GetValue("FailureReason", typeof(WrappedTlsFailureReason));
+      RemoteCertificateSubject = info.GetString("RemoteCertificateSubject");
+      RemoteCertificateIssuer = info.GetString("RemoteCertificateIssuer");
+      RemoteCertificateExpirationDate = info.GetString("RemoteCertificateExpirationDate");
+    }
+
     #endregion
 
     #region Properties

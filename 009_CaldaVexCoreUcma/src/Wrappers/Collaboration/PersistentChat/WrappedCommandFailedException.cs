@@ -20,6 +20,11 @@ namespace CaldaVex.Core.Ucma.Wrappers.Collaboration.PersistentChat
             this.Data.Add("ErrorCode", ErrorCode);
         }
 
+        private WrappedCommandFailedException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            this.ErrorCode = (WrappedGroupChatErrorCode)info.GetValue("ErrorCode", typeof(WrappedGroupChatErrorCode));
+        }
+
         #endregion
 
         #region Overrides

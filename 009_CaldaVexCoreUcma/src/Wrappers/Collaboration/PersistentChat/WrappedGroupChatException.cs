@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Ucma.Wrappers.Collaboration.PersistentChat
 {
@@ -13,6 +14,10 @@ namespace CaldaVex.Core.Ucma.Wrappers.Collaboration.PersistentChat
         public WrappedGroupChatException(string message, Exception innerException) : base(message, innerException)
         {
             
+        }
+
+        protected WrappedGroupChatException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
         }
 
         #endregion
