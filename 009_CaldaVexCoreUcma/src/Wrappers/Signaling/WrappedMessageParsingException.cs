@@ -19,6 +19,12 @@ namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
       LineNumber = lineNumber;
     }
 
+    private WrappedMessageParsingException(SerializationInfo info, StreamingContext context)
+      : base(info, context) {
+      ParsingFailureReason = (WrappedParsingFailureReason)info.GetValue("ParsingFailureReason", typeof(WrappedParsingFailureReason));
+      LineNumber = info.GetInt32("LineNumber");
+    }
+
     #endregion
 
     #region Properties
