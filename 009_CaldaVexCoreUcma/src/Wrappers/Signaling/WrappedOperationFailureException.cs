@@ -17,6 +17,11 @@ namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
       Data.Add("FailureReason", failureReason);
     }
 
+    private WrappedOperationFailureException(SerializationInfo info, StreamingContext context)
+      : base(info, context) {
+      FailureReason = (WrappedOperationFailureReason)info.GetValue("FailureReason", typeof(WrappedOperationFailureReason));
+    }
+
     #endregion
 
     #region Properties
