@@ -18,6 +18,11 @@ namespace CaldaVex.Core.Ucma.Wrappers.Signaling {
       Data.Add("FaultCode", faultCode);
     }
 
+    private WrappedPublishSubscribeException(SerializationInfo info, StreamingContext context)
+      : base(info, context) {
+      FaultCode = info.GetString("FaultCode");
+    }
+
     #endregion
 
     #region Properties
