@@ -28,7 +28,7 @@ namespace CaldaVex.Core.Ucma.Wrappers.Signaling
 
         NotAcceptable = 488,
 
-        BusyHere = 489,
+        BusyHere = 486,
 
         /// <summary>
         /// The 6xx values are global failures, not limited to one location.
