@@ -11,6 +11,7 @@ using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Common.Scheduling.Tasks;
 using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.Infrastructure.Exchange.MailboxServices;
+using CaldaVex.Core.Tests.FrontEnd;
 using CaldaVex.Core.Ucma;
 using CaldaVex.Core.Ucma.Conversations;
 using CaldaVex.Core.Ucma.Conversations.Archiving;
@@ -242,6 +243,38 @@ namespace CaldaVex.Core.Tests.Ucma
             Assert.Equal("hi there", ((MessageContent)args2.Message.Content).Body.OfType<PlainTextMessagePart>().Single().Text);
             Assert.Single(conversations);
             Assert.Equal(2, conversations.Single().Call.InnerFlow.Sent.Count);
+        }
+
+        [Fact]
+        public async Task RequestLeftOverFromAnAcceptedConversationIsAcceptedWithoutAnError()
+        {
+            var requests = new List<PrivateChatRequestId>();
+            var bothRequested = new TaskCompletionSource<bool>();
+            aggregate.IncomingChatStateChanged += (sender, args) =>
+            {
+                if (args.NewChatState == IncomingChatState.Incoming)
+                {
+                    requests.Add((PrivateChatRequestId)args.Request);
+                    if (requests.Count == 2)
+                    {
+                        bothRequested.TrySetResult(true);
+                    }
+                }
+            };
+            var conversation = new FakeConversation("incoming-1");
+            var fileTransferCall = AutoDouble.Create<IManagedFileTransferCall>(new List<string>(), new Dictionary<string, Func<object[], object>>
+            {
+                ["get_Conversation"] = args => conversation,
+                ["get_CallId"] = args => "transfer-1",
+                ["get_State"] = args => WrappedCallState.Incoming
+            });
+
+            aggregate.AddIncomingFileTransferCall(fileTransferCall);
+            aggregate.AddIncomingCall(conversation.Call = new FakeCall(conversation), "hello", "Bob");
+            await WithinSeconds(bothRequested.Task);
+            await aggregate.AcceptChatRequestAsync(requests[0]);
+
+            await aggregate.AcceptChatRequestAsync(requests[1]);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -34,6 +35,14 @@ namespace CaldaVex.Core.Tests.Ucma
             public Task<ActiveDirectorySearchResponse> SearchAsync(ActiveDirectorySearchContext searchContext) => SearchAsync(searchContext.SearchFilter, searchContext.PropertyNames);
 
             public Task<string> GetStringPropertyAsync(string searchFilter, string propertyName) => Task.FromResult<string>(null);
+        }
+
+        private sealed class FailingSearcher : IUserSearcher
+        {
+            public Task<IncrementalOperationResult<string, UserSearchResultEntry>> SearchUsersAsync(IUserSearchCriteria userSearchCriteria, IProgress<QueryProgressNotification<string, UserSearchResultEntry>> progressHandler) =>
+                Task.FromException<IncrementalOperationResult<string, UserSearchResultEntry>>(new TimeoutException("The directory did not answer."));
+
+            public void Dispose() { }
         }
 
         private static ActiveDirectorySearchEntry Entry(params string[] nameValuePairs)
@@ -95,6 +104,18 @@ namespace CaldaVex.Core.Tests.Ucma
             var user = result.Values.Values.Single();
             Assert.Equal("sip:bob@example.test", user.Id);
             Assert.Equal("SIP:Bob@Example.test", user.Metadata.OfType<DisplayNameMetadata>().Single().DisplayName);
+        }
+
+        [Fact]
+        public async Task SearcherFailingWithAnotherErrorFailsTheSearchInsteadOfLeavingItOpen()
+        {
+            var manager = new UserSearchManager(new MaxLimitAsyncOperationBuffer(),
+                new SearchUsersAsyncOperationFactory(new UserSearchCriteriaProvider(), new IUserSearcher[] { new InferredSipAddressUserSearcher(), new FailingSearcher() }));
+
+            var search = manager.SearchUsersAsync("Ann Lee", null, CancellationToken.None);
+
+            Assert.Same(search, await Task.WhenAny(search, Task.Delay(5000)));
+            await Assert.ThrowsAsync<TimeoutException>(() => search);
         }
     }
 }
