@@ -1,14 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.FrontEnd.Session;
 using CaldaVex.Core.FrontEnd.UserServices.Concierge;
 using CaldaVex.Core.FrontEnd.UserServices.Connection.Validation;
+using CaldaVex.Core.FrontEnd.UserServices.Delta.Observation;
+using CaldaVex.Core.FrontEnd.UserServices.Model;
 using CaldaVex.Core.FrontEnd.UserServices.Observation;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Screens;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
+using CaldaVex.Core.FrontEnd.UserServices.Session.Tasks;
 using Xunit;
 
 namespace CaldaVex.Core.Tests.FrontEnd
@@ -108,6 +112,34 @@ namespace CaldaVex.Core.Tests.FrontEnd
 
             await Assert.ThrowsAsync<ArgumentException>(() => CreateConcierge(manager).HandleRequestAsync(OpenConnection(), Resume("")));
             Assert.Empty(manager.Reactivated);
+        }
+
+        [Fact]
+        public void ResumingStopsSendingWhenTheNewConnectionDropsMidway()
+        {
+            var log = new List<string>();
+            var handlers = new Dictionary<string, Func<object[], object>>();
+            var observer = AutoDouble.Create<IPersistentObserver>(log, handlers);
+            var sent = 0;
+            handlers["SetPersistentObserver"] = args => true;
+            handlers["FlushSessionInitializationResponses"] = args => new IPersistentResponse[] { new SessionResumedResponse(), new SessionResumedResponse() };
+            handlers["SendPersistentResponse"] = args => { sent++; return null; };
+            handlers["get_PersistentObserver"] = args => sent == 0 ? observer : null;
+            var task = new ActivateSessionTask(
+                OpenConnection(),
+                AutoDouble.Create<IPersistentResponseGenerator>(log, handlers),
+                AutoDouble.Create<IObservationPoliciesManager>(log, handlers),
+                AutoDouble.Create<ISessionModel>(log, handlers),
+                AutoDouble.Create<ISessionDelta>(log, handlers),
+                AutoDouble.Create<ISynchronizationManager>(log, handlers),
+                AutoDouble.Create<IObserverManager>(log, handlers),
+                true,
+                false,
+                7);
+
+            Assert.True(task.Run());
+            Assert.Equal(1, sent);
+            Assert.DoesNotContain("Activate()", log);
         }
     }
 

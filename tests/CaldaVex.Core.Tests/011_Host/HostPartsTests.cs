@@ -86,5 +86,22 @@ namespace CaldaVex.Core.Tests.Host
                 Assert.Equal(1, await poolManager.GetActiveSessionsCountAsync());
             }
         }
+
+        [Fact]
+        public async Task PoolManagerKnowsADeviceThatLogsOnAgain()
+        {
+            var duplicates = new List<string>();
+            using (var poolManager = new LocalPoolManager())
+            {
+                poolManager.LocalDuplicateSessionDetected += (sender, e) => duplicates.Add(e.SessionId);
+                poolManager.Initialize();
+                await poolManager.RegisterSessionAsync("old", new WebDeviceIdentifier("device"), null, DateTimeOffset.UtcNow.AddMinutes(-1));
+                await poolManager.RegisterSessionAsync("new", new WebDeviceIdentifier("device"), null, DateTimeOffset.UtcNow);
+
+                await poolManager.MarkNonPreferredSessionsAsDuplicateAsync(new WebDeviceIdentifier("device"), null);
+
+                Assert.Equal(new[] { "old" }, duplicates);
+            }
+        }
     }
 }
