@@ -54,6 +54,23 @@ namespace CaldaVex.Core.Tests.Collaboration
         }
 
         [Fact]
+        public async Task KeysWhoseEncodedNameHoldsASlashAreSavedAndReadBack()
+        {
+            using (var connector = CreateFileConnector())
+            {
+                await connector.LogOnAsync(new ClaimsIdentity(), null);
+                // "ab?" encodes to "YWI/", which ends in a slash; "ab?c" encodes to "YWI/Yw==".
+                await connector.SaveCustomPreferencesAsync(new Dictionary<string, string> { { "ab?", "one" }, { "ab?c", "two" } });
+
+                IDictionary<string, string> loaded = await connector.LoadCustomPreferencesAsync(new[] { "ab?", "ab?c" }, true);
+
+                Assert.Equal(new[] { "one", "two" }, new[] { loaded["ab?"], loaded["ab?c"] });
+                // A key that could be stored before keeps its file.
+                Assert.True(File.Exists(Path.Combine(rootDirectory, "V174", "c2lwOmFubkBleGFtcGxlLm9yZw==", "YWI", "Yw==")));
+            }
+        }
+
+        [Fact]
         public async Task CustomPreferencesNeedALoggedOnConnector()
         {
             using (var connector = CreateFileConnector())

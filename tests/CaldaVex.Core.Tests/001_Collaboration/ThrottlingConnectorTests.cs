@@ -55,6 +55,33 @@ namespace CaldaVex.Core.Tests.Collaboration
         }
 
         [Fact]
+        public async Task DownloadCompletedWhileItsWaitIsQueuedReleasesItsSlot()
+        {
+            var counter = new ConcurrentOperationsCounterFactory().CreateCounter();
+            var inner = new ConnectorDouble().On("DownloadFileAsync",
+                args => Task.FromResult(new FileTransferResponse(new FileIdDouble(), "chat", Enumerable.Empty<IFileMetadata>(), null)));
+            // The buffer waits for one download at a time, so the wait for the second one is queued.
+            using (var connector = new ConcurrentFileTransferThrottlingConnector(inner.Connector, new MaxLimitAsyncOperationBuffer(1),
+                new ConcurrentFileTransferThrottlingConnectorAsyncOperationFactory())
+            {
+                FileDownloadThrottlePolicy = new MaxConcurrentOperationsThrottlePolicy(counter) { Enabled = true, MaxConcurrentOperations = 2 }
+            })
+            {
+                FileTransferResponse first = await connector.DownloadFileAsync(new FileIdDouble(), "chat");
+                FileTransferResponse second = await connector.DownloadFileAsync(new FileIdDouble(), "chat");
+
+                second.CompletionHandle.SetAsCompleted();
+                first.CompletionHandle.SetAsCompleted();
+
+                for (int i = 0; i < 100 && counter.RawValue != 0; i++)
+                {
+                    await Task.Delay(50);
+                }
+                Assert.Equal(0, counter.RawValue);
+            }
+        }
+
+        [Fact]
         public async Task WithoutAPolicyUploadsAreNotLimited()
         {
             using (var connector = CreateConnector())

@@ -56,6 +56,22 @@ namespace CaldaVex.Core.Tests.Exchange
         }
 
         [Fact]
+        public async Task SettingsWithoutAnEwsUrlMoveOnToTheNextCandidate()
+        {
+            service.Answers["alice@example.test https://example.test/autodiscover/autodiscover.svc"] =
+                () => new UserSettingsResult(new Dictionary<UserSettingName, string>());
+            service.Answers["alice@example.test https://autodiscover.example.test/autodiscover/autodiscover.svc"] = () => new UserSettingsResult(new Dictionary<UserSettingName, string>
+            {
+                { UserSettingName.InternalEwsUrl, "https://mail.example.test/EWS/Exchange.asmx" }
+            });
+
+            var result = await CreateProvider().GetExchangeServicesUrlAsync("alice@example.test");
+
+            Assert.Equal("https://mail.example.test/EWS/Exchange.asmx", result.ExchangeServicesUrl);
+            Assert.Equal(2, service.Requests.Count);
+        }
+
+        [Fact]
         public async Task InvalidUserEndsResolutionAsUserNotExist()
         {
             service.Answers["bob@example.test https://example.test/autodiscover/autodiscover.svc"] = Fails(AutodiscoverFailureReason.UserInvalid);

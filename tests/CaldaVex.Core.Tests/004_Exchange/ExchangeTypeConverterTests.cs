@@ -64,6 +64,15 @@ namespace CaldaVex.Core.Tests.Exchange
         }
 
         [Fact]
+        public void ReceivedSinceRestrictionCarriesTheUtcTimeOfADateWithAnOffset()
+        {
+            var since = converter.GetWrappedSearchExpressionForReceivedSince(new DateTimeOffset(2020, 1, 2, 3, 4, 5, TimeSpan.FromHours(2)));
+
+            var restriction = Assert.IsType<IsGreaterThanOrEqualToType>(converter.GetWrappedRestrictionForSearchExpression(since).ToExchange().Item);
+            Assert.Equal("2020-01-02T01:04:05", ((ConstantValueType)restriction.FieldURIOrConstant.Item).Value);
+        }
+
+        [Fact]
         public void MissedConversationsFolderIsADeepSearchOfTheInboxForTheMissedItemClass()
         {
             var folder = Assert.IsType<SearchFolderType>(converter.GetWrappedMissedConversationsFolder().ToExchange());

@@ -97,6 +97,14 @@ namespace CaldaVex.Core.Tests.Formatting
         }
 
         [Fact]
+        public void HtmlEscapedMarkupComesInAsText()
+        {
+            IMessageContent content = provider.GetInboundHtmlMessageFormatter().Format("<html><body><span>if a &lt;b&gt; then x &amp;&amp; y</span></body></html>");
+
+            Assert.Equal(new IMessagePart[] { new PlainTextMessagePart("if a <b> then x && y") }, Parts(content));
+        }
+
+        [Fact]
         public void MultipartMessageComesInFromItsRtfPart()
         {
             const string multipart = "--b1\r\nContent-Type: text/plain; charset=UTF-8\r\n\r\nplain text\r\n" +
@@ -113,6 +121,33 @@ namespace CaldaVex.Core.Tests.Formatting
 
             Assert.Equal(new IMessagePart[] { new PlainTextMessagePart("see "), new HyperlinkMessagePart("http://www.example.com", "http://www.example.com") },
                 Parts(provider.GetInboundMultipartMessageFormatter().Format(multipart)));
+        }
+
+        [Fact]
+        public void MultipartMessageWithoutABoundaryIsRefusedAsBadInput()
+        {
+            Assert.Throws<ArgumentException>(() => provider.GetInboundMultipartMessageFormatter().Format("plain text"));
+        }
+
+        [Fact]
+        public void DuplicatedLinksComeInAsHyperlinksInTheirOrder()
+        {
+            IMessageContent content = provider.GetInboundTextMessageFormatter().Format(
+                "\\\\srv\\share <file:///\\\\srv\\share> and http://example.com <http://example.com>");
+            IMessageContent afterPath = provider.GetInboundTextMessageFormatter().Format("see C:\\temp and http://example.com <http://example.com>");
+
+            Assert.Equal(new IMessagePart[]
+            {
+                new HyperlinkMessagePart("file:///\\\\srv\\share", "file:///\\\\srv\\share"),
+                new PlainTextMessagePart(" and "),
+                new HyperlinkMessagePart("http://example.com", "http://example.com")
+            }, Parts(content));
+            // A path that is not a link does not hide the link after it.
+            Assert.Equal(new IMessagePart[]
+            {
+                new PlainTextMessagePart("see C:\\temp and "),
+                new HyperlinkMessagePart("http://example.com", "http://example.com")
+            }, Parts(afterPath));
         }
 
         [Fact]
