@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using CaldaVex.Core.Ucma.Preferences.Database.Items;
 using CaldaVex.Core.Ucma.Preferences.Database.Labels;
@@ -31,6 +32,30 @@ namespace CaldaVex.Core.Tests.Ucma
             Assert.Equal(42, loadedItem.LastReadMessageId);
             Assert.Equal(new DateTime(2020, 5, 6, 7, 8, 9, DateTimeKind.Utc), loadedItem.LastReadMessageTime.ToUniversalTime());
             Assert.True(loadedItem.Joined);
+        }
+
+        [Fact]
+        public void DatesSavedUnderACultureWithAnotherTimeSeparatorLoadBack()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
+                var label = new ChatRoomPreferencesLabel();
+                var item = new ChatRoomPreferenceItemFactory().CreateInstance();
+                item.Uri = "ma-chan://pool.example.test/2b3b5e0c-0d3f-4f54-9b62-6a3c6f0c9b11";
+                item.LastReadMessageTime = new DateTime(2020, 5, 6, 7, 8, 9, DateTimeKind.Utc);
+                label.Items.Add(item);
+
+                var loaded = new ChatRoomPreferencesLabel();
+                loaded.Load(label.Save());
+
+                Assert.Equal(new DateTime(2020, 5, 6, 7, 8, 9, DateTimeKind.Utc), loaded.Items.Single().LastReadMessageTime.ToUniversalTime());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CaldaVex.Core.Ucma.Preferences;
+using CaldaVex.Core.Ucma.Preferences.Groups;
 using CaldaVex.Core.Ucma.Preferences.Invitations;
 using CaldaVex.Core.Ucma.Presence;
 using CaldaVex.Core.Ucma.Session;
@@ -94,6 +95,18 @@ namespace CaldaVex.Core.Tests.Ucma
 
             Assert.Equal("roomInvitation", endpoint.OwnerPresence.Published.Single().Name);
             Assert.Equal(11, endpoint.OwnerPresence.Deleted.Single().InstanceId);
+        }
+
+        [Fact]
+        public void OfTwoSettingsOfOneRoomTheLaterPublishedIsPreferred()
+        {
+            const string room = "ma-chan://pool.example.test/2b3b5e0c-0d3f-4f54-9b62-6a3c6f0c9b11";
+            var older = new GroupSetting(7, 1, new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc), room, "General", 1, "pool", "sip:pool@example.test");
+            var newer = new GroupSetting(8, 1, new DateTime(2020, 1, 2, 0, 0, 0, DateTimeKind.Utc), room, "General", 2, "pool", "sip:pool@example.test");
+            var policy = new GroupSettingPresenceCategorySettingCachePolicy();
+
+            Assert.Same(newer, policy.SelectPreferredCategory(newer, older));
+            Assert.Same(newer, policy.SelectPreferredCategory(older, newer));
         }
     }
 }

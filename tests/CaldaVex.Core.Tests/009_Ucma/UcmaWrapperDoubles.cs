@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using CaldaVex.Core.Ucma.Preferences.Database;
 using CaldaVex.Core.Ucma.Wrappers.Collaboration;
 using CaldaVex.Core.Ucma.Wrappers.Collaboration.Presence;
 using CaldaVex.Core.Ucma.Wrappers.Signaling;
@@ -77,6 +78,7 @@ namespace CaldaVex.Core.Tests.Ucma
     {
         public readonly FakeLocalOwnerPresence OwnerPresence = new FakeLocalOwnerPresence();
         public Func<string, string, IWrappedConversation> ConversationFactory;
+        public Func<Task<WrappedMediaRelayToken>> MediaRelayToken;
 
         public event EventHandler<WrappedLocalEndpointStateChangedEventArgs> StateChanged;
         public event EventHandler<WrappedConferenceInvitationReceivedEventArgs> ConferenceInvitationReceived;
@@ -101,7 +103,25 @@ namespace CaldaVex.Core.Tests.Ucma
         public void RegisterForIncomingCall(Action<WrappedCallReceivedEventArgs<IWrappedAudioCall>> audioCallDelegate) { }
         public void UnregisterForIncomingCall(Action<WrappedCallReceivedEventArgs<IWrappedAudioCall>> audioCallDelegate) { }
         public IWrappedConversation CreateConversation(string subject, string conversationId) => ConversationFactory(subject, conversationId);
-        public Task<WrappedMediaRelayToken> GetMediaRelayTokenAsync() => throw new NotSupportedException();
+        public Task<WrappedMediaRelayToken> GetMediaRelayTokenAsync() => MediaRelayToken?.Invoke() ?? throw new NotSupportedException();
         public void UnregisterEventHandlers() { }
+    }
+
+    /// <summary>A preferences repository that holds one label and counts its saves.</summary>
+    internal sealed class LabelStore<TLabel> : IRepositoryStrategy<TLabel>
+    {
+        private readonly TLabel label;
+
+        public LabelStore(TLabel label) => this.label = label;
+
+        public int Saves { get; private set; }
+
+        public Task<TLabel> GetAsync(bool forceLatest) => Task.FromResult(label);
+
+        public Task SetAsync(TLabel value)
+        {
+            Saves++;
+            return Task.CompletedTask;
+        }
     }
 }

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using CaldaVex.Core.Collaboration.Model.Users;
+using CaldaVex.Core.Common.Concurrency.Tap;
+using CaldaVex.Core.Common.Utilities;
+using CaldaVex.Core.Ucma.Presence;
+using Xunit;
+
+namespace CaldaVex.Core.Tests.Ucma
+{
+    /// <summary>
+    /// Fetching user metadata through a presence query, with the metadata that the augmenter
+    /// claims completed from the directory.
+    /// </summary>
+    public class UserMetadataTests
+    {
+        private sealed class FakeQuery : IUserMetadataQueryStrategy
+        {
+            public Task QueryUserMetadataAsync(IEnumerable<string> userIds, IProgress<IEnumerable<UserMetadataQueryResult>> progressHandler)
+            {
+                progressHandler.Report(userIds.Select(id => new UserMetadataQueryResult(id, RemoteUserStatus.Internal, new IUserMetadata[] { new DisplayNameMetadata("Ann") })).ToList());
+                return Task.CompletedTask;
+            }
+        }
+
+        private sealed class FakeAugmenter : IUserMetadataAugmenter
+        {
+            public Func<IEnumerable<IUserMetadata>, Task<IEnumerable<IUserMetadata>>> Augment;
+
+            public Task<IEnumerable<IUserMetadata>> AugmentUserMetadataAsync(IEnumerable<IUserMetadata> userMetadata, string userId) => Augment(userMetadata);
+
+            public IEnumerable<IUserMetadata> GetAugmentableMetadata(IEnumerable<IUserMetadata> userMetadata) => userMetadata.ToList();
+        }
+
+        private sealed class FakeMerger : IUserMetadataMerger
+        {
+            public IEnumerable<IUserMetadata> MergeMetadata(IEnumerable<IUserMetadata> originalMetadata, IEnumerable<IUserMetadata> updatedMetadata) => originalMetadata.Concat(updatedMetadata).ToList();
+        }
+
+        private sealed class NoExternalUsers : IExternalUserMetadataProvider
+        {
+            public Task<IncrementalOperationResult<string, IUserMetadataUpdate>> GetExternalUserMetadataAsync(IEnumerable<string> externalUserIds, IProgress<QueryProgressNotification<string, IUserMetadataUpdate>> progress) => throw new NotSupportedException();
+
+            public void Dispose()
+            {
+            }
+        }
+
+        [Fact]
+        public async Task MetadataAugmentedAfterAPauseIsInTheResult()
+        {
+            var augmenter = new FakeAugmenter { Augment = async metadata => { await Task.Delay(100); return metadata; } };
+            var operation = new GetUserMetadataAsyncOperation(new[] { "sip:ann@example.test" }, new FakeQuery(), new NoExternalUsers(), new FakeMerger(), augmenter, null);
+
+            var result = await operation.ProcessAsync();
+
+            Assert.Equal("Ann", result.Values["sip:ann@example.test"].Metadata.OfType<DisplayNameMetadata>().Single().DisplayName);
+        }
+
+        [Fact]
+        public async Task AFailedAugmentationEndsTheOperation()
+        {
+            var augmenter = new FakeAugmenter { Augment = metadata => Task.FromException<IEnumerable<IUserMetadata>>(new InvalidCastException()) };
+            var operation = new AugmentUserMetadataAsyncOperation(augmenter, new EventReceivalProvider<IUserMetadataUpdate>(), new IUserMetadata[] { new DisplayNameMetadata("Ann") }, "sip:ann@example.test");
+
+            Task<bool> task = operation.ProcessAsync();
+
+            Assert.Same(task, await Task.WhenAny(task, Task.Delay(5000)));
+            Assert.False(await task);
+        }
+    }
+}
