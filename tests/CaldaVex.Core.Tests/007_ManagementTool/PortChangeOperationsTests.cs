@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Security.Principal;
 using CaldaVex.Core.Common.Configuration;
@@ -59,6 +60,19 @@ namespace CaldaVex.Core.Tests.ManagementTool
             Assert.Equal(8123, operations.OfType<RemoveFirewallExemptionOperation>().Single().Port);
             Assert.Contains(operations.OfType<AddFirewallExemptionOperation>(), operation => operation.Port == 8124);
             Assert.IsType<SaveConfigurationOperation>(operations.Last());
+        }
+
+        [Fact]
+        public void DirectoriesMadeUnderTheHostFolderGetWriteRights()
+        {
+            var certificateManager = new CertificateManager(new CertificateUtilities(), new FileUtilities());
+            var builder = new ManagementOperationsBuilder(new ModuleIdentifier[0], new HostConfigurationWriterTests.NoSaver(), new NoFirewall(), new UrlManager(), new CertificateBindingManager(certificateManager), new FileUtilities(), certificateManager, new AccountPrivilegesManager(), new ServiceAccount(), new EffectiveMobileModuleConfigurationResolver(), new LocalGroupMembershipManager(new LocalGroupManagementUtilities()), "host/CaldaVex.Core.Host.exe", "host", "CaldaVex.Core.Host");
+
+            var operations = builder.BuildManagementOperations(HostConfigurationWriterTests.CreateConfiguration(), null).ToList();
+
+            var grantedPaths = operations.OfType<GrantWritePermissionsOperation>().Select(operation => operation.Path).ToList();
+            Assert.Contains(Path.Combine("host", "preferences"), grantedPaths);
+            Assert.Contains(Path.Combine("host", "cache"), grantedPaths);
         }
     }
 }
