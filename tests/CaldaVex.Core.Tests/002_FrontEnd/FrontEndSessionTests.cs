@@ -41,6 +41,15 @@ namespace CaldaVex.Core.Tests.FrontEnd
         }
 
         [Fact]
+        public void SetFavouritesWithoutFavouritesIsRejected()
+        {
+            var errors = CreateValidator(SupportedModalities.InstantMessaging)
+                .Validate(new SetFavouritesRequest(1, null)).ToList();
+
+            Assert.Contains(errors, e => e.ErrorCode == ClientRequestValidationErrorCode.FavoritesNotSpecified);
+        }
+
+        [Fact]
         public void WellFormedJoinGroupPasses()
         {
             var errors = CreateValidator(SupportedModalities.InstantMessaging | SupportedModalities.GroupChat)
