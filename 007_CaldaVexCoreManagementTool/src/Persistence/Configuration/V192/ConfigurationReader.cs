@@ -251,8 +251,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V192
 
                 // Verbose log
                 Logger.Verbose(
-                    "Loaded configuration key '{0}' from settings as '{1}' and parsed as '{2}'.", 
-                    settingsKey, settingsValue, value);
+                    "Loaded configuration key '{0}' from settings.", 
+                    settingsKey);
 
                 return value;
             }
@@ -396,7 +396,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V192
             var generalConfiguration = new GeneralConfiguration(loggingLevel, loggingFileLocation, svcInfoHttpPort,
                 maxConcurrentFileDownloads, maxConcurrentFileUploads, maximumUploadFileSize, adminConfigurableModalities,
                 userConfigurableModalities, composingStateEnabled, maximumMessageLength, maximumStoryLength,
-                licenseToken, proxyEnabled, proxyUseSystemDefault, proxyAddress, proxyBypassList.ToList(), setUserPhotoEnabled);
+                licenseToken, proxyEnabled, proxyUseSystemDefault, proxyAddress, proxyBypassList?.ToList(), setUserPhotoEnabled);
 
             return generalConfiguration;
         }

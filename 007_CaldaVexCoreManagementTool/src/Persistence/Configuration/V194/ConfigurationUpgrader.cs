@@ -90,16 +90,15 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
             var logFileLocation = previous.LogFileLocation;
             var infoServicePort = previous.InfoServicePort;
             var isComposingStateEnabled = previous.IsComposingStateEnabled;
-            // Select is lazy, so UpgradeSupportedModalitiesIdentifier runs only when the new
-            // configuration or a later reader enumerates this sequence. An unknown identifier
-            // throws its ArgumentException at that point, not on this line.
+            // ToList runs UpgradeSupportedModalitiesIdentifier on every entry now, so an unknown
+            // identifier throws its ArgumentException on this line, inside the upgrade's try block.
             var adminConfigurableModalities =
-                previous.AdminConfigurableModalities.Select(UpgradeSupportedModalitiesIdentifier);
+                previous.AdminConfigurableModalities.Select(UpgradeSupportedModalitiesIdentifier).ToList();
             // Reads the V19.3 OptionalModalities list into the user configurable modalities of
             // V19.4. Only GroupChat and InstantMessaging map across, and any other value throws
-            // when the sequence is enumerated, because Select is lazy.
+            // here, because ToList converts every entry right away.
             var userConfigurableModalities =
-                previous.OptionalModalities.Select(UpgradeUserConfigurableModalitiesIdentifier);
+                previous.OptionalModalities.Select(UpgradeUserConfigurableModalitiesIdentifier).ToList();
             var maximumConcurrentDownloads = previous.MaximumConcurrentDownloads;
             var maximumConcurrentUploads = previous.MaximumConcurrentUploads;
             var maximumMessageLength = previous.MaximumMessageLength;
@@ -348,9 +347,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
             var upgradedWindowsAuthenticationProtocol = UpgradeWindowsAuthenticationProtocol(windowsAuthenticationProtocol);
             var preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
             var authenticationTokenSigningCertificate = previous.AuthenticationTokenSigningCertificate;
-            // Unlike the other certificates, this one goes through a converter that has no null
-            // check. A missing signing certificate therefore fails, and the failure is reported as
-            // Unknown.
+            // Like the other certificates, a missing signing certificate stays missing.
             var upgradedAuthenticationTokenSigningCertificate = UpgradeWebAuthenticationTokenSigningCertificate(authenticationTokenSigningCertificate);
             var logOffRedirectUrl = previous.LogOffRedirectUrl;
             var authenticationFailureRedirectUrl = previous.AuthenticationFailureRedirectUrl;
@@ -396,11 +393,16 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
         }
         
         /// <summary>
-        /// Copies the four search fields with no null check, so the web client token signing
-        /// certificate must be present in V19.3.
+        /// Copies the four search fields. A missing web client token signing certificate stays
+        /// missing.
         /// </summary>
         private static CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(V193.Model.CertificateSearchCriteria certificateSearchCriteria)
         {
+            if (certificateSearchCriteria == null)
+            {
+                return null;
+            }
+
             return new CertificateSearchCriteria(certificateSearchCriteria.FindValue,
                                                  certificateSearchCriteria.FindType,
                                                  certificateSearchCriteria.StoreLocation, 
