@@ -97,7 +97,7 @@ namespace CaldaVex.Core.Common.Concurrency.Apm
         /// <returns>True if this call completed the operation, false if it had already completed.</returns>
         protected bool Complete(bool synchronousResult)
         {
-            return Complete(synchronousResult, (Exception)null);
+            return Complete(synchronousResult, null);
         }
 
         /// <summary>
