@@ -116,8 +116,7 @@ namespace CaldaVex.Core.Common.Concurrency.Tap
 
             foreach (Entry entry in readyEntries)
             {
-                Entry startedEntry = entry;
-                ThreadPool.QueueUserWorkItem(_ => startedEntry.Start(OnEntryEnded));
+                ThreadPool.QueueUserWorkItem(_ => entry.Start(OnEntryEnded));
             }
         }
 
