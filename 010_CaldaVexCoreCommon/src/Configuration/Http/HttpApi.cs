@@ -52,7 +52,7 @@ namespace CaldaVex.Core.Common.Configuration.Http
 
                     if (output == IntPtr.Zero)
                     {
-                        return (IDictionary<string, HttpConfigUrlAclEntry>)reservations;
+                        return reservations;
                     }
 
                     try
@@ -87,7 +87,7 @@ namespace CaldaVex.Core.Common.Configuration.Http
 
                     if (output == IntPtr.Zero)
                     {
-                        return (IEnumerable<HttpConfigSslEntry>)entries;
+                        return entries;
                     }
 
                     try
