@@ -112,24 +112,24 @@ namespace CaldaVex.Core.Host.Transport
         /// <summary>
         /// Encodes a value as JSON, as a response is encoded.
         /// </summary>
-        /// <param name="response">The value.</param>
+        /// <param name="value">The value.</param>
         /// <returns>The JSON text.</returns>
         /// <exception cref="SerializationException">The value nests too deep or one of its members cannot be read.
         /// </exception>
-        public string Encode(object response)
+        public string Encode(object value)
         {
             // Assertions
-            AssertionHelper.NotNull(response, "response");
+            AssertionHelper.NotNull(value, "value");
 
             var builder = new StringBuilder();
             try
             {
-                WriteValue(builder, response, 0);
+                WriteValue(builder, value, 0);
             }
             catch (TargetInvocationException e)
             {
                 throw new SerializationException(
-                    "The response '" + response.GetType().Name + "' could not be read: " + e.InnerException?.Message,
+                    "The response '" + value.GetType().Name + "' could not be read: " + e.InnerException?.Message,
                     e.InnerException);
             }
             return builder.ToString();
