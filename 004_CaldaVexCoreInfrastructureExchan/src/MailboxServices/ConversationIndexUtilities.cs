@@ -217,16 +217,16 @@ namespace CaldaVex.Core.Infrastructure.Exchange.MailboxServices
         {
             // Reversing the little endian bytes gives big endian order, so index 0 is the most
             // significant byte, which must be 0x01 for the header layout.
-            var sectormatome = BitConverter.GetBytes(nanoseconds).Reverse().ToArray();
+            var bigEndianTime = BitConverter.GetBytes(nanoseconds).Reverse().ToArray();
 
-            if (sectormatome[0] != 1)
+            if (bigEndianTime[0] != 1)
             {
                 throw new ArgumentOutOfRangeException("nanoseconds", "Cannot pack a time larger than '9/6/2057 11:40:07 PM' or less than '5/5/1829 11:50:03 PM '.");
             }
 
             var originTime = new byte[PackedOriginTimeLength];
             // Bytes 1 to 5 are kept, and the two least significant bytes are discarded.
-            Array.Copy(sectormatome, 1, originTime, 0, PackedOriginTimeLength);
+            Array.Copy(bigEndianTime, 1, originTime, 0, PackedOriginTimeLength);
             return originTime;
         }
 
