@@ -248,7 +248,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.MailboxServices
             PackDeltaTime(delta).CopyTo(derivedMessage, conversationIndex.Length);
 
             // Set the trailing byte of the response level.
-            derivedMessage[conversationIndex.Length + 4] = (byte) (Random.Next() << 4 & 0xf);
+            derivedMessage[conversationIndex.Length + PackedDeltaTimeLength] = (byte) (Random.Next() << 4 & 0xf);
 
             return derivedMessage;
         }
