@@ -293,8 +293,8 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Autodiscovery
                 using (var responseStreamReader = new StreamReader(responseData))
                 {
                     var rawResponseData = await responseStreamReader.ReadToEndAsync();
-                    var responseData2 = this.autodiscoverResponseSerializer.DeserializeResponse(rawResponseData);
-					var response = this.autodiscoverResponseDataConverter.ConvertDataToResponse(responseData2);
+                    var autodiscoverResponseData = this.autodiscoverResponseSerializer.DeserializeResponse(rawResponseData);
+                    var response = this.autodiscoverResponseDataConverter.ConvertDataToResponse(autodiscoverResponseData);
                     
                     return response;
                 }
