@@ -157,7 +157,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Autodiscovery
             }
             finally
             {                
-                (response as HttpResponseData<Stream>)?.Dispose();
+                response?.Dispose();
             }
         }
 
