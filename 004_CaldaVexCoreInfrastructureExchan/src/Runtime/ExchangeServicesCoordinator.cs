@@ -201,7 +201,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Runtime
                 this.wrappedExchangeServiceProxy.Dispose();
                 this.userPhotoClient.Dispose();
                 this.exchangeServerVersionResolver.Dispose();
-                ((IDisposable)this.exchangeHttpClient).Dispose();
+                this.exchangeHttpClient.Dispose();
             }
         }
 
