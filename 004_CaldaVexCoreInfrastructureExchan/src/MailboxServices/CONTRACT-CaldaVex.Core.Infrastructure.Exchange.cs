@@ -161,7 +161,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Runtime
                 // not as a null reference.
                 if (majorVersion == null || minorVersion == null)
                 {
-                    throw new ExchangeRequestException("Unable to determine Exchange server version at '" + ewsUrl + "' as the version information could not be parsed from the SOAP response.", ExchangeRequestFailureReason.InvalidResponse, (ExchangeDiagnosticHeaders)null);
+                    throw new ExchangeRequestException("Unable to determine Exchange server version at '" + ewsUrl + "' as the version information could not be parsed from the SOAP response.", ExchangeRequestFailureReason.InvalidResponse, null);
                 }
 
                 // int.Parse throws FormatException on text such as "15a". That exception is caught
@@ -172,13 +172,13 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Runtime
             }
             catch (System.FormatException ex)
             {
-                throw new ExchangeRequestException("Unable to determine Exchange server version at '" + ewsUrl + "' as the version format was not recognized. See inner exception for details.", ExchangeRequestFailureReason.InvalidResponse, (ExchangeDiagnosticHeaders)null, ex);
+                throw new ExchangeRequestException("Unable to determine Exchange server version at '" + ewsUrl + "' as the version format was not recognized. See inner exception for details.", ExchangeRequestFailureReason.InvalidResponse, null, ex);
             }
             catch (System.Xml.XmlException ex)
             {
                 // A reply that is not well-formed XML, such as an HTML error page, ends up here
                 // rather than escaping as an XmlException.
-                throw new ExchangeRequestException("Unable to determine Exchange server version at '" + ewsUrl + "' as the response was not recognized. See inner exception for details.", ExchangeRequestFailureReason.InvalidResponse, (ExchangeDiagnosticHeaders)null, ex);
+                throw new ExchangeRequestException("Unable to determine Exchange server version at '" + ewsUrl + "' as the response was not recognized. See inner exception for details.", ExchangeRequestFailureReason.InvalidResponse, null, ex);
             }
         }
     }
