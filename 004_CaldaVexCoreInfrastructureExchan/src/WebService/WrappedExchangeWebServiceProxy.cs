@@ -231,13 +231,13 @@ namespace CaldaVex.Core.Infrastructure.Exchange.WebService
                                                                                                     })).ConfigureAwait(continueOnCapturedContext: false);
             // Only the first item-info message is returned, because the request always carries
             // exactly one item.
-            var wrappedType = result?.Response?.CreateItemResponse1?.ResponseMessages?.Items?.OfType<ItemInfoResponseMessageType>().FirstOrDefault();
-            if (wrappedType == null)
+            var itemInfoResponseMessage = result?.Response?.CreateItemResponse1?.ResponseMessages?.Items?.OfType<ItemInfoResponseMessageType>().FirstOrDefault();
+            if (itemInfoResponseMessage == null)
             {
                 throw new WrappedExchangeOperationException(
                     "Failed to create an item in exchange as the exchange web services responded with an unexpected result.");
             }
-            return new ExchangeResponse<WrappedItemsResponseMessage<WrappedMessageItem>>(wrappedType.ToWrapped(),
+            return new ExchangeResponse<WrappedItemsResponseMessage<WrappedMessageItem>>(itemInfoResponseMessage.ToWrapped(),
                 result.DiagnosticHeaders);
 
         }
