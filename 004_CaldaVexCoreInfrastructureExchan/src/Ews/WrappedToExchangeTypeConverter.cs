@@ -200,11 +200,10 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Ews
                 // contains expression on any other field, or with a null FieldUriOrConstant, skips
                 // this case and reaches the default, which throws.
                 case WrappedContainsExpression contains when contains.FieldUriOrConstant?.Item is WrappedPathToUnindexedField unindexedField:
-                    // The cast makes the call resolve to the WrappedBaseField overload, which
-                    // wraps the field in a PathToUnindexedFieldType. Both Specified flags are
-                    // true, so the containment mode and comparison are always written to the
-                    // request.
-                    return new ContainsExpressionType { Item = ((WrappedBaseField)unindexedField).ToExchange(), Constant = contains.ConstantValue.ToExchange(), ContainmentMode = contains.ContainmentMode.ToExchange(), ContainmentModeSpecified  = true, ContainmentComparison = contains.ContainmentComparison.ToExchange(), ContainmentComparisonSpecified = true};
+                    // The field goes through the WrappedBaseField overload, which wraps it in a
+                    // PathToUnindexedFieldType. Both Specified flags are true, so the containment
+                    // mode and comparison are always written to the request.
+                    return new ContainsExpressionType { Item = unindexedField.ToExchange(), Constant = contains.ConstantValue.ToExchange(), ContainmentMode = contains.ContainmentMode.ToExchange(), ContainmentModeSpecified  = true, ContainmentComparison = contains.ContainmentComparison.ToExchange(), ContainmentComparisonSpecified = true};
                 case WrappedIsGreaterThanOrEqualTo greaterThanOrEqualTo:
                     return new IsGreaterThanOrEqualToType { FieldURIOrConstant = greaterThanOrEqualTo.FieldUriOrConstant.ToExchange(), Item = greaterThanOrEqualTo.Item.ToExchange() };
                 default:
