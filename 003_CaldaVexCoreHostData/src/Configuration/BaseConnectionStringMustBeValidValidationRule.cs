@@ -62,7 +62,7 @@ namespace CaldaVex.Core.Host.Data.Configuration
                 // The builder is built only to see whether the string parses and is then
                 // discarded. No connection is opened, so an unreachable server or wrong
                 // credentials still pass.
-                var stringBuilder = new SqlConnectionStringBuilder(connectionString);
+                new SqlConnectionStringBuilder(connectionString);
             }
             catch (ArgumentException)
             {
