@@ -96,7 +96,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Runtime
         /// </summary>
         private const string GetServerTimeZonesRequestXml = "<?xml version=\"1.0\" encoding=\"utf-8\" ?>\r\n        <soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"\r\n               xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\r\n               xmlns:m=\"http://schemas.microsoft.com/exchange/services/2006/messages\"\r\n               xmlns:t=\"http://schemas.microsoft.com/exchange/services/2006/types\">\r\n            <soap:Header>\r\n                <t:RequestServerVersion Version=\"Exchange2010\"/>\r\n            </soap:Header>\r\n            <soap:Body>\r\n                <m:GetServerTimeZones ReturnFullTimeZoneData=\"false\">\r\n                    <m:Ids>\r\n                        <t:Id>GMT Standard Time</t:Id>\r\n                    </m:Ids>\r\n                </m:GetServerTimeZones>\r\n            </soap:Body>\r\n        </soap:Envelope>";
 
-        private const string XmlSchemaMessagesTypeNamespace = "http://schemas.microsoft.com/exchange/services/2006/types";
+        private const string XmlSchemaTypesNamespace = "http://schemas.microsoft.com/exchange/services/2006/types";
 
         private readonly CaldaVex.Core.Infrastructure.Exchange.WebService.IExchangeHttpClient exchangeHttpClient;
 
@@ -152,7 +152,7 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Runtime
                 // Searches the whole response for the first ServerVersionInfo element in the EWS
                 // types namespace, wherever the server puts it. The server version is read only
                 // from this element, never from the body of the time-zone reply.
-                System.Xml.Linq.XElement versionElement = System.Linq.Enumerable.FirstOrDefault(System.Xml.Linq.XDocument.Parse(responseXml).Descendants(System.Xml.Linq.XName.Get("ServerVersionInfo", XmlSchemaMessagesTypeNamespace)));
+                System.Xml.Linq.XElement versionElement = System.Linq.Enumerable.FirstOrDefault(System.Xml.Linq.XDocument.Parse(responseXml).Descendants(System.Xml.Linq.XName.Get("ServerVersionInfo", XmlSchemaTypesNamespace)));
                 string majorVersion = versionElement?.Attribute(System.Xml.Linq.XName.Get("MajorVersion"))?.Value;
                 string minorVersion = versionElement?.Attribute(System.Xml.Linq.XName.Get("MinorVersion"))?.Value;
 
