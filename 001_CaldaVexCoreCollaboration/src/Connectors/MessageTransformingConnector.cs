@@ -225,7 +225,7 @@ namespace CaldaVex.Core.Collaboration.Connectors
         private IncrementalOperationResult<string, HistorySearchResultSet> TransformSearchHistoryResult(
             IncrementalOperationResult<string, HistorySearchResultSet> originalOperationResult)
         {
-            var messagesByChatYawData = new Dictionary<string, HistorySearchResultSet>(StringComparer.OrdinalIgnoreCase);
+            var messagesByChatId = new Dictionary<string, HistorySearchResultSet>(StringComparer.OrdinalIgnoreCase);
             var errorsByChatId = originalOperationResult.Errors.ToDictionary(
                 kvp => kvp.Key,
                 kvp => kvp.Value,
@@ -235,7 +235,7 @@ namespace CaldaVex.Core.Collaboration.Connectors
             {
                 try
                 {
-                    messagesByChatYawData[valuePair.Key] = this.TransformHistorySearchResultSet(valuePair.Value);
+                    messagesByChatId[valuePair.Key] = this.TransformHistorySearchResultSet(valuePair.Value);
                 }
                 catch (ArgumentException exception)
                 {
@@ -248,7 +248,7 @@ namespace CaldaVex.Core.Collaboration.Connectors
             }
 
             return new IncrementalOperationResult<string, HistorySearchResultSet>(
-                messagesByChatYawData,
+                messagesByChatId,
                 errorsByChatId,
                 originalOperationResult.GlobalErrors);
         }
