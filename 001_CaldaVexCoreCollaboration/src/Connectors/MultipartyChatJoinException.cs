@@ -12,11 +12,7 @@ namespace CaldaVex.Core.Collaboration.Connectors
    [Serializable]
    public sealed class MultipartyChatJoinException : ConnectorException
    {
-      /// <summary>
-      /// The constant's name differs from its value, but only the value "FailureReason" is used as
-      /// the key.
-      /// </summary>
-      private const string PropertyKey_JoinOutcome = "FailureReason";
+      private const string PropertyKey_FailureReason = "FailureReason";
 
       public MultipartyChatJoinException(string message, MultipartyChatJoinFailureReason failureReason, Exception innerException)
          : base(message, innerException)
@@ -25,7 +21,7 @@ namespace CaldaVex.Core.Collaboration.Connectors
 
          // Data.Add throws if the key is already present, so the reason is added once, here in the
          // constructor.
-         Data.Add(PropertyKey_JoinOutcome, failureReason);
+         Data.Add(PropertyKey_FailureReason, failureReason);
       }
 
       public MultipartyChatJoinFailureReason FailureReason { get; }
@@ -40,7 +36,7 @@ namespace CaldaVex.Core.Collaboration.Connectors
          // The base call runs before this check, so a null info fails there first.
          AssertionHelper.NotNull(info, nameof(info));
 
-         info.AddValue(PropertyKey_JoinOutcome, FailureReason);
+         info.AddValue(PropertyKey_FailureReason, FailureReason);
       }
    }
 }
