@@ -62,7 +62,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.InstantMessaging
 			// the generic hyperlink parsers, and the broken-link variants come before their
 			// well-formed counterparts. Emoticons are matched before emoji. Reordering changes
 			// which parser claims an overlapping span.
-			var compositeMessagePartParser = new List<IMessagePartParser>
+			var messagePartParsers = new List<IMessagePartParser>
 				{
 					new GroupLinkMessagePartParser(),
 					new UserLinkMessagePartParser(),
@@ -78,17 +78,17 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.InstantMessaging
 			// injected messageTrimmer. Only the plain text formatter uses the injected one.
 			this.inboundRtfMessageFormatter = new RtfToMessageContentFormatter(
 				new RtfMessagePartsToMessagePartsFormatter(Common.Utilities.EnumerableUtilities.CreateEnumerable<IMessagePartConverter<IRtfMessagePart, IMessagePart>>(
-					new RtfTextMessagePartParserBasedMessagePartConverter(new CompositeMessagePartParser(compositeMessagePartParser)),
+					new RtfTextMessagePartParserBasedMessagePartConverter(new CompositeMessagePartParser(messagePartParsers)),
 					rtfTextMessagePartToPlainTextMessagePartConverter,
 					new RtfHyperlinkMessagePartToLinkMessagePartConverter(hyperlinkNormalizer, chatIdHelper))), new MessageTrimmer(), new RtfMessageParser(new RtfReaderFactory(), new InboundRtfMessageBuilderFactory()));
 
 			this.inboundHtmlMessageFormatter = new HtmlToMessageContentFormatter(
 				new HtmlMessagePartsToMessagePartsFormatter(Common.Utilities.EnumerableUtilities.CreateEnumerable<IMessagePartConverter<IHtmlMessagePart, IMessagePart>>(
 					new HtmlHyperlinkMessagePartToLinkMessagePartConverter(hyperlinkNormalizer, chatIdHelper),
-					new HtmlTextMessagePartParserBasedMessagePartConverter(new CompositeMessagePartParser(compositeMessagePartParser)))), new MessageTrimmer(), new HtmlMessageParser(new HtmlDocumentLoader(), new HtmlMessageReaderFactory()));
+					new HtmlTextMessagePartParserBasedMessagePartConverter(new CompositeMessagePartParser(messagePartParsers)))), new MessageTrimmer(), new HtmlMessageParser(new HtmlDocumentLoader(), new HtmlMessageReaderFactory()));
 
 			this.inboundMessageFormatter = new TextToMessageContentFormatter(
-				compositeMessagePartParser,
+				messagePartParsers,
 				messageTrimmer);
 
 			// Multipart input is routed to the RTF formatter when an RTF part is present and to
