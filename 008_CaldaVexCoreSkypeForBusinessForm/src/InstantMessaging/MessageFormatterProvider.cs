@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Xml.Linq;
 using CaldaVex.Core.Collaboration.Formatting;
 using CaldaVex.Core.Collaboration.Model.Messages;
@@ -72,7 +71,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.InstantMessaging
 					inlineHyperlinkMessagePartParser,
 					emoticonMessagePartParser,
 					emojiMessagePartParser
-				}.ToList();
+				};
 
 			// The inbound RTF and HTML formatters use their own new MessageTrimmer rather than the
 			// injected messageTrimmer. Only the plain text formatter uses the injected one.
