@@ -29,20 +29,20 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.InstantMessaging
             AssertionHelper.NotNull(match, "match");
             AssertionHelper.NotNull(context, "context");
 
-            int nextIndex = match.Index;
+            int matchIndex = match.Index;
             int matchLength = match.Length;
 
             string userId = match.Groups["UserUri"].Value;
 
             // Any plain text between the end of the previous match and this match has to be
             // flushed first, so that the parts stay in message order.
-            ProcessPreviousPlainText(nextIndex, context);
+            ProcessPreviousPlainText(matchIndex, context);
 
             context.Parts.Add(new UserLinkMessagePart(match.Groups["UserName"].Value, userId));
 
             // Marks where this match ends, so that the next plain text segment starts after the
             // whole anchor.
-            context.EndOfLastMatch = nextIndex + matchLength;
+            context.EndOfLastMatch = matchIndex + matchLength;
         }
     }
 }
