@@ -354,9 +354,9 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
             // The first malformed entry stops everything after it, but entries added before it are
             // kept. A colon inside a file name changes the field count and makes the entry count
             // as malformed.
-            foreach (string startInfo in fileInfoSequence)
+            foreach (string fileInfo in fileInfoSequence)
             {
-                string[] idAndInfo = startInfo.Split('=');
+                string[] idAndInfo = fileInfo.Split('=');
                 if (idAndInfo.Length != 2)
                 {
                     return;
