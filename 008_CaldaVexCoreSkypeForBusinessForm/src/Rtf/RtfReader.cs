@@ -404,11 +404,11 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
         private void ReadCurrentGroupToEnd(Func<bool> tokenAction, bool discard = false)
         {
             int nestedCount = 0;
-            bool readNextToken = false;
+            bool nextTokenAlreadyRead = false;
 
-            while (readNextToken || this.ReadNextToken(discard))
+            while (nextTokenAlreadyRead || this.ReadNextToken(discard))
             {
-                readNextToken = false;
+                nextTokenAlreadyRead = false;
 
                 // Ignore nested groups
                 if (this.CurrentTokenType == RtfTokenType.GroupStart)
@@ -430,7 +430,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
 
                 if (tokenAction != null)
                 {
-                    readNextToken = tokenAction();
+                    nextTokenAlreadyRead = tokenAction();
                 }
             }
         }
