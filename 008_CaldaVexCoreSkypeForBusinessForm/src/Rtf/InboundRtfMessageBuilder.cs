@@ -154,11 +154,11 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
                         rtfTextMessagePart = null;
                     }
 
-                    var downloadablefileInfo = this.downloadableFileInfoByMessagePartPlaceholderId[placeholderId];
-                    messageParts.Add(new RtfDownloadLinkMessagePart(downloadablefileInfo.FileName,
-                        downloadablefileInfo.FileSizeBytes, downloadablefileInfo.FileId));
+                    var fileInfo = this.downloadableFileInfoByMessagePartPlaceholderId[placeholderId];
+                    messageParts.Add(new RtfDownloadLinkMessagePart(fileInfo.FileName,
+                        fileInfo.FileSizeBytes, fileInfo.FileId));
 
-                    downloadableFileInfo.Add(downloadablefileInfo);
+                    downloadableFileInfo.Add(fileInfo);
                 }
                 else if (accumulatableMessagePart is RtfStoryTitleMessagePart rtfStoryTitleMessagePart)
                 {
