@@ -56,8 +56,7 @@ namespace CaldaVex.Core.Collaboration.Formatting
                 converter.Convert(messagePart, messageBuilder);
             }
 
-            var result = messageBuilder.Result;
-            return result;
+            return messageBuilder.Result;
         }
 
         private IMessagePartConverter<TMessageInPart, TMessageOutPart> GetApplicableConverter(
@@ -67,10 +66,7 @@ namespace CaldaVex.Core.Collaboration.Formatting
 
             // Converters is enumerated again for every part, so a lazy sequence is re-run each
             // time.
-            var converter =
-                this.Converters.FirstOrDefault(conv => conv.CanConvert(messagePart));
-
-            return converter;
+            return this.Converters.FirstOrDefault(conv => conv.CanConvert(messagePart));
         }
     }
 }

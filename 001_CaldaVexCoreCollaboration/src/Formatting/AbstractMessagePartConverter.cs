@@ -23,8 +23,7 @@ namespace CaldaVex.Core.Collaboration.Formatting
 
             // Subtypes of TInMessagePart match too, so a broader converter listed earlier takes
             // them first.
-            var result = (messagePart is TInMessagePart);
-            return result;
+            return messagePart is TInMessagePart;
         }
 
         public void Convert(IMessagePart messagePart, IMessagePartAccumulator<TOutMessagePart> messagePartAccumulator)

@@ -187,8 +187,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
                 ? Enumerable.Empty<IAccumulatableInboundRtfMessagePart>()
                 : currentTrailingTextMessagePart.ToEnumerable<IAccumulatableInboundRtfMessagePart>();
 
-            var result = this.accumulatedMessageParts.Concat(trailingMessageParts);
-            return result;
+            return this.accumulatedMessageParts.Concat(trailingMessageParts);
         }
 
         private void FlushCurrentTrailingTextToMessagePart()

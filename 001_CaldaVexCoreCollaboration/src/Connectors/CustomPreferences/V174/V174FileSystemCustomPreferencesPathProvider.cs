@@ -93,8 +93,7 @@ namespace CaldaVex.Core.Collaboration.Connectors.CustomPreferences.V174
                 VersionedPartitionRootDirectoryPath,
                 safeUserIdPath);
 
-            var userCustomPreferencesFile = fileUtilities.GetCombinedPath(userIdUserCustomPreferencesDirectory, safePreferencesKeyPath);
-            return userCustomPreferencesFile;
+            return fileUtilities.GetCombinedPath(userIdUserCustomPreferencesDirectory, safePreferencesKeyPath);
         }
 
 
