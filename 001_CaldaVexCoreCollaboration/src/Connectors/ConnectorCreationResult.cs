@@ -9,9 +9,9 @@ namespace CaldaVex.Core.Collaboration.Connectors
     {
         public ConnectorCreationResult(TConnector connector, TTransformationData transformationData)
         {
-            // The cast to object lets this null check accept any type argument, including value
-            // types, which are never null.
-            AssertionHelper.NotNull((object)connector, nameof(connector));
+            // This null check accepts any type argument, including value types, which are never
+            // null.
+            AssertionHelper.NotNull(connector, nameof(connector));
             this.Connector = connector;
             this.TransformationData = transformationData;
         }

@@ -36,10 +36,9 @@ namespace CaldaVex.Core.Collaboration.Formatting
         /// <returns>The sequence of message parts from the original message content.</returns>
         protected override IEnumerable<TMessageInPart> GetMessageParts(TMessageIn message)
         {
-            // The message is itself the part sequence and is returned without copying. The cast to
-            // object is needed because TMessageIn is unconstrained; a value-type message is boxed
-            // and never fails the check.
-            AssertionHelper.NotNull((object) message, "message");
+            // The message is itself the part sequence and is returned without copying. A
+            // value-type message never fails the check.
+            AssertionHelper.NotNull(message, "message");
 
             return message;
         }
@@ -52,7 +51,7 @@ namespace CaldaVex.Core.Collaboration.Formatting
         /// <returns>The new <see cref="IMessageBuilder{T,TResult}"/> instance.</returns>
         protected override IMessageBuilder<TMessageOutPart, TMessageOut> CreateBuilder(TMessageIn message)
         {
-            AssertionHelper.NotNull((object) message, "message");
+            AssertionHelper.NotNull(message, "message");
 
             // The message is only checked here, not used. Every call gets its builder from the
             // factory, and with MessagePartBuilderFactory that is a new builder each time, so

@@ -7,7 +7,7 @@ namespace CaldaVex.Core.Collaboration.Connectors.Search {
         public ContextualHistorySearchOptions(int limit, string chatId, CaldaVex.Core.Collaboration.Model.Messages.IMessageId messageId) : base(limit, chatId, messageId) {
         }
         public override string ToString() {
-            return string.Format("[Contextual History Search Options: Limit='{0}', Chat ID='{1}', Message ID='{2}']", (object)Limit, (object)ChatId, (object)MessageId);
+            return string.Format("[Contextual History Search Options: Limit='{0}', Chat ID='{1}', Message ID='{2}']", Limit, ChatId, MessageId);
         }
     }
 }
