@@ -209,9 +209,9 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
         {
             switch (character)
             {
-                case (int)OpenBrace:
-                case (int)CloseBrace:
-                case (int)Backslash:
+                case OpenBrace:
+                case CloseBrace:
+                case Backslash:
                 case EndOfTextReadResult:
                     return true;
             }
@@ -311,24 +311,24 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
 
                 switch (currentCharacter)
                 {
-                    case (int)Backslash:
-                    case (int)OpenBrace:
-                    case (int)CloseBrace:
+                    case Backslash:
+                    case OpenBrace:
+                    case CloseBrace:
                         // Escaped reserved character
                         SetCurrentToken(RtfTokenType.Text, ((char)currentCharacter).ToString());
                         return;
 
-                    case (int)SingleQuote:
+                    case SingleQuote:
                         // Encoded text
                         ReadEncodedText();
                         return;
 
-                    case (int)Tilde:
+                    case Tilde:
                         // Non-breakable space
                         SetCurrentToken(RtfTokenType.Space, Space.ToString());
                         return;
 
-                    case (int)Asterisk:
+                    case Asterisk:
                         // A destination control symbol
                         currentCharacter = textReader.Peek();
                         // A lone \* not followed by a backslash is passed on as the control symbol
@@ -388,12 +388,12 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
             // Only one leading hyphen is taken as a sign; the digits are parsed separately and
             // then negated, so "\li-720" gives -720.
             if ((currentCharacter != EndOfTextReadResult) &&
-                (char.IsDigit((char)currentCharacter) || (currentCharacter == (int)HyphenMinus)))
+                (char.IsDigit((char)currentCharacter) || (currentCharacter == HyphenMinus)))
             {
                 // The current character indicates that this control word is a numeric control word using
                 // the optional signed Int32 format
                 bool isNegative = false;
-                if (currentCharacter == (int)HyphenMinus)
+                if (currentCharacter == HyphenMinus)
                 {
                     isNegative = true;
                     textReader.Read();
@@ -432,7 +432,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
 
             // If the current character is a space-like character, since this character is included in the
             // control word, not the containing text, it is removed from being peeked
-            if (currentCharacter == (int)Space)
+            if (currentCharacter == Space)
             {
                 textReader.Read();
             }
