@@ -37,10 +37,9 @@ namespace CaldaVex.Core.Collaboration.Formatting
                 return null;
 
             int index = match.Index;
-            // Unnamed groups are numbered before named ones, so TheHashTag is group 5: the hash
-            // character plus the tag. Adding an unnamed group shifts this index. The lookbehind
-            // consumes nothing, so Index points at the hash character.
-            return new MatchResult<string>(match.Groups[5].Value, index, match.Length);
+            // TheHashTag is the hash character plus the tag. The lookbehind consumes nothing, so
+            // Index points at the hash character.
+            return new MatchResult<string>(match.Groups["TheHashTag"].Value, index, match.Length);
         }
     }
 }
