@@ -31,7 +31,7 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
         /// This is the cursor: the GlobalEventId of the last published event. It starts at 0, so
         /// the first poll asks for every event after 0.
         /// </summary>
-        private long eventId;
+        private long globalEventId;
 
         /// <summary>
         /// Instantiates a new <see cref="EventSourcePollingConnection{TAggregateEventData}"/>.
@@ -99,10 +99,10 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
 
             try
             {
-                Logger.Verbose("Polling for events since '{0}' on event source polling connection.", eventId);
+                Logger.Verbose("Polling for events since '{0}' on event source polling connection.", globalEventId);
                 // The store may finish after Dispose, so the flag is checked again after the
                 // await.
-                var newEvents = await eventsStore.GetEventsSinceAsync(eventId, CancellationToken.None);
+                var newEvents = await eventsStore.GetEventsSinceAsync(globalEventId, CancellationToken.None);
 
                 // Returning here also skips the final Schedule, so polling stops.
                 if (disposalFlag.IsSet)
@@ -116,17 +116,17 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
                 {
                     // Logging calls Count and also enumerates the batch for Join, on top of the
                     // Any check.
-                    Logger.Verbose("Handling '{0}' new polled events since last event with ID '{1}' on event source polling connection by publishing on event bus: {2}.", newEvents.Count(), eventId, string.Join(", ", newEvents));
+                    Logger.Verbose("Handling '{0}' new polled events since last event with ID '{1}' on event source polling connection by publishing on event bus: {2}.", newEvents.Count(), globalEventId, string.Join(", ", newEvents));
 
                     // The cursor is advanced before publishing. If Publish throws, this batch is
                     // not fetched again, and the exception is not caught by the handlers below.
-                    eventId = newEvents.Last().GlobalEventId;
+                    globalEventId = newEvents.Last().GlobalEventId;
 
                     eventBus.Publish(newEvents);
                 }
                 else
                 {
-                    Logger.Verbose("Handling no new polled events since last event with ID '{0}' on event source polling connection by taking no action.", eventId);
+                    Logger.Verbose("Handling no new polled events since last event with ID '{0}' on event source polling connection by taking no action.", globalEventId);
                 }
 
                 // Reset runs only after a successful poll. On a store failure the policy is left
@@ -137,13 +137,13 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
             {
                 // A disposed store is logged, but polling still reschedules below and will keep
                 // hitting it.
-                Logger.Error("Unable to poll events since last event ID '{0}' as the events store has been disposed", exception, eventId);
+                Logger.Error("Unable to poll events since last event ID '{0}' as the events store has been disposed", exception, globalEventId);
             }
             catch (EventsStoreOperationException exception)
             {
                 // The cursor is unchanged, so the next poll retries from the same point. Nothing
                 // is skipped.
-                Logger.Error("Unable to poll events since last event ID '{0}' as an error occurred. The polling connection will continue running. If the error persist, action should be taken to remedy the fault in the underlying infrastructure.", exception, eventId);
+                Logger.Error("Unable to poll events since last event ID '{0}' as an error occurred. The polling connection will continue running. If the error persist, action should be taken to remedy the fault in the underlying infrastructure.", exception, globalEventId);
             }
 
             // Reached after success or after a handled failure. Other exceptions escape the async
