@@ -311,8 +311,8 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
             AssertionHelper.NotNull(exception, "exception");
             // Only concurrency conflicts are retried, because a fast-forward can resolve them;
             // infrastructure, data and serialization failures fail on the first attempt.
-            return exception is EventsStoreOperationException innerException
-                && innerException.FailureReason == EventsStoreOperationFailureReason.Concurrency;
+            return exception is EventsStoreOperationException eventsStoreOperationException
+                && eventsStoreOperationException.FailureReason == EventsStoreOperationFailureReason.Concurrency;
         }
 
         /// <summary>
