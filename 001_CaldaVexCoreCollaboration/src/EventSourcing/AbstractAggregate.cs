@@ -627,27 +627,27 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
                 // The subsequent event aggregation assumes in-order delivery of events. Depending upon the pub/sub
                 // system in use, this assumption may not hold. As such, ensure that the events are ordered and contain
                 // an expected batch of events before aggregating them.
-                var orderedDomainAggregates = aggregateEvents.Where(e => e.EventId > this.EventId).ToList();
+                var orderedAggregateEvents = aggregateEvents.Where(e => e.EventId > this.EventId).ToList();
 
                 // If there aren't any events as an expected batch, ignore this current batch.
-                if (orderedDomainAggregates.Any() == false || orderedDomainAggregates.ElementAt(0).EventId != this.EventId + 1)
+                if (orderedAggregateEvents.Any() == false || orderedAggregateEvents.ElementAt(0).EventId != this.EventId + 1)
                 {
                     Logger.Verbose("Ignoring handling '{0}' events received for the aggregate with ID '{1}' as they are out of sequence with the current event ID '{2}'. Events: '{3}'.", aggregateEvents.Count(), this.Id, this.EventId, string.Join(", ", aggregateEvents));
                     return Task.FromResult<object>(null);
                 }
 
                 // Reduce the events into the model state and notify subscribers
-                Logger.Verbose("Handling '{0}' events received for the aggregate with ID '{1}' by aggregating '{2}' unseen events: '{3}'.", aggregateEvents.Count(), this.Id, orderedDomainAggregates.Count, string.Join(", ", orderedDomainAggregates));
+                Logger.Verbose("Handling '{0}' events received for the aggregate with ID '{1}' by aggregating '{2}' unseen events: '{3}'.", aggregateEvents.Count(), this.Id, orderedAggregateEvents.Count, string.Join(", ", orderedAggregateEvents));
                 try
                 {
                     // Reduce the events into the local aggregate model state
-                    var newState = this.IntegrateEvents(orderedDomainAggregates);
+                    var newState = this.IntegrateEvents(orderedAggregateEvents);
                     this.CommitState(newState);
 
                     // Notify remote subscribers of the new events.
-                    foreach (var orderedDomainAggregate in orderedDomainAggregates)
+                    foreach (var orderedAggregateEvent in orderedAggregateEvents)
                     {
-                        this.HandleCommittedEvent(orderedDomainAggregate);
+                        this.HandleCommittedEvent(orderedAggregateEvent);
                     }
                 }
                 catch (DomainStateViolationException<TDomainViolationReason> domainStateViolationException)
@@ -655,7 +655,7 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
                     Logger.Error(
                         "Failed to process '{0}' polled events in event aggregate '{1}' as the events violate the specific constraints on the domain model.",
                         domainStateViolationException,
-                        orderedDomainAggregates.Count,
+                        orderedAggregateEvents.Count,
                         this.Id);
                 }
                 catch (InvalidOperationException invalidOperationException)
@@ -663,9 +663,9 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
                     Logger.Error(
                         "Failed to process '{0}' polled events in event aggregate '{1}' as the events start with ID '{2}' and the last known aggregate event ID is '{3}'.",
                         invalidOperationException,
-                        orderedDomainAggregates.Count,
+                        orderedAggregateEvents.Count,
                         this.Id,
-                        orderedDomainAggregates.FirstOrDefault()?.EventId,
+                        orderedAggregateEvents.FirstOrDefault()?.EventId,
                         this.EventId);
                 }
 
