@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Xml.Linq;
 using CaldaVex.Core.Collaboration.Formatting;
 using CaldaVex.Core.Collaboration.Model.Messages;
@@ -62,7 +61,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.InstantMessaging
 			// the generic hyperlink parsers, and the broken-link variants come before their
 			// well-formed counterparts. Emoticons are matched before emoji. Reordering changes
 			// which parser claims an overlapping span.
-			var compositeMessagePartParser = new List<IMessagePartParser>
+			var messagePartParsers = new List<IMessagePartParser>
 				{
 					new GroupLinkMessagePartParser(),
 					new UserLinkMessagePartParser(),
@@ -72,23 +71,23 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.InstantMessaging
 					inlineHyperlinkMessagePartParser,
 					emoticonMessagePartParser,
 					emojiMessagePartParser
-				}.ToList();
+				};
 
 			// The inbound RTF and HTML formatters use their own new MessageTrimmer rather than the
 			// injected messageTrimmer. Only the plain text formatter uses the injected one.
 			this.inboundRtfMessageFormatter = new RtfToMessageContentFormatter(
 				new RtfMessagePartsToMessagePartsFormatter(Common.Utilities.EnumerableUtilities.CreateEnumerable<IMessagePartConverter<IRtfMessagePart, IMessagePart>>(
-					new RtfTextMessagePartParserBasedMessagePartConverter(new CompositeMessagePartParser(compositeMessagePartParser)),
+					new RtfTextMessagePartParserBasedMessagePartConverter(new CompositeMessagePartParser(messagePartParsers)),
 					rtfTextMessagePartToPlainTextMessagePartConverter,
 					new RtfHyperlinkMessagePartToLinkMessagePartConverter(hyperlinkNormalizer, chatIdHelper))), new MessageTrimmer(), new RtfMessageParser(new RtfReaderFactory(), new InboundRtfMessageBuilderFactory()));
 
 			this.inboundHtmlMessageFormatter = new HtmlToMessageContentFormatter(
 				new HtmlMessagePartsToMessagePartsFormatter(Common.Utilities.EnumerableUtilities.CreateEnumerable<IMessagePartConverter<IHtmlMessagePart, IMessagePart>>(
 					new HtmlHyperlinkMessagePartToLinkMessagePartConverter(hyperlinkNormalizer, chatIdHelper),
-					new HtmlTextMessagePartParserBasedMessagePartConverter(new CompositeMessagePartParser(compositeMessagePartParser)))), new MessageTrimmer(), new HtmlMessageParser(new HtmlDocumentLoader(), new HtmlMessageReaderFactory()));
+					new HtmlTextMessagePartParserBasedMessagePartConverter(new CompositeMessagePartParser(messagePartParsers)))), new MessageTrimmer(), new HtmlMessageParser(new HtmlDocumentLoader(), new HtmlMessageReaderFactory()));
 
 			this.inboundMessageFormatter = new TextToMessageContentFormatter(
-				compositeMessagePartParser,
+				messagePartParsers,
 				messageTrimmer);
 
 			// Multipart input is routed to the RTF formatter when an RTF part is present and to

@@ -154,11 +154,11 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
                         rtfTextMessagePart = null;
                     }
 
-                    var downloadablefileInfo = this.downloadableFileInfoByMessagePartPlaceholderId[placeholderId];
-                    messageParts.Add(new RtfDownloadLinkMessagePart(downloadablefileInfo.FileName,
-                        downloadablefileInfo.FileSizeBytes, downloadablefileInfo.FileId));
+                    var fileInfo = this.downloadableFileInfoByMessagePartPlaceholderId[placeholderId];
+                    messageParts.Add(new RtfDownloadLinkMessagePart(fileInfo.FileName,
+                        fileInfo.FileSizeBytes, fileInfo.FileId));
 
-                    downloadableFileInfo.Add(downloadablefileInfo);
+                    downloadableFileInfo.Add(fileInfo);
                 }
                 else if (accumulatableMessagePart is RtfStoryTitleMessagePart rtfStoryTitleMessagePart)
                 {
@@ -187,8 +187,7 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
                 ? Enumerable.Empty<IAccumulatableInboundRtfMessagePart>()
                 : currentTrailingTextMessagePart.ToEnumerable<IAccumulatableInboundRtfMessagePart>();
 
-            var result = this.accumulatedMessageParts.Concat(trailingMessageParts);
-            return result;
+            return this.accumulatedMessageParts.Concat(trailingMessageParts);
         }
 
         private void FlushCurrentTrailingTextToMessagePart()
