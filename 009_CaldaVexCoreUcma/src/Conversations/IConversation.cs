@@ -5,9 +5,7 @@ using CaldaVex.Core.Common.Monitoring;
 using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.Ucma.Conversations.Multiparty;
 using CaldaVex.Core.Ucma.Conversations.Private;
-using WrappedConversation = CaldaVex.Core.Ucma.Wrappers.Collaboration.IWrappedConversation;
-using WrappedCall = CaldaVex.Core.Ucma.Wrappers.Collaboration.IWrappedCall;
-using WrappedInstantMessagingCall = CaldaVex.Core.Ucma.Wrappers.Collaboration.IWrappedInstantMessagingCall;
+using CaldaVex.Core.Ucma.Wrappers.Collaboration;
 using IManagedFileTransferCall = CaldaVex.Core.Ucma.Conversations.Private.IManagedFileTransferCall;
 
 namespace CaldaVex.Core.Ucma.Conversations
@@ -20,12 +18,12 @@ namespace CaldaVex.Core.Ucma.Conversations
         /// <summary>
         /// Get the UCMA subject of the conversation.
         /// </summary>
-        WrappedConversation WrappedConversation { get; }
+        IWrappedConversation WrappedConversation { get; }
 
         /// <summary>
         /// Get the instant messaging call associated with the conversation.
         /// </summary>
-        WrappedInstantMessagingCall WrappedInstantMessagingCall { get; }
+        IWrappedInstantMessagingCall WrappedInstantMessagingCall { get; }
 
         /// <summary>
         /// Get the file transfer calls associated with the conversation.
@@ -40,16 +38,16 @@ namespace CaldaVex.Core.Ucma.Conversations
         /// <summary>
         /// Gets a collection containing all calls in the conversation.
         /// </summary>
-        IEnumerable<WrappedCall> AllCalls { get; }
+        IEnumerable<IWrappedCall> AllCalls { get; }
 
         /// <summary>
-        /// Associates a <see cref="WrappedCall"/> with this conversation instance.
+        /// Associates a <see cref="IWrappedCall"/> with this conversation instance.
         /// </summary>
         /// <param name="call">The call to associate.</param>
-        void AddCall( WrappedCall call );
+        void AddCall( IWrappedCall call );
 
         /// <summary>
-        /// Removes the association of a <see cref="WrappedCall"/> with this conversation instance.
+        /// Removes the association of a <see cref="IWrappedCall"/> with this conversation instance.
         /// </summary>
         /// <param name="call">The call to disassociate.</param>
         /// <returns><see langword="true"/> if the call existed in the conversation, <see langword="false"/> otherwise.</returns>
