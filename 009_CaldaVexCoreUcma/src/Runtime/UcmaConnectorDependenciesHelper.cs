@@ -119,9 +119,9 @@ namespace CaldaVex.Core.Ucma.Runtime
         public static void AssertInRange<T>(T value, T min, T max, Func<T, T, T, string> errorMessageFactory)
             where T : IComparable<T>
         {
-            AssertionHelper.NotNull((object)value, "value");
-            AssertionHelper.NotNull((object)min, "min");
-            AssertionHelper.NotNull((object)max, "max");
+            AssertionHelper.NotNull(value, "value");
+            AssertionHelper.NotNull(min, "min");
+            AssertionHelper.NotNull(max, "max");
             AssertionHelper.NotNull(errorMessageFactory, "errorMessageFactory");
 
             if (value.CompareTo(min) < 0 || value.CompareTo(max) > 0)

@@ -40,7 +40,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Archiving
             IOperationMonitor operationMonitor)
         {
             // Validate our parameters
-            AssertionHelper.NotNull((object)stateProvider, "stateProvider");
+            AssertionHelper.NotNull(stateProvider, "stateProvider");
             AssertionHelper.NotNull(localUserEmailResolver, "localUserEmailResolver");
             AssertionHelper.NotNull(participantsInfoManager, "participantsInfoManager");
             AssertionHelper.NotNull(scheduledTaskTimer, "scheduledTaskTimer");

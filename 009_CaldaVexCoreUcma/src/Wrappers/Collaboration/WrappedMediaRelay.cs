@@ -26,10 +26,10 @@ namespace CaldaVex.Core.Ucma.Wrappers.Collaboration
             AssertionHelper.NotNullOrEmpty(host, nameof(host));
             // The port is widened to long for the range check, and -1 is allowed, so callers must
             // treat a negative port as a port that is not offered rather than as a real port.
-            AssertionHelper.InRange(-1L, int.MaxValue, (long)tcpPort, nameof(tcpPort));
+            AssertionHelper.InRange(-1L, int.MaxValue, tcpPort, nameof(tcpPort));
             // UDP follows the same rule: for example, a TCP-only relay passes udpPort -1 and still
             // builds.
-            AssertionHelper.InRange(-1L, int.MaxValue, (long)udpPort, nameof(udpPort));
+            AssertionHelper.InRange(-1L, int.MaxValue, udpPort, nameof(udpPort));
 
             this.RelayLocation = relayLocation;
             this.Host = host;

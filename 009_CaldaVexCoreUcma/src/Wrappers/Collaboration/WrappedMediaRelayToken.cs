@@ -30,7 +30,7 @@ namespace CaldaVex.Core.Ucma.Wrappers.Collaboration
             AssertionHelper.NotNullOrEmpty(userName, nameof(userName));
             AssertionHelper.NotNullOrEmpty(password, nameof(password));
             // Zero is accepted, so a token with a lifetime of zero seconds can be built.
-            AssertionHelper.InRange(0L, int.MaxValue, (long)duration, nameof(duration));
+            AssertionHelper.InRange(0L, int.MaxValue, duration, nameof(duration));
             // An empty relay sequence passes; only null is rejected.
             AssertionHelper.NotNull(mediaRelays, nameof(mediaRelays));
 
