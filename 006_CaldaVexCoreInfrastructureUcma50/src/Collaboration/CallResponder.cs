@@ -21,7 +21,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration
 		{
 			// Rejects negative codes; the upper bound equals int.MaxValue, so only the lower bound
 			// of 0 can ever fail.
-			AssertionHelper.InRange(0L, 2147483647L, (long)responseCode, "responseCode");
+			AssertionHelper.InRange(0L, int.MaxValue, responseCode, "responseCode");
 			callMessageReceivedEventArgs.SendResponse(responseCode);
 		}
 	}
