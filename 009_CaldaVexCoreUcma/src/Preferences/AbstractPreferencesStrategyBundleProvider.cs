@@ -94,7 +94,7 @@ namespace CaldaVex.Core.Ucma.Preferences
 			this.LocalEndpointResolver = localEndpointResolver;
 			this.GroupChatEndpointResolver = groupChatEndpointResolver;
 			this.FilterPreferenceConverter = filterPreferenceConverter;
-			((IDependencyResolver<IWrappedLocalEndpoint>)this.LocalEndpointResolver).DependencyAvailable += new EventHandler<EventArgs>(this.OnLocalEndpointAvailable);
+			this.LocalEndpointResolver.DependencyAvailable += new EventHandler<EventArgs>(this.OnLocalEndpointAvailable);
 			this.LocalEndpointResolver.EndpointEstablished += new EventHandler<EventArgs>(this.OnLocalEndpointEstablished);
 			// Each provider gets its own ID in the local repository, and that entry is removed on
 			// dispose.
@@ -118,7 +118,7 @@ namespace CaldaVex.Core.Ucma.Preferences
 			{
 				return;
 			}
-			((IDependencyResolver<IWrappedLocalEndpoint>)this.LocalEndpointResolver).DependencyAvailable -= new EventHandler<EventArgs>(this.OnLocalEndpointAvailable);
+			this.LocalEndpointResolver.DependencyAvailable -= new EventHandler<EventArgs>(this.OnLocalEndpointAvailable);
 			this.LocalEndpointResolver.EndpointEstablished -= new EventHandler<EventArgs>(this.OnLocalEndpointEstablished);
 			// The removal task is not awaited, so Dispose returns before removal completes and any
 			// failure goes unobserved.

@@ -356,7 +356,7 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
                         return new Collection<RtpChannel>();
                     }
 
-                    return (ICollection<RtpChannel>)m_rtpChannels.Values; 
+                    return m_rtpChannels.Values; 
                 }
             }
 

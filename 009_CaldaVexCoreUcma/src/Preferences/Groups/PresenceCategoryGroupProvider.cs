@@ -401,9 +401,8 @@ namespace CaldaVex.Core.Ucma.Preferences.Groups
         private IEnumerable<Uri> GetConnectedGroupChatPoolUris()
         {
             // The resolved list is materialized, so callers get a fixed snapshot and later changes
-            // to the endpoints do not alter it. The cast reaches the Dependency member of the
-            // resolver.
-            return ((IDependencyResolver<IGroupChatEndpointCollection<IWrappedGroupChatEndpoint>>)this.groupChatEndpointCollectionResolver).Dependency.GetEndpoints().Select(e => e.LookupServerAddress).ToList();
+            // to the endpoints do not alter it.
+            return this.groupChatEndpointCollectionResolver.Dependency.GetEndpoints().Select(e => e.LookupServerAddress).ToList();
         }
 
         /// <summary>
@@ -434,7 +433,7 @@ namespace CaldaVex.Core.Ucma.Preferences.Groups
                     // either handler below.
                     var groupPoolFqdn = await this.groupPoolAffinityAddressResolver.GetPoolAddressAsync(groupPreference.Id);
                     
-                    var endpoint = ((IDependencyResolver<IGroupChatEndpointCollection<IWrappedGroupChatEndpoint>>)this.groupChatEndpointCollectionResolver).Dependency.GetEndpoint(new Uri(groupPoolFqdn));
+                    var endpoint = this.groupChatEndpointCollectionResolver.Dependency.GetEndpoint(new Uri(groupPoolFqdn));
                     if (endpoint == null)
                     {
                         throw new PreferencesSaveException(
