@@ -51,12 +51,12 @@ namespace CaldaVex.Core.Ucma.Presence
         {
             // Online publishes availability 3500 and offline publishes 18500. The contact card's
             // automaton flag follows isOnline.
-            var machinePresenceState = isOnline ? 3500 : 18500;
+            var machinePresenceState = isOnline ? (int)WrappedPresenceState.Available : (int)WrappedPresenceState.Offline;
             // Container0Id is also passed as the instance id, so the aggregate state is always
             // instance 0 in container 0.
             var aggregateStateCategory = presenceCategoryFactory.CreateAggregateStateCategory(machinePresenceState, Container0Id, Container0Id, clientDeviceType);
             // Instance id 5 is fixed, so every call replaces the same contact-card entry.
-            var contactCardCategory = presenceCategoryFactory.CreateContactCardCategory(isOnline, 5, Container0Id);
+            var contactCardCategory = presenceCategoryFactory.CreateContactCardCategory(isOnline, InstanceIdConstants.AutomatonContactCardInstanceId, Container0Id);
 
             return new List<IWrappedPresenceCategoryWithMetadata>
                    {
@@ -73,7 +73,7 @@ namespace CaldaVex.Core.Ucma.Presence
 
             // The instance id is derived from the gruu, so republishing from the same endpoint
             // targets the same entry.
-            var deviceInstanceId = instanceIdGenerator.CreateInstanceId(gruu, 0);
+            var deviceInstanceId = instanceIdGenerator.CreateInstanceId(gruu, InstanceIdConstants.NumberOfBitsInMaskForDeviceInstanceId);
             var deviceCategory = presenceCategoryFactory.CreateDeviceCategory(deviceInstanceId, Container2Id, localUserId, endpointId, gruu, supportedModalities);
 
             return new List<IWrappedPresenceCategoryWithMetadata>
@@ -87,10 +87,10 @@ namespace CaldaVex.Core.Ucma.Presence
             UcmaAssertionHelper.ValidMachinePresenceState(machineState, "machineState");
             AssertionHelper.NotNull(gruu, "gruu");
 
-            var machineStateInstanceId = instanceIdGenerator.CreateInstanceId(gruu, 4);
-            // This sets fixed high bits on the generated id. 805306368 is 0x30000000, so a
-            // generated id of 0x1234 becomes 0x30001234.
-            machineStateInstanceId = 805306368L | machineStateInstanceId;
+            var machineStateInstanceId = instanceIdGenerator.CreateInstanceId(gruu, InstanceIdConstants.NumberOfBitsInMaskForMachineStateInstanceId);
+            // This sets fixed high bits on the generated id. BaseMachineStateInstanceId is
+            // 0x30000000, so a generated id of 0x1234 becomes 0x30001234.
+            machineStateInstanceId = InstanceIdConstants.BaseMachineStateInstanceId | machineStateInstanceId;
 
             var wrappedMachineState = (int)machineState.ToWrappedPresenceState();
 
@@ -193,7 +193,7 @@ namespace CaldaVex.Core.Ucma.Presence
             var utcTime = timestampProvider.GetDateTimeOffset().ToString("s", CultureInfo.InvariantCulture);
 
             // Publishes the same photo card with instance id 6 into every container in the list.
-            return UserStateAggregationContainerIds.Select(cid => presenceCategoryFactory.CreateUserPhotoCategory(ewsUrl, userEmail, utcTime, hash, 6, cid)).ToList();
+            return UserStateAggregationContainerIds.Select(cid => presenceCategoryFactory.CreateUserPhotoCategory(ewsUrl, userEmail, utcTime, hash, InstanceIdConstants.PhotoContactCardInstanceId, cid)).ToList();
         }
 
         /// <summary>
