@@ -836,7 +836,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
                 Logger.Verbose("Declining incoming invitation for conference with conversation ID '{0}' as the available media types '{1}' are not supported.", invitation.Conversation.Id, string.Join(",", invitation.AvailableMediaTypes));
                 // 415 is the SIP "Unsupported Media Type" response, which matches the reason given
                 // in the log line above.
-                invitation.Decline(new WrappedConferenceInvitationDeclineOptions(415));
+                invitation.Decline(new WrappedConferenceInvitationDeclineOptions(WrappedResponseCode.UnsupportedMediaType));
             }
             catch (InvalidOperationException exception)
             {

@@ -775,7 +775,7 @@ namespace CaldaVex.Core.Ucma.Conversations.Private
 
                 // Declines straight away, before any conversation or file transfer cache is
                 // created, so declined callers leave no state in the dictionary.
-                callReceivedEventArgs.Call.Decline(486);
+                callReceivedEventArgs.Call.Decline((int)WrappedSipErrorCode.BusyHere);
 
                 return;
             }
