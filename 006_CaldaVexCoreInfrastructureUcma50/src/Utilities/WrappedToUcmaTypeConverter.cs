@@ -208,17 +208,17 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities {
 			// Each custom token becomes a LocalizedString keyed by its LCID. The Select is
 			// materialised with ToList so the activity gets a concrete list rather than a lazy
 			// query over the wrapper.
-			var presenceActivity1 = new PresenceActivity(
+			var ucmaPresenceActivity = new PresenceActivity(
 				presenceActivity.CustomTokens.Select(customToken =>
 					new LocalizedString(customToken.Lcid, customToken.Value)).ToList()) {
 				ActivityToken = presenceActivity.ActivityToken
 			};
 			// Minimum and maximum availability are passed together in one call rather than as two
 			// separate property sets, so both bounds are supplied at once.
-			presenceActivity1.SetAvailabilityRange(presenceActivity.MinimumAvailability,
+			ucmaPresenceActivity.SetAvailabilityRange(presenceActivity.MinimumAvailability,
 				presenceActivity.MaximumAvailability);
 
-			return presenceActivity1;
+			return ucmaPresenceActivity;
 		}
 
 		public static PresenceStateType ToUcma(this WrappedPresenceStateType wrappedPresenceStateType) {

@@ -65,9 +65,9 @@ namespace CaldaVex.Core.Ucma.GroupMessaging
 				}
 				CompleteWithException(new ResolveGroupPoolAddressException("Failed to resolve group pool address due to an unexpected wrapped command failure. See the inner exception for details.", ex, ResolveGroupPoolAddressFailureReason.Unknown));
 			}
-			catch (Exception inner2)
+			catch (Exception inner)
 			{
-				CompleteWithException(new ResolveGroupPoolAddressException("Failed to resolve group pool address due to an unknown exception. See the inner exception for details.", inner2, ResolveGroupPoolAddressFailureReason.Unknown));
+				CompleteWithException(new ResolveGroupPoolAddressException("Failed to resolve group pool address due to an unknown exception. See the inner exception for details.", inner, ResolveGroupPoolAddressFailureReason.Unknown));
 			}
 		}
 	}

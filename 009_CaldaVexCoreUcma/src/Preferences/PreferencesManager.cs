@@ -262,7 +262,7 @@ namespace CaldaVex.Core.Ucma.Preferences
             // The explicit parameter type picks the overload of FromFunction that yields the
             // AddContactsResult returned to the caller.
             var operation = AsyncOperationFactory.FromFunction(
-                (IEnumerable<IContactPreference> contacts1) => this.preferencesStrategyBundle.ContactPreferencesStrategy.AddContactsAsync(contacts1),
+                (IEnumerable<IContactPreference> contactsToAdd) => this.preferencesStrategyBundle.ContactPreferencesStrategy.AddContactsAsync(contactsToAdd),
                 contacts);
 
             return EnqueueUpdate(this.dockPreferencesAsyncOperationBuffer, operation, 2);
@@ -276,7 +276,7 @@ namespace CaldaVex.Core.Ucma.Preferences
 
             // The explicit parameter type picks the overload that yields RemoveContactsResult.
             var operation = AsyncOperationFactory.FromFunction(
-                (IEnumerable<string> contactIds1) => this.preferencesStrategyBundle.ContactPreferencesStrategy.RemoveContactsAsync(contactIds1),
+                (IEnumerable<string> contactIdsToRemove) => this.preferencesStrategyBundle.ContactPreferencesStrategy.RemoveContactsAsync(contactIdsToRemove),
                 contactIds);
 
             return EnqueueUpdate(this.dockPreferencesAsyncOperationBuffer, operation, 2);

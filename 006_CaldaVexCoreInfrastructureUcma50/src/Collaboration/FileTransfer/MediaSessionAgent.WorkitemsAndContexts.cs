@@ -121,9 +121,9 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Collaboration.FileTransfer
                 {
                     m_mediaSessionAgent.ProcessApplyLocalMediaFlowStatusFilterWorkitem(this);
                 }
-                catch (Exception ex2)
+                catch (Exception e)
                 {
-                    ex = ex2;
+                    ex = e;
                 }
                 Complete(ex);
             }
