@@ -4,18 +4,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using V176 = CaldaVex.Core.ManagementTool.Persistence.Configuration.V174.Model;
+using V174Model = CaldaVex.Core.ManagementTool.Persistence.Configuration.V174.Model;
 
 namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
 {
     /// <seealso cref="IUpgrader{TPrevious,TCurrent}" />
-    sealed internal class ConfigurationUpgrader : IUpgrader<V176.ConfigurationBundle, ConfigurationBundle>
+    sealed internal class ConfigurationUpgrader : IUpgrader<V174Model.ConfigurationBundle, ConfigurationBundle>
     {
 
         /// <exception cref="DataUpgradeException{TReason}"> Thrown when there is an error accessing upgrading the
         ///     data.
         /// </exception>
-        public Task<ConfigurationBundle> UpgradeAsync(V176.ConfigurationBundle previous)
+        public Task<ConfigurationBundle> UpgradeAsync(V174Model.ConfigurationBundle previous)
         {
             // An ArgumentException is how the value converters signal a stored value they cannot
             // map. Every other exception is reported with the Unknown reason. The
@@ -64,7 +64,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// Copies the general settings across, converting the logging level and the modality
         /// identifiers. All other values are passed through unchanged.
         /// </summary>
-        private static GeneralConfiguration UpgradeGeneralConfiguration(V176.GeneralConfiguration previous)
+        private static GeneralConfiguration UpgradeGeneralConfiguration(V174Model.GeneralConfiguration previous)
         {
             var logFileLocation = previous.LogFileLocation;
             var loggingLevel = UpgradeLoggingLevel(previous.LoggingLevel);
@@ -98,7 +98,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// Copies the adaptor and directory settings across, converting the server version, the
         /// debug authentication protocol and the certificate criteria.
         /// </summary>
-        private static UcmaAdaptorConfiguration UpgradeUcmaAdaptorConfiguration(V176.UcmaAdaptorConfiguration previous)
+        private static UcmaAdaptorConfiguration UpgradeUcmaAdaptorConfiguration(V174Model.UcmaAdaptorConfiguration previous)
         {
             var autoProvisioningEnabled = previous.IsAutoProvisioningEnabled;
             var autoProvisioningApplicationId = previous.AutoProvisioningApplicationId;
@@ -163,7 +163,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// certificate criteria. The encryption key is passed through as stored.
         /// </summary>
         private static FoundationApiFeatureConfiguration UpgradeFoundationApiFeatureConfiguration(
-            V176.FoundationApiFeatureConfiguration previous)
+            V174Model.FoundationApiFeatureConfiguration previous)
         {
             var superUser = previous.SuperUser;
             var authenticationMethod = UpgradeFoundationApiAuthenticationMethod(previous.AuthenticationMethod);
@@ -181,7 +181,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// a null criteria stays null.
         /// </summary>
         private static MobileChatFeatureConfiguration UpgradeMobileChatFeatureConfiguration(
-            V176.MobileChatFeatureConfiguration previous)
+            V174Model.MobileChatFeatureConfiguration previous)
         {
             var hostname = previous.Hostname;
             var socketServerPort = previous.SocketServerPort;
@@ -231,7 +231,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// Windows protocol and the certificates.
         /// </summary>
         private static WebClientFeatureConfiguration UpgradeWebClientFeatureConfiguration(
-            V176.WebClientFeatureConfiguration previous)
+            V174Model.WebClientFeatureConfiguration previous)
         {
             // A stored timeout of exactly 30 seconds becomes null in the new format; any other
             // value, including null, is carried across unchanged. For example, 30 gives null, 45
@@ -264,7 +264,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// <summary>
         /// Add-in rules are passed through as the same value without conversion.
         /// </summary>
-        private static AddInsConfiguration UpgradeAddinsConfiguration(V176.AddInsConfiguration previous)
+        private static AddInsConfiguration UpgradeAddinsConfiguration(V174Model.AddInsConfiguration previous)
         {
             var areAddinsEnabled = previous.AreAddinsEnabled;
             var addinRewriteRules = previous.AddinRewriteRules;
@@ -276,7 +276,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// Rebuilds the token signing criteria in the new type from the same four fields.
         /// </summary>
         private static CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(
-            V176.CertificateSearchCriteria certificateSearchCriteria)
+            V174Model.CertificateSearchCriteria certificateSearchCriteria)
         {
             if (certificateSearchCriteria is null)
             {
@@ -291,7 +291,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// A null logging level stays null. A non-null value with no matching case throws an
         /// ArgumentException, which the upgrade reports as an unrecognized value.
         /// </summary>
-        private static LoggingLevel? UpgradeLoggingLevel(V176.LoggingLevel? loggingLevel)
+        private static LoggingLevel? UpgradeLoggingLevel(V174Model.LoggingLevel? loggingLevel)
         {
             if (!loggingLevel.HasValue)
             {
@@ -299,13 +299,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
             }
             switch (loggingLevel)
             {
-                case V176.LoggingLevel.Error:
+                case V174Model.LoggingLevel.Error:
                     return LoggingLevel.Error;
-                case V176.LoggingLevel.Info:
+                case V174Model.LoggingLevel.Info:
                     return LoggingLevel.Info;
-                case V176.LoggingLevel.Verbose:
+                case V174Model.LoggingLevel.Verbose:
                     return LoggingLevel.Verbose;
-                case V176.LoggingLevel.Warning:
+                case V174Model.LoggingLevel.Warning:
                     return LoggingLevel.Warning;
             }
             throw new ArgumentException($"Cannot upgrade unknown logging level '{loggingLevel}'.");
@@ -315,7 +315,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// A null server version stays null. Any value outside the four listed cases throws an
         /// ArgumentException.
         /// </summary>
-        private static UcmaServerVersion? UpgradeUcmaServerVersion(V176.UcmaServerVersion? ucmaServerVersion)
+        private static UcmaServerVersion? UpgradeUcmaServerVersion(V174Model.UcmaServerVersion? ucmaServerVersion)
         {
             if (!ucmaServerVersion.HasValue)
             {
@@ -323,13 +323,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
             }
             switch (ucmaServerVersion)
             {
-                case V176.UcmaServerVersion.Ocs2007R2:
+                case V174Model.UcmaServerVersion.Ocs2007R2:
                     return UcmaServerVersion.Ocs2007R2;
-                case V176.UcmaServerVersion.Lync2010:
+                case V174Model.UcmaServerVersion.Lync2010:
                     return UcmaServerVersion.Lync2010;
-                case V176.UcmaServerVersion.Lync2013:
+                case V174Model.UcmaServerVersion.Lync2013:
                     return UcmaServerVersion.Lync2013;
-                case V176.UcmaServerVersion.SkypeForBusiness2015:
+                case V174Model.UcmaServerVersion.SkypeForBusiness2015:
                     return UcmaServerVersion.SkypeForBusiness2015;
             }
             throw new ArgumentException($"Cannot upgrade unknown UCMA server version '{ucmaServerVersion}'.");
@@ -338,7 +338,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// <summary>
         /// A null protocol stays null. Only Kerberos and Ntlm can be mapped; anything else throws.
         /// </summary>
-        private static WindowsAuthenticationProtocol? UpgradeWindowsAuthenticationProtocol(V176.WindowsAuthenticationProtocol? windowsAuthenticationProtocol)
+        private static WindowsAuthenticationProtocol? UpgradeWindowsAuthenticationProtocol(V174Model.WindowsAuthenticationProtocol? windowsAuthenticationProtocol)
         {
             if (!windowsAuthenticationProtocol.HasValue)
             {
@@ -346,16 +346,16 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
             }
             switch (windowsAuthenticationProtocol)
             {
-                case V176.WindowsAuthenticationProtocol.Kerberos:
+                case V174Model.WindowsAuthenticationProtocol.Kerberos:
                     return WindowsAuthenticationProtocol.Kerberos;
-                case V176.WindowsAuthenticationProtocol.Ntlm:
+                case V174Model.WindowsAuthenticationProtocol.Ntlm:
                     return WindowsAuthenticationProtocol.Ntlm;
             }
             throw new ArgumentException($"Cannot upgrade unknown web authentication method '{windowsAuthenticationProtocol}' as Windows authentication protocol.");
         }
 
         private static IEnumerable<AuthenticationMechanism> UpgradeAuthenticationMechanisms(
-            IEnumerable<V176.AuthenticationMechanism> authenticationMechanisms)
+            IEnumerable<V174Model.AuthenticationMechanism> authenticationMechanisms)
         {
 #pragma warning disable SG0004 // Possible unintended LINQ evaluation.
             // ToList converts every mechanism immediately, so an unrecognized mechanism throws
@@ -370,15 +370,15 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// can be mapped.
         /// </summary>
         private static AuthenticationMechanism UpgradeAuthenticationMechanism(
-            V176.AuthenticationMechanism authenticationMechanism)
+            V174Model.AuthenticationMechanism authenticationMechanism)
         {
             switch (authenticationMechanism)
             {
-                case V176.AuthenticationMechanism.Password:
+                case V174Model.AuthenticationMechanism.Password:
                     return AuthenticationMechanism.Password;
-                case V176.AuthenticationMechanism.PreAuthenticatedHttpHeader:
+                case V174Model.AuthenticationMechanism.PreAuthenticatedHttpHeader:
                     return AuthenticationMechanism.PreAuthenticatedHttpHeader;
-                case V176.AuthenticationMechanism.Windows:
+                case V174Model.AuthenticationMechanism.Windows:
                     return AuthenticationMechanism.Windows;
             }
 
@@ -389,7 +389,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// A null protocol stays null. Only Kerberos and Ntlm can be mapped.
         /// </summary>
         private static SipAuthenticationProtocol? UpgradeSipAuthenticationProtocol(
-            V176.SipAuthenticationProtocol? sipAuthenticationProtocol)
+            V174Model.SipAuthenticationProtocol? sipAuthenticationProtocol)
         {
             if (!sipAuthenticationProtocol.HasValue)
             {
@@ -397,9 +397,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
             }
             switch (sipAuthenticationProtocol)
             {
-                case V176.SipAuthenticationProtocol.Kerberos:
+                case V174Model.SipAuthenticationProtocol.Kerberos:
                     return SipAuthenticationProtocol.Kerberos;
-                case V176.SipAuthenticationProtocol.Ntlm:
+                case V174Model.SipAuthenticationProtocol.Ntlm:
                     return SipAuthenticationProtocol.Ntlm;
             }
 
@@ -411,7 +411,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// Otherwise all four search fields are copied across.
         /// </summary>
         private static CertificateSearchCriteria UpgradeCertificateSearchCriteria(
-            V176.CertificateSearchCriteria certificateSearchCriteria)
+            V174Model.CertificateSearchCriteria certificateSearchCriteria)
         {
             if (certificateSearchCriteria is null)
             {
@@ -425,7 +425,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// <summary>
         /// A null method stays null. Only Manual, Ntlm and Windows can be mapped.
         /// </summary>
-        private static FoundationApiAuthenticationMethod? UpgradeFoundationApiAuthenticationMethod(V176.FoundationApiAuthenticationMethod? foundationApiAuthenticationMethod)
+        private static FoundationApiAuthenticationMethod? UpgradeFoundationApiAuthenticationMethod(V174Model.FoundationApiAuthenticationMethod? foundationApiAuthenticationMethod)
         {
             if (!foundationApiAuthenticationMethod.HasValue)
             {
@@ -433,11 +433,11 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
             }
             switch (foundationApiAuthenticationMethod)
             {
-                case V176.FoundationApiAuthenticationMethod.Manual:
+                case V174Model.FoundationApiAuthenticationMethod.Manual:
                     return FoundationApiAuthenticationMethod.Manual;
-                case V176.FoundationApiAuthenticationMethod.Ntlm:
+                case V174Model.FoundationApiAuthenticationMethod.Ntlm:
                     return FoundationApiAuthenticationMethod.Ntlm;
-                case V176.FoundationApiAuthenticationMethod.Windows:
+                case V174Model.FoundationApiAuthenticationMethod.Windows:
                     return FoundationApiAuthenticationMethod.Windows;
             }
             throw new ArgumentException($"Cannot upgrade unknown Foundation API authentication method '{foundationApiAuthenticationMethod}'.");
@@ -447,13 +447,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
         /// Each known platform maps to its namesake. An unknown platform throws an
         /// ArgumentException rather than returning null.
         /// </summary>
-        private static MobileChatPlatformIdentifier? UpgradeMobileChatPlatformIdentifier(V176.MobileChatPlatformIdentifier mobileChatPlatformIdentifier)
+        private static MobileChatPlatformIdentifier? UpgradeMobileChatPlatformIdentifier(V174Model.MobileChatPlatformIdentifier mobileChatPlatformIdentifier)
         {
             switch (mobileChatPlatformIdentifier)
             {
-                case V176.MobileChatPlatformIdentifier.Android:
+                case V174Model.MobileChatPlatformIdentifier.Android:
                     return MobileChatPlatformIdentifier.Android;
-                case V176.MobileChatPlatformIdentifier.Apple:
+                case V174Model.MobileChatPlatformIdentifier.Apple:
                     return MobileChatPlatformIdentifier.Apple;
             }
             throw new ArgumentException($"Cannot upgrade unknown Mobile Chat platform '{mobileChatPlatformIdentifier}'.");
