@@ -811,16 +811,16 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.PreV26
         }
 
         /// <summary>
-        /// The superuser key below feeds the value named privateKey. Both it and the encryption key
+        /// The superuser key below feeds the value named superUser. Both it and the encryption key
         /// are in SensitiveAppSettingsKeys, so they stay hidden in logs.
         /// </summary>
         private static FoundationApiFeatureConfiguration LoadFoundationApiFeatureConfiguration(IAppConfigFileReader appConfigFileReader,
                                                                                                IWcfBehaviorsConfigFileReader wcfBehaviorsConfigFileReader)
         {
-            var privateKey = GetAppSettingsValue(appConfigFileReader,
-                                                 "foundationapi.superuser",
-                                                 v => v,
-                                                 () => null);
+            var superUser = GetAppSettingsValue(appConfigFileReader,
+                                                "foundationapi.superuser",
+                                                v => v,
+                                                () => null);
 
             // The authentication mode parses case-insensitively into the enum. A name that does
             // not match a member fails the read.
@@ -847,7 +847,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.PreV26
                                                     v => v,
                                                     () => null);
 
-            var foundationApiFeatureConfig = new FoundationApiFeatureConfiguration(privateKey,
+            var foundationApiFeatureConfig = new FoundationApiFeatureConfiguration(superUser,
                                                                                    authenticationMethod,
                                                                                    servicePort,
                                                                                    certificateSearchCriteria,

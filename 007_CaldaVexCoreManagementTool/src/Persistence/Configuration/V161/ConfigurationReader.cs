@@ -454,7 +454,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V161
 			var ucmaGroupChatLoggingEnabled = GetSettingsValue(stagingConfigFileReader, "connector.ucma.groupchat.logging.enabled", v => bool.Parse(v), () => default(bool?));
 
 			// Read debug connector UCMA enabled
-			var ucmaConversationLoggingEnabled = GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.enabled", v => bool.Parse(v), () => default(bool?));
+			var ucmaDebugEnabled = GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.enabled", v => bool.Parse(v), () => default(bool?));
 
 			// Read debug connector UCMA security enabled
 			var ucmaSecurityEnabled = ! GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.security.disabled", v => bool.Parse(v), () => default(bool?));
@@ -472,7 +472,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V161
 			var ucmaConfiguration = new UcmaAdaptorConfiguration(ucmaAutoProvisioningEnabled, ucmaAutoProvisioningApplicationId, ucmaServerVersion, ucmaServerDomainName, ucmaServerPort, ucmaListenPort,
 				ucmaCertificateThumbprint, ucmaGroupChatAutoProvision, ucmaGroupChatLookupServerAddress, ucmaActiveDirectoryAutoDiscoverSetting, ucmaActiveDirectoryForestName, ucmaActiveDirectoryServerName,
 				ucmaActiveDirectoryUseDefaultPort, ucmaActiveDirectoryPort, ucmaActiveDirectoryUseDefaultNamingContext, ucmaActiveDirectoryNamingContext, ucmaActiveDirectorySearchFilter,
-				ucmaActiveDirectoryCustomSearchDomain, ucmaAdGroupMembershipEnabled, ucmaAdGroupMembershipGroupName, ucmaLocalPreferenceRepository, ucmaConversationLoggingEnabled, ucmaSecurityEnabled,
+				ucmaActiveDirectoryCustomSearchDomain, ucmaAdGroupMembershipEnabled, ucmaAdGroupMembershipGroupName, ucmaLocalPreferenceRepository, ucmaDebugEnabled, ucmaSecurityEnabled,
 				ucmaSipAuthProtocol, ucmaGroupChatLoggingEnabled);
 
 			// Apart from the custom search domain, which defaults to an empty string, every
@@ -527,7 +527,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V161
 			var mobileSessionServicePort = GetSettingsValue(stagingConfigFileReader, "mobile.sessionservice.port", v => int.Parse(v), () => default(int?));
 
 			// Read BB10 server URL
-			var mobileBb10ProtocolGatewaySecureSocketServerUrl = GetSettingsValue(stagingConfigFileReader, "mobile.bb10.mdsurl", v => v, () => default(string));
+			var mobileBb10MdsUrl = GetSettingsValue(stagingConfigFileReader, "mobile.bb10.mdsurl", v => v, () => default(string));
 
 			// Read platforms
 			var mobilePlatforms = GetSettingsValue(stagingConfigFileReader, "mobile.platforms", v => StagingConfigurationValueParserSerializer.ParseAsCollection(v).Select(p => (MobileChatPlatformIdentifier)Enum.Parse(typeof(MobileChatPlatformIdentifier), p, true)).ToList(), () => default(List<MobileChatPlatformIdentifier>));
@@ -542,7 +542,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V161
 			var mobileApnsPort = GetSettingsValue(stagingConfigFileReader, "mobile.apns.port", v => int.Parse(v), () => default(int?));
 
 			// Read push connection type
-			var mobileGallaViaPushConnectionType = GetSettingsValue(stagingConfigFileReader, "mobile.bb10.pushmode", v => (BlackBerryPushConnectionType)Enum.Parse(typeof(BlackBerryPushConnectionType), v, true), () => BlackBerryPushConnectionType.Bes);
+			var mobileBb10PushConnectionType = GetSettingsValue(stagingConfigFileReader, "mobile.bb10.pushmode", v => (BlackBerryPushConnectionType)Enum.Parse(typeof(BlackBerryPushConnectionType), v, true), () => BlackBerryPushConnectionType.Bes);
 
 			// Read push notifications GCM server URL
 			var mobileGcmUrl = GetSettingsValue(stagingConfigFileReader, "mobile.gcm.url", v => v, () => default(string));
@@ -568,7 +568,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V161
 			// Construct the configuration object
 			var mobilechatFeatureConfiguration = new MobileChatFeatureConfiguration(mobileChatHostName, mobileSocketServerPort, mobileProxyFileServerBaseUrl, mobileIdentificationServicePort, mobileSessionServicePort,
 				mobileSocketServerSecurityEnabled, mobileSocketServerCertificateThumbprint, mobileIdentificationServiceSecurityEnabled, mobileIdentificationServiceCertificateThumbprint, mobileSessionServiceOverrideCallConfig,
-				mobileSessionServiceSecurityEnabled, mobileSessionServiceCertificateThumbprint, mobileBb10ProtocolGatewaySecureSocketServerUrl, mobilePlatforms, mobileApnsCertificateThumbprint, mobileApnsHostName, mobileApnsPort, mobileSessionServiceLongPollingEnabled, mobileGallaViaPushConnectionType,
+				mobileSessionServiceSecurityEnabled, mobileSessionServiceCertificateThumbprint, mobileBb10MdsUrl, mobilePlatforms, mobileApnsCertificateThumbprint, mobileApnsHostName, mobileApnsPort, mobileSessionServiceLongPollingEnabled, mobileBb10PushConnectionType,
 				 mobileGcmUrl, mobilePoolingEnabled, mobilePoolingConnectionString, mobileSessionExpirationEnabled, mobileSessionExpirationTimeout,
 				 mobilePolicyCopyPasteDisabled, mobilePolicyNotificationMessagePreviewDisabled);
 

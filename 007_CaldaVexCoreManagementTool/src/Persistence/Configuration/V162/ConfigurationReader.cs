@@ -559,17 +559,17 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V162
                 "mobile.hostname",
                 v => v,
                 () => null);
-            var mobileProtocol = this.GetSettingsValue(
+            var mobileSocketServerSecurityEnabled = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "mobile.socketserver.security.enabled",
                 v => (bool?) bool.Parse(v),
                 () => (bool?) null);
-            var mobileHttpProtocol = this.GetSettingsValue(
+            var mobileIdentificationServiceSecurityEnabled = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "mobile.identificationservice.security.enabled",
                 v => (bool?) bool.Parse(v),
                 () => (bool?) null);
-            var mobileProxyHttpProtocol = this.GetSettingsValue(
+            var mobileSessionServiceSecurityEnabled = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "mobile.sessionservice.security.enabled",
                 v => (bool?) bool.Parse(v),
@@ -710,12 +710,12 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V162
                 mobileProxyUploadBaseLocation,
                 mobileIdentificationPort,
                 mobileProxyHttpPort,
-                mobileProtocol,
+                mobileSocketServerSecurityEnabled,
                 mobileSocketCertificate,
-                mobileHttpProtocol,
+                mobileIdentificationServiceSecurityEnabled,
                 mobileIdentificationCertificate,
                 mobileProxyConfigurationLock,
-                mobileProxyHttpProtocol,
+                mobileSessionServiceSecurityEnabled,
                 mobileProxyCertificate,
                 mobileBlackBerry10Url,
                 mobilePlatforms,

@@ -901,7 +901,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V163
 					val => int.Parse(val),
 					() => null);
 
-			string singleUser =
+			string defaultUserName =
 				this.GetSettingsValue(
 					stagingConfigFileReader,
 					"gcwa.defaultusername",
@@ -1038,7 +1038,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V163
 
 			WebClientFeatureConfiguration webClientFeatureConfig =
 				new WebClientFeatureConfiguration(authenticationMethod, presenceExpansionThreshold, exampleUser, savePrefsInterval,
-					longPollSeconds, singleUser, useSso, helpUrl, homeUrl, productName, platform, useSsl, port, cert,
+					longPollSeconds, defaultUserName, useSso, helpUrl, homeUrl, productName, platform, useSsl, port, cert,
 					uiThreadingEnabled, profilePicturesEnabled, versionSwitchingEnabled, sessionTimeoutSeconds,
 					welcomeMessageText, welcomeMessageLink, theme, view, logOutWhenIdle, idleTimeout);
 

@@ -299,15 +299,15 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V164
         private UcmaAdaptorConfiguration LoadUcmaAdaptorConfiguration(IStagingConfigFileReader stagingConfigFileReader)
         {
             // Automatic app reg.
-            bool? autoProvisioningAutomaticApplicationRegistrationUserProvisionsApplication = GetSettingsValue(stagingConfigFileReader, "connector.ucma.autoprovisioning.enabled", v => bool.Parse(v), () => (bool?)null);
+            bool? autoProvisioningEnabled = GetSettingsValue(stagingConfigFileReader, "connector.ucma.autoprovisioning.enabled", v => bool.Parse(v), () => (bool?)null);
             // The application id is kept as a string. It is not parsed as a Guid here, so a
             // malformed value is not rejected at this point.
             string autoProvisioningApplicationGuid = GetSettingsValue(stagingConfigFileReader, "connector.ucma.autoprovisioning.applicationid", v => v, () => null);
 
             // Server.
             UcmaServerVersion? serverVersion = GetSettingsValue(stagingConfigFileReader, "connector.ucma.serverversion", v => (UcmaServerVersion)Enum.Parse(typeof(UcmaServerVersion), v, true), () => (UcmaServerVersion?)null);
-            string serverProvisionedApplicationName = GetSettingsValue(stagingConfigFileReader, "connector.ucma.servername", v => v, () => null);
-            int? serverProvisionedApplicationPort = GetSettingsValue(stagingConfigFileReader, "connector.ucma.serverport", v => int.Parse(v), () => (int?)null);
+            string serverName = GetSettingsValue(stagingConfigFileReader, "connector.ucma.servername", v => v, () => null);
+            int? serverPort = GetSettingsValue(stagingConfigFileReader, "connector.ucma.serverport", v => int.Parse(v), () => (int?)null);
             int? listenEndpointPort = GetSettingsValue(stagingConfigFileReader, "connector.ucma.listenport", v => int.Parse(v), () => (int?)null);
             CertificateSearchCriteria listenEndpointCertificateThumbprint = GetSettingsValue(
                 stagingConfigFileReader: stagingConfigFileReader,
@@ -333,14 +333,14 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V164
             string adDefaultDomain = GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.defaultdomain", v => v, () => string.Empty);
 
             // Disk-based preference provider.
-            string diskBasedContactGroupSetStateProviderConfiguration = GetSettingsValue(stagingConfigFileReader, "connector.ucma.localpreferencesrepository", v => v, () => null);
+            string localPreferencesRepositoryDirectory = GetSettingsValue(stagingConfigFileReader, "connector.ucma.localpreferencesrepository", v => v, () => null);
 
             // Local server host.
             string localServerHostName = GetSettingsValue(stagingConfigFileReader, "connector.ucma.localserverhostname", v => v, () => null);
 
             // Logging.
             bool? isGroupChatLoggingEnabled = GetSettingsValue(stagingConfigFileReader, "connector.ucma.groupchat.logging.enabled", v => bool.Parse(v), () => (bool?)null);
-            bool? adapterEnabled = GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.enabled", v => bool.Parse(v), () => (bool?)null);
+            bool? debugEnabled = GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.enabled", v => bool.Parse(v), () => (bool?)null);
             bool? disableSecurity = GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.security.disabled", v => bool.Parse(v), () => (bool?)null);
             // Inverts the debug flag while keeping "not set" as null. A value of "true" gives
             // false, "false" gives true, and a missing key stays null.
@@ -352,11 +352,11 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V164
             string adGroupMembershipName = GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.groupmembership.name", v => v, () => null);
             
             return new UcmaAdaptorConfiguration(
-                isAutoProvisioningEnabled: autoProvisioningAutomaticApplicationRegistrationUserProvisionsApplication,
+                isAutoProvisioningEnabled: autoProvisioningEnabled,
                 autoProvisioningApplicationId: autoProvisioningApplicationGuid,
                 serverVersion: serverVersion,
-                serverName: serverProvisionedApplicationName,
-                serverPort: serverProvisionedApplicationPort,
+                serverName: serverName,
+                serverPort: serverPort,
                 listenPort: listenEndpointPort,
                 certificate: listenEndpointCertificateThumbprint,
                 isGroupChatAutoProvisioningEnabled: groupChatAutoProvision,
@@ -372,9 +372,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V164
                 activeDirectoryDefaultDomain: adDefaultDomain,
                 isActiveDirectoryRestrictByGroupEnabled : adGroupMembershipEnabled,
                 activeDirectoryRestrictedGroupDistinguishedName : adGroupMembershipName,
-                localPreferencesRepositoryDirectory: diskBasedContactGroupSetStateProviderConfiguration,
+                localPreferencesRepositoryDirectory: localPreferencesRepositoryDirectory,
                 localServerHostName: localServerHostName,
-                isDebugEnabled: adapterEnabled,
+                isDebugEnabled: debugEnabled,
                 isDebugTransportSecure: enableSecurity,
                 debugAuthenticationProtocol: sipAuthenticationProtocol,
                 groupChatSdkLoggingEnabled: isGroupChatLoggingEnabled);

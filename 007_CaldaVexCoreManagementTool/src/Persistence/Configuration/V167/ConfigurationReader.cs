@@ -400,7 +400,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V167
             var ucmaLocalServerHostname = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.localserverhostname",
                         v => v, () => null);
 
-            var ucmaConversationLoggingEnabled = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.groupchat.logging.enabled",
+            var ucmaGroupChatLoggingEnabled = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.groupchat.logging.enabled",
                         v => (bool?)bool.Parse(v), () => null);
 
             var ucmaConnectorEnabled = this.GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.enabled",
@@ -455,7 +455,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V167
                 ucmaConnectorEnabled,
                 ucmaConnectorEnableEncryption,
                 ucmaSipAuthenticationProtocol,
-                ucmaConversationLoggingEnabled);
+                ucmaGroupChatLoggingEnabled);
 
             return result;
         }

@@ -264,7 +264,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V169
         {
             // String settings use the identity conversion, so an empty value in the file stays an
             // empty string. Only a missing key produces the null default.
-            var superuserPassword = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.superuser", v => v, () => null);
+            var superUser = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.superuser", v => v, () => null);
             // The authentication mode name is matched ignoring case. A number string is also
             // accepted by Enum.Parse, even if it matches no named member.
             var authenticationMethod = this.GetSettingsValue<FoundationApiAuthenticationMethod?>(stagingConfigFileReader, "foundationapi.service.authenticationmode", v => (FoundationApiAuthenticationMethod)Enum.Parse(typeof(FoundationApiAuthenticationMethod), v, true), () => null);
@@ -277,7 +277,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V169
             var httpsEnabled = this.GetSettingsValue<bool?>(stagingConfigFileReader, "foundationapi.service.https", v => bool.Parse(v), () => null);
             var encryptionKey = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.authentication.encryptionkey", v => v, () => null);
             return new FoundationApiFeatureConfiguration(
-                superuserPassword,
+                superUser,
                 authenticationMethod,
                 port,
                 certificateCriteria,
@@ -330,7 +330,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V169
 
         private UcmaAdaptorConfiguration LoadUcmaAdaptorConfiguration(IStagingConfigFileReader stagingConfigFileReader)
         {
-            var enableIntegration = this.GetSettingsValue<bool?>(stagingConfigFileReader, "connector.ucma.autoprovisioning.enabled", v => bool.Parse(v), () => null);
+            var enableAutoProvisioning = this.GetSettingsValue<bool?>(stagingConfigFileReader, "connector.ucma.autoprovisioning.enabled", v => bool.Parse(v), () => null);
             var applicationId = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.autoprovisioning.applicationid", v => v, () => null);
             var serverVersion = this.GetSettingsValue<UcmaServerVersion?>(stagingConfigFileReader, "connector.ucma.serverversion", v => (UcmaServerVersion)Enum.Parse(typeof(UcmaServerVersion), v, true), () => null);
             var serverName = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.servername", v => v, () => null);
@@ -364,7 +364,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V169
             var isAdGroupMembershipEnabled = this.GetSettingsValue<bool?>(stagingConfigFileReader, "connector.ucma.activedirectory.groupmembership.enabled", v => bool.Parse(v), () => null);
             var adGroupName = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.groupmembership.name", v => v, () => null);
             var ucmaAdapterConfigParams = new UcmaAdaptorConfiguration(
-                enableIntegration,
+                enableAutoProvisioning,
                 applicationId,
                 serverVersion,
                 serverName,

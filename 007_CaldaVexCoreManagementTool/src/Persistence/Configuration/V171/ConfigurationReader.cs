@@ -426,7 +426,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171
                 v => (UcmaServerVersion)Enum.Parse(typeof(UcmaServerVersion), v, true),
                 () => default(UcmaServerVersion?));
 
-            string directory = this.GetSettingsValue(
+            string serverName = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "connector.ucma.servername",
                 v => v,
@@ -450,7 +450,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171
                 v => new CertificateSearchCriteria(v, X509FindType.FindByThumbprint, StoreLocation.LocalMachine, StoreName.My),
                 () => null);
 
-            bool? resolveUserAddress = this.GetSettingsValue(
+            bool? groupChatAutoProvisionEnabled = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "connector.ucma.groupchat.autoprovision",
                 v => bool.Parse(v),
@@ -581,11 +581,11 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171
                 enableAutoProvisioning,
                 applicationId,
                 serverVersion,
-                directory,
+                serverName,
                 serverPort,
                 adaptorListenPort,
                 certificateCriteria,
-                resolveUserAddress,
+                groupChatAutoProvisionEnabled,
                 adAddress,
                 autoDiscoverAdDirectory,
                 forestName,
@@ -741,7 +741,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171
                 v => v,
                 () => null);
 
-            bool? shouldForcePresenceSignout = this.GetSettingsValue(
+            bool? sessionExpirationEnabled = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "mobile.sessionexpiration.enabled",
                 v => bool.Parse(v),
@@ -796,7 +796,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171
                 fcmUrl,
                 isConnectionPoolingEnabled,
                 connectionPoolingString,
-                shouldForcePresenceSignout,
+                sessionExpirationEnabled,
                 sessionTimeout,
                 disableCopyPaste,
                 disableNotificationsMessagePreview,

@@ -493,19 +493,19 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
                     StoreName.My),
                 defaultFunc: () => (CertificateSearchCriteria)null);
 
-            var conferenceAutoProvision = this.GetSettingsValue(
+            var groupChatAutoProvision = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "connector.ucma.groupchat.autoprovision",
                 v => (bool?)bool.Parse(v),
                 defaultFunc: () => (bool?)null);
 
-            var conferenceLookupServer = this.GetSettingsValue(
+            var groupChatLookupServer = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "connector.ucma.groupchat.lookupserveraddress",
                 v => v,
                 defaultFunc: () => (string)null);
 
-            var autoDiscoverLdapUri = this.GetSettingsValue(
+            var activeDirectoryAutoDiscover = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "connector.ucma.activedirectory.autodiscover",
                 v => (bool?)bool.Parse(v),
@@ -669,9 +669,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
                 serverPort,
                 applicationListenPort,
                 certificateSearchCriteria,
-                conferenceAutoProvision,
-                conferenceLookupServer,
-                autoDiscoverLdapUri,
+                groupChatAutoProvision,
+                groupChatLookupServer,
+                activeDirectoryAutoDiscover,
                 autoDiscoverForestName,
                 ldapServer,
                 ldapUseDefaultPort,
@@ -712,13 +712,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
                     StoreName.My),
                 defaultFunc: () => (CertificateSearchCriteria)null);
 
-            var chatBoardHostname = this.GetSettingsValue(
+            var hostName = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "mobile.hostname",
                 v => v,
                 defaultFunc: () => (string)null);
 
-            var chatBoardSecurityEnabled = this.GetSettingsValue(
+            var socketServerSecurityEnabled = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "mobile.socketserver.security.enabled",
                 v => (bool?)bool.Parse(v),
@@ -736,7 +736,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
                 v => (bool?)bool.Parse(v),
                 defaultFunc: () => (bool?)null);
 
-            var chatbordCertificateSearchCriteria = this.GetSettingsValue(
+            var socketServerCertificateSearchCriteria = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "mobile.socketserver.certificatethumbprint",
                 v => new CertificateSearchCriteria(
@@ -778,7 +778,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
                 v => (bool?)bool.Parse(v),
                 defaultFunc: () => (bool?)null);
 
-            var chatBoardPort = this.GetSettingsValue(
+            var socketServerPort = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "mobile.socketserver.port",
                 v => (int?)int.Parse(v),
@@ -796,13 +796,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
                 v => v,
                 defaultFunc: () => (string)null);
 
-            var chatBoardIdentificationServicePort = this.GetSettingsValue(
+            var identificationServicePort = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "mobile.identificationservice.port",
                 v => (int?)int.Parse(v),
                 defaultFunc: () => (int?)null);
 
-            var chatBoardSessionServicePort = this.GetSettingsValue(
+            var sessionServicePort = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "mobile.sessionservice.port",
                 v => (int?)int.Parse(v),
@@ -900,14 +900,14 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
                 defaultFunc: () => true);
 
             var mobileChatFeatureConfiguration = new MobileChatFeatureConfiguration(
-                chatBoardHostname,
-                chatBoardPort,
+                hostName,
+                socketServerPort,
                 externalFileDownloadProxyUri,
                 sessionServiceProxyUri,
-                chatBoardIdentificationServicePort,
-                chatBoardSessionServicePort,
-                chatBoardSecurityEnabled,
-                chatbordCertificateSearchCriteria,
+                identificationServicePort,
+                sessionServicePort,
+                socketServerSecurityEnabled,
+                socketServerCertificateSearchCriteria,
                 identificationServiceSecurityEnabled,
                 identificationServiceCertificateSearchCriteria,
                 sessionConfigurationOverrideEnabled,
@@ -1010,7 +1010,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
                 v => v,
                 defaultFunc: () => (string)null);
 
-            var smartCardAuthenticationCertificateSearchCriteria = this.GetSettingsValue(
+            var authenticationCertificateSearchCriteria = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "web.authentication.certificatethumbprint",
                 v => new CertificateSearchCriteria(
@@ -1055,7 +1055,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
                 authenticationMechanisms,
                 windowsAuthenticationProtocol,
                 proxyHttpHeaderName,
-                smartCardAuthenticationCertificateSearchCriteria,
+                authenticationCertificateSearchCriteria,
                 onLogOffRedirectUrl,
                 onAuthenticationFailureRedirectUrl,
                 authenticationMechanismSelectionEnabled,

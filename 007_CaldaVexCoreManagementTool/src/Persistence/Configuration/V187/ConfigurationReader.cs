@@ -590,7 +590,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V187
                     StoreLocation.LocalMachine,
                     StoreName.My),
                 () => null);
-            var useUcmaGroupChatProxy = this.GetSettingsValue(
+            var ucmaGroupChatAutoProvision = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "connector.ucma.groupchat.autoprovision",
                 v => (bool?)bool.Parse(v),
@@ -735,7 +735,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V187
                 StagingConfigurationValueParserSerializer.ParseAsCollection,
                 () => (IEnumerable<string>)null);
 
-            var exchangeAutoDiscoveryNamingContextUrl = this.GetSettingsValue(
+            var exchangeEwsUrl = this.GetSettingsValue(
                 stagingConfigFileReader,
                 "connector.ucma.exchange.ewsurl",
                 v => v,
@@ -755,7 +755,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V187
                 ucmaServerPort,
                 ucmaListenPort,
                 ucmaCertificateThumbprint,
-                useUcmaGroupChatProxy,
+                ucmaGroupChatAutoProvision,
                 ucmaGroupChatLookupServerAddress,
                 activeDirectoryAutodiscover,
                 activeDirectoryForestName,
@@ -781,7 +781,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V187
                 exchangeAutoDiscoveryEnabled,
                 exchangeAutoDiscoveryUsesDefaultUrls,
                 exchangeAutoDiscoveryUrls,
-                exchangeAutoDiscoveryNamingContextUrl,
+                exchangeEwsUrl,
                 privateFileTransferCache);
 
             return config;

@@ -735,9 +735,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V188
                 () => default(string)
             );
 
-            // The key "session.idletimeout" feeds dialogInRaiseHandTimeoutSeconds. The variable
-            // name and the key name do not correspond, so search by key when tracing this value.
-            int? dialogInRaiseHandTimeoutSeconds = GetSettingsValue(
+            int? dialogInIdleTimeoutSeconds = GetSettingsValue(
                 stagingConfigFileReader,
                 "connector.ucma.session.idletimeout",
                 v => int.Parse(v),
@@ -794,7 +792,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V188
                 autoDiscoveryUrLs,
                 exchangeEwsUrl,
                 privateFileTransferCache,
-                dialogInRaiseHandTimeoutSeconds,
+                dialogInIdleTimeoutSeconds,
                 dialogInAwayTimeoutSeconds,
                 dialogInDeclineIncomingWhenAway
             );

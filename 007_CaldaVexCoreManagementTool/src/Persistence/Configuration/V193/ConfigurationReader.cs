@@ -293,7 +293,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
 
             // bool.Parse accepts only "true" or "false" in any case, surrounded by optional
             // whitespace. Values such as "1" or "yes" fail as BadFormat.
-            var clientCertificateDisabled = GetSettingsValue(stagingConfigFileReader, "foundationapi.service.security.disabled", v => bool.Parse(v), () => default(bool?));
+            var securityDisabled = GetSettingsValue(stagingConfigFileReader, "foundationapi.service.security.disabled", v => bool.Parse(v), () => default(bool?));
             var encryptionKey = GetSettingsValue(stagingConfigFileReader, "foundationapi.authentication.encryptionkey", v => v, () => default(string));
 
             var foundationApiFeatureConfigurationBundle = new FoundationApiFeatureConfiguration(
@@ -301,7 +301,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
                 authenticationMethod,
                 port,
                 certificateSearchCriteria,
-                clientCertificateDisabled,
+                securityDisabled,
                 encryptionKey,
                 searchChannelsTimeoutSeconds
             );
@@ -516,9 +516,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
                 () => (CertificateSearchCriteria)default
             );
             var hostname = GetSettingsValue(stagingConfigFileReader, "mobile.hostname", v => v, () => default(string));
-            var socketServerPostAuthenticationClientCertificateDisabled = GetSettingsValue(stagingConfigFileReader, "mobile.socketserver.security.disabled", v => bool.Parse(v), () => default(bool?));
-            var identificationServiceClientCertificateDisabled = GetSettingsValue(stagingConfigFileReader, "mobile.identificationservice.security.disabled", v => bool.Parse(v), () => default(bool?));
-            var sessionServiceClientCertificateDisabled = GetSettingsValue(stagingConfigFileReader, "mobile.sessionservice.security.disabled", v => bool.Parse(v), () => default(bool?));
+            var socketServerSecurityDisabled = GetSettingsValue(stagingConfigFileReader, "mobile.socketserver.security.disabled", v => bool.Parse(v), () => default(bool?));
+            var identificationServiceSecurityDisabled = GetSettingsValue(stagingConfigFileReader, "mobile.identificationservice.security.disabled", v => bool.Parse(v), () => default(bool?));
+            var sessionServiceSecurityDisabled = GetSettingsValue(stagingConfigFileReader, "mobile.sessionservice.security.disabled", v => bool.Parse(v), () => default(bool?));
             var socketServerCertificateSearchCriteria = GetSettingsValue(
                 stagingConfigFileReader,
                 "mobile.socketserver.certificatethumbprint",
@@ -579,12 +579,12 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
                 publicSessionServiceBaseUrl,
                 identificationServicePort,
                 sessionServicePort,
-                socketServerPostAuthenticationClientCertificateDisabled,
+                socketServerSecurityDisabled,
                 socketServerCertificateSearchCriteria,
-                identificationServiceClientCertificateDisabled,
+                identificationServiceSecurityDisabled,
                 identificationServiceCertificateSearchCriteria,
                 sessionServiceOverrideConfiguration,
-                sessionServiceClientCertificateDisabled,
+                sessionServiceSecurityDisabled,
                 sessionServiceCertificateSearchCriteria,
                 authenticationCertificateSearchCriteria,
                 mobilePlatformsEnabled,
@@ -624,7 +624,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
         private WebClientFeatureConfiguration LoadWebClientFeatureConfiguration(IStagingConfigFileReader stagingConfigFileReader)
         {
             var longPollingInactivityDelayUntilSessionTimeoutSeconds = GetSettingsValue(stagingConfigFileReader, "web.longpolling.sessiontimeoutseconds", v => int.Parse(v), () => default(int?));
-            var clientCertificateDisabled = GetSettingsValue(stagingConfigFileReader, "web.service.security.disabled", v => bool.Parse(v), () => default(bool?));
+            var securityDisabled = GetSettingsValue(stagingConfigFileReader, "web.service.security.disabled", v => bool.Parse(v), () => default(bool?));
             var servicePort = GetSettingsValue(stagingConfigFileReader, "web.service.port", v => int.Parse(v), () => default(int?));
             var certificateSearchCriteria = GetSettingsValue(
                 stagingConfigFileReader,
@@ -661,7 +661,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
 
             var webClientFeatureConfigurationBundle = new WebClientFeatureConfiguration(
                     longPollingInactivityDelayUntilSessionTimeoutSeconds,
-                    clientCertificateDisabled,
+                    securityDisabled,
                     servicePort,
                     certificateSearchCriteria,
                     sessionInactivityDelaySeconds,

@@ -314,14 +314,14 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
 			AdaptorType? adaptorType = GetSettingsValue(stagingConfigFileReader, "global.service.connectortype", v => (AdaptorType)Enum.Parse(typeof(AdaptorType), v, true), () => default(AdaptorType?));
 			int? serviceInfoPublicPort = GetSettingsValue(stagingConfigFileReader, "global.service.serviceinfo.port", v => int.Parse(v), () => default(int?));
 			bool? isComposingStateEnabled = GetSettingsValue(stagingConfigFileReader, "global.message.composingstateenabled", v => bool.Parse(v), () => default(bool?));
-			bool? isDisableAutoReplyEnabled = GetSettingsValue(stagingConfigFileReader, "global.message.disableim", v => bool.Parse(v), () => default(bool?));
+			bool? isInstantMessagingDisabled = GetSettingsValue(stagingConfigFileReader, "global.message.disableim", v => bool.Parse(v), () => default(bool?));
 			var maxNumberOfFileDownloads = GetSettingsValue(stagingConfigFileReader, "global.filetransfer.download.maxconcurrent", v => int.Parse(v), () => default(int?));
 			var maxNumberOfFileUploads = GetSettingsValue(stagingConfigFileReader, "global.filetransfer.upload.maxconcurrent", v => int.Parse(v), () => default(int?));
 			int? messageMaxLength = GetSettingsValue(stagingConfigFileReader, "global.message.maxlength", v => int.Parse(v), () => default(int?));
 			int? storyMaxLength = GetSettingsValue(stagingConfigFileReader, "global.story.maxlength", v => int.Parse(v), () => default(int?));
 			int? maxFileSizeKilobytes = GetSettingsValue(stagingConfigFileReader, "global.filetransfer.upload.maxsize.kb", v => int.Parse(v), () => default(int?));
 
-			var generalConfiguration = new GeneralConfiguration(loggingLevel, logFileLocation, adaptorType, serviceInfoPublicPort, maxNumberOfFileDownloads, maxNumberOfFileUploads, maxFileSizeKilobytes, isDisableAutoReplyEnabled, isComposingStateEnabled, messageMaxLength, storyMaxLength);
+			var generalConfiguration = new GeneralConfiguration(loggingLevel, logFileLocation, adaptorType, serviceInfoPublicPort, maxNumberOfFileDownloads, maxNumberOfFileUploads, maxFileSizeKilobytes, isInstantMessagingDisabled, isComposingStateEnabled, messageMaxLength, storyMaxLength);
 
 			return generalConfiguration;
 		}
@@ -398,10 +398,10 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
 			var mobileServiceHttpsRequired = GetSettingsValue(stagingConfigFileReader, "mobile.security.enabled", v => bool.Parse(v), () => default(bool?));
 			var certificateSearchCriteria = GetSettingsValue(stagingConfigFileReader, "mobile.security.certificatethumbprint", v => new CertificateSearchCriteria(v, X509FindType.FindByThumbprint, StoreLocation.LocalMachine, StoreName.My), () => default(CertificateSearchCriteria));
 			var bbMdsUrl = GetSettingsValue(stagingConfigFileReader, "mobile.bb.mdsurl", v => v, () => default(string));
-			int? bbMdsPort = GetSettingsValue(stagingConfigFileReader, "mobile.bb.pushport", v => int.Parse(v), () => default(int?));
+			int? bbPushPort = GetSettingsValue(stagingConfigFileReader, "mobile.bb.pushport", v => int.Parse(v), () => default(int?));
 			var bb10MdsUrl = GetSettingsValue(stagingConfigFileReader, "mobile.bb10.mdsurl", v => v, () => default(string));
 			// This port is kept as raw text, unlike the other ports, which are parsed to int.
-			var bb10MdsPort = GetSettingsValue(stagingConfigFileReader, "mobile.bb10.pushport", v => v, () => default(string));
+			var bb10PushPort = GetSettingsValue(stagingConfigFileReader, "mobile.bb10.pushport", v => v, () => default(string));
 			var ldapPath = GetSettingsValue(stagingConfigFileReader, "mobile.ldappath", v => v, () => default(string));
 			// Platforms are split into a collection and each one is parsed case-insensitively. One
 			// unknown name makes the whole setting fail with BadFormat.
@@ -410,7 +410,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
 			var apnsHostname = GetSettingsValue(stagingConfigFileReader, "mobile.apns.hostname", v => v, () => default(string));
 			int? apnsPort = GetSettingsValue(stagingConfigFileReader, "mobile.apns.port", v => int.Parse(v), () => default(int?));
 
-			var mobileChatFeatureConfiguration = new MobileChatFeatureConfiguration(hostName, socketServerPort, challengeResponseUrl, fileServerBaseUrl, webServicePort, mobileServicePort, mobileServiceHttpsRequired, certificateSearchCriteria, bbMdsUrl, bbMdsPort, bb10MdsUrl, bb10MdsPort, ldapPath, platforms, apnsCertificateSearchCriteria, apnsHostname, apnsPort);
+			var mobileChatFeatureConfiguration = new MobileChatFeatureConfiguration(hostName, socketServerPort, challengeResponseUrl, fileServerBaseUrl, webServicePort, mobileServicePort, mobileServiceHttpsRequired, certificateSearchCriteria, bbMdsUrl, bbPushPort, bb10MdsUrl, bb10PushPort, ldapPath, platforms, apnsCertificateSearchCriteria, apnsHostname, apnsPort);
 
 			return mobileChatFeatureConfiguration;
 		}
@@ -457,12 +457,12 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V213
 			// exists.
 			var theme = this.GetSettingsValue(stagingConfigFileReader, "gcwa.theme", v => (WebClientTheme?)Enum.Parse(typeof(WebClientTheme), v, false), () => default(WebClientTheme?));
 			var view = this.GetSettingsValue(stagingConfigFileReader, "gcwa.view", v => (WebClientView?)Enum.Parse(typeof(WebClientView), v, false), () => default(WebClientView?));
-			var allowDynamicRedirect = this.GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.addins.enabled", v => bool.Parse(v), () => default(bool?));
+			var addInsEnabled = this.GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.addins.enabled", v => bool.Parse(v), () => default(bool?));
 			// Rewrite rules are parsed into a dictionary. How duplicate keys are handled is up to
 			// ParseAsDictionary.
-			var redirectRules = this.GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.addins.urlrewriterules", StagingConfigurationValueParserSerializer.ParseAsDictionary, () => default(IDictionary<string, string>));
+			var addInRewriteRules = this.GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.addins.urlrewriterules", StagingConfigurationValueParserSerializer.ParseAsDictionary, () => default(IDictionary<string, string>));
 
-			var webClientFeatureConfiguration = new WebClientFeatureConfiguration(authenticationMethod, groupSizePresenceThreshold, exampleUsername, preferencesSaveInterval, longPollingInterval, defaultUsername, useSingleSignOn, helpUrl, homeUrl, productName, platformName, privateApiUseHttps, privateApiPort, privateApiSearchCriteria, enableThreadedMessages, showProfilePictures, enableEnhancedFeatures, sessionTimeout, welcomeMessageText, welcomeMessageLink, theme, view, allowDynamicRedirect, redirectRules);
+			var webClientFeatureConfiguration = new WebClientFeatureConfiguration(authenticationMethod, groupSizePresenceThreshold, exampleUsername, preferencesSaveInterval, longPollingInterval, defaultUsername, useSingleSignOn, helpUrl, homeUrl, productName, platformName, privateApiUseHttps, privateApiPort, privateApiSearchCriteria, enableThreadedMessages, showProfilePictures, enableEnhancedFeatures, sessionTimeout, welcomeMessageText, welcomeMessageLink, theme, view, addInsEnabled, addInRewriteRules);
 
 			return webClientFeatureConfiguration;
 		}

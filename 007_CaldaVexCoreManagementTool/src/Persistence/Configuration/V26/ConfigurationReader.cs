@@ -393,20 +393,20 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V26
         /// <returns>The loaded <see cref="FoundationApiFeatureConfiguration"/>.</returns>
         private FoundationApiFeatureConfiguration LoadFoundationApiFeatureConfiguration(IStagingConfigFileReader stagingConfigFileReader)
         {
-            var israfelSuperUser = this.GetSettingsValue<string>(stagingConfigFileReader, "foundationapi.superuser", v => v, () => null);
+            var foundationApiSuperUser = this.GetSettingsValue<string>(stagingConfigFileReader, "foundationapi.superuser", v => v, () => null);
             // Enum.Parse ignores case here. It also accepts a numeric string, even one that
             // matches no named member.
-            var israfelAuthenticationMode = this.GetSettingsValue<FoundationApiAuthenticationMethod?>(stagingConfigFileReader, "foundationapi.service.authenticationmode", v => (FoundationApiAuthenticationMethod)Enum.Parse(typeof(FoundationApiAuthenticationMethod), v, true), () => default(FoundationApiAuthenticationMethod?));
-            var israfelPort = this.GetSettingsValue<int?>(stagingConfigFileReader, "foundationapi.service.port", v => int.Parse(v), () => null);
+            var foundationApiAuthenticationMode = this.GetSettingsValue<FoundationApiAuthenticationMethod?>(stagingConfigFileReader, "foundationapi.service.authenticationmode", v => (FoundationApiAuthenticationMethod)Enum.Parse(typeof(FoundationApiAuthenticationMethod), v, true), () => default(FoundationApiAuthenticationMethod?));
+            var foundationApiPort = this.GetSettingsValue<int?>(stagingConfigFileReader, "foundationapi.service.port", v => int.Parse(v), () => null);
             // The raw value is used as the thumbprint without trimming or checking. The search is
             // by thumbprint in the local machine's personal store. Whether a certificate is
             // actually found is not checked here.
-            var israfelCertificateSpecification = this.GetSettingsValue<CertificateSearchCriteria>(stagingConfigFileReader, "foundationapi.service.certificate.thumbprint", v => new CertificateSearchCriteria(v, X509FindType.FindByThumbprint, StoreLocation.LocalMachine, StoreName.My), () => null);
-            var israfelHttps = this.GetSettingsValue<bool?>(stagingConfigFileReader, "foundationapi.service.https", v => bool.Parse(v), () => default(bool?));
+            var foundationApiCertificateSpecification = this.GetSettingsValue<CertificateSearchCriteria>(stagingConfigFileReader, "foundationapi.service.certificate.thumbprint", v => new CertificateSearchCriteria(v, X509FindType.FindByThumbprint, StoreLocation.LocalMachine, StoreName.My), () => null);
+            var foundationApiHttps = this.GetSettingsValue<bool?>(stagingConfigFileReader, "foundationapi.service.https", v => bool.Parse(v), () => default(bool?));
             // The value is hidden from the log because the key contains "encryptionkey".
-            var israfelEncryptionKey = this.GetSettingsValue<string>(stagingConfigFileReader, "foundationapi.authentication.encryptionkey", v => v, () => null);
+            var foundationApiEncryptionKey = this.GetSettingsValue<string>(stagingConfigFileReader, "foundationapi.authentication.encryptionkey", v => v, () => null);
 
-            var foundationApiFeatureConfiguration = new FoundationApiFeatureConfiguration(israfelSuperUser, israfelAuthenticationMode, israfelPort, israfelCertificateSpecification, israfelHttps, israfelEncryptionKey);
+            var foundationApiFeatureConfiguration = new FoundationApiFeatureConfiguration(foundationApiSuperUser, foundationApiAuthenticationMode, foundationApiPort, foundationApiCertificateSpecification, foundationApiHttps, foundationApiEncryptionKey);
             return foundationApiFeatureConfiguration;
         }
 
@@ -426,13 +426,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V26
             var maximumConcurrentDownloads = this.GetSettingsValue<int?>(stagingConfigFileReader, "global.filetransfer.download.maxconcurrent", v => int.Parse(v), () => null);
             var maximumConcurrentUploads = this.GetSettingsValue<int?>(stagingConfigFileReader, "global.filetransfer.upload.maxconcurrent", v => int.Parse(v), () => null);
             var maximumMessageLength = this.GetSettingsValue<int?>(stagingConfigFileReader, "global.message.maxlength", v => int.Parse(v), () => null);
-            var maximumThreadLength = this.GetSettingsValue<int?>(stagingConfigFileReader, "global.story.maxlength", v => int.Parse(v), () => null);
+            var maximumStoryLength = this.GetSettingsValue<int?>(stagingConfigFileReader, "global.story.maxlength", v => int.Parse(v), () => null);
             var maximumAttachmentSizeKb = this.GetSettingsValue<int?>(stagingConfigFileReader, "global.filetransfer.upload.maxsize.kb", v => int.Parse(v), () => null);
 
             // The constructor order differs from the order the values are read in. For example,
             // logging level comes before file location, and attachment size comes before the
             // message flags.
-            var generalConfiguration = new GeneralConfiguration(loggingLevel, logFileLocation, connectorType, servicePort, maximumConcurrentDownloads, maximumConcurrentUploads, maximumAttachmentSizeKb, disableInstantMessaging, messageIsTypingEnabled, maximumMessageLength, maximumThreadLength);
+            var generalConfiguration = new GeneralConfiguration(loggingLevel, logFileLocation, connectorType, servicePort, maximumConcurrentDownloads, maximumConcurrentUploads, maximumAttachmentSizeKb, disableInstantMessaging, messageIsTypingEnabled, maximumMessageLength, maximumStoryLength);
             return generalConfiguration;
         }
 

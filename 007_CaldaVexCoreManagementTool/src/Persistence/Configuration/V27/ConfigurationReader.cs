@@ -273,11 +273,11 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V27
             var adaptorType = GetSettingsValue(stagingConfigFileReader, "global.service.connectortype", (str) => (AdaptorType?)Enum.Parse(typeof(AdaptorType), str, true), () => (null as AdaptorType?));
             // int.Parse uses the current culture and rejects "8080.0", empty text and values above
             // Int32.MaxValue; each of these becomes BadFormat.
-            var privateApiListenPort = GetSettingsValue(stagingConfigFileReader, "global.service.serviceinfo.port", (str) => (int?)int.Parse(str), () => (null as int?));
+            var infoServicePort = GetSettingsValue(stagingConfigFileReader, "global.service.serviceinfo.port", (str) => (int?)int.Parse(str), () => (null as int?));
 
             // bool.Parse accepts only "true" or "false" in any letter case, with surrounding
             // whitespace allowed. "1", "yes" and an empty value fail with BadFormat.
-            var clientMessageFowardingEnabled = GetSettingsValue(stagingConfigFileReader, "global.message.composingstateenabled", (str) => (bool?)bool.Parse(str), () => (null as bool?));
+            var composingStateEnabled = GetSettingsValue(stagingConfigFileReader, "global.message.composingstateenabled", (str) => (bool?)bool.Parse(str), () => (null as bool?));
             // The value of "global.message.disableim" is stored as read, with no inversion, and
             // passed on as imEnabled.
             var imEnabled = GetSettingsValue(stagingConfigFileReader, "global.message.disableim", (str) => (bool?)bool.Parse(str), () => (null as bool?));
@@ -293,12 +293,12 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V27
                 loggingLevel,
                 loggingLocation,
                 adaptorType,
-                privateApiListenPort,
+                infoServicePort,
                 maxFileDownloads,
                 maxFileUploads,
                 maxUploadFileSize,
                 imEnabled,
-                clientMessageFowardingEnabled,
+                composingStateEnabled,
                 maxMessageCharacterLength,
                 maxStoryCharacterLength);
         }
@@ -466,13 +466,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V27
         #region << [SharePoint] >>
         private SharePointFeatureConfiguration LoadSharePointFeatureConfiguration(IStagingConfigFileReader stagingConfigFileReader)
         {
-            var privateApiListenPort = GetSettingsValue(stagingConfigFileReader, "global.service.gcwasharepointapi.port", str => (int?)int.Parse(str), () => (null as int?));
+            var sharePointApiPort = GetSettingsValue(stagingConfigFileReader, "global.service.gcwasharepointapi.port", str => (int?)int.Parse(str), () => (null as int?));
             var sslCertSearchCriteria = GetSettingsValue(stagingConfigFileReader, "global.service.gcwasharepointapi.certificate.thumbprint", str => new CertificateSearchCriteria(str, X509FindType.FindByThumbprint, StoreLocation.LocalMachine, StoreName.My), () => null as CertificateSearchCriteria);
             // A missing key in lenient mode yields null, not an empty collection.
             var authorisedUriList = GetSettingsValue(stagingConfigFileReader, "global.authentication.authorizedhosts", str => StagingConfigurationValueParser.ParseAsCollection(str), () => null as IEnumerable<string>);
 
             return new SharePointFeatureConfiguration(
-                privateApiListenPort,
+                sharePointApiPort,
                 sslCertSearchCriteria,
                 authorisedUriList);
         }

@@ -246,7 +246,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
             string superuser = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.superuser", s => s, () => null);
             // Enum.Parse ignores case here. It also accepts a numeric string, even one that
             // matches no named member, and returns that number cast to the enum type.
-            FoundationApiAuthenticationMethod? suserAuthenticationMethod = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.service.authenticationmode", s => (FoundationApiAuthenticationMethod)Enum.Parse(typeof(FoundationApiAuthenticationMethod), s, true), () => (FoundationApiAuthenticationMethod?)null);
+            FoundationApiAuthenticationMethod? authenticationMethod = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.service.authenticationmode", s => (FoundationApiAuthenticationMethod)Enum.Parse(typeof(FoundationApiAuthenticationMethod), s, true), () => (FoundationApiAuthenticationMethod?)null);
             int? port = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.service.port", s => int.Parse(s), () => (int?)null);
             // The thumbprint text is only wrapped in search criteria for the LocalMachine "My"
             // store. It is not looked up or checked for format at this point.
@@ -256,7 +256,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
 
             var foundationApiFeatureConfiguration = new FoundationApiFeatureConfiguration(
                 superuser,
-                suserAuthenticationMethod,
+                authenticationMethod,
                 port,
                 certificateSearchCriteria,
                 useHttps,
@@ -272,7 +272,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
             // back to a default.
             LoggingLevel? loggingLevel = this.GetSettingsValue(stagingConfigFileReader, "logging.level", v => (LoggingLevel)Enum.Parse(typeof(LoggingLevel), v, true), () => (LoggingLevel?)null);
             AdaptorType? adaptorType = this.GetSettingsValue(stagingConfigFileReader, "global.service.connectortype", v => (AdaptorType)Enum.Parse(typeof(AdaptorType), v, true), () => (AdaptorType?)null);
-            int? messagingListenPort = this.GetSettingsValue(stagingConfigFileReader, "global.service.serviceinfo.port", v => int.Parse(v), () => (int?)null);
+            int? infoServicePort = this.GetSettingsValue(stagingConfigFileReader, "global.service.serviceinfo.port", v => int.Parse(v), () => (int?)null);
             bool? enableComposingState = this.GetSettingsValue(stagingConfigFileReader, "global.message.composingstateenabled", v => bool.Parse(v), () => (bool?)null);
             bool? disableIm = this.GetSettingsValue(stagingConfigFileReader, "global.message.disableim", v => bool.Parse(v), () => (bool?)null);
             int? fileTransferDownloadMaxConcurrent = this.GetSettingsValue(stagingConfigFileReader, "global.filetransfer.download.maxconcurrent", v => int.Parse(v), () => (int?)null);
@@ -285,7 +285,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V30
                 loggingLevel,
                 loggingFileLocation,
                 adaptorType,
-                messagingListenPort,
+                infoServicePort,
                 fileTransferDownloadMaxConcurrent,
                 fileTransferUploadMaxConcurrent,
                 fileTransferUploadMaxSizeKb,

@@ -295,7 +295,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V31
                 v => (UcmaServerVersion?) Enum.Parse(typeof(UcmaServerVersion), v, ignoreCase: true), () => null);
             var predefinedUcmaServerName = GetSettingsValue(stagingConfigFileReader, "connector.ucma.servername", v => v, () => null);
             int? predefinedUcmaServerPort = GetSettingsValue(stagingConfigFileReader, "connector.ucma.serverport", v => (int?) int.Parse(v), () => null);
-            int? ucmaGroupChatPortToListenOn = GetSettingsValue(stagingConfigFileReader, "connector.ucma.listenport", v => (int?) int.Parse(v), () => null);
+            int? ucmaPortToListenOn = GetSettingsValue(stagingConfigFileReader, "connector.ucma.listenport", v => (int?) int.Parse(v), () => null);
             var certificateSearchCriteria = GetSettingsValue(stagingConfigFileReader, "connector.ucma.certificatethumbprint",
                 v => new CertificateSearchCriteria(v, X509FindType.FindByThumbprint, StoreLocation.LocalMachine, StoreName.My), () => null);
             bool? groupchatAutoProvision = GetSettingsValue(stagingConfigFileReader, "connector.ucma.groupchat.autoprovision", v => (bool?) bool.Parse(v), () => null);
@@ -327,7 +327,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V31
 
             var ucmaAdaptorConfiguration = new UcmaAdaptorConfiguration(
                 autoProvisioning, autoProvisioningApplicationId, ucmaServerVersion,
-                predefinedUcmaServerName, predefinedUcmaServerPort, ucmaGroupChatPortToListenOn, certificateSearchCriteria, groupchatAutoProvision, groupChatLookupServerAddress,
+                predefinedUcmaServerName, predefinedUcmaServerPort, ucmaPortToListenOn, certificateSearchCriteria, groupchatAutoProvision, groupChatLookupServerAddress,
                 autoDiscoverDomain, domainForestName, domainServerName, useDefaultPort, port, useDefaultNamingContext, namingContext, multipleForests, domainSearchFilter,
                 domainDefaultDomain, customPreferencesDatabaseConnectionString,
                 debugEnabled, debugTransportType, debugSipAuthenticationProtocol, sipLogging);
@@ -407,7 +407,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V31
             string gcwaExampleUserName = GetSettingsValue(stagingConfigFileReader, "gcwa.exampleusername", v => v, () => null);
             int? gcwaSavePreferencesInterval = GetSettingsValue(stagingConfigFileReader, "gcwa.saveprefsinterval.seconds", v => (int?) int.Parse(v), () => null);
             // The web client session timeout is read from a global key, not a "gcwa." key.
-            int? gcwaSessionTimeout = GetSettingsValue(stagingConfigFileReader, "global.session.longpoll.seconds", v => (int?) int.Parse(v), () => null);
+            int? gcwaLongPollTimeout = GetSettingsValue(stagingConfigFileReader, "global.session.longpoll.seconds", v => (int?) int.Parse(v), () => null);
             string gcwaDefaultUserName = GetSettingsValue(stagingConfigFileReader, "gcwa.defaultusername", v => v, () => null);
             bool? gcwaUseSso = GetSettingsValue(stagingConfigFileReader, "gcwa.usesso", v => (bool?) bool.Parse(v), () => null);
             string gcwaHelpUrl = GetSettingsValue(stagingConfigFileReader, "gcwa.helpurl", v => v, () => null);
@@ -423,7 +423,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V31
             bool? enableVersionSwitching = GetSettingsValue(stagingConfigFileReader, "gcwa.enableversionswitching", v => (bool?) bool.Parse(v), () => null);
             // The idle timeout is also read from a global key; the separate "gcwa.idletimeout"
             // value below is stored as the idle logout delay.
-            int? gcwaIdleTimeout = GetSettingsValue(stagingConfigFileReader, "global.session.timeout.seconds", v => (int?) int.Parse(v), () => null);
+            int? gcwaSessionTimeout = GetSettingsValue(stagingConfigFileReader, "global.session.timeout.seconds", v => (int?) int.Parse(v), () => null);
             string gcwaWelcomeMessageText = GetSettingsValue(stagingConfigFileReader, "gcwa.welcomemessagetext", v => v, () => null);
             string gcwaWelcomeMessageLink = GetSettingsValue(stagingConfigFileReader, "gcwa.welcomemessagelink", v => v, () => null);
             // Unlike the other enum settings, theme and view names are matched case-sensitively.
@@ -433,9 +433,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V31
             var gcwaIdleLogoutAfter = GetSettingsValue(stagingConfigFileReader, "gcwa.idletimeout", v => (int?)int.Parse(v), () => null);
 
             var webClientConfiguration = new WebClientFeatureConfiguration(
-                authenticationMethod, gcwaGroupChatPresenceThreshold, gcwaExampleUserName, gcwaSavePreferencesInterval, gcwaSessionTimeout, gcwaDefaultUserName, gcwaUseSso,
+                authenticationMethod, gcwaGroupChatPresenceThreshold, gcwaExampleUserName, gcwaSavePreferencesInterval, gcwaLongPollTimeout, gcwaDefaultUserName, gcwaUseSso,
                 gcwaHelpUrl, gcwaHomeUrl, gcwaProductName, gcwaPlatformName, listenForPrivateConnectionOverHttps, privateApiPort, privateCertificateSearchCriteria, enableThreading,
-                enableProfilePictures, enableVersionSwitching, gcwaIdleTimeout, gcwaWelcomeMessageText, gcwaWelcomeMessageLink, gcwaTheme, gcwaView, gcwaLogoutWhenIdle, gcwaIdleLogoutAfter);
+                enableProfilePictures, enableVersionSwitching, gcwaSessionTimeout, gcwaWelcomeMessageText, gcwaWelcomeMessageLink, gcwaTheme, gcwaView, gcwaLogoutWhenIdle, gcwaIdleLogoutAfter);
             return webClientConfiguration;
         }
     }

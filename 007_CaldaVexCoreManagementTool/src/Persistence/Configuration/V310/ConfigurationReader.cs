@@ -372,7 +372,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V310
 
             // This value is read from a key in the debug namespace and is passed to the
             // configuration as the audience-restriction flag.
-            var ignoreAudienceRestriction = GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.enabled", v => (bool?)Boolean.Parse(v), () => null);
+            var debugEnabled = GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.enabled", v => (bool?)Boolean.Parse(v), () => null);
             var disableSipSecurity = GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.security.disabled", v => (bool?)Boolean.Parse(v), () => null);
             // The file stores whether security is disabled, while the configuration takes whether
             // it is enabled, so the value is inverted and null stays null. For example, "true" in
@@ -405,7 +405,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V310
                 activeDirectoryGroupMembershipEnabled,
                 activeDirectoryGroupMembershipName,
                 localPreferencesRepository,
-                ignoreAudienceRestriction,
+                debugEnabled,
                 enableUcmaSecurity,
                 sipAuthenticationProtocolOnlyForDebugOnly,
                 groupChatLoggingEnabled
@@ -437,8 +437,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V310
             // mode yields Bes, so the configuration always receives a push mode.
             var bbPushMode = GetSettingsValue(stagingConfigFileReader, "mobile.bb10.pushmode", v => (BlackBerryPushConnectionType)Enum.Parse(typeof(BlackBerryPushConnectionType), v, true), () => BlackBerryPushConnectionType.Bes);
             var gcmUrl = GetSettingsValue(stagingConfigFileReader, "mobile.gcm.url", v => v, () => null);
-            var blackBerryPushModeBesConnectionPoolingEnabled = GetSettingsValue(stagingConfigFileReader, "mobile.pooling.enabled", v => (bool?)Boolean.Parse(v), () => null);
-            var blackBerryPushModeBesConnectionPoolingConnectionString = GetSettingsValue(stagingConfigFileReader, "mobile.pooling.connectionstring", v => v, () => null);
+            var poolingEnabled = GetSettingsValue(stagingConfigFileReader, "mobile.pooling.enabled", v => (bool?)Boolean.Parse(v), () => null);
+            var poolingConnectionString = GetSettingsValue(stagingConfigFileReader, "mobile.pooling.connectionstring", v => v, () => null);
             var sessionExpirationEnabled = GetSettingsValue(stagingConfigFileReader, "mobile.sessionexpiration.enabled", v => (bool?)Boolean.Parse(v), () => null);
             // The timeout is taken as whole seconds. Neither zero nor a negative number is
             // rejected here.
@@ -462,8 +462,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V310
                 apsPort,
                 bbPushMode,
                 gcmUrl,
-                blackBerryPushModeBesConnectionPoolingEnabled,
-                blackBerryPushModeBesConnectionPoolingConnectionString,
+                poolingEnabled,
+                poolingConnectionString,
                 sessionExpirationEnabled,
                 sessionExpirationTimeoutIntervalSeconds
                 );
@@ -514,7 +514,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V310
             // are read into the web client section.
             var longpollIntervalSeconds = GetSettingsValue(stagingConfigFileReader, "global.session.longpoll.seconds", v => (int?)int.Parse(v), () => null);
             var defaultUsername = GetSettingsValue(stagingConfigFileReader, "gcwa.defaultusername", v => v, () => null);
-            var useSingleUserAuthentication = GetSettingsValue(stagingConfigFileReader, "gcwa.usesso", v => (bool?)bool.Parse(v), () => null);
+            var useSingleSignOn = GetSettingsValue(stagingConfigFileReader, "gcwa.usesso", v => (bool?)bool.Parse(v), () => null);
             var helpUrl = GetSettingsValue(stagingConfigFileReader, "gcwa.helpurl", v => v, () => null);
             var homeUrl = GetSettingsValue(stagingConfigFileReader, "gcwa.homeurl", v => v, () => null);
             var productName = GetSettingsValue(stagingConfigFileReader, "gcwa.productname", v => v, () => null);
@@ -545,7 +545,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V310
                 savePrefsIntervalSeconds,
                 longpollIntervalSeconds,
                 defaultUsername,
-                useSingleUserAuthentication,
+                useSingleSignOn,
                 helpUrl,
                 homeUrl,
                 productName,

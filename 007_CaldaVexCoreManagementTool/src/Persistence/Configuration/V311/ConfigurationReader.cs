@@ -337,7 +337,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
             var groupChatLookupServerAddress = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.groupchat.lookupserveraddress", v => v, () => null);
             var autoDiscoverEnabled = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.autodiscover", v => Boolean.Parse(v), () => default(Boolean?));
             var forestName = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.forestname", v => v, () => null);
-            var instanceName = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.servername", v => v, () => null);
+            var activeDirectoryServerName = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.servername", v => v, () => null);
             var useDefaultPort = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.usedefaultport", v => Boolean.Parse(v), () => default(Boolean?));
             var activeDirectoryPort = this.GetSettingsValue<Int32?>(stagingConfigFileReader, "connector.ucma.activedirectory.port", v => Int32.Parse(v), () => null);
             var useDefaultNamingContext = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.usedefaultnamingcontext", v => Boolean.Parse(v), () => default(Boolean?));
@@ -357,7 +357,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
             // The parse casts to the non-nullable enum, and the result is then widened to the
             // nullable type set by the default delegate.
             var uCmaSipAuthenticationProtocol = this.GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.sipauthenticationprotocol", v => (SipAuthenticationProtocol)Enum.Parse(typeof(SipAuthenticationProtocol), v, true), () => default(SipAuthenticationProtocol?));
-            var adPresenceBasedGroupEnabled = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.groupmembership.enabled", v => Boolean.Parse(v), () => default(Boolean?));
+            var adGroupMembershipEnabled = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.groupmembership.enabled", v => Boolean.Parse(v), () => default(Boolean?));
             var adGroupName = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.activedirectory.groupmembership.name", v => v, () => null);
             var loadUcmaAdaptorConfiguration = new UcmaAdaptorConfiguration
             (
@@ -372,14 +372,14 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
                 lookupServerAddress: groupChatLookupServerAddress,
                 isActiveDirectoryAutodiscoveryEnabled: autoDiscoverEnabled,
                 activeDirectoryForestName: forestName,
-                activeDirectoryServerName: instanceName,
+                activeDirectoryServerName: activeDirectoryServerName,
                 useDefaultActiveDirectoryServerPort: useDefaultPort,
                 activeDirectoryServerPort: activeDirectoryPort,
                 useDefaultActiveDirectoryNamingContext: useDefaultNamingContext,
                 activeDirectoryNamingContext: namingContext,
                 activeDirectorySearchFilter: searchFilter,
                 activeDirectoryDefaultDomain: defaultADDomain,
-                isActiveDirectoryRestrictByGroupEnabled: adPresenceBasedGroupEnabled,
+                isActiveDirectoryRestrictByGroupEnabled: adGroupMembershipEnabled,
                 activeDirectoryRestrictedGroupDistinguishedName: adGroupName,
                 localPreferencesRepositoryDirectory: uCmaLocalPreferencesRepository,
                 isDebugEnabled: uCmaDebugEnabled,

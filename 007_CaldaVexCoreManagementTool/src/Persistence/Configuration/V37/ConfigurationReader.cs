@@ -304,13 +304,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V37
             var maximumDownloadFileCountPerUser = GetSettingsValue(stagingConfigFileReader, "global.filetransfer.download.maxconcurrent", v => (int?)int.Parse(v), () => default(int?));
             var maximumUploadFileCountPerUser = GetSettingsValue(stagingConfigFileReader, "global.filetransfer.upload.maxconcurrent", v => (int?)int.Parse(v), () => default(int?));
             var maximumMessageLength = GetSettingsValue(stagingConfigFileReader, "global.message.maxlength", v => (int?)int.Parse(v), () => default(int?));
-            var maximumMessageHistoryLength = GetSettingsValue(stagingConfigFileReader, "global.story.maxlength", v => (int?)int.Parse(v), () => default(int?));
+            var maximumStoryLength = GetSettingsValue(stagingConfigFileReader, "global.story.maxlength", v => (int?)int.Parse(v), () => default(int?));
             var maximumFileSizeKilobytes = GetSettingsValue(stagingConfigFileReader, "global.filetransfer.upload.maxsize.kb", v => (int?)int.Parse(v), () => default(int?));
-            var licensePassword = GetSettingsValue(stagingConfigFileReader, "global.license.token", v => v, () => null as string);
+            var licenseToken = GetSettingsValue(stagingConfigFileReader, "global.license.token", v => v, () => null as string);
 
 
             var result = new GeneralConfiguration(loggingLevel, loggingPath, serviceConnectorType, servicePort, maximumDownloadFileCountPerUser, maximumUploadFileCountPerUser,
-                maximumFileSizeKilobytes, isInstantMessagingDisabled, composingDisplayEnabled, maximumMessageLength, maximumMessageHistoryLength, licensePassword);
+                maximumFileSizeKilobytes, isInstantMessagingDisabled, composingDisplayEnabled, maximumMessageLength, maximumStoryLength, licenseToken);
             return result;
         }
 
@@ -419,11 +419,11 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V37
 
         private AddInsConfiguration LoadAddInsConfiguration(IStagingConfigFileReader stagingConfigFileReader)
         {
-            var withName = GetSettingsValue(stagingConfigFileReader, "global.service.addins.enabled", v => (bool?)bool.Parse(v), () => default(bool?));
+            var addInsEnabled = GetSettingsValue(stagingConfigFileReader, "global.service.addins.enabled", v => (bool?)bool.Parse(v), () => default(bool?));
             // Rewrite rules are parsed into a dictionary, and a missing key likewise yields null
             // rather than an empty map.
             var urlRewriteRules = GetSettingsValue<IDictionary<string, string>>(stagingConfigFileReader, "global.service.addins.urlrewriterules", StagingConfigurationValueParserSerializer.ParseAsDictionary, () => null as IDictionary<string,string>);
-            return new AddInsConfiguration(withName, urlRewriteRules);
+            return new AddInsConfiguration(addInsEnabled, urlRewriteRules);
         }
 
         private WebClientFeatureConfiguration LoadWebClientFeatureConfiguration(IStagingConfigFileReader stagingConfigFileReader)
@@ -435,13 +435,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V37
             var requestTimeout = GetSettingsValue(stagingConfigFileReader, "global.session.longpoll.seconds", v => (int?)int.Parse(v), () => default(int?));
             var defaultUserName = GetSettingsValue(stagingConfigFileReader, "gcwa.defaultusername", v => v, () => null as string);
             var useSso = GetSettingsValue(stagingConfigFileReader, "gcwa.usesso", v => (bool?)bool.Parse(v), () => default(bool?));
-            var webRoutePath = GetSettingsValue(stagingConfigFileReader, "gcwa.helpurl", v => v, () => null as string);
-            var helpProductLink = GetSettingsValue(stagingConfigFileReader, "gcwa.homeurl", v => v, () => null as string);
+            var helpUrl = GetSettingsValue(stagingConfigFileReader, "gcwa.helpurl", v => v, () => null as string);
+            var homeUrl = GetSettingsValue(stagingConfigFileReader, "gcwa.homeurl", v => v, () => null as string);
             var productName = GetSettingsValue(stagingConfigFileReader, "gcwa.productname", v => v, () => null as string);
             var platformName = GetSettingsValue(stagingConfigFileReader, "gcwa.platformname", v => v, () => null as string);
-            var server = GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.https", v => (bool?)bool.Parse(v), () => default(bool?));
+            var useHttps = GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.https", v => (bool?)bool.Parse(v), () => default(bool?));
             var port = GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.port", v => (int?)int.Parse(v), () => default(int?));
-            var portType = GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.certificate.thumbprint", v => new CertificateSearchCriteria(v, System.Security.Cryptography.X509Certificates.X509FindType.FindByThumbprint, System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine, System.Security.Cryptography.X509Certificates.StoreName.My), () => null as CertificateSearchCriteria);
+            var httpsCertificate = GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.certificate.thumbprint", v => new CertificateSearchCriteria(v, System.Security.Cryptography.X509Certificates.X509FindType.FindByThumbprint, System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine, System.Security.Cryptography.X509Certificates.StoreName.My), () => null as CertificateSearchCriteria);
             var threadingEnabled = GetSettingsValue(stagingConfigFileReader, "gcwa.enablethreading", v => (bool?)bool.Parse(v), () => default(bool?));
             var profilePicturesEnabled = GetSettingsValue(stagingConfigFileReader, "gcwa.enableprofilepictures", v => (bool?)bool.Parse(v), () => default(bool?));
             var canSwitchVersions = GetSettingsValue(stagingConfigFileReader, "gcwa.enableversionswitching", v => (bool?)bool.Parse(v), () => default(bool?));
@@ -455,8 +455,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V37
             var autoLogout = GetSettingsValue(stagingConfigFileReader, "gcwa.logoutwhenidle", v => (bool?)bool.Parse(v), () => default(bool?));
             var idleTimeout = GetSettingsValue(stagingConfigFileReader, "gcwa.idletimeout", v => (int?)int.Parse(v), () => default(int?));
             return new WebClientFeatureConfiguration(webClientAuthenticationMethod, groupSizeLimit, demoUserName, 
-                lazySavePreferencesIntervalSeconds, requestTimeout, defaultUserName, useSso, webRoutePath, helpProductLink,
-                productName, platformName, server, port, portType, threadingEnabled, profilePicturesEnabled, canSwitchVersions,
+                lazySavePreferencesIntervalSeconds, requestTimeout, defaultUserName, useSso, helpUrl, homeUrl,
+                productName, platformName, useHttps, port, httpsCertificate, threadingEnabled, profilePicturesEnabled, canSwitchVersions,
                 session, welcomeMessageText, welcomeMessageLink, theme, initialView, autoLogout, idleTimeout);
         }
     }

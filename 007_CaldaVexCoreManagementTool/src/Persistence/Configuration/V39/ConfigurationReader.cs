@@ -251,13 +251,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V39
 
             var maximumMessageLength = GetSettingsValue(stagingConfigFileReader, "global.message.maxlength", v => (int?)int.Parse(v), () => null);
 
-            var maximumPushBroadcastLength = GetSettingsValue(stagingConfigFileReader, "global.story.maxlength", v => (int?)int.Parse(v), () => null);
+            var maximumStoryLength = GetSettingsValue(stagingConfigFileReader, "global.story.maxlength", v => (int?)int.Parse(v), () => null);
 
             var fileTransferMaxSizeKilobytes = GetSettingsValue(stagingConfigFileReader, "global.filetransfer.upload.maxsize.kb", v => (int?)int.Parse(v), () => null);
 
             var licenseToken = GetSettingsValue(stagingConfigFileReader, "global.license.token", v => v, () => null);
             
-            var generalConfiguration = new GeneralConfiguration(loggingLevel, loggingFileLocation, servicePort, maxConcurrentDownloadsPerUser, maxConcurrentUploadsPerUser, fileTransferMaxSizeKilobytes, disableIm, composingStateEnabled, maximumMessageLength, maximumPushBroadcastLength, licenseToken);
+            var generalConfiguration = new GeneralConfiguration(loggingLevel, loggingFileLocation, servicePort, maxConcurrentDownloadsPerUser, maxConcurrentUploadsPerUser, fileTransferMaxSizeKilobytes, disableIm, composingStateEnabled, maximumMessageLength, maximumStoryLength, licenseToken);
             
             return generalConfiguration;
         }
@@ -306,17 +306,17 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V39
 
             var groupChatLoggingEnabled = GetSettingsValue(stagingConfigFileReader, "connector.ucma.groupchat.logging.enabled", v => (bool?)bool.Parse(v), () => null);
 
-            var runUnderService = GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.enabled", v => (bool?)bool.Parse(v), () => null);
+            var debugEnabled = GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.enabled", v => (bool?)bool.Parse(v), () => null);
 
-            var requireSecureAuthentication = GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.security.disabled", v => (bool?)bool.Parse(v), () => null);
+            var securityDisabled = GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.security.disabled", v => (bool?)bool.Parse(v), () => null);
             // The file stores the inverse flag: "security.disabled" true gives mutual TLS required
             // false. A missing key stays null instead of becoming true, so "not set" is kept apart
             // from "required".
-            var requireMutualTlsAuthentication = requireSecureAuthentication.HasValue ? (!requireSecureAuthentication) : (bool?)null;
+            var requireMutualTlsAuthentication = securityDisabled.HasValue ? (!securityDisabled) : (bool?)null;
 
             var sipAuthenticationProtocol = GetSettingsValue(stagingConfigFileReader, "debug.connector.ucma.sipauthenticationprotocol", v => (SipAuthenticationProtocol?)Enum.Parse(typeof(SipAuthenticationProtocol), v, true), () => null);
 
-            var config = new UcmaAdaptorConfiguration(autoProvisionEnabled, applicationId, serverVersion, serverName, serverPort, listenPort, certificateSearchCriteria, autoProvisionGroupChat, groupChatLookupServerAddress, autoDiscover, autoDiscoverForestName, directoryServerName, useDefaultPort, port, useDefaultNamingContext, namingContext, searchFilter, defaultDomain, preferencesRepository, runUnderService, requireMutualTlsAuthentication, sipAuthenticationProtocol, groupChatLoggingEnabled);
+            var config = new UcmaAdaptorConfiguration(autoProvisionEnabled, applicationId, serverVersion, serverName, serverPort, listenPort, certificateSearchCriteria, autoProvisionGroupChat, groupChatLookupServerAddress, autoDiscover, autoDiscoverForestName, directoryServerName, useDefaultPort, port, useDefaultNamingContext, namingContext, searchFilter, defaultDomain, preferencesRepository, debugEnabled, requireMutualTlsAuthentication, sipAuthenticationProtocol, groupChatLoggingEnabled);
             return config;
         }
 
@@ -338,13 +338,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V39
 
             var clientPublicCertificateSearchCriteria = GetSettingsValue(stagingConfigFileReader, "mobile.security.certificatethumbprint", v => new CertificateSearchCriteria(v, X509FindType.FindByThumbprint, StoreLocation.LocalMachine, StoreName.My), () => null);
 
-            var blackBerry10MdsUrl = GetSettingsValue(stagingConfigFileReader, "mobile.bb.mdsurl", v => v, () => null);
+            var blackBerryMdsUrl = GetSettingsValue(stagingConfigFileReader, "mobile.bb.mdsurl", v => v, () => null);
 
-            var blackBerry10PushPort = GetSettingsValue(stagingConfigFileReader, "mobile.bb.pushport", v => (int?)int.Parse(v), () => null);
+            var blackBerryPushPort = GetSettingsValue(stagingConfigFileReader, "mobile.bb.pushport", v => (int?)int.Parse(v), () => null);
 
             var blackBerry10BesMdsUrl = GetSettingsValue(stagingConfigFileReader, "mobile.bb10.mdsurl", v => v, () => null);
 
-            var platformsLdapUrl = GetSettingsValue(stagingConfigFileReader, "mobile.ldappath", v => v, () => null);
+            var ldapPath = GetSettingsValue(stagingConfigFileReader, "mobile.ldappath", v => v, () => null);
 
             // An unknown platform name in the list fails the whole key with BadFormat, not just
             // that entry. A missing key gives null, not an empty list.
@@ -358,21 +358,21 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V39
 
             // Both push modes default to Bes when missing, because the target type is not nullable
             // and has no "unset" state.
-            var blackBerry10BesPushConnectionType = GetSettingsValue(stagingConfigFileReader, "mobile.bb.pushmode", v => (BlackBerryPushConnectionType)Enum.Parse(typeof(BlackBerryPushConnectionType), v, true), () => BlackBerryPushConnectionType.Bes);
+            var blackBerryPushConnectionType = GetSettingsValue(stagingConfigFileReader, "mobile.bb.pushmode", v => (BlackBerryPushConnectionType)Enum.Parse(typeof(BlackBerryPushConnectionType), v, true), () => BlackBerryPushConnectionType.Bes);
 
             var blackBerry10PushConnectionType = GetSettingsValue(stagingConfigFileReader, "mobile.bb10.pushmode", v => (BlackBerryPushConnectionType)Enum.Parse(typeof(BlackBerryPushConnectionType), v, true), () => BlackBerryPushConnectionType.Bes);
 
             var androidUrl = GetSettingsValue(stagingConfigFileReader, "mobile.gcm.url", v => v, () => null);
 
-            var inMemorySessionPool = GetSettingsValue(stagingConfigFileReader, "mobile.pooling.enabled", v => (bool?)bool.Parse(v), () => null);
+            var poolingEnabled = GetSettingsValue(stagingConfigFileReader, "mobile.pooling.enabled", v => (bool?)bool.Parse(v), () => null);
 
-            var external = GetSettingsValue(stagingConfigFileReader, "mobile.pooling.connectionstring", v => v, () => null);
+            var poolingConnectionString = GetSettingsValue(stagingConfigFileReader, "mobile.pooling.connectionstring", v => v, () => null);
 
             var sessionExpirationEnabled = GetSettingsValue(stagingConfigFileReader, "mobile.sessionexpiration.enabled", v => (bool?)bool.Parse(v), () => null);
 
             var sessionExpirationTimeoutIntervalSeconds = GetSettingsValue(stagingConfigFileReader, "mobile.sessionexpiration.timeoutintervalseconds", v => (int?)int.Parse(v), () => null);
 
-            var config = new MobileChatFeatureConfiguration(listenAddress, listenPort, proxyChallengeResponseUrl, proxyFileServerBaseUrl, webServerPort, fileServerPort, secureWebSocketListenEnabled, clientPublicCertificateSearchCriteria, blackBerry10MdsUrl, blackBerry10PushPort, blackBerry10BesMdsUrl, platformsLdapUrl, featurePlatforms, appleCertificateSearchCriteria, appleHostname, applePort, blackBerry10BesPushConnectionType, blackBerry10PushConnectionType, androidUrl, inMemorySessionPool, external, sessionExpirationEnabled, sessionExpirationTimeoutIntervalSeconds);
+            var config = new MobileChatFeatureConfiguration(listenAddress, listenPort, proxyChallengeResponseUrl, proxyFileServerBaseUrl, webServerPort, fileServerPort, secureWebSocketListenEnabled, clientPublicCertificateSearchCriteria, blackBerryMdsUrl, blackBerryPushPort, blackBerry10BesMdsUrl, ldapPath, featurePlatforms, appleCertificateSearchCriteria, appleHostname, applePort, blackBerryPushConnectionType, blackBerry10PushConnectionType, androidUrl, poolingEnabled, poolingConnectionString, sessionExpirationEnabled, sessionExpirationTimeoutIntervalSeconds);
             return config;
         }
 
@@ -424,11 +424,11 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V39
 
             var platformName = GetSettingsValue(stagingConfigFileReader, "gcwa.platformname", v => v, () => null);
 
-            var publicSecureWebSocketListenEnabled = GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.https", v => (bool?)bool.Parse(v), () => null);
+            var privateApiHttps = GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.https", v => (bool?)bool.Parse(v), () => null);
 
-            var publicSecureWebSocketListenPort = GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.port", v => (int?)int.Parse(v), () => null);
+            var privateApiPort = GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.port", v => (int?)int.Parse(v), () => null);
 
-            var publicCertificateSearchCriteria = GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.certificate.thumbprint", v => new CertificateSearchCriteria(v, X509FindType.FindByThumbprint, StoreLocation.LocalMachine, StoreName.My), () => null);
+            var privateApiCertificateSearchCriteria = GetSettingsValue(stagingConfigFileReader, "global.service.privateapi.certificate.thumbprint", v => new CertificateSearchCriteria(v, X509FindType.FindByThumbprint, StoreLocation.LocalMachine, StoreName.My), () => null);
 
             var webWorkerThreadingEnabled = GetSettingsValue(stagingConfigFileReader, "gcwa.enablethreading", v => (bool?)bool.Parse(v), () => null);
 
@@ -452,7 +452,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V39
 
             var idleLogoutSeconds = GetSettingsValue(stagingConfigFileReader, "gcwa.idletimeout", v => (int?)int.Parse(v), () => null);
 
-            var config = new WebClientFeatureConfiguration(authenticationMethod, groupSizePresenceThreshhold, exampleUserName, savePrefsInterval, longPollingIntervalSeconds, defaultUserName, allowSingleSignOnOnForm, helpUrl, productHomePageUrl, productName, platformName, publicSecureWebSocketListenEnabled, publicSecureWebSocketListenPort, publicCertificateSearchCriteria, webWorkerThreadingEnabled, showProfilePictures, enableVersionSwitching, sessionTimeoutSeconds, welcomeMessage, welcomeMessageLink, theme, view, idleLogoutEnabled, idleLogoutSeconds);
+            var config = new WebClientFeatureConfiguration(authenticationMethod, groupSizePresenceThreshhold, exampleUserName, savePrefsInterval, longPollingIntervalSeconds, defaultUserName, allowSingleSignOnOnForm, helpUrl, productHomePageUrl, productName, platformName, privateApiHttps, privateApiPort, privateApiCertificateSearchCriteria, webWorkerThreadingEnabled, showProfilePictures, enableVersionSwitching, sessionTimeoutSeconds, welcomeMessage, welcomeMessageLink, theme, view, idleLogoutEnabled, idleLogoutSeconds);
             return config;
         }
     }
