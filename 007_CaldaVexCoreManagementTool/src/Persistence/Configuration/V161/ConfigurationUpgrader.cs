@@ -214,11 +214,11 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V161
 
         private static V161Model.MobileChatFeatureConfiguration UpgradeMobileChatFeatureConfiguration(V311Model.MobileChatFeatureConfiguration previous)
         {
-            string mobileDeviceManagementMdsHostname = previous.Hostname;
-            int? mobileDeviceManagementMsmqPort = previous.SocketServerPort;
+            string hostName = previous.Hostname;
+            int? socketServerPort = previous.SocketServerPort;
             string proxyBaseUrl = previous.FileServerProxyBaseUrl;
-            int? mobileDeviceManagementRemotingPort = previous.SessionServicePort;
-            bool? mobileDeviceManagementMsmqTlsEnabled = previous.SocketServerSecurityEnabled;
+            int? sessionServicePort = previous.SessionServicePort;
+            bool? socketServerSecurityEnabled = previous.SocketServerSecurityEnabled;
             int? identificationServicePort = previous.IdentificationServicePort;
             V161Model.CertificateSearchCriteria certificate = UpgradeCertificateSearchCriteria(previous.SocketServerCertificate);
             V161Model.CertificateSearchCriteria sessionServiceCertificate = UpgradeCertificateSearchCriteria(previous.SessionServiceCertificate);
@@ -226,8 +226,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V161
             V161Model.CertificateSearchCriteria identificationServiceCertificate = UpgradeCertificateSearchCriteria(previous.IdentificationServiceCertificate);
             bool? sessionServiceOverrideConfiguration = previous.SessionServiceOverrideConfiguration;
             // This value is not read from the previous configuration, so every upgraded
-            // configuration has message pipe TLS switched on whatever it was before.
-            bool? enableMessagePipeTls = true; // Per XDEV-2285, default to true moving to v160.
+            // configuration has session service security switched on whatever it was before.
+            bool? sessionServiceSecurityEnabled = true; // Per XDEV-2285, default to true moving to v160.
             bool? isAppTunnelLongpollingEnabled = previous.IsAppTunnelLongpollingEnabled;
             // Each platform is mapped in turn. An unknown platform throws inside the mapper, which
             // aborts the upgrade rather than silently dropping it, because the mapper never
@@ -244,27 +244,26 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V161
             string poolingConnectionString = previous.PoolingConnectionString;
             bool? sessionExpirationEnabled = previous.SessionExpirationEnabled;
             int? sessionExpirationTimeoutInterval = previous.SessionExpirationTimeoutInterval;
-            // Both transport settings are fixed here and ignore the previous configuration. The
-            // SignalR transport is always on and long-polling failover is always off after the
-            // upgrade, even though isAppTunnelLongpollingEnabled is still carried over from the
-            // previous value.
-            bool? useSignalrTransport = true; // Per XDEV-7611, default to true moving to v160.2.0
-            bool? enableLongpollingFailover = false; // Per XDEV-7611, default to false moving to v160.2.0
+            // Both policy settings are fixed here and ignore the previous configuration. Copy and
+            // paste is always disabled and notification message previews are always allowed after
+            // the upgrade.
+            bool? copyPasteDisabled = true; // Per XDEV-7611, default to true moving to v160.2.0
+            bool? notificationMessagePreviewDisabled = false; // Per XDEV-7611, default to false moving to v160.2.0
 
             // The argument order differs from the order of the locals above. Keep it in line with
             // the V161 constructor's parameter order.
             V161Model.MobileChatFeatureConfiguration upgraded = new V161Model.MobileChatFeatureConfiguration(
-                mobileDeviceManagementMdsHostname,
-                mobileDeviceManagementMsmqPort,
+                hostName,
+                socketServerPort,
                 proxyBaseUrl,
                 identificationServicePort,
-                mobileDeviceManagementRemotingPort,
-                mobileDeviceManagementMsmqTlsEnabled,
+                sessionServicePort,
+                socketServerSecurityEnabled,
                 certificate,
                 identificationServiceSecurityEnabled,
                 identificationServiceCertificate,
                 sessionServiceOverrideConfiguration,
-                enableMessagePipeTls,
+                sessionServiceSecurityEnabled,
                 sessionServiceCertificate,
                 blackBerry10MdsPushServiceUrl,
                 supportedPlatforms,
@@ -278,8 +277,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V161
                 poolingConnectionString,
                 sessionExpirationEnabled,
                 sessionExpirationTimeoutInterval,
-                useSignalrTransport,
-                enableLongpollingFailover
+                copyPasteDisabled,
+                notificationMessagePreviewDisabled
             );
 
             return upgraded;

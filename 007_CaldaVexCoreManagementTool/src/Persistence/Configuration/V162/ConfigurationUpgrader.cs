@@ -256,7 +256,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V162
         private static MobileChatFeatureConfiguration UpgradeMobileChatFeatureConfiguration(
             V161.MobileChatFeatureConfiguration previous)
         {
-            string hostnameForSslCertificate = previous.Hostname;
+            string hostName = previous.Hostname;
             int? socketServerPort = previous.SocketServerPort;
             string fileServerProxyBaseUrl = previous.FileServerProxyBaseUrl;
             int? sessionServicePort = previous.SessionServicePort;
@@ -269,10 +269,10 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V162
             bool? isIdentificationServiceSecure = previous.IdentificationServiceSecurityEnabled;
             CertificateSearchCriteria identificationServiceCertificate = UpgradeCertificateSearchCriteria(
                 previous.IdentificationServiceCertificate);
-            bool? overrideDefaultWebClient = previous.SessionServiceOverrideConfiguration;
+            bool? sessionServiceOverrideConfiguration = previous.SessionServiceOverrideConfiguration;
             // The previous flag is copied unchanged into the value passed as the long-polling
             // argument. Its true or false meaning is kept exactly as it was stored.
-            bool? isAppTunnelLongpollingDisabled = previous.IsAppTunnelLongpollingEnabled;
+            bool? isAppTunnelLongpollingEnabled = previous.IsAppTunnelLongpollingEnabled;
             // A null list stays null and an empty list becomes an empty list. One unknown platform
             // throws ArgumentException, which fails the whole upgrade rather than dropping that
             // entry.
@@ -281,12 +281,12 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V162
                 .Where((identifier) => identifier != null)
                 .Select((identifier) => identifier.Value)
                 .ToList();
-            // The previous certificate, hostname and port fields are carried into the BlackBerry
-            // 10 MDS client arguments as they are, with no change of value.
-            CertificateSearchCriteria blackBerry10MdsClientCertificate =
+            // The previous APNs certificate, hostname and port are carried over as they are, with
+            // no change of value.
+            CertificateSearchCriteria apnsCertificate =
                 UpgradeCertificateSearchCriteria(previous.ApnsCertificate);
-            string blackBerry10MdsClientHostname = previous.ApnsHostname;
-            int? blackBerry10MdsClientPort = previous.ApnsPort;
+            string apnsHostname = previous.ApnsHostname;
+            int? apnsPort = previous.ApnsPort;
             string blackBerry10MdsPushServiceUrl = previous.BlackBerry10MdsPushServiceUrl;
             BlackBerryPushConnectionType? blackBerry10PushConnectionType = UpgradeBlackBerryPushConnectionType(
                 previous.BlackBerry10PushConnectionType);
@@ -301,13 +301,13 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V162
 
             // This option has no counterpart in the previous model. Every upgraded configuration
             // starts with it set to false.
-            const bool customLogoutHeaderFlag = false;
+            const bool notificationConversationInformationDisabled = false;
 
             // The argument order differs from the order of the locals above, for example
             // identificationServicePort comes before sessionServicePort. Match each position to
             // the constructor rather than to the reads.
             var current = new MobileChatFeatureConfiguration(
-                hostnameForSslCertificate,
+                hostName,
                 socketServerPort,
                 fileServerProxyBaseUrl,
                 identificationServicePort,
@@ -316,15 +316,15 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V162
                 socketServerCertificate,
                 isIdentificationServiceSecure,
                 identificationServiceCertificate,
-                overrideDefaultWebClient,
+                sessionServiceOverrideConfiguration,
                 isSessionServiceSecurityEnabled,
                 sessionServiceCertificate,
                 blackBerry10MdsPushServiceUrl,
                 supportedPlatforms,
-                blackBerry10MdsClientCertificate,
-                blackBerry10MdsClientHostname,
-                blackBerry10MdsClientPort,
-                isAppTunnelLongpollingDisabled,
+                apnsCertificate,
+                apnsHostname,
+                apnsPort,
+                isAppTunnelLongpollingEnabled,
                 blackBerry10PushConnectionType,
                 androidPushServiceUrl,
                 isPoolingEnabled,
@@ -333,7 +333,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V162
                 sessionExpirationTimeoutInterval,
                 copyPasteDisabled,
                 notificationMessagePreviewDisabled,
-                customLogoutHeaderFlag);
+                notificationConversationInformationDisabled);
             return current;
         }
 

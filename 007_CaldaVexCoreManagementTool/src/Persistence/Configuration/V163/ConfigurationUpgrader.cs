@@ -179,9 +179,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V163
             var apnsCertificate = UpgradeCertificateSearchCriteria(previous.ApnsCertificate);
             var apnsHostname = previous.ApnsHostname;
             var apnsPort = previous.ApnsPort;
-            // The previous schema has no third-party push server option, so upgraded settings
-            // always start with it turned off.
-            var usesThirdPartyPushServer = false;
+            // The previous schema has no option to turn off the APNs certificate revocation check,
+            // so upgraded settings always start with it false.
+            var isApnsCertificateRevocationCheckDisabled = false;
             var blackBerry10MdsPushServiceUrl = previous.BlackBerry10MdsPushServiceUrl;
             var blackBerry10PushConnectionType = UpgradeBlackBerryPushConnectionType(previous.BlackBerry10PushConnectionType);
             var androidPushServiceUrl = previous.AndroidPushServiceUrl;
@@ -206,7 +206,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V163
                 sessionServiceCertificate: sessionServiceCertificate,
                 supportedPlatforms: supportedPlatforms,
                 apnsCertificate: apnsCertificate,
-                apnsHostName: apnsHostname, apnsPort: apnsPort, isApnsCertificateRevocationCheckDisabled: usesThirdPartyPushServer,
+                apnsHostName: apnsHostname, apnsPort: apnsPort, isApnsCertificateRevocationCheckDisabled: isApnsCertificateRevocationCheckDisabled,
                 blackBerry10MdsPushServiceUrl: blackBerry10MdsPushServiceUrl,
                 blackBerry10PushConnectionType: blackBerry10PushConnectionType,
                 androidPushServiceUrl: androidPushServiceUrl, poolingEnabled: isPoolingEnabled,

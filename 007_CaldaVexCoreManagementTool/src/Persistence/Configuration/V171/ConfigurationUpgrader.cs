@@ -668,9 +668,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171
             // the upgrade.
             var debugAuthenticationProtocol = UpgradeSipAuthenticationProtocol(previous.DebugAuthenticationProtocol);
             var groupChatSdkLoggingEnabled = previous.GroupChatSdkLoggingEnabled;
-            // Network service credentials are always disabled in the upgraded adaptor
-            // configuration, whatever the previous configuration held.
-            var useNetworkServiceCredentials = false;
+            // Conversation history is always disabled in the upgraded adaptor configuration,
+            // whatever the previous configuration held.
+            var isConversationHistoryEnabled = false;
             var activeDirectoryDefaultDomain = previous.ActiveDirectoryDefaultDomain;
 
             // activeDirectoryDefaultDomain is passed between searchFilter and
@@ -704,7 +704,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171
                 isDebugTransportSecure,
                 debugAuthenticationProtocol,
                 groupChatSdkLoggingEnabled,
-                useNetworkServiceCredentials);
+                isConversationHistoryEnabled);
 
             return current;
         }
@@ -786,9 +786,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171
             var poolingConnectionString = previous.PoolingConnectionString;
             var sessionExpirationEnabled = previous.SessionExpirationEnabled;
             var sessionExpirationTimeoutInterval = previous.SessionExpirationTimeoutInterval;
-            // The new secure screen setting takes the previous copy/paste-disabled flag as its
-            // value.
-            var secureScreenEnabled = previous.CopyPasteDisabled;
+            // The copy/paste-disabled flag keeps its previous value.
+            var copyPasteDisabled = previous.CopyPasteDisabled;
             var notificationMessagePreviewDisabled = previous.NotificationMessagePreviewDisabled;
             var notificationConversationInformationDisabled = previous.NotificationConversationInformationDisabled;
 
@@ -819,7 +818,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171
                 poolingConnectionString,
                 sessionExpirationEnabled,
                 sessionExpirationTimeoutInterval,
-                secureScreenEnabled,
+                copyPasteDisabled,
                 notificationMessagePreviewDisabled,
                 notificationConversationInformationDisabled);
 
@@ -882,9 +881,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171
             var authenticationTokenSigningCertificate = UpgradeAuthenticationTokenSigningCertificate(
                 httpsCertificate,
                 ucmaAdaptorConfiguration.Certificate);
-            // Audio and video are always off after this upgrade, whatever the previous
-            // configuration held.
-            var isAudioVideoEnabled = false;
+            // Authentication mechanism selection is always off after this upgrade, whatever the
+            // previous configuration held.
+            var isAuthenticationMechanismSelectionEnabled = false;
 
             // The arguments are positional up to the named ones at the end. Several adjacent
             // parameters share a type (strings, bools, timeouts), so a reordering would compile
@@ -920,7 +919,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V171
                 authenticationTokenSigningCertificate,
                 logOffRedirectUrl: null,
                 authenticationFailureRedirectUrl: null,
-                isAuthenticationMechanismSelectionEnabled: isAudioVideoEnabled);
+                isAuthenticationMechanismSelectionEnabled: isAuthenticationMechanismSelectionEnabled);
 
             return current;
         }

@@ -144,9 +144,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V172
             var hostname = previous.Hostname;
             var socketServerPort = previous.SocketServerPort;
             var fileServerProxyBaseUrl = previous.FileServerProxyBaseUrl;
-            // The previous format had no separate long-polling proxy URL, so it starts out equal
-            // to the file server proxy URL.
-            var longPollingProxyBaseUrl = fileServerProxyBaseUrl;
+            // The previous format had no separate session service proxy URL, so it starts out
+            // equal to the file server proxy URL.
+            var sessionServiceProxyBaseUrl = fileServerProxyBaseUrl;
             var sessionServicePort = previous.SessionServicePort;
             var socketServerSecurityEnabled = previous.SocketServerSecurityEnabled;
             var identificationServicePort = previous.IdentificationServicePort;
@@ -179,7 +179,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V172
             var notificationMessagePreviewDisabled = previous.NotificationMessagePreviewDisabled;
             var notificationConversationInformationDisabled = previous.NotificationConversationInformationDisabled;
 
-            var upgraded = new V172Model.MobileChatFeatureConfiguration(hostname, socketServerPort, fileServerProxyBaseUrl, longPollingProxyBaseUrl, identificationServicePort, sessionServicePort, socketServerSecurityEnabled, socketServerCertificate, identificationServiceSecurityEnabled, identificationServiceCertificate, sessionServiceOverrideConfiguration, sessionServiceSecurityEnabled, sessionServiceCertificate, tokenSigningCertificate, supportedPlatforms, apnsCertificate, apnsHostname, apnsPort, isApnsCertificateRevocationCheckDisabled, isLongpollingEnabled, androidPushServiceUrl, poolingEnabled, poolingConnectionString, sessionExpirationEnabled, sessionExpirationTimeoutInterval, copyPasteDisabled, notificationMessagePreviewDisabled, notificationConversationInformationDisabled);
+            var upgraded = new V172Model.MobileChatFeatureConfiguration(hostname, socketServerPort, fileServerProxyBaseUrl, sessionServiceProxyBaseUrl, identificationServicePort, sessionServicePort, socketServerSecurityEnabled, socketServerCertificate, identificationServiceSecurityEnabled, identificationServiceCertificate, sessionServiceOverrideConfiguration, sessionServiceSecurityEnabled, sessionServiceCertificate, tokenSigningCertificate, supportedPlatforms, apnsCertificate, apnsHostname, apnsPort, isApnsCertificateRevocationCheckDisabled, isLongpollingEnabled, androidPushServiceUrl, poolingEnabled, poolingConnectionString, sessionExpirationEnabled, sessionExpirationTimeoutInterval, copyPasteDisabled, notificationMessagePreviewDisabled, notificationConversationInformationDisabled);
             return upgraded;
         }
 

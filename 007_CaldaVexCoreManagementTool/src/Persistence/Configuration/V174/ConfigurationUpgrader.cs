@@ -71,7 +71,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
       // null SupportedModalities throws here straight away.
       var supportedModalities = previous.SupportedModalities.Select(UpgradeSupportedModalitiesIdentifier);
       // This is always set to InstantMessaging alone, whatever the previous configuration held.
-      var supportedInformationOnGetSettings = SupportedModalitiesIdentifier.InstantMessaging.ToEnumerable();
+      var optionalModalities = SupportedModalitiesIdentifier.InstantMessaging.ToEnumerable();
       var maximumConcurrentDownloads = previous.MaximumConcurrentDownloads;
       var maximumConcurrentUploads = previous.MaximumConcurrentUploads;
       var maximumMessageLength = previous.MaximumMessageLength;
@@ -80,17 +80,17 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
       var licenseToken = previous.LicenseToken;
       var isHttpProxyEnabled = previous.IsHttpProxyEnabled;
       var systemProxyOption = previous.UseSystemDefaultProxy;
-      var sessionServiceProxyAddress = previous.ProxyAddress;
+      var proxyAddress = previous.ProxyAddress;
       var proxyBypassList = previous.ProxyBypassList;
 
       var result = new GeneralConfiguration(loggingLevel, logFileLocation, infoServicePort,
         maximumConcurrentDownloads, maximumConcurrentUploads, maximumUploadFileSizeInKb,
-        supportedModalities, supportedInformationOnGetSettings, isComposingStateEnabled, maximumMessageLength,
+        supportedModalities, optionalModalities, isComposingStateEnabled, maximumMessageLength,
         maximumStoryLength
         , licenseToken
         , isHttpProxyEnabled
         , systemProxyOption
-        , sessionServiceProxyAddress
+        , proxyAddress
         , proxyBypassList);
       return result;
     }
@@ -131,7 +131,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
       var saveConversationHistory = previous.IsConversationHistorySavingEnabled;
       var loadConversationHistory = previous.IsConversationHistoryLoadingEnabled;
       // This setting is new in V174 and starts unset after an upgrade.
-      var tokenForwardHttpHeader = default(string);
+      var customPreferencesRepositoryDirectory = default(string);
 
       var result = new UcmaAdaptorConfiguration(isAutoProvisioningEnabled, autoProvisioningApplicationId, serverVersion, serverName, serverPort
         , listenPort
@@ -158,7 +158,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
         , groupChatSdkLoggingEnabled
         , saveConversationHistory
         , loadConversationHistory
-        , tokenForwardHttpHeader);
+        , customPreferencesRepositoryDirectory);
       return result;
     }
 
@@ -213,7 +213,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
       var apnsPort = previous.ApnsPort;
       var isApnsCertificateRevocationCheckDisabled = previous.IsApnsCertificateRevocationCheckDisabled;
       // This setting is new in V174 and starts unset after an upgrade.
-      var isApnsSandboxEnabled = default(bool?);
+      var isApnsEnabled = default(bool?);
       var androidPushServiceUrl = previous.AndroidPushServiceUrl;
       var isDatabasePoolingEnabled = previous.PoolingEnabled;
       var databaseConnectionString = previous.PoolingConnectionString;
@@ -239,7 +239,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
         , apnsHostname
         , apnsPort
         , isApnsCertificateRevocationCheckDisabled
-        , isApnsSandboxEnabled
+        , isApnsEnabled
         , isDeviceRegistrationHttpPollingModeEnabled
         , androidPushServiceUrl
         , isDatabasePoolingEnabled

@@ -135,10 +135,10 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
             var customPreferencesRepositoryDirectory = previous.CustomPreferencesRepositoryDirectory;
             // The four settings below are new in this format and have no earlier counterpart, so
             // the upgrade leaves them null rather than inventing values.
-            bool? firstNewSetting = null;
-            bool? secondNewSetting = null;
-            IEnumerable<string> newStringListSetting = null;
-            string newStringSetting = null;
+            bool? isAutodiscoverExchangeWebServicesEnabled = null;
+            bool? useDefaultExchangeAutodiscoverUrls = null;
+            IEnumerable<string> exchangeAutodiscoverUrls = null;
+            string exchangeWebServicesUrl = null;
 
             // Argument order follows the new constructor. The four new settings go last, in the
             // order they are declared above.
@@ -153,8 +153,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
                 activeDirectoryRestrictedGroupDistinguishedName, localPreferencesRepositoryDirectory,
                 localServerHostname, debugEnabled, isDebugTransportSecure, debugAuthenticationProtocol,
                 groupChatSdkLoggingEnabled, isConversationHistorySavingEnabled, isConversationHistoryLoadingEnabled,
-                customPreferencesRepositoryDirectory, firstNewSetting, secondNewSetting, newStringListSetting,
-                newStringSetting);
+                customPreferencesRepositoryDirectory, isAutodiscoverExchangeWebServicesEnabled,
+                useDefaultExchangeAutodiscoverUrls, exchangeAutodiscoverUrls, exchangeWebServicesUrl);
             return upgraded;
         }
 

@@ -125,9 +125,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
             string serverName = previous.ServerName;
             int? serverPort = previous.ServerPort;
             V181_Model.UcmaServerVersion? ucmaServerVersion = UpgradeUcmaServerVersion(previous.ServerVersion);
-            // The old debug-transport flag is inverted into the new encryption flag. An unset old
-            // value leaves the new one unset instead of defaulting it.
-            bool? encryptDebugTraffic = previous.IsDebugTransportSecure.HasValue
+            // The old debug-transport flag is inverted into the new security-disabled flag. An
+            // unset old value leaves the new one unset instead of defaulting it.
+            bool? isUntrustedConnectionTransportSecurityDisabled = previous.IsDebugTransportSecure.HasValue
                 ? (bool?) !previous.IsDebugTransportSecure.Value
                 : null;
             bool? isGroupChatAutoProvisioningEnabled = previous.IsGroupChatAutoProvisioningEnabled;
@@ -186,7 +186,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
                 localPreferencesRepositoryDirectory,
                 localServerHostname,
                 previous.IsDebugEnabled,
-                encryptDebugTraffic,
+                isUntrustedConnectionTransportSecurityDisabled,
                 UpgradeSipAuthenticationProtocol(
                     previous.DebugAuthenticationProtocol),
                 groupChatSdkLoggingEnabled,
@@ -212,9 +212,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
             int? port = previous.Port;
             V181_Model.CertificateSearchCriteria certificateSearchCriteria =
                 UpgradeCertificateSearchCriteria(previous.HttpsCertificate);
-            // The old HTTPS flag is stored inverted as the revocation-check-disabled flag. For
+            // The old HTTPS flag is stored inverted as the security-disabled flag. For
             // example, UseHttps true gives false, and null stays null.
-            bool? httpsCertificateRevocationCheckDisabled = previous.UseHttps.HasValue
+            bool? securityDisabled = previous.UseHttps.HasValue
                 ? (bool?) !previous.UseHttps.Value
                 : null;
             string encryptionKey = previous.EncryptionKey;
@@ -224,7 +224,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
                 foundationApiAuthenticationMethod,
                 port,
                 certificateSearchCriteria,
-                httpsCertificateRevocationCheckDisabled,
+                securityDisabled,
                 encryptionKey);
         }
 
@@ -243,7 +243,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
             int? sessionServicePort = previous.SessionServicePort;
             // This and the other security flags in this method are written inverted. Each old true
             // becomes false, and each unset value stays unset.
-            bool? socketServerCertificateRevocationCheckDisabled = previous.SocketServerSecurityEnabled.HasValue
+            bool? socketServerSecurityDisabled = previous.SocketServerSecurityEnabled.HasValue
                 ? (bool?) !previous.SocketServerSecurityEnabled.Value
                 : null;
             int? identificationServicePort = previous.IdentificationServicePort;
@@ -251,7 +251,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
                 UpgradeCertificateSearchCriteria(previous.SocketServerCertificate);
             V181_Model.CertificateSearchCriteria sessionServiceSslCertificate =
                 UpgradeCertificateSearchCriteria(previous.SessionServiceCertificate);
-            bool? identificationServiceCertificateRevocationCheckDisabled =
+            bool? identificationServiceSecurityDisabled =
                 previous.IdentificationServiceSecurityEnabled.HasValue
                     ? (bool?) !previous.IdentificationServiceSecurityEnabled.Value
                     : null;
@@ -274,7 +274,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
             bool? apnsCertificateRevocationCheckDisabled = previous.IsApnsCertificateRevocationCheckDisabled;
             // The old APNs flag is inverted into the new one, so a stored true becomes false. The
             // revocation flag just above is copied without inversion.
-            bool? enableApnsSupport = previous.IsApnsEnabled.HasValue
+            bool? isApnsDisabled = previous.IsApnsEnabled.HasValue
                 ? (bool?) !previous.IsApnsEnabled.Value
                 : null;
             string androidPushServiceUrl = previous.AndroidPushServiceUrl;
@@ -282,9 +282,9 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
             string connectionPoolingProperties = previous.PoolingConnectionString;
             bool? sessionExpirationEnabled = previous.SessionExpirationEnabled;
             int? sessionExpirationTimeoutInterval = previous.SessionExpirationTimeoutInterval;
-            // The session service security flag is inverted into the new HTTPS flag. Null passes
-            // through as null.
-            bool? useHttpsForSessionServiceCommunication = previous.SessionServiceSecurityEnabled.HasValue
+            // The session service security flag is inverted into the new security-disabled flag.
+            // Null passes through as null.
+            bool? sessionServiceSecurityDisabled = previous.SessionServiceSecurityEnabled.HasValue
                 ? (bool?) !previous.SessionServiceSecurityEnabled.Value
                 : null;
             bool? copyPasteDisabled = previous.CopyPasteDisabled;
@@ -299,12 +299,12 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
                 sessionServiceProxyBaseUrl,
                 identificationServicePort,
                 sessionServicePort,
-                socketServerCertificateRevocationCheckDisabled,
+                socketServerSecurityDisabled,
                 socketServerSslCertificate,
-                identificationServiceCertificateRevocationCheckDisabled,
+                identificationServiceSecurityDisabled,
                 identificationServiceSslCertificate,
                 previous.SessionServiceOverrideConfiguration,
-                useHttpsForSessionServiceCommunication,
+                sessionServiceSecurityDisabled,
                 sessionServiceSslCertificate,
                 authenticationTokenSigningCertificate,
                 mobileChatPlatforms,
@@ -312,7 +312,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
                 apnsHostname,
                 apnsPort,
                 apnsCertificateRevocationCheckDisabled,
-                enableApnsSupport,
+                isApnsDisabled,
                 isLongpollingEnabled,
                 androidPushServiceUrl,
                 externalConnectionPoolingEnabled,

@@ -38,7 +38,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V188
             try
             {
                 var generalConfiguration = UpgradeGeneralConfiguration(previous.General);
-                var nmsServiceConfiguration = UpgradeUcmaAdaptorConfiguration(previous.UcmaAdaptor);
+                var ucmaAdaptorConfiguration = UpgradeUcmaAdaptorConfiguration(previous.UcmaAdaptor);
                 var apiFeatureConfiguration = UpgradeFoundationApiFeatureConfiguration(previous.FoundationApiFeature);
                 var mobileChatFeatureConfiguration = UpgradeMobileChatFeatureConfiguration(previous.MobileChatFeature);
                 var webClientFeatureConfiguration = UpgradeWebClientFeatureConfiguration(previous.WebClientFeature);
@@ -51,7 +51,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V188
                 var upgraded = new VersionTwo(
                     apiFeatureConfiguration,
                     generalConfiguration,
-                    nmsServiceConfiguration,
+                    ucmaAdaptorConfiguration,
                     mobileChatFeatureConfiguration,
                     webClientFeatureConfiguration,
                     addInsConfiguration,

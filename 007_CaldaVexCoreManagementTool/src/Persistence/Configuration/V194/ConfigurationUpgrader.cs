@@ -141,10 +141,10 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
             var serverVersion = previous.ServerVersion;
             // A null server version stays null, and an unknown version throws an
             // ArgumentException.
-            var upgradedPhoneServerVersion = UpgradeUcmaServerVersion(serverVersion);
+            var upgradedServerVersion = UpgradeUcmaServerVersion(serverVersion);
             // V19.3 names this setting IsUntrustedConnectionTransportSecurityDisabled. It is
             // passed on as the transport security flag for the untrusted connection.
-            var xmppSecurityDisabled = previous.IsUntrustedConnectionTransportSecurityDisabled;
+            var untrustedConnectionTransportSecurityDisabled = previous.IsUntrustedConnectionTransportSecurityDisabled;
             var lookupServerAddress = previous.LookupServerAddress;
             var isGroupChatAutoProvisioningEnabled = previous.IsGroupChatAutoProvisioningEnabled;
             var untrustedAuthenticationMechanismProtocol = previous.UntrustedConnectionAuthenticationProtocol;
@@ -182,18 +182,18 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
             var idleSessionTimeout = previous.IdleSessionTimeout;
             var awaySessionTimeout = previous.AwaySessionTimeout;
             var declineIncomingConversationsWhileAway = previous.DeclineIncomingConversationsWhileAway;
-            // V19.3 has no setting for this, so every upgraded configuration starts with
-            // PowerPoint app sharing not disabled.
-            var powerpointAppShareDisabled = false; 
-            // V19.3 has no publishing resources setting, so the upgraded configuration starts with
-            // an empty set rather than null.
-            var enabledPublishingResources = EnumerableUtilities.CreateEnumerable<string>();
+            // V19.3 has no setting for this, so every upgraded configuration starts without
+            // multiple group chat pools.
+            var useMultipleGroupChatPools = false; 
+            // V19.3 has no pool addresses setting, so the upgraded configuration starts with an
+            // empty set rather than null.
+            var poolAddresses = EnumerableUtilities.CreateEnumerable<string>();
             // Arguments are passed by position, so this order must match the V19.4
             // UcmaAdaptorConfiguration constructor. It differs from the order in which the values
             // are read above.
             return new UcmaAdaptorConfiguration(isAutoProvisioningEnabled,
                                                 autoProvisioningApplicationId,
-                                                upgradedPhoneServerVersion,
+                                                upgradedServerVersion,
                                                 serverName,
                                                 serverPort,
                                                 listenPort,
@@ -215,7 +215,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
                                                 localPreferencesRepositoryDirectory,
                                                 localServerHostname,
                                                 useUntrustedConnection,
-                                                xmppSecurityDisabled,
+                                                untrustedConnectionTransportSecurityDisabled,
                                                 upgradedUntrustedAuthenticationProtocol,
                                                 isConversationHistorySavingEnabled,
                                                 isConversationHistoryLoadingEnabled,
@@ -228,8 +228,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
                                                 idleSessionTimeout, 
                                                 awaySessionTimeout,
                                                 declineIncomingConversationsWhileAway, 
-                                                powerpointAppShareDisabled,
-                                                enabledPublishingResources);
+                                                useMultipleGroupChatPools,
+                                                poolAddresses);
         }
 
         /// <exception cref="ArgumentException"> Encountered an unknown configuration that could not be upgraded. </exception>

@@ -137,32 +137,32 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V29
 
             // These settings exist only in the new model. They start unset here, and the literal
             // nulls in the constructor call below are in the same position.
-            bool? isKissLoggingEnabled = null;
-            bool? areAddinsEnabled = null;
-            bool? isSsoIntegratedWindowsAuthenticationEnabled = null;
-            bool? isWebsocketEnabled = null;
-            int? websocketPort = null;
-            bool? websocketSecurityEnabled = null;
-            bool? isPresenceEnabled = null;
+            bool? isAutoProvisioningEnabled = null;
+            bool? isGroupChatAutoProvisioningEnabled = null;
+            bool? isActiveDirectoryAutodiscoveryEnabled = null;
+            bool? useDefaultActiveDirectoryServerPort = null;
+            int? activeDirectoryServerPort = null;
+            bool? useDefaultActiveDirectoryNamingContext = null;
+            bool? groupChatSdkLoggingEnabled = null;
             // The arguments are positional and many share a type, so their order must match the
             // constructor exactly. Swapping two bool? or int? arguments would still compile but
             // store values under the wrong settings.
             return new Model.UcmaAdaptorConfiguration(
-                isKissLoggingEnabled,
+                isAutoProvisioningEnabled,
                 null,
                 serverVersion,
                 serverName,
                 serverPort,
                 ocsAuthenticationPort,
                 ocsAuthenticationCertificate,
-                areAddinsEnabled,
+                isGroupChatAutoProvisioningEnabled,
                 lookupServerAddress,
-                isSsoIntegratedWindowsAuthenticationEnabled,
+                isActiveDirectoryAutodiscoveryEnabled,
                 null,
                 null,
-                isWebsocketEnabled,
-                websocketPort,
-                websocketSecurityEnabled,
+                useDefaultActiveDirectoryServerPort,
+                activeDirectoryServerPort,
+                useDefaultActiveDirectoryNamingContext,
                 null,
                 useResourceForest,
                 null,
@@ -170,7 +170,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V29
                 ocsAuthenticationWindowsEnabled,
                 transportType,
                 sipAuthenticationProtocol,
-                isPresenceEnabled);
+                groupChatSdkLoggingEnabled);
         }
 
         /// <summary>

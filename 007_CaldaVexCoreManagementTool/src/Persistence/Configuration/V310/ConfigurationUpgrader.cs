@@ -115,10 +115,10 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V310
                 activeDirectorySearchFilter = null;
             }
             string activeDirectoryDefaultDomain = previous.ActiveDirectoryDefaultDomain;
-            // These global catalog settings have no source value to copy, so they always start
+            // These group restriction settings have no source value to copy, so they always start
             // unset.
-            bool? useActiveDirectoryGlobalCatalog = null;
-            string activeDirectoryGlobalCatalogServerName = null;
+            bool? isActiveDirectoryRestrictByGroupEnabled = null;
+            string activeDirectoryRestrictedGroupDistinguishedName = null;
             string localPreferencesRepositoryDirectory = previous.LocalPreferencesRepositoryDirectory;
             bool? debugEnabled = previous.IsDebugEnabled;
             bool? debugTransportSecure = previous.IsDebugTransportSecure;
@@ -127,7 +127,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V310
 
             var ucmaAdaptor = new Model.UcmaAdaptorConfiguration(isAutoProvisioningEnabled, autoProvisioningApplicationId, serverVersion, serverName, serverPort, listenPort, certificate, isGroupChatAutoProvisioningEnabled, lookupServerAddress,
                 isActiveDirectoryAutodiscoveryEnabled, activeDirectoryForestName, activeDirectoryServerName, useDefaultActiveDirectoryServerPort, activeDirectoryServerPort, useDefaultActiveDirectoryNamingContext, activeDirectoryNamingContext, activeDirectorySearchFilter, activeDirectoryDefaultDomain,
-                useActiveDirectoryGlobalCatalog, activeDirectoryGlobalCatalogServerName, localPreferencesRepositoryDirectory, debugEnabled, debugTransportSecure, debugAuthenticationProtocol, isGroupChatSdkLoggingEnabled);
+                isActiveDirectoryRestrictByGroupEnabled, activeDirectoryRestrictedGroupDistinguishedName, localPreferencesRepositoryDirectory, debugEnabled, debugTransportSecure, debugAuthenticationProtocol, isGroupChatSdkLoggingEnabled);
 
             return ucmaAdaptor;
         }

@@ -171,27 +171,28 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
         private static V311.Model.MobileChatFeatureConfiguration UpgradeMobileChatFeatureConfiguration(
             V310.Model.MobileChatFeatureConfiguration previous)
         {
-            var notificationServerHostname = previous.Hostname;
-            var notificationSocketServerPort = previous.SocketServerPort;
+            var hostName = previous.Hostname;
+            var socketServerPort = previous.SocketServerPort;
             var fileDownloadProxyBaseUrl = previous.FileServerProxyBaseUrl;
-            // The worker thread count has no source in the previous schema, so it starts as null.
-            var numberOfWorkerThreads = null as Int32?;
-            var fileDownloadPort = previous.FileServerPort;
-            var areSecureConnectionsRequired = previous.SecurityEnabled;
-            var serverCertificateCriteria = UpgradeCertificateSearchCriteria(previous.SecurityCertificate);
-            // Redirection is off and has no certificate, because the previous schema holds no values for
-            // either.
-            var isSslRedirectionEnabled = false;
-            var sslRedirectionPort = null as V311.Model.CertificateSearchCriteria;
-            // Debug logging is switched on for every upgraded configuration, whatever the old
-            // settings were.
-            var enableDebugLogging = true;
+            // The identification service port has no source in the previous schema, so it starts as
+            // null.
+            var identificationServicePort = null as Int32?;
+            var sessionServicePort = previous.FileServerPort;
+            var socketServerSecurityEnabled = previous.SecurityEnabled;
+            var socketServerCertificateCriteria = UpgradeCertificateSearchCriteria(previous.SecurityCertificate);
+            // Identification service security is off and has no certificate, because the previous
+            // schema holds no values for either.
+            var identificationServiceSecurityEnabled = false;
+            var identificationServiceCertificateCriteria = null as V311.Model.CertificateSearchCriteria;
+            // The session service configuration override is switched on for every upgraded
+            // configuration, whatever the old settings were.
+            var sessionServiceOverrideConfiguration = true;
             // This value is read from SecurityEnabled, the same source as
-            // areSecureConnectionsRequired above, so both always start out equal.
-            var areUnsecureConnectionsAllowed = previous.SecurityEnabled;
-            // The client criteria is the same object reference as the server criteria, not a
-            // separate copy. It is null whenever the server criteria is null.
-            var clientCertificateCriteria = serverCertificateCriteria;
+            // socketServerSecurityEnabled above, so both always start out equal.
+            var sessionServiceSecurityEnabled = previous.SecurityEnabled;
+            // The session service criteria is the same object reference as the socket server
+            // criteria, not a separate copy. It is null whenever the socket server criteria is null.
+            var sessionServiceCertificateCriteria = socketServerCertificateCriteria;
             var blackBerry10MdsPushServiceUrl = previous.BlackBerry10MdsPushServiceUrl;
             // When the platform list is null, the result stays null instead of becoming an empty
             // list. An empty list upgrades to an empty list. An unrecognised platform throws out
@@ -201,8 +202,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
             var apnsCertificateCriteria = UpgradeCertificateSearchCriteria(previous.ApnsCertificate);
             var apnsHostname = previous.ApnsHostname;
             var apnsPort = previous.ApnsPort;
-            // The sandbox setting always starts as false, because there is no value to carry over.
-            var isSandboxEnabled = false;
+            // App tunnel long polling always starts as false, because there is no value to carry over.
+            var isAppTunnelLongpollingEnabled = false;
             // A null connection type stays null. Only Bes and Bis are accepted.
             var blackBerry10PushConnectionType = UpgradeBlackBerryPushConnectionType(previous.BlackBerry10PushConnectionType);
             var androidPushServiceUrl = previous.AndroidPushServiceUrl;
@@ -213,11 +214,12 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
             // Constant defaults and copied values are mixed positionally here. Several adjacent
             // parameters are nullable ints or bools, so an argument in the wrong slot would still
             // compile.
-            var mobileChat = new V311.Model.MobileChatFeatureConfiguration(notificationServerHostname,
-                notificationSocketServerPort, fileDownloadProxyBaseUrl, numberOfWorkerThreads, fileDownloadPort,
-                areSecureConnectionsRequired, serverCertificateCriteria, isSslRedirectionEnabled, sslRedirectionPort,
-                enableDebugLogging, areUnsecureConnectionsAllowed, clientCertificateCriteria, blackBerry10MdsPushServiceUrl,
-                supportedPlatforms, apnsCertificateCriteria, apnsHostname, apnsPort, isSandboxEnabled,
+            var mobileChat = new V311.Model.MobileChatFeatureConfiguration(hostName,
+                socketServerPort, fileDownloadProxyBaseUrl, identificationServicePort, sessionServicePort,
+                socketServerSecurityEnabled, socketServerCertificateCriteria, identificationServiceSecurityEnabled,
+                identificationServiceCertificateCriteria, sessionServiceOverrideConfiguration, sessionServiceSecurityEnabled,
+                sessionServiceCertificateCriteria, blackBerry10MdsPushServiceUrl,
+                supportedPlatforms, apnsCertificateCriteria, apnsHostname, apnsPort, isAppTunnelLongpollingEnabled,
                 blackBerry10PushConnectionType, androidPushServiceUrl, poolingEnabled, poolingConnectionString,
                 sessionExpirationEnabled, sessionExpirationTimeout);
             return mobileChat;
@@ -252,7 +254,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
             var chatRoomUserLimit = previous.ChatRoomUserLimit;
             // The old example user name becomes the new default username. The old default user
             // name becomes the web client user, just below.
-            var defaultUsername = previous.ExampleUserName;
+            var exampleUserName = previous.ExampleUserName;
             var savePreferenceInterval = previous.SavePreferenceIntervalInSeconds;
             var longPollingTimeout = previous.LongPollingTimeoutInSeconds;
             var webClientUser = previous.DefaultUserName;
@@ -282,7 +284,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
             // The interval and timeout values are passed as they are. Values named in seconds in
             // the previous schema are not converted.
             var webClient = new V311.Model.WebClientFeatureConfiguration(authenticationMethod, chatRoomUserLimit,
-                defaultUsername, savePreferenceInterval,
+                exampleUserName, savePreferenceInterval,
                 longPollingTimeout, webClientUser,
                 useSso, helpUri, logoImageUrl, productName, platformName, useHttps, port, certificateCriteria,
                 enableThreading, enableProfilePictures, enableVersionSwitching, sessionTimeout, welcomeMessageText,
