@@ -227,7 +227,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V161
             bool? sessionServiceOverrideConfiguration = previous.SessionServiceOverrideConfiguration;
             // This value is not read from the previous configuration, so every upgraded
             // configuration has session service security switched on whatever it was before.
-            bool? sessionServiceSecurityEnabled = true; // Per XDEV-2285, default to true moving to v160.
+            bool? sessionServiceSecurityEnabled = true; // Default to true moving to v160.
             bool? isAppTunnelLongpollingEnabled = previous.IsAppTunnelLongpollingEnabled;
             // Each platform is mapped in turn. An unknown platform throws inside the mapper, which
             // aborts the upgrade rather than silently dropping it, because the mapper never
@@ -247,8 +247,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V161
             // Both policy settings are fixed here and ignore the previous configuration. Copy and
             // paste is always disabled and notification message previews are always allowed after
             // the upgrade.
-            bool? copyPasteDisabled = true; // Per XDEV-7611, default to true moving to v160.2.0
-            bool? notificationMessagePreviewDisabled = false; // Per XDEV-7611, default to false moving to v160.2.0
+            bool? copyPasteDisabled = true; // Default to true moving to v160.2.0
+            bool? notificationMessagePreviewDisabled = false; // Default to false moving to v160.2.0
 
             // The argument order differs from the order of the locals above. Keep it in line with
             // the V161 constructor's parameter order.
