@@ -114,28 +114,26 @@ namespace CaldaVex.Core.ManagementTool.Infrastructure
                 return;
             }
 
-            // Despite its name, this variable holds a firewall exemption removal, and it feeds the
-            // unexempt list.
-            RemoveFirewallExemptionOperation removeWildcardReservationOperation = operation as RemoveFirewallExemptionOperation;
+            RemoveFirewallExemptionOperation removeFirewallExemptionOperation = operation as RemoveFirewallExemptionOperation;
 
-            if (removeWildcardReservationOperation != null)
+            if (removeFirewallExemptionOperation != null)
             {
-                if (!removeWildcardReservationOperation.ShouldExecute)
+                if (!removeFirewallExemptionOperation.ShouldExecute)
                 {
                     Logger.Verbose(
                         "Skipping operation '{0}' from update summary aggregation as it will not be executed.",
-                        removeWildcardReservationOperation
+                        removeFirewallExemptionOperation
                     );
                 }
                 else
                 {
                     Logger.Verbose(
                         "Adding firewall exemption removal to update summary for port '{0}' from operation '{1}'.",
-                        removeWildcardReservationOperation.Port,
-                        removeWildcardReservationOperation
+                        removeFirewallExemptionOperation.Port,
+                        removeFirewallExemptionOperation
                     );
 
-                    configurationUpdateSummary.PortsToUnexemptFromFirewall.Add(removeWildcardReservationOperation.Port);
+                    configurationUpdateSummary.PortsToUnexemptFromFirewall.Add(removeFirewallExemptionOperation.Port);
                 }
 
                 return;
