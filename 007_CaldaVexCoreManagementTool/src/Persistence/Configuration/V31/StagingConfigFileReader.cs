@@ -53,33 +53,33 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V31
 			{
 				// Only the first "configuration" element anywhere in the document is used; any
 				// later ones are ignored.
-				XElement xelement = (from a in document.Descendants("configuration")
+				XElement configurationElement = (from a in document.Descendants("configuration")
 					select a).FirstOrDefault<XElement>();
-				if (xelement == null)
+				if (configurationElement == null)
 				{
 					throw new DataReadException<ReadConfigurationFailureReason>("Could not read settings keys from staging config file as the configuration element was not found.", null, ReadConfigurationFailureReason.BadFormat);
 				}
-				XAttribute xattribute = xelement.Attribute("version");
-				if (xattribute == null)
+				XAttribute versionAttribute = configurationElement.Attribute("version");
+				if (versionAttribute == null)
 				{
 					throw new DataReadException<ReadConfigurationFailureReason>("Could not read settings keys from staging config file as the version attribute was not found.", null, ReadConfigurationFailureReason.BadFormat);
 				}
 				// An empty version attribute is accepted here; only a missing attribute is an
 				// error.
-				version = xelement.Attribute("version").Value;
+				version = configurationElement.Attribute("version").Value;
 				Logger.Verbose("Read staging file version as '{0}'.", new object[]
 				{
 					string.IsNullOrEmpty(version) ? "<empty>" : version
 				});
 				// Searches the whole document, so a "settings" element outside "configuration"
 				// would also match.
-				XElement xelement2 = (from a in document.Descendants("settings")
+				XElement settingsElement = (from a in document.Descendants("settings")
 					select a).FirstOrDefault<XElement>();
-				if (xelement2 == null)
+				if (settingsElement == null)
 				{
 					throw new DataReadException<ReadConfigurationFailureReason>("Could not read settings keys from staging config file as the settings element was not found.", null, ReadConfigurationFailureReason.BadFormat);
 				}
-				var list = xelement2.Elements("add").ToList<XElement>();
+				var list = settingsElement.Elements("add").ToList<XElement>();
 				// A duplicate key, or an "add" element without a key or value attribute, throws
 				// here. The general catch below reports that as BadFormat.
 				settings = list.ToDictionary((XElement a) => a.Attribute("key").Value, (XElement a) => a.Attribute("value").Value);

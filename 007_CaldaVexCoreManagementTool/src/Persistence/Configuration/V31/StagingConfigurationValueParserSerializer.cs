@@ -16,8 +16,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V31
 		{
 			// Empty entries are dropped, so "a,,b," gives [a, b] and an empty string gives an
 			// empty list.
-			var list = value.Split(ListSeparator, StringSplitOptions.RemoveEmptyEntries).ToList<string>();
-			return list;
+			return value.Split(ListSeparator, StringSplitOptions.RemoveEmptyEntries).ToList<string>();
 		}
 
 		public static IDictionary<string, string> ParseAsDictionary(string value)
@@ -25,21 +24,20 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V31
 			var dictionary = new Dictionary<string, string>();
 			// "k1,v1;k2,v2" gives {k1: v1, k2: v2}. Empty pairs such as a trailing ';' are
 			// skipped.
-			var array = value.Split(DictionaryPairSeparator, StringSplitOptions.RemoveEmptyEntries).Select(delegate(string pair)
+			var splitPairs = value.Split(DictionaryPairSeparator, StringSplitOptions.RemoveEmptyEntries).Select(delegate(string pair)
 			{
-				string[] array2 = pair.Split(DictionaryKeyValueSeparator);
-				return array2;
+				return pair.Split(DictionaryKeyValueSeparator);
 			});
-			foreach (string[] array3 in array)
+			foreach (string[] keyAndValue in splitPairs)
 			{
 				// A pair needs exactly one ','. "k" or "k,v,x" fails, and so does a value that
 				// itself contains ','.
-				if (array3.Length != 2)
+				if (keyAndValue.Length != 2)
 				{
 					throw new DataReadException<ReadConfigurationFailureReason>("Failed to parse configuration value '" + value + "' to a dictionary.", null, ReadConfigurationFailureReason.BadFormat);
 				}
 				// Uses the indexer, so a repeated key keeps its last value instead of throwing.
-				dictionary[array3[0]] = array3[1];
+				dictionary[keyAndValue[0]] = keyAndValue[1];
 			}
 			return dictionary;
 		}
