@@ -1174,9 +1174,9 @@ internal sealed class ConfigurationReader : IReader<IConfigurationEnvironment, C
             () => null);
         #endregion // global.service.addins.urlrewriterules
 
-        var fileTransferConfiguration = new AddInsConfiguration(globalServiceAddInsEnabled, globalServiceAddInsUrlRewriteRules);
+        var addInsConfiguration = new AddInsConfiguration(globalServiceAddInsEnabled, globalServiceAddInsUrlRewriteRules);
 
-        return fileTransferConfiguration;
+        return addInsConfiguration;
     }
 
     /// <summary>

@@ -300,8 +300,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V311
             var areAddinsEnabled = previous.AreAddinsEnabled;
             // The rewrite rules are passed on as the same reference.
             var addinRewriteRules = previous.AddinRewriteRules;
-            var add = new V311.Model.AddInsConfiguration(areAddinsEnabled, addinRewriteRules);
-            return add;
+            var addInsConfiguration = new V311.Model.AddInsConfiguration(areAddinsEnabled, addinRewriteRules);
+            return addInsConfiguration;
         }
 
         /// <summary>Upgrades a web authentication method.</summary>
