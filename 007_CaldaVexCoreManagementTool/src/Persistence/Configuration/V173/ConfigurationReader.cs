@@ -290,7 +290,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V173
             // when read successfully.
             var apiEncryptionKey = this.GetSettingsValue(stagingConfigFileReader, "foundationapi.authentication.encryptionkey", v => v, () => null);
 
-            var fieFeatureConfiguartion = new FoundationApiFeatureConfiguration(
+            var foundationApiFeatureConfiguration = new FoundationApiFeatureConfiguration(
                 superUserUserNames,
                 authenticationMethod,
                 listenPort,
@@ -298,7 +298,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V173
                 httpsEnabled,
                 apiEncryptionKey);
 
-            return fieFeatureConfiguartion;
+            return foundationApiFeatureConfiguration;
         }
 
         /// <summary>
@@ -342,7 +342,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V173
 
             // The bypass list is copied into a new List, so the configuration does not hold the
             // sequence the parser returned. A null list stays null.
-            var fieGeneralConfigurationNode = new GeneralConfiguration(
+            var generalConfiguration = new GeneralConfiguration(
                 loggingLevel,
                 loggingFileLocation,
                 servicePublicListenPort,
@@ -359,7 +359,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V173
                 httpProxyAddress,
                 httpProxyBypassList != null ? new List<string>(httpProxyBypassList) : null);
 
-            return fieGeneralConfigurationNode;
+            return generalConfiguration;
         }
 
         /// <summary>
@@ -416,7 +416,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V173
             var conversationHistorySavingEnabled = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.conversationhistory.savingenabled", v => (bool?)bool.Parse(v), () => (bool?)null);
             var conversationHistoryLoadingEnabled = this.GetSettingsValue(stagingConfigFileReader, "connector.ucma.conversationhistory.loadingenabled", v => (bool?)bool.Parse(v), () => (bool?)null);
 
-            var fieUcmaNode = new UcmaAdaptorConfiguration(
+            var ucmaAdaptorConfiguration = new UcmaAdaptorConfiguration(
                 autoProvisioningEnabled,
                 autoProvisioningApplicationId,
                 serverVersion,
@@ -447,7 +447,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V173
                 conversationHistorySavingEnabled,
                 conversationHistoryLoadingEnabled);
 
-            return fieUcmaNode;
+            return ucmaAdaptorConfiguration;
         }
 
         /// <summary>
@@ -508,7 +508,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V173
             // The constructor order differs from the read order: message preview comes before
             // conversation information. Both come from bool keys, so a swap would not fail to
             // compile.
-            var fieMobileChatFeatureNode = new MobileChatFeatureConfiguration(
+            var mobileChatFeatureConfiguration = new MobileChatFeatureConfiguration(
                 listenHost,
                 socketServerListenPort,
                 proxyExternalFileDownloadServiceBaseUrl,
@@ -537,7 +537,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V173
                 policyCopyPasteDisabled,
                 policyNotificationMessagePreviewDisabled,
                 policyNotificationConversationInformationDisabled);
-            return fieMobileChatFeatureNode;
+            return mobileChatFeatureConfiguration;
         }
 
         /// <summary>
@@ -591,7 +591,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V173
 
             // The constructor takes logOffRedirectUrl before authenticationFailureRedirectUrl, the
             // reverse of the read order. Both are strings, so a swap would not fail to compile.
-            var fieWebClientFeatureNode = new WebClientFeatureConfiguration(
+            var webClientFeatureConfiguration = new WebClientFeatureConfiguration(
                 longPollingSessionTimeout,
                 serviceSslEnabled,
                 listenPort,
@@ -606,7 +606,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V173
                 authenticationTypeSelectionEnabled,
                 serviceBasePath);
 
-            return fieWebClientFeatureNode;
+            return webClientFeatureConfiguration;
         }
     }
 }
