@@ -77,8 +77,8 @@ namespace CaldaVex.Core.ManagementTool.Infrastructure {
         /// <paramref name="port"/>, otherwise <c>false</c>.
         /// </returns>
         public bool IsAllowed(string imagePath, int port) {
-            object isRestricted;
-            object existingIsRegisteredApplicationFlag;
+            object allowed;
+            object restricted;
             // The null local address and the ANY IP version make the query cover every address and
             // both IP versions for TCP on this port.
             this.manager.IsPortAllowed(
@@ -87,12 +87,12 @@ namespace CaldaVex.Core.ManagementTool.Infrastructure {
                 port,
                 null,
                 NET_FW_IP_PROTOCOL_.NET_FW_IP_PROTOCOL_TCP,
-                out isRestricted,
-                out existingIsRegisteredApplicationFlag);
+                out allowed,
+                out restricted);
 
-            // The returned out value is the "allowed" result from IsPortAllowed, despite the
-            // variable name. Casting to bool throws if COM returns something other than a boolean.
-            return (bool)isRestricted;
+            // The returned out value is the "allowed" result from IsPortAllowed. Casting to bool
+            // throws if COM returns something other than a boolean.
+            return (bool)allowed;
         }
 
         /// <summary>
