@@ -54,7 +54,7 @@ namespace CaldaVex.Core.ManagementTool.Views
         #region Data
         public object ActionButtonContent
         {
-            get { return (object)GetValue(ActionButtonContentProperty); }
+            get { return GetValue(ActionButtonContentProperty); }
             set { SetValue(ActionButtonContentProperty, value); }
         }
 

@@ -328,7 +328,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
       }
       // Reached for any numeric value that has no named case, for example a value cast from an
       // integer in stored data.
-      throw new ArgumentException(string.Format("Cannot upgrade unknown logging level '{0}'.", (object) loggingLevel));
+      throw new ArgumentException(string.Format("Cannot upgrade unknown logging level '{0}'.", loggingLevel));
     }
 
     /// <summary>
@@ -351,7 +351,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
           return UcmaServerVersion.SkypeForBusiness2015;
       }
       // Reached for any undefined numeric server version.
-      throw new ArgumentException(string.Format("Cannot upgrade unknown UCMA server version '{0}'.", (object) ucmaServerVersion));
+      throw new ArgumentException(string.Format("Cannot upgrade unknown UCMA server version '{0}'.", ucmaServerVersion));
     }
 
     /// <summary>
@@ -369,7 +369,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
           return WindowsAuthenticationProtocol.Ntlm;
       }
       // Reached for any other numeric value, and reported as UnrecognizedValue.
-      throw new ArgumentException(string.Format("Cannot upgrade unknown web authentication method '{0}' as Windows authentication protocol.", (object) windowsAuthenticationProtocol));
+      throw new ArgumentException(string.Format("Cannot upgrade unknown web authentication method '{0}' as Windows authentication protocol.", windowsAuthenticationProtocol));
     }
 
     /// <summary>
@@ -396,7 +396,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
         case V173.Model.AuthenticationMechanism.Windows:
           return AuthenticationMechanism.Windows;
       }
-      throw new ArgumentException(string.Format("Cannot upgrade unknown authentication mechanism '{0}'.", (object) authenticationMechanism));
+      throw new ArgumentException(string.Format("Cannot upgrade unknown authentication mechanism '{0}'.", authenticationMechanism));
     }
 
     /// <summary>
