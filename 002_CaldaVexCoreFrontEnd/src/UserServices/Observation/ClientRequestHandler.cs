@@ -209,250 +209,250 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation
             // Then git with the nasty stuff.
             try
             {
-            switch (request)
-            {
-                // Most requests go straight to the current request policy, which decides how each
-                // type is handled for the session.
-                case AcceptChatRequest acceptChatRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(acceptChatRequest);
-                    break;
-                case AcceptVoiceCallRequest acceptVoiceCallRequest:
-                    // Call actions go through SafeExecuteModelAction, so a missing or ended call
-                    // is logged rather than thrown out of this handler.
-                    SafeExecuteModelAction<ICallModelCollection, AcceptVoiceCallRequest>(
-                        r => "accept voice call with ID '" + r.CallId + "'",
-                        (calls, r) => calls.AcceptCall(r.CallId),
-                        sessionModel.Calls, acceptVoiceCallRequest);
-                    break;
-                case AddContactRequest addContactRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(addContactRequest);
-                    break;
-                case ChangeSubscriptionRequest changeSubscriptionRequest:
-                    // A new task is created and run for each subscription change. The
-                    // synchronization ID is passed along so the result can be matched to this
-                    // request.
-                    new ChangeSubscriptionsTask(subscriptionManager, changeSubscriptionRequest.Update, sessionModel, synchronizationManager, subscriptionProvider, persistentResponseManager, changeSubscriptionRequest.SynchronizationId).Run();
-                    break;
-                case ClearGroupAliasRequest clearGroupAliasRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(clearGroupAliasRequest);
-                    break;
-                case CloseMultipartyChatRequest closeMultipartyChatRequest:
-                    // The chat ID itself is the state here, so the description is built from the
-                    // ID.
-                    SafeExecuteModelAction<IMultipartyChatModelCollection, string>(
-                        multipartyChatId => "close multiparty chat " + multipartyChatId,
-                        (multipartyChats, multipartyChatId) => multipartyChats.CloseMultipartyChat(multipartyChatId),
-                        sessionModel.MultipartyChats, closeMultipartyChatRequest.MultipartyChatId);
-                    break;
-                case CreateMultipartyChatRequest createMultipartyChatRequest:
-                    SafeExecuteModelAction<IMultipartyChatModelCollection, CreateMultipartyChatRequest>(
-                        r => "create multiparty chat with ID '" + r.MultipartyChatId + "'",
-                        (multipartyChats, r) => multipartyChats.CreateMultipartyChat(r.MultipartyChatId, r.Subject, r.UserIds),
-                        sessionModel.MultipartyChats, createMultipartyChatRequest);
-                    break;
-                case EndVoiceCallRequest endVoiceCallRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(endVoiceCallRequest);
-                    break;
-                case EscalateMultipartyChatRequest escalateMultipartyChatRequest:
-                    // Escalation turns the given private chat into a multiparty chat with the new
-                    // ID, subject and users.
-                    SafeExecuteModelAction<IMultipartyChatModelCollection, EscalateMultipartyChatRequest>(
-                        r => "escalate multiparty chat with ID '" + r.MultipartyChatId + "'",
-                        (multipartyChats, r) => multipartyChats.EscalateMultipartyChat(r.PrivateChatId, r.MultipartyChatId, r.Subject, r.UsersIds),
-                        sessionModel.MultipartyChats, escalateMultipartyChatRequest);
-                    break;
-                case GetMentionsRequest getMentionsRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(getMentionsRequest);
-                    break;
-                case GetHashtagsRequest getHashtagsRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(getHashtagsRequest);
-                    break;
-                case JoinGroupRequest joinGroupRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(joinGroupRequest);
-                    break;
-                case JoinMultipartyChatRequest joinMultipartyChatRequest:
-                    SafeExecuteModelAction<IMultipartyChatModelCollection, JoinMultipartyChatRequest>(
-                        r => "join multiparty chat with ID '" + r.MultipartyChatId + "'",
-                        (multipartyChats, r) => multipartyChats.JoinMultipartyChat(r.MultipartyChatId),
-                        sessionModel.MultipartyChats, joinMultipartyChatRequest);
-                    break;
-                case InviteMultipartyChatUsersRequest inviteMultipartyChatUsersRequest:
-                    SafeExecuteModelAction<IMultipartyChatParticipantsModelCollection, InviteMultipartyChatUsersRequest>(
-                        r => "invite users to multiparty chat with ID '" + r.MultipartyChatId + "'",
-                        (multipartyChatParticipants, r) => multipartyChatParticipants.InviteMultipartyChatUsers(inviteMultipartyChatUsersRequest.MultipartyChatId, inviteMultipartyChatUsersRequest.UserIds),
-                        sessionModel.MultipartyChatParticipants, inviteMultipartyChatUsersRequest);
-                    break;
-                case LeaveGroupRequest leaveGroupRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(leaveGroupRequest);
-                    break;
-                case LogOffRequest logOffRequest:
-                    // Log-off goes directly to the session state, not through the request policy.
-                    sessionModel.SessionState.LogOff();
-                    break;
-                case MarkAsReadRequest markAsReadRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(markAsReadRequest);
-                    break;
-                case MovePrivateConversationRequest movePrivateConversationRequest:
-                    long newSourceTimestamp = 0;
-                    // Where and Select share newSourceTimestamp. Where fills it through TryParse,
-                    // and Select reads it for the same element, because LINQ passes each element
-                    // through the whole chain before taking the next. Entries that do not parse as
-                    // a long are dropped silently. For example, "12", "x", "40" gives 12 and 40.
-                    // The query is lazy, so it runs again each time the task enumerates it, and an
-                    // empty or all-invalid list gives an empty sequence.
-                    var messageIdsToMove = movePrivateConversationRequest.MessageIds.Where(str => long.TryParse(str, out newSourceTimestamp)).Select(_ => newSourceTimestamp);
-                    // The source timestamps are passed as the lazy sequence built above.
-                    new MovePrivateConversationTask(
-                        movePrivateConversationRequest.SourceConversationId,
-                        movePrivateConversationRequest.TargetGroupId,
-                        messageIdsToMove,
-                        movePrivateConversationStrategy).Run();
-                    break;
-                case NotifyComposingRequest notifyComposingRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(notifyComposingRequest);
-                    break;
-                case NotifyNotComposingRequest notifyNotComposingRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(notifyNotComposingRequest);
-                    break;
-                case OpenPrivateChatRequest openPrivateChatRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(openPrivateChatRequest);
-                    break;
-                case RejectVoiceCallRequest rejectVoiceCallRequest:
-                    SafeExecuteModelAction<ICallModelCollection, RejectVoiceCallRequest>(
-                        r => "reject voice call with ID '" + r.CallId + "'",
-                        (calls, r) => calls.RejectCall(r.CallId),
-                        sessionModel.Calls, rejectVoiceCallRequest);
-                    break;
-                case RemoveContactRequest removeContactRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(removeContactRequest);
-                    break;
-                case RemovePrivateChatRequest removePrivateChatRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(removePrivateChatRequest);
-                    break;
-                case RenegotiateVoiceCallRequest renegotiateVoiceCallRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(renegotiateVoiceCallRequest);
-                    break;
-                case SearchChatHistoryRequest searchChatHistoryRequest:
-                    var chatHistoryResponse = await chatHistoryRequestManager.SearchAsync(searchChatHistoryRequest, searchChatHistoryRequest.ChatId, searchChatHistoryRequest.SearchId);
-                    // A null result means the search manager produced nothing to send. It is only
-                    // logged, and the client gets no reply.
-                    if (chatHistoryResponse != null)
-                    {
-                        switch (chatHistoryResponse)
+                switch (request)
+                {
+                    // Most requests go straight to the current request policy, which decides how each
+                    // type is handled for the session.
+                    case AcceptChatRequest acceptChatRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(acceptChatRequest);
+                        break;
+                    case AcceptVoiceCallRequest acceptVoiceCallRequest:
+                        // Call actions go through SafeExecuteModelAction, so a missing or ended call
+                        // is logged rather than thrown out of this handler.
+                        SafeExecuteModelAction<ICallModelCollection, AcceptVoiceCallRequest>(
+                            r => "accept voice call with ID '" + r.CallId + "'",
+                            (calls, r) => calls.AcceptCall(r.CallId),
+                            sessionModel.Calls, acceptVoiceCallRequest);
+                        break;
+                    case AddContactRequest addContactRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(addContactRequest);
+                        break;
+                    case ChangeSubscriptionRequest changeSubscriptionRequest:
+                        // A new task is created and run for each subscription change. The
+                        // synchronization ID is passed along so the result can be matched to this
+                        // request.
+                        new ChangeSubscriptionsTask(subscriptionManager, changeSubscriptionRequest.Update, sessionModel, synchronizationManager, subscriptionProvider, persistentResponseManager, changeSubscriptionRequest.SynchronizationId).Run();
+                        break;
+                    case ClearGroupAliasRequest clearGroupAliasRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(clearGroupAliasRequest);
+                        break;
+                    case CloseMultipartyChatRequest closeMultipartyChatRequest:
+                        // The chat ID itself is the state here, so the description is built from the
+                        // ID.
+                        SafeExecuteModelAction<IMultipartyChatModelCollection, string>(
+                            multipartyChatId => "close multiparty chat " + multipartyChatId,
+                            (multipartyChats, multipartyChatId) => multipartyChats.CloseMultipartyChat(multipartyChatId),
+                            sessionModel.MultipartyChats, closeMultipartyChatRequest.MultipartyChatId);
+                        break;
+                    case CreateMultipartyChatRequest createMultipartyChatRequest:
+                        SafeExecuteModelAction<IMultipartyChatModelCollection, CreateMultipartyChatRequest>(
+                            r => "create multiparty chat with ID '" + r.MultipartyChatId + "'",
+                            (multipartyChats, r) => multipartyChats.CreateMultipartyChat(r.MultipartyChatId, r.Subject, r.UserIds),
+                            sessionModel.MultipartyChats, createMultipartyChatRequest);
+                        break;
+                    case EndVoiceCallRequest endVoiceCallRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(endVoiceCallRequest);
+                        break;
+                    case EscalateMultipartyChatRequest escalateMultipartyChatRequest:
+                        // Escalation turns the given private chat into a multiparty chat with the new
+                        // ID, subject and users.
+                        SafeExecuteModelAction<IMultipartyChatModelCollection, EscalateMultipartyChatRequest>(
+                            r => "escalate multiparty chat with ID '" + r.MultipartyChatId + "'",
+                            (multipartyChats, r) => multipartyChats.EscalateMultipartyChat(r.PrivateChatId, r.MultipartyChatId, r.Subject, r.UsersIds),
+                            sessionModel.MultipartyChats, escalateMultipartyChatRequest);
+                        break;
+                    case GetMentionsRequest getMentionsRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(getMentionsRequest);
+                        break;
+                    case GetHashtagsRequest getHashtagsRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(getHashtagsRequest);
+                        break;
+                    case JoinGroupRequest joinGroupRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(joinGroupRequest);
+                        break;
+                    case JoinMultipartyChatRequest joinMultipartyChatRequest:
+                        SafeExecuteModelAction<IMultipartyChatModelCollection, JoinMultipartyChatRequest>(
+                            r => "join multiparty chat with ID '" + r.MultipartyChatId + "'",
+                            (multipartyChats, r) => multipartyChats.JoinMultipartyChat(r.MultipartyChatId),
+                            sessionModel.MultipartyChats, joinMultipartyChatRequest);
+                        break;
+                    case InviteMultipartyChatUsersRequest inviteMultipartyChatUsersRequest:
+                        SafeExecuteModelAction<IMultipartyChatParticipantsModelCollection, InviteMultipartyChatUsersRequest>(
+                            r => "invite users to multiparty chat with ID '" + r.MultipartyChatId + "'",
+                            (multipartyChatParticipants, r) => multipartyChatParticipants.InviteMultipartyChatUsers(inviteMultipartyChatUsersRequest.MultipartyChatId, inviteMultipartyChatUsersRequest.UserIds),
+                            sessionModel.MultipartyChatParticipants, inviteMultipartyChatUsersRequest);
+                        break;
+                    case LeaveGroupRequest leaveGroupRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(leaveGroupRequest);
+                        break;
+                    case LogOffRequest logOffRequest:
+                        // Log-off goes directly to the session state, not through the request policy.
+                        sessionModel.SessionState.LogOff();
+                        break;
+                    case MarkAsReadRequest markAsReadRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(markAsReadRequest);
+                        break;
+                    case MovePrivateConversationRequest movePrivateConversationRequest:
+                        long newSourceTimestamp = 0;
+                        // Where and Select share newSourceTimestamp. Where fills it through TryParse,
+                        // and Select reads it for the same element, because LINQ passes each element
+                        // through the whole chain before taking the next. Entries that do not parse as
+                        // a long are dropped silently. For example, "12", "x", "40" gives 12 and 40.
+                        // The query is lazy, so it runs again each time the task enumerates it, and an
+                        // empty or all-invalid list gives an empty sequence.
+                        var messageIdsToMove = movePrivateConversationRequest.MessageIds.Where(str => long.TryParse(str, out newSourceTimestamp)).Select(_ => newSourceTimestamp);
+                        // The source timestamps are passed as the lazy sequence built above.
+                        new MovePrivateConversationTask(
+                            movePrivateConversationRequest.SourceConversationId,
+                            movePrivateConversationRequest.TargetGroupId,
+                            messageIdsToMove,
+                            movePrivateConversationStrategy).Run();
+                        break;
+                    case NotifyComposingRequest notifyComposingRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(notifyComposingRequest);
+                        break;
+                    case NotifyNotComposingRequest notifyNotComposingRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(notifyNotComposingRequest);
+                        break;
+                    case OpenPrivateChatRequest openPrivateChatRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(openPrivateChatRequest);
+                        break;
+                    case RejectVoiceCallRequest rejectVoiceCallRequest:
+                        SafeExecuteModelAction<ICallModelCollection, RejectVoiceCallRequest>(
+                            r => "reject voice call with ID '" + r.CallId + "'",
+                            (calls, r) => calls.RejectCall(r.CallId),
+                            sessionModel.Calls, rejectVoiceCallRequest);
+                        break;
+                    case RemoveContactRequest removeContactRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(removeContactRequest);
+                        break;
+                    case RemovePrivateChatRequest removePrivateChatRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(removePrivateChatRequest);
+                        break;
+                    case RenegotiateVoiceCallRequest renegotiateVoiceCallRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(renegotiateVoiceCallRequest);
+                        break;
+                    case SearchChatHistoryRequest searchChatHistoryRequest:
+                        var chatHistoryResponse = await chatHistoryRequestManager.SearchAsync(searchChatHistoryRequest, searchChatHistoryRequest.ChatId, searchChatHistoryRequest.SearchId);
+                        // A null result means the search manager produced nothing to send. It is only
+                        // logged, and the client gets no reply.
+                        if (chatHistoryResponse != null)
                         {
-                            // Errors and history results are both sent as persistent responses.
-                            // Any other response type is logged and dropped.
-                            case ErrorResponse errorResponse:
-                                persistentResponseManager.SendPersistentResponse(errorResponse);
-                                break;
-                            case HistorySearchResponse chatHistoryResponseMessage:
-                                // Metadata is flushed to the subscription manager before the
-                                // response is sent, so the two stay in that order for every
-                                // history search response.
-                                subscriptionManager.FlushHistorySearchResponseMetadata(chatHistoryResponseMessage);
-                                persistentResponseManager.SendPersistentResponse(chatHistoryResponseMessage);
-                                break;
-                            default:
-                                Logger.Error("Ignoring sending chat history search response as the response type '{0}' was not recognized.", chatHistoryResponse.GetType());
-                                break;
+                            switch (chatHistoryResponse)
+                            {
+                                // Errors and history results are both sent as persistent responses.
+                                // Any other response type is logged and dropped.
+                                case ErrorResponse errorResponse:
+                                    persistentResponseManager.SendPersistentResponse(errorResponse);
+                                    break;
+                                case HistorySearchResponse chatHistoryResponseMessage:
+                                    // Metadata is flushed to the subscription manager before the
+                                    // response is sent, so the two stay in that order for every
+                                    // history search response.
+                                    subscriptionManager.FlushHistorySearchResponseMetadata(chatHistoryResponseMessage);
+                                    persistentResponseManager.SendPersistentResponse(chatHistoryResponseMessage);
+                                    break;
+                                default:
+                                    Logger.Error("Ignoring sending chat history search response as the response type '{0}' was not recognized.", chatHistoryResponse.GetType());
+                                    break;
+                            }
                         }
-                    }
-                    else
-                    {
-                        Logger.Warn("Handling search chat history request with search term '{0}' in conversation '{1}' yielded no persistent response.", searchChatHistoryRequest.SearchCriteria, searchChatHistoryRequest.ChatId);
-                    }
-                    break;
-                case SearchForGroupsRequest searchForGroupsRequest:
-                    // Group searches are not tied to a chat or a search ID, so both keys are
-                    // passed as null.
-                    var groupResponse = await groupSearchRequestManager.SearchAsync(searchForGroupsRequest, null, null);
-                    if (groupResponse != null)
-                    {
-                        switch (groupResponse)
+                        else
                         {
-                            // A directory result and an error are forwarded unchanged. Any other
-                            // type is logged and not sent.
-                            case GroupDirectoryResponse directoryResponse:
-                            case ErrorResponse _:
-                                persistentResponseManager.SendPersistentResponse(groupResponse);
-                                break;
-                            default:
-                                Logger.Error("Ignoring sending user search response as the response type '{0}' was not recognized.", groupResponse.GetType());
-                                break;
+                            Logger.Warn("Handling search chat history request with search term '{0}' in conversation '{1}' yielded no persistent response.", searchChatHistoryRequest.SearchCriteria, searchChatHistoryRequest.ChatId);
                         }
-                    }
-                    else
-                    {
-                        Logger.Warn("Handling groups search request with search term '{0}' yielded no persistent response.", searchForGroupsRequest.Name);
-                    }
-                    break;
-                case SearchForUsersRequest searchForUsersRequest:
-                    // User searches, like group searches, are not scoped to a chat or a search ID.
-                    var userResponse = await userSearchRequestManager.SearchAsync(searchForUsersRequest, null, null);
-                    if (userResponse != null)
-                    {
-                        switch (userResponse)
+                        break;
+                    case SearchForGroupsRequest searchForGroupsRequest:
+                        // Group searches are not tied to a chat or a search ID, so both keys are
+                        // passed as null.
+                        var groupResponse = await groupSearchRequestManager.SearchAsync(searchForGroupsRequest, null, null);
+                        if (groupResponse != null)
                         {
-                            // Only directory results and errors reach the client. Other types are
-                            // logged.
-                            case UserDirectoryResponse directoryResponse:
-                            case ErrorResponse _:
-                                persistentResponseManager.SendPersistentResponse(userResponse);
-                                break;
-                            default:
-                                Logger.Error("Ignoring sending user search response as the response type '{0}' was not recognized.", userResponse.GetType());
-                                break;
+                            switch (groupResponse)
+                            {
+                                // A directory result and an error are forwarded unchanged. Any other
+                                // type is logged and not sent.
+                                case GroupDirectoryResponse directoryResponse:
+                                case ErrorResponse _:
+                                    persistentResponseManager.SendPersistentResponse(groupResponse);
+                                    break;
+                                default:
+                                    Logger.Error("Ignoring sending user search response as the response type '{0}' was not recognized.", groupResponse.GetType());
+                                    break;
+                            }
                         }
-                    }
-                    else
-                    {
-                        Logger.Warn("Handling user search request with search term '{0}' yielded no persistent response.", searchForUsersRequest.SearchTerm);
-                    }
-                    break;
-                case SendMessageRequest sendMessageRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(sendMessageRequest);
-                    break;
-                case SendVoiceCallAnswerRequest sendVoiceCallAnswerRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(sendVoiceCallAnswerRequest);
-                    break;
-                case SetClientPreferencesRequest setClientPreferencesRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(setClientPreferencesRequest);
-                    break;
-                case SetFavouritesRequest setFavouritesRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(setFavouritesRequest);
-                    break;
-                case SetFoldersRequest setFoldersRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(setFoldersRequest);
-                    break;
-                case SetGroupAliasRequest setGroupAliasRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(setGroupAliasRequest);
-                    break;
-                case SetHistoryStateRequest setHistoryStateRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(setHistoryStateRequest);
-                    break;
-                case SetNotificationPreferenceRequest setNotificationPreferenceRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(setNotificationPreferenceRequest);
-                    break;
-                case SetPresenceRequest setPresenceRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(setPresenceRequest);
-                    break;
-                case StartVoiceCallRequest startVoiceCallRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(startVoiceCallRequest);
-                    break;
-                case SyncDesktopGroupsRequest syncDesktopGroupsRequest:
-                    observationPoliciesManager.RequestPolicy.Handle(syncDesktopGroupsRequest);
-                    break;
-                case UpdatePushTokenRequest updatePushTokenRequest:
-                    // The device token is handed to a new task for each request, together with the
-                    // push factory and policy, which may be null.
-                    new UpdatePushTokenTask(pushResponseManager, pushConnectionFactory, sessionModel, pushTokenPolicy, updatePushTokenRequest.DevicePushToken).Run();
-                    break;
-                default:
-                    // Unknown request types are logged and dropped. They have already advanced the
-                    // highest request ID.
-                    Logger.Error("Cannot process unrecognized request '{0}' from device with session '{1}'.", request, sessionModel.SessionId);
-                    break;
-            }
+                        else
+                        {
+                            Logger.Warn("Handling groups search request with search term '{0}' yielded no persistent response.", searchForGroupsRequest.Name);
+                        }
+                        break;
+                    case SearchForUsersRequest searchForUsersRequest:
+                        // User searches, like group searches, are not scoped to a chat or a search ID.
+                        var userResponse = await userSearchRequestManager.SearchAsync(searchForUsersRequest, null, null);
+                        if (userResponse != null)
+                        {
+                            switch (userResponse)
+                            {
+                                // Only directory results and errors reach the client. Other types are
+                                // logged.
+                                case UserDirectoryResponse directoryResponse:
+                                case ErrorResponse _:
+                                    persistentResponseManager.SendPersistentResponse(userResponse);
+                                    break;
+                                default:
+                                    Logger.Error("Ignoring sending user search response as the response type '{0}' was not recognized.", userResponse.GetType());
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            Logger.Warn("Handling user search request with search term '{0}' yielded no persistent response.", searchForUsersRequest.SearchTerm);
+                        }
+                        break;
+                    case SendMessageRequest sendMessageRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(sendMessageRequest);
+                        break;
+                    case SendVoiceCallAnswerRequest sendVoiceCallAnswerRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(sendVoiceCallAnswerRequest);
+                        break;
+                    case SetClientPreferencesRequest setClientPreferencesRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(setClientPreferencesRequest);
+                        break;
+                    case SetFavouritesRequest setFavouritesRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(setFavouritesRequest);
+                        break;
+                    case SetFoldersRequest setFoldersRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(setFoldersRequest);
+                        break;
+                    case SetGroupAliasRequest setGroupAliasRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(setGroupAliasRequest);
+                        break;
+                    case SetHistoryStateRequest setHistoryStateRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(setHistoryStateRequest);
+                        break;
+                    case SetNotificationPreferenceRequest setNotificationPreferenceRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(setNotificationPreferenceRequest);
+                        break;
+                    case SetPresenceRequest setPresenceRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(setPresenceRequest);
+                        break;
+                    case StartVoiceCallRequest startVoiceCallRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(startVoiceCallRequest);
+                        break;
+                    case SyncDesktopGroupsRequest syncDesktopGroupsRequest:
+                        observationPoliciesManager.RequestPolicy.Handle(syncDesktopGroupsRequest);
+                        break;
+                    case UpdatePushTokenRequest updatePushTokenRequest:
+                        // The device token is handed to a new task for each request, together with the
+                        // push factory and policy, which may be null.
+                        new UpdatePushTokenTask(pushResponseManager, pushConnectionFactory, sessionModel, pushTokenPolicy, updatePushTokenRequest.DevicePushToken).Run();
+                        break;
+                    default:
+                        // Unknown request types are logged and dropped. They have already advanced the
+                        // highest request ID.
+                        Logger.Error("Cannot process unrecognized request '{0}' from device with session '{1}'.", request, sessionModel.SessionId);
+                        break;
+                }
             }
             catch (Exception ex)
             {
