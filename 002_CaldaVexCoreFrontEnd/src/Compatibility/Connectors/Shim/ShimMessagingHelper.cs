@@ -746,7 +746,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                             }
 
                             Logger.Error("Failed to upload file '{0}' to chat '{1}'. See the exception for details.",
-                                ex, (object)fileName, chatId);
+                                ex, fileName, chatId);
                             EventUtilities.SafeRaise(this, ref this.ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.FileUploadFailed, errorCode,
                                 batchRequest.BatchId, batchRequest.ChatId)));
                         }
@@ -759,7 +759,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                         catch (ObjectDisposedException ex)
                         {
                             Logger.Error("Failed to upload file '{0}' to chat '{1}'. See the exception for details.",
-                                ex, (object)fileName, chatId);
+                                ex, fileName, chatId);
                             EventUtilities.SafeRaise(this, ref this.ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.FileUploadFailed,
                                 ErrorCode.ServerError,
                                 batchRequest.BatchId, batchRequest.ChatId)));
@@ -767,7 +767,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                         catch (InvalidOperationException ex)
                         {
                             Logger.Error("Failed to upload file '{0}' to chat '{1}'. See the exception for details.",
-                                ex, (object)fileName, chatId);
+                                ex, fileName, chatId);
                             EventUtilities.SafeRaise(this, ref this.ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.FileUploadFailed,
                                 ErrorCode.ServerError,
                                 batchRequest.BatchId, batchRequest.ChatId)));
@@ -839,7 +839,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             }
             catch (Exception ex)
             {
-                Logger.Error("Failed to upload file batch '{0}' to chat '{1}'. See the exception for details.", ex, batchRequest.BatchId, (object)batchRequest.ChatId);
+                Logger.Error("Failed to upload file batch '{0}' to chat '{1}'. See the exception for details.", ex, batchRequest.BatchId, batchRequest.ChatId);
                 EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.FileUploadFailed,
                     ErrorCode.InvalidUploadQueryString, batchRequest.BatchId,
                     batchRequest.ChatId)));

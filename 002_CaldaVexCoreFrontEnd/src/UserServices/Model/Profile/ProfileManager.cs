@@ -189,7 +189,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
                 // On ProfileLoading the metadata must be a SessionLogOnMetadataBundle, and the
                 // cast throws if it is anything else. Because this handler is async void, that
                 // exception is not returned to whoever raised the event.
-                var metadata = (SessionLogOnMetadataBundle)(object)stateChangedEventArgs.Metadata;
+                var metadata = (SessionLogOnMetadataBundle)stateChangedEventArgs.Metadata;
                 var asynchronousableEventContext = metadata.EventContext;
 
                 var tcs = new TaskCompletionSource<object>();
@@ -234,7 +234,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
 
                 // On LoggingOff the metadata itself is the event context, not a bundle, so it is
                 // cast differently from the ProfileLoading branch.
-                var asynchronousableEventContext = (IAsynchronousableEventContext)(object)stateChangedEventArgs.Metadata;
+                var asynchronousableEventContext = (IAsynchronousableEventContext)stateChangedEventArgs.Metadata;
                 var tcs = new TaskCompletionSource<object>();
                 asynchronousableEventContext.WaitFor(tcs.Task);
 
@@ -313,7 +313,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
                     groupId
                 );
 
-            this.preferencesPersistenceManager.RemoveGroups(((string)groupId).ToEnumerable());
+            this.preferencesPersistenceManager.RemoveGroups(groupId.ToEnumerable());
         }
 
         private void OnContactAdded(object sender, ContactAddedEventArgs contactAddedEventArgs)
@@ -349,7 +349,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Profile
                     contactId
                 );
 
-            this.preferencesPersistenceManager.RemoveContacts(((string)contactId).ToEnumerable());
+            this.preferencesPersistenceManager.RemoveContacts(contactId.ToEnumerable());
         }
 
         /// <summary>
