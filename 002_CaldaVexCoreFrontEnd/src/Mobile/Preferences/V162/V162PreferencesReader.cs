@@ -156,8 +156,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V162
 			AssertionHelper.NotNull(preferencesString, nameof(preferencesString));
 			try {
 				PreferencesPackageDso dso = repositoryTranslator.Decode<PreferencesPackageDso>(preferencesString);
-				V162PreferencesPackage preferences = GetPreferencesPackage(dso);
-				return preferences;
+				return GetPreferencesPackage(dso);
 			}
 			catch (SerializationException exception) {
 				// An inner InvalidCastException is taken as the sign of alpha-era data; any other

@@ -38,9 +38,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Connection.Validation
 
             // If both modalities are supported, no extra rules are added and only the built-in
             // log-on and resume checks run.
-            var validator = new LogOnRequestValidator(validationRules);
-
-            return validator;
+            return new LogOnRequestValidator(validationRules);
         }
 
         #endregion

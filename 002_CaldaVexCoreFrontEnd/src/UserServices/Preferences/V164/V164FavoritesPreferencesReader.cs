@@ -160,8 +160,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Preferences.V164 {
                 // Both failures below mean the stored text itself is bad, so they map to
                 // InvalidData. Environment failures above map to Unknown instead.
                 var readDso = this.repositoryTranslator.Decode<CaldaVex.Core.FrontEnd.UserServices.Preferences.RepositoryDsos.V164.V164FavoritesPreferencesPackageDso>(preferencesString);
-                var readPreferences = new V164FavoritesPreferencesPackage(readDso.FavoriteChatIds);
-                return readPreferences;
+                return new V164FavoritesPreferencesPackage(readDso.FavoriteChatIds);
             } catch(SerializationException e) {
                 var message = "Could not deserialize V164 favorites preferences. See the inner exception for details.";
                 var exception = new DataReadException<ReadPreferencesFailureReason>(message, e, ReadPreferencesFailureReason.InvalidData);

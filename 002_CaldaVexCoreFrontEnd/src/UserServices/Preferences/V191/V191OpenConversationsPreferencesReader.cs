@@ -161,8 +161,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Preferences.V191 {
                 // Both failures below mean the stored text itself is bad, so they map to
                 // InvalidData. Environment failures above map to Unknown instead.
                 var readDso = this.repositoryTranslator.Decode<CaldaVex.Core.FrontEnd.UserServices.Preferences.RepositoryDsos.V191.V191OpenConversationsPreferencesPackageDso>(preferencesString);
-                var readPreferences = new V191OpenConversationsPreferencesPackage(readDso.OpenConversationIds);
-                return readPreferences;
+                return new V191OpenConversationsPreferencesPackage(readDso.OpenConversationIds);
             } catch(SerializationException e) {
                 var message = "Could not deserialize V191 open conversations preferences. See the inner exception for details.";
                 var exception = new DataReadException<ReadPreferencesFailureReason>(message, e, ReadPreferencesFailureReason.InvalidData);

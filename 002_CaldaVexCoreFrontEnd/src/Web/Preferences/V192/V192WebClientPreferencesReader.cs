@@ -103,8 +103,7 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V192
                 string encodedPreferencesString = await environment.LoadCustomPreferenceAsync(PreferenceKey);
                 var preferencesPackage = DecodeV192Preferences(encodedPreferencesString);
 
-                var result = new ReadResult<V192WebClientPreferencesPackage>(preferencesPackage, ReadOperationDescription);
-                return result;
+                return new ReadResult<V192WebClientPreferencesPackage>(preferencesPackage, ReadOperationDescription);
             }
             catch(ObjectDisposedException ex)
             {

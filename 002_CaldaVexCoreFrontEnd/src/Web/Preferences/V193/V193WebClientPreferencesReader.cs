@@ -447,8 +447,7 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V193
                 // failures.
                 var repositoryDso = repositoryTranslator
                     .Decode<V193WebClientPreferencesPackageDso>(encodedPreferencesString);
-                var package = GetPreferencesPackage(repositoryDso);
-                return package;
+                return GetPreferencesPackage(repositoryDso);
             }
             catch (SerializationException ex)
             {
