@@ -340,12 +340,12 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Session
                     ConversationMessageItemComparer,
                     chatTypeResolver);
 
-            // The 50 passed here is a fixed size argument for the collection. Its exact meaning is
-            // defined by that collection's code.
+            // Each conversation's history is limited to the session model's maximum number of
+            // messages per conversation.
             var conversationMessagesModelCollection = new ConversationMessagesModelCollection(
                 boundedShimmableConnector,
                 conversationMessagesModelFactory,
-                50);
+                SessionModelConstants.MaxMessagesPerConversation);
             // The alias model takes its maximum alias length from the legacy factory's
             // capabilities, so it tracks whatever limit the backend reports.
             var groupAliasModelCollection = new GroupAliasModelCollection(
