@@ -6,7 +6,7 @@ using CaldaVex.Core.Common.Utilities;
 using System;
 using System.Collections.Generic;
 
-using UcmaModel = CaldaVex.Core.Collaboration.Model;
+using CollaborationModel = CaldaVex.Core.Collaboration.Model;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Model.Messages
 {
@@ -172,7 +172,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Messages
         {
             // For IM messages the conversation ID might be the same as the chat ID
             string conversationId = messageReceivedEventArgs.ChatId;
-            UcmaModel.Messages.IMessage message = messageReceivedEventArgs.Message;
+            CollaborationModel.Messages.IMessage message = messageReceivedEventArgs.Message;
 
             if (!modelsByConnectorConversationId.ContainsKey(conversationId))
             {
