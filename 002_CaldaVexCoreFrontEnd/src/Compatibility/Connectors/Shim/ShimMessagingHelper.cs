@@ -1218,8 +1218,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             // connector's event invocation.
             if (nextGenStory != null)
             {
-                // Despite its name, this holds the message type, Alert or Message, not a boolean.
-                var isAlert = nextGenStory.IsAlert ? MessageType.Alert : MessageType.Message;
+                var messageType = nextGenStory.IsAlert ? MessageType.Alert : MessageType.Message;
 
                 try
                 {
@@ -1235,7 +1234,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                                 chatType,
                                 story.Body,
                                 nextGenStory.Body,
-                                isAlert,
+                                messageType,
                                 story.Subject,
                                 message.Timestamp.ToUnixTimeMilliseconds(),
                                 message.MessageMetadata
@@ -1271,7 +1270,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 
             if (nextGenMessage != null)
             {
-                var isAlert = nextGenMessage.IsAlert ? MessageType.Alert : MessageType.Message;
+                var messageType = nextGenMessage.IsAlert ? MessageType.Alert : MessageType.Message;
                 var body = (LegacyFcfFormattedMessage)inboundMessageFormatter.Format(messageContent);
                 EventUtilities.SafeRaise(this, ref ChatEventAdded,
                     new ChatEventEventArgs<ChatEvent>(
@@ -1284,7 +1283,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                             chatType,
                             body.Content,
                             nextGenMessage.Body,
-                            isAlert,
+                            messageType,
                             message.Timestamp.ToUnixTimeMilliseconds(),
                             message.MessageMetadata
                         )
