@@ -53,7 +53,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.GroupParticipants
 			AssertionHelper.NotNull(modelId, "modelId");
 			AssertionHelper.NotNull(underlyingModel, "underlyingModel");
 
-			var groupParticipantsDelta = groupParticipantsDeltaFactory.CreateUserDelta(underlyingModel);
+			var groupParticipantsDelta = groupParticipantsDeltaFactory.CreateGroupParticipantsDelta(underlyingModel);
 
 			// Subscribed here and removed in CleanUpModel, so every created delta is paired with
 			// exactly one handler.

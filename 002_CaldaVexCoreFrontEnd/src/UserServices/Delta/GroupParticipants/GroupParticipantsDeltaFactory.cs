@@ -8,7 +8,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.GroupParticipants
 	/// </summary>
 	internal sealed class GroupParticipantsDeltaFactory : IGroupParticipantsDeltaFactory
 	{
-		public IGroupParticipantsDelta CreateUserDelta(IGroupParticipantsModel groupParticipantsModel)
+		public IGroupParticipantsDelta CreateGroupParticipantsDelta(IGroupParticipantsModel groupParticipantsModel)
 		{
 			AssertionHelper.NotNull(groupParticipantsModel, "groupParticipantsModel");
 

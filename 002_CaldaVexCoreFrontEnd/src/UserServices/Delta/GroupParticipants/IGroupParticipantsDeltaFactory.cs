@@ -8,10 +8,10 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.GroupParticipants
     internal interface IGroupParticipantsDeltaFactory
     {
         /// <summary>
-        /// Despite its name, this builds a group participants delta from a group participants
-        /// model; the caller disposes it.
+        /// Builds a group participants delta from a group participants model; the caller
+        /// disposes it.
         /// </summary>
-        IGroupParticipantsDelta CreateUserDelta(IGroupParticipantsModel groupParticipantsModel);
+        IGroupParticipantsDelta CreateGroupParticipantsDelta(IGroupParticipantsModel groupParticipantsModel);
     }
 
 }
