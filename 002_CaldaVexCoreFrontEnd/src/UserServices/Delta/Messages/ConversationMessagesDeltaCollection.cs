@@ -65,11 +65,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Messages
 
             // Creation goes through the factory so the delta type can be swapped; each delta
             // receives the shared private chat state collection.
-            IConversationMessagesDelta peerMessagesDelta = conversationMessagesDeltaFactory.CreateConversationMessagesDelta(underlyingModel,
+            IConversationMessagesDelta conversationMessagesDelta = conversationMessagesDeltaFactory.CreateConversationMessagesDelta(underlyingModel,
                 privateConversationStateModelCollection);
-            peerMessagesDelta.DeltaChanged += OnDeltaChanged;
+            conversationMessagesDelta.DeltaChanged += OnDeltaChanged;
 
-            return peerMessagesDelta;
+            return conversationMessagesDelta;
         }
 
         /// <inheritdoc />

@@ -55,10 +55,10 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Users
 
             // Deltas come from the factory rather than a direct constructor so the shared
             // utilities are supplied in a single place.
-            IUserDelta conversationDelta = userDeltaFactory.CreateUserDelta(underlyingModel);
-            conversationDelta.DeltaChanged += OnDeltaChanged;
+            IUserDelta userDelta = userDeltaFactory.CreateUserDelta(underlyingModel);
+            userDelta.DeltaChanged += OnDeltaChanged;
 
-            return conversationDelta;
+            return userDelta;
         }
 
 
