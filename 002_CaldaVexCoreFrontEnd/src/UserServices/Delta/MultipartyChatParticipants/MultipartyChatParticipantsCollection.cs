@@ -49,9 +49,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.MultipartyChatParticipants
                 "Reverting the multiparty chat participants collection delta by reverting '{0}' individual deltas.",
                 this.ModelsById.Count);
 
-            foreach (IMultipartyChatParticipantsDelta multipartyChatParticipantsModel in this.ModelsById.Values)
+            foreach (IMultipartyChatParticipantsDelta multipartyChatParticipantsDelta in this.ModelsById.Values)
             {
-                multipartyChatParticipantsModel.Revert();
+                multipartyChatParticipantsDelta.Revert();
             }
         }
 
@@ -101,12 +101,12 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.MultipartyChatParticipants
             AssertionHelper.NotNullOrEmpty(modelId, "modelId");
             AssertionHelper.NotNull(underlyingModel, "underlyingModel");
 
-            IMultipartyChatParticipantsDelta multipartyChatParticipantsModel = this.multipartyChatParticipantsDeltaFactory.CreateMultipartyChatParticipantsDelta(
+            IMultipartyChatParticipantsDelta multipartyChatParticipantsDelta = this.multipartyChatParticipantsDeltaFactory.CreateMultipartyChatParticipantsDelta(
                 underlyingModel);
             // Subscription is paired with the removal in CleanUpModel.
-            multipartyChatParticipantsModel.DeltaChanged += this.OnDeltaChanged;
+            multipartyChatParticipantsDelta.DeltaChanged += this.OnDeltaChanged;
 
-            return multipartyChatParticipantsModel;
+            return multipartyChatParticipantsDelta;
         }
 
         #endregion
