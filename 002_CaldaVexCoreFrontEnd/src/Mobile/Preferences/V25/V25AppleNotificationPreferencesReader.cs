@@ -76,8 +76,8 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V25
                     // Null and empty are reported separately so the rejection tells a missing key
                     // apart from a stored blank value.
                     var reason = $"The value for the preferences with the expected key '{PreferenceKey}' is '{(value == null ? "<none>" : "<empty>")}'.";
-                    var operationrejection = new ReadOperationRejection(ReadOperationDescription, reason);
-                    return new ReadableStatus(operationrejection);
+                    var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                    return new ReadableStatus(rejection);
                 }
             }
             catch (ObjectDisposedException)
@@ -85,34 +85,34 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V25
                 // Each load failure becomes a rejection rather than an exception, so callers can
                 // probe readability without handling store errors.
                 var reason = $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment has been disposed.";
-                var operationrejection = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(operationrejection);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             }
             catch (InvalidOperationException)
             {
                 var reason = $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment cannot load preferences in its current state.";
-                var operationrejection = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(operationrejection);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             }
             catch (NotSupportedException)
             {
                 var reason = $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment does not support loading preferences.";
-                var operationrejection = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(operationrejection);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             }
             catch (PreferencesLoadException exception)
             {
                 // The failure code from the store is kept in the reason text, since the rejection
                 // has no other field for it.
                 var reason = $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error with code '{exception.FailureReason}'.";
-                var operationrejection = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(operationrejection);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             }
             catch (TimeoutException)
             {
                 var reason = $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the operation to load preferences timed out.";
-                var operationrejection = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(operationrejection);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             }
 
             // Return a readable status report.

@@ -82,8 +82,8 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V25
                     // Null and empty are reported separately to distinguish a missing key from a
                     // stored blank value.
                     var reason = $"The value for the preferences with the expected key '{PreferenceKey}' is '{(value == null ? "<none>" : "<empty>")}'.";
-                    var operationrejection = new ReadOperationRejection(ReadOperationDescription, reason);
-                    return new ReadableStatus(operationrejection);
+                    var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                    return new ReadableStatus(rejection);
                 }
             }
             catch (ObjectDisposedException)
@@ -91,32 +91,32 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V25
                 // Load failures become rejections rather than exceptions, so readability can be
                 // probed without handling store errors.
                 var reason = $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment has been disposed.";
-                var operationrejection = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(operationrejection);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             }
             catch (InvalidOperationException)
             {
                 var reason = $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment cannot load preferences in its current state.";
-                var operationrejection = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(operationrejection);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             }
             catch (NotSupportedException)
             {
                 var reason = $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment does not support loading preferences.";
-                var operationrejection = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(operationrejection);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             }
             catch (PreferencesLoadException exception)
             {
                 var reason = $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error with code '{exception.FailureReason}'.";
-                var operationrejection = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(operationrejection);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             }
             catch (TimeoutException)
             {
                 var reason = $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the operation to load preferences timed out.";
-                var operationrejection = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(operationrejection);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             }
 
             // Return a readable status report.

@@ -65,8 +65,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Preferences.V164 {
                 if(string.IsNullOrEmpty(preferencesString)) {
                     var preferencesDescription = preferencesString == null ? "<none>" : "<empty>";
                     var reason = "The value for the preferences with the expected key '" + this.preferenceKey + "' is '" + preferencesDescription + "'.";
-                    var reasonDso = new ReadOperationRejection(ReadOperationDescription, reason);
-                    return new ReadableStatus(reasonDso);
+                    var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                    return new ReadableStatus(rejection);
                 }
 
                 // A status built from the operation description alone marks the environment as
@@ -74,26 +74,26 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Preferences.V164 {
                 return new ReadableStatus(ReadOperationDescription);
             } catch(ObjectDisposedException) {
                 var reason = "The value for the preferences with the expected key '" + this.preferenceKey + "' could not be loaded as the environment has been disposed.";
-                var reasonDso = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(reasonDso);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             } catch(InvalidOperationException) {
                 var reason = "The value for the preferences with the expected key '" + this.preferenceKey + "' could not be loaded as the environment cannot load preferences in its current state.";
-                var reasonDso = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(reasonDso);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             } catch(NotSupportedException) {
                 var reason = "The value for the preferences with the expected key '" + this.preferenceKey + "' could not be loaded as the environment does not support loading preferences.";
-                var reasonDso = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(reasonDso);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             } catch(PreferencesLoadException ex) {
                 // The environment's failure code is put into the reason text so it is not lost
                 // when no exception is thrown.
                 var reason = string.Format("The value for the preferences with the expected key '{0}' could not be loaded as the environment encountered an error with code '{1}'.", this.preferenceKey, ex.FailureReason);
-                var reasonDso = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(reasonDso);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             } catch(TimeoutException) {
                 var reason = "The value for the preferences with the expected key '" + this.preferenceKey + "' could not be loaded as the operation to load preferences timed out.";
-                var reasonDso = new ReadOperationRejection(ReadOperationDescription, reason);
-                return new ReadableStatus(reasonDso);
+                var rejection = new ReadOperationRejection(ReadOperationDescription, reason);
+                return new ReadableStatus(rejection);
             }
         }
 
