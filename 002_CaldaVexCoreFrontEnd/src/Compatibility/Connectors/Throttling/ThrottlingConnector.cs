@@ -397,8 +397,8 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling
             {
                 // The buffer decides when the upload runs. A throttled result is reported as an
                 // error event rather than an exception.
-                var buffer = new ThrottledFileUploadAsyncOperation(batchRequest, Connector, currentPolicy);
-                var result = await asyncOperationBuffer.EnqueueAsync(buffer);
+                var uploadOperation = new ThrottledFileUploadAsyncOperation(batchRequest, Connector, currentPolicy);
+                var result = await asyncOperationBuffer.EnqueueAsync(uploadOperation);
                 if (result.IsThrottled)
                 {
                     AddEvent(new ErrorEvent(ErrorType.FileUploadFailed, ErrorCode.TooManyUploadRequests, batchRequest.BatchId, batchRequest.ChatId));
