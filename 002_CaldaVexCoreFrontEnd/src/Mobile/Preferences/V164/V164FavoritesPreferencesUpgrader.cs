@@ -19,13 +19,13 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V164
             AssertionHelper.NotNull(previous, nameof(previous));
 
             // An empty group list gives an empty favourites list, not an error.
-            var convert = new V164FavoritesPreferencesPackage
+            var upgraded = new V164FavoritesPreferencesPackage
             (
                 // this upgrader only takes over responsibility for upgrading favourites that is why the input parameter is of type V162PreferencesPackage and the output is V164FavoritesPreferencesPackage
                 previous.GroupsPreferences.Where(gp => gp.IsFavorite).Select(gp => gp.Id).ToList()
             );
 
-            return Task.FromResult(convert);
+            return Task.FromResult(upgraded);
         }
     }
 }
