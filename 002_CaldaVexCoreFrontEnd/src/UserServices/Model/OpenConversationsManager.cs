@@ -102,16 +102,16 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model
         /// </summary>
         public async Task InitializeAsync()
         {
-            var eventContext = await preferencesPackageLoader.LoadPackageAsync();
+            var preferencesPackage = await preferencesPackageLoader.LoadPackageAsync();
 
             // If this was the first ever start of the application then there will be no package and nothing to do. 
-            if (eventContext == null)
+            if (preferencesPackage == null)
             {
                 return;
             }
 
             // If there was an open conversations configuration then restore the conversations
-            foreach (var id in eventContext.OpenConversationIds)
+            foreach (var id in preferencesPackage.OpenConversationIds)
             {
                 // Add the id to the open conversations, avoid adding the same id twice
                 openConversationIds.Add(id);
