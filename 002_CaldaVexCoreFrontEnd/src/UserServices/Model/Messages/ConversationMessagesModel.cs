@@ -791,9 +791,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Messages
                 var transformedContent = outboundMessageContentTransformer.Transform(messageContent);
                 // Only after the connector's send completes is the returned message stored, with
                 // the Sent origin.
-                var content = await this.connector.SendMessageAsync(this.ConnectorConversationId, transformedContent);
+                var sentMessage = await this.connector.SendMessageAsync(this.ConnectorConversationId, transformedContent);
                 Logger.Verbose("Handling completion of operation to send {0} to conversation '{1}' by adding sent message to messages collection.", messageContent, this.Id);
-                this.AddMessages(content.ToEnumerable(), MessagesChangeReason.MessagesSent);
+                this.AddMessages(sentMessage.ToEnumerable(), MessagesChangeReason.MessagesSent);
                 succeed = true;
             }
             catch (ArgumentException exception)
