@@ -5,7 +5,6 @@ using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
 using CaldaVex.Core.FrontEnd.UserServices.Model.Calls;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Calls;
-using ICallDeltaModel = CaldaVex.Core.FrontEnd.UserServices.Model.Calls.ICallModel;
 using DeltaChangedEventArgs = CaldaVex.Core.FrontEnd.UserServices.Delta.DeltaChangedEventArgs<object>;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
@@ -15,7 +14,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
     /// </summary>
     /// 
     /// <threadsafety static="true" instance="true"/>
-    internal sealed class CallDeltaCollection : AbstractModelDependentCollection<ICallDelta, ICallDeltaModel>,
+    internal sealed class CallDeltaCollection : AbstractModelDependentCollection<ICallDelta, ICallModel>,
                                                 ICallDeltaCollection
     {
         /// <summary>
@@ -30,7 +29,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
         /// <param name="modelCollection">The collection of models on which this delta collection is based.</param>
         /// <param name="deltaFactory">The delta factory used to create deltas.</param>
         public CallDeltaCollection(
-            IModelCollection<ICallDeltaModel> modelCollection,
+            IModelCollection<ICallModel> modelCollection,
             ICallDeltaFactory deltaFactory
             )
             : base(modelCollection, "call", "CallDeltaCollection")
@@ -67,7 +66,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
 
 
         /// <inheritdoc />
-        protected override ICallDelta CreateModel(string modelId, ICallDeltaModel underlyingModel)
+        protected override ICallDelta CreateModel(string modelId, ICallModel underlyingModel)
         {
             // Assertions
             AssertionHelper.NotNull(modelId, "modelId");

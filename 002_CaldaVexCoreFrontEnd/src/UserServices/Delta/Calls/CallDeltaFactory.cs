@@ -1,5 +1,5 @@
 using CaldaVex.Core.Common.Runtime;
-using ICallDeltaModel = CaldaVex.Core.FrontEnd.UserServices.Model.Calls.ICallModel;
+using CaldaVex.Core.FrontEnd.UserServices.Model.Calls;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
 {
@@ -14,7 +14,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
         }
 
         /// <inheritdoc />
-        public ICallDelta CreateCallDelta(ICallDeltaModel model)
+        public ICallDelta CreateCallDelta(ICallModel model)
         {
             // Assertions
             AssertionHelper.NotNull(model, "model");
