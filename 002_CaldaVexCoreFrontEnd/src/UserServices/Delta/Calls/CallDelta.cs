@@ -11,7 +11,7 @@ using CollaborationChatType = CaldaVex.Core.Collaboration.Model.ChatType;
 using CallTerminationReason = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Calls.CallTerminationReason;
 using ModelCallTerminationReason = CaldaVex.Core.FrontEnd.UserServices.Model.Calls.CallTerminationReason;
 using UserServicesCallState = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Calls.CallState;
-using UserServicesCollaborationChatType = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Conversation.ChatType;
+using UserServicesChatType = CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Conversation.ChatType;
 using DeltaChangedEventArgs = CaldaVex.Core.FrontEnd.UserServices.Delta.DeltaChangedEventArgs<object>;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
@@ -279,24 +279,24 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
         /// </summary>
         /// <param name="collaborationChatType">The collaboration chat type.</param>
         /// <returns>The user services chat type.</returns>
-        private static UserServicesCollaborationChatType GetChatType(CollaborationChatType collaborationChatType)
+        private static UserServicesChatType GetChatType(CollaborationChatType collaborationChatType)
         {
             // Unlike the other mappings, an unknown chat type does not throw; it falls through to
             // Private below.
             switch (collaborationChatType)
             {
                 case CollaborationChatType.Private:
-                    return UserServicesCollaborationChatType.Private;
+                    return UserServicesChatType.Private;
 
                 case CollaborationChatType.Group:
-                    return UserServicesCollaborationChatType.Group;
+                    return UserServicesChatType.Group;
 
                 case CollaborationChatType.Multiparty:
-                    return UserServicesCollaborationChatType.Multiparty;
+                    return UserServicesChatType.Multiparty;
             }
 
             // Should never reach here
-            return UserServicesCollaborationChatType.Private;
+            return UserServicesChatType.Private;
         }
 
         /// <summary>
