@@ -20,7 +20,7 @@ using CaldaVex.Core.FrontEnd.Compatibility.Model.Events;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Filter;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Tree;
 using FilterPreference = CaldaVex.Core.FrontEnd.Compatibility.Model.Filter.FilterPreference;
-using InvitationMetadata = CaldaVex.Core.Collaboration.Model.Invitations.DisplayNameMetadata;
+using InvitationDisplayNameMetadata = CaldaVex.Core.Collaboration.Model.Invitations.DisplayNameMetadata;
 using DisplayNameMetadata = CaldaVex.Core.Collaboration.Model.Preferences.DisplayNameMetadata;
 using ChatType = CaldaVex.Core.FrontEnd.Compatibility.Model.ChatType;
 using ChatMatchCriteria = CaldaVex.Core.Collaboration.Model.Filters.ChatMatchCriteria;
@@ -1094,11 +1094,11 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             {
                 // The invitation's display name falls back to its target id when no display-name
                 // metadata is present.
-                var displayNameMetadata = i.Metadata.FirstOrDefault(m => m is InvitationMetadata);
+                var displayNameMetadata = i.Metadata.FirstOrDefault(m => m is InvitationDisplayNameMetadata);
                 var displayName = i.TargetId;
                 if (displayNameMetadata != null)
                 {
-                    displayName = ((InvitationMetadata)displayNameMetadata).DisplayName;
+                    displayName = ((InvitationDisplayNameMetadata)displayNameMetadata).DisplayName;
                 }
 
                 return new GroupInvitation(new Group(displayName, i.TargetId), i.IsNew, -1, connector.GetUniqueInvitationId(i.InvitationId));
