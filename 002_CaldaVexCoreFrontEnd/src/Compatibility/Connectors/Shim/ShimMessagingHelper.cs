@@ -746,7 +746,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                             }
 
                             Logger.Error("Failed to upload file '{0}' to chat '{1}'. See the exception for details.",
-                                ex, (object)fileName, chatId);
+                                ex, fileName, chatId);
                             EventUtilities.SafeRaise(this, ref this.ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.FileUploadFailed, errorCode,
                                 batchRequest.BatchId, batchRequest.ChatId)));
                         }
@@ -759,7 +759,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                         catch (ObjectDisposedException ex)
                         {
                             Logger.Error("Failed to upload file '{0}' to chat '{1}'. See the exception for details.",
-                                ex, (object)fileName, chatId);
+                                ex, fileName, chatId);
                             EventUtilities.SafeRaise(this, ref this.ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.FileUploadFailed,
                                 ErrorCode.ServerError,
                                 batchRequest.BatchId, batchRequest.ChatId)));
@@ -767,7 +767,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                         catch (InvalidOperationException ex)
                         {
                             Logger.Error("Failed to upload file '{0}' to chat '{1}'. See the exception for details.",
-                                ex, (object)fileName, chatId);
+                                ex, fileName, chatId);
                             EventUtilities.SafeRaise(this, ref this.ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.FileUploadFailed,
                                 ErrorCode.ServerError,
                                 batchRequest.BatchId, batchRequest.ChatId)));
@@ -839,7 +839,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             }
             catch (Exception ex)
             {
-                Logger.Error("Failed to upload file batch '{0}' to chat '{1}'. See the exception for details.", ex, batchRequest.BatchId, (object)batchRequest.ChatId);
+                Logger.Error("Failed to upload file batch '{0}' to chat '{1}'. See the exception for details.", ex, batchRequest.BatchId, batchRequest.ChatId);
                 EventUtilities.SafeRaise(this, ref ChatEventAdded, new ChatEventEventArgs<ChatEvent>(new ErrorEvent(ErrorType.FileUploadFailed,
                     ErrorCode.InvalidUploadQueryString, batchRequest.BatchId,
                     batchRequest.ChatId)));
@@ -1218,8 +1218,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
             // connector's event invocation.
             if (nextGenStory != null)
             {
-                // Despite its name, this holds the message type, Alert or Message, not a boolean.
-                var isAlert = nextGenStory.IsAlert ? MessageType.Alert : MessageType.Message;
+                var messageType = nextGenStory.IsAlert ? MessageType.Alert : MessageType.Message;
 
                 try
                 {
@@ -1235,7 +1234,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                                 chatType,
                                 story.Body,
                                 nextGenStory.Body,
-                                isAlert,
+                                messageType,
                                 story.Subject,
                                 message.Timestamp.ToUnixTimeMilliseconds(),
                                 message.MessageMetadata
@@ -1271,7 +1270,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
 
             if (nextGenMessage != null)
             {
-                var isAlert = nextGenMessage.IsAlert ? MessageType.Alert : MessageType.Message;
+                var messageType = nextGenMessage.IsAlert ? MessageType.Alert : MessageType.Message;
                 var body = (LegacyFcfFormattedMessage)inboundMessageFormatter.Format(messageContent);
                 EventUtilities.SafeRaise(this, ref ChatEventAdded,
                     new ChatEventEventArgs<ChatEvent>(
@@ -1284,7 +1283,7 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim
                             chatType,
                             body.Content,
                             nextGenMessage.Body,
-                            isAlert,
+                            messageType,
                             message.Timestamp.ToUnixTimeMilliseconds(),
                             message.MessageMetadata
                         )
