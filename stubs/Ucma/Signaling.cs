@@ -1,5 +1,5 @@
 // Stand-in for the signaling layer of Microsoft UCMA 5.0 (namespace Microsoft.Rtc.Signaling): SIP data, addresses,
-// connections, endpoints and the exception family, as far as the UCMA 5.0 adapter (part 006) uses them.
+// connections, endpoints and the exception family, as far as the UCMA 5.0 adapter (`CaldaVex.Core.Infrastructure.Ucma50`) uses them.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

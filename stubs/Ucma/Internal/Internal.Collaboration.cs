@@ -1,4 +1,4 @@
-// Stand-in for the internal collaboration types of Microsoft UCMA 5.0 that the UCMA 5.0 adapter (part 006) reaches
+// Stand-in for the internal collaboration types of Microsoft UCMA 5.0 that the UCMA 5.0 adapter (`CaldaVex.Core.Infrastructure.Ucma50`) reaches
 // (namespace Microsoft.Rtc.Internal.Collaboration): media relay tokens and file transfer call options (the file offered in the invitation).
 using System;
 using System.Collections.Generic;

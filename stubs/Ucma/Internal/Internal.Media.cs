@@ -1,5 +1,5 @@
 // Stand-in for the internal RTP/SDP/ICE media stack of Microsoft UCMA 5.0 (namespaces Microsoft.Rtc.Internal.Media,
-// Microsoft.Rtc.Internal.Collaboration.Media and neighbours) that part 006's peer-to-peer file transfer and audio relay
+// Microsoft.Rtc.Internal.Collaboration.Media and neighbours) that the UCMA 5.0 adapter's peer-to-peer file transfer and audio relay
 // are written against. The RTP data channel's sender and receiver carry bytes in process: what a call's sender sends
 // fills the buffers of the peer call's receiver (RtpConference pairs them). The rest carries values: no SDP, ICE or
 // network transport is run.

@@ -81,7 +81,7 @@ namespace CaldaVex.Core.Tests.Ucma50
 
         /// <summary>
         /// The server aggregates a user's presence from the user state when one is set, over any machine state its
-        /// endpoints publish (as 009 does at every log-on), and from the machine state only without one.
+        /// endpoints publish (as the UCMA connector does at every log-on), and from the machine state only without one.
         /// </summary>
         [Fact]
         public async Task AggregatedPresenceIsTheUserStateOverMachineStatesAndAMachineStateWithoutOne()
