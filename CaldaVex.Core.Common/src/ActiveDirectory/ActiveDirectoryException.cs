@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Common.ActiveDirectory
 {
@@ -28,6 +29,16 @@ namespace CaldaVex.Core.Common.ActiveDirectory
             : base(message, innerException)
         {
             FailureReason = failureReason;
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ActiveDirectoryException"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected ActiveDirectoryException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
         }
 
         /// <summary>

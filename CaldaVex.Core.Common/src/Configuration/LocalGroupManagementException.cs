@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Common.Configuration
 {
@@ -24,6 +25,16 @@ namespace CaldaVex.Core.Common.Configuration
         /// <param name="innerException">The exception that caused this one; may be null.</param>
         public LocalGroupManagementException(string message, Exception innerException)
             : base(message, innerException)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="LocalGroupManagementException"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected LocalGroupManagementException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }

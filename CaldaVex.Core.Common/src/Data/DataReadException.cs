@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Common.Data
 {
@@ -29,6 +30,16 @@ namespace CaldaVex.Core.Common.Data
             : base(message, innerException)
         {
             FailureReason = failureReason;
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="DataReadException{TFailureReason}"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected DataReadException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
         }
 
         /// <summary>

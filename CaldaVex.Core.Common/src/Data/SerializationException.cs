@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Common.Data
 {
@@ -24,6 +25,16 @@ namespace CaldaVex.Core.Common.Data
         /// <param name="innerException">The exception that caused this one.</param>
         public SerializationException(string message, Exception innerException)
             : base(message, innerException)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="SerializationException"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected SerializationException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Common.StreamHandling
 {
@@ -25,6 +26,16 @@ namespace CaldaVex.Core.Common.StreamHandling
         /// <param name="innerException">The exception that caused this one; may be null.</param>
         public StreamHandlingException(string message, Exception innerException)
             : base(message, innerException)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="StreamHandlingException"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected StreamHandlingException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Common.StreamHandling
 {
@@ -17,6 +18,16 @@ namespace CaldaVex.Core.Common.StreamHandling
             : base(message)
         {
             MaximumLength = maximumLength;
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="StreamHandlingSizeExceededException"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected StreamHandlingSizeExceededException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
         }
 
         /// <summary>

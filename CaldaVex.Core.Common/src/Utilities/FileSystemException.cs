@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Common.Utilities
 {
@@ -15,6 +16,16 @@ namespace CaldaVex.Core.Common.Utilities
         /// <param name="innerException">The exception that caused this one.</param>
         public FileSystemException(string message, Exception innerException)
             : base(message, innerException)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="FileSystemException"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected FileSystemException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }

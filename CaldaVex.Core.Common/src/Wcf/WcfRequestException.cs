@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Common.Wcf
 {
@@ -18,6 +19,16 @@ namespace CaldaVex.Core.Common.Wcf
             : base(message, innerException)
         {
             FailureReason = failureReason;
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="WcfRequestException"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected WcfRequestException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Common.Network.Http
 {
@@ -17,6 +18,16 @@ namespace CaldaVex.Core.Common.Network.Http
         /// <param name="innerException">The exception that caused this one; may be null.</param>
         public HttpRequestException(string message, Exception innerException)
             : base(message, innerException)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="HttpRequestException"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected HttpRequestException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Common.Runtime.Validation
 {
@@ -18,6 +19,16 @@ namespace CaldaVex.Core.Common.Runtime.Validation
         /// <param name="validationErrors">The errors found.</param>
         public ValidationException(string dataDescription, IEnumerable<ValidationError<TErrorCode>> validationErrors)
             : base(CreateMessage(dataDescription, validationErrors))
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ValidationException{TErrorCode}"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected ValidationException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
 
