@@ -26,14 +26,19 @@ namespace CaldaVex.Core.Collaboration.Connectors
             this.Data.Add(nameof(this.FailureReason), failureReason);
         }
 
+        private AuthenticationException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            this.FailureReason = (AuthenticationFailureReason)info.GetValue(nameof(this.FailureReason), typeof(AuthenticationFailureReason));
+        }
+
         public AuthenticationFailureReason FailureReason { get; }
 
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);
             AssertionHelper.NotNull(info, nameof(info));
-            // No deserialization constructor is shown here, so this value is written during
-            // serialization but not read back by this type.
+            // The deserialization constructor reads this value back under the same key.
             info.AddValue(nameof(this.FailureReason), this.FailureReason);
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Collaboration.Connectors
 {
@@ -27,6 +28,19 @@ namespace CaldaVex.Core.Collaboration.Connectors
             // it.
             FailureReason = failureReason;
             Data.Add(nameof(FailureReason), FailureReason);
+        }
+
+        /// <summary>
+        /// Instantiates a new <see cref="CallNegotiationException"/> from serialized data.
+        /// </summary>
+        /// <param name="info">
+        /// The serialization info.
+        /// </param>
+        /// <param name="context">
+        /// The serialization context.
+        /// </param>
+        private CallNegotiationException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
         }
 
         /// <summary>

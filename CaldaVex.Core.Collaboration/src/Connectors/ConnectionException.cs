@@ -33,6 +33,16 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 		}
 
 		/// <summary>
+		///     Initializes a new instance of the <see cref="ConnectionException"/> class with serialized data.
+		/// </summary>
+		/// <param name="info">The serialization info.</param>
+		/// <param name="context">The serialization context.</param>
+		private ConnectionException(SerializationInfo info, StreamingContext context)
+			: base (info, context) {
+			FailureReason = (ConnectionFailureReason)info.GetValue("FailureReason", typeof(ConnectionFailureReason));
+		}
+
+		/// <summary>
 		/// Also written to serialization info by GetObjectData.
 		/// </summary>
 		public ConnectionFailureReason FailureReason { get; }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Collaboration.Connectors {
 
@@ -23,5 +24,12 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 		/// <param name="message">A <see cref="String" /> that describes the error.</param>
 		/// <param name="innerException">The exception that is the cause of the current exception</param>
 		protected ConnectorException(string message, Exception innerException) : base(message, innerException) { }
+
+		/// <summary>
+		///     Initializes a new instance of the <see cref="ConnectorException" /> class with serialized data.
+		/// </summary>
+		/// <param name="info">The serialization info.</param>
+		/// <param name="context">The serialization context.</param>
+		protected ConnectorException(SerializationInfo info, StreamingContext context) : base(info, context) { }
 	}
 }

@@ -23,6 +23,11 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 			Data.Add("FailureReason", failureReason);
 		}
 
+		private FileTransferException(SerializationInfo info, StreamingContext context)
+			: base (info, context) {
+			FailureReason = (FileTransferFailureReason)info.GetValue("FailureReason", typeof(FileTransferFailureReason));
+		}
+
 		public FileTransferFailureReason FailureReason { get; }
 
 		/// <summary>

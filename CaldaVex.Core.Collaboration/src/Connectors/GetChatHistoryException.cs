@@ -36,6 +36,16 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 		}
 
 		/// <summary>
+		///     Initializes a new instance of the <see cref="GetChatHistoryException"/> class with serialized data.
+		/// </summary>
+		/// <param name="info">The serialization info.</param>
+		/// <param name="context">The serialization context.</param>
+		private GetChatHistoryException(SerializationInfo info, StreamingContext context)
+			: base (info, context) {
+			FailureReason = (GetChatHistoryFailureReason)info.GetValue("FailureReason", typeof(GetChatHistoryFailureReason));
+		}
+
+		/// <summary>
 		/// Written out again by GetObjectData under "FailureReason".
 		/// </summary>
 		public GetChatHistoryFailureReason FailureReason { get; }

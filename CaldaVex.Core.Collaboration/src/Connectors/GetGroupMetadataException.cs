@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Collaboration.Connectors {
 
@@ -15,5 +16,8 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 
 		public GetGroupMetadataException(string message, Exception innerException, GroupOperationFailureReason failureReason)
 			: base (message, innerException, failureReason) { }
+
+		private GetGroupMetadataException(SerializationInfo info, StreamingContext context)
+			: base (info, context) { }
 	}
 }

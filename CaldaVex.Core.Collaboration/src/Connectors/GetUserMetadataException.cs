@@ -28,6 +28,17 @@ namespace CaldaVex.Core.Collaboration.Connectors
         }
 
         /// <summary>
+        /// Creates a new instance of the <see cref="GetUserMetadataException"/> from serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        private GetUserMetadataException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            this.FailureReason = (GetUserMetadataFailureReason)info.GetValue(nameof(this.FailureReason), typeof(GetUserMetadataFailureReason));
+        }
+
+        /// <summary>
         /// Gets the reason why getting the user metadata could not be completed.
         /// </summary>
         public GetUserMetadataFailureReason FailureReason { get; }

@@ -44,6 +44,20 @@ namespace CaldaVex.Core.Collaboration.Connectors
         }
 
         /// <summary>
+        /// Instantiates a new <see cref="GroupAliasPublicationException"/> from serialized data.
+        /// </summary>
+        /// <param name="info">
+        /// The serialization information.
+        /// </param>
+        /// <param name="context">
+        /// The streaming context.
+        /// </param>
+        private GroupAliasPublicationException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            FailureReason = (GroupAliasPublicationFailureReason)info.GetValue("FailureReason", typeof(GroupAliasPublicationFailureReason));
+        }
+
+        /// <summary>
         /// Gets the specific reason for the group alias publication having failed.
         /// </summary>
         public GroupAliasPublicationFailureReason FailureReason { get; }
@@ -70,8 +84,8 @@ namespace CaldaVex.Core.Collaboration.Connectors
             // and is not rejected by this assertion.
             AssertionHelper.NotNull(info, "info");
 
-            // Only a value is written here. No deserialization constructor appears in this class
-            // to read it back.
+            // Only a value is written here. The deserialization constructor reads it back under
+            // the same key.
             info.AddValue("FailureReason", FailureReason);
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Collaboration.Connectors {
 
@@ -14,5 +15,8 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 
 		public GroupJoinException(string message, GroupOperationFailureReason failureReason)
 			: base (message, failureReason) { }
+
+		private GroupJoinException(SerializationInfo info, StreamingContext context)
+			: base (info, context) { }
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Collaboration.Connectors {
 
@@ -11,5 +12,8 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 		/// </summary>
 		public GroupLeaveException(string message, Exception innerException, GroupOperationFailureReason failureReason)
 			: base (message, innerException, failureReason) { }
+
+		private GroupLeaveException(SerializationInfo info, StreamingContext context)
+			: base (info, context) { }
 	}
 }

@@ -23,6 +23,11 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 			Data.Add("FailureReason", failureReason);
 		}
 
+		protected GroupOperationException(SerializationInfo info, StreamingContext context)
+			: base (info, context) {
+			FailureReason = (GroupOperationFailureReason)info.GetValue("FailureReason", typeof(GroupOperationFailureReason));
+		}
+
 		/// <summary>
 		/// Every group exception inherits this property and its "FailureReason" Data entry.
 		/// </summary>

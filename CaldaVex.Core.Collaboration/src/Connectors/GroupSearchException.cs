@@ -5,7 +5,7 @@ using CaldaVex.Core.Common.Runtime;
 namespace CaldaVex.Core.Collaboration.Connectors {
 
 	/// <summary>
-	/// Only one constructor is shown, and it takes an inner exception, which may be null.
+	/// Only one public constructor is shown, and it takes an inner exception, which may be null.
 	/// </summary>
 	[Serializable]
 	// ReSharper disable once RedundantExtendsListEntry
@@ -18,6 +18,11 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 
 			// ReSharper disable VirtualMemberCallInContructor
 			Data.Add("FailureReason", failureReason);
+		}
+
+		private GroupSearchException(SerializationInfo info, StreamingContext context)
+			: base (info, context) {
+			FailureReason = (SearchFailureReason)info.GetValue("FailureReason", typeof(SearchFailureReason));
 		}
 
 		public SearchFailureReason FailureReason { get; }

@@ -25,6 +25,12 @@ namespace CaldaVex.Core.Collaboration.Connectors
          Data.Add(PropertyKey_FailureReason, failureReason);
       }
 
+      private HistorySearchException(SerializationInfo info, StreamingContext context)
+         : base(info, context)
+      {
+         FailureReason = (SearchFailureReason)info.GetValue(PropertyKey_FailureReason, typeof(SearchFailureReason));
+      }
+
       public SearchFailureReason FailureReason { get; }
 
       public override void GetObjectData([NotNull] SerializationInfo info, StreamingContext context)

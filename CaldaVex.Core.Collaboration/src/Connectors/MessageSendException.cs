@@ -35,6 +35,16 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 		}
 
 		/// <summary>
+		/// 	Initializes a new instance of the <see cref="MessageSendException" /> class with serialized data.
+		/// </summary>
+		/// <param name="info">The serialization info.</param>
+		/// <param name="context">The serialization context.</param>
+		private MessageSendException(SerializationInfo info, StreamingContext context)
+			: base (info, context) {
+			FailureReason = (MessageSendFailureReason)info.GetValue("FailureReason", typeof(MessageSendFailureReason));
+		}
+
+		/// <summary>
 		/// Also written to serialization info by GetObjectData.
 		/// </summary>
 		public MessageSendFailureReason FailureReason { get; }

@@ -28,6 +28,12 @@ namespace CaldaVex.Core.Collaboration.Connectors
             this.Data.Add(nameof(this.FailureReason), failureReason);
         }
 
+        private MultipartyChatCreationException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            this.FailureReason = (MultipartyChatCreationFailureReason)info.GetValue(nameof(this.FailureReason), typeof(MultipartyChatCreationFailureReason));
+        }
+
         public MultipartyChatCreationFailureReason FailureReason { get; }
 
         public override void GetObjectData(SerializationInfo info, StreamingContext context)

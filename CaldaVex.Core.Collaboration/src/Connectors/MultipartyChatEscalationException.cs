@@ -31,6 +31,17 @@ namespace CaldaVex.Core.Collaboration.Connectors
         }
 
         /// <summary>
+        /// Creates a new instance of the <see cref="MultipartyChatEscalationException"/> from serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        private MultipartyChatEscalationException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            this.FailureReason = (MultipartyChatEscalationFailureReason)info.GetValue(nameof(this.FailureReason), typeof(MultipartyChatEscalationFailureReason));
+        }
+
+        /// <summary>
         /// The reason why escalation was not completed.
         /// </summary>
         public MultipartyChatEscalationFailureReason FailureReason { get; }

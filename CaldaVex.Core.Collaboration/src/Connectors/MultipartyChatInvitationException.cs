@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using CaldaVex.Core.Common.Runtime;
 
 namespace CaldaVex.Core.Collaboration.Connectors {
@@ -10,5 +11,8 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 	public sealed class MultipartyChatInvitationException : ConnectorException {
 		public MultipartyChatInvitationException(string message, Exception innerException)
 			: base(message, innerException) { }
+
+		private MultipartyChatInvitationException(SerializationInfo info, StreamingContext context)
+			: base(info, context) { }
 	}
 }

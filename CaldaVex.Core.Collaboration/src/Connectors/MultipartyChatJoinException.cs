@@ -24,6 +24,12 @@ namespace CaldaVex.Core.Collaboration.Connectors
          Data.Add(PropertyKey_FailureReason, failureReason);
       }
 
+      private MultipartyChatJoinException(SerializationInfo info, StreamingContext context)
+         : base(info, context)
+      {
+         FailureReason = (MultipartyChatJoinFailureReason)info.GetValue(PropertyKey_FailureReason, typeof(MultipartyChatJoinFailureReason));
+      }
+
       public MultipartyChatJoinFailureReason FailureReason { get; }
 
       /// <summary>

@@ -6,8 +6,8 @@ using CaldaVex.Core.Collaboration.Connectors.Throttling;
 namespace CaldaVex.Core.Collaboration.Connectors {
 
 	/// <summary>
-	/// Serialization works through GetObjectData alone. No serialization constructor is shown, so
-	/// FailureReason is written out but nothing reads it back.
+	/// GetObjectData writes FailureReason out, and the serialization constructor reads it back
+	/// under the same key.
 	/// </summary>
 	[Serializable]
 	// ReSharper disable once RedundantExtendsListEntry
@@ -34,6 +34,16 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 
 			// ReSharper disable VirtualMemberCallInContructor
 			Data.Add("FailureReason", FailureReason);
+		}
+
+		/// <summary>
+		///     Initializes a new instance of the <see cref="OperationThrottledException"/> class with serialized data.
+		/// </summary>
+		/// <param name="info">The serialization info.</param>
+		/// <param name="context">The serialization context.</param>
+		private OperationThrottledException(SerializationInfo info, StreamingContext context)
+			: base (info, context) {
+			FailureReason = (ThrottleReason)info.GetValue("FailureReason", typeof(ThrottleReason));
 		}
 
 		/// <summary>

@@ -23,6 +23,11 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 			Data.Add("FailureReason", failureReason);
 		}
 
+		private PreferencesLoadException(SerializationInfo info, StreamingContext context)
+			: base (info, context) {
+			FailureReason = (PreferencesOperationFailureReason)info.GetValue("FailureReason", typeof(PreferencesOperationFailureReason));
+		}
+
 		public PreferencesOperationFailureReason FailureReason { get; }
 
 		/// <summary>

@@ -9,7 +9,7 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 	public sealed class PreferencesSaveException : ConnectorException {
 
 		/// <summary>
-		/// This is the only constructor, and it accepts a null inner exception.
+		/// This is the only public constructor, and it accepts a null inner exception.
 		/// </summary>
 		public PreferencesSaveException(string message, Exception innerException, PreferencesOperationFailureReason failureReason) : base(message, innerException) {
 			// The reason is stored and then mirrored into Data under "FailureReason".
@@ -17,6 +17,10 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 
 			// ReSharper disable VirtualMemberCallInContructor
 			Data.Add("FailureReason", failureReason);
+		}
+
+		private PreferencesSaveException(SerializationInfo info, StreamingContext context) : base(info, context) {
+			FailureReason = (PreferencesOperationFailureReason)info.GetValue("FailureReason", typeof(PreferencesOperationFailureReason));
 		}
 
 		public PreferencesOperationFailureReason FailureReason { get; }

@@ -31,6 +31,12 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 				Data.Add("UserIdCount", userIds.Count());
 		}
 
+		private PresencePublishSubscribeException(SerializationInfo info, StreamingContext context)
+			: base (info, context) {
+			FailureReason = (PresencePublishSubscribeFailureReason)info.GetValue("FailureReason", typeof(PresencePublishSubscribeFailureReason));
+			UserIds = (IEnumerable<string>)info.GetValue("UserIds", typeof(IEnumerable<string>));
+		}
+
 		public IEnumerable<string> UserIds { get; }
 		public PresencePublishSubscribeFailureReason FailureReason { get; }
 

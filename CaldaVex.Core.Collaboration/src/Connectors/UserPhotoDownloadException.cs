@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using JetBrains.Annotations;
 
 namespace CaldaVex.Core.Collaboration.Connectors
@@ -34,6 +35,11 @@ namespace CaldaVex.Core.Collaboration.Connectors
          // The reason is also placed in Data so that handlers reading only Data can see it. It is
          // not written to the serialization stream, since GetObjectData is not overridden.
          Data.Add(PropertyKey_FailureReason, failureReason);
+      }
+
+      private UserPhotoDownloadException(SerializationInfo info, StreamingContext context)
+         : base(info, context)
+      {
       }
 
       /// <summary>

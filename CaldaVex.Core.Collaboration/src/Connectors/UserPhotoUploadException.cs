@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using JetBrains.Annotations;
 
 namespace CaldaVex.Core.Collaboration.Connectors
@@ -34,6 +35,11 @@ namespace CaldaVex.Core.Collaboration.Connectors
          // The reason is stored in Data for handlers reading it generically. GetObjectData is not
          // overridden, so the reason does not go into serialized data.
          Data.Add(PropertyKey_FailureReason, failureReason);
+      }
+
+      private UserPhotoUploadException(SerializationInfo info, StreamingContext context)
+         : base(info, context)
+      {
       }
 
       /// <summary>

@@ -20,6 +20,11 @@ namespace CaldaVex.Core.Collaboration.Connectors {
 			Data.Add("FailureReason", failureReason);
 		}
 
+		private UserSearchException(SerializationInfo info, StreamingContext context)
+			: base (info, context) {
+			FailureReason = (SearchFailureReason)info.GetValue("FailureReason", typeof(SearchFailureReason));
+		}
+
 		public SearchFailureReason FailureReason { get; }
 
 		/// <summary>

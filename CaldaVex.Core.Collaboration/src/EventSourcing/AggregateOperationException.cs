@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Collaboration.EventSourcing
 {
@@ -29,6 +30,20 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
             // Data.Add throws if the key already exists. That is fine in a constructor because
             // Data starts empty.
             Data.Add(nameof(FailureReason), failureReason);
+        }
+
+        /// <summary>
+        /// Instantiates a new <see cref="AggregateOperationException"/> from serialized data.
+        /// </summary>
+        /// <param name="info">
+        /// The serialization info.
+        /// </param>
+        /// <param name="context">
+        /// The serialization context.
+        /// </param>
+        private AggregateOperationException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
         }
 
         /// <summary>

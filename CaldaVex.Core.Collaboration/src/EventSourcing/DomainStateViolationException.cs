@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using CaldaVex.Core.Common.Runtime;
 
 namespace CaldaVex.Core.Collaboration.EventSourcing
@@ -50,6 +51,20 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
             // reason is recorded must be made in both constructors.
             FailureReason = failureReason;
             Data.Add(nameof(FailureReason), failureReason);
+        }
+
+        /// <summary>
+        /// Instantiates a new <see cref="DomainStateViolationException{TFailureReason}"/> from serialized data.
+        /// </summary>
+        /// <param name="info">
+        /// The serialization info.
+        /// </param>
+        /// <param name="context">
+        /// The serialization context.
+        /// </param>
+        private DomainStateViolationException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Collaboration.EventSourcing
 {
@@ -27,6 +28,20 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
             // casting to this type.
             FailureReason = failureReason;
             Data.Add(nameof(FailureReason), failureReason);
+        }
+
+        /// <summary>
+        /// Instantiates a new <see cref="EventsStoreOperationException"/> from serialized data.
+        /// </summary>
+        /// <param name="info">
+        /// The serialization info.
+        /// </param>
+        /// <param name="context">
+        /// The serialization context.
+        /// </param>
+        private EventsStoreOperationException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
         }
 
         /// <summary>

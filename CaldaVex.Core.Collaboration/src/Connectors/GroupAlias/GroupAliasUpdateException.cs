@@ -28,11 +28,17 @@ namespace CaldaVex.Core.Collaboration.Connectors.GroupAlias
             Data.Add(nameof(FailureReason), failureReason);
         }
 
+        private GroupAliasUpdateException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            FailureReason = (GroupAliasUpdateFailureReason)info.GetValue(nameof(FailureReason), typeof(GroupAliasUpdateFailureReason));
+        }
+
         public GroupAliasUpdateFailureReason FailureReason { get; }
 
         /// <summary>
-        /// Adds the reason to the serialized data as well. There is no serialization constructor,
-        /// so deserializing this type does not restore FailureReason.
+        /// Adds the reason to the serialized data as well. The serialization constructor reads it
+        /// back, so deserializing this type restores FailureReason.
         /// </summary>
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
