@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.FrontEnd.Agent
 {
@@ -9,6 +10,10 @@ namespace CaldaVex.Core.FrontEnd.Agent
     public sealed class ChannelNotActiveException : Exception
     {
         public ChannelNotActiveException(string message) : base(message)
+        {
+        }
+
+        private ChannelNotActiveException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using CaldaVex.Core.Collaboration.Connectors;
 
 namespace CaldaVex.Core.FrontEnd.Agent
@@ -16,6 +17,15 @@ namespace CaldaVex.Core.FrontEnd.Agent
         public ChannelRequestFailedException(string message):base(message)
         {
         }
+
+        /// <summary>
+        /// Initialises a new instance of the <see cref="ChannelRequestFailedException"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected ChannelRequestFailedException(SerializationInfo info, StreamingContext context):base(info, context)
+        {
+        }
     }
 
     /// <summary>
@@ -29,6 +39,15 @@ namespace CaldaVex.Core.FrontEnd.Agent
         /// </summary>
         /// <param name="message">The message that details the reason for the error.</param>
         public ChannelNotProvisionedException(string message):base(message)
+        {
+        }
+
+        /// <summary>
+        /// Initialises a new instance of the <see cref="ChannelNotProvisionedException"/> with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        private ChannelNotProvisionedException(SerializationInfo info, StreamingContext context):base(info, context)
         {
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.FrontEnd.Agent
 {
@@ -17,6 +18,15 @@ namespace CaldaVex.Core.FrontEnd.Agent
         /// <param name="message">A message describing the exception.</param>
         /// @since 11.5.1009
         public InvalidChannelException(string message) : base(message)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="InvalidChannelException"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected InvalidChannelException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }

@@ -1,6 +1,7 @@
 namespace CaldaVex.Core.FrontEnd.Agent
 {
     using System;
+    using System.Runtime.Serialization;
 
     /// <summary>
     /// Exception for when a request entity is too large.
@@ -13,6 +14,15 @@ namespace CaldaVex.Core.FrontEnd.Agent
         /// </summary>
         /// <param name="message">The message.</param>
         public RequestEntityTooLargeException(string message) : base(message)
+        {
+        }
+
+        /// <summary>
+        /// Initialises a new instance of the <see cref="RequestEntityTooLargeException" /> class with serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected RequestEntityTooLargeException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 
 
@@ -16,6 +17,11 @@ namespace CaldaVex.Core.FrontEnd.Agent
 	{
 		public RequestThrottledException(string message)
 			: base(message)
+		{
+		}
+
+		private RequestThrottledException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
 		{
 		}
 	}

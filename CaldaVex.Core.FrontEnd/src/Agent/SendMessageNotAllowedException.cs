@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.FrontEnd.Agent
 {
@@ -9,6 +10,10 @@ namespace CaldaVex.Core.FrontEnd.Agent
     public class SendMessageNotAllowedException : Exception
     {
         public SendMessageNotAllowedException(string message) : base(message)
+        {
+        }
+
+        protected SendMessageNotAllowedException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }

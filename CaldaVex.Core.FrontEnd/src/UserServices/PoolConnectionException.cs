@@ -18,6 +18,10 @@ namespace CaldaVex.Core.FrontEnd.UserServices {
       Data.Add("FailureReason", FailureReason);
     }
 
+    private PoolConnectionException(SerializationInfo info, StreamingContext context) : base(info, context) {
+      FailureReason = (PoolConnectionFailureReason)info.GetValue("FailureReason", typeof(PoolConnectionFailureReason));
+    }
+
     /* Properties */
     public PoolConnectionFailureReason FailureReason { get; }
 

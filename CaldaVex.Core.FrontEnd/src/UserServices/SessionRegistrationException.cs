@@ -19,6 +19,10 @@ namespace CaldaVex.Core.FrontEnd.UserServices {
       Data[nameof(FailureReason)] = sessionRegistrationFailureReason;
     }
 
+    private SessionRegistrationException(SerializationInfo info, StreamingContext context) : base(info, context) {
+      FailureReason = (SessionRegistrationFailureReason)info.GetValue("FailureReason", typeof(SessionRegistrationFailureReason));
+    }
+
     /* Properties */
     public SessionRegistrationFailureReason FailureReason { get; }
 

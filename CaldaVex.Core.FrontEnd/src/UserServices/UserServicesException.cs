@@ -1,6 +1,7 @@
 namespace CaldaVex.Core.FrontEnd.UserServices {
 
   using System;
+  using System.Runtime.Serialization;
 
   /// <summary>
   /// Subclasses are marked Serializable; this base adds no state of its own.
@@ -15,6 +16,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices {
     }
 
     protected UserServicesException(String message, Exception exception) : base(message, exception) {
+    }
+
+    protected UserServicesException(SerializationInfo info, StreamingContext context) : base(info, context) {
     }
   }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors
 {
@@ -22,6 +23,15 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors
         /// <param name="message">Exception message</param>
         /// <param name="innerException">Original exception</param>
         public SsoException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+        /// <summary>
+        /// Creates an exception from serialized data
+        /// </summary>
+        /// <param name="info">Serialization info</param>
+        /// <param name="context">Serialization context</param>
+        private SsoException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }

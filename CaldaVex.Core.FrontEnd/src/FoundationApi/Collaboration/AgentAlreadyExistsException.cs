@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.FrontEnd.FoundationApi.Collaboration
 {
@@ -9,6 +10,13 @@ namespace CaldaVex.Core.FrontEnd.FoundationApi.Collaboration
         /// <summary>Creates a new instance of the <see cref="AgentAlreadyExistsException" /> class.</summary>
         /// <param name="message">The message describing the exception in more detail.</param>
         public AgentAlreadyExistsException(string message) : base(message)
+        {
+        }
+
+        /// <summary>Creates a new instance of the <see cref="AgentAlreadyExistsException" /> class with serialized data.</summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        private AgentAlreadyExistsException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.FrontEnd.FoundationApi.Collaboration
 {
@@ -24,6 +25,16 @@ namespace CaldaVex.Core.FrontEnd.FoundationApi.Collaboration
         /// <param name="innerException">The inner exception that is the cause of this exception.</param>
         public AgentNotFoundException(string errorMessage, Exception innerException)
             : base(errorMessage, innerException)
+        {
+        }
+
+        /// <summary>
+        /// Creates a new AgentNotFoundException instance from serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        private AgentNotFoundException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.FrontEnd.FoundationApi.Provisioning
 {
@@ -9,6 +10,13 @@ namespace CaldaVex.Core.FrontEnd.FoundationApi.Provisioning
         /// <summary>Creates a new instance of the <see cref="DifferentThrottleTypeException" /> class.</summary>
         /// <param name="message">The message describing the exception in more detail.</param>
         public DifferentThrottleTypeException(string message) : base(message)
+        {
+        }
+
+        /// <summary>Creates a new instance of the <see cref="DifferentThrottleTypeException" /> class with serialized data.</summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        private DifferentThrottleTypeException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }

@@ -5,6 +5,7 @@ using CaldaVex.Core.Common.Runtime;
 using CaldaVex.Core.FrontEnd.UserServices.Connection;
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Threading.Tasks;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Concierge
@@ -101,6 +102,15 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Concierge
         /// <param name="message">Message describing the problem which occured.</param>
         /// <param name="innerException">Exception that is ultimately causing this exception to be thrown.</param>
         public ConciergeProtocolException(String message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+        /// <summary>
+        /// Creates a new ConciergeProtocolException instance from serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        private ConciergeProtocolException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Connection
 {
@@ -24,6 +25,15 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Connection
         /// <param name="message">the exception message</param>
         /// <param name="innerException">an inner exception (can be added for diagnostic purposes only)</param>
         public PushTransportException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+        /// <summary>
+        /// Creates an exception from serialized data.
+        /// </summary>
+        /// <param name="info">the serialization info</param>
+        /// <param name="context">the serialization context</param>
+        private PushTransportException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }

@@ -28,6 +28,18 @@ namespace CaldaVex.Core.FrontEnd.UserServices.FileTransfer
 
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="FileDownloadInitializationException" /> class with serialized data.
+		/// </summary>
+		/// <param name="info">The <see cref="SerializationInfo" /> that holds the serialized data.</param>
+		/// <param name="context">The source of this serialization.</param>
+		private FileDownloadInitializationException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+			this.FailureReason = (FileDownloadInitializationFailureReason)info.GetValue("FailureReason", typeof(FileDownloadInitializationFailureReason));
+		}
+
+
+		/// <summary>
 		/// Gets the failure reason.
 		/// </summary>
 		/// <value>

@@ -32,6 +32,17 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Session
         }
 
         /// <summary>
+        ///     Initializes a new instance of the <see cref="SessionInitializationException"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">Holds the serialized object data about the exception being thrown.</param>
+        /// <param name="context">Contains contextual information about the source or destination.</param>
+        private SessionInitializationException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            FailureReason = (SessionInitializationFailureReason)info.GetValue("FailureReason", typeof(SessionInitializationFailureReason));
+        }
+
+        /// <summary>
         ///     Gets the reason that session initialization failed.
         /// </summary>
         public SessionInitializationFailureReason FailureReason { get; }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Model
 {
@@ -13,6 +14,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model
             : base(message)
         {
             Capability = capability;
+        }
+
+        private CapabilityLookupException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
         }
 
         public string Capability { get; }

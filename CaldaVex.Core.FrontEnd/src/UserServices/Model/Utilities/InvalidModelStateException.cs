@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.FrontEnd.UserServices.Model
 {
@@ -10,6 +11,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model
     {
         public InvalidModelStateException(string message)
             : base(message)
+        {
+        }
+
+        private InvalidModelStateException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }
