@@ -29,6 +29,17 @@ namespace CaldaVex.Core.Host.Data.Identity
     }
 
     /// <summary>
+    /// Initializes a new instance of the <see cref="IdentityResolutionException"/> class with serialized data.
+    /// </summary>
+    /// <param name="info">The <see cref="T:System.Runtime.Serialization.SerializationInfo" /> that holds the serialized object data about the exception being thrown.</param>
+    /// <param name="context">The <see cref="T:System.Runtime.Serialization.StreamingContext" /> that contains contextual information about the source or destination.</param>
+    private IdentityResolutionException(SerializationInfo info, StreamingContext context)
+        : base(info, context)
+    {
+      this.FailureReason = (IdentityResolutionFailureReason)info.GetValue("FailureReason", typeof(IdentityResolutionFailureReason));
+    }
+
+    /// <summary>
     /// Gets the failure reason.
     /// </summary>
     /// <value>The failure reason.</value>
