@@ -1,6 +1,7 @@
 namespace CaldaVex.Core.Host
 {
     using System;
+    using System.Runtime.Serialization;
 
     /// <summary>
     ///     Thrown when a start step refuses to start the back end.
@@ -10,6 +11,11 @@ namespace CaldaVex.Core.Host
     {
         public HostStartException(string message)
             : base(message)
+        {
+        }
+
+        private HostStartException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }
