@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Infrastructure.Exchange.Autodiscovery
 {
@@ -30,6 +31,14 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Autodiscovery
             // Data.Add throws if the key is already present; each key is added only once per
             // constructor chain.
             Data.Add(nameof(ResponseContent), ResponseContent);
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="AutodiscoverServiceException"/> class from serialized data.
+        /// </summary>
+        private AutodiscoverServiceException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Infrastructure.Exchange.Autodiscovery
 {
@@ -13,6 +14,14 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Autodiscovery
         /// </summary>
         public RedirectExceededException(string message)
             : base(message)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="RedirectExceededException"/> class from serialized data.
+        /// </summary>
+        private RedirectExceededException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using CaldaVex.Core.Common.Runtime;
 
 // ReSharper disable SignatureNullabilityViolated
@@ -98,6 +99,10 @@ namespace CaldaVex.Core.Infrastructure.Exchange.Ews
 		}
 
 		public WrappedExchangeOperationException(string message, Exception innerException) : base(message, innerException)
+		{
+		}
+
+		private WrappedExchangeOperationException(SerializationInfo info, StreamingContext context) : base(info, context)
 		{
 		}
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Infrastructure.Exchange.WebService
 {
@@ -15,6 +16,16 @@ namespace CaldaVex.Core.Infrastructure.Exchange.WebService
         /// <param name="innerException">The exception that caused the failure, if any.</param>
         public ExchangeWebServicesTokenResolutionException(string message, Exception innerException)
             : base(message, innerException)
+        {
+        }
+
+        /// <summary>
+        /// Initialises a new instance of the <see cref="ExchangeWebServicesTokenResolutionException"/> class from serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        private ExchangeWebServicesTokenResolutionException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }
