@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.ManagementTool
 {
@@ -43,6 +44,21 @@ namespace CaldaVex.Core.ManagementTool
         /// </param>
         protected ManagementToolException(String message, Exception exception) :
             base(message, exception)
+        {
+            /* Nothing to do. */
+        }
+
+        /// <summary>
+        /// Initializes a new <see cref="ManagementToolException"/> instance with serialized data.
+        /// </summary>
+        /// <param name="info">
+        /// The serialization info.
+        /// </param>
+        /// <param name="context">
+        /// The serialization context.
+        /// </param>
+        protected ManagementToolException(SerializationInfo info, StreamingContext context) :
+            base(info, context)
         {
             /* Nothing to do. */
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.ManagementTool.Infrastructure
 {
@@ -21,6 +22,15 @@ namespace CaldaVex.Core.ManagementTool.Infrastructure
         // message: Message explaining exception
         // innerException: Reference to exception that inspired this exception
         public CertificateBindingException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+
+        // Initializes a CertificateBindingException from serialized data
+        // 
+        // info: Serialized object data of the exception
+        // context: Source of the serialized data
+        private CertificateBindingException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.ManagementTool.Model
 {
@@ -20,6 +21,20 @@ namespace CaldaVex.Core.ManagementTool.Model
 		/// </param>
 		public InitializationException(string message, Exception innerException)
 			: base(message, innerException)
+		{
+		}
+
+		/// <summary>
+		/// Initialises a new instance of the <see cref="InitializationException"/> class with serialized data.
+		/// </summary>
+		/// <param name="info">
+		/// The serialization info.
+		/// </param>
+		/// <param name="context">
+		/// The serialization context.
+		/// </param>
+		private InitializationException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
 		{
 		}
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.ManagementTool.Model
 {
@@ -31,6 +32,19 @@ namespace CaldaVex.Core.ManagementTool.Model
 		/// exception is specified.
 		/// </param>
 		public ManagementOperationException (string message, Exception innerException) : base(message, innerException)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="ManagementOperationException"/> class with serialized data.
+		/// </summary>
+		/// <param name="info">
+		/// The serialization info.
+		/// </param>
+		/// <param name="context">
+		/// The serialization context.
+		/// </param>
+		private ManagementOperationException (SerializationInfo info, StreamingContext context) : base(info, context)
 		{
 		}
 
