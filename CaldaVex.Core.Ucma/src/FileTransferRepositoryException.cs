@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Ucma
 {
@@ -15,6 +16,11 @@ namespace CaldaVex.Core.Ucma
 
         public FileTransferRepositoryException(string message, Exception innerException)
             : base(message, innerException)
+        {
+        }
+
+        private FileTransferRepositoryException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }

@@ -41,6 +41,21 @@ namespace CaldaVex.Core.Ucma
             IsAutodiscoveryError = autodiscoveryError;
         }
 
+        /// <summary>
+        /// Initializes an instance of <see cref="GetIMItemListException"/>
+        /// from serialized data.
+        /// </summary>
+        /// <param name="info">
+        /// The serialization info.
+        /// </param>
+        /// <param name="context">
+        /// The serialization context.
+        /// </param>
+        private GetIMItemListException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            IsAutodiscoveryError = info.GetBoolean("IsAutodiscoveryError");
+        }
+
         /// <inheritdoc />
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {

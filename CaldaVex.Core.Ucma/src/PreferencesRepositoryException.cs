@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using CaldaVex.Core.Collaboration.Connectors;
 
 namespace CaldaVex.Core.Ucma
@@ -40,6 +41,16 @@ namespace CaldaVex.Core.Ucma
             // The "FailureReason" key is fixed, so handlers that only see Exception.Data can read
             // the reason without knowing this type.
             Data.Add("FailureReason", failureReason);
+        }
+
+        /// <summary>
+        /// Creates an instance of a <see cref="PreferencesRepositoryException"/> from serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        private PreferencesRepositoryException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
         }
 
         /// <summary>

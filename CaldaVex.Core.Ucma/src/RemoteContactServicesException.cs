@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Ucma
 {
@@ -17,6 +18,16 @@ namespace CaldaVex.Core.Ucma
             : base(message, innerException)
         {
             // All work is done in base constructor.
+        }
+
+        /// <summary>
+        /// Creates an instance of a <see cref="RemoteContactServicesException"/> from serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        private RemoteContactServicesException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
         }
     }
 }

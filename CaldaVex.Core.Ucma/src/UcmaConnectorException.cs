@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Ucma
 {
@@ -35,6 +36,16 @@ namespace CaldaVex.Core.Ucma
             : base(message, exception)
         {
             // All work is done in base constructor.
+        }
+
+        /// <summary>
+        /// Creates an instance of a <see cref="UcmaConnectorException"/> from serialized data.
+        /// </summary>
+        /// <param name="info">The serialization info.</param>
+        /// <param name="context">The serialization context.</param>
+        protected UcmaConnectorException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
         }
     }
 }

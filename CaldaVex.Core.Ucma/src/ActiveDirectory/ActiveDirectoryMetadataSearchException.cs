@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Ucma.ActiveDirectory
 {
@@ -22,6 +23,11 @@ namespace CaldaVex.Core.Ucma.ActiveDirectory
             FailureReason = failureReason;
             // The reason is also placed in Data so that generic exception logging shows it.
             Data.Add("FailureReason", failureReason);
+        }
+
+        private ActiveDirectoryMetadataSearchException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
         }
 
         public ActiveDirectoryMetadataSearchFailureReason FailureReason { get; }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CaldaVex.Core.Ucma.Presence
 {
@@ -10,6 +11,10 @@ namespace CaldaVex.Core.Ucma.Presence
 	internal sealed class UserMetadataResolutionException : UcmaConnectorException
 	{
 		public UserMetadataResolutionException(string message, Exception innerException) : base(message, innerException)
+		{
+		}
+
+		private UserMetadataResolutionException(SerializationInfo info, StreamingContext context) : base(info, context)
 		{
 		}
 	}

@@ -36,6 +36,17 @@ namespace CaldaVex.Core.Ucma.Runtime
 			FailureReason = failureReason;
 		}
 
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PlatformInitializationException"/> class with serialized data.
+		/// </summary>
+		/// <param name="info">The serialization info.</param>
+		/// <param name="context">The serialization context.</param>
+		private PlatformInitializationException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+			FailureReason = (PlatformInitializationFailureReason)info.GetValue("FailureReason", typeof(PlatformInitializationFailureReason));
+		}
+
 		#endregion
 
 		#region Properties
@@ -56,8 +67,7 @@ namespace CaldaVex.Core.Ucma.Runtime
 			base.GetObjectData(info, context);
 
 			AssertionHelper.NotNull(info, nameof(info));
-			// Stored under "FailureReason". No deserialization constructor is shown to read this
-			// value back.
+			// Stored under "FailureReason", where the deserialization constructor reads it back.
 			info.AddValue("FailureReason", FailureReason);
 		}
 

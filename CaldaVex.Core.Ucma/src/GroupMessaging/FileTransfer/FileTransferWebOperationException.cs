@@ -24,6 +24,12 @@ namespace CaldaVex.Core.Ucma.GroupMessaging.FileTransfer
             Data.Add("FailureReason", failureReason);
         }
 
+        protected FileTransferWebOperationException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            FailureReason = (FileTransferWebOperationFailureReason)info.GetValue("FailureReason", typeof(FileTransferWebOperationFailureReason));
+        }
+
         /// <summary>
         /// Gets the reason for the failure that caused the exception to be thrown.
         /// </summary>

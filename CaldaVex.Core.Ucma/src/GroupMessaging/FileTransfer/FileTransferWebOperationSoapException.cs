@@ -19,6 +19,12 @@ namespace CaldaVex.Core.Ucma.GroupMessaging.FileTransfer
             SoapFaultMessage = soapFaultMessage;
         }
 
+        private FileTransferWebOperationSoapException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            SoapFaultMessage = info.GetString("SoapFaultMessage");
+        }
+
         /// <summary>
         /// Gets the SOAP fault message associated with the exception.
         /// </summary>
