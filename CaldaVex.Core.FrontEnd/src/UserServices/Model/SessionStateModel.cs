@@ -450,7 +450,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model
 
                 stateMachine.Transition(UserServicesSessionState.Disconnected);
             }
-            catch (InvalidOperationException exception)
+            catch (Exception exception) when (exception is InvalidOperationException || exception is ConnectionException || exception is TimeoutException)
             {
                 Logger.Error(
                     "Failed to log off session '{0}'. See exception for details. The session will be declared disconnected",
@@ -459,24 +459,6 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model
 
                 // Passing the exception lets StateChanged handlers see why the log off failed. The
                 // session still ends as Disconnected.
-                stateMachine.Transition(UserServicesSessionState.Disconnected, null, exception);
-            }
-            catch (ConnectionException exception)
-            {
-                Logger.Error(
-                    "Failed to log off session '{0}'. See exception for details. The session will be declared disconnected",
-                    exception,
-                    SessionId);
-
-                stateMachine.Transition(UserServicesSessionState.Disconnected, null, exception);
-            }
-            catch (TimeoutException exception)
-            {
-                Logger.Error(
-                    "Failed to log off session '{0}'. See exception for details. The session will be declared disconnected",
-                    exception,
-                    SessionId);
-
                 stateMachine.Transition(UserServicesSessionState.Disconnected, null, exception);
             }
         }

@@ -398,29 +398,19 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Mobile
 
         #region Public Methods
 
+        public void ReloadSslCertificates() => ReloadCertificates(sslCertificates);
+
+        public void ReloadTokenCertificates() => ReloadCertificates(tokenCertificates);
+
         /// <summary>
         /// async void: non-critical exceptions from UpdateAsync are logged and shown to the user;
         /// critical ones go straight to the synchronization context.
         /// </summary>
-        public async void ReloadSslCertificates()
+        private async void ReloadCertificates(ICertificateViewModelCollection certificates)
         {
             try
             {
-                await sslCertificates.UpdateAsync();
-            }
-            catch (Exception exception) when (!ExceptionHelper.IsCriticalException(exception))
-            {
-                Logger.Error("Failed to update available certificates. See the exception for details.", exception);
-                displayService.ShowError("Error updating available certificates",
-                                               $"An error occurred when trying to update available certificates: '{exception}'.");
-            }
-        }
-
-        public async void ReloadTokenCertificates()
-        {
-            try
-            {
-                await tokenCertificates.UpdateAsync();
+                await certificates.UpdateAsync();
             }
             catch (Exception exception) when (!ExceptionHelper.IsCriticalException(exception))
             {
