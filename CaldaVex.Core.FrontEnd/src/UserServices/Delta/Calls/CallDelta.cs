@@ -313,15 +313,15 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Delta.Calls
                 return;
             }
 
+            // The "as" cast turns metadata of any other type into null, which results in no
+            // termination reason.
+            var reason = GetCallTerminationReason(eventArgs.Metadata as ModelCallTerminationReason?);
             // These three assignments must come before the raise so that listeners see the pending
             // state.
-            var reason = GetCallTerminationReason(eventArgs.Metadata as ModelCallTerminationReason?);
             lock (this.syncRoot)
             {
                 this.mechanismsAlreadyFlushed = FlushMechanism.Push;
                 this.nonFlushedUpdateTypes.Add(CallUpdateType.CallStateUpdate);
-                // The "as" cast turns metadata of any other type into null, which results in no
-                // termination reason.
                 this.terminationReason = reason;
             }
             EventUtilities.SafeRaise(this, ref this.DeltaChanged, new DeltaChangedEventArgs(this.callModel.Id, null));
