@@ -208,7 +208,13 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
                 }
 
                 this.rtfLexer.NextToken(skipTextTokenContent: false);
-                if (this.CurrentTokenType == RtfTokenType.Text)
+                if (this.CurrentTokenType == RtfTokenType.EncodedText)
+                {
+                    // A hex-escaped byte is the replacement character in its encoded form, so it
+                    // is skipped as well.
+                    this.rtfLexer.NextToken(skipTextTokenContent: false);
+                }
+                else if (this.CurrentTokenType == RtfTokenType.Text)
                 {
                     // Ignore the first character as this is a "replacement" character for any unicode character.
                     // See RTF spec 1.9.1 p. 26, with the charset table we need to ignore all characters, but ignoring

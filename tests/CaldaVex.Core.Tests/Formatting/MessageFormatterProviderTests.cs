@@ -60,6 +60,14 @@ namespace CaldaVex.Core.Tests.Formatting
         }
 
         [Fact]
+        public void UnicodeCharacterWithHexFallbackComesInOnce()
+        {
+            IMessageContent content = provider.GetInboundRtfMessageFormatter().Format("{\\rtf1\\ansi\\uc1 Gr\\u252\\'fcn}");
+
+            Assert.Equal(new IMessagePart[] { new PlainTextMessagePart("Gr\u00FCn") }, Parts(content));
+        }
+
+        [Fact]
         public void RtfMarkedImportantComesInAsAnAlert()
         {
             IMessageContent content = provider.GetInboundRtfMessageFormatter().Format("{\\rtf1\\ansi{\\*\\lyncimimportant}Urgent :)}");
