@@ -104,14 +104,14 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.InstantMessaging
 				new OutboundTextMessageFormatter(
 					new StringMessageBuilderFactory(),
 					EnumerableUtilities.CreateEnumerable<IMessagePartConverter<IMessagePart, string>>(
-						new PlainTextMessagePartToTextConverter(),
+						new PlainTextMessagePartToTextConverter(escapeMarkup: true),
 						new HyperlinkMessagePartToTextConverter(),
 						new UserLinkMessagePartToTextConverter(),
 						new GroupLinkMessagePartToTextConverter(),
 						new DownloadLinkMessagePartToTextConverter(),
 						new EmojiMessagePartToTextConverter(emojiToEmoticonMapper)));
 			var plainTextMessagePartConverters = new List<IMessagePartConverter<IMessagePart, string>>(EnumerableUtilities.CreateEnumerable<IMessagePartConverter<IMessagePart, string>>(
-					new PlainTextMessagePartToTextConverter(),
+					new PlainTextMessagePartToTextConverter(escapeMarkup: true),
 					new HyperlinkMessagePartToTextConverter(),
 					new UserLinkMessagePartToTextConverter(),
 					new GroupLinkMessagePartToTextConverter(),
@@ -129,7 +129,8 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.InstantMessaging
 					new StringMessageBuilderFactory(),
 					plainTextMessagePartConverters);
 			// The toast list uses the toast-specific converters for hyperlinks, user links and
-			// group links. Plain text and emoji are converted the same way as in the text list.
+			// group links. Emoji are converted the same way as in the text list, and plain text is,
+			// but unescaped, as toast text is not markup.
 			var plainTextToastMessagePartConverters = new List<IMessagePartConverter<IMessagePart, string>>(
 				EnumerableUtilities.CreateEnumerable<IMessagePartConverter<IMessagePart, string>>(
 					new PlainTextMessagePartToTextConverter(),

@@ -176,6 +176,14 @@ namespace CaldaVex.Core.Tests.Formatting
         }
 
         [Fact]
+        public void EncodedMarkupInTextGoesOutEncoded()
+        {
+            IMessageContent content = provider.GetInboundTextMessageFormatter().Format("a &lt;b&gt; &amp; c");
+
+            Assert.Equal("a &lt;b&gt; &amp; c", provider.GetOutboundTextMessageFormatter().Format(content));
+        }
+
+        [Fact]
         public void HyperlinkAndEmojiGoOutAsRtfAndHtml()
         {
             var content = new MessageContent(new IMessagePart[]
