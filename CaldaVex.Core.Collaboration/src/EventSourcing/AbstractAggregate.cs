@@ -627,7 +627,7 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
                 // The subsequent event aggregation assumes in-order delivery of events. Depending upon the pub/sub
                 // system in use, this assumption may not hold. As such, ensure that the events are ordered and contain
                 // an expected batch of events before aggregating them.
-                var orderedAggregateEvents = aggregateEvents.Where(e => e.EventId > this.EventId).ToList();
+                var orderedAggregateEvents = aggregateEvents.Where(e => e.EventId > this.EventId).OrderBy(e => e.EventId).ToList();
 
                 // If there aren't any events as an expected batch, ignore this current batch.
                 if (orderedAggregateEvents.Any() == false || orderedAggregateEvents.ElementAt(0).EventId != this.EventId + 1)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors.GroupAlias;
+using CaldaVex.Core.Collaboration.Connectors.GroupAlias.V192;
 using CaldaVex.Core.Collaboration.EventSourcing;
 using Xunit;
 
@@ -53,6 +54,25 @@ namespace CaldaVex.Core.Tests.Collaboration
             {
                 var aliases = await services.GetGroupAliasesAsync("group", new[] { "sip:ann@example.org", "sip:bob@example.org" });
                 Assert.Equal("Bobby", aliases["sip:bob@example.org"]);
+            }
+        }
+
+        [Fact]
+        public async Task BatchReceivedOutOfOrderIsIntegratedInEventOrder()
+        {
+            var bus = new EventBus<BaseGroupAliasEventData>();
+            using (var services = new GroupAliasServices(new GroupAliasAggregateFactory(store, bus, TimeSpan.FromMinutes(5))))
+            {
+                await services.GetGroupAliasesAsync("group", new string[0]);
+                bus.Publish(new[]
+                {
+                    new AggregateEvent<BaseGroupAliasEventData>(2, "group", "r2", DateTimeOffset.UtcNow, string.Empty, new V192SetGroupAliasEventData("Bobby", "sip:bob@example.org")),
+                    new AggregateEvent<BaseGroupAliasEventData>(1, "group", "r1", DateTimeOffset.UtcNow, string.Empty, new V192SetGroupAliasEventData("Annie", "sip:ann@example.org")),
+                });
+
+                // The command is buffered behind the received batch, so it is numbered after it.
+                Assert.Equal(3, await services.SetGroupAliasAsync("group", "sip:cat@example.org", "Cat", "client-1"));
+                Assert.Equal(2, (await services.GetGroupAliasesAsync("group", new[] { "sip:ann@example.org", "sip:bob@example.org" })).Count);
             }
         }
 
