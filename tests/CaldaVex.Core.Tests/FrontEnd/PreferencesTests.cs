@@ -4,13 +4,16 @@ using System.Linq;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Collaboration.Model.Preferences;
+using CaldaVex.Core.Common.Concurrency.Tap;
 using CaldaVex.Core.Common.Data;
 using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
 using CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Tree;
+using CaldaVex.Core.FrontEnd.Mobile.Preferences;
 using CaldaVex.Core.FrontEnd.Mobile.Preferences.V162;
 using CaldaVex.Core.FrontEnd.Mobile.Preferences.V164;
 using CaldaVex.Core.FrontEnd.UserServices;
+using CaldaVex.Core.FrontEnd.UserServices.Model;
 using CaldaVex.Core.FrontEnd.UserServices.Preferences;
 using Xunit;
 
@@ -60,6 +63,30 @@ namespace CaldaVex.Core.Tests.FrontEnd
             await Assert.ThrowsAsync<DataWriteException<WritePreferencesFailureReason>>(() => new V162PreferencesWriter(translator)
                 .WriteAsync(environment, new V162PreferencesPackage(new V162ContactPreference[0], new V162GroupPreference[0], new V162DesktopGroup[0])));
             Assert.Empty(saved);
+        }
+
+        [Fact]
+        public async Task AContactListedTwiceInOneAddIsAddedOnceAndSaved()
+        {
+            var saved = new List<MobilePreferencesPackage>();
+            handlers["get_SupportedModalities"] = args => SupportedModalities.InstantMessaging;
+            handlers["SchedulePreferencesSave"] = args => { saved.Add((MobilePreferencesPackage)args[0]); return null; };
+            var connector = MobileConnector();
+            var contact = new ContactPreference("sip:ann@example.com", Enumerable.Empty<IContactMetadata>());
+
+            var added = await connector.AddContactsAsync(new[] { contact, contact }, null);
+            var addedAgain = await connector.AddContactsAsync(new[] { contact, contact }, null);
+
+            Assert.Equal("sip:ann@example.com", Assert.Single(added.Values).Key);
+            Assert.Equal("sip:ann@example.com", Assert.Single(addedAgain.Errors).Key);
+            Assert.Equal("sip:ann@example.com", Assert.Single(Assert.Single(saved).ContactsPreferences).Id);
+        }
+
+        private DynamicMobilePreferencesConnector MobileConnector()
+        {
+            return new DynamicMobilePreferencesConnector(AutoDouble.Create<IShimmableConnector>(log, handlers),
+                AutoDouble.Create<IPreferencesSaver<MobilePreferencesPackage>>(log, handlers),
+                AutoDouble.Create<IPreferencesPackageLoader<MobilePreferencesPackage>>(log, handlers), new DefaultAsyncOperationBuffer());
         }
     }
 }

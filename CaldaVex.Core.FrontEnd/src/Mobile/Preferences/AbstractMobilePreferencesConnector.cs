@@ -293,8 +293,9 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
                     }
 
                     // Unlike groups, an already present contact is reported as failed with a null
-                    // exception, so callers can tell it apart from a new addition.
-                    if (this.mobileContactPreferencesById.ContainsKey(contactId))
+                    // exception, so callers can tell it apart from a new addition. A repeated ID in
+                    // the same request is already present once its first occurrence is collected.
+                    if (this.mobileContactPreferencesById.ContainsKey(contactId) || changedMobileContactPreferencesById.ContainsKey(contactId))
                     {
                         Logger.Verbose("Skipping adding contact '{0}' to mobile contact preferences as the contact is already added.", contactId);
                         failedContacts.Add(contact);
@@ -315,7 +316,7 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
 
                 var result = new IncrementalOperationResult<string, IContactPreference?>(
                     succeededContacts.ToDictionary((contact) => contact.Id),
-                    failedContacts.ToDictionary((contact) => contact.Id, (contact) => (Exception?)null),
+                    failedContacts.GroupBy((contact) => contact.Id).ToDictionary((contacts) => contacts.Key, (contacts) => (Exception?)null),
                     Enumerable.Empty<Exception?>());
 
                 // Tests result.Values, assumed to be the succeeded entries. When every contact was
