@@ -82,6 +82,22 @@ namespace CaldaVex.Core.Tests.FrontEnd
             Assert.Equal("sip:ann@example.com", Assert.Single(Assert.Single(saved).ContactsPreferences).Id);
         }
 
+        [Fact]
+        public async Task ARemoveListingAMissingContactTwiceStillRemovesAndSaves()
+        {
+            var saved = new List<MobilePreferencesPackage>();
+            handlers["get_SupportedModalities"] = args => SupportedModalities.InstantMessaging;
+            handlers["SchedulePreferencesSave"] = args => { saved.Add((MobilePreferencesPackage)args[0]); return null; };
+            var connector = MobileConnector();
+            await connector.AddContactsAsync(new[] { new ContactPreference("sip:ann@example.com", Enumerable.Empty<IContactMetadata>()) }, null);
+
+            var removed = await connector.RemoveContactsAsync(new[] { "sip:ann@example.com", "sip:bob@example.com", "sip:bob@example.com" }, null);
+
+            Assert.Equal("sip:ann@example.com", Assert.Single(removed.Values).Key);
+            Assert.Equal("sip:bob@example.com", Assert.Single(removed.Errors).Key);
+            Assert.Empty(saved.Last().ContactsPreferences);
+        }
+
         private DynamicMobilePreferencesConnector MobileConnector()
         {
             return new DynamicMobilePreferencesConnector(AutoDouble.Create<IShimmableConnector>(log, handlers),

@@ -411,7 +411,7 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
 
                 var result = new IncrementalOperationResult<string, IContactPreference?>(
                     succeededContacts.ToDictionary((contact) => contact.Id),
-                    failedContacts.ToDictionary((contact) => contact.Id, (contact) => (Exception?)null),
+                    failedContacts.GroupBy((contact) => contact.Id).ToDictionary((contacts) => contacts.Key, (contacts) => (Exception?)null),
                     Enumerable.Empty<Exception?>());
 
                 if (!result.Values.Any())
