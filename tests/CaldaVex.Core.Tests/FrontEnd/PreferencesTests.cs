@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors;
+using CaldaVex.Core.Collaboration.Model.Messages;
 using CaldaVex.Core.Collaboration.Model.Preferences;
 using CaldaVex.Core.Common.Concurrency.Tap;
 using CaldaVex.Core.Common.Data;
@@ -96,6 +97,17 @@ namespace CaldaVex.Core.Tests.FrontEnd
             Assert.Equal("sip:ann@example.com", Assert.Single(removed.Values).Key);
             Assert.Equal("sip:bob@example.com", Assert.Single(removed.Errors).Key);
             Assert.Empty(saved.Last().ContactsPreferences);
+        }
+
+        [Fact]
+        public async Task MarkingOnlyContactsAsReadSucceedsWithoutGroupMessaging()
+        {
+            handlers["get_SupportedModalities"] = args => SupportedModalities.InstantMessaging;
+            var update = new MarkAsReadUpdate("sip:ann@example.com", AutoDouble.Create<IMessageId>(log));
+
+            await MobileConnector().MarkAsReadAsync(new[] { update });
+
+            Assert.Contains(log, call => call.StartsWith("MarkAsReadAsync(", StringComparison.Ordinal));
         }
 
         private DynamicMobilePreferencesConnector MobileConnector()

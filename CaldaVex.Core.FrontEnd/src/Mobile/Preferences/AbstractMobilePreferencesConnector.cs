@@ -506,9 +506,9 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
         }
 
         // This check comes after contacts are forwarded. Without group messaging the call throws
-        // even when it held only contact updates, yet those contact updates have already been
+        // only when it holds group updates, and any contact updates in it have already been
         // applied.
-        if (!this.SupportedModalities.HasFlag(SupportedModalities.GroupChat))
+        if (updatesByChatType.ContainsKey(ChatType.Group) && !this.SupportedModalities.HasFlag(SupportedModalities.GroupChat))
         {
             throw new NotSupportedException("Cannot mark groups as read as group messaging is not enabled.");
         }
