@@ -67,6 +67,23 @@ namespace CaldaVex.Core.Tests.FrontEnd
         }
 
         [Fact]
+        public async Task AV162SaveConflictIsReportedAsAConflictAndARepositoryFailureIsNot()
+        {
+            var failure = PreferencesOperationFailureReason.Conflict;
+            handlers["SaveCustomPreferenceAsync"] = args => throw new PreferencesSaveException("save failed", null, failure);
+            var writer = new V162PreferencesWriter(new DataContractJsonRepositoryTranslator());
+            var environment = AutoDouble.Create<IWritableCustomPreferencesEnvironment>(log, handlers);
+            var package = new V162PreferencesPackage(new V162ContactPreference[0], new V162GroupPreference[0], new V162DesktopGroup[0]);
+
+            var conflict = await Assert.ThrowsAsync<DataWriteException<WritePreferencesFailureReason>>(() => writer.WriteAsync(environment, package));
+            failure = PreferencesOperationFailureReason.LocalRepositoryFailure;
+            var repositoryFailure = await Assert.ThrowsAsync<DataWriteException<WritePreferencesFailureReason>>(() => writer.WriteAsync(environment, package));
+
+            Assert.Equal(WritePreferencesFailureReason.Conflict, conflict.FailureReason);
+            Assert.Equal(WritePreferencesFailureReason.Unknown, repositoryFailure.FailureReason);
+        }
+
+        [Fact]
         public async Task AContactListedTwiceInOneAddIsAddedOnceAndSaved()
         {
             var saved = new List<MobilePreferencesPackage>();

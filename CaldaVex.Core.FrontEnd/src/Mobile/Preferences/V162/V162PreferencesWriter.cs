@@ -55,9 +55,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V162
 			catch (PreferencesSaveException exception) {
 				WritePreferencesFailureReason reason;
 				switch (exception.FailureReason) {
-					case PreferencesOperationFailureReason.LocalRepositoryFailure:
-						// A not-found failure on save is reported as a conflict, since the target
-						// the write expected is no longer there.
+					case PreferencesOperationFailureReason.Conflict:
 						reason = WritePreferencesFailureReason.Conflict;
 						break;
 					case PreferencesOperationFailureReason.InvalidData:
