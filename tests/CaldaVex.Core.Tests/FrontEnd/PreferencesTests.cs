@@ -11,6 +11,7 @@ using CaldaVex.Core.FrontEnd.Compatibility.Connectors;
 using CaldaVex.Core.FrontEnd.Compatibility.Connectors.Shim;
 using CaldaVex.Core.FrontEnd.Compatibility.Model.Tree;
 using CaldaVex.Core.FrontEnd.Mobile.Preferences;
+using CaldaVex.Core.FrontEnd.Mobile.Protocol.Model.Preferences;
 using CaldaVex.Core.FrontEnd.Mobile.Preferences.V162;
 using CaldaVex.Core.FrontEnd.Mobile.Preferences.V164;
 using CaldaVex.Core.FrontEnd.UserServices;
@@ -125,6 +126,23 @@ namespace CaldaVex.Core.Tests.FrontEnd
             await MobileConnector().MarkAsReadAsync(new[] { update });
 
             Assert.Contains(log, call => call.StartsWith("MarkAsReadAsync(", StringComparison.Ordinal));
+        }
+
+        [Fact]
+        public void AChatModeChangedAfterAFlushIsStillSentWhenTheFlushFails()
+        {
+            EventHandler<GenericCustomNotificationModeChangedEventArgs> changed = null;
+            handlers["add_CustomNotificationModeChanged"] = args => { changed = (EventHandler<GenericCustomNotificationModeChangedEventArgs>)args[0]; return null; };
+            var model = AutoDouble.Create<IGenericNotificationPreferencesModel>(log, handlers);
+            var delta = new GenericNotificationPreferencesDelta(model);
+            changed(model, new GenericCustomNotificationModeChangedEventArgs("sip:ann@example.com"));
+            var failed = delta.Flush();
+
+            changed(model, new GenericCustomNotificationModeChangedEventArgs("sip:bob@example.com"));
+            delta.Revert(failed);
+
+            Assert.Equal(new[] { "sip:ann@example.com", "sip:bob@example.com" },
+                delta.Flush().Cast<GenericCustomNotificationPreferencesUpdate>().Select(update => update.ChatId).OrderBy(chatId => chatId));
         }
 
         private DynamicMobilePreferencesConnector MobileConnector()

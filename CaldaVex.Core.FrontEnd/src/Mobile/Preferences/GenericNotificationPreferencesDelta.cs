@@ -73,11 +73,8 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences
 		{
 			Logger.Verbose("Reverting generic notification preferences delta by syncing with a collection of notification updates.");
 
-			// Reset to the current committed state.
-			this.nonFlushedCustomNotificationPreferences.Clear();
-
-			// Only the given updates become dirty again. The global flag is set if any update is
-			// global and is never cleared here.
+			// The given updates become dirty again, beside the chats changed since the Flush that
+			// produced them. The global flag is set if any update is global and is never cleared here.
 			foreach (INotificationPreferencesUpdate update in notificationUpdates)
 			{
 				if (update is GenericGlobalNotificationPreferencesUpdate)
