@@ -61,15 +61,14 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences {
         }
 
         /// <summary>
-        /// Rebuilds the pending state from updates that were flushed but not applied, so they are
+        /// Adds updates that were flushed but not applied back to the pending state, so they are
         /// sent again. The global flag is only ever set here, never cleared, so a pending global
         /// change survives.
         /// </summary>
         public void Revert(IEnumerable<INotificationPreferencesUpdate> notificationUpdates) {
             Logger.Verbose("Reverting notification preferences delta by syncing with a collection of notification updates.");
-            // Clearing first means chat ids not named in the updates are dropped; a global update
-            // in the list only sets the flag.
-            nonFlushedCustomNotificationPreferences.Clear();
+            // Chat ids changed since the flush stay pending; a global update in the list only sets
+            // the flag.
             foreach (var notificationUpdate in notificationUpdates) {
                 if (notificationUpdate is WebGlobalNotificationPreferencesUpdate) {
                     isGlobalNotificationPreferencesStateDirty = true;
