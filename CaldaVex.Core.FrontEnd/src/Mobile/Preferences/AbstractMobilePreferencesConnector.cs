@@ -293,8 +293,9 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
                     }
 
                     // Unlike groups, an already present contact is reported as failed with a null
-                    // exception, so callers can tell it apart from a new addition.
-                    if (this.mobileContactPreferencesById.ContainsKey(contactId))
+                    // exception, so callers can tell it apart from a new addition. A repeated ID in
+                    // the same request is already present once its first occurrence is collected.
+                    if (this.mobileContactPreferencesById.ContainsKey(contactId) || changedMobileContactPreferencesById.ContainsKey(contactId))
                     {
                         Logger.Verbose("Skipping adding contact '{0}' to mobile contact preferences as the contact is already added.", contactId);
                         failedContacts.Add(contact);
@@ -315,7 +316,7 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
 
                 var result = new IncrementalOperationResult<string, IContactPreference?>(
                     succeededContacts.ToDictionary((contact) => contact.Id),
-                    failedContacts.ToDictionary((contact) => contact.Id, (contact) => (Exception?)null),
+                    failedContacts.GroupBy((contact) => contact.Id).ToDictionary((contacts) => contacts.Key, (contacts) => (Exception?)null),
                     Enumerable.Empty<Exception?>());
 
                 // Tests result.Values, assumed to be the succeeded entries. When every contact was
@@ -410,7 +411,7 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
 
                 var result = new IncrementalOperationResult<string, IContactPreference?>(
                     succeededContacts.ToDictionary((contact) => contact.Id),
-                    failedContacts.ToDictionary((contact) => contact.Id, (contact) => (Exception?)null),
+                    failedContacts.GroupBy((contact) => contact.Id).ToDictionary((contacts) => contacts.Key, (contacts) => (Exception?)null),
                     Enumerable.Empty<Exception?>());
 
                 if (!result.Values.Any())
@@ -505,9 +506,9 @@ internal abstract class AbstractMobilePreferencesConnector : AbstractDecoratorCo
         }
 
         // This check comes after contacts are forwarded. Without group messaging the call throws
-        // even when it held only contact updates, yet those contact updates have already been
+        // only when it holds group updates, and any contact updates in it have already been
         // applied.
-        if (!this.SupportedModalities.HasFlag(SupportedModalities.GroupChat))
+        if (updatesByChatType.ContainsKey(ChatType.Group) && !this.SupportedModalities.HasFlag(SupportedModalities.GroupChat))
         {
             throw new NotSupportedException("Cannot mark groups as read as group messaging is not enabled.");
         }
