@@ -29,15 +29,15 @@ namespace CaldaVex.Core.FrontEnd.Agent
 		public virtual void SafeAdd(BaseSubscriptionEvent @event)
 		{
 			AssertionHelper.NotNull(@event, "event");
-			// IDs come from an interlocked counter, so they rise strictly but may enter the list
-			// slightly out of order when adds run concurrently.
-			@event.EventId = GetNewEventId();
 
 			try
 			{
 				queueLock.EnterWriteLock();
 				try
 				{
+					// The ID is taken under the write lock, so events enter the list in ID order and
+					// a reader never sees an ID before a lower one that is still to come.
+					@event.EventId = GetNewEventId();
 					events.Add(@event);
 				}
 				finally

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using CaldaVex.Core.Common.Concurrency.Tap;
 using CaldaVex.Core.Common.Throttling;
 using CaldaVex.Core.FrontEnd.Agent;
@@ -62,6 +64,48 @@ namespace CaldaVex.Core.Tests.FrontEnd
             connector.Dispose();
 
             Assert.False(policy.TryBeginOperation().IsRejected);
+        }
+
+        [Fact]
+        public void AnEventAddedWhileAReaderHoldsTheQueueTakesItsIdOnlyWhenItEntersTheQueue()
+        {
+            var reading = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            var queue = new BufferedEventQueue();
+            queue.SafeAdd(new HeldEvent(reading, release));
+            var read = Task.Run(() => queue.SafeGetAll(new EventFilter()));
+            reading.Wait();
+            var late = new MetaDataEvent();
+
+            var add = Task.Run(() => queue.SafeAdd(late));
+
+            // An ID taken while the event waits could be passed by a later add that a poller sees first.
+            Assert.False(SpinWait.SpinUntil(() => late.EventId != 0, 500));
+            release.Set();
+            Task.WaitAll(read, add);
+            Assert.Equal(2, late.EventId);
+        }
+
+        /// <summary>
+        /// An event whose check holds the reader inside the queue until it is released.
+        /// </summary>
+        private sealed class HeldEvent : MetaDataEvent
+        {
+            private readonly ManualResetEventSlim reading;
+            private readonly ManualResetEventSlim release;
+
+            public HeldEvent(ManualResetEventSlim reading, ManualResetEventSlim release)
+            {
+                this.reading = reading;
+                this.release = release;
+            }
+
+            public override bool Check(IEventPredicate eventPredicate)
+            {
+                reading.Set();
+                release.Wait();
+                return true;
+            }
         }
     }
 }
