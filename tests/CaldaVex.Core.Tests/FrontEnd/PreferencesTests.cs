@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Collaboration.Model.Preferences;
@@ -11,6 +12,8 @@ using CaldaVex.Core.FrontEnd.Compatibility.Model.Tree;
 using CaldaVex.Core.FrontEnd.Mobile.Preferences.V162;
 using CaldaVex.Core.FrontEnd.Mobile.Preferences.V164;
 using CaldaVex.Core.FrontEnd.UserServices;
+using CaldaVex.Core.FrontEnd.UserServices.Model;
+using CaldaVex.Core.FrontEnd.UserServices.Model.Desktop;
 using CaldaVex.Core.FrontEnd.UserServices.Preferences;
 using Xunit;
 
@@ -60,6 +63,38 @@ namespace CaldaVex.Core.Tests.FrontEnd
             await Assert.ThrowsAsync<DataWriteException<WritePreferencesFailureReason>>(() => new V162PreferencesWriter(translator)
                 .WriteAsync(environment, new V162PreferencesPackage(new V162ContactPreference[0], new V162GroupPreference[0], new V162DesktopGroup[0])));
             Assert.Empty(saved);
+        }
+
+        [Fact]
+        public void ADesktopGroupsSynchronizationThatFailsToLoadEndsTheSynchronization()
+        {
+            handlers["LoadGroupPreferencesAsync"] = args => throw new InvalidOperationException("load failed");
+            var model = new DesktopGroupsModel(AutoDouble.Create<ISessionStateModel>(log, handlers),
+                AutoDouble.Create<CaldaVex.Core.Collaboration.Connectors.IConnector>(log, handlers),
+                AutoDouble.Create<IPreferencesPackageLoader<DesktopGroupsPackage>>(log, handlers),
+                AutoDouble.Create<IPreferencesSaver<DesktopGroupsPackage>>(log, handlers));
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new DroppingSynchronizationContext());
+            try
+            {
+                model.Synchronize();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+
+            Assert.False(model.IsSynchronizing);
+        }
+
+        /// <summary>
+        /// Takes the exception that an async void method hands to its context, as the session's task queue does.
+        /// </summary>
+        private sealed class DroppingSynchronizationContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+            }
         }
     }
 }

@@ -112,27 +112,35 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Desktop
 
 			Logger.Verbose("Performing synchronization of desktop groups by setting the model as synchronizing, loading groups and saving the preferences package.");
 			IsSynchronizing = true;
-			// Passes false to LoadGroupPreferencesAsync. A null result is treated as no groups, so
-			// the saved package and the model are emptied.
-			var groupPreferences = await connector.LoadGroupPreferencesAsync(false);
-
-			var desktopGroups = new List<DesktopGroup>();
-			if (groupPreferences != null)
+			DesktopGroupsPackage groupsPackage;
+			try
 			{
-				desktopGroups = ExtractDesktopGroupsFromGroupPreferences(groupPreferences).ToList();
+				// Passes false to LoadGroupPreferencesAsync. A null result is treated as no groups, so
+				// the saved package and the model are emptied.
+				var groupPreferences = await connector.LoadGroupPreferencesAsync(false);
+
+				var desktopGroups = new List<DesktopGroup>();
+				if (groupPreferences != null)
+				{
+					desktopGroups = ExtractDesktopGroupsFromGroupPreferences(groupPreferences).ToList();
+				}
+
+				groupsPackage = new DesktopGroupsPackage(desktopGroups);
+
+				Logger.Verbose("Handling completion of synchronization of desktop groups by setting the model as not synchronizing.");
+				// The package is written and flushed before the model is updated, so listeners of
+				// DeltaChanged see groups that are already persisted.
+				preferencesPackageSaver.SchedulePreferencesSave(groupsPackage);
+				await preferencesPackageSaver.FlushAsync();
+			}
+			finally
+			{
+				// Cleared before SetGroups raises DeltaChanged, so a handler may start another
+				// synchronization; cleared too when loading or saving threw, so later requests are
+				// not ignored.
+				IsSynchronizing = false;
 			}
 
-			var groupsPackage = new DesktopGroupsPackage(desktopGroups);
-
-			Logger.Verbose("Handling completion of synchronization of desktop groups by setting the model as not synchronizing.");
-			// The package is written and flushed before the model is updated, so listeners of
-			// DeltaChanged see groups that are already persisted.
-			preferencesPackageSaver.SchedulePreferencesSave(groupsPackage);
-			await preferencesPackageSaver.FlushAsync();
-
-			// Cleared before SetGroups raises DeltaChanged, so a handler may start another
-			// synchronization.
-			IsSynchronizing = false;
 			SetGroups(groupsPackage.DesktopGroups);
 		}
 		#endregion
