@@ -18,7 +18,8 @@ namespace CaldaVex.Core.Tests.FrontEnd
 {
     /// <summary>
     /// Loading more history into a conversation: the search pages back from the earliest held message
-    /// until the asked-for capacity is reached or no earlier message is left.
+    /// until the asked-for capacity is reached or no earlier message is left; and the collection that
+    /// routes received messages to each conversation by its connector conversation ID.
     /// </summary>
     public class ConversationMessagesTests
     {
@@ -84,6 +85,28 @@ namespace CaldaVex.Core.Tests.FrontEnd
             model.SetHistoryState(2);
 
             Assert.Equal(new[] { earlier, held }, model.GetMessages().Select(item => item.Message));
+        }
+
+        [Fact]
+        public void AConversationRejectedForATakenConnectorIdLeavesTheOwnerReceivingItsMessages()
+        {
+            var received = new List<string>();
+            EventHandler<MessageReceivedEventArgs> messageReceived = null;
+            handlers["add_MessageReceived"] = args => { messageReceived = (EventHandler<MessageReceivedEventArgs>)args[0]; return null; };
+            handlers["CreateConversationMessagesModel"] = args => AutoDouble.Create<IConversationMessagesModel>(log, new Dictionary<string, Func<object[], object>>
+            {
+                ["get_ConnectorConversationId"] = a => args[1],
+                ["AddMessages"] = a => { received.Add((string)args[0]); return null; }
+            });
+            var collection = new ConversationMessagesModelCollection(AutoDouble.Create<IShimmableConnector>(log, handlers),
+                AutoDouble.Create<IConversationMessagesModelFactory>(log, handlers), 10);
+            collection.AddConversation("chat-1", "connector-1");
+
+            Assert.ThrowsAny<ArgumentException>(() => collection.AddConversation("chat-2", "connector-1"));
+            collection.RemoveConversation("chat-2");
+            messageReceived(null, new MessageReceivedEventArgs("connector-1", CreateMessage(1, 1)));
+
+            Assert.Equal(new[] { "chat-1" }, received);
         }
 
         private sealed class TestMessageId : IMessageId

@@ -133,11 +133,12 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Messages
         /// <see cref="AbstractModelCollection{T}.AddModel"/>
         protected override void AddModel(string modelId, IConversationMessagesModel model)
         {
-            base.AddModel(modelId, model);
-
             // Each model must be registered in both lookups; CleanUpModel removes the second entry
-            // so the two stay in step.
+            // so the two stay in step. The connector ID goes first, so a duplicate throws before
+            // the base collection holds the rejected model.
             modelsByConnectorConversationId.Add(model.ConnectorConversationId, model);
+
+            base.AddModel(modelId, model);
         }
 
         /// <see cref="AbstractModelCollection{T}.CleanUpModel"/>
