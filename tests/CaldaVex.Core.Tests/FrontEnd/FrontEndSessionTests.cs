@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors;
+using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.FrontEnd.Session;
 using CaldaVex.Core.FrontEnd.UserServices.Concierge;
 using CaldaVex.Core.FrontEnd.UserServices.Connection.Validation;
 using CaldaVex.Core.FrontEnd.UserServices.Delta.Observation;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
 using CaldaVex.Core.FrontEnd.UserServices.Observation;
+using CaldaVex.Core.FrontEnd.UserServices.Observation.Policies;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Screens;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Requests;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Responses;
@@ -72,6 +74,20 @@ namespace CaldaVex.Core.Tests.FrontEnd
             var expired = policy.GetExpiredSessions(new[] { idle, active });
 
             Assert.Equal(new[] { "idle" }, expired.Select(s => s.SessionId));
+        }
+
+        [Fact]
+        public void APausedSessionLastActedWhenItWasPaused()
+        {
+            var pausedAt = new FixedClock().Now;
+            var now = pausedAt;
+            var clock = AutoDouble.Create<ITimestampProvider>(new List<string>(),
+                new Dictionary<string, Func<object[], object>> { ["GetDateTimeOffset"] = args => now });
+            var policy = new PausedObservationEventPolicy(null, null, null, null, null, null, clock);
+
+            now = pausedAt.AddMinutes(31);
+
+            Assert.Equal(pausedAt, policy.LastActivity);
         }
     }
 

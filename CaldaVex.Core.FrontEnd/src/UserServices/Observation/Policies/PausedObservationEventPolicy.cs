@@ -20,12 +20,12 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Policies
     internal sealed class PausedObservationEventPolicy : BaseEventPolicy
     {
         /// <summary>
-        /// Gets or sets the timestamp provider.
+        /// The time observation was paused, taken from the timestamp provider.
         /// </summary>
-        private readonly ITimestampProvider timestampProvider;
+        private readonly DateTimeOffset pausedTime;
 
         /// <summary>
-        /// The timestamp provider stands in for real activity tracking while observation is paused.
+        /// The time of the pause stands in for real activity tracking while observation is paused.
         /// </summary>
         public PausedObservationEventPolicy(
             ISessionModel sessionModel, IModelUpdater modelUpdater,
@@ -34,7 +34,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Policies
             IUserInfoManager userInfoManager, ITimestampProvider timestampProvider) : base(sessionModel, modelUpdater,
                 persistentResponseGenerator, responseManager, connector, userInfoManager)
         {
-            this.timestampProvider = timestampProvider;
+            pausedTime = timestampProvider.GetDateTimeOffset();
         }
 
         /// <summary>
@@ -42,9 +42,9 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Observation.Policies
         /// </summary>
         public override DateTimeOffset LastActivity
         {
-            // Reports the current time on every read, so the last activity always appears to be
-            // now.
-            get { return timestampProvider.GetDateTimeOffset(); }
+            // Reports the time of the pause, as the paused user is inactive, so a session that stays
+            // paused expires once the inactivity timeout passes.
+            get { return pausedTime; }
         }
 
         /// <summary>
