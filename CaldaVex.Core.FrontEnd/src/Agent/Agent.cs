@@ -33,7 +33,8 @@ namespace CaldaVex.Core.FrontEnd.Agent
         private readonly IBufferedEventQueue eventQueue;
 
         /// <summary>
-        /// Timeout handed to every queued operation except GetEvents, which uses its own timeout.
+        /// Timeout handed to every queued operation except GetEvents and SetLogOnName, which use
+        /// their own timeouts.
         /// </summary>
         private readonly TimeSpan defaultOperationTimeout;
 
@@ -42,6 +43,11 @@ namespace CaldaVex.Core.FrontEnd.Agent
         /// shorter than other operations.
         /// </summary>
         private readonly TimeSpan getEventsOperationTimeout;
+
+        /// <summary>
+        /// Separate timeout for SetLogOnName, the operation that makes the agent log on again.
+        /// </summary>
+        private readonly TimeSpan logOnOperationTimeout;
 
         /// <summary>
         /// Every Begin* method enqueues its work here, so operations run on this queue rather than
@@ -69,6 +75,7 @@ namespace CaldaVex.Core.FrontEnd.Agent
             IMessageTrimmer messageTrimmer,
             TimeSpan defaultOperationTimeout,
             TimeSpan getEventsOperationTimeout,
+            TimeSpan logOnOperationTimeout,
             IScheduledTaskQueue taskQueue)
         {
             // Fields are assigned before any subscription or start below, because handlers and
@@ -82,6 +89,7 @@ namespace CaldaVex.Core.FrontEnd.Agent
             this.messageTrimmer = messageTrimmer;
             this.defaultOperationTimeout = defaultOperationTimeout;
             this.getEventsOperationTimeout = getEventsOperationTimeout;
+            this.logOnOperationTimeout = logOnOperationTimeout;
             this.eventQueue = eventQueue;
             // Subscriptions are made before the connection manager starts, so state and metadata
             // changes raised during start are not missed.
@@ -425,7 +433,7 @@ namespace CaldaVex.Core.FrontEnd.Agent
                 logOnName,
                 this.agentStateProvider,
                 this.agentChannelManager,
-                this.defaultOperationTimeout,
+                this.logOnOperationTimeout,
                 callback,
                 state);
             this.taskQueue.Enqueue(new SchedulableActionTask(

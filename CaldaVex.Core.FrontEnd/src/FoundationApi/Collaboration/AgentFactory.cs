@@ -80,7 +80,7 @@ namespace CaldaVex.Core.FrontEnd.FoundationApi.Collaboration
             var connectionManager = new AgentConnectionManager(channelService, stateProvider, legacyConnectorFactory, taskQueue, taskScheduler, schedulingPolicy);
             var throttleManager = new AgentThrottleManager(connectionManager, stateProvider);
             var channelManager = new AgentChannelManager(channelService, agentConfiguration.Channels, stateProvider, connectionManager, eventQueue);
-            return new Agent.Agent(channelService, stateProvider, channelManager, connectionManager, throttleManager, eventQueue, new MessageTrimmer(), defaultOperationTimeout, getEventsOperationTimeout, taskQueue);
+            return new Agent.Agent(channelService, stateProvider, channelManager, connectionManager, throttleManager, eventQueue, new MessageTrimmer(), defaultOperationTimeout, getEventsOperationTimeout, logOnTimeout, taskQueue);
         }
     }
 }
