@@ -83,6 +83,21 @@ namespace CaldaVex.Core.Tests.ManagementTool
         }
 
         [Fact]
+        public async Task StagedUcmaSecurityDisabledFlagTurnsTransportSecurityOff()
+        {
+            var environment = new InMemoryConfigurationEnvironment();
+            environment.Files["staging.config"] =
+                "<configuration version=\"2.14\"><settings>" +
+                "<add key=\"connector.ucma.certificatethumbprint\" value=\"0A1B2C\"/>" +
+                "<add key=\"debug.connector.ucma.security.disabled\" value=\"true\"/>" +
+                "</settings></configuration>";
+
+            var result = await CreateExistingConfigurationReader().ReadAsync(environment);
+
+            Assert.True(result.Data.UcmaAdaptor.IsUntrustedConnectionTransportSecurityDisabled);
+        }
+
+        [Fact]
         public async Task WebClientWithoutTokenSigningCertificateIsUpgradedWithoutOne()
         {
             var environment = new InMemoryConfigurationEnvironment();

@@ -115,9 +115,8 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V214
 		}
 
 		/// <summary>
-		/// A null input stays null. True maps to Tls and false maps to Mtls, so the key
-		/// "security.disabled" selects between the two secured transports rather than turning
-		/// transport security off.
+		/// A null input stays null. True maps to Tcp and false maps to Tls, so the key
+		/// "security.disabled" turns transport security off.
 		/// </summary>
 		private static TransportType? GetTransportType(bool? securityDisabled)
 		{
