@@ -36,9 +36,12 @@ namespace CaldaVex.Core.ManagementTool.ViewModels
 		#region Public Methods
 
 		/// <summary>
-		///		Begins an edit operation.
+		///		Begins an edit operation. A new edit starts a new pair of EndEdit calls.
 		/// </summary>
-		public abstract void BeginEdit();
+		public virtual void BeginEdit()
+		{
+			isErroneousEndEditCall = false;
+		}
 
 		/// <summary>
 		///		Cancels an edit operation.
@@ -60,9 +63,8 @@ namespace CaldaVex.Core.ManagementTool.ViewModels
 				EventUtilities.SafeRaise(this, ref ItemEdited, EventArgs.Empty);
 			}
 
-			// The flag alternates, so only the first, third, fifth call and so on take effect; a
-			// pair such as commit then cell exit yields one notification. A single unpaired call
-			// shifts the cycle and the next real commit is dropped.
+			// The flag alternates, so only the first, third, fifth call and so on after BeginEdit
+			// take effect; a pair such as commit then cell exit yields one notification.
 			isErroneousEndEditCall = !isErroneousEndEditCall;
 		}
 

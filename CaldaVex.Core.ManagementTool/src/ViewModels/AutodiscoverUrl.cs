@@ -63,6 +63,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels
         /// </summary>
         public override void BeginEdit()
         {
+            base.BeginEdit();
             // The value captured here is used by CancelEdit and by DoCompleteEdit when the edit
             // ends blank.
             this.OldUrl = this.Url;

@@ -64,6 +64,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels
         /// </summary>
         public override void BeginEdit()
         {
+            base.BeginEdit();
             // The value captured here is what CancelEdit restores, and what DoCompleteEdit
             // restores when the edit ends blank.
             this.OldAddress = this.Address;

@@ -100,6 +100,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
         /// </summary>
         public override void BeginEdit()
         {
+            base.BeginEdit();
             // Both fields are captured so that CancelEdit or a blank entry can restore them.
             OldUrlRegex = UrlRegex;
             OldUrlTemplate = UrlTemplate;

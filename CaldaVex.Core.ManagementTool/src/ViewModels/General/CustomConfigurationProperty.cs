@@ -100,6 +100,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
         /// </summary>
         public override void BeginEdit()
         {
+            base.BeginEdit();
             // The values are captured here so that both CancelEdit and DoCompleteEdit can restore
             // them; before the first BeginEdit they are null.
             OldKey = Key;

@@ -144,6 +144,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
         /// </summary>
         public override void BeginEdit()
         {
+            base.BeginEdit();
             // The snapshot must be taken before any change; CancelEdit and DoCompleteEdit both
             // restore from it.
             this.OldServerAddress = ServerAddress;

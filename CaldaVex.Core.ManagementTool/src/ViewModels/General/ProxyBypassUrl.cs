@@ -71,6 +71,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.General
         /// </summary>
         public override void BeginEdit()
         {
+            base.BeginEdit();
             // OldUrl is also the key that the view model removes from the configuration when an
             // edit is committed.
             OldUrl = Url;
