@@ -251,7 +251,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Mobile
         #region Properties
 
         /// <summary>
-        /// Gets whether android device support feature selector is active.
+        /// Gets whether the Android settings below the device support selector are active.
         /// </summary>
         public bool IsAndroidDeviceSupportFieldEnabled
         {
@@ -400,7 +400,7 @@ namespace CaldaVex.Core.ManagementTool.ViewModels.Mobile
         #region Properties
 
         /// <summary>
-        /// Gets whether apple device support feature selector is active.
+        /// Gets whether the Apple settings below the device support selector are active.
         /// </summary>
         public bool IsAppleDeviceSupportFieldEnabled
         {
