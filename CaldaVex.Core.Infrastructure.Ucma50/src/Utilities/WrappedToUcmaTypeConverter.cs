@@ -44,11 +44,11 @@ namespace CaldaVex.Core.Infrastructure.Ucma50.Utilities {
 			// The container part is built with null content; its body comes only from the child
 			// parts added below.
 			var mimePartContentDescription3 = new MimePartContentDescription(new ContentType("multipart/alternative"), null);
-			// RTF is added before plain text. In multipart/alternative, parts are listed from
+			// Plain text is added before RTF. In multipart/alternative, parts are listed from
 			// plainest to richest, so by that convention a receiver prefers the last part;
 			// reordering these two Adds changes which body is preferred.
-			mimePartContentDescription3.Add(mimePartContentDescription2);
 			mimePartContentDescription3.Add(mimePartContentDescription1);
+			mimePartContentDescription3.Add(mimePartContentDescription2);
 
 			return mimePartContentDescription3;
 		}

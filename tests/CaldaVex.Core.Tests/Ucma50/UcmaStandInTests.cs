@@ -48,6 +48,28 @@ namespace CaldaVex.Core.Tests.Ucma50
             Assert.Equal("hello bob", (await WithinTimeout(received.Task)).TextBody);
         }
 
+        /// <summary>
+        /// A multipart/alternative message lists its parts from plainest to richest, so the receiver prefers the rich one.
+        /// </summary>
+        [Fact]
+        public async Task MultipartInstantMessageListsThePlainPartBeforeTheRichPart()
+        {
+            var (_, alice, bob) = await SignInAsync();
+            var received = new TaskCompletionSource<WrappedInstantMessageReceivedEventArgs>();
+            bob.RegisterForIncomingCall((WrappedCallReceivedEventArgs<IWrappedInstantMessagingCall> incoming) =>
+            {
+                incoming.Call.InstantMessagingFlowConfigurationRequested += (s, e) => e.Flow.MessageReceived += (s2, m) => received.TrySetResult(m);
+                incoming.Call.AcceptAsync();
+            });
+
+            IWrappedInstantMessagingCall call = alice.CreateConversation("lunch", null).CreateInstantMessagingCall();
+            await WithinTimeout(call.EstablishAsync(Bob, new WrappedToastMessage("hi")));
+            await WithinTimeout(call.Flow.SendMessageAsync(new WrappedMultipartOutboundInstantMessage(Encoding.UTF8.GetBytes("hello bob"), Encoding.UTF8.GetBytes("{\\rtf1 hello \\b bob\\b0}"), new byte[0])));
+
+            string body = (await WithinTimeout(received.Task)).TextBody;
+            Assert.True(body.IndexOf("Content-Type: text/plain", StringComparison.Ordinal) < body.IndexOf("Content-Type: text/rtf", StringComparison.Ordinal), body);
+        }
+
         [Fact]
         public async Task InstantMessageCallToAUserWhoIsNotSignedInFailsAsTemporarilyUnavailable()
         {
