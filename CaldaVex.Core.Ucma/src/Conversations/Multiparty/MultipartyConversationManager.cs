@@ -282,7 +282,10 @@ namespace CaldaVex.Core.Ucma.Conversations.Multiparty
             catch
             {
                 // Any failure, including the duplicate ID above, detaches handlers and disposes
-                // this instance before the exception is rethrown unchanged.
+                // this instance before the exception is rethrown unchanged. Its map entry goes
+                // first, removed only while it holds this instance, so a conversation already
+                // stored under a duplicate ID stays.
+                ((ICollection<KeyValuePair<string, IMultipartyConversation>>)conversations).Remove(new KeyValuePair<string, IMultipartyConversation>(multipartyConversation.MultipartyConversationId, multipartyConversation));
                 CleanUpConversation(multipartyConversation);
                 throw;
             }
