@@ -55,9 +55,9 @@ namespace CaldaVex.Core.Ucma.Identity
             }
             catch (WindowsAccountResolutionException windowsDomainResolutionException)
             {
-                // An InvalidUserName failure maps to Unknown, and every other resolution failure
-                // maps to InvalidSourceValue; callers branch on this reason.
-                var failureReason = windowsDomainResolutionException.FailureReason == WindowsAccountResolutionFailureReason.InvalidUserName ? ClaimsTransformationFailureReason.Unknown : ClaimsTransformationFailureReason.InvalidSourceValue;
+                // An InvalidUserName failure maps to InvalidSourceValue, and every other resolution
+                // failure maps to Unknown; callers branch on this reason.
+                var failureReason = windowsDomainResolutionException.FailureReason == WindowsAccountResolutionFailureReason.InvalidUserName ? ClaimsTransformationFailureReason.InvalidSourceValue : ClaimsTransformationFailureReason.Unknown;
                 throw new ClaimsTransformationException("Could not resolve the SID of the given UPN. See the inner exception for details.", windowsDomainResolutionException, failureReason);
             }
         }

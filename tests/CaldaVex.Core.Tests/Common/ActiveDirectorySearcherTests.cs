@@ -14,6 +14,7 @@ using CaldaVex.Core.Common.Scheduling.Tasks;
 using CaldaVex.Core.Host.Data.Configuration.Ucma;
 using ActiveDirectoryConstants = CaldaVex.Core.Host.Data.Configuration.Ucma.ActiveDirectoryConstants;
 using CaldaVex.Core.Ucma;
+using AutoDouble = CaldaVex.Core.Tests.FrontEnd.AutoDouble;
 using CaldaVex.Core.Tests.Ucma;
 using CaldaVex.Core.Ucma.ActiveDirectory;
 using CaldaVex.Core.Ucma.Identity;
@@ -66,6 +67,20 @@ namespace CaldaVex.Core.Tests.Common
             var exception = await Assert.ThrowsAsync<ClaimsTransformationException>(() => CreateLogOnPipeline().TransformClaimsAsync(Credentials("alice@localhost", "Bob-Pa55")));
 
             Assert.Equal(ClaimsTransformationFailureReason.InvalidCredentials, exception.FailureReason);
+        }
+
+        [Fact]
+        public async Task AUpnWhoseUserNameIsInvalidIsReportedAsAnInvalidSourceValue()
+        {
+            var sidProvider = AutoDouble.Create<ISidProvider>(new List<string>(), new Dictionary<string, Func<object[], object>>
+            {
+                ["GetSidAsync"] = args => throw new WindowsAccountResolutionException("invalid user name", WindowsAccountResolutionFailureReason.InvalidUserName)
+            });
+            var upn = new ClaimsIdentity(new[] { new Claim(System.Security.Claims.ClaimTypes.Upn, "alice@localhost") });
+
+            var exception = await Assert.ThrowsAsync<ClaimsTransformationException>(() => new UpnToSidClaimsTransformation(sidProvider).TransformClaimsAsync(upn));
+
+            Assert.Equal(ClaimsTransformationFailureReason.InvalidSourceValue, exception.FailureReason);
         }
 
         [Fact]
