@@ -200,7 +200,12 @@ namespace CaldaVex.Core.Ucma.Presence
             {
                 try
                 {
-                    validTargets.Add(ChatIdHelper.NormalizeAndValidate(userId, ChatType.Private));
+                    var normalizedUserId = ChatIdHelper.NormalizeAndValidate(userId, ChatType.Private);
+                    validTargets.Add(normalizedUserId);
+                    // The pending list keeps the normalized ID, the form in which the metadata
+                    // updates name the user.
+                    userIds.Remove(userId);
+                    userIds.Add(normalizedUserId);
                 }
                 catch (ArgumentException validationError)
                 {

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using CaldaVex.Core.Collaboration.Connectors;
+using CaldaVex.Core.Collaboration.Model.Presence;
 using CaldaVex.Core.Collaboration.Model.Users;
 using CaldaVex.Core.Common.Concurrency.Tap;
 using CaldaVex.Core.Common.Utilities;
@@ -48,6 +50,32 @@ namespace CaldaVex.Core.Tests.Ucma
             }
         }
 
+        /// <summary>
+        /// The presence server, which names each subscribed user by the normalized ID it was subscribed with.
+        /// </summary>
+        private sealed class FakeSubscriptions : IPresenceSubscriptionManager
+        {
+            public event EventHandler<RemoteUserMetadataReceivedEventArgs> UserMetadataReceived;
+            public event EventHandler<UserSubscriptionFailedEventArgs> UserSubscriptionFailed;
+            public event EventHandler<UserSubscriptionStateChangedEventArgs> UserSubscriptionStateChanged;
+
+            public Task SubscribeAsync(IEnumerable<string> userIds, SubscriptionMode subscriptionMode)
+            {
+                foreach (string userId in userIds.ToList())
+                {
+                    UserMetadataReceived?.Invoke(this, new RemoteUserMetadataReceivedEventArgs(new UserMetadataUpdate(userId, new IUserMetadata[] { new DisplayNameMetadata("Ann") }), RemoteUserStatus.External));
+                }
+
+                return Task.CompletedTask;
+            }
+
+            public Task UnsubscribeAsync(IEnumerable<string> userIds) => Task.CompletedTask;
+
+            public void Dispose()
+            {
+            }
+        }
+
         [Fact]
         public async Task MetadataAugmentedAfterAPauseIsInTheResult()
         {
@@ -57,6 +85,17 @@ namespace CaldaVex.Core.Tests.Ucma
             var result = await operation.ProcessAsync();
 
             Assert.Equal("Ann", result.Values["sip:ann@example.test"].Metadata.OfType<DisplayNameMetadata>().Single().DisplayName);
+        }
+
+        [Fact]
+        public async Task ExternalUserMetadataForAnIdInAnotherCaseCompletesTheOperation()
+        {
+            var operation = new GetExternalUsersMetadataAsyncOperation(new FakeSubscriptions(), new[] { "sip:Ann@Example.test" }, null);
+
+            var task = operation.ProcessAsync();
+
+            Assert.Same(task, await Task.WhenAny(task, Task.Delay(5000)));
+            Assert.Equal("Ann", (await task).Values["sip:ann@example.test"].Metadata.OfType<DisplayNameMetadata>().Single().DisplayName);
         }
 
         [Fact]
