@@ -310,18 +310,6 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V192
         }
 
         /// <summary>
-        /// Same field copy as UpgradeCertificateSearchCriteria, but without its null guard. A null
-        /// argument fails on the first property access.
-        /// </summary>
-        private static Model.CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(
-            V188.Model.CertificateSearchCriteria certificateSearchCriteria)
-        {
-            return new Model.CertificateSearchCriteria(certificateSearchCriteria.FindValue,
-                certificateSearchCriteria.FindType, certificateSearchCriteria.StoreLocation,
-                certificateSearchCriteria.StoreName);
-        }
-
-        /// <summary>
         /// A null level stays null, meaning unset. Every defined old level maps to the level of the
         /// same name.
         /// </summary>
