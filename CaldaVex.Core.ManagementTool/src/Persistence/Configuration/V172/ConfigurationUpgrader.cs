@@ -6,7 +6,6 @@ using CaldaVex.Core.ManagementTool.Persistence.Configuration.V171.Model;
 using CaldaVex.Core.ManagementTool.Persistence.Configuration.V172.Model;
 using System.Threading.Tasks;
 using AuthenticationMechanism = CaldaVex.Core.ManagementTool.Persistence.Configuration.V171.Model.AuthenticationMechanism;
-using CertificateSearchCriteria = CaldaVex.Core.ManagementTool.Persistence.Configuration.V171.Model.CertificateSearchCriteria;
 using LoggingLevel = CaldaVex.Core.ManagementTool.Persistence.Configuration.V171.Model.LoggingLevel;
 using MobileChatPlatformIdentifier = CaldaVex.Core.ManagementTool.Persistence.Configuration.V171.Model.MobileChatPlatformIdentifier;
 using SipAuthenticationProtocol = CaldaVex.Core.ManagementTool.Persistence.Configuration.V171.Model.SipAuthenticationProtocol;
@@ -195,7 +194,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V172
             var authenticationMechanisms = UpgradeAuthenticationMechanisms(previous.AuthenticationMechanisms);
             var windowsAuthenticationProtocol = UpgradeWindowsAuthenticationProtocol(previous.WindowsAuthenticationProtocol);
             var preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
-            var authenticationTokenSigningCertificate = UpgradeWebAuthenticationTokenSigningCertificate(previous.AuthenticationTokenSigningCertificate);
+            var authenticationTokenSigningCertificate = UpgradeCertificateSearchCriteria(previous.AuthenticationTokenSigningCertificate);
             var logOffRedirectUrl = previous.LogOffRedirectUrl;
             var authenticationFailureRedirectUrl = previous.AuthenticationFailureRedirectUrl;
             var isAuthenticationMechanismSelectionEnabled = previous.IsAuthenticationMechanismSelectionEnabled;
@@ -217,16 +216,6 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V172
 
             var upgraded = new V172Model.AddInsConfiguration(areAddinsEnabled, addinRewriteRules);
             return upgraded;
-        }
-
-        /// <summary>
-        /// Like the general certificate mapping, a null signing certificate stays null.
-        /// </summary>
-        private static V172Model.CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(CertificateSearchCriteria certificateSearchCriteria)
-        {
-            if (certificateSearchCriteria == null) return null;
-
-            return new V172Model.CertificateSearchCriteria(certificateSearchCriteria.FindValue, certificateSearchCriteria.FindType, certificateSearchCriteria.StoreLocation, certificateSearchCriteria.StoreName);
         }
 
         /// <summary>

@@ -226,7 +226,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V173
             var authenticationMechanisms = UpgradeAuthenticationMechanisms(previous.AuthenticationMechanisms);
             var windowsAuthenticationProtocol = UpgradeWindowsAuthenticationProtocol(previous.WindowsAuthenticationProtocol);
             var preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
-            var authenticationTokenSigningCertificate = UpgradeWebAuthenticationTokenSigningCertificate(previous.AuthenticationTokenSigningCertificate);
+            var authenticationTokenSigningCertificate = UpgradeCertificateSearchCriteria(previous.AuthenticationTokenSigningCertificate);
             var logOffRedirectUrl = previous.LogOffRedirectUrl;
             var authenticationFailureRedirectUrl = previous.AuthenticationFailureRedirectUrl;
             var authenticationMechanismSelectionEnabled = previous.IsAuthenticationMechanismSelectionEnabled;
@@ -249,17 +249,6 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V173
             var addInsConfiguration = new AddInsConfiguration(areAddinsEnabled, addinRewriteRules);
 
             return addInsConfiguration;
-        }
-
-        /// <summary>
-        /// Copies the four search fields into the V173 type. A missing certificate stays
-        /// missing.
-        /// </summary>
-        private static CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(V172.Model.CertificateSearchCriteria certificateSearchCriteria)
-        {
-            if (certificateSearchCriteria == null) return null;
-
-            return new CertificateSearchCriteria(certificateSearchCriteria.FindValue, certificateSearchCriteria.FindType, certificateSearchCriteria.StoreLocation, certificateSearchCriteria.StoreName);
         }
 
         /// <summary>

@@ -268,8 +268,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
       var mechanisms = UpgradeAuthenticationMechanisms(previous.AuthenticationMechanisms);
       var windowsAuthenticationProtocol = UpgradeWindowsAuthenticationProtocol(previous.WindowsAuthenticationProtocol);
       var preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
-      // Like UpgradeCertificateSearchCriteria, a null previous signing certificate stays null.
-      var webAuthenticationTokenSigningCertificate = UpgradeWebAuthenticationTokenSigningCertificate(previous.AuthenticationTokenSigningCertificate);
+      var webAuthenticationTokenSigningCertificate = UpgradeCertificateSearchCriteria(previous.AuthenticationTokenSigningCertificate);
       var logOffRedirectUrl = previous.LogOffRedirectUrl;
       var authenticationFailureRedirectUrl = previous.AuthenticationFailureRedirectUrl;
       var isAuthenticationMechanismSelectionEnabled = previous.IsAuthenticationMechanismSelectionEnabled;
@@ -291,18 +290,6 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V174
 
       var result = new AddInsConfiguration(areAddinsEnabled, addinRewriteRules);
       return result;
-    }
-
-    /// <summary>
-    /// Copies the four search fields into the V174 type. A missing certificate stays missing.
-    /// </summary>
-    private static CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(V173.Model.CertificateSearchCriteria certificateSearchCriteria)
-    {
-      if (certificateSearchCriteria == null)
-        return null;
-
-      return new CertificateSearchCriteria(certificateSearchCriteria.FindValue, certificateSearchCriteria.FindType,
-        certificateSearchCriteria.StoreLocation, certificateSearchCriteria.StoreName);
     }
 
     /// <summary>

@@ -247,7 +247,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
             var windowsAuthenticationProtocol = UpgradeWindowsAuthenticationProtocol(previous.WindowsAuthenticationProtocol);
             var preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
             var authenticationTokenSigningCertificate =
-                UpgradeWebAuthenticationTokenSigningCertificate(
+                UpgradeCertificateSearchCriteria(
                     previous.AuthenticationTokenSigningCertificate);
             var logOffRedirectUrl = previous.LogOffRedirectUrl;
             var authenticationFailureRedirectUrl = previous.AuthenticationFailureRedirectUrl;
@@ -270,21 +270,6 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V177
             var addinRewriteRules = previous.AddinRewriteRules;
             var upgraded = new AddInsConfiguration(areAddinsEnabled, addinRewriteRules);
             return upgraded;
-        }
-
-        /// <summary>
-        /// Rebuilds the token signing criteria in the new type from the same four fields.
-        /// </summary>
-        private static CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(
-            V174Model.CertificateSearchCriteria certificateSearchCriteria)
-        {
-            if (certificateSearchCriteria is null)
-            {
-                return null;
-            }
-            return new CertificateSearchCriteria(certificateSearchCriteria.FindValue,
-                certificateSearchCriteria.FindType, certificateSearchCriteria.StoreLocation,
-                certificateSearchCriteria.StoreName);
         }
 
         /// <summary>

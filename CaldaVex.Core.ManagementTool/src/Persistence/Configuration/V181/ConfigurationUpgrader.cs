@@ -352,7 +352,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
             string preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
             // Like the other certificates, a null signing certificate stays null.
             V181_Model.CertificateSearchCriteria webAuthenticationTokenSigningCertificate =
-                UpgradeWebAuthenticationTokenSigningCertificate(
+                UpgradeCertificateSearchCriteria(
                     previous.AuthenticationTokenSigningCertificate);
             string logOffRedirectUrl = previous.LogOffRedirectUrl;
             string authenticationFailureRedirectUrl = previous.AuthenticationFailureRedirectUrl;
@@ -385,24 +385,6 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V181
             bool? areAddinsEnabled = previous.AreAddinsEnabled;
             IDictionary<string, string> addinRewriteRules = previous.AddinRewriteRules;
             return new V181_Model.AddInsConfiguration(areAddinsEnabled, addinRewriteRules);
-        }
-
-        /// <summary>
-        /// Copies the four search fields. A null argument is passed on as null.
-        /// </summary>
-        private static V181_Model.CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(
-            V177_Model.CertificateSearchCriteria certificateSearchCriteria)
-        {
-            if (certificateSearchCriteria == null)
-            {
-                return null;
-            }
-
-            return new V181_Model.CertificateSearchCriteria(
-                certificateSearchCriteria.FindValue,
-                certificateSearchCriteria.FindType,
-                certificateSearchCriteria.StoreLocation,
-                certificateSearchCriteria.StoreName);
         }
 
         /// <summary>

@@ -223,7 +223,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V187
 				UpgradeAuthenticationMechanisms(previous.AuthenticationMechanisms),
 				windowsAuthenticationProtocol,
 				previous.PreAuthenticatedHttpHeaderName,
-				UpgradeWebAuthenticationTokenSigningCertificate(previous.AuthenticationTokenSigningCertificate),
+				UpgradeCertificateSearchCriteria(previous.AuthenticationTokenSigningCertificate),
 				previous.LogOffRedirectUrl,
 				previous.AuthenticationFailureRedirectUrl,
 				previous.IsAuthenticationMechanismSelectionEnabled,
@@ -235,20 +235,6 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V187
 			// The rewrite rules are passed through as the same reference, with no per-rule
 			// conversion.
 			return new V187Model.AddInsConfiguration(previous.AreAddinsEnabled, previous.AddinRewriteRules);
-		}
-
-		/// <summary>
-		/// Copies the four search fields one-to-one. Like UpgradeCertificateSearchCriteria, a null
-		/// argument stays null.
-		/// </summary>
-		private static V187Model.CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(V181Model.CertificateSearchCriteria certificateSearchCriteria)
-		{
-			if (certificateSearchCriteria == null)
-			{
-				return null;
-			}
-
-			return new V187Model.CertificateSearchCriteria(certificateSearchCriteria.FindValue, certificateSearchCriteria.FindType, certificateSearchCriteria.StoreLocation, certificateSearchCriteria.StoreName);
 		}
 
 		/// <summary>

@@ -347,9 +347,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V188
             System.Collections.Generic.IEnumerable<Model.AuthenticationMechanism> authenticationMechanisms = UpgradeAuthenticationMechanisms(previous.AuthenticationMechanisms);
             Model.WindowsAuthenticationProtocol? windowsAuthenticationProtocol = UpgradeWindowsAuthenticationProtocol(previous.WindowsAuthenticationProtocol);
             string preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
-            // The signing certificate is converted by its own helper, not by the shared
-            // UpgradeCertificateSearchCriteria.
-            CertificateSearchCriteria certificateSearchCriteria = UpgradeWebAuthenticationTokenSigningCertificate(previous.AuthenticationTokenSigningCertificate);
+            CertificateSearchCriteria certificateSearchCriteria = UpgradeCertificateSearchCriteria(previous.AuthenticationTokenSigningCertificate);
             string logOffRedirectUrl = previous.LogOffRedirectUrl;
             string authenticationFailureRedirectUrl = previous.AuthenticationFailureRedirectUrl;
             bool? isAuthenticationMechanismSelectionEnabled = previous.IsAuthenticationMechanismSelectionEnabled;
@@ -406,19 +404,6 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V188
                 iceServers
                     .Select(server => new Model.IceServerConfiguration(server.ServerAddress, server.UserName, server.Password))
                     .ToList());
-        }
-
-        /// <summary>
-        /// Copies the four search fields into the V188 type.
-        /// </summary>
-        private static CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(Configuration.V187.Model.CertificateSearchCriteria certificateSearchCriteria)
-        {
-            if (certificateSearchCriteria is null)
-            {
-                return null;
-            }
-
-            return new CertificateSearchCriteria(certificateSearchCriteria.FindValue, certificateSearchCriteria.FindType, certificateSearchCriteria.StoreLocation, certificateSearchCriteria.StoreName);
         }
 
         /// <summary>

@@ -315,9 +315,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
             var authenticationMechanisms = UpgradeAuthenticationMechanisms(previous.AuthenticationMechanisms);
             var windowsAuthenticationProtocol = UpgradeWindowsAuthenticationProtocol(previous.WindowsAuthenticationProtocol);
             var preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
-            // Like UpgradeCertificateSearchCriteria, a missing token signing certificate stays
-            // missing.
-            var authenticationTokenSigningCertificate = UpgradeWebAuthenticationTokenSigningCertificate(previous.AuthenticationTokenSigningCertificate);
+            var authenticationTokenSigningCertificate = UpgradeCertificateSearchCriteria(previous.AuthenticationTokenSigningCertificate);
             var logOffRedirectUrl = previous.LogOffRedirectUrl;
             var authenticationFailureRedirectUrl = previous.AuthenticationFailureRedirectUrl;
             var isAuthenticationMechanismSelectionEnabled = previous.IsAuthenticationMechanismSelectionEnabled;
@@ -367,20 +365,6 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V193
             var iceServers = servers.Select(server => new V193.IceServerConfiguration(server.ServerAddress, server.UserName, server.Password));
 
             return new V193.CallRoutingConfiguration(iceServers.ToList());
-        }
-
-        /// <summary>
-        /// Copies the four search fields one to one. A missing certificate stays missing.
-        /// </summary>
-        private static V193.CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(PreviousVersion.Model.CertificateSearchCriteria certificateSearchCriteria)
-        {
-            if (certificateSearchCriteria == null) return null;
-
-            return new V193.CertificateSearchCriteria(
-                certificateSearchCriteria.FindValue,
-                certificateSearchCriteria.FindType,
-                certificateSearchCriteria.StoreLocation,
-                certificateSearchCriteria.StoreName);
         }
 
         private static V193.LoggingLevel? UpgradeLoggingLevel(PreviousVersion.Model.LoggingLevel? loggingLevel)

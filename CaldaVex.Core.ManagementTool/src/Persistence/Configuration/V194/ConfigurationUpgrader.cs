@@ -348,7 +348,7 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
             var preAuthenticatedHttpHeaderName = previous.PreAuthenticatedHttpHeaderName;
             var authenticationTokenSigningCertificate = previous.AuthenticationTokenSigningCertificate;
             // Like the other certificates, a missing signing certificate stays missing.
-            var upgradedAuthenticationTokenSigningCertificate = UpgradeWebAuthenticationTokenSigningCertificate(authenticationTokenSigningCertificate);
+            var upgradedAuthenticationTokenSigningCertificate = UpgradeCertificateSearchCriteria(authenticationTokenSigningCertificate);
             var logOffRedirectUrl = previous.LogOffRedirectUrl;
             var authenticationFailureRedirectUrl = previous.AuthenticationFailureRedirectUrl;
             var authenticationMechanismSelectionEnabled = previous.IsAuthenticationMechanismSelectionEnabled;
@@ -392,23 +392,6 @@ namespace CaldaVex.Core.ManagementTool.Persistence.Configuration.V194
             return new CallRoutingConfiguration(upgradedIceServers);
         }
         
-        /// <summary>
-        /// Copies the four search fields. A missing web client token signing certificate stays
-        /// missing.
-        /// </summary>
-        private static CertificateSearchCriteria UpgradeWebAuthenticationTokenSigningCertificate(V193.Model.CertificateSearchCriteria certificateSearchCriteria)
-        {
-            if (certificateSearchCriteria == null)
-            {
-                return null;
-            }
-
-            return new CertificateSearchCriteria(certificateSearchCriteria.FindValue,
-                                                 certificateSearchCriteria.FindType,
-                                                 certificateSearchCriteria.StoreLocation, 
-                                                 certificateSearchCriteria.StoreName);
-        }
-
         /// <exception cref="ArgumentException"> Encountered an unknown configuration that could not be upgraded. </exception>
         private static LoggingLevel? UpgradeLoggingLevel(V193.Model.LoggingLevel? loggingLevel)
         {
