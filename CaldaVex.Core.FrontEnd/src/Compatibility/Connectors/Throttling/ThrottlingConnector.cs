@@ -462,16 +462,6 @@ namespace CaldaVex.Core.FrontEnd.Compatibility.Connectors.Throttling
             base.OnChatEventAdded(sender, chatEventEventArgs);
         }
 
-        private static void SafeDispose(IDisposable throttlePolicy)
-        {
-            if (throttlePolicy == null)
-            {
-                return;
-            }
-
-            throttlePolicy.Dispose();
-        }
-
         /// <summary>
         /// Only ObjectDisposedException is caught and turned into null, which callers treat as "no
         /// operation". Any other exception is passed on.
