@@ -738,8 +738,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Messages
                     // If the page did not extend the history backwards, no further history is available.
                     if (this.historyMessages[0].Message.Id.Equals(earliestMessageId))
                     {
-                        this.Capacity = this.historyMessages.Count;
-                        this.stateMachine.Transition(ConversationMessagesModelState.HistoryLoaded);
+                        this.SetHistoryStateAsLoadedAtCurrentLength();
                         return;
                     }
 
