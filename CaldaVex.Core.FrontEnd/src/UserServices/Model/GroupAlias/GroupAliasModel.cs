@@ -423,10 +423,10 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.GroupAlias
         private static bool IsLatestGroupAliasId(ILocalUserGroupAliasId newLocalUserGroupAliasId,
             ILocalUserGroupAliasId lastLocalUserGroupAliasId)
         {
-            // A null last ID accepts anything. Otherwise the ordering comes entirely from the IDs'
-            // CompareTo.
+            // A null last ID accepts anything, and a null new ID is not later than a last one.
+            // Otherwise the ordering comes entirely from the IDs' CompareTo.
             return lastLocalUserGroupAliasId == null ||
-                   newLocalUserGroupAliasId.CompareTo(lastLocalUserGroupAliasId) >= 0;
+                   (newLocalUserGroupAliasId != null && newLocalUserGroupAliasId.CompareTo(lastLocalUserGroupAliasId) >= 0);
         }
 
         /// <summary>
@@ -599,8 +599,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.GroupAlias
         /// </exception>
         private void SetAlias(string alias, ILocalUserGroupAliasId localUserGroupAliasId)
         {
-            // A null ID would make IsLatestGroupAliasId call CompareTo on null, so it is rejected
-            // up front.
+            // A null ID is rejected up front, as the ArgumentNullException above documents.
             AssertionHelper.NotNull(localUserGroupAliasId, nameof(localUserGroupAliasId));
             
             // Ignore the request if the new alias is not the latest alias. Note that continuations are
@@ -732,8 +731,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.GroupAlias
             // Abort the handling of the failed alias publication if the previous alias publication has been
             // superceded by a later publication (subject to further analysis below as it's possible a
             // previous event created a discrepancy between the last ID and this one).
-            if ((previousLocalUserGroupAliasId == null && lastUpdatedLocalUserGroupAliasId != null) ||
-                !IsLatestGroupAliasId(previousLocalUserGroupAliasId, lastUpdatedLocalUserGroupAliasId))
+            if (!IsLatestGroupAliasId(previousLocalUserGroupAliasId, lastUpdatedLocalUserGroupAliasId))
             {
                 Logger.Verbose("Abandoning handling of failed alias publication in group '{0}' as the " +
                                "previous alias '{1}' with ID '{2}' does not represent the latest group " +
