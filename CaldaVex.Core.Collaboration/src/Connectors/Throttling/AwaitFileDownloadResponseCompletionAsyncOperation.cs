@@ -13,9 +13,6 @@ namespace CaldaVex.Core.Collaboration.Connectors.Throttling {
 
 		private readonly FileTransferResponse fileTransferResponse;
 		private readonly IFileTransferCompletionNotifier fileTransferCompletionNotifier;
-		private readonly object completionLock = new object();
-		private bool processingStarted;
-		private bool transferCompleted;
 
 		public AwaitFileDownloadResponseCompletionAsyncOperation(FileTransferResponse fileTransferResponse, IFileTransferCompletionNotifier fileTransferCompletionNotifier) {
 			AssertionHelper.NotNull(fileTransferResponse, "fileTransferResponse");
@@ -36,24 +33,12 @@ namespace CaldaVex.Core.Collaboration.Connectors.Throttling {
 		protected override void DoProcess() {
 			Logger.Verbose("Beginning processing of operation to await completion of file transfer response '{0}'.", fileTransferResponse);
 			// The subscription starts at construction, so a completion raised before the buffer
-			// begins processing is recorded and applied here.
-			lock (completionLock) {
-				processingStarted = true;
-				if (!transferCompleted) {
-					return;
-				}
-			}
-			CompleteWithResult(null);
+			// begins processing has already completed this operation, and the buffer finds it
+			// completed when it starts it.
 		}
 
 		private void OnFileTransferCompleted(object sender, EventArgs eventArgs) {
 			Logger.Verbose("Handling completion of file transfer response '{0}' by declaring this instance as completed.", fileTransferResponse);
-			lock (completionLock) {
-				transferCompleted = true;
-				if (!processingStarted) {
-					return;
-				}
-			}
 			CompleteWithResult(null);
 		}
 
