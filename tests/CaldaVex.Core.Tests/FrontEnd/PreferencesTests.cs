@@ -87,6 +87,23 @@ namespace CaldaVex.Core.Tests.FrontEnd
         }
 
         [Fact]
+        public async Task AV164DesktopGroupsLoadOfInvalidDataIsReportedAsInvalidDataAndAConflictIsNot()
+        {
+            var loads = 0;
+            var failure = PreferencesOperationFailureReason.InvalidData;
+            handlers["LoadCustomPreferenceAsync"] = args => loads++ % 2 == 0 ? Task.FromResult("{}") : throw new PreferencesLoadException("load failed", failure);
+            var reader = new V164DesktopGroupsReader(new DataContractJsonRepositoryTranslator());
+            var environment = AutoDouble.Create<IReadableCustomPreferencesEnvironment>(log, handlers);
+
+            var invalidData = await Assert.ThrowsAsync<DataReadException<ReadPreferencesFailureReason>>(() => reader.ReadAsync(environment));
+            failure = PreferencesOperationFailureReason.Conflict;
+            var conflict = await Assert.ThrowsAsync<DataReadException<ReadPreferencesFailureReason>>(() => reader.ReadAsync(environment));
+
+            Assert.Equal(ReadPreferencesFailureReason.InvalidData, invalidData.FailureReason);
+            Assert.Equal(ReadPreferencesFailureReason.Unknown, conflict.FailureReason);
+        }
+
+        [Fact]
         public async Task AContactListedTwiceInOneAddIsAddedOnceAndSaved()
         {
             var saved = new List<MobilePreferencesPackage>();

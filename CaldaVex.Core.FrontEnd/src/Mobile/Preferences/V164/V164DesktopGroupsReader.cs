@@ -138,7 +138,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V164
             }
             catch (PreferencesLoadException ex)
             {
-                throw new DataReadException<ReadPreferencesFailureReason>($"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error. See the inner exception for details.", ex, ex.FailureReason == PreferencesOperationFailureReason.Conflict ? ReadPreferencesFailureReason.InvalidData : ReadPreferencesFailureReason.Unknown);
+                throw new DataReadException<ReadPreferencesFailureReason>($"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error. See the inner exception for details.", ex, ex.FailureReason == PreferencesOperationFailureReason.InvalidData ? ReadPreferencesFailureReason.InvalidData : ReadPreferencesFailureReason.Unknown);
             }
             catch (TimeoutException ex)
             {

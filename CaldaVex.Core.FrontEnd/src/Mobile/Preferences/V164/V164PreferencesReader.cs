@@ -124,9 +124,9 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V164
             }
             catch (PreferencesLoadException exception)
             {
-                // Only a Conflict from the preference service is treated as invalid data; every
+                // Only invalid data from the preference service is reported as invalid data; every
                 // other failure code maps to Unknown.
-                throw new DataReadException<ReadPreferencesFailureReason>($"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error. See the inner exception for details.", exception, exception.FailureReason == PreferencesOperationFailureReason.Conflict ? ReadPreferencesFailureReason.InvalidData : ReadPreferencesFailureReason.Unknown);
+                throw new DataReadException<ReadPreferencesFailureReason>($"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error. See the inner exception for details.", exception, exception.FailureReason == PreferencesOperationFailureReason.InvalidData ? ReadPreferencesFailureReason.InvalidData : ReadPreferencesFailureReason.Unknown);
             }
             catch (TimeoutException exception)
             {

@@ -114,9 +114,9 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V27
             catch (PreferencesLoadException exception)
             {
                 var message = $"The value for the preferences with the expected key '{PreferenceKey}' could not be loaded as the environment encountered an error. See the inner exception for details.";
-                // A conflict reported by the environment is treated as invalid data; every other
+                // Invalid data reported by the environment is reported as invalid data; every other
                 // load failure is reported as unknown.
-                throw new DataReadException<ReadPreferencesFailureReason>(message, exception, exception.FailureReason == PreferencesOperationFailureReason.Conflict ? ReadPreferencesFailureReason.InvalidData : ReadPreferencesFailureReason.Unknown);
+                throw new DataReadException<ReadPreferencesFailureReason>(message, exception, exception.FailureReason == PreferencesOperationFailureReason.InvalidData ? ReadPreferencesFailureReason.InvalidData : ReadPreferencesFailureReason.Unknown);
             }
             catch (TimeoutException exception)
             {

@@ -145,10 +145,10 @@ namespace CaldaVex.Core.FrontEnd.Web.Preferences.V171 {
                 var exceptionMessage = String.Format(
                     "The value for the preferences with the expected key '{0}' could not be loaded as the environment encountered an error. See the inner exception for details.",
                         V171WebNotificationPreferencesReader.PreferenceKey);
-                // On read, a Conflict from the store is reported as InvalidData, and every other
+                // On read, InvalidData from the store is reported as InvalidData, and every other
                 // reason as Unknown. This differs from the writer's mapping.
                 throw new DataReadException<ReadPreferencesFailureReason>(exceptionMessage, ex,
-                    (ex.FailureReason == PreferencesOperationFailureReason.Conflict)
+                    (ex.FailureReason == PreferencesOperationFailureReason.InvalidData)
                             ? ReadPreferencesFailureReason.InvalidData
                             : ReadPreferencesFailureReason.Unknown);
             }
