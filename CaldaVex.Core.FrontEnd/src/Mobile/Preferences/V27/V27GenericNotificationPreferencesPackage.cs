@@ -12,7 +12,7 @@ namespace CaldaVex.Core.FrontEnd.Mobile.Preferences.V27
 	/// must remain in this namespace and not moved - moving them will also break existing clients.
 	///
 	/// As of 27.0, the remote preference key for the generic (non-companion) representation of notification
-	/// preferences is 'generic-mobile-notification-prefs'.
+	/// preferences is 'mlm.notifications.v27.generic', the key its reader and writer use.
 	/// </remarks>
 	public sealed class V27GenericNotificationPreferencesPackage
 	{
