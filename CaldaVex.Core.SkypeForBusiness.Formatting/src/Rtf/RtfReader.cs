@@ -221,9 +221,9 @@ namespace CaldaVex.Core.SkypeForBusiness.Formatting.Rtf
                     // the first character works for all characters we are interested in
                     // Additionally trim any spaces in front, this fixes the USC-2 unicode characters
                     string text = this.CurrentTokenKey.TrimStart(Space);
-                    // Substring(1) throws on an empty string. That happens when the text token
-                    // holds only spaces.
-                    if (!string.IsNullOrEmpty(text.Substring(1)))
+                    // A text token of only spaces trims to an empty string, which has no
+                    // character after the replacement one.
+                    if (text.Length > 1)
                     {
                         this.helperStringBuilder.Append(text.Substring(1));
                     }

@@ -68,6 +68,14 @@ namespace CaldaVex.Core.Tests.Formatting
         }
 
         [Fact]
+        public void UnicodeCharacterWithASpaceAsFallbackComesIn()
+        {
+            IMessageContent content = provider.GetInboundRtfMessageFormatter().Format("{\\rtf1\\ansi\\uc1 5\\u8364  }");
+
+            Assert.Equal(new IMessagePart[] { new PlainTextMessagePart("5\u20AC") }, Parts(content));
+        }
+
+        [Fact]
         public void RtfMarkedImportantComesInAsAnAlert()
         {
             IMessageContent content = provider.GetInboundRtfMessageFormatter().Format("{\\rtf1\\ansi{\\*\\lyncimimportant}Urgent :)}");
