@@ -153,17 +153,18 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
 
             try
             {
-                // Every command and every received batch goes through the same buffer, so
-                // committedState and EventId are only changed by one operation at a time, provided
-                // the buffer runs operations one after another.
+                // Ensure this event aggregate instance has been initialized. This is awaited before
+                // the command is queued, as the initial fast-forward runs in the same buffer.
+                await this.EnsureInitializedAsync();
+
+                // Every command, every received batch and the initial fast-forward go through the
+                // same buffer, so committedState and EventId are only changed by one operation at
+                // a time, provided the buffer runs operations one after another.
                 return await this.asyncOperationBuffer.EnqueueAsync(AsyncOperationFactory.FromFunction(async () =>
                 {
                     // Ensure this event aggregate instance has not been disposed.
                     this.DisposalFlag.AssertNotDisposed(
                         $"Unable to handle command '{command}' for aggregate '{this.Id}' as the instance has been disposed.");
-
-                    // Ensure this event aggregate instance has been initialized.
-                    await this.EnsureInitializedAsync();
 
                     // Generate the domain events which should be persisted to the underlying store and shared with other system subscribers.
                     Logger.Verbose("Handling command '{0}' in event aggregate '{1}' by generating the representative domain event data.", command, this.Id);
@@ -349,8 +350,13 @@ namespace CaldaVex.Core.Collaboration.EventSourcing
                     {
                         Logger.Verbose("Initializing event aggregate with ID '{0}' by fast forwarding the event record.", this.Id);
                         // Passing true keeps HandleCommittedEvent from running for history
-                        // replayed at start-up.
-                        await this.FastForwardAsync(true);
+                        // replayed at start-up. It runs in the buffer, so batches received
+                        // meanwhile are integrated after it.
+                        await this.asyncOperationBuffer.EnqueueAsync(AsyncOperationFactory.FromFunction<object>(async () =>
+                        {
+                            await this.FastForwardAsync(true);
+                            return null;
+                        }));
                         this.initializationTaskCompletionSource.SetResult(null);
                     }
                     catch (EventsStoreOperationException eventsStoreOperationException)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors.GroupAlias;
 using CaldaVex.Core.Collaboration.Connectors.GroupAlias.V192;
@@ -77,6 +78,28 @@ namespace CaldaVex.Core.Tests.Collaboration
         }
 
         [Fact]
+        public async Task BatchReceivedWhileTheRecordIsReadIsIntegratedOnce()
+        {
+            var annie = new AggregateEvent<BaseGroupAliasEventData>(1, "group", "r1", DateTimeOffset.UtcNow, string.Empty, new V192SetGroupAliasEventData("Annie", "sip:ann@example.org"));
+            await store.AddEventsAsync(new[] { annie }, CancellationToken.None);
+            var heldStore = new HeldEventsStore(store);
+            var bus = new EventBus<BaseGroupAliasEventData>();
+            using (var services = new GroupAliasServices(new GroupAliasAggregateFactory(heldStore, bus, TimeSpan.FromMinutes(5))))
+            {
+                var updated = new TaskCompletionSource<bool>();
+                services.GroupAliasUpdated += (sender, args) => updated.TrySetResult(true);
+                Task<IReadOnlyDictionary<string, string>> aliases = services.GetGroupAliasesAsync("group", new[] { "sip:ann@example.org" });
+
+                // The batch arrives while the start-up read of the record is still under way.
+                bus.Publish(new[] { annie });
+                await Task.WhenAny(updated.Task, Task.Delay(500));
+                heldStore.Release.SetResult(null);
+
+                Assert.Equal("Annie", Assert.Single(await aliases).Value);
+            }
+        }
+
+        [Fact]
         public async Task SettingTheSameAliasAgainIsRefusedAndAnEmptyAliasClearsIt()
         {
             using (var services = CreateServices())
@@ -89,6 +112,29 @@ namespace CaldaVex.Core.Tests.Collaboration
 
                 await services.SetGroupAliasAsync("group", "sip:ann@example.org", string.Empty, "client-1");
                 Assert.Empty(await services.GetGroupAliasesAsync("group", new[] { "sip:ann@example.org" }));
+            }
+        }
+
+        /// <summary>
+        /// Holds each read of an aggregate's record until <see cref="Release"/> is completed.
+        /// </summary>
+        private sealed class HeldEventsStore : IEventsStore<BaseGroupAliasEventData>
+        {
+            private readonly IEventsStore<BaseGroupAliasEventData> store;
+
+            public HeldEventsStore(IEventsStore<BaseGroupAliasEventData> store) => this.store = store;
+
+            public TaskCompletionSource<object> Release { get; } = new TaskCompletionSource<object>();
+
+            public Task AddEventsAsync(IEnumerable<AggregateEvent<BaseGroupAliasEventData>> aggregateEvents, CancellationToken cancellationToken) => store.AddEventsAsync(aggregateEvents, cancellationToken);
+            public Task<IEnumerable<AggregateEvent<BaseGroupAliasEventData>>> GetEventsAsync(string aggregateId, CancellationToken cancellationToken) => store.GetEventsAsync(aggregateId, cancellationToken);
+            public Task<IEnumerable<AggregateEvent<BaseGroupAliasEventData>>> GetEventsSinceAsync(long globalEventId, CancellationToken cancellationToken) => store.GetEventsSinceAsync(globalEventId, cancellationToken);
+            public void Dispose() => store.Dispose();
+
+            public async Task<IEnumerable<AggregateEvent<BaseGroupAliasEventData>>> GetEventsSinceAsync(string aggregateId, long eventId, CancellationToken cancellationToken)
+            {
+                await Release.Task;
+                return await store.GetEventsSinceAsync(aggregateId, eventId, cancellationToken);
             }
         }
     }
