@@ -339,6 +339,9 @@ namespace CaldaVex.Core.Ucma.Session
             var establishmentTasks = new List<Task>();
             foreach (var groupChatEndpoint in this.groupChatEndpoints)
             {
+                // Listen for the endpoint dropping; TerminateEndpointsAsync removes the handler.
+                groupChatEndpoint.StateChanged += OnStateChanged;
+
                 // Establishment of every endpoint starts at once, and each one is flagged as
                 // default when its lookup address equals the first address from the provider.
                 establishmentTasks.Add(
