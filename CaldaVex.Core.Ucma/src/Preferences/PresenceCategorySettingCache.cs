@@ -49,11 +49,11 @@ namespace CaldaVex.Core.Ucma.Preferences
 		/// </summary>
 		private readonly ISimpleAsyncOperationBuffer asyncOperationBuffer;
 		/// <summary>
-		/// Optional receival provider for notifications that the <see cref="SimpleCachedPresenceCategorySetting"/> instance associated with the asynchronous operation has been added to the cache.
+		/// Receival provider for notifications that the <see cref="SimpleCachedPresenceCategorySetting"/> instance associated with the asynchronous operation has been added to the cache.
 		/// </summary>
 		private readonly IEventReceivalProvider<TCacheValue> cachedInstanceAddedOrUpdatedEventReceivalProvider;
 		/// <summary>
-		/// Optional receival provider for notifications that the <see cref="SimpleCachedPresenceCategorySetting"/> instance associated with the asynchronous operation has been removed from the cache.
+		/// Receival provider for notifications that the <see cref="SimpleCachedPresenceCategorySetting"/> instance associated with the asynchronous operation has been removed from the cache.
 		/// </summary>
 		private readonly IEventReceivalProvider<TCacheValue> cachedInstanceRemovedEventReceivalProvider;
 		/// <summary>
@@ -69,8 +69,8 @@ namespace CaldaVex.Core.Ucma.Preferences
 		/// <param name="presenceCategorySettingCachePolicy">The policy determining cache key for and conflict resolution of presence category settings to be rsolved by an instance of <see cref="PresenceCategorySettingCache{TCacheKey,TCacheValue}"/>.</param>
 		/// <param name="presenceCategoryCache">The cache from which this instance will provide a facade of presence category settings. This should facilitate change detection of presence category instances.</param>
 		/// <param name="asyncOperationBuffer">The asynchronous operation buffer used for managing asynchronous operations.</param>
-		/// <param name="cachedInstanceAddedOrUpdatedEventReceivalProvider">Optional receival provider for notifications that the <see cref="SimpleCachedPresenceCategorySetting"/> instance associated with the asynchronous operation has been added to the cache.</param>
-		/// <param name="cachedInstanceRemovedEventReceivalProvider">Optional receival provider for notifications that the <see cref="SimpleCachedPresenceCategorySetting"/> instance associated with the asynchronous operation has been removed from the cache.</param>
+		/// <param name="cachedInstanceAddedOrUpdatedEventReceivalProvider">Receival provider for notifications that the <see cref="SimpleCachedPresenceCategorySetting"/> instance associated with the asynchronous operation has been added to the cache.</param>
+		/// <param name="cachedInstanceRemovedEventReceivalProvider">Receival provider for notifications that the <see cref="SimpleCachedPresenceCategorySetting"/> instance associated with the asynchronous operation has been removed from the cache.</param>
 		/// <param name="presenceCategorySettingCacheAsyncOperationFactory">Factory for producing asynchronous operations original from this cache.</param>
 		public PresenceCategorySettingCache(IPresenceCategorySettingCachePolicy<TCacheKey, TCacheValue> presenceCategorySettingCachePolicy,
 			IPresenceCategoryCache<TCacheValue> presenceCategoryCache,
@@ -82,10 +82,8 @@ namespace CaldaVex.Core.Ucma.Preferences
 			AssertionHelper.NotNull(presenceCategorySettingCachePolicy, nameof(presenceCategorySettingCachePolicy));
 			AssertionHelper.NotNull(presenceCategoryCache, nameof(presenceCategoryCache));
 			AssertionHelper.NotNull(asyncOperationBuffer, nameof(asyncOperationBuffer));
-			// Only asyncOperationBuffer is checked repeatedly. The two event receival providers
-			// are not checked, even though OnCacheChanged and the operations dereference them.
-			AssertionHelper.NotNull(asyncOperationBuffer, nameof(asyncOperationBuffer));
-			AssertionHelper.NotNull(asyncOperationBuffer, nameof(asyncOperationBuffer));
+			AssertionHelper.NotNull(cachedInstanceAddedOrUpdatedEventReceivalProvider, nameof(cachedInstanceAddedOrUpdatedEventReceivalProvider));
+			AssertionHelper.NotNull(cachedInstanceRemovedEventReceivalProvider, nameof(cachedInstanceRemovedEventReceivalProvider));
 			AssertionHelper.NotNull(presenceCategorySettingCacheAsyncOperationFactory, nameof(presenceCategorySettingCacheAsyncOperationFactory));
 
 			this.presenceCategorySettingCachePolicy = presenceCategorySettingCachePolicy;
