@@ -48,7 +48,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
         }
 
         /// <inheritdoc />
-        public string GetDomainDnsName(string domainName)
+        public string GetDomainNetBiosName(string domainName)
         {
             AssertionHelper.NotNull(domainName, nameof(domainName));
 
@@ -57,7 +57,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
                 throw new ActiveDirectoryException("Cannot resolve an empty domain name.", ActiveDirectoryFailureReason.InvalidInput);
             }
 
-            string description = string.Format("the DNS name of domain '{0}'", domainName);
+            string description = string.Format("the NetBIOS name of domain '{0}'", domainName);
 
             return Discover(description, () =>
             {
@@ -70,7 +70,7 @@ namespace CaldaVex.Core.Common.ActiveDirectory
                     throw new ActiveDirectoryException(string.Format("Could not discover {0} as the forest has no such domain.", description), ActiveDirectoryFailureReason.DomainWithSpecifiedNameOrNeitherTargetDomainControllerNorGlobalCatalogDiscovered);
                 }
 
-                return GetValue(domain, DnsRootAttributeName);
+                return GetValue(domain, NetBiosNameAttributeName);
             });
         }
 

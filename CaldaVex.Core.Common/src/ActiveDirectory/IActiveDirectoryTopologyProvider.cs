@@ -6,12 +6,12 @@ namespace CaldaVex.Core.Common.ActiveDirectory
     public interface IActiveDirectoryTopologyProvider
     {
         /// <summary>
-        /// Gets the DNS name of the domain with the given (NetBIOS or DNS) name.
+        /// Gets the NetBIOS name of the domain with the given (NetBIOS or DNS) name.
         /// </summary>
         /// <param name="domainName">The domain name.</param>
-        /// <returns>The DNS name of the domain.</returns>
+        /// <returns>The NetBIOS name of the domain.</returns>
         /// <exception cref="ActiveDirectoryException">Thrown when the domain cannot be resolved.</exception>
-        string GetDomainDnsName(string domainName);
+        string GetDomainNetBiosName(string domainName);
 
         /// <summary>
         /// Determines whether the domain part of a user principal name belongs to the local forest.

@@ -73,9 +73,8 @@ namespace CaldaVex.Core.Ucma.Identity
                         return Task.FromResult(new ClaimsIdentity(claimsIdentity.Claims.ReplaceClaims(new Claim(WinClaimTypes.Upn, parsedUpn.RawUserName)), claimsIdentity.AuthenticationType));
                     }
 
-                    // The value from GetDomainDnsName is stored under the Windows domain claim
-                    // type.
-                    string domainNetBiosName = this.activeDirectoryTopologyProvider.GetDomainDnsName(parsedUpn.DomainName);
+                    // The Windows domain claim takes the domain's NetBIOS name, as in DOMAIN\account.
+                    string domainNetBiosName = this.activeDirectoryTopologyProvider.GetDomainNetBiosName(parsedUpn.DomainName);
                     return Task.FromResult(AugmentClaimsIdentityWithAccountNameAndDomainName(claimsIdentity, parsedUpn.LogOnName, domainNetBiosName));
                 }
 
@@ -86,7 +85,7 @@ namespace CaldaVex.Core.Ucma.Identity
                 {
                     Logger.Verbose("Determining how to treat domain name and account name pair '{0}' parsed from user name '{1}' by interrogating Active Directory topology provider '{2}'.", parsedDomainNameAccountNamePair, userName, this.activeDirectoryTopologyProvider);
 
-                    string domainNetBiosName = this.activeDirectoryTopologyProvider.GetDomainDnsName(parsedDomainNameAccountNamePair.DomainName);
+                    string domainNetBiosName = this.activeDirectoryTopologyProvider.GetDomainNetBiosName(parsedDomainNameAccountNamePair.DomainName);
                     return Task.FromResult(AugmentClaimsIdentityWithAccountNameAndDomainName(claimsIdentity, parsedDomainNameAccountNamePair.AccountName, domainNetBiosName));
                 }
 

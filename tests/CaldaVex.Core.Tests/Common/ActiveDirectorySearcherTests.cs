@@ -62,6 +62,17 @@ namespace CaldaVex.Core.Tests.Common
         }
 
         [Fact]
+        public async Task AUserNameWithTheDomainsDnsNameGetsItsNetBiosNameAsTheWindowsDomain()
+        {
+            var transformation = new UserNameToWindowsAccountClaimsTransformation(
+                new ActiveDirectoryTopologyProvider(ldapConnectionFactory, "localhost", directory.Port, TimeSpan.FromSeconds(10), anyServer), new UserNameParser(null));
+
+            var identity = await transformation.TransformClaimsAsync(Credentials("localhost\\bob", "Bob-Pa55"));
+
+            Assert.Equal("LOCALHOST", identity.FindFirst(CaldaVex.Core.Ucma.Identity.ClaimTypes.Domain).Value);
+        }
+
+        [Fact]
         public async Task LogOnWithAWrongPasswordIsRefused()
         {
             var exception = await Assert.ThrowsAsync<ClaimsTransformationException>(() => CreateLogOnPipeline().TransformClaimsAsync(Credentials("alice@localhost", "Bob-Pa55")));
