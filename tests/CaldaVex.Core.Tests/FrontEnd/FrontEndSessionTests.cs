@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors;
+using CaldaVex.Core.Common.Scheduling.Tasks;
 using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.FrontEnd.Session;
 using CaldaVex.Core.FrontEnd.UserServices.Concierge;
 using CaldaVex.Core.FrontEnd.UserServices.Connection.Validation;
 using CaldaVex.Core.FrontEnd.UserServices.Delta.Observation;
 using CaldaVex.Core.FrontEnd.UserServices.Model;
+using CaldaVex.Core.FrontEnd.UserServices.Model.Users;
 using CaldaVex.Core.FrontEnd.UserServices.Observation;
 using CaldaVex.Core.FrontEnd.UserServices.Observation.Policies;
 using CaldaVex.Core.FrontEnd.UserServices.Protocol.Model.Screens;
@@ -187,6 +189,42 @@ namespace CaldaVex.Core.Tests.FrontEnd
             Assert.IsType<SessionResumedResponse>(Assert.Single(connection.Sent));
             Assert.True(disconnected);
             Assert.False(await manager.SendPersistentResponseAsync(new SessionResumedResponse()));
+        }
+    }
+
+    /// <summary>
+    /// The session's user info manager marks users as it subscribes to them or fetches their info,
+    /// and takes the mark back when the connector call fails, so a later request tries again.
+    /// </summary>
+    public class UserInfoTests
+    {
+        private readonly List<string> log = new List<string>();
+        private readonly Dictionary<string, Func<object[], object>> handlers = new Dictionary<string, Func<object[], object>>();
+        private SubscriptionState state = SubscriptionState.Initial;
+
+        private UserInfoManager CreateManager()
+        {
+            handlers["UserExists"] = args => true;
+            handlers["GetModel"] = args => AutoDouble.Create<IUserModel>(log, new Dictionary<string, Func<object[], object>>
+            {
+                ["get_SubscriptionState"] = a => state,
+                ["UpdateSubscriptionState"] = a => { state = (SubscriptionState)a[0]; return null; }
+            });
+            return new UserInfoManager(AutoDouble.Create<IUserModelCollection>(log, handlers), AutoDouble.Create<IConnector>(log, handlers),
+                new IncrementalOperationRetryProvider(0), AutoDouble.Create<IScheduledTaskTimer>(log, handlers));
+        }
+
+        [Fact]
+        public void AUserWhoseSubscriptionTimedOutIsSubscribedAgain()
+        {
+            handlers["SubscribeUsersAsync"] = args => Task.FromException(new TimeoutException());
+            var manager = CreateManager();
+
+            manager.Subscribe(new[] { "sip:bob@example.test" });
+            manager.Subscribe(new[] { "sip:bob@example.test" });
+
+            Assert.Equal(2, log.Count(call => call.StartsWith("SubscribeUsersAsync(")));
+            Assert.Equal(SubscriptionState.Initial, state);
         }
     }
 }

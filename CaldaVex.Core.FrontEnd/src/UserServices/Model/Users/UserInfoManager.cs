@@ -149,10 +149,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
             // it is probably not desirable to temporarily transition these back to the user info subscription state temporarily
             // while this is in flight as it will cause churn in event publication and the state will be updated when this
             // is done anyway (one direction or the other)
+            var previousSubscriptionStates = nonSubscribedUserIds.ToDictionary(userId => userId, userId => this.userModelCollection.GetModel(userId).SubscriptionState);
             foreach (var userId in nonSubscribedUserIds)
             {
                 // Users are marked Subscribed before the call completes, so a second Subscribe
-                // call made meanwhile skips them. The mark is not undone when the call fails.
+                // call made meanwhile skips them. A failed call puts back the state each had before.
                 this.userModelCollection.GetModel(userId).UpdateSubscriptionState(SubscriptionState.Subscribed);
             }
 
@@ -170,6 +171,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionState(previousSubscriptionStates);
             }
             catch (InvalidOperationException exception)
             {
@@ -178,6 +180,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionState(previousSubscriptionStates);
             }
             catch (PresencePublishSubscribeException exception)
             {
@@ -186,6 +189,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionState(previousSubscriptionStates);
             }
             catch (TimeoutException exception)
             {
@@ -194,6 +198,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionState(previousSubscriptionStates);
             }
         }
 
@@ -409,6 +414,18 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     Logger.Verbose("Adding user '{0}' to the model as it does not currently exist.", userId);
                     this.userModelCollection.AddUser(userId);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Puts users marked Subscribed for a subscription that failed back in the state each had
+        /// before.
+        /// </summary>
+        private void RevertSubscriptionState(IDictionary<string, SubscriptionState> previousSubscriptionStates)
+        {
+            foreach (var previousSubscriptionState in previousSubscriptionStates)
+            {
+                this.userModelCollection.GetModel(previousSubscriptionState.Key).UpdateSubscriptionState(previousSubscriptionState.Value);
             }
         }
 
