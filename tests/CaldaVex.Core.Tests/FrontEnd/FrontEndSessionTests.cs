@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors;
+using CaldaVex.Core.Collaboration.Model.Users;
+using CaldaVex.Core.Common.Concurrency.Tap;
 using CaldaVex.Core.Common.Scheduling.Tasks;
 using CaldaVex.Core.Common.Utilities;
 using CaldaVex.Core.FrontEnd.Session;
@@ -224,6 +226,23 @@ namespace CaldaVex.Core.Tests.FrontEnd
             manager.Subscribe(new[] { "sip:bob@example.test" });
 
             Assert.Equal(2, log.Count(call => call.StartsWith("SubscribeUsersAsync(")));
+            Assert.Equal(SubscriptionState.Initial, state);
+        }
+
+        [Fact]
+        public void AUserWhoseInfoFetchTimedOutIsFetchedAgain()
+        {
+            ISchedulableTask fetch = null;
+            handlers["SetTask"] = args => { fetch = (ISchedulableTask)args[0]; return null; };
+            handlers["GetUserMetadataAsync"] = args => Task.FromException<IncrementalOperationResult<string, IUserMetadataUpdate>>(new TimeoutException());
+            var manager = CreateManager();
+
+            manager.GetUserInfo(new[] { "sip:bob@example.test" });
+            fetch.Run();
+            manager.GetUserInfo(new[] { "sip:bob@example.test" });
+            fetch.Run();
+
+            Assert.Equal(2, log.Count(call => call.StartsWith("GetUserMetadataAsync(")));
             Assert.Equal(SubscriptionState.Initial, state);
         }
     }

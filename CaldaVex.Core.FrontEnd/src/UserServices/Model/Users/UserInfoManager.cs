@@ -304,8 +304,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                         retriedUserIdsNotStillFailed.Any() ? $"'{string.Join(",", retriedUserIdsNotStillFailed)}'" : "no users");
 
                     // Missing and failed users go back to Initial so a later GetUserInfo can queue
-                    // them again. When an exception is caught below, nothing is reverted and these
-                    // users stay in UserInfo.
+                    // them again. A fetch that throws below puts all of them back the same way,
+                    // unless the connector does not support it or it was cancelled.
                     this.RevertSubscriptionStateToInitial(failedUserIds.Concat(nonRetriedUserIdsThatStillFailed));
                 }
                 else
@@ -328,6 +328,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionStateToInitial(nonSubscribedUserIds);
             }
             catch (InvalidOperationException exception)
             {
@@ -336,6 +337,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionStateToInitial(nonSubscribedUserIds);
             }
             catch (GetUserMetadataException exception)
             {
@@ -344,6 +346,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionStateToInitial(nonSubscribedUserIds);
             }
             catch (OperationCanceledException exception)
             {
@@ -360,6 +363,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionStateToInitial(nonSubscribedUserIds);
             }
         }
 
