@@ -149,10 +149,11 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
             // it is probably not desirable to temporarily transition these back to the user info subscription state temporarily
             // while this is in flight as it will cause churn in event publication and the state will be updated when this
             // is done anyway (one direction or the other)
+            var previousSubscriptionStates = nonSubscribedUserIds.ToDictionary(userId => userId, userId => this.userModelCollection.GetModel(userId).SubscriptionState);
             foreach (var userId in nonSubscribedUserIds)
             {
                 // Users are marked Subscribed before the call completes, so a second Subscribe
-                // call made meanwhile skips them. The mark is not undone when the call fails.
+                // call made meanwhile skips them. A failed call puts back the state each had before.
                 this.userModelCollection.GetModel(userId).UpdateSubscriptionState(SubscriptionState.Subscribed);
             }
 
@@ -170,6 +171,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionState(previousSubscriptionStates);
             }
             catch (InvalidOperationException exception)
             {
@@ -178,6 +180,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionState(previousSubscriptionStates);
             }
             catch (PresencePublishSubscribeException exception)
             {
@@ -186,6 +189,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionState(previousSubscriptionStates);
             }
             catch (TimeoutException exception)
             {
@@ -194,6 +198,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionState(previousSubscriptionStates);
             }
         }
 
@@ -299,8 +304,8 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                         retriedUserIdsNotStillFailed.Any() ? $"'{string.Join(",", retriedUserIdsNotStillFailed)}'" : "no users");
 
                     // Missing and failed users go back to Initial so a later GetUserInfo can queue
-                    // them again. When an exception is caught below, nothing is reverted and these
-                    // users stay in UserInfo.
+                    // them again. A fetch that throws below puts all of them back the same way,
+                    // unless the connector does not support it or it was cancelled.
                     this.RevertSubscriptionStateToInitial(failedUserIds.Concat(nonRetriedUserIdsThatStillFailed));
                 }
                 else
@@ -323,6 +328,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionStateToInitial(nonSubscribedUserIds);
             }
             catch (InvalidOperationException exception)
             {
@@ -331,6 +337,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionStateToInitial(nonSubscribedUserIds);
             }
             catch (GetUserMetadataException exception)
             {
@@ -339,6 +346,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionStateToInitial(nonSubscribedUserIds);
             }
             catch (OperationCanceledException exception)
             {
@@ -355,6 +363,7 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     exception,
                     nonSubscribedUserIds.Count,
                     string.Join(", ", nonSubscribedUserIds));
+                this.RevertSubscriptionStateToInitial(nonSubscribedUserIds);
             }
         }
 
@@ -409,6 +418,18 @@ namespace CaldaVex.Core.FrontEnd.UserServices.Model.Users
                     Logger.Verbose("Adding user '{0}' to the model as it does not currently exist.", userId);
                     this.userModelCollection.AddUser(userId);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Puts users marked Subscribed for a subscription that failed back in the state each had
+        /// before.
+        /// </summary>
+        private void RevertSubscriptionState(IDictionary<string, SubscriptionState> previousSubscriptionStates)
+        {
+            foreach (var previousSubscriptionState in previousSubscriptionStates)
+            {
+                this.userModelCollection.GetModel(previousSubscriptionState.Key).UpdateSubscriptionState(previousSubscriptionState.Value);
             }
         }
 
