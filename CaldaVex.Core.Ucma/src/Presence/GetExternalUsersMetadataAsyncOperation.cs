@@ -215,7 +215,8 @@ namespace CaldaVex.Core.Ucma.Presence
                     // tracks users who were actually subscribed. If one were left in, the
                     // operation could only finish by timeout.
                     userIds.Remove(userId);
-                    invalidUserIdErrors.Add(userId, new GetUserMetadataException("Failed to get user metadata for external user '" + userId + "' as the user ID is invalid. See the inner exception for details.", validationError, GetUserMetadataFailureReason.InvalidUserId));
+                    // An ID given more than once keeps one error, the repeat overwriting the first.
+                    invalidUserIdErrors[userId] = new GetUserMetadataException("Failed to get user metadata for external user '" + userId + "' as the user ID is invalid. See the inner exception for details.", validationError, GetUserMetadataFailureReason.InvalidUserId);
                 }
             }
 

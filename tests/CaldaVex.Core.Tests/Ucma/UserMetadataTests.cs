@@ -99,6 +99,17 @@ namespace CaldaVex.Core.Tests.Ucma
         }
 
         [Fact]
+        public async Task ExternalUserMetadataForAnInvalidIdGivenTwiceEndsWithItsError()
+        {
+            var operation = new GetExternalUsersMetadataAsyncOperation(new FakeSubscriptions(), new[] { "not an id", "not an id" }, null);
+
+            var task = operation.ProcessAsync();
+
+            Assert.Same(task, await Task.WhenAny(task, Task.Delay(5000)));
+            Assert.IsType<GetUserMetadataException>((await task).Errors["not an id"]);
+        }
+
+        [Fact]
         public async Task AFailedAugmentationEndsTheOperation()
         {
             var augmenter = new FakeAugmenter { Augment = metadata => Task.FromException<IEnumerable<IUserMetadata>>(new InvalidCastException()) };
