@@ -28,6 +28,7 @@ namespace CaldaVex.Core.Ucma.Presence
 
         private readonly IPresenceSubscriptionManager presenceSubscriptionManager;
         private readonly ConcurrentList<string> userIds;
+        private readonly object updatesLock = new object();
 
 
         public GetExternalUsersMetadataAsyncOperation(IPresenceSubscriptionManager presenceSubscriptionManager, IEnumerable<string> userIds,
@@ -149,32 +150,37 @@ namespace CaldaVex.Core.Ucma.Presence
             
             Logger.Verbose("Beginning handling metadata update for user '{0}' in operation to fetch metadata for external users.", userId);
             int remainingUpdates;
-            try {
-                // The count is read before the removal below, so it still includes this user. A
-                // value of 1 therefore means this update was the last one pending. For example,
-                // with 3 pending it logs 2 remaining and does not complete.
-                remainingUpdates = userIds.Count;
-                // Remove returns false for a repeat update for a user already handled, for a user
-                // never requested, and for any update arriving after OnComplete has cleared the
-                // list.
-                if (!userIds.Remove(userId)) {
-                    // This update isn't for a user we care anymore
-                    Logger.Verbose("Ignoring metadata update for user '{0}' in operation to fetch metadata for '{1}' external users as the user is not a pending user.", 
-                        userMetadataUpdate.UserId, remainingUpdates);
+            // The count, the removal and the result of one update are taken under one lock, so of
+            // updates arriving together on different threads only the last sees a count of 1, and
+            // by then the others have added their results.
+            lock (updatesLock) {
+                try {
+                    // The count is read before the removal below, so it still includes this user. A
+                    // value of 1 therefore means this update was the last one pending. For example,
+                    // with 3 pending it logs 2 remaining and does not complete.
+                    remainingUpdates = userIds.Count;
+                    // Remove returns false for a repeat update for a user already handled, for a user
+                    // never requested, and for any update arriving after OnComplete has cleared the
+                    // list.
+                    if (!userIds.Remove(userId)) {
+                        // This update isn't for a user we care anymore
+                        Logger.Verbose("Ignoring metadata update for user '{0}' in operation to fetch metadata for '{1}' external users as the user is not a pending user.", 
+                            userMetadataUpdate.UserId, remainingUpdates);
+                        return;
+                    }
+                } catch (ObjectDisposedException disposedException) {
+                    // We're done so just ignore this
+                    Logger.Verbose("Abandoning handling metadata update for user '{0}' in operation to fetch metadata for external users as the operation has been completed.", 
+                        disposedException, userId);
                     return;
                 }
-            } catch (ObjectDisposedException disposedException) {
-                // We're done so just ignore this
-                Logger.Verbose("Abandoning handling metadata update for user '{0}' in operation to fetch metadata for external users as the operation has been completed.", 
-                    disposedException, userId);
-                return;
-            }
 
-            // Graceful shutdown => add our results, mark the update as consumed and complete
-            Logger.Verbose("Adding results for external user '{0}' after receiving metadata update '{1}', trying to complete operation and marking event as consumed. There will now be now '{2}' external users pending metadata.",
-                userId, userMetadataUpdate.Metadata, remainingUpdates);
-            // The merge callback decides what happens if a result already exists for this user.
-            AddResults(new KeyValuePair<string, IUserMetadataUpdate>(userId, userMetadataUpdate).ToEnumerable(), MergeMetadataResults);
+                // Graceful shutdown => add our results, mark the update as consumed and complete
+                Logger.Verbose("Adding results for external user '{0}' after receiving metadata update '{1}', trying to complete operation and marking event as consumed. There will now be now '{2}' external users pending metadata.",
+                    userId, userMetadataUpdate.Metadata, remainingUpdates);
+                // The merge callback decides what happens if a result already exists for this user.
+                AddResults(new KeyValuePair<string, IUserMetadataUpdate>(userId, userMetadataUpdate).ToEnumerable(), MergeMetadataResults);
+            }
             // Since we've gotten the meta data we want for this user, there's no reason for us to pay attention to ongoing presence
             // updates for them and we should unsubscribe from their presence
             TryUnsubscribeFromUsers(userId.ToEnumerable());

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using CaldaVex.Core.Collaboration.Connectors;
 using CaldaVex.Core.Collaboration.Model.Presence;
@@ -76,6 +77,58 @@ namespace CaldaVex.Core.Tests.Ucma
             }
         }
 
+        /// <summary>
+        /// The presence server delivering two users' metadata on two threads, the second while the first is still being read.
+        /// </summary>
+        private sealed class OverlappingSubscriptions : IPresenceSubscriptionManager
+        {
+            public event EventHandler<RemoteUserMetadataReceivedEventArgs> UserMetadataReceived;
+            public event EventHandler<UserSubscriptionFailedEventArgs> UserSubscriptionFailed;
+            public event EventHandler<UserSubscriptionStateChangedEventArgs> UserSubscriptionStateChanged;
+
+            public Task SubscribeAsync(IEnumerable<string> userIds, SubscriptionMode subscriptionMode)
+            {
+                var ids = userIds.ToList();
+                var reading = new ManualResetEventSlim();
+                Task.Run(() => UserMetadataReceived?.Invoke(this, new RemoteUserMetadataReceivedEventArgs(new SlowUpdate(ids[0], reading), RemoteUserStatus.External)));
+                reading.Wait();
+                UserMetadataReceived?.Invoke(this, new RemoteUserMetadataReceivedEventArgs(new UserMetadataUpdate(ids[1], new IUserMetadata[] { new DisplayNameMetadata("Bob") }), RemoteUserStatus.External));
+                return Task.CompletedTask;
+            }
+
+            public Task UnsubscribeAsync(IEnumerable<string> userIds) => Task.CompletedTask;
+
+            public void Dispose()
+            {
+            }
+        }
+
+        /// <summary>
+        /// An update whose metadata takes a while to read, saying when the reading starts.
+        /// </summary>
+        private sealed class SlowUpdate : IUserMetadataUpdate
+        {
+            private readonly ManualResetEventSlim reading;
+
+            public SlowUpdate(string userId, ManualResetEventSlim reading)
+            {
+                UserId = userId;
+                this.reading = reading;
+            }
+
+            public string UserId { get; }
+
+            public IEnumerable<IUserMetadata> Metadata
+            {
+                get
+                {
+                    reading.Set();
+                    Thread.Sleep(300);
+                    return new IUserMetadata[] { new DisplayNameMetadata("Ann") };
+                }
+            }
+        }
+
         [Fact]
         public async Task MetadataAugmentedAfterAPauseIsInTheResult()
         {
@@ -107,6 +160,16 @@ namespace CaldaVex.Core.Tests.Ucma
 
             Assert.Same(task, await Task.WhenAny(task, Task.Delay(5000)));
             Assert.IsType<GetUserMetadataException>((await task).Errors["not an id"]);
+        }
+
+        [Fact]
+        public async Task ExternalUserMetadataArrivingTogetherForTwoUsersIsAllInTheResult()
+        {
+            var operation = new GetExternalUsersMetadataAsyncOperation(new OverlappingSubscriptions(), new[] { "sip:ann@example.test", "sip:bob@example.test" }, null);
+
+            var result = await operation.ProcessAsync();
+
+            Assert.Equal(new[] { "sip:ann@example.test", "sip:bob@example.test" }, result.Values.Keys.OrderBy(id => id));
         }
 
         [Fact]
